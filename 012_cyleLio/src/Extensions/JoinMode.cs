@@ -1,0 +1,17 @@
+using devDept.Graphics;
+using devDept.Eyeshot;
+using devDept.Geometry;
+using System.Windows;
+using devDept.Eyeshot.Environment;
+
+namespace cyleLio.Extensions
+{
+    /// <summary>
+    /// Names the axis along which viewports are joined.
+    /// </summary>
+    public enum JoinMode
+    {
+        Horizontal,
+        Vertical
+    }
+}

@@ -1,0 +1,4 @@
+namespace cyleLio.Model
+{
+    public delegate void VisibleChangedEventHandler(object sender, VisibleChangedEventArgs e);
+}

@@ -1,0 +1,381 @@
+namespace cyleLio.Properties {
+    internal partial class Resources {
+        
+        /// <summary>
+        /// Every accessor in this class follows one pattern. The integer passed to
+        /// UALXiHC6pXnS2AW9roj is the only thing that picks the resource, so each number must stay
+        /// with its own member. Giving two members the same number makes them return the same text.
+        /// The lookup runs again on every read, since nothing here caches the result.
+        /// </summary>
+        internal static string Cmd_AttachAndCuts_Add {
+            get {
+                // The explicit cast to string lets a null result through unchanged, but it throws
+                // InvalidCastException if the stored resource is some other type.
+                return ((string)(GqT9BoCdxJGwTcmM2sb(ResourceManager, UALXiHC6pXnS2AW9roj(18342), a54GYFsK1n)));
+            }
+        }
+        
+        /// <summary>
+        /// This is a separate entry from Cmd_AttachAndCuts_Add because it uses a different integer,
+        /// even though both names mention adding.
+        /// </summary>
+        internal static string CALoc_Add {
+            get {
+                return ((string)(GqT9BoCdxJGwTcmM2sb(ResourceManager, UALXiHC6pXnS2AW9roj(18404), a54GYFsK1n)));
+            }
+        }
+        
+        /// <summary>
+        /// The A1 to A9 and C1 to C3 tooltip members are separate entries. Their integers step by
+        /// 82 each here (18466, 18548 and so on), but that spacing is not relied on anywhere, so a
+        /// new entry must be given its own number rather than one worked out from its neighbours.
+        /// </summary>
+        internal static string Cmd_AttachAndCuts_Add_A1_ToolTipContent {
+            get {
+                return ((string)(GqT9BoCdxJGwTcmM2sb(ResourceManager, UALXiHC6pXnS2AW9roj(18466), a54GYFsK1n)));
+            }
+        }
+        
+        internal static string Cmd_AttachAndCuts_Add_A2_ToolTipContent {
+            get {
+                return ((string)(GqT9BoCdxJGwTcmM2sb(ResourceManager, UALXiHC6pXnS2AW9roj(18548), a54GYFsK1n)));
+            }
+        }
+        
+        internal static string Cmd_AttachAndCuts_Add_A3_ToolTipContent {
+            get {
+                return ((string)(GqT9BoCdxJGwTcmM2sb(ResourceManager, UALXiHC6pXnS2AW9roj(18630), a54GYFsK1n)));
+            }
+        }
+        
+        internal static string Cmd_AttachAndCuts_Add_A4_ToolTipContent {
+            get {
+                return ((string)(GqT9BoCdxJGwTcmM2sb(ResourceManager, UALXiHC6pXnS2AW9roj(18712), a54GYFsK1n)));
+            }
+        }
+        
+        internal static string Cmd_AttachAndCuts_Add_A5_ToolTipContent {
+            get {
+                return ((string)(GqT9BoCdxJGwTcmM2sb(ResourceManager, UALXiHC6pXnS2AW9roj(18794), a54GYFsK1n)));
+            }
+        }
+        
+        internal static string Cmd_AttachAndCuts_Add_A6_ToolTipContent {
+            get {
+                return ((string)(GqT9BoCdxJGwTcmM2sb(ResourceManager, UALXiHC6pXnS2AW9roj(18876), a54GYFsK1n)));
+            }
+        }
+        
+        internal static string Cmd_AttachAndCuts_Add_A7_ToolTipContent {
+            get {
+                return ((string)(GqT9BoCdxJGwTcmM2sb(ResourceManager, UALXiHC6pXnS2AW9roj(18958), a54GYFsK1n)));
+            }
+        }
+        
+        internal static string Cmd_AttachAndCuts_Add_A8_ToolTipContent {
+            get {
+                return ((string)(GqT9BoCdxJGwTcmM2sb(ResourceManager, UALXiHC6pXnS2AW9roj(19040), a54GYFsK1n)));
+            }
+        }
+        
+        internal static string Cmd_AttachAndCuts_Add_A9_ToolTipContent {
+            get {
+                return ((string)(GqT9BoCdxJGwTcmM2sb(ResourceManager, UALXiHC6pXnS2AW9roj(19122), a54GYFsK1n)));
+            }
+        }
+        
+        internal static string Cmd_AttachAndCuts_Add_C1_ToolTipContent {
+            get {
+                return ((string)(GqT9BoCdxJGwTcmM2sb(ResourceManager, UALXiHC6pXnS2AW9roj(19204), a54GYFsK1n)));
+            }
+        }
+        
+        internal static string Cmd_AttachAndCuts_Add_C2_ToolTipContent {
+            get {
+                return ((string)(GqT9BoCdxJGwTcmM2sb(ResourceManager, UALXiHC6pXnS2AW9roj(19286), a54GYFsK1n)));
+            }
+        }
+        
+        internal static string Cmd_AttachAndCuts_Add_C3_ToolTipContent {
+            get {
+                return ((string)(GqT9BoCdxJGwTcmM2sb(ResourceManager, UALXiHC6pXnS2AW9roj(19368), a54GYFsK1n)));
+            }
+        }
+        
+        /// <summary>
+        /// From here on, members are methods rather than properties, so callers must use call
+        /// syntax, for example AddText(). Changing one into a property, or back, breaks every call
+        /// site.
+        /// </summary>
+        internal static string AddText() {
+                return ((string)(GqT9BoCdxJGwTcmM2sb(ResourceManager, UALXiHC6pXnS2AW9roj(19450), a54GYFsK1n)));
+            }
+        internal static string AddReference() {
+                return ((string)(GqT9BoCdxJGwTcmM2sb(ResourceManager, UALXiHC6pXnS2AW9roj(19532), a54GYFsK1n)));
+            }
+        /// <summary>
+        /// Callers must pass the result to string.Format with as many arguments as the stored text
+        /// has placeholders. A mismatch throws FormatException at the call site, not here.
+        /// </summary>
+        internal static string AddReferencePointFormat() {
+                return ((string)(GqT9BoCdxJGwTcmM2sb(ResourceManager, UALXiHC6pXnS2AW9roj(19572), a54GYFsK1n)));
+            }
+        internal static string AddRefShort() {
+                return ((string)(GqT9BoCdxJGwTcmM2sb(ResourceManager, UALXiHC6pXnS2AW9roj(19614), a54GYFsK1n)));
+            }
+        internal static string AddRefs() {
+                return ((string)(GqT9BoCdxJGwTcmM2sb(ResourceManager, UALXiHC6pXnS2AW9roj(19644), a54GYFsK1n)));
+            }
+        internal static string AddReferenceHint() {
+                return ((string)(GqT9BoCdxJGwTcmM2sb(ResourceManager, UALXiHC6pXnS2AW9roj(19730), a54GYFsK1n)));
+            }
+        internal static string UseLine() {
+                return ((string)(GqT9BoCdxJGwTcmM2sb(ResourceManager, UALXiHC6pXnS2AW9roj(19808), a54GYFsK1n)));
+            }
+        internal static string UseLineForCut() {
+                return ((string)(GqT9BoCdxJGwTcmM2sb(ResourceManager, UALXiHC6pXnS2AW9roj(19886), a54GYFsK1n)));
+            }
+        internal static string AddLineHint() {
+                return ((string)(GqT9BoCdxJGwTcmM2sb(ResourceManager, UALXiHC6pXnS2AW9roj(19968), a54GYFsK1n)));
+            }
+        /// <summary>
+        /// The Cmd_sbar_ members are not declared in the order of their integers (7340, 7376, 7542,
+        /// 7414, 7506). Declaration order has no effect, so members can be reordered freely as long
+        /// as each keeps its own number.
+        /// </summary>
+        internal static string Cmd_sbar_Changes {
+            get {
+                return ((string)(GqT9BoCdxJGwTcmM2sb(ResourceManager, UALXiHC6pXnS2AW9roj(7340), a54GYFsK1n)));
+            }
+        }
+        
+        internal static string Cmd_sbar_Comments {
+            get {
+                return ((string)(GqT9BoCdxJGwTcmM2sb(ResourceManager, UALXiHC6pXnS2AW9roj(7376), a54GYFsK1n)));
+            }
+        }
+        
+        internal static string Cmd_sbar_Others {
+            get {
+                return ((string)(GqT9BoCdxJGwTcmM2sb(ResourceManager, UALXiHC6pXnS2AW9roj(7542), a54GYFsK1n)));
+            }
+        }
+        
+        internal static string Cmd_sbar_Overview {
+            get {
+                return ((string)(GqT9BoCdxJGwTcmM2sb(ResourceManager, UALXiHC6pXnS2AW9roj(7414), a54GYFsK1n)));
+            }
+        }
+        
+        /// <summary>
+        /// Unlike the other Cmd_sbar_ entries, this one uses a number in the higher range. Only the
+        /// number matters, not which group it falls in.
+        /// </summary>
+        internal static string Cmd_sbar_Photos {
+            get {
+                return ((string)(GqT9BoCdxJGwTcmM2sb(ResourceManager, UALXiHC6pXnS2AW9roj(20048), a54GYFsK1n)));
+            }
+        }
+        
+        internal static string Cmd_sbar_Staging {
+            get {
+                return ((string)(GqT9BoCdxJGwTcmM2sb(ResourceManager, UALXiHC6pXnS2AW9roj(7506), a54GYFsK1n)));
+            }
+        }
+        
+        internal static string AttachAndCuts() {
+                return ((string)(GqT9BoCdxJGwTcmM2sb(ResourceManager, UALXiHC6pXnS2AW9roj(20082), a54GYFsK1n)));
+            }
+        internal static string Function() {
+                return ((string)(GqT9BoCdxJGwTcmM2sb(ResourceManager, UALXiHC6pXnS2AW9roj(20122), a54GYFsK1n)));
+            }
+        internal static string ApCut() {
+                return ((string)(GqT9BoCdxJGwTcmM2sb(ResourceManager, UALXiHC6pXnS2AW9roj(20160), a54GYFsK1n)));
+            }
+        internal static string ApRefs() {
+                return ((string)(GqT9BoCdxJGwTcmM2sb(ResourceManager, UALXiHC6pXnS2AW9roj(20228), a54GYFsK1n)));
+            }
+        internal static string MouseOverHint() {
+                return ((string)(GqT9BoCdxJGwTcmM2sb(ResourceManager, UALXiHC6pXnS2AW9roj(20290), a54GYFsK1n)));
+            }
+        internal static string VisibleOnceReferenceAdded() {
+                return ((string)(GqT9BoCdxJGwTcmM2sb(ResourceManager, UALXiHC6pXnS2AW9roj(20326), a54GYFsK1n)));
+            }
+        /// <summary>
+        /// The same string.Format rule applies here: the number of arguments must match the
+        /// placeholders in the stored text.
+        /// </summary>
+        internal static string LetPFormat() {
+                return ((string)(GqT9BoCdxJGwTcmM2sb(ResourceManager, UALXiHC6pXnS2AW9roj(20392), a54GYFsK1n)));
+            }
+        internal static string NotVisible() {
+                return ((string)(GqT9BoCdxJGwTcmM2sb(ResourceManager, UALXiHC6pXnS2AW9roj(20444), a54GYFsK1n)));
+            }
+        internal static string AddAndEqual() {
+                return ((string)(GqT9BoCdxJGwTcmM2sb(ResourceManager, UALXiHC6pXnS2AW9roj(20496), a54GYFsK1n)));
+            }
+        internal static string QuotedKey() {
+                return ((string)(GqT9BoCdxJGwTcmM2sb(ResourceManager, UALXiHC6pXnS2AW9roj(20578), a54GYFsK1n)));
+            }
+        /// <summary>
+        /// NotVisible, NotVisible2 and NotVisible3 are distinct entries because their integers
+        /// differ. Callers choose between them by name alone.
+        /// </summary>
+        internal static string NotVisible2() {
+                return ((string)(GqT9BoCdxJGwTcmM2sb(ResourceManager, UALXiHC6pXnS2AW9roj(20626), a54GYFsK1n)));
+            }
+        internal static string NotVisible3() {
+                return ((string)(GqT9BoCdxJGwTcmM2sb(ResourceManager, UALXiHC6pXnS2AW9roj(20704), a54GYFsK1n)));
+            }
+        internal static string UndoAsked() {
+                return ((string)(GqT9BoCdxJGwTcmM2sb(ResourceManager, UALXiHC6pXnS2AW9roj(20738), a54GYFsK1n)));
+            }
+        internal static string Ref() {
+                return ((string)(GqT9BoCdxJGwTcmM2sb(ResourceManager, UALXiHC6pXnS2AW9roj(20802), a54GYFsK1n)));
+            }
+        /// <summary>
+        /// The same string.Format rule applies here: the number of arguments must match the
+        /// placeholders in the stored text.
+        /// </summary>
+        internal static string RefsFormat() {
+                return ((string)(GqT9BoCdxJGwTcmM2sb(ResourceManager, UALXiHC6pXnS2AW9roj(20864), a54GYFsK1n)));
+            }
+        /// <summary>
+        /// The same string.Format rule applies here: the number of arguments must match the
+        /// placeholders in the stored text.
+        /// </summary>
+        internal static string HasValueFormat() {
+                return ((string)(GqT9BoCdxJGwTcmM2sb(ResourceManager, UALXiHC6pXnS2AW9roj(20938), a54GYFsK1n)));
+            }
+        internal static string UndoSuccessful() {
+                return ((string)(GqT9BoCdxJGwTcmM2sb(ResourceManager, UALXiHC6pXnS2AW9roj(20968), a54GYFsK1n)));
+            }
+        internal static string CalculateAcrossCorner() {
+                return ((string)(GqT9BoCdxJGwTcmM2sb(ResourceManager, UALXiHC6pXnS2AW9roj(21028), a54GYFsK1n)));
+            }
+        internal static string StagingAdded() {
+                return ((string)(GqT9BoCdxJGwTcmM2sb(ResourceManager, UALXiHC6pXnS2AW9roj(21056), a54GYFsK1n)));
+            }
+        internal static string StageBaseAndVectorAdded() {
+                return ((string)(GqT9BoCdxJGwTcmM2sb(ResourceManager, UALXiHC6pXnS2AW9roj(21114), a54GYFsK1n)));
+            }
+        /// <summary>
+        /// TrueText and FalseText are looked up like any other text, so they can differ from
+        /// bool.ToString(). Code that parses them back must not assume "True" or "False".
+        /// </summary>
+        internal static string TrueText() {
+                return ((string)(GqT9BoCdxJGwTcmM2sb(ResourceManager, UALXiHC6pXnS2AW9roj(21174), a54GYFsK1n)));
+            }
+        internal static string RefContainsCheck() {
+                return ((string)(GqT9BoCdxJGwTcmM2sb(ResourceManager, UALXiHC6pXnS2AW9roj(21236), a54GYFsK1n)));
+            }
+        internal static string FalseText() {
+                return ((string)(GqT9BoCdxJGwTcmM2sb(ResourceManager, UALXiHC6pXnS2AW9roj(21296), a54GYFsK1n)));
+            }
+        internal static string GreaterThanZero() {
+                return ((string)(GqT9BoCdxJGwTcmM2sb(ResourceManager, UALXiHC6pXnS2AW9roj(21358), a54GYFsK1n)));
+            }
+        internal static string ApCost() {
+                return ((string)(GqT9BoCdxJGwTcmM2sb(ResourceManager, UALXiHC6pXnS2AW9roj(21424), a54GYFsK1n)));
+            }
+        /// <summary>
+        /// The same string.Format rule applies here: the number of arguments must match the
+        /// placeholders in the stored text.
+        /// </summary>
+        internal static string SummaryFormat() {
+                return ((string)(GqT9BoCdxJGwTcmM2sb(ResourceManager, UALXiHC6pXnS2AW9roj(21454), a54GYFsK1n)));
+            }
+        /// <summary>
+        /// This is returned as plain text. It is not checked against any currency list here.
+        /// </summary>
+        internal static string CurrencyCode() {
+                return ((string)(GqT9BoCdxJGwTcmM2sb(ResourceManager, UALXiHC6pXnS2AW9roj(21514), a54GYFsK1n)));
+            }
+        internal static string Cost() {
+                return ((string)(GqT9BoCdxJGwTcmM2sb(ResourceManager, UALXiHC6pXnS2AW9roj(21542), a54GYFsK1n)));
+            }
+        /// <summary>
+        /// The same string.Format rule applies here: the number of arguments must match the
+        /// placeholders in the stored text.
+        /// </summary>
+        internal static string PointsSummaryFormat() {
+                return ((string)(GqT9BoCdxJGwTcmM2sb(ResourceManager, UALXiHC6pXnS2AW9roj(21600), a54GYFsK1n)));
+            }
+        internal static string PointsSummaryHeader() {
+                return ((string)(GqT9BoCdxJGwTcmM2sb(ResourceManager, UALXiHC6pXnS2AW9roj(21634), a54GYFsK1n)));
+            }
+        internal static string Maxilla() {
+                return ((string)(GqT9BoCdxJGwTcmM2sb(ResourceManager, UALXiHC6pXnS2AW9roj(21710), a54GYFsK1n)));
+            }
+        internal static string Mandible() {
+                return ((string)(GqT9BoCdxJGwTcmM2sb(ResourceManager, UALXiHC6pXnS2AW9roj(21802), a54GYFsK1n)));
+            }
+        internal static string AugmentationWithPrecalculated() {
+                return ((string)(GqT9BoCdxJGwTcmM2sb(ResourceManager, UALXiHC6pXnS2AW9roj(21878), a54GYFsK1n)));
+            }
+        internal static string Successful() {
+                return ((string)(GqT9BoCdxJGwTcmM2sb(ResourceManager, UALXiHC6pXnS2AW9roj(21942), a54GYFsK1n)));
+            }
+        internal static string PassiveAugmentationWithPrecalculated() {
+                return ((string)(GqT9BoCdxJGwTcmM2sb(ResourceManager, UALXiHC6pXnS2AW9roj(21972), a54GYFsK1n)));
+            }
+        internal static string ModifiedAugmentationWithPrecalculated() {
+                return ((string)(GqT9BoCdxJGwTcmM2sb(ResourceManager, UALXiHC6pXnS2AW9roj(22032), a54GYFsK1n)));
+            }
+        internal static string AugmentationDone() {
+                return ((string)(GqT9BoCdxJGwTcmM2sb(ResourceManager, UALXiHC6pXnS2AW9roj(22062), a54GYFsK1n)));
+            }
+        internal static string BackExtrusion() {
+                return ((string)(GqT9BoCdxJGwTcmM2sb(ResourceManager, UALXiHC6pXnS2AW9roj(22122), a54GYFsK1n)));
+            }
+        /// <summary>
+        /// Yes and No are separate lookups. Code that compares user answers against them must
+        /// compare with the same culture's text.
+        /// </summary>
+        internal static string No() {
+                return ((string)(GqT9BoCdxJGwTcmM2sb(ResourceManager, UALXiHC6pXnS2AW9roj(22158), a54GYFsK1n)));
+            }
+        /// <summary>
+        /// This is a separate entry from ApCut because it uses a different integer.
+        /// </summary>
+        internal static string ApCut2() {
+                return ((string)(GqT9BoCdxJGwTcmM2sb(ResourceManager, UALXiHC6pXnS2AW9roj(22224), a54GYFsK1n)));
+            }
+        internal static string Yes() {
+                return ((string)(GqT9BoCdxJGwTcmM2sb(ResourceManager, UALXiHC6pXnS2AW9roj(22254), a54GYFsK1n)));
+            }
+        internal static string EnvPointsHeader() {
+                return ((string)(GqT9BoCdxJGwTcmM2sb(ResourceManager, UALXiHC6pXnS2AW9roj(22314), a54GYFsK1n)));
+            }
+        internal static string EnvironmentalColorsChange() {
+                return ((string)(GqT9BoCdxJGwTcmM2sb(ResourceManager, UALXiHC6pXnS2AW9roj(22376), a54GYFsK1n)));
+            }
+        internal static string RefStartupPoint() {
+                return ((string)(GqT9BoCdxJGwTcmM2sb(ResourceManager, UALXiHC6pXnS2AW9roj(22438), a54GYFsK1n)));
+            }
+        internal static string Hide() {
+                return ((string)(GqT9BoCdxJGwTcmM2sb(ResourceManager, UALXiHC6pXnS2AW9roj(22498), a54GYFsK1n)));
+            }
+        internal static string Visible() {
+                return ((string)(GqT9BoCdxJGwTcmM2sb(ResourceManager, UALXiHC6pXnS2AW9roj(22532), a54GYFsK1n)));
+            }
+        internal static string Hard() {
+                return ((string)(GqT9BoCdxJGwTcmM2sb(ResourceManager, UALXiHC6pXnS2AW9roj(22596), a54GYFsK1n)));
+            }
+        internal static string BaseNotSetCorrect() {
+                return ((string)(GqT9BoCdxJGwTcmM2sb(ResourceManager, UALXiHC6pXnS2AW9roj(22674), a54GYFsK1n)));
+            }
+        internal static string Walls() {
+                return ((string)(GqT9BoCdxJGwTcmM2sb(ResourceManager, UALXiHC6pXnS2AW9roj(22706), a54GYFsK1n)));
+            }
+        internal static string NoRecord() {
+                return ((string)(GqT9BoCdxJGwTcmM2sb(ResourceManager, UALXiHC6pXnS2AW9roj(22768), a54GYFsK1n)));
+            }
+        internal static string Mesh() {
+                return ((string)(GqT9BoCdxJGwTcmM2sb(ResourceManager, UALXiHC6pXnS2AW9roj(22798), a54GYFsK1n)));
+            }
+        internal static string LongTextHandling() {
+                return ((string)(GqT9BoCdxJGwTcmM2sb(ResourceManager, UALXiHC6pXnS2AW9roj(22858), a54GYFsK1n)));
+            }
+    }
+}

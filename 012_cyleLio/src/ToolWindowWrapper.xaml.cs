@@ -1,0 +1,138 @@
+using cyleLio.Common;
+using System;
+using System.IO;
+using System.Windows;
+using System.Windows.Input;
+using System.Windows.Media;
+
+namespace cyleLio
+{
+    /// <summary>
+    ///     ToolWindowWrapper.xaml 的交互逻辑
+    /// </summary>
+    public partial class ToolWindowWrapper : Window
+    {
+        public delegate void HiddenEventHander(object sender, EventArgs e);
+
+        /// <summary>
+        /// Although named like a flag, this holds a Visibility, defaulting to Collapsed, so it can
+        /// bind straight to an element's Visibility.
+        /// </summary>
+        public static readonly DependencyProperty IsAuxiliaryProperty =
+            DependencyProperty.Register("IsAuxiliary", typeof(Visibility), typeof(ToolWindowWrapper),
+                new PropertyMetadata(Visibility.Collapsed));
+
+        public static readonly DependencyProperty ImageUrlProperty =
+            DependencyProperty.Register("ImageUrl", typeof(ImageSource), typeof(ToolWindowWrapper),
+                new PropertyMetadata((PropertyChangedCallback)null));
+
+        /// <summary>
+        /// No default is given, so the collection is null until someone assigns one.
+        /// </summary>
+        public static readonly DependencyProperty AllToolWindowsProperty =
+            DependencyProperty.Register("AllToolWindows",
+                typeof(System.Collections.ObjectModel.ObservableCollection<Tuple<string, ToolWindowWrapper>>),
+                typeof(ToolWindowWrapper));
+
+        public ToolWindowWrapper()
+        {
+            InitializeComponent();
+            // The cursor comes from a relative pack resource; if the file is not built into the
+            // application, GetResourceStream fails and construction throws.
+            Cursor = new Cursor(
+                System.Windows.Application.GetResourceStream(
+                    new Uri("Resources/Cursor.cur", UriKind.Relative)).Stream);
+        }
+
+        public Visibility IsAuxiliary
+        {
+            get { return (Visibility)GetValue(IsAuxiliaryProperty); }
+            set { SetValue(IsAuxiliaryProperty, value); }
+        }
+
+        public ImageSource ImageUrl
+        {
+            get { return (ImageSource)GetValue(ImageUrlProperty); }
+            set { SetValue(ImageUrlProperty, value); }
+        }
+
+        public System.Collections.ObjectModel.ObservableCollection<Tuple<string, ToolWindowWrapper>> AllToolWindows
+        {
+            get { return (System.Collections.ObjectModel.ObservableCollection<Tuple<string, ToolWindowWrapper>>)GetValue(AllToolWindowsProperty); }
+            set { SetValue(AllToolWindowsProperty, value); }
+        }
+
+        public event HiddenEventHander Hidden;
+
+        public void btnClose_Click(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                // The window is hidden before listeners are told, so handlers already see it
+                // hidden; the window is never closed, so it can be shown again.
+                this.Hide();
+
+                OnHidden();
+            }
+            catch (System.Net.WebException ex)
+            {
+                System.Diagnostics.Debugger.Break();
+                Helper.WebExceptionHandle(ex);
+            }
+            catch (Exception ex)
+            {
+                System.Diagnostics.Debugger.Break();
+                Helper.ExceptionHandle(ex);
+            }
+        }
+
+        /// <summary>
+        /// Only hides the window; unlike btnClose_Click it does not raise Hidden.
+        /// </summary>
+        private void btnHide_Click(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                this.Hide();
+            }
+            catch (System.Net.WebException ex)
+            {
+                System.Diagnostics.Debugger.Break();
+                Helper.WebExceptionHandle(ex);
+            }
+            catch (Exception ex)
+            {
+                System.Diagnostics.Debugger.Break();
+                Helper.ExceptionHandle(ex);
+            }
+        }
+
+        private void grdHeader_MouseMove(object sender, MouseEventArgs e)
+        {
+            try
+            {
+                // DragMove throws InvalidOperationException unless the left button is down, so the
+                // button state is checked before every mouse move starts a drag.
+                if (e.LeftButton == MouseButtonState.Pressed) this.DragMove();
+            }
+            catch (System.Net.WebException ex)
+            {
+                System.Diagnostics.Debugger.Break();
+                Helper.WebExceptionHandle(ex);
+            }
+            catch (Exception ex)
+            {
+                System.Diagnostics.Debugger.Break();
+                Helper.ExceptionHandle(ex);
+            }
+        }
+
+        private void OnHidden()
+        {
+            // Copying the delegate to a local first means a handler unsubscribing on another
+            // thread between the null check and the call cannot cause a null dereference.
+            var temp = Hidden;
+            if (temp != null) temp(this, new EventArgs());
+        }
+    }
+}

@@ -1,0 +1,431 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
+using System.Reflection.Emit;
+using System.Runtime.CompilerServices;
+using System.Runtime.Remoting.Messaging;
+using System.Windows;
+using IFS.MethodAlgorithm;
+using cyleLio.Algorithm;
+using cyleLio.Common;
+using cyleLio.Common.Helper;
+using cyleLio.Constant;
+using cyleLio.Core;
+using cyleLio.Core.Manager;
+using cyleLio.Core.Model;
+using cyleLio.GingivaUtil;
+using cyleLio.ImplantCheck;
+using cyleLio.Native;
+using cyleLio.Views;
+using cyleLio.Windows.Controls;
+using cyleLio.WorkAreaModeManagers;
+using cyleLio.WorkAreaOperations;
+using cymeTo.BoltonIndex;
+using cymeTo.ClinicalDiagnosis;
+using cymeTo.Core;
+using cymeTo.Core.Helpers;
+using cymeTo.DynamicGingiva;
+using cymeTo.SkullMeasurements;
+using cymeTo.StaticGingiva;
+using cymeTo.ThirdPartyCheck.ThirdCheckAlgorithm;
+using cymeTo.ThirdPartyCheck.ThirdPartyCheckModel;
+using Microsoft.Expression.Drawing.Core;
+using Microsoft.Win32;
+using Newtonsoft.Json;
+using Xceed.Wpf.Toolkit.PropertyGrid;
+// ReSharper disable All
+
+namespace cyleLio.ViewModel
+{
+    public partial class DentureViewerViewModel : ViewModelBase
+    {
+        #region property
+
+        public WorkAreaViewModel WorkAreaVM
+        {
+            get { return j8eVDyGjGq; }
+            set
+            {
+                // The handler is moved from the old work area to the new one, so only one instance
+                // ever raises OnPlanChanged into this view-model.
+                if (j8eVDyGjGq != value)
+                {
+                    if (j8eVDyGjGq != null)
+                        j8eVDyGjGq.PlanChanged -= OnPlanChanged;
+                    j8eVDyGjGq = value;
+                    if (j8eVDyGjGq != null)
+                        j8eVDyGjGq.PlanChanged += OnPlanChanged;
+                    OnPropertyChanged("WorkAreaVM");
+                    // Plan is read through WorkAreaVM, so replacing the work area also changes
+                    // Plan.
+                    OnPropertyChanged("Plan");
+                }
+            }
+        }
+        void OnPlanChanged(object sender, PlanChangedEventArgs e)
+        {
+            try
+            {
+                // The flag is set before any index is reset, and it is never cleared in this
+                // method.
+                onXl4qSQn7 = true;
+                if (e.Plan != null)
+                {
+                    // Both this view-model and the play bar are reset to step 0 and super-step 0
+                    // so they agree on the new plan. The StepIndex setter reads Plan.Steps, so
+                    // WorkAreaVM.Plan must already be the new plan here.
+                    StepIndex = 0;
+                    WorkAreaVM.MainWindowVM.PlayBarVM.CurrentStepIndex = 0;
+                    SuperStepIndex = 0;
+                    WorkAreaVM.MainWindowVM.PlayBarVM.CurrentSuperStepIndex = 0;
+                    // The final step comes from the event's plan, not the current property, so
+                    // handlers see the new plan's value.
+                    OnDoctorFinalStepChanged(e.Plan.DoctorFinalStep);
+                    OnPropertyChanged("DentalShowingMode");
+                    OnPropertyChanged("IsMeshViewOn");
+                }
+                OnPropertyChanged("Plan");
+            }
+            catch (Exception ex)
+            {
+                Log.Debug(ex.Message, ex.StackTrace);
+                // The exception is rethrown with "throw ex", which resets its stack trace. The
+                // logged StackTrace is the only record of the original one.
+                throw ex;
+            }
+        }
+
+        public InsertMeasureViewModel InsertMeasureViewModel
+        {
+            // The view-model is created lazily, so the getter never returns null unless a null is
+            // assigned afterwards.
+            get
+            {
+                if (lUwVglYMFL == null)
+                    lUwVglYMFL = new InsertMeasureViewModel();
+                return lUwVglYMFL;
+            }
+            set
+            {
+                if (lUwVglYMFL != value)
+                {
+                    lUwVglYMFL = value;
+                    OnPropertyChanged("InsertMeasureViewModel");
+                }
+            }
+        }
+        public InsertClinicalSummaryViewModel InsertClinicalViewModel
+        {
+            // The view-model is created lazily on first read, in the same way as
+            // InsertMeasureViewModel.
+            get
+            {
+                if (HXvVfiq1AH == null)
+                    HXvVfiq1AH = new InsertClinicalSummaryViewModel();
+                return HXvVfiq1AH;
+            }
+            set
+            {
+                if (HXvVfiq1AH != value)
+                {
+                    HXvVfiq1AH = value;
+                    OnPropertyChanged("InsertClinicalViewModel");
+                }
+            }
+        }
+        public DentalPlan Plan
+        {
+            // This throws NullReferenceException while WorkAreaVM is unset, and many members read
+            // Plan through here.
+            get { return WorkAreaVM.Plan; }
+        }
+
+        public DentalTreatmentStep DoctorFinalStep
+        {
+            get { return Plan == null ? null : Plan.DoctorFinalStep; }
+            protected internal set
+            {
+                // Plan is not null-checked on set, even though the getter allows a null plan.
+                Plan.DoctorFinalStep = value;
+                OnDoctorFinalStepChanged(value);
+            }
+        }
+        /// <summary>
+        ///  the only way to modify StepIndex outside is set value
+        /// </summary>
+        public int StepIndex
+        {
+            get
+            {
+                return S2Glt5XClW;
+            }
+            set
+            {
+                if (S2Glt5XClW != value)
+                {
+                    // The previous index is clamped to 0 here, while the index handed to
+                    // OnStepChanged is clamped to the last step below. Keep the two separate,
+                    // since they answer different questions.
+                    NpklXx8xWh = S2Glt5XClW < 0 ? 0 : S2Glt5XClW;
+                    int oldStepIndex;
+                    // An index past the end of Plan.Steps is treated as the last step. Example:
+                    // with 5 steps and a stored index of 7, the old step is Steps[4]. An empty
+                    // Steps list gives -1, which turns the old step into null.
+                    if (S2Glt5XClW < Plan.Steps.Count)
+                        oldStepIndex = S2Glt5XClW;
+                    else
+                        oldStepIndex = Plan.Steps.Count - 1;
+                    S2Glt5XClW = value;
+                    // While the 3D controls are on, the index still changes, but OnStepChanged and
+                    // the Step/StepIndex notifications are skipped. Bindings keep showing the old
+                    // step until the next change outside that mode.
+                    if (!WorkAreaVM.DentureEditorVM.Is3DControlsOn)
+                    {
+                        // If the new index is out of range, the old step is passed as the new one.
+                        // With an empty Steps list that read uses index -1 and throws.
+                        OnStepChanged(oldStepIndex >= 0 ? Plan.Steps[oldStepIndex] : null,
+                            (S2Glt5XClW >= 0 && Plan.Steps.Count > S2Glt5XClW) ?
+                            Plan.Steps[S2Glt5XClW] : Plan.Steps[oldStepIndex]);
+                        OnPropertyChanged("Step");
+                        OnPropertyChanged("StepIndex");
+                    }
+                }
+            }
+        }
+        /// <summary>
+        /// Return Cased Step
+        /// </summary>
+        public StepBase Step
+        {
+            get
+            {
+                if (Plan == null || Plan.Steps == null)
+                    return null;
+                // Out-of-range indexes clamp to the first or last step rather than returning null.
+                // First() and Last() throw when Steps is empty.
+                if (S2Glt5XClW >= 0 && S2Glt5XClW < Plan.Steps.Count)
+                    return Plan.Steps[S2Glt5XClW];
+                else if (S2Glt5XClW < 0)
+                    return Plan.Steps.First();
+                else if (S2Glt5XClW >= Plan.Steps.Count)
+                    return Plan.Steps.Last();
+                return null;
+            }
+        }
+
+        public int SuperStepIndex
+        {
+            get
+            {
+                return tyelrmteYE;
+            }
+            set
+            {
+                if (tyelrmteYE != value)
+                {
+                    int oldSuperStepIndex = tyelrmteYE;
+                    tyelrmteYE = value;
+                    // Unlike StepIndex, an out-of-range super-step index, old or new, is passed as
+                    // null, not clamped. Super-steps are looked up in Plan.Steps, the same list as
+                    // normal steps.
+                    OnSuperStepChanged(
+                        (oldSuperStepIndex >= 0 && oldSuperStepIndex < Plan.Steps.Count) ? Plan.Steps[oldSuperStepIndex] : null,
+                        tyelrmteYE >= 0 && Plan.Steps.Count > tyelrmteYE ? Plan.Steps[tyelrmteYE] : null);
+                    OnPropertyChanged("SuperStep");
+                    OnPropertyChanged("SuperStepIndex");
+                }
+            }
+        }
+        public int SuperAlpha
+        {
+            get
+            {
+                return uYClIh3ZHZ;
+            }
+            set
+            {
+                // Accepted range is 0 to 255 inclusive. Values outside it throw, and the stored
+                // alpha stays unchanged.
+                if (value < 0 || value > 255)
+                    throw new ArgumentOutOfRangeException(
+                        ExceptionInfoHelper.GetExceptionInfoWithParameter(
+                            "SuperAlpha或SmallestMove值超出范围", "value值不在0-50之间"));
+                uYClIh3ZHZ = value;
+            }
+        }
+        public NavigationMode NavigationMode
+        {
+            get
+            {
+                return xrulPPNAPI;
+            }
+            protected internal set
+            {
+                if (xrulPPNAPI != value)
+                {
+                    xrulPPNAPI = value;
+                    OnPropertyChanged("NavigationMode");
+                }
+            }
+        }
+        public DentalShowingMode DentalShowingMode
+        {
+            get
+            {
+                return CCNVLgfx3t;
+            }
+            set
+            {
+                if (CCNVLgfx3t != value)
+                {
+                    CCNVLgfx3t = value;
+                    // The viewport is told about the new jaw mode before the gingiva refresh and
+                    // before the change event. Both-jaw, upper and lower map to their
+                    // DentalUpperLowerKind, and any other mode is treated as lower.
+                    // ActiveViewportLayout must be set by then.
+                    ActiveViewportLayout.OnToothUpperOrLowerViewModeChanged(value == DentalShowingMode.DentalShowingBoth ? DentalUpperLowerKind.BothUpperLower :
+                    value == DentalShowingMode.DentalShowingUpper ? DentalUpperLowerKind.Upper : DentalUpperLowerKind.Lower);
+                    // The gingiva visibility is refreshed only when tooth roots are hidden.
+                    if(!IsToothRootOn)  GingivaWorkerManager.RefreshGingivaWithVisibility(value);
+                    OnDentalShowingModeChanged(value);
+                    OnPropertyChanged("DentalShowingMode");
+                }
+            }
+        }
+
+        public IList<DentureControl> AllViewportLayouts
+        {
+            get
+            {
+                return CnBl8HcGl2;
+            }
+            set
+            {
+                if (CnBl8HcGl2 != value)
+                {
+                    // Handlers are detached from every old control before the list is replaced.
+                    // This keeps each control from being subscribed twice and keeps old controls
+                    // from raising events here.
+                    if (CnBl8HcGl2 != null)
+                        foreach (var view in AllViewportLayouts)
+                        {
+                            view.PreviewMouseWheel -= DentureViewer_PreviewMouseWheel;
+                            view.CameraMoveEnd -= DentureViewer_CameraMoveEnd;
+                            view.MouseMove -= DentureViewer_MouseMove;
+                        }
+                    CnBl8HcGl2 = value;
+                    if (CnBl8HcGl2 != null)
+                        foreach (var view in AllViewportLayouts)
+                        {
+                            view.PreviewMouseWheel += DentureViewer_PreviewMouseWheel;
+                            view.CameraMoveEnd += DentureViewer_CameraMoveEnd;
+                            view.MouseMove += DentureViewer_MouseMove;
+                        }
+                }
+            }
+        }
+        /// <summary>
+        /// active view
+        /// </summary>
+        public virtual DentureControl ActiveViewportLayout
+        {
+            get
+            {
+                return YkvlK6hvRF;
+            }
+            set
+            {
+                // No change notification is raised, so bindings to the active viewport do not
+                // update when it is switched.
+                if (YkvlK6hvRF != value)
+                {
+                    YkvlK6hvRF = value;
+                }
+
+            }
+        }
+        public bool IsGridOn
+        {
+            get { return Q2hlQllwwJ; }
+            protected internal set
+            {
+                if (Q2hlQllwwJ != value)
+                {
+                    Q2hlQllwwJ = value;
+                    OnPropertyChanged("IsGridOn");
+                }
+            }
+        }
+        public bool IsAttachmentOn
+        {
+            get { return QZGlshIKZg; }
+            protected internal set
+            {
+                if (QZGlshIKZg != value)
+                {
+                    QZGlshIKZg = value;
+                    // The attachment refresh applies only to the active viewport, not to every
+                    // control in AllViewportLayouts.
+                    RefreshAttachment(ActiveViewportLayout);
+                    OnPropertyChanged("IsAttachmentOn");
+                }
+            }
+        }
+        public bool IsCuttingOn
+        {
+            get { return iwYlBaJkUi; }
+            protected internal set
+            {
+                if (iwYlBaJkUi != value)
+                {
+                    iwYlBaJkUi = value;
+                    OnPropertyChanged("IsCuttingOn");
+                }
+            }
+        }
+        public bool IsIPROn
+        {
+            get { return TXklqERXEe; }
+            protected internal set
+            {
+                if (TXklqERXEe != value)
+                {
+                    TXklqERXEe = value;
+                    OnPropertyChanged("IsIPROn");
+                }
+            }
+        }
+        public bool IsOverOn
+        {
+            get { return cHrlTLV5tb; }
+            protected internal set
+            {
+                if (cHrlTLV5tb != value)
+                {
+                    cHrlTLV5tb = value;
+                    // The overlay switch also raises DentalShowingMode and IsMeshViewOn, as
+                    // OnPlanChanged does, so bindings to those properties re-read their values.
+                    OnPropertyChanged("IsOverOn");
+                    OnPropertyChanged("DentalShowingMode");
+                    OnPropertyChanged("IsMeshViewOn");
+                }
+            }
+        }
+        public bool IsNumberOn
+        {
+            get { return TgJlHDRenv; }
+            protected internal set
+            {
+                if (TgJlHDRenv != value)
+                {
+                    TgJlHDRenv = value;
+                    OnPropertyChanged("IsNumberOn");
+                }
+            }
+        }
+
+        #endregion
+    }
+}

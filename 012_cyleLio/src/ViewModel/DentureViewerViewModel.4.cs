@@ -1,0 +1,554 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows;
+using System.Windows.Media.Animation;
+using Eyeshot = devDept.Eyeshot;
+using devDept.Eyeshot.Entities;
+using devDept.Geometry;
+using devDept.Eyeshot.Labels;
+#region
+using cyleLio.Algorithm3D;
+using cyleLio.Common.Entity;
+using cyleLio.Model;
+using cyleLio.Core;
+using cyleLio.Common;
+using cyleLio.Common.Extensions;
+using cyleLio.View;
+using cyleLio.Core.Model;
+using devDept.Eyeshot;
+using cyleLio.Windows.Controls;
+using cymeTo.ClinicalDiagnosis.Annotations;
+using cymeTo.ClinicalDiagnosis;
+using cymeTo.MethodAlgorithm;
+#endregion
+
+namespace cyleLio.ViewModel
+{
+    public partial class DentureViewerViewModel : ViewModelBase
+    {
+        /// <summary>
+        /// 是否启动测量
+        /// </summary>
+        public bool IsMeasureOn
+        {
+            get
+            {
+                return kENlCepAy8;
+            }
+            protected internal set
+            {
+                // The history toolbar is disabled while measuring and re-enabled when measuring
+                // stops; the assignment is skipped when the value is unchanged, so the side
+                // effects run only on a real toggle.
+                if (kENlCepAy8 != value)
+                {
+                    kENlCepAy8 = value;
+
+                    // Order matters: the field is already updated before OnMeasureChanged and
+                    // ToggleMeasure run, so both see the new state, and the change notice goes out
+                    // only after they finish.
+                    WorkAreaVM.MainWindowVM.ToolBarVM.IsHistoryEnabled = !value;
+                    OnMeasureChanged();
+                    ToggleMeasure(value);
+                    OnPropertyChanged("IsMeasureOn");
+                }
+            }
+        }
+
+        /// <summary>
+        /// 插入模型
+        /// </summary>
+        public bool IsInsertModelOn
+        {
+            get
+            {
+                return MgkliiRNKe;
+            }
+            protected internal set
+            {
+                if (MgkliiRNKe != value)
+                {
+                    MgkliiRNKe = value;
+                }
+                OnPropertyChanged("IsInsertModelOn");
+            }
+        }
+
+        /// <summary>
+        /// 是否启动去除牙缝效果
+        /// </summary>
+        public bool IsVacuoles
+        {
+            get
+            {
+                return xaWl5mCUkj;
+            }
+            set
+            {
+                //由于此处有问题会导致报错，如果设置的属性和之前不一样才执行如下的代码
+                if (value)
+                {
+                    ToggleIPR(value);
+                }
+                if (xaWl5mCUkj != value)
+                {
+                    xaWl5mCUkj = value;
+                    // The second argument is always true from this setter.
+                    OnVacuolesChanged(value, true);
+                }
+                // The change notice is raised on every set, even with an equal value, so bound
+                // views refresh each time.
+                OnPropertyChanged("IsVacuoles");
+
+            }
+        }
+
+        public bool IsBoltonIndex
+        {
+            get
+            {
+                return grglh8g8cn;
+            }
+            protected internal set
+            {
+                if (grglh8g8cn != value)
+                {
+                    grglh8g8cn = value;
+                }
+                OnPropertyChanged("IsBoltonIndex");
+
+            }
+        }
+
+        /// <summary>
+        /// 上颌静态牙龈数据
+        /// </summary>
+        public cymeTo.StaticGingiva.StaticGingivaWorker UpperStaticGingivaWorker
+        {
+            get
+            {
+                // Created on first read and kept for the life of this view model; upper and lower
+                // arches each get their own worker instance.
+                if (Iv2le3fh5f == null)
+                {
+                    Iv2le3fh5f = new cymeTo.StaticGingiva.StaticGingivaWorker();
+                }
+                return Iv2le3fh5f;
+            }
+        }
+        /// <summary>
+        /// 下颌静态牙龈数据
+        /// </summary>
+        public cymeTo.StaticGingiva.StaticGingivaWorker LowerStaticGingivaWorker
+        {
+            get
+            {
+                if (HSDlwNHvsW == null)
+                {
+                    HSDlwNHvsW = new cymeTo.StaticGingiva.StaticGingivaWorker();
+                }
+                return HSDlwNHvsW;
+            }
+        }
+
+        /// <summary>
+        /// Ipr 相关数据
+        /// </summary>
+        public IPRSpaceManager IPRSpaceManager
+        {
+            get
+            {
+                if (Uxilu5pm93 == null)
+                {
+                    Uxilu5pm93 = new IPRSpaceManager();
+                }
+                return Uxilu5pm93;
+            }
+            set
+            {
+                // Reference comparison; assigning the same instance raises no change notice.
+                // Assigning null is allowed, and the next read replaces it with a fresh empty
+                // manager.
+                if (Uxilu5pm93 != value)
+                {
+                    Uxilu5pm93 = value;
+                    OnPropertyChanged("IPRSpaceManager");
+                }
+            }
+        }
+
+        /// <summary>
+        /// 牙龈数据（临床诊断模块现在只有动态牙龈）
+        /// </summary>
+        public GingivaWorkerManager GingivaWorkerManager
+        {
+            get
+            {
+                // Built with the ActiveViewportLayout current at first access; later changes to
+                // the layout are not passed to the already created manager.
+                if (SCplJqxLAA == null)
+                {
+                    SCplJqxLAA = new GingivaWorkerManager(ActiveViewportLayout);
+                }
+                return SCplJqxLAA;
+            }
+        }
+
+        /// <summary>
+        /// 临床诊断数据
+        /// </summary>
+        public ClinicalDiagnosisViewModel ClinicalDiagnosisVM
+        {
+            get
+            {
+                return DPdl76PE1g;
+            }
+            set
+            {
+                if (DPdl76PE1g != value)
+                {
+                    DPdl76PE1g = value;
+                }
+                OnPropertyChanged("ClinicalDiagnosisVM");
+            }
+        }
+
+        /// <summary>
+        /// 各种测量数据
+        /// </summary>
+        public cymeTo.SkullMeasurements.SkullMeasurementViewModel SkullMeasurementVM
+        {
+            get
+            {
+                return uH1lb8u9g4;
+            }
+            set
+            {
+                if (uH1lb8u9g4 != value)
+                {
+                    uH1lb8u9g4 = value;
+                    OnPropertyChanged("SkullMeasurementVM");
+                }
+            }
+        }
+
+        /// <summary>
+        /// 牙齿列表
+        /// </summary>
+        public List<ToothBlockReference> ToothList
+        {
+            get
+            {
+                // Computed from the viewport on every read, so each call returns a list built from
+                // the current scene rather than a cached one.
+                return ActiveViewportLayout.ToothBlockReferenceList();
+            }
+        }
+
+        /// <summary>
+        /// 重绘牙体的时候动态牙龈用
+        /// ToothList包含临床诊断的高复杂度模型,会导致重绘时内存溢出
+        /// 这个存相应的简易牙体  导入牙体的时候赋值
+        /// </summary>
+        public List<ToothBaseBlockReference> CurveToothList
+        {
+            get
+            {
+                // A null or empty stored list falls back to a fresh copy of ToothList, so the
+                // getter never returns null when ToothList is not null; assigning an empty list
+                // therefore behaves like clearing it.
+                if (LAmlLUd5p1 == null || LAmlLUd5p1.Count <= 0)
+                {
+                    var lstTmp = new List<ToothBaseBlockReference>();
+                    // Copying into a new list keeps callers from modifying the list produced by
+                    // ToothList, and upcasts each item to ToothBaseBlockReference.
+                    foreach (var item in ToothList)
+                    {
+                        lstTmp.Add(item);
+                    }
+                    return lstTmp;
+                }
+                else
+                {
+                    return LAmlLUd5p1;
+                }
+            }
+            set
+            {
+                if (LAmlLUd5p1 != value)
+                {
+                    LAmlLUd5p1 = value;
+                    OnPropertyChanged("CurveToothList");
+                }
+            }
+        }
+
+        /// <summary>
+        /// 牙体编辑栏显示
+        /// </summary>
+        public Visibility EditBarVisiable
+        {
+            get
+            {
+                return pabVx9pps6;
+            }
+            set
+            {
+                if (pabVx9pps6 != value)
+                {
+                    pabVx9pps6 = value;
+                }
+                OnPropertyChanged("EditBarVisiable");
+            }
+        }
+
+        /// <summary>
+        /// 请求保存的接口地址
+        /// </summary>
+        public string UpdataClinicalUri
+        {
+            get
+            {
+                // Read from DAL each time, so it always reflects the current DAL setting.
+                return DAL.URL;
+            }
+        }
+
+        public Visibility ApproveVisible
+        {
+            get
+            {
+                return Bw4VAMpnQ9;
+            }
+            set
+            {
+                if (Bw4VAMpnQ9 != value)
+                {
+                    Bw4VAMpnQ9 = value;
+                }
+                OnPropertyChanged("ApproveVisible");
+            }
+        }
+
+
+        public Visibility CommentsVisible
+        {
+            get
+            {
+                return rUjVzlwWdG;
+            }
+            set
+            {   
+                // The main window is looked up on every set, even when hiding; the storyboard
+                // below is only started when the panel becomes visible.
+                MainWindow mainWin = cyleLio.Common.Helper.GetMainWindow(); 
+                if (rUjVzlwWdG != value)
+                {
+                    rUjVzlwWdG = value;
+                }
+                // The AnnotationCollapsed storyboard is started whenever Visible is assigned,
+                // including repeated assignments of the same value.
+                if (value == Visibility.Visible)
+                { 
+                    (mainWin.wa.viewportLayouts.FindName("AnnotationCollapsed") as Storyboard).Begin();     
+                }
+                OnPropertyChanged("CommentsVisible");
+            }
+        }
+
+        public Visibility PhotosVisible
+        {
+            get
+            {
+                return XiGlorg0UP;
+            }
+            set
+            {
+                if (XiGlorg0UP != value)
+                {
+                    XiGlorg0UP = value;
+                }
+                OnPropertyChanged("PhotosVisible");
+            }
+        }
+
+        public Visibility SummaryVisible
+        {
+            get
+            {
+                return jUslmp8koJ;
+            }
+            set
+            {
+                if (jUslmp8koJ != value)
+                {
+                    jUslmp8koJ = value;
+                }
+                OnPropertyChanged("SummaryVisible");
+            }
+        }
+
+        /// <summary>
+        /// 排牙阶段Visibility
+        /// </summary>
+        public Visibility StagingVisible
+        {
+            get
+            {
+                return RQMla0TUIl;
+            }
+            set
+            {
+                if (RQMla0TUIl != value)
+                {
+                    RQMla0TUIl = value;
+                }
+                OnPropertyChanged("StagingVisible");
+            }
+        }
+
+        /// <summary>
+        /// 插入模型中  测量菜单
+        /// </summary>
+        public Visibility InsertMeasureVisible
+        {
+            get
+            {
+                return MmNlFOyAfH;
+            }
+            set
+            {
+                if (MmNlFOyAfH != value)
+                {
+                    MmNlFOyAfH = value;
+                }
+                OnPropertyChanged("InsertMeasureVisible");
+            }
+        }
+
+        /// <summary>
+        /// 插入模型中 临床诊断菜单
+        /// </summary>
+        public Visibility InsertClinicalVisible
+        {
+            get
+            {
+                return uaNl3nMMF3;
+            }
+            set
+            {
+                if (uaNl3nMMF3 != value)
+                {
+                    uaNl3nMMF3 = value;
+                }
+                OnPropertyChanged("InsertClinicalVisible");
+            }
+        }
+
+        /// <summary>
+        /// 临床诊断和测量菜单
+        /// </summary>
+        public Visibility DiagnonsisOrMeasureVisiable
+        {
+            get
+            {
+                return qH5l0vw8Fm;
+            }
+            set
+            {
+                if (qH5l0vw8Fm != value)
+                {
+                    qH5l0vw8Fm = value;
+                }
+                OnPropertyChanged("DiagnonsisOrMeasureVisiable");
+            }
+        }
+        /// <summary>
+        /// 牙体编辑的提示
+        /// </summary>
+        public Visibility ToothEditingTipVisibility
+        {
+            get
+            {
+                return VHwlvkXott;
+            }
+            set
+            {
+                if (VHwlvkXott != value)
+                {
+                    VHwlvkXott = value;
+                    // The tooth root display follows the editing tip: shown only while the tip is
+                    // Visible, turned off for Hidden and Collapsed alike. This only happens on an
+                    // actual change.
+                    IsToothRootOn = value == Visibility.Visible;
+                }
+                OnPropertyChanged("ToothEditingTipVisibility");
+            }
+        } 
+
+        public Thickness ControlMargin
+        {
+            get
+            {
+                return VGHlpIqNo2;
+            }
+            set
+            {
+                // Thickness is a value type, so Equals compares the four edges rather than
+                // references.
+                if (!Equals(VGHlpIqNo2,value))
+                {
+                    VGHlpIqNo2 = value;
+                }
+                OnPropertyChanged("ControlMargin");
+            }
+        }
+
+        /// <summary>
+        /// 牙释附近列表
+        /// </summary>
+        public List<cyleLio.Core.Model.ToothAttachmentTable> AttachmentTables
+        {
+            get
+            {
+                // Created empty on first read, so the getter never returns null; assigning null is
+                // accepted and replaced by a new empty list on the next read.
+                if (PaRlN3pkZd == null)
+                {
+                    PaRlN3pkZd = new List<ToothAttachmentTable>();
+                }
+                return PaRlN3pkZd;
+            }
+            set
+            {
+                // No change notice is raised for this list, so bindings do not refresh when a new
+                // list is assigned.
+                if (PaRlN3pkZd != value)
+                {
+                    PaRlN3pkZd = value;
+                }
+            }
+        }
+
+        /// <summary>
+        /// 牙缝
+        /// </summary>
+        public List<cyleLio.Core.Model.SpaceRec> SpaceRecs
+        {
+            get
+            {
+                // Unlike AttachmentTables this list is not created lazily and may return null
+                // until a value is assigned; no change notice is raised on set.
+                return gsqlRJG4Yq;
+            }
+            set
+            {
+                if (gsqlRJG4Yq != value)
+                {
+                    gsqlRJG4Yq = value;
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,29 @@
+// Stand-in for Eyeshot (devDept), a commercial CAD control and geometry kernel that no registry serves.
+// Own code written from how the parts call it: a parameter interval [t0, t1] (e.g. a curve's domain).
+using System;
+
+namespace devDept.Geometry
+{
+    public struct Interval
+    {
+        public double t0;
+        public double t1;
+
+        public Interval(double t0, double t1) { this.t0 = t0; this.t1 = t1; }
+
+        public Interval(Interval other) { t0 = other.t0; t1 = other.t1; }
+
+        public double Min => Math.Min(t0, t1);
+        public double Max => Math.Max(t0, t1);
+        public double Length => t1 - t0;
+        public double Mid => (t0 + t1) / 2;
+
+        public bool Contains(double t) => t >= Min && t <= Max;
+
+        /// <summary>The value at the normalized position <paramref name="s"/> (0 at t0, 1 at t1).</summary>
+        public double ParameterAt(double s) => t0 + s * (t1 - t0);
+
+        public override string ToString() =>
+            string.Format(System.Globalization.CultureInfo.InvariantCulture, "[{0}, {1}]", t0, t1);
+    }
+}

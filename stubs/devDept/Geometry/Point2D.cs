@@ -1,0 +1,125 @@
+// Stand-in for Eyeshot (devDept), a commercial CAD control and geometry kernel that no registry serves.
+// Own code written from how the parts call it: a 2D point with value equality and the usual arithmetic.
+using System;
+
+namespace devDept.Geometry
+{
+    public class Point2D : ICloneable, IEquatable<Point2D>
+    {
+        public double X { get; set; }
+        public double Y { get; set; }
+
+        public Point2D() { }
+
+        public Point2D(double x, double y) { X = x; Y = y; }
+
+        public static Point2D Origin => new Point2D(0, 0);
+
+        public double this[int index]
+        {
+            get { return index == 0 ? X : index == 1 ? Y : throw new IndexOutOfRangeException(); }
+            set
+            {
+                if (index == 0) X = value;
+                else if (index == 1) Y = value;
+                else throw new IndexOutOfRangeException();
+            }
+        }
+
+        public double DistanceTo(Point2D other)
+        {
+            double dx = X - other.X, dy = Y - other.Y;
+            return Math.Sqrt(dx * dx + dy * dy);
+        }
+
+        public static double Distance(Point2D a, Point2D b) => a.DistanceTo(b);
+
+        public static Point2D MidPoint(Point2D a, Point2D b) => new Point2D((a.X + b.X) / 2, (a.Y + b.Y) / 2);
+
+        public void Translate(double dx, double dy) { X += dx; Y += dy; }
+
+        public virtual object Clone() => new Point2D(X, Y);
+
+        public bool Equals(Point2D other) => !(other is null) && X == other.X && Y == other.Y;
+
+        public override bool Equals(object obj) => Equals(obj as Point2D);
+
+        public override int GetHashCode()
+        {
+            unchecked { return X.GetHashCode() * 397 ^ Y.GetHashCode(); }
+        }
+
+        public override string ToString() =>
+            string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0}, {1}", X, Y);
+
+        public static bool operator ==(Point2D a, Point2D b)
+        {
+            if (ReferenceEquals(a, b)) return true;
+            if (a is null || b is null) return false;
+            return a.X == b.X && a.Y == b.Y;
+        }
+
+        public static bool operator !=(Point2D a, Point2D b) => !(a == b);
+
+        public static Point2D operator +(Point2D a, Point2D b) => new Point2D(a.X + b.X, a.Y + b.Y);
+
+        public static Vector2D operator -(Point2D a, Point2D b) => new Vector2D(a.X - b.X, a.Y - b.Y);
+
+        public static Point2D operator -(Point2D a) => new Point2D(-a.X, -a.Y);
+
+        public static Point2D operator *(Point2D a, double s) => new Point2D(a.X * s, a.Y * s);
+
+        public static Point2D operator *(double s, Point2D a) => new Point2D(a.X * s, a.Y * s);
+
+        public static Point2D operator /(Point2D a, double s) => new Point2D(a.X / s, a.Y / s);
+    }
+
+    public class Vector2D : Point2D
+    {
+        public Vector2D() { }
+
+        public Vector2D(double x, double y) : base(x, y) { }
+
+        /// <summary>The vector from <paramref name="from"/> to <paramref name="to"/>.</summary>
+        public Vector2D(Point2D from, Point2D to) : base(to.X - from.X, to.Y - from.Y) { }
+
+        public static Vector2D AxisX => new Vector2D(1, 0);
+        public static Vector2D AxisY => new Vector2D(0, 1);
+
+        public double Length => Math.Sqrt(X * X + Y * Y);
+
+        public bool Normalize()
+        {
+            double len = Length;
+            if (len < 1e-12 || double.IsNaN(len)) return false;
+            X /= len; Y /= len;
+            return true;
+        }
+
+        public void Negate() { X = -X; Y = -Y; }
+
+        public static double Dot(Point2D a, Point2D b) => a.X * b.X + a.Y * b.Y;
+
+        /// <summary>Z of the 3D cross product.</summary>
+        public static double Cross(Point2D a, Point2D b) => a.X * b.Y - a.Y * b.X;
+
+        /// <summary>Unsigned angle in radians, in [0, pi].</summary>
+        public static double AngleBetween(Point2D a, Point2D b) => Math.Abs(Math.Atan2(Cross(a, b), Dot(a, b)));
+
+        public override object Clone() => new Vector2D(X, Y);
+
+        public static Vector2D operator +(Vector2D a, Vector2D b) => new Vector2D(a.X + b.X, a.Y + b.Y);
+
+        public static Vector2D operator -(Vector2D a, Vector2D b) => new Vector2D(a.X - b.X, a.Y - b.Y);
+
+        public static Vector2D operator -(Vector2D a) => new Vector2D(-a.X, -a.Y);
+
+        public static Vector2D operator *(Vector2D a, double s) => new Vector2D(a.X * s, a.Y * s);
+
+        public static Vector2D operator *(double s, Vector2D a) => new Vector2D(a.X * s, a.Y * s);
+
+        public static double operator *(Vector2D a, Vector2D b) => a.X * b.X + a.Y * b.Y;
+
+        public static Vector2D operator /(Vector2D a, double s) => new Vector2D(a.X / s, a.Y / s);
+    }
+}

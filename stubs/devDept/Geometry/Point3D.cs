@@ -1,0 +1,137 @@
+// Stand-in for Eyeshot (devDept), a commercial CAD control and geometry kernel that no registry serves.
+// Own code written from how the parts call it: a 3D point with value equality and the usual arithmetic.
+using System;
+
+namespace devDept.Geometry
+{
+    public class Point3D : ICloneable, IEquatable<Point3D>, IComparable<Point3D>
+    {
+        public double X { get; set; }
+        public double Y { get; set; }
+        public double Z { get; set; }
+
+        public Point3D() { }
+
+        public Point3D(double x, double y) { X = x; Y = y; }
+
+        public Point3D(double x, double y, double z) { X = x; Y = y; Z = z; }
+
+        public Point3D(double[] xyz)
+        {
+            X = xyz[0]; Y = xyz[1];
+            if (xyz.Length > 2) Z = xyz[2];
+        }
+
+        /// <summary>A fresh point at (0,0,0) on every call.</summary>
+        public static Point3D Origin => new Point3D(0, 0, 0);
+
+        public double this[int index]
+        {
+            get
+            {
+                switch (index)
+                {
+                    case 0: return X;
+                    case 1: return Y;
+                    case 2: return Z;
+                    default: throw new IndexOutOfRangeException();
+                }
+            }
+            set
+            {
+                switch (index)
+                {
+                    case 0: X = value; break;
+                    case 1: Y = value; break;
+                    case 2: Z = value; break;
+                    default: throw new IndexOutOfRangeException();
+                }
+            }
+        }
+
+        public double DistanceTo(Point3D other)
+        {
+            double dx = X - other.X, dy = Y - other.Y, dz = Z - other.Z;
+            return Math.Sqrt(dx * dx + dy * dy + dz * dz);
+        }
+
+        /// <summary>Signed distance to a plane (positive on the side its normal points to); callers compare signs.</summary>
+        public double DistanceTo(Plane plane) => plane.DistanceTo(this);
+
+        public static double Distance(Point3D a, Point3D b) => a.DistanceTo(b);
+
+        public static Point3D MidPoint(Point3D a, Point3D b) =>
+            new Point3D((a.X + b.X) / 2, (a.Y + b.Y) / 2, (a.Z + b.Z) / 2);
+
+        public virtual void TransformBy(Transformation transformation)
+        {
+            Point3D p = transformation.Apply(X, Y, Z, 1.0);
+            X = p.X; Y = p.Y; Z = p.Z;
+        }
+
+        public void Translate(double dx, double dy, double dz) { X += dx; Y += dy; Z += dz; }
+
+        public void Translate(Vector3D v) => Translate(v.X, v.Y, v.Z);
+
+        public void Rotate(double angleInRadians, Vector3D axis, Point3D center) =>
+            TransformBy(new Rotation(angleInRadians, axis, center));
+
+        public void Scale(double factor) { X *= factor; Y *= factor; Z *= factor; }
+
+        public Vector3D AsVector => new Vector3D(X, Y, Z);
+
+        public double[] ToArray() => new[] { X, Y, Z };
+
+        public virtual object Clone() => new Point3D(X, Y, Z);
+
+        public bool Equals(Point3D other) => !(other is null) && X == other.X && Y == other.Y && Z == other.Z;
+
+        public override bool Equals(object obj) => Equals(obj as Point3D);
+
+        public override int GetHashCode()
+        {
+            unchecked
+            {
+                int h = X.GetHashCode();
+                h = h * 397 ^ Y.GetHashCode();
+                return h * 397 ^ Z.GetHashCode();
+            }
+        }
+
+        public int CompareTo(Point3D other)
+        {
+            if (other is null) return 1;
+            int c = X.CompareTo(other.X);
+            if (c != 0) return c;
+            c = Y.CompareTo(other.Y);
+            return c != 0 ? c : Z.CompareTo(other.Z);
+        }
+
+        public override string ToString() =>
+            string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0}, {1}, {2}", X, Y, Z);
+
+        public static bool operator ==(Point3D a, Point3D b)
+        {
+            if (ReferenceEquals(a, b)) return true;
+            if (a is null || b is null) return false;
+            return a.X == b.X && a.Y == b.Y && a.Z == b.Z;
+        }
+
+        public static bool operator !=(Point3D a, Point3D b) => !(a == b);
+
+        public static Point3D operator +(Point3D a, Point3D b) => new Point3D(a.X + b.X, a.Y + b.Y, a.Z + b.Z);
+
+        public static Vector3D operator -(Point3D a, Point3D b) => new Vector3D(a.X - b.X, a.Y - b.Y, a.Z - b.Z);
+
+        public static Point3D operator -(Point3D a) => new Point3D(-a.X, -a.Y, -a.Z);
+
+        public static Point3D operator *(Point3D a, double s) => new Point3D(a.X * s, a.Y * s, a.Z * s);
+
+        public static Point3D operator *(double s, Point3D a) => new Point3D(a.X * s, a.Y * s, a.Z * s);
+
+        public static Point3D operator /(Point3D a, double s) => new Point3D(a.X / s, a.Y / s, a.Z / s);
+
+        /// <summary>Drops Z.</summary>
+        public static implicit operator Point2D(Point3D p) => p is null ? null : new Point2D(p.X, p.Y);
+    }
+}

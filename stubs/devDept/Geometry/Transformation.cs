@@ -1,0 +1,310 @@
+// Stand-in for Eyeshot (devDept), a commercial CAD control and geometry kernel that no registry serves.
+// Own code written from how the parts call it: a 4x4 homogeneous transformation (points are columns: p' = M * p;
+// translation in the last column) and its usual kinds (Identity, Translation, Rotation, Scale).
+using System;
+
+namespace devDept.Geometry
+{
+    public class Transformation : ICloneable
+    {
+        private double[,] _m = new double[4, 4];
+
+        /// <summary>The identity.</summary>
+        public Transformation() { SetIdentity(); }
+
+        /// <summary>From 16 values in row order.</summary>
+        public Transformation(double[] matrix) : this(matrix, true) { }
+
+        /// <summary>From 16 values, in row order when <paramref name="rowOrder"/> is true, else in column order.</summary>
+        public Transformation(double[] matrix, bool rowOrder)
+        {
+            for (int r = 0; r < 4; r++)
+                for (int c = 0; c < 4; c++)
+                    _m[r, c] = rowOrder ? matrix[r * 4 + c] : matrix[c * 4 + r];
+        }
+
+        public Transformation(double[,] matrix)
+        {
+            for (int r = 0; r < 4; r++)
+                for (int c = 0; c < 4; c++)
+                    _m[r, c] = matrix[r, c];
+        }
+
+        /// <summary>The matrix itself (row, column); writes change the transformation.</summary>
+        public double[,] Matrix
+        {
+            get { return _m; }
+            set { _m = (double[,])value.Clone(); }
+        }
+
+        public double this[int row, int column]
+        {
+            get { return _m[row, column]; }
+            set { _m[row, column] = value; }
+        }
+
+        public double[] MatrixAsVectorByRow
+        {
+            get
+            {
+                var v = new double[16];
+                for (int r = 0; r < 4; r++)
+                    for (int c = 0; c < 4; c++)
+                        v[r * 4 + c] = _m[r, c];
+                return v;
+            }
+        }
+
+        public double[] MatrixAsVectorByColumn
+        {
+            get
+            {
+                var v = new double[16];
+                for (int r = 0; r < 4; r++)
+                    for (int c = 0; c < 4; c++)
+                        v[c * 4 + r] = _m[r, c];
+                return v;
+            }
+        }
+
+        public bool IsIdentity()
+        {
+            for (int r = 0; r < 4; r++)
+                for (int c = 0; c < 4; c++)
+                    if (_m[r, c] != (r == c ? 1.0 : 0.0)) return false;
+            return true;
+        }
+
+        private void SetIdentity()
+        {
+            _m = new double[4, 4];
+            _m[0, 0] = _m[1, 1] = _m[2, 2] = _m[3, 3] = 1.0;
+        }
+
+        // ---- setters (each replaces the whole matrix) ----
+
+        public void Identity() => SetIdentity();
+
+        public void Translation(double dx, double dy, double dz)
+        {
+            SetIdentity();
+            _m[0, 3] = dx; _m[1, 3] = dy; _m[2, 3] = dz;
+        }
+
+        public void Translation(Vector3D v) => Translation(v.X, v.Y, v.Z);
+
+        /// <summary>Rotation by <paramref name="angleInRadians"/> about <paramref name="axis"/> through the world origin.</summary>
+        public void Rotation(double angleInRadians, Vector3D axis) => Rotation(angleInRadians, axis, Point3D.Origin);
+
+        /// <summary>Rotation by <paramref name="angleInRadians"/> (right-hand rule) about <paramref name="axis"/> through <paramref name="center"/>.</summary>
+        public void Rotation(double angleInRadians, Vector3D axis, Point3D center)
+        {
+            SetIdentity();
+            Vector3D u = new Vector3D(axis.X, axis.Y, axis.Z);
+            if (!u.Normalize()) return;
+            double c = Math.Cos(angleInRadians), s = Math.Sin(angleInRadians), t = 1 - c;
+            double x = u.X, y = u.Y, z = u.Z;
+            _m[0, 0] = t * x * x + c;     _m[0, 1] = t * x * y - s * z; _m[0, 2] = t * x * z + s * y;
+            _m[1, 0] = t * x * y + s * z; _m[1, 1] = t * y * y + c;     _m[1, 2] = t * y * z - s * x;
+            _m[2, 0] = t * x * z - s * y; _m[2, 1] = t * y * z + s * x; _m[2, 2] = t * z * z + c;
+            // keep the centre fixed: translation = center - R * center
+            for (int r = 0; r < 3; r++)
+                _m[r, 3] = center[r] - (_m[r, 0] * center.X + _m[r, 1] * center.Y + _m[r, 2] * center.Z);
+        }
+
+        /// <summary>The smallest rotation that turns direction <paramref name="from"/> into direction <paramref name="to"/>.</summary>
+        public void Rotation(Vector3D from, Vector3D to) => Rotation(from, to, Point3D.Origin);
+
+        /// <summary>The smallest rotation about <paramref name="center"/> that turns direction <paramref name="from"/> into direction <paramref name="to"/>.</summary>
+        public void Rotation(Vector3D from, Vector3D to, Point3D center)
+        {
+            double angle = Vector3D.AngleBetween(from, to);
+            Vector3D axis = Vector3D.Cross(from, to);
+            if (axis.Length < 1e-12 * Math.Max(1.0, ((Vector3D)from).Length * ((Vector3D)to).Length))
+            {
+                if (Vector3D.Dot(from, to) >= 0) { SetIdentity(); return; }
+                axis = new Vector3D(from.X, from.Y, from.Z).FindAnyPerpendicular();
+                angle = Math.PI;
+            }
+            Rotation(angle, axis, center);
+        }
+
+        /// <summary>The rotation taking the frame (xFrom, yFrom, zFrom) onto (xTo, yTo, zTo); the axes are unit and orthogonal.</summary>
+        public void Rotation(Vector3D xFrom, Vector3D yFrom, Vector3D zFrom, Vector3D xTo, Vector3D yTo, Vector3D zTo)
+        {
+            SetIdentity();
+            Vector3D[] f = { xFrom, yFrom, zFrom }, t = { xTo, yTo, zTo };
+            // R = sum_k t_k * f_k^T
+            for (int r = 0; r < 3; r++)
+                for (int c = 0; c < 3; c++)
+                {
+                    double v = 0;
+                    for (int k = 0; k < 3; k++) v += t[k][r] * f[k][c];
+                    _m[r, c] = v;
+                }
+        }
+
+        public void Scale(double factor) => Scale(factor, factor, factor);
+
+        public void Scale(double sx, double sy, double sz) => Scale(sx, sy, sz, Point3D.Origin);
+
+        public void Scale(double factor, Point3D center) => Scale(factor, factor, factor, center);
+
+        public void Scale(double sx, double sy, double sz, Point3D center)
+        {
+            SetIdentity();
+            _m[0, 0] = sx; _m[1, 1] = sy; _m[2, 2] = sz;
+            _m[0, 3] = center.X * (1 - sx); _m[1, 3] = center.Y * (1 - sy); _m[2, 3] = center.Z * (1 - sz);
+        }
+
+        /// <summary>Maps the world frame onto the frame (origin, xAxis, yAxis, zAxis).</summary>
+        public void ChangeOfBasis(Point3D origin, Vector3D xAxis, Vector3D yAxis, Vector3D zAxis)
+        {
+            SetIdentity();
+            Vector3D[] a = { xAxis, yAxis, zAxis };
+            for (int r = 0; r < 3; r++)
+            {
+                for (int c = 0; c < 3; c++) _m[r, c] = a[c][r];
+                _m[r, 3] = origin[r];
+            }
+        }
+
+        /// <summary>Inverts in place (Gauss-Jordan with partial pivoting); a singular matrix is left unchanged.</summary>
+        public void Invert()
+        {
+            double[,] a = (double[,])_m.Clone();
+            double[,] inv = new double[4, 4];
+            for (int i = 0; i < 4; i++) inv[i, i] = 1;
+            for (int col = 0; col < 4; col++)
+            {
+                int pivot = col;
+                for (int r = col + 1; r < 4; r++)
+                    if (Math.Abs(a[r, col]) > Math.Abs(a[pivot, col])) pivot = r;
+                if (Math.Abs(a[pivot, col]) < 1e-300) return;
+                if (pivot != col)
+                    for (int c = 0; c < 4; c++)
+                    {
+                        double tmp = a[col, c]; a[col, c] = a[pivot, c]; a[pivot, c] = tmp;
+                        tmp = inv[col, c]; inv[col, c] = inv[pivot, c]; inv[pivot, c] = tmp;
+                    }
+                double p = a[col, col];
+                for (int c = 0; c < 4; c++) { a[col, c] /= p; inv[col, c] /= p; }
+                for (int r = 0; r < 4; r++)
+                {
+                    if (r == col) continue;
+                    double f = a[r, col];
+                    if (f == 0) continue;
+                    for (int c = 0; c < 4; c++) { a[r, c] -= f * a[col, c]; inv[r, c] -= f * inv[col, c]; }
+                }
+            }
+            _m = inv;
+        }
+
+        public Transformation Inverse()
+        {
+            var t = (Transformation)Clone();
+            t.Invert();
+            return t;
+        }
+
+        /// <summary>True when every entry differs from the other's by at most <paramref name="tolerance"/>.</summary>
+        public bool Compare(Transformation other, double tolerance = 1e-9)
+        {
+            if (other is null) return false;
+            for (int r = 0; r < 4; r++)
+                for (int c = 0; c < 4; c++)
+                    if (Math.Abs(_m[r, c] - other._m[r, c]) > tolerance) return false;
+            return true;
+        }
+
+        public static Transformation Multiply(Transformation a, Transformation b)
+        {
+            var res = new double[4, 4];
+            for (int r = 0; r < 4; r++)
+                for (int c = 0; c < 4; c++)
+                {
+                    double s = 0;
+                    for (int k = 0; k < 4; k++) s += a._m[r, k] * b._m[k, c];
+                    res[r, c] = s;
+                }
+            return new Transformation(res);
+        }
+
+        /// <summary>The point M * (x, y, z, w), divided by its homogeneous coordinate when that is not 0 or 1.</summary>
+        internal Point3D Apply(double x, double y, double z, double w)
+        {
+            double rx = _m[0, 0] * x + _m[0, 1] * y + _m[0, 2] * z + _m[0, 3] * w;
+            double ry = _m[1, 0] * x + _m[1, 1] * y + _m[1, 2] * z + _m[1, 3] * w;
+            double rz = _m[2, 0] * x + _m[2, 1] * y + _m[2, 2] * z + _m[2, 3] * w;
+            double rw = _m[3, 0] * x + _m[3, 1] * y + _m[3, 2] * z + _m[3, 3] * w;
+            if (w != 0 && rw != 0 && rw != 1) { rx /= rw; ry /= rw; rz /= rw; }
+            return new Point3D(rx, ry, rz);
+        }
+
+        /// <summary>The point moved by this transformation.</summary>
+        public Point3D TransformPoint(Point3D p) => Apply(p.X, p.Y, p.Z, 1.0);
+
+        /// <summary>The vector turned by this transformation (no translation).</summary>
+        public Vector3D TransformVector(Vector3D v)
+        {
+            Point3D p = Apply(v.X, v.Y, v.Z, 0.0);
+            return new Vector3D(p.X, p.Y, p.Z);
+        }
+
+        public virtual object Clone() => new Transformation(_m);
+
+        public override string ToString()
+        {
+            var sb = new System.Text.StringBuilder();
+            for (int r = 0; r < 4; r++)
+                sb.AppendLine(string.Format(System.Globalization.CultureInfo.InvariantCulture,
+                    "{0} {1} {2} {3}", _m[r, 0], _m[r, 1], _m[r, 2], _m[r, 3]));
+            return sb.ToString();
+        }
+
+        /// <summary>a * b: b is applied first, then a.</summary>
+        public static Transformation operator *(Transformation a, Transformation b) => Multiply(a, b);
+
+        public static Point3D operator *(Transformation t, Point3D p) => t.TransformPoint(p);
+
+        public static Vector3D operator *(Transformation t, Vector3D v) => t.TransformVector(v);
+    }
+
+    public class Identity : Transformation
+    {
+        public Identity() { }
+    }
+
+    public class Translation : Transformation
+    {
+        public Translation(double dx, double dy, double dz) { Translation(dx, dy, dz); }
+
+        public Translation(double dx, double dy) { Translation(dx, dy, 0); }
+
+        public Translation(Vector3D v) { Translation(v.X, v.Y, v.Z); }
+
+        public Translation(Point3D from, Point3D to) { Translation(to.X - from.X, to.Y - from.Y, to.Z - from.Z); }
+    }
+
+    public class Rotation : Transformation
+    {
+        public Rotation(double angleInRadians, Vector3D axis) { Rotation(angleInRadians, axis); }
+
+        public Rotation(double angleInRadians, Vector3D axis, Point3D center) { Rotation(angleInRadians, axis, center); }
+
+        public Rotation(Vector3D from, Vector3D to) { Rotation(from, to); }
+
+        public Rotation(Vector3D from, Vector3D to, Point3D center) { Rotation(from, to, center); }
+    }
+
+    public class Scaling : Transformation
+    {
+        public Scaling(double factor) { Scale(factor); }
+
+        public Scaling(double sx, double sy, double sz) { Scale(sx, sy, sz); }
+
+        public Scaling(Point3D center, double factor) { Scale(factor, center); }
+
+        public Scaling(Point3D center, double sx, double sy, double sz) { Scale(sx, sy, sz, center); }
+    }
+}

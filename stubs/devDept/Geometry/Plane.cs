@@ -34,6 +34,9 @@ namespace devDept.Geometry
             Set(origin, x, Vector3D.Cross(z, x), z);
         }
 
+        /// <summary>Plane through the world origin with normal <paramref name="normal"/>.</summary>
+        public Plane(Vector3D normal) : this(Point3D.Origin, normal) { }
+
         /// <summary>Plane through <paramref name="origin"/> spanned by <paramref name="xAxis"/> and <paramref name="yAxis"/>.</summary>
         public Plane(Point3D origin, Vector3D xAxis, Vector3D yAxis)
         {
@@ -51,7 +54,7 @@ namespace devDept.Geometry
         public Plane(PlaneEquation equation)
             : this(equation.Project(Point3D.Origin), equation.Normal) { }
 
-        public Plane(Plane other) { Set(other.Origin, other.AxisX, other.AxisY, other.AxisZ); }
+        private Plane(Plane other) { Set(other.Origin, other.AxisX, other.AxisY, other.AxisZ); }
 
         private void Set(Point3D origin, Vector3D x, Vector3D y, Vector3D z)
         {

@@ -34,6 +34,9 @@ namespace devDept.Geometry
 
         public static double Distance(Point2D a, Point2D b) => a.DistanceTo(b);
 
+        /// <summary>Distance to the nearest point of the segment.</summary>
+        public double DistanceTo(Segment2D segment) => segment.DistanceTo(this);
+
         public static Point2D MidPoint(Point2D a, Point2D b) => new Point2D((a.X + b.X) / 2, (a.Y + b.Y) / 2);
 
         public void Translate(double dx, double dy) { X += dx; Y += dy; }

@@ -25,6 +25,12 @@ namespace devDept.Geometry
         /// <summary>A fresh point at (0,0,0) on every call.</summary>
         public static Point3D Origin => new Point3D(0, 0, 0);
 
+        /// <summary>A fresh point with every coordinate double.MaxValue (a start value for minimum searches).</summary>
+        public static Point3D MaxValue => new Point3D(double.MaxValue, double.MaxValue, double.MaxValue);
+
+        /// <summary>A fresh point with every coordinate double.MinValue (a start value for maximum searches).</summary>
+        public static Point3D MinValue => new Point3D(double.MinValue, double.MinValue, double.MinValue);
+
         public double this[int index]
         {
             get

@@ -134,6 +134,26 @@ namespace devDept.Geometry
             return true;
         }
 
+        /// <summary>Where the segment crosses the triangle (p1, p2, p3), edges included; false when it misses.</summary>
+        public bool IntersectWith(Point3D p1, Point3D p2, Point3D p3, out Point3D point)
+        {
+            point = null;
+            Vector3D dir = P1 - P0, e1 = p2 - p1, e2 = p3 - p1;
+            Vector3D h = Vector3D.Cross(dir, e2);
+            double a = Vector3D.Dot(e1, h);
+            if (Math.Abs(a) < 1e-14 * Math.Max(1e-300, dir.Length * e1.Length * e2.Length)) return false;
+            Vector3D s = P0 - p1;
+            double u = Vector3D.Dot(s, h) / a;
+            if (u < -1e-12 || u > 1 + 1e-12) return false;
+            Vector3D q = Vector3D.Cross(s, e1);
+            double v = Vector3D.Dot(dir, q) / a;
+            if (v < -1e-12 || u + v > 1 + 1e-12) return false;
+            double t = Vector3D.Dot(e2, q) / a;
+            if (t < -1e-12 || t > 1 + 1e-12) return false;
+            point = PointAt(t);
+            return true;
+        }
+
         /// <summary>Where two coplanar segments cross (closest points within tolerance); false otherwise.</summary>
         public static bool Intersection(Segment3D a, Segment3D b, out Point3D point, double tolerance = 1e-6)
         {

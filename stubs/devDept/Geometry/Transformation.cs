@@ -129,44 +129,41 @@ namespace devDept.Geometry
             Rotation(angle, axis, center);
         }
 
-        /// <summary>The rotation taking the frame (xFrom, yFrom, zFrom) onto (xTo, yTo, zTo); the axes are unit and orthogonal.</summary>
-        public void Rotation(Vector3D xFrom, Vector3D yFrom, Vector3D zFrom, Vector3D xTo, Vector3D yTo, Vector3D zTo)
+        /// <summary>
+        /// Maps the frame (origin1, x1, y1, z1) onto the frame (origin2, x2, y2, z2): a point with local coordinates
+        /// (a, b, c) in the first frame goes to the point with the same local coordinates in the second.
+        /// </summary>
+        public void Rotation(Point3D origin1, Vector3D xAxis1, Vector3D yAxis1, Vector3D zAxis1,
+                             Point3D origin2, Vector3D xAxis2, Vector3D yAxis2, Vector3D zAxis2)
         {
-            SetIdentity();
-            Vector3D[] f = { xFrom, yFrom, zFrom }, t = { xTo, yTo, zTo };
-            // R = sum_k t_k * f_k^T
-            for (int r = 0; r < 3; r++)
-                for (int c = 0; c < 3; c++)
-                {
-                    double v = 0;
-                    for (int k = 0; k < 3; k++) v += t[k][r] * f[k][c];
-                    _m[r, c] = v;
-                }
+            var from = Frame(origin1, xAxis1, yAxis1, zAxis1);
+            from.Invert();
+            _m = Multiply(Frame(origin2, xAxis2, yAxis2, zAxis2), from)._m;
         }
 
-        public void Scale(double factor) => Scale(factor, factor, factor);
+        // The matrix whose columns are the axes and the origin.
+        private static Transformation Frame(Point3D origin, Vector3D x, Vector3D y, Vector3D z)
+        {
+            var t = new Transformation();
+            Point3D[] a = { x, y, z, origin };
+            for (int r = 0; r < 3; r++)
+                for (int c = 0; c < 4; c++)
+                    t._m[r, c] = a[c][r];
+            return t;
+        }
 
-        public void Scale(double sx, double sy, double sz) => Scale(sx, sy, sz, Point3D.Origin);
+        public void Scale(double factor) => Scale(Point3D.Origin, factor, factor, factor);
 
-        public void Scale(double factor, Point3D center) => Scale(factor, factor, factor, center);
+        public void Scale(double sx, double sy, double sz) => Scale(Point3D.Origin, sx, sy, sz);
 
-        public void Scale(double sx, double sy, double sz, Point3D center)
+        public void Scale(Point3D fixedPoint, double factor) => Scale(fixedPoint, factor, factor, factor);
+
+        /// <summary>Scaling by (sx, sy, sz) that keeps <paramref name="fixedPoint"/> in place.</summary>
+        public void Scale(Point3D fixedPoint, double sx, double sy, double sz)
         {
             SetIdentity();
             _m[0, 0] = sx; _m[1, 1] = sy; _m[2, 2] = sz;
-            _m[0, 3] = center.X * (1 - sx); _m[1, 3] = center.Y * (1 - sy); _m[2, 3] = center.Z * (1 - sz);
-        }
-
-        /// <summary>Maps the world frame onto the frame (origin, xAxis, yAxis, zAxis).</summary>
-        public void ChangeOfBasis(Point3D origin, Vector3D xAxis, Vector3D yAxis, Vector3D zAxis)
-        {
-            SetIdentity();
-            Vector3D[] a = { xAxis, yAxis, zAxis };
-            for (int r = 0; r < 3; r++)
-            {
-                for (int c = 0; c < 3; c++) _m[r, c] = a[c][r];
-                _m[r, 3] = origin[r];
-            }
+            _m[0, 3] = fixedPoint.X * (1 - sx); _m[1, 3] = fixedPoint.Y * (1 - sy); _m[2, 3] = fixedPoint.Z * (1 - sz);
         }
 
         /// <summary>Inverts in place (Gauss-Jordan with partial pivoting); a singular matrix is left unchanged.</summary>
@@ -277,34 +274,34 @@ namespace devDept.Geometry
 
     public class Translation : Transformation
     {
-        public Translation(double dx, double dy, double dz) { Translation(dx, dy, dz); }
+        public Translation(double dx, double dy, double dz) { base.Translation(dx, dy, dz); }
 
-        public Translation(double dx, double dy) { Translation(dx, dy, 0); }
+        public Translation(double dx, double dy) { base.Translation(dx, dy, 0); }
 
-        public Translation(Vector3D v) { Translation(v.X, v.Y, v.Z); }
+        public Translation(Vector3D v) { base.Translation(v.X, v.Y, v.Z); }
 
-        public Translation(Point3D from, Point3D to) { Translation(to.X - from.X, to.Y - from.Y, to.Z - from.Z); }
+        public Translation(Point3D from, Point3D to) { base.Translation(to.X - from.X, to.Y - from.Y, to.Z - from.Z); }
     }
 
     public class Rotation : Transformation
     {
-        public Rotation(double angleInRadians, Vector3D axis) { Rotation(angleInRadians, axis); }
+        public Rotation(double angleInRadians, Vector3D axis) { base.Rotation(angleInRadians, axis); }
 
-        public Rotation(double angleInRadians, Vector3D axis, Point3D center) { Rotation(angleInRadians, axis, center); }
+        public Rotation(double angleInRadians, Vector3D axis, Point3D center) { base.Rotation(angleInRadians, axis, center); }
 
-        public Rotation(Vector3D from, Vector3D to) { Rotation(from, to); }
+        public Rotation(Vector3D from, Vector3D to) { base.Rotation(from, to); }
 
-        public Rotation(Vector3D from, Vector3D to, Point3D center) { Rotation(from, to, center); }
+        public Rotation(Vector3D from, Vector3D to, Point3D center) { base.Rotation(from, to, center); }
     }
 
-    public class Scaling : Transformation
+    public class Scale : Transformation
     {
-        public Scaling(double factor) { Scale(factor); }
+        public Scale(double factor) { base.Scale(factor); }
 
-        public Scaling(double sx, double sy, double sz) { Scale(sx, sy, sz); }
+        public Scale(double sx, double sy, double sz) { base.Scale(sx, sy, sz); }
 
-        public Scaling(Point3D center, double factor) { Scale(factor, center); }
+        public Scale(Point3D fixedPoint, double factor) { base.Scale(fixedPoint, factor); }
 
-        public Scaling(Point3D center, double sx, double sy, double sz) { Scale(sx, sy, sz, center); }
+        public Scale(Point3D fixedPoint, double sx, double sy, double sz) { base.Scale(fixedPoint, sx, sy, sz); }
     }
 }

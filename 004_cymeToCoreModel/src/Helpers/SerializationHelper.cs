@@ -1,0 +1,29 @@
+using System.IO;
+using System.Xml.Serialization;
+
+namespace cymeTo.Core.Helpers
+{
+    /// <summary>
+    /// Saves an object to an XML file with XmlSerializer (its runtime type), and reads it back.
+    /// </summary>
+    public static class SerializationHelper
+    {
+        public static void XmlSerialize(string path, object obj)
+        {
+            XmlSerializer serializer = new XmlSerializer(obj.GetType());
+            using (StreamWriter writer = new StreamWriter(path))
+            {
+                serializer.Serialize(writer, obj);
+            }
+        }
+
+        public static T XmlDeserialize<T>(string path)
+        {
+            XmlSerializer serializer = new XmlSerializer(typeof(T));
+            using (StreamReader reader = new StreamReader(path))
+            {
+                return (T)serializer.Deserialize(reader);
+            }
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace cymeTo.Core.Message
+{
+    public enum MessageRank
+    {
+        Info,
+        Warning,
+        Error,
+    }
+}

@@ -23,7 +23,7 @@ namespace cymeTo.Core.Extensions
             return new Vector3D(vector.X, vector.Y, vector.Z);
         }
 
-        public static Vector3D FindAnyPerpendicular(Vector3D vector)
+        public static Vector3D FindAnyPerpendicular(this Vector3D vector)
         {
             return vector.FindAnyPerpendicular();
         }

@@ -1,0 +1,230 @@
+// Stand-in for Eyeshot (devDept.Eyeshot), a commercial CAD control that no registry serves.
+// Scene collections: entities, block definitions, layers and materials, kept as plain data.
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Drawing;
+using System.Linq;
+using devDept.Eyeshot.Entities;
+
+namespace devDept.Eyeshot
+{
+    /// <summary>The entities of a scene or of a block.</summary>
+    public class EntityList : List<Entity>
+    {
+        public EntityList() { }
+        public EntityList(IEnumerable<Entity> entities) : base(entities) { }
+
+        internal ViewportLayout Owner { get; set; }
+
+        public new void Add(Entity entity)
+        {
+            Attach(entity);
+            base.Add(entity);
+        }
+
+        public void Add(Entity entity, string layerName)
+        {
+            entity.LayerName = layerName;
+            if (Owner != null)
+            {
+                int i = Owner.Layers.IndexOf(layerName);
+                if (i >= 0) entity.LayerIndex = i;
+            }
+            Add(entity);
+        }
+
+        public void Add(Entity entity, int layerIndex)
+        {
+            entity.LayerIndex = layerIndex;
+            if (Owner != null && layerIndex >= 0 && layerIndex < Owner.Layers.Count) entity.LayerName = Owner.Layers[layerIndex].Name;
+            Add(entity);
+        }
+
+        public void Add(Entity entity, int layerIndex, Color color)
+        {
+            entity.Color = color;
+            entity.ColorMethod = colorMethodType.byEntity;
+            Add(entity, layerIndex);
+        }
+
+        public void Add(Entity entity, string layerName, Color color)
+        {
+            entity.Color = color;
+            entity.ColorMethod = colorMethodType.byEntity;
+            Add(entity, layerName);
+        }
+
+        public new void AddRange(IEnumerable<Entity> entities)
+        {
+            foreach (var e in entities.ToList()) Add(e);
+        }
+
+        public void AddRange(IEnumerable<Entity> entities, string layerName)
+        {
+            foreach (var e in entities.ToList()) Add(e, layerName);
+        }
+
+        public new void Insert(int index, Entity entity)
+        {
+            Attach(entity);
+            base.Insert(index, entity);
+        }
+
+        private void Attach(Entity entity)
+        {
+            var br = entity as BlockReference;
+            if (br != null && Owner != null) br.OwnerBlocks = Owner.Blocks;
+        }
+
+        /// <summary>Regenerates every entity (derived data is kept current here, so this only marks them).</summary>
+        public void Regen()
+        {
+            foreach (var e in this) e.Regen(0.1);
+        }
+
+        public void Regen(double chordalErr)
+        {
+            foreach (var e in this) e.Regen(chordalErr);
+        }
+
+        public Entity[] Selected => this.Where(e => e.Selected).ToArray();
+
+        public void ClearSelection()
+        {
+            foreach (var e in this) e.Selected = false;
+        }
+
+        public void SetCurrent(BlockReference blockReference) { }
+    }
+
+    public class Block
+    {
+        public Block() { }
+        public Block(string name) { Name = name; }
+
+        public string Name { get; set; }
+        public EntityList Entities { get; } = new EntityList();
+        public devDept.Geometry.Point3D BasePoint { get; set; } = new devDept.Geometry.Point3D(0, 0, 0);
+    }
+
+    /// <summary>Block definitions by name.</summary>
+    public class BlockDictionary : Dictionary<string, Block>
+    {
+        public BlockDictionary() : base(StringComparer.Ordinal) { }
+
+        public void Add(Block block) { Add(block.Name, block); }
+
+        public new void Add(string name, Block block)
+        {
+            if (block.Name == null) block.Name = name;
+            base[name] = block;
+        }
+
+        public void Regen() { }
+    }
+
+    public class Layer
+    {
+        public Layer(string name) { Name = name; }
+        public Layer(string name, Color color) { Name = name; Color = color; }
+        public Layer(string name, Color color, string materialName) { Name = name; Color = color; MaterialName = materialName; }
+
+        public string Name { get; set; }
+        public Color Color { get; set; } = Color.Black;
+        public bool Visible { get; set; } = true;
+        public bool Locked { get; set; }
+        public float LineWeight { get; set; } = 1f;
+        public string LineTypeName { get; set; }
+        public string MaterialName { get; set; }
+    }
+
+    /// <summary>Layers, reachable by index or by (case-insensitive) name; index 0 is the default layer.</summary>
+    public class LayerKeyedCollection : Collection<Layer>
+    {
+        public LayerKeyedCollection() { Add(new Layer("Default")); }
+
+        public Layer this[string name] => this.FirstOrDefault(l => string.Equals(l.Name, name, StringComparison.OrdinalIgnoreCase));
+
+        public int IndexOf(string name)
+        {
+            for (int i = 0; i < Count; i++)
+                if (string.Equals(this[i].Name, name, StringComparison.OrdinalIgnoreCase)) return i;
+            return -1;
+        }
+
+        public bool Contains(string name) { return IndexOf(name) >= 0; }
+
+        public new int Add(Layer layer)
+        {
+            int i = IndexOf(layer.Name);
+            if (i >= 0) return i;
+            base.Add(layer);
+            return Count - 1;
+        }
+
+        public int Add(string name) { return Add(new Layer(name)); }
+        public int Add(string name, Color color) { return Add(new Layer(name, color)); }
+
+        public bool Remove(string name)
+        {
+            int i = IndexOf(name);
+            if (i <= 0) return false;
+            RemoveAt(i);
+            return true;
+        }
+
+        public void TurnOn(string name) { var l = this[name]; if (l != null) l.Visible = true; }
+        public void TurnOff(string name) { var l = this[name]; if (l != null) l.Visible = false; }
+        public void TurnOn(int index) { this[index].Visible = true; }
+        public void TurnOff(int index) { this[index].Visible = false; }
+    }
+
+    public class Material : ICloneable
+    {
+        public Material() { }
+        public Material(string name) { Name = name; }
+        public Material(Bitmap texture) { DiffuseTexture = texture; }
+        public Material(string name, Bitmap texture) { Name = name; DiffuseTexture = texture; }
+        public Material(Color diffuse) { Diffuse = diffuse; }
+        public Material(string name, Color diffuse) { Name = name; Diffuse = diffuse; }
+
+        public Material(Color ambient, Color diffuse, Color specular, float shininess, float environment, Bitmap diffuseTexture, Bitmap bumpTexture)
+        {
+            Ambient = ambient; Diffuse = diffuse; Specular = specular;
+            Shininess = shininess; Environment = environment;
+            DiffuseTexture = diffuseTexture; BumpTexture = bumpTexture;
+        }
+
+        public string Name { get; set; }
+        public Color Ambient { get; set; } = Color.FromArgb(255, 51, 51, 51);
+        public Color Diffuse { get; set; } = Color.FromArgb(255, 204, 204, 204);
+        public Color Specular { get; set; } = Color.FromArgb(255, 255, 255, 255);
+        public Color Emission { get; set; } = Color.Black;
+        public float Shininess { get; set; } = 0.5f;
+        public float Environment { get; set; }
+        public float Transparency { get; set; }
+        public Bitmap DiffuseTexture { get; set; }
+        public Bitmap BumpTexture { get; set; }
+        public bool Compiled => false;
+
+        public object Clone() { return MemberwiseClone(); }
+    }
+
+    /// <summary>Materials by name.</summary>
+    public class MaterialKeyedCollection : Dictionary<string, Material>
+    {
+        public MaterialKeyedCollection() : base(StringComparer.OrdinalIgnoreCase) { }
+
+        public void Add(Material material) { base[material.Name ?? ("Material" + Count)] = material; }
+
+        public new void Add(string name, Material material)
+        {
+            if (material.Name == null) material.Name = name;
+            base[name] = material;
+        }
+
+        public new bool Remove(string name) { return base.Remove(name); }
+        public bool Contains(string name) { return ContainsKey(name); }
+    }
+}

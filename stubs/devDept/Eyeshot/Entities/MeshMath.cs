@@ -1,0 +1,88 @@
+// Stand-in for Eyeshot (devDept.Eyeshot.Entities), a commercial CAD control that no registry serves.
+// Small vector helpers shared by the entity stand-ins.
+using System;
+using devDept.Geometry;
+
+namespace devDept.Eyeshot.Entities
+{
+    internal static class MeshMath
+    {
+        internal static Vector3D Sub(Point3D a, Point3D b) { return new Vector3D(a.X - b.X, a.Y - b.Y, a.Z - b.Z); }
+        internal static double Dot(Point3D a, Point3D b) { return a.X * b.X + a.Y * b.Y + a.Z * b.Z; }
+        internal static Vector3D Cross(Point3D a, Point3D b) { return new Vector3D(a.Y * b.Z - a.Z * b.Y, a.Z * b.X - a.X * b.Z, a.X * b.Y - a.Y * b.X); }
+        internal static double Len(Point3D a) { return Math.Sqrt(Dot(a, a)); }
+        internal static Point3D Lerp(Point3D a, Point3D b, double t) { return new Point3D(a.X + (b.X - a.X) * t, a.Y + (b.Y - a.Y) * t, a.Z + (b.Z - a.Z) * t); }
+
+        internal static Vector3D Unit(Point3D a)
+        {
+            double l = Len(a);
+            return l > 1e-300 ? new Vector3D(a.X / l, a.Y / l, a.Z / l) : new Vector3D(0, 0, 0);
+        }
+
+        /// <summary>A unit vector at right angles to v.</summary>
+        internal static Vector3D AnyPerpendicular(Point3D v)
+        {
+            var axis = Math.Abs(v.X) < 0.9 * Len(v) ? new Vector3D(1, 0, 0) : new Vector3D(0, 1, 0);
+            return Unit(Cross(v, axis));
+        }
+
+        internal static Vector3D TriangleNormal(Point3D p1, Point3D p2, Point3D p3)
+        {
+            return Unit(Cross(Sub(p2, p1), Sub(p3, p1)));
+        }
+
+        /// <summary>Direction transformed by the linear part of t (no translation).</summary>
+        internal static Vector3D TransformDirection(Transformation t, Point3D v)
+        {
+            var o = t * new Point3D(0, 0, 0);
+            var p = t * new Point3D(v.X, v.Y, v.Z);
+            return new Vector3D(p.X - o.X, p.Y - o.Y, p.Z - o.Z);
+        }
+
+        /// <summary>Segment p-q against triangle a-b-c (Moller-Trumbore); t on [0,1] along the segment.</summary>
+        internal static bool SegmentTriangle(Point3D p, Point3D q, Point3D a, Point3D b, Point3D c, out Point3D hit, out double t)
+        {
+            hit = null; t = 0;
+            var dir = Sub(q, p);
+            var e1 = Sub(b, a);
+            var e2 = Sub(c, a);
+            var h = Cross(dir, e2);
+            double det = Dot(e1, h);
+            if (Math.Abs(det) < 1e-15) return false;
+            double inv = 1.0 / det;
+            var s = Sub(p, a);
+            double u = inv * Dot(s, h);
+            if (u < 0 || u > 1) return false;
+            var qv = Cross(s, e1);
+            double v = inv * Dot(dir, qv);
+            if (v < 0 || u + v > 1) return false;
+            t = inv * Dot(e2, qv);
+            if (t < 0 || t > 1) return false;
+            hit = new Point3D(p.X + dir.X * t, p.Y + dir.Y * t, p.Z + dir.Z * t);
+            return true;
+        }
+
+        /// <summary>Closest point to p on triangle a-b-c.</summary>
+        internal static Point3D ClosestOnTriangle(Point3D p, Point3D a, Point3D b, Point3D c)
+        {
+            var ab = Sub(b, a); var ac = Sub(c, a); var ap = Sub(p, a);
+            double d1 = Dot(ab, ap), d2 = Dot(ac, ap);
+            if (d1 <= 0 && d2 <= 0) return new Point3D(a.X, a.Y, a.Z);
+            var bp = Sub(p, b);
+            double d3 = Dot(ab, bp), d4 = Dot(ac, bp);
+            if (d3 >= 0 && d4 <= d3) return new Point3D(b.X, b.Y, b.Z);
+            double vc = d1 * d4 - d3 * d2;
+            if (vc <= 0 && d1 >= 0 && d3 <= 0) return Lerp(a, b, d1 / (d1 - d3));
+            var cp = Sub(p, c);
+            double d5 = Dot(ab, cp), d6 = Dot(ac, cp);
+            if (d6 >= 0 && d5 <= d6) return new Point3D(c.X, c.Y, c.Z);
+            double vb = d5 * d2 - d1 * d6;
+            if (vb <= 0 && d2 >= 0 && d6 <= 0) return Lerp(a, c, d2 / (d2 - d6));
+            double va = d3 * d6 - d5 * d4;
+            if (va <= 0 && (d4 - d3) >= 0 && (d5 - d6) >= 0) return Lerp(b, c, (d4 - d3) / ((d4 - d3) + (d5 - d6)));
+            double denom = 1.0 / (va + vb + vc);
+            double v = vb * denom, w = vc * denom;
+            return new Point3D(a.X + ab.X * v + ac.X * w, a.Y + ab.Y * v + ac.Y * w, a.Z + ab.Z * v + ac.Z * w);
+        }
+    }
+}

@@ -1,0 +1,104 @@
+// Stand-in for Eyeshot (devDept.Graphics), a commercial CAD control that no registry serves.
+// The renderer is not rebuilt: the render context holds no device and every drawing call does nothing.
+using System;
+using System.Drawing;
+using devDept.Geometry;
+
+namespace devDept.Graphics
+{
+    public enum blendStateType { NoBlend, Blend, Blend_Mask_RGB, NoBlend_NoColor }
+    public enum depthStencilStateType { DepthTestLess, DepthTestLessEqual, DepthTestEqual, DepthTestAlways, DepthTestOff }
+    public enum rasterizerStateType { CCW_PolygonFill_CullFaceBack_NoPolygonOffset, CCW_PolygonFill_NoCullFace_NoPolygonOffset, CCW_PolygonFill_CullFaceBack_PolygonOffset, CCW_PolygonLine_NoCullFace_NoPolygonOffset }
+    public enum primitiveType { Points, Lines, LineStrip, LineLoop, Triangles, TriangleStrip, TriangleFan, Quads, QuadStrip, Polygon }
+    public enum shaderType { NoLights, Flat, NoLightsThickLines, Standard }
+
+    /// <summary>Graphics data of one entity (buffer ids); nothing is uploaded, so it is valid once compiled.</summary>
+    public class EntityGraphicsData : IDisposable
+    {
+        private bool _valid;
+        public bool IsValid() { return _valid; }
+        public void SetValid(bool valid) { _valid = valid; }
+        public void Dispose() { _valid = false; }
+    }
+
+    public class VBOParams
+    {
+        public int[] indices;
+        public float[] vertices;
+        public float[] normals;
+        public byte[] colors;
+        public float[] textureCoords;
+        public primitiveType primitiveMode;
+    }
+
+    public class ShaderParams
+    {
+        public bool Multicolor { get; set; }
+        public bool Lighting { get; set; } = true;
+        public shaderType ShaderType { get; set; }
+    }
+
+    public delegate void DrawCallback(RenderContextBase renderContext, object myParams);
+
+    /// <summary>A render context with no device: state setters and draw calls do nothing.</summary>
+    public class RenderContextBase : IDisposable
+    {
+        public Color CurrentColor { get; private set; } = Color.Black;
+        public float CurrentLineSize { get; private set; } = 1f;
+
+        public virtual void SetViewport(Rectangle viewFrame, float minDepth, float maxDepth) { }
+        public virtual void SetViewport(int[] viewFrame, float minDepth, float maxDepth) { }
+        public virtual void PushMatrices() { }
+        public virtual void PopMatrices() { }
+        public virtual void MultMatrixModelView(Transformation transformation) { }
+        public virtual void SetMatrices(double[] projection, double[] modelView) { }
+        public virtual void SetMatrices(Transformation projection, Transformation modelView) { }
+        public virtual void CompileVBO(EntityGraphicsData data, DrawCallback callback, object myParams, bool dynamic) { data?.SetValid(true); }
+        public virtual void UpdateVBO(EntityGraphicsData data, DrawCallback callback, object myParams) { data?.SetValid(true); }
+        public virtual void Compile(EntityGraphicsData data, DrawCallback callback, object myParams) { data?.SetValid(true); }
+        public virtual void DrawIndexedTriangles(VBOParams myParams) { }
+        public virtual void DrawSelected(EntityGraphicsData data, primitiveType primitive) { }
+        public virtual void Draw(EntityGraphicsData data) { }
+        public virtual void SetState(blendStateType state) { }
+        public virtual void SetState(depthStencilStateType state) { }
+        public virtual void SetState(rasterizerStateType state) { }
+        public virtual void SetShader(shaderType shader) { }
+        public virtual void SetColorWireframe(Color color, bool premultiply = true) { CurrentColor = color; }
+        public virtual void SetColorWireframe(Color color) { CurrentColor = color; }
+        public virtual void SetLineSize(float size, bool applyDpi = true, float lineWidth = 0) { CurrentLineSize = size; }
+        public virtual void SetPointSize(float size) { }
+        public virtual void DrawLine(Point2D p1, Point2D p2) { }
+        public virtual void DrawLine(Point3D p1, Point3D p2) { }
+        public virtual void DrawLines(Point3D[] points) { }
+        public virtual void DrawLineStrip(Point3D[] points) { }
+        public virtual void DrawLineLoop(Point3D[] points) { }
+        public virtual void DrawPoints(Point3D[] points) { }
+        public virtual void DrawTriangles(Point3D[] points, Vector3D normal) { }
+        public virtual void DrawQuad(RectangleF rect) { }
+        public virtual void Dispose() { }
+    }
+
+    public static class RenderContextUtility
+    {
+        /// <summary>WPF point (device-independent units) to a drawing point, rounded to whole pixels.</summary>
+        public static System.Drawing.Point ConvertPoint(System.Windows.Point p)
+        {
+            return new System.Drawing.Point((int)Math.Round(p.X), (int)Math.Round(p.Y));
+        }
+
+        public static System.Windows.Point ConvertPoint(System.Drawing.Point p)
+        {
+            return new System.Windows.Point(p.X, p.Y);
+        }
+
+        public static System.Drawing.Color ConvertColor(System.Windows.Media.Color c)
+        {
+            return System.Drawing.Color.FromArgb(c.A, c.R, c.G, c.B);
+        }
+
+        public static System.Windows.Media.Color ConvertColor(System.Drawing.Color c)
+        {
+            return System.Windows.Media.Color.FromArgb(c.A, c.R, c.G, c.B);
+        }
+    }
+}

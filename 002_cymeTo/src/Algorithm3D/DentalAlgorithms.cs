@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using cymeTo.Core.Caching;
@@ -78,6 +79,52 @@ namespace cymeTo.Algorithm3D
             }
             // Returns the world origin for any non-null array; the teeth themselves are not read.
             return Point3D.Origin;
+        }
+        #endregion
+
+        #region 计算一组牙齿的公共坐标轴
+        /// <summary>
+        /// 计算一组牙齿的公共坐标轴（右手系）
+        /// </summary>
+        /// <param name="teeth">32颗牙齿</param>
+        /// <param name="x">压入压出轴：牙齿中心拟合平面的法向，上下颌都有牙齿时指向上颌</param>
+        /// <param name="y">z × x</param>
+        /// <param name="z">在拟合平面内，左右两侧都有牙齿时从右侧（1x、4x）指向左侧（2x、3x）</param>
+        public static void GetAxis(this Mesh[] teeth, out Vector3D x, out Vector3D y, out Vector3D z)
+        {
+            List<Point3D> centers = new List<Point3D>();
+            Point3D upper = Point3D.Origin, lower = Point3D.Origin, right = Point3D.Origin, left = Point3D.Origin;
+            int nUpper = 0, nLower = 0, nRight = 0, nLeft = 0;
+            for (int i = 0; i < teeth.Length; ++i)
+            {
+                if (teeth[i] == null)
+                {
+                    continue;
+                }
+                Point3D c = teeth[i].GetPosition();
+                centers.Add(c);
+                // 索引0-15为上颌，16-31为下颌；每颌前8颗为右侧
+                if (i < TOOTH_COUNT / 2) { upper += c; nUpper++; } else { lower += c; nLower++; }
+                if (i % (TOOTH_COUNT / 2) < TOOTH_COUNT / 4) { right += c; nRight++; } else { left += c; nLeft++; }
+            }
+            Plane plane = Utility.FitPlane(centers);
+            x = new Vector3D(plane.AxisZ.X, plane.AxisZ.Y, plane.AxisZ.Z);
+            x.Normalize();
+            if (nUpper > 0 && nLower > 0 && Vector3D.Dot(x, new Vector3D(lower / nLower, upper / nUpper)) < 0)
+            {
+                x *= -1;
+            }
+            if (nRight > 0 && nLeft > 0)
+            {
+                // 去掉右→左方向在x上的分量：x × (v × x) = v - x(x·v)
+                z = Vector3D.Cross(x, Vector3D.Cross(new Vector3D(right / nRight, left / nLeft), x));
+            }
+            else
+            {
+                z = new Vector3D(plane.AxisX.X, plane.AxisX.Y, plane.AxisX.Z);
+            }
+            z.Normalize();
+            y = Vector3D.Cross(z, x);
         }
         #endregion
 

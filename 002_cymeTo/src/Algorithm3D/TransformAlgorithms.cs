@@ -162,15 +162,15 @@ namespace cymeTo.Algorithm3D
                 if (mat[0, 2] > -1)
                 {
                     // 正常情况
-                    y = Math.Asin(-mat[0, 2]);
-                    z = Math.Atan2(-mat[1, 2], mat[2, 2]);
-                    x = Math.Atan2(-mat[0, 1], mat[0, 0]);
+                    y = Math.Asin(mat[0, 2]);
+                    x = Math.Atan2(-mat[1, 2], mat[2, 2]);
+                    z = Math.Atan2(-mat[0, 1], mat[0, 0]);
                     return;
                 }
                 else // 非唯一解，由于cos(y) = 0
                 {
                     y = -Math.PI / 2;
-                    x = -Math.Atan2(-mat[1, 0], mat[1, 1]);
+                    x = Math.Atan2(-mat[1, 0], mat[1, 1]);
                     z = 0;
                     return;
                 }

@@ -5,7 +5,6 @@ using System.Drawing;
 using devDept.Geometry;
 using devDept.Eyeshot;
 using devDept.Eyeshot.Entities;
-using cymeTo.Core.Common;
 using System.Collections;
 
 namespace cymeTo.MeshAlgorithm

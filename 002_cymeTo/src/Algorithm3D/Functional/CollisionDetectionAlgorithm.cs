@@ -1,7 +1,6 @@
 using devDept.Eyeshot;
 using devDept.Eyeshot.Entities;
 using devDept.Geometry;
-using cymeTo.Core.Functional;
 using cymeTo.Core.Model;
 using cymeTo.MethodAlgorithm;
 using System;

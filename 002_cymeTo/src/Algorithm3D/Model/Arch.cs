@@ -7,13 +7,6 @@ using devDept.Graphics;
 
 namespace cymeTo.Algorithm3D.Model
 {
-    public enum ArchType
-    {
-        ArchDraw,
-        ArchBata,
-        ArchSimulate,
-    }
-
     /// <summary>
     /// Base for arch curves defined as y = f(x) in the plane z = 0 of the local frame Axis; public
     /// methods take and return global points.

@@ -1,8 +1,6 @@
 using devDept.Eyeshot.Entities;
 using devDept.Geometry;
 using cymeTo.Core;
-using cymeTo.Core.Method;
-using cymeTo.Core.Util;
 using cymeTo.MethodAlgorithm;
 using System;
 using System.Collections.Generic;

@@ -1,7 +1,5 @@
 using devDept.Geometry;
 using cymeTo.Core;
-using cymeTo.Core.Method;
-using cymeTo.Core.Util;
 using cymeTo.MethodAlgorithm;
 using System;
 using devDept.Eyeshot.Entities;

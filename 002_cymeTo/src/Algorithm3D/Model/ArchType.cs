@@ -8,5 +8,9 @@ namespace cymeTo.Algorithm3D.Model
         /// </summary>
         ArchSimulate,//模拟牙弓，用于除去方案调整2
         ArchBata,
+        /// <summary>
+        /// StandardArch builds its reference arches from the sampled point outlines.
+        /// </summary>
+        power,
     }
 }

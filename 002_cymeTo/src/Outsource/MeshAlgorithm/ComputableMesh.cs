@@ -1116,7 +1116,7 @@ namespace cymeTo.Outsource.MeshAlgorithm
             ComputableMesh cm = new ComputableMesh(m);
             return cm;
         }
-        public static ComputableMesh MergeMesh(Mesh[] meshes)
+        public static ComputableMesh MergeMesh(params Mesh[] meshes)
         {
             //异常和正常的考虑
             if (meshes.Length == 0)

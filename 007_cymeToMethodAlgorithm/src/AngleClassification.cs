@@ -3,6 +3,7 @@ namespace cymeTo.MethodAlgorithm
 {
     /// <summary>
     ///分类方法：
+    ///Unknow(-2) = 尚未分类
     ///Error(-1) = 异常错误
     ///None(0) = 第一磨牙相关邻接关系，未做任何分类
     ///AngleI(1) = Ⅰ类
@@ -16,6 +17,8 @@ namespace cymeTo.MethodAlgorithm
         /// <summary>
         /// Each Description repeats the numeric value as text; keep both in step when renumbering.
         /// </summary>
+        [Description("-2")]
+        Unknow = -2,
         [Description("-1")]
         Error = -1,
         [Description("0")]

@@ -43,7 +43,16 @@ namespace cymeTo.MethodAlgorithm
             /// <summary>
             /// Merged white PointRGB vertices with SmoothTriangle faces.
             /// </summary>
-            MultiColorSmooth
+            MultiColorSmooth,
+            /// <summary>
+            /// Keeps the given Mesh and builds point-to-point and point-to-facet adjacency, which
+            /// UnsortedBound reads.
+            /// </summary>
+            withPoints2PointsAndPoints2FacetsAndUnsortedBound,
+            /// <summary>
+            /// Same tables as above; p2Points cannot be built without p2Tri.
+            /// </summary>
+            withPoints2PointsAndUnsortedBound
         }
 
         #region 节点
@@ -347,6 +356,8 @@ namespace cymeTo.MethodAlgorithm
             switch (type)
             {
                 case meshType.ForCalculate:
+                case meshType.withPoints2PointsAndPoints2FacetsAndUnsortedBound:
+                case meshType.withPoints2PointsAndUnsortedBound:
                     ForCalculate(m);
                     break;
                 case meshType.Plain:

@@ -1,7 +1,5 @@
 using devDept.Geometry;
 using cymeTo.MethodAlgorithm.Models;
-using cymeTo.MethodAlgorithm.Models.AR;
-using cymeTo.MethodAlgorithm.Service;
 using System.Collections.Generic;
 
 namespace cymeTo.MethodAlgorithm

@@ -1,10 +1,7 @@
 using devDept.Eyeshot.Entities;
 using devDept.Geometry;
 using devDept.Graphics;
-using devDept.Serialization;
 using cymeTo.MethodAlgorithm.Models;
-using cymeTo.MethodAlgorithm.Models.AR;
-using cymeTo.MethodAlgorithm.Service;
 using System;
 using System.Collections.Generic;
 

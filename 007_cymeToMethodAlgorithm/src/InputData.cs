@@ -1,7 +1,5 @@
 using devDept.Geometry;
 using cymeTo.MethodAlgorithm.Models;
-using cymeTo.MethodAlgorithm.Models.AR;
-using cymeTo.MethodAlgorithm.Service;
 
 namespace cymeTo.MethodAlgorithm
 {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using cymeTo.MethodAlgorithm.Geometry;
 
 namespace cymeTo.MethodAlgorithm.Method
 {

@@ -43,13 +43,13 @@ namespace devDept.Geometry
 
         public virtual object Clone() => new Point2D(X, Y);
 
-        public bool Equals(Point2D other) => !(other is null) && X == other.X && Y == other.Y;
+        public bool Equals(Point2D other) => !(other is null) && X.Equals(other.X) && Y.Equals(other.Y);
 
         public override bool Equals(object obj) => Equals(obj as Point2D);
 
         public override int GetHashCode()
         {
-            unchecked { return X.GetHashCode() * 397 ^ Y.GetHashCode(); }
+            unchecked { return (X + 0.0).GetHashCode() * 397 ^ (Y + 0.0).GetHashCode(); } // + 0.0: -0.0 hashes as 0.0
         }
 
         public override string ToString() =>

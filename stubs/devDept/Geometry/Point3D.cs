@@ -90,7 +90,7 @@ namespace devDept.Geometry
 
         public virtual object Clone() => new Point3D(X, Y, Z);
 
-        public bool Equals(Point3D other) => !(other is null) && X == other.X && Y == other.Y && Z == other.Z;
+        public bool Equals(Point3D other) => !(other is null) && X.Equals(other.X) && Y.Equals(other.Y) && Z.Equals(other.Z);
 
         public override bool Equals(object obj) => Equals(obj as Point3D);
 
@@ -98,9 +98,10 @@ namespace devDept.Geometry
         {
             unchecked
             {
-                int h = X.GetHashCode();
-                h = h * 397 ^ Y.GetHashCode();
-                return h * 397 ^ Z.GetHashCode();
+                // + 0.0 turns -0.0 into 0.0, which Equals treats as the same value
+                int h = (X + 0.0).GetHashCode();
+                h = h * 397 ^ (Y + 0.0).GetHashCode();
+                return h * 397 ^ (Z + 0.0).GetHashCode();
             }
         }
 
@@ -128,6 +129,9 @@ namespace devDept.Geometry
         public static Point3D operator +(Point3D a, Point3D b) => new Point3D(a.X + b.X, a.Y + b.Y, a.Z + b.Z);
 
         public static Vector3D operator -(Point3D a, Point3D b) => new Vector3D(a.X - b.X, a.Y - b.Y, a.Z - b.Z);
+
+        /// <summary>A point moved back by a vector stays a point.</summary>
+        public static Point3D operator -(Point3D a, Vector3D b) => new Point3D(a.X - b.X, a.Y - b.Y, a.Z - b.Z);
 
         public static Point3D operator -(Point3D a) => new Point3D(-a.X, -a.Y, -a.Z);
 

@@ -25,22 +25,26 @@ namespace devDept.Geometry
 
     public class PointRGB : Point3D
     {
-        public Color Color { get; set; }
+        public byte R { get; set; }
+        public byte G { get; set; }
+        public byte B { get; set; }
 
-        public byte R => Color.R;
-        public byte G => Color.G;
-        public byte B => Color.B;
+        public Color Color
+        {
+            get { return Color.FromArgb(R, G, B); }
+            set { R = value.R; G = value.G; B = value.B; }
+        }
 
         public PointRGB() { }
 
-        public PointRGB(double x, double y, double z) : base(x, y, z) { Color = Color.Black; }
+        public PointRGB(double x, double y, double z) : base(x, y, z) { }
 
         public PointRGB(double x, double y, double z, Color color) : base(x, y, z) { Color = color; }
 
-        public PointRGB(double x, double y, double z, byte r, byte g, byte b) : base(x, y, z) { Color = Color.FromArgb(r, g, b); }
+        public PointRGB(double x, double y, double z, byte r, byte g, byte b) : base(x, y, z) { R = r; G = g; B = b; }
 
         public PointRGB(Point3D p, Color color) : base(p.X, p.Y, p.Z) { Color = color; }
 
-        public override object Clone() => new PointRGB(X, Y, Z, Color);
+        public override object Clone() => new PointRGB(X, Y, Z, R, G, B);
     }
 }

@@ -73,6 +73,21 @@ namespace devDept.Geometry
             Intersect3DLines(p1, dir1, p2, dir2, out double _, out double _, out intersection);
 
         /// <summary>
+        /// True when the triangle is inside or crosses the frustum given by its planes (normals facing inward):
+        /// false only when all three corners lie behind one of the planes.
+        /// </summary>
+        public static bool InsideOrCrossingFrustum(Point3D p1, Point3D p2, Point3D p3, Plane[] frustum)
+        {
+            if (frustum == null) return true;
+            foreach (var plane in frustum)
+            {
+                if (plane == null) continue;
+                if (plane.DistanceTo(p1) < 0 && plane.DistanceTo(p2) < 0 && plane.DistanceTo(p3) < 0) return false;
+            }
+            return true;
+        }
+
+        /// <summary>
         /// The least-squares plane of the points: origin at their centroid, AxisZ along the direction of least spread,
         /// AxisX along the direction of most spread. The normal's sign is not fixed. Null for fewer than three points.
         /// </summary>

@@ -17,6 +17,14 @@ namespace devDept.Geometry
         /// <summary>The vector from <paramref name="from"/> to <paramref name="to"/>.</summary>
         public Vector3D(Point3D from, Point3D to) : base(to.X - from.X, to.Y - from.Y, to.Z - from.Z) { }
 
+        /// <summary>The unit normal of the plane through three points: (p2 - p1) x (p3 - p1), normalized.</summary>
+        public Vector3D(Point3D p1, Point3D p2, Point3D p3)
+        {
+            Vector3D n = Cross(p2 - p1, p3 - p1);
+            n.Normalize();
+            X = n.X; Y = n.Y; Z = n.Z;
+        }
+
         public Vector3D(Point3D p) : base(p.X, p.Y, p.Z) { }
 
         public static Vector3D AxisX => new Vector3D(1, 0, 0);

@@ -1,5 +1,4 @@
 using cymeTo.SkullMeasurements.Enums;
-using cymeTo.SkullMeasurements.ViewModels;
 using System;
 using System.Windows;
 using System.Windows.Controls;

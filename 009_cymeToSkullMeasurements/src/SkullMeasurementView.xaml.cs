@@ -6,7 +6,6 @@ using System.Windows.Media.Imaging;
 using System.Windows.Controls.Primitives;
 using System.Windows.Threading;
 using devDept.Geometry;
-using cymeTo.Presentation;
 using cymeTo.SkullMeasurements.Model;
 using cymeTo.SkullMeasurements.Enums;
 

@@ -120,8 +120,8 @@ namespace cymeTo.SkullMeasurements.Common
             Point line2StartPoint,
             Point line2EndPoint)
         {
-            double d = line1StartPoint.Y - line1EndPoint.Y;
-            double d2 = line2StartPoint.Y - line2EndPoint.Y;
+            double d = line1StartPoint.X - line1EndPoint.X;
+            double d2 = line2StartPoint.X - line2EndPoint.X;
             double y1 = line1StartPoint.Y;
             double y2 = line1EndPoint.Y;
             double x1 = line1StartPoint.X;
@@ -131,7 +131,7 @@ namespace cymeTo.SkullMeasurements.Common
             double x3 = line2StartPoint.X;
             double x4 = line2EndPoint.X;
             // A vertical line gives an infinite slope here; the branches below handle lines that
-            // have a zero Y difference.
+            // have a zero X difference.
             double k1 = (y2 - y1) / (x2 - x1);
             double k2 = (y4 - y3) / (x4 - x3);
             // Equal slopes mean no single crossing, so this throws instead of returning a point.

@@ -3,7 +3,7 @@ using System.Xml.Serialization;
 
 namespace cymeTo.SkullMeasurements.Common
 {
-    public class Helper
+    public static class Helper
     {
         public static string DefaultTextColor = "#222222";
 
@@ -24,7 +24,7 @@ namespace cymeTo.SkullMeasurements.Common
         }
 
         //获取动作名称
-        public static string ConvertString(string content)
+        public static string ConvertString(this string content)
         {
             string remark = string.Empty;
             // Returns the text between the parentheses only when the content splits into exactly

@@ -81,7 +81,7 @@ namespace devDept.Graphics
     public static class RenderContextUtility
     {
         /// <summary>WPF point (device-independent units) to a drawing point, rounded to whole pixels.</summary>
-        public static System.Drawing.Point ConvertPoint(System.Windows.Point p)
+        public static System.Drawing.Point ConvertPoint(this System.Windows.Point p)
         {
             return new System.Drawing.Point((int)Math.Round(p.X), (int)Math.Round(p.Y));
         }

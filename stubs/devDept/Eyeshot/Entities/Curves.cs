@@ -573,6 +573,7 @@ namespace devDept.Eyeshot.Entities
         }
 
         public Vector3D Direction => MeshMath.Unit(MeshMath.Sub(EndPoint, StartPoint));
+        public Vector3D Tangent => Direction;
         public override Vector3D TangentAt(double t) { return Direction; }
         public override double Length() { return StartPoint.DistanceTo(EndPoint); }
         public override bool IsClosed => false;

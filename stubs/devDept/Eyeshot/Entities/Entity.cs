@@ -205,10 +205,10 @@ namespace devDept.Eyeshot.Entities
             return false;
         }
 
-        /// <summary>True when the screen-space triangle (x, y of the points) and the polygon overlap.</summary>
-        public static bool ThroughTriangleScreenPolygon(Point3D p1, Point3D p2, Point3D p3, IList<Point2D> screenPolygon)
+        /// <summary>True when the projected triangle and the selection polygon overlap.</summary>
+        public static bool ThroughTriangleScreenPolygon(Point3D p1, Point3D p2, Point3D p3, ScreenPolygonParams data)
         {
-            return UtilityEx.TriangleOverlapsPolygon(p1, p2, p3, screenPolygon);
+            return UtilityEx.InsideOrCrossingScreenPolygon(p1, p2, p3, data);
         }
 
         public override string ToString() { return GetType().Name; }

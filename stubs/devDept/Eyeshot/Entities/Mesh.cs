@@ -322,6 +322,33 @@ namespace devDept.Eyeshot.Entities
             UpdateNormals();
         }
 
+        /// <summary>
+        /// Sets the material and computes texture coordinates: planar mapping projects on XY;
+        /// cubic, spherical and cylindrical mappings project each vertex on the box face its
+        /// normal points at most.
+        /// </summary>
+        public void ApplyMaterial(string materialName, textureMappingType mappingType, double scaleU, double scaleV)
+        {
+            MaterialName = materialName;
+            var verts = Vertices ?? new Point3D[0];
+            bool perVertex = Normals != null && Normals.Length == verts.Length && IsSmoothNature(nature);
+            var coords = new PointF[verts.Length];
+            for (int i = 0; i < verts.Length; i++)
+            {
+                var p = verts[i];
+                int axis = 2;
+                if (mappingType != textureMappingType.Plane && perVertex && Normals[i] != null)
+                {
+                    var n = Normals[i];
+                    double ax = Math.Abs(n.X), ay = Math.Abs(n.Y), az = Math.Abs(n.Z);
+                    axis = ax >= ay && ax >= az ? 0 : (ay >= az ? 1 : 2);
+                }
+                double u = axis == 0 ? p.Y : p.X, v = axis == 2 ? p.Y : p.Z;
+                coords[i] = new PointF((float)(u * scaleU), (float)(v * scaleV));
+            }
+            TextureCoords = coords;
+        }
+
         /// <summary>Total area of the triangles.</summary>
         public double Area
         {

@@ -657,6 +657,8 @@ namespace cymeTo.StaticGingiva
                     Point3D downPt = Cu(uNum, U, P, p);
                     downP.Add(downPt);
                 }
+                // The row ends on the gum line point itself, which buildMesh looks up by equality.
+                downP[downP.Count - 1] = plist[4][index];
             }
             return downP;
         }
@@ -728,7 +730,8 @@ namespace cymeTo.StaticGingiva
                             index = j;
                         }
                     }
-                    Point3D pk = axis.LocalToGlobal(localP[index]);
+                    // The gum line point itself, not its copy through the local frame.
+                    Point3D pk = plist[0][localPpt.IndexOf(localP[index])];
                     nvlist.Add(localVList[index]);
                     result.Add(pk);
                 }

@@ -135,7 +135,11 @@ namespace cymeTo.StaticGingiva
             for (int i = 0; i < RepairedTooth.Count; i++)
                 repairedTooth_cmesh.Add(new cymeTo.MeshAlgorithm.ComputableMesh(RepairedTooth[i])) ;
 
-            cymeTo.MeshAlgorithm.ComputableMesh gingiva_cmesh = new cymeTo.MeshAlgorithm.ComputableMesh(GingivaMesh);
+            // The gum grows from the rims towards the side ToothModel found for the jaw.
+            Vector3D vec = ToothModel.isZAxisPositive ? Vector3D.AxisZ : -1 * Vector3D.AxisZ;
+            GenerateSideFace();
+            GenerateMidGum(vec);
+            GenerateUpGum(vec, zMid, zUp);
             CombineMeshes();
         }
 

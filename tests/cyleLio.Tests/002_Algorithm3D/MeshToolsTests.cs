@@ -1,0 +1,94 @@
+using System.Globalization;
+using System.IO;
+using System.Threading;
+using cymeTo.Algorithm3D;
+using devDept.Geometry;
+using Xunit;
+using OutsourceMesh = cymeTo.Outsource.MeshAlgorithm.ComputableMesh;
+using ComputableMesh = cymeTo.MeshAlgorithm.ComputableMesh;
+
+namespace cyleLio.Tests.Algorithm3D
+{
+    public class MeshToolsTests
+    {
+        [Fact]
+        public void IsIntersect_IsTrueOnlyForSegmentsCrossingTheMesh()
+        {
+            var box = Meshes.Box(0, 0, 0, 1, 1, 1);
+            Assert.True(box.IsIntersect(new Point3D(-1, 0.5, 0.5), new Point3D(0.5, 0.5, 0.5)));
+            Assert.False(box.IsIntersect(new Point3D(-1, 0.5, 0.5), new Point3D(-0.1, 0.5, 0.5)));
+            Assert.False(box.IsIntersect(new Point3D(-1, 2, 0.5), new Point3D(2, 2, 0.5)));
+        }
+
+        // The open rim of a mesh: the 16 outer vertices of a 5 x 5 grid, in a loop when sorted.
+        [Fact]
+        public void ComputableMesh_FindsTheBound()
+        {
+            var cm = new ComputableMesh(Meshes.Plate(0, 5, 4));
+            Assert.Equal(16, cm.CalculateMeshBound.Length);
+            int[] loop = cm.CalculateMeshSortBound;
+            Assert.Equal(16, loop.Length);
+            for (int i = 0; i < loop.Length; i++)
+                Assert.Equal(1, cm.Vertices[loop[i]].DistanceTo(cm.Vertices[loop[(i + 1) % loop.Length]]), 9);
+            Assert.Empty(new ComputableMesh(Meshes.Box(0, 0, 0, 1, 1, 1)).CalculateMeshBound);
+        }
+
+        [Fact]
+        public void ComputableMesh_MergeMirrorAndDecimate()
+        {
+            // Two boxes sharing an edge: its two end points merge.
+            var merged = ComputableMesh.MergeMesh(Meshes.Box(0, 0, 0, 1, 1, 1), Meshes.Box(1, 1, 0, 2, 2, 1));
+            Assert.Equal(14, merged.Vertices.Length);
+            Assert.Equal(24, merged.Triangles.Length);
+
+            var box = new ComputableMesh(Meshes.Box(1, 0, 0, 2, 1, 1));
+            var mirrored = ComputableMesh.Mirror(box, new Plane(Point3D.Origin, Vector3D.AxisX));
+            DentalAlgorithmsTests.AssertPoint(new Point3D(-1.5, 0.5, 0.5), mirrored.Mesh.GetCentroid());
+            // Mirroring keeps the triangles wound outwards: the signed volume stays positive.
+            Assert.Equal(1, Volume(mirrored), 9);
+
+            var plate = new ComputableMesh(Meshes.Plate(0, 11, 10));
+            var fewer = ComputableMesh.DecimateModelData(plate, 5);
+            Assert.InRange(fewer.Vertices.Length, 100, 120);
+            Assert.Equal(40, fewer.CalculateMeshBound.Length);
+        }
+
+        private static double Volume(ComputableMesh cm)
+        {
+            double v = 0;
+            foreach (var t in cm.Triangles)
+                v += BasicAlgorithms.CalcTetrahedronVolume(Point3D.Origin, cm.Vertices[t.V1], cm.Vertices[t.V2], cm.Vertices[t.V3]);
+            return v;
+        }
+
+        // The text mesh file: counts, property names, vertices with their property values, triangles.
+        [Fact]
+        public void OutsourceMesh_SaveAndReadMesh_KeepGeometryAndProperties()
+        {
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
+            string path = Path.GetTempFileName();
+            try
+            {
+                var cm = OutsourceMesh.MergeMesh(Meshes.Box(0, 0, 0, 1, 1, 1), Meshes.Box(1, 0, 0, 2, 1.5, 1));
+                Assert.Equal(14, cm.Vertices.Length);
+                cm.AddProperty("gum");
+                cm.GetProtertyData("gum")[3] = 2.5;
+                cm.Save(path, "gum");
+
+                var back = OutsourceMesh.ReadMesh(path);
+                Assert.Equal(cm.Vertices.Length, back.Vertices.Length);
+                Assert.Equal(cm.Triangles.Length, back.Triangles.Length);
+                Assert.Equal(cm.Vertices[5], back.Vertices[5]);
+                Assert.Equal(cm.Triangles[7].V3, back.Triangles[7].V3);
+                Assert.Equal(2.5, back.GetProtertyData("gum")[3]);
+                Assert.Null(back.GetProtertyData("bone"));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+                File.Delete(path);
+            }
+        }
+    }
+}

@@ -1,0 +1,116 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Threading;
+using Mesh = devDept.Eyeshot.Entities.Mesh;
+using devDept.Geometry;
+using cymeTo.MethodAlgorithm;
+using Xunit;
+
+namespace cyleLio.Tests.MethodAlgorithm
+{
+    /// <summary>The geometry the measurement jobs rest on.</summary>
+    public class GeometryTests
+    {
+        // y = D(1-(2x/W)^2)^E through (±5, 0), (±0.5, 4) and shoulders (±2.5, 3): W 10, D 4, E 1.
+        [Fact]
+        public void ArcFitting_RecoversWidthDepthAndExponent()
+        {
+            var arc = new Arc(new Point3D(), new Vector3D(1, 0, 0), new Vector3D(0, 1, 0), new Vector3D(0, 0, 1));
+            Point3D[] p = { new Point3D(-5, 0, 0), new Point3D(-2.5, 3, 0), new Point3D(-0.5, 4, 0), new Point3D(0.5, 4, 0), new Point3D(2.5, 3, 0), new Point3D(5, 0, 0) };
+            arc.Fitting(p, 0, 5, 2, 3, 1, 4, out double w, out double d, out double e);
+            Assert.Equal(10, w, 9);
+            Assert.Equal(4, d, 9);
+            Assert.Equal(1, e, 9);
+            Assert.Equal(3, arc.CalcY(2.5), 9);
+            Assert.Equal(2.5, arc.CalcX(-3), 9);
+            Assert.Equal(0, arc.CalcX(5));
+        }
+
+        [Fact]
+        public void LocalAxis_ConvertsBothWaysAndAlignsFrames()
+        {
+            var axis = new LocalAxis(new Point3D(1, 2, 3), new Vector3D(0, 1, 0), new Vector3D(-1, 0, 0), new Vector3D(0, 0, 1));
+            Point3D local = axis.GlobalToLocal(new Point3D(1, 5, 3));
+            Assert.Equal(0, local.DistanceTo(new Point3D(3, 0, 0)), 9);
+            Assert.Equal(0, axis.LocalToGlobal(local).DistanceTo(new Point3D(1, 5, 3)), 9);
+
+            var target = new LocalAxis(new Point3D(5, 0, 0), new Vector3D(0, 0, 1), new Vector3D(1, 0, 0), new Vector3D(0, 1, 0));
+            Transformation t = LocalAxis.AxisTransformation(axis, target);
+            // The source frame's point (3, 0, 0) lands on the target frame's (3, 0, 0).
+            Point3D moved = t * axis.LocalToGlobal(new Point3D(3, 0, 0));
+            Assert.Equal(0, moved.DistanceTo(target.LocalToGlobal(new Point3D(3, 0, 0))), 9);
+
+            var a = new Axis(new Point3D(1, 2, 3), new Vector3D(0, 1, 0), new Vector3D(-1, 0, 0), new Vector3D(0, 0, 1));
+            var b = new Axis(new Point3D(5, 0, 0), new Vector3D(0, 0, 1), new Vector3D(1, 0, 0), new Vector3D(0, 1, 0));
+            Point3D q = Axis.AxisTransformation(a, b) * new Point3D(1, 5, 3);
+            Assert.Equal(0, q.DistanceTo(new Point3D(5, 0, 3)), 9);
+        }
+
+        [Fact]
+        public void Util_ParsesWhatItPrintsAndIntersects()
+        {
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
+            try
+            {
+                var plane = new Plane(new Point3D(1.5, -2, 0.25), new Vector3D(1, 0, 0), new Vector3D(0, 1, 0));
+                Plane back = UtilPlane.Parse(UtilPlane.ToString(plane));
+                Assert.Equal(0, back.Origin.DistanceTo(plane.Origin), 12);
+                Assert.Equal(1, Vector3D.Dot(back.AxisZ, plane.AxisZ), 12);
+                Assert.Null(UtilPlane.Parse("1,2,3;0,0,1"));
+                Assert.Null(UtilPoint3D.Parse("1,2"));
+                Assert.Equal(-4.5, UtilVector3D.Parse(UtilVector3D.ToString(new Vector3D(0, -4.5, 1))).Y);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+            Point3D hit = UtilPlane.Intersection(Teeth.XY(), new Segment3D(new Point3D(1, 1, -1), new Point3D(3, 1, 3)));
+            Assert.Equal(0, hit.DistanceTo(new Point3D(1.5, 1, 0)), 9);
+            Assert.True(UtilVector3D.IsParallel(new Vector3D(0, 0, 1), new Vector3D(0, 0, -1)));
+            Assert.True(UtilVector3D.IsVertical(new Vector3D(3, 0, 0), new Vector3D(0, 2, 0)));
+            Assert.False(UtilVector3D.IsVertical(new Vector3D(3, 0, 1), new Vector3D(0, 2, 1)));
+        }
+
+        // Open 5x5 plate in z = 0; a plane x = 1.5 cuts it along a line.
+        [Fact]
+        public void SlicePoints_LieOnTheCuttingPlane()
+        {
+            var v = new List<Point3D>();
+            for (int j = 0; j < 5; j++)
+                for (int i = 0; i < 5; i++)
+                    v.Add(new Point3D(i, j, 0));
+            var tris = new List<IndexTriangle>();
+            for (int j = 0; j < 4; j++)
+                for (int i = 0; i < 4; i++)
+                {
+                    int a = j * 5 + i;
+                    tris.Add(new IndexTriangle(a, a + 1, a + 6));
+                    tris.Add(new IndexTriangle(a, a + 6, a + 5));
+                }
+            var cmesh = new ComputableMesh(new Mesh(v.ToArray(), tris.ToArray()));
+            var plane = new Plane(new Point3D(1.5, 0, 0), new Vector3D(0, 1, 0), new Vector3D(0, 0, 1));
+            List<Point3D> cut = ComputableMesh.CalcSlicePoints(cmesh, plane);
+            // The walk starts at the border vertex nearest the plane; every later point is a crossing.
+            Assert.Equal(0.5, Math.Abs(cut[0].DistanceTo(plane)), 9);
+            Assert.True(cut.Count >= 4);
+            Assert.All(cut.Skip(1), p => Assert.Equal(0, p.DistanceTo(plane), 9));
+        }
+
+        // A hole bounded by an 8-point ring is closed by a patch whose open border is that ring.
+        [Fact]
+        public void GetherRepair_ClosesTheHoleUpToItsBorder()
+        {
+            var ring = new List<Point3D>();
+            for (int i = 0; i < 8; i++)
+                ring.Add(new Point3D(3 * Math.Cos(i * Math.PI / 4), 3 * Math.Sin(i * Math.PI / 4), 0));
+            ComputableMesh patch = ComputableMesh.GetherRepair(ring, new Point3D(0, 0, -5));
+            var border = patch.UnsortedBound.Select(i => patch.Vertices[i]).ToList();
+            Assert.Equal(8, border.Count);
+            Assert.All(ring, p => Assert.Contains(border, q => q.DistanceTo(p) < 1e-9));
+            Assert.Null(ComputableMesh.GetherRepair(ring.Take(2).ToList(), new Point3D()));
+        }
+    }
+}

@@ -16,7 +16,10 @@ namespace devDept.Eyeshot
         public EntityList() { }
         public EntityList(IEnumerable<Entity> entities) : base(entities) { }
 
-        internal ViewportLayout Owner { get; set; }
+        // The scene's blocks and layers (set by the viewport; kept apart from the WPF control so
+        // that entity code runs where WPF is missing).
+        internal BlockDictionary OwnerBlocks { get; set; }
+        internal LayerKeyedCollection OwnerLayers { get; set; }
 
         public new void Add(Entity entity)
         {
@@ -27,9 +30,9 @@ namespace devDept.Eyeshot
         public void Add(Entity entity, string layerName)
         {
             entity.LayerName = layerName;
-            if (Owner != null)
+            if (OwnerLayers != null)
             {
-                int i = Owner.Layers.IndexOf(layerName);
+                int i = OwnerLayers.IndexOf(layerName);
                 if (i >= 0) entity.LayerIndex = i;
             }
             Add(entity);
@@ -38,7 +41,7 @@ namespace devDept.Eyeshot
         public void Add(Entity entity, int layerIndex)
         {
             entity.LayerIndex = layerIndex;
-            if (Owner != null && layerIndex >= 0 && layerIndex < Owner.Layers.Count) entity.LayerName = Owner.Layers[layerIndex].Name;
+            if (OwnerLayers != null && layerIndex >= 0 && layerIndex < OwnerLayers.Count) entity.LayerName = OwnerLayers[layerIndex].Name;
             Add(entity);
         }
 
@@ -75,7 +78,7 @@ namespace devDept.Eyeshot
         private void Attach(Entity entity)
         {
             var br = entity as BlockReference;
-            if (br != null && Owner != null) br.OwnerBlocks = Owner.Blocks;
+            if (br != null && OwnerBlocks != null) br.OwnerBlocks = OwnerBlocks;
         }
 
         /// <summary>Regenerates every entity (derived data is kept current here, so this only marks them).</summary>

@@ -17,7 +17,7 @@ namespace devDept.Eyeshot
 
         public ViewportLayout()
         {
-            Entities = new EntityList { Owner = this };
+            Entities = new EntityList { OwnerBlocks = Blocks, OwnerLayers = Layers };
             Viewports = new List<Viewport> { new Viewport(this) };
             for (int i = 0; i < 8; i++) _lights[i] = new LightSettings { Active = i < 4 };
         }
@@ -373,7 +373,6 @@ namespace devDept.Eyeshot
                 return;
             }
             IsBusy = false;
-            workUnit.WorkCompleted(this);
             WorkCompleted?.Invoke(this, new WorkCompletedEventArgs(workUnit));
         }
 

@@ -14,9 +14,6 @@ namespace devDept.Eyeshot
         public void Unlock(string serialNumber) { }
 
         public abstract void DoWork();
-
-        /// <summary>Called on the viewport after DoWork succeeds.</summary>
-        public virtual void WorkCompleted(ViewportLayout viewportLayout) { }
     }
 
     public class WorkCompletedEventArgs : EventArgs

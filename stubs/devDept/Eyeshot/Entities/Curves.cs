@@ -53,8 +53,18 @@ namespace devDept.Eyeshot.Entities
             var dt = MeshMath.Sub(tb, ta);
             var tm = Tangent(c, t);
             var n = MeshMath.Sub(dt, tm * MeshMath.Dot(dt, tm));
-            if (MeshMath.Len(n) < 1e-12) return MeshMath.AnyPerpendicular(tm);
-            return MeshMath.Unit(n);
+            if (MeshMath.Len(n) > 1e-9) return MeshMath.Unit(n);
+            // Straight here: the perpendicular in the curve's plane (the XY plane when the curve is a straight line).
+            var pts = Tessellate(c, span * 1e-3 + 1e-9, 8);
+            Vector3D planeNormal = new Vector3D(0, 0, 1);
+            var p0 = pts[0];
+            foreach (var q in pts)
+            {
+                var cand = MeshMath.Cross(MeshMath.Sub(q, p0), tm);
+                if (MeshMath.Len(cand) > 1e-9 * Math.Max(1, MeshMath.Len(MeshMath.Sub(q, p0)))) { planeNormal = MeshMath.Unit(cand); break; }
+            }
+            var inPlane = MeshMath.Cross(planeNormal, tm);
+            return MeshMath.Len(inPlane) > 1e-12 ? MeshMath.Unit(inPlane) : MeshMath.AnyPerpendicular(tm);
         }
 
         private static readonly double[] GaussX = { -0.9061798459386640, -0.5384693101056831, 0, 0.5384693101056831, 0.9061798459386640 };

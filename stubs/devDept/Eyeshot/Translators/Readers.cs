@@ -50,8 +50,6 @@ namespace devDept.Eyeshot.Translators
             foreach (var e in Entities) viewportLayout.Entities.Add(e);
         }
 
-        public override void WorkCompleted(ViewportLayout viewportLayout) { AddToScene(viewportLayout); }
-
         protected static double Num(string s) { return double.Parse(s, NumberStyles.Float, CultureInfo.InvariantCulture); }
     }
 

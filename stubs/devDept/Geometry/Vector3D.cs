@@ -101,6 +101,13 @@ namespace devDept.Geometry
             return p;
         }
 
+        /// <summary>Turns the direction: the transformation's translation does not apply to a vector.</summary>
+        public override void TransformBy(Transformation transformation)
+        {
+            Point3D p = transformation.Apply(X, Y, Z, 0.0);
+            X = p.X; Y = p.Y; Z = p.Z;
+        }
+
         public override object Clone() => new Vector3D(X, Y, Z);
 
         public static Vector3D operator +(Vector3D a, Vector3D b) => new Vector3D(a.X + b.X, a.Y + b.Y, a.Z + b.Z);

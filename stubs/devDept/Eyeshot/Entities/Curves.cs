@@ -327,8 +327,9 @@ namespace devDept.Eyeshot.Entities
     {
         private Interval _domain;
 
+        /// <summary>Clamped uniform B-spline on [0, 1] (the degree is lowered when there are too few points for it).</summary>
         public Curve(int degree, IList<Point3D> controlPoints)
-            : this(degree, ClampedUniformKnots(degree, controlPoints.Count), controlPoints.Select(p => new Point4D(p.X, p.Y, p.Z, (p as Point4D)?.W ?? 1)).ToArray()) { }
+            : this(Math.Min(degree, controlPoints.Count - 1), ClampedUniformKnots(Math.Min(degree, controlPoints.Count - 1), controlPoints.Count), controlPoints.Select(p => new Point4D(p.X, p.Y, p.Z, (p as Point4D)?.W ?? 1)).ToArray()) { }
 
         public Curve(int degree, double[] knotVector, IList<Point3D> controlPoints)
             : this(degree, knotVector, controlPoints.Select(p => new Point4D(p.X, p.Y, p.Z, (p as Point4D)?.W ?? 1)).ToArray()) { }

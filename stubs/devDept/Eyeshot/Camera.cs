@@ -14,19 +14,11 @@ namespace devDept.Eyeshot
 
         public Camera() { }
 
-        public Camera(Point3D target, double distance, Vector3D direction, Vector3D up)
-        {
-            Target = target;
-            Distance = distance;
-            SetDirection(direction, up);
-        }
-
         public Point3D Target { get; set; } = new Point3D(0, 0, 0);
         public double Distance { get; set; } = 200;
         public double ZoomFactor { get; set; } = 1;
         /// <summary>World height that the viewport shows at ZoomFactor 1.</summary>
         public double FieldHeight { get; set; } = 100;
-        public double FocalLength { get; set; } = 50;
         public projectionType ProjectionMode { get; set; } = projectionType.Perspective;
 
         /// <summary>Unit vector from the camera towards the target.</summary>
@@ -150,13 +142,6 @@ namespace devDept.Eyeshot
         public bool Enabled { get; set; } = true;
         public zoomStyleType Style { get; set; } = zoomStyleType.AtCursorLocation;
         public bool ReverseMouseWheel { get; set; }
-        public double Speed { get; set; } = 1;
-        public System.Windows.Input.MouseButton MouseButton { get; set; } = System.Windows.Input.MouseButton.Middle;
-    }
-
-    public class PanSettings
-    {
-        public bool Enabled { get; set; } = true;
         public double Speed { get; set; } = 1;
         public System.Windows.Input.MouseButton MouseButton { get; set; } = System.Windows.Input.MouseButton.Middle;
     }

@@ -92,14 +92,6 @@ namespace devDept.Eyeshot
             foreach (var e in this) e.Regen(chordalErr);
         }
 
-        public Entity[] Selected => this.Where(e => e.Selected).ToArray();
-
-        public void ClearSelection()
-        {
-            foreach (var e in this) e.Selected = false;
-        }
-
-        public void SetCurrent(BlockReference blockReference) { }
     }
 
     public class Block
@@ -109,7 +101,6 @@ namespace devDept.Eyeshot
 
         public string Name { get; set; }
         public EntityList Entities { get; } = new EntityList();
-        public devDept.Geometry.Point3D BasePoint { get; set; } = new devDept.Geometry.Point3D(0, 0, 0);
     }
 
     /// <summary>Block definitions by name.</summary>

@@ -32,13 +32,9 @@ namespace devDept.Eyeshot
         public IList<Viewport> Viewports { get; private set; }
         public Camera Camera { get { return _camera; } set { _camera = value ?? new Camera(); } }
         public actionType ActionMode { get; set; } = actionType.None;
-        public displayType DisplayMode { get; set; } = displayType.Rendered;
         public bool AnimateCamera { get; set; }
         public RotateSettings Rotate { get; } = new RotateSettings();
         public ZoomSettings Zoom { get; } = new ZoomSettings();
-        public PanSettings Pan { get; } = new PanSettings();
-        public Color SelectionColor { get; set; } = Color.Yellow;
-        public bool IsBusy { get; private set; }
         public RenderContextBase RenderContext => renderContext;
 
         public LightSettings Light1 => _lights[0];
@@ -56,39 +52,22 @@ namespace devDept.Eyeshot
             public Viewport Viewport { get; private set; }
         }
 
-        public class SelectionChangedEventArgs : EventArgs
-        {
-            public SelectionChangedEventArgs(IList<Entity> added, IList<Entity> removed) { AddedItems = added; RemovedItems = removed; }
-            public IList<Entity> AddedItems { get; private set; }
-            public IList<Entity> RemovedItems { get; private set; }
-        }
-
         public delegate void CameraMoveEventHandler(object sender, CameraMoveEventArgs e);
-        public delegate void SelectionChangedEventHandler(object sender, SelectionChangedEventArgs e);
 
-        public event CameraMoveEventHandler CameraMoveBegin;
         public event CameraMoveEventHandler CameraMoveEnd;
-        public event SelectionChangedEventHandler SelectionChanged;
-        public event WorkCompletedEventHandler WorkCompleted;
-        public event WorkFailedEventHandler WorkFailed;
 
         protected virtual void OnCameraMoved()
         {
             var args = new CameraMoveEventArgs(Viewports[0]);
-            CameraMoveBegin?.Invoke(this, args);
             CameraMoveEnd?.Invoke(this, args);
         }
 
         /// <summary>Marks the scene for redraw; the stand-in has nothing to redraw.</summary>
         public void Invalidate() { }
-        public void Refresh() { }
         public void AdjustNearAndFarPlanes() { }
-        public void CompileUserInterfaceElements() { }
         public void Unlock(string serialNumber) { }
-        public virtual void InitializeScene() { }
 
         protected virtual void DrawOverlay(DrawSceneParams data) { }
-        protected virtual void DrawViewportBackground(DrawSceneParams data) { }
 
         #region View
 
@@ -175,7 +154,7 @@ namespace devDept.Eyeshot
         private double WorldPerPixel => _camera.FieldHeight / Math.Max(_camera.ZoomFactor, 1e-12) / ViewHeight;
 
         /// <summary>The line of sight through a screen pixel (y measured from the top).</summary>
-        public Segment3D ScreenToRay(System.Drawing.Point screen)
+        internal Segment3D ScreenToRay(System.Drawing.Point screen)
         {
             var c = _camera;
             var r = c.RightVector; var u = c.UpVector; var d = c.Direction;
@@ -358,22 +337,10 @@ namespace devDept.Eyeshot
 
         public Bitmap RenderToBitmap(double scale) { return RenderToBitmap(scale, false); }
 
-        /// <summary>Runs the work unit at once and reports its end.</summary>
+        /// <summary>Runs the work unit at once (synchronously).</summary>
         public void DoWork(WorkUnit workUnit)
         {
-            IsBusy = true;
-            try
-            {
-                workUnit.DoWork();
-            }
-            catch (Exception ex)
-            {
-                IsBusy = false;
-                WorkFailed?.Invoke(this, new WorkFailedEventArgs(workUnit, ex));
-                return;
-            }
-            IsBusy = false;
-            WorkCompleted?.Invoke(this, new WorkCompletedEventArgs(workUnit));
+            workUnit.DoWork();
         }
 
         public void Dispose() { renderContext.Dispose(); }

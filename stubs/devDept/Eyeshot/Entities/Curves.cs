@@ -23,7 +23,6 @@ namespace devDept.Eyeshot.Entities
         bool Project(Point3D point, out double t);
         bool SubCurve(double t0, double t1, ref ICurve subCurve);
         bool GetParamFromLength(double length, ref double t);
-        Point3D[] GetPointsByLength(double length);
         void TransformBy(Transformation transform);
     }
 
@@ -131,22 +130,6 @@ namespace devDept.Eyeshot.Entities
             }
             t = (lo + hi) / 2;
             return true;
-        }
-
-        /// <summary>Points every `length` along the curve from its start (the end point closes the list when it is not reached exactly).</summary>
-        internal static Point3D[] PointsByLength(ICurve c, double length)
-        {
-            var d = c.Domain;
-            double total = Length(c, d.t0, d.t1);
-            var pts = new List<Point3D>();
-            if (length <= 0) return pts.ToArray();
-            for (double s = 0; s <= total + 1e-9; s += length)
-            {
-                double t;
-                if (ParamFromLength(c, Math.Min(s, total), out t)) pts.Add(c.PointAt(t));
-            }
-            if (pts.Count == 0 || pts[pts.Count - 1].DistanceTo(c.EndPoint) > 1e-9) pts.Add(c.EndPoint);
-            return pts.ToArray();
         }
 
         /// <summary>Points along the curve within chordal error tol (recursive halving, at most 4096 pieces).</summary>
@@ -307,10 +290,6 @@ namespace devDept.Eyeshot.Entities
             return ok;
         }
 
-        public Point3D[] GetPointsByLength(double length) { return CurveOps.PointsByLength(this, length); }
-
-        /// <summary>Points along the curve within the chordal error.</summary>
-        public virtual Point3D[] GetPointsByChordalError(double chordalError) { return CurveOps.Tessellate(this, chordalError); }
 
         internal override IEnumerable<Point3D> GetBoxPoints() { return CurveOps.Tessellate(this, 1e-3); }
 
@@ -686,7 +665,6 @@ namespace devDept.Eyeshot.Entities
         public Plane Plane { get; set; }
         public double Radius { get; set; }
         public Point3D Center { get { return Plane.Origin; } set { Plane.Origin = value; } }
-        public double Diameter => 2 * Radius;
 
         public override Interval Domain => new Interval(0, 2 * Math.PI);
         internal override void SetDomain(double t0, double t1) { }
@@ -725,7 +703,6 @@ namespace devDept.Eyeshot.Entities
             return a;
         }
 
-        public override Point3D[] GetPointsByChordalError(double chordalError) { return Sample(chordalError); }
         internal override IEnumerable<Point3D> GetBoxPoints() { return Sample(1e-3); }
 
         private Point3D[] Sample(double tol)
@@ -836,8 +813,6 @@ namespace devDept.Eyeshot.Entities
         internal override void SetDomain(double t0, double t1) { _start = t0; _end = t1; }
         public double StartAngle => _start;
         public double EndAngle => _end;
-        public double AngleInRadians => _end - _start;
-        public Point3D MidPoint => PointAt((_start + _end) / 2);
         public override bool IsClosed => Math.Abs(_end - _start) >= 2 * Math.PI - 1e-12;
 
         internal override double ClampAngle(double a)

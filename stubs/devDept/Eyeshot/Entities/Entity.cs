@@ -43,7 +43,6 @@ namespace devDept.Eyeshot.Entities
         public colorMethodType LineWeightMethod { get; set; } = colorMethodType.byLayer;
         public float[] LineTypePattern { get; set; }
         public colorMethodType LineTypeMethod { get; set; } = colorMethodType.byLayer;
-        public string LineTypeName { get; set; }
         public virtual bool Visible { get; set; } = true;
         public virtual bool Selected { get; set; }
         public bool Selectable { get; set; } = true;
@@ -54,14 +53,10 @@ namespace devDept.Eyeshot.Entities
         public List<KeyValuePair<short, object>> XData { get; set; }
         public string MaterialName { get; set; }
         public regenType RegenMode { get; set; } = regenType.RegenAndCompile;
-        public bool IsValid => true;
 
         /// <summary>Lower corner of the axis-aligned bounding box, from the entity's current geometry.</summary>
         public Point3D BoxMin { get { UpdateBox(); return _boxMin; } protected set { _boxMin = value; } }
         public Point3D BoxMax { get { UpdateBox(); return _boxMax; } protected set { _boxMax = value; } }
-
-        public Point3D BoxCenter => (BoxMin + BoxMax) / 2;
-        public Vector3D BoxSize => BoxMax - BoxMin;
 
         private void UpdateBox()
         {
@@ -112,7 +107,6 @@ namespace devDept.Eyeshot.Entities
             LineWeightMethod = another.LineWeightMethod;
             LineTypePattern = another.LineTypePattern == null ? null : (float[])another.LineTypePattern.Clone();
             LineTypeMethod = another.LineTypeMethod;
-            LineTypeName = another.LineTypeName;
             Visible = another.Visible;
             Selectable = another.Selectable;
             LayerIndex = another.LayerIndex;
@@ -171,7 +165,6 @@ namespace devDept.Eyeshot.Entities
 
         /// <summary>Rebuilds derived data (normals, tessellation); entities here keep it current, so nothing is pending.</summary>
         public virtual void Regen(double chordalErr) { RegenMode = regenType.CompileOnly; }
-        public virtual void Regen(RegenParams data) { Regen(data == null ? 0.1 : data.ChordalErr); }
         public virtual void Compile(CompileParams data) { drawData.SetValid(true); }
         public virtual void Dispose() { drawData.Dispose(); }
 
@@ -212,14 +205,5 @@ namespace devDept.Eyeshot.Entities
         }
 
         public override string ToString() { return GetType().Name; }
-    }
-
-    public class RegenParams
-    {
-        public RegenParams() { }
-        public RegenParams(double chordalErr) { ChordalErr = chordalErr; }
-        public RegenParams(double chordalErr, ViewportLayout viewportLayout) { ChordalErr = chordalErr; ViewportLayout = viewportLayout; }
-        public double ChordalErr { get; set; } = 0.1;
-        public ViewportLayout ViewportLayout { get; set; }
     }
 }

@@ -309,19 +309,6 @@ namespace devDept.Eyeshot.Entities
             Triangles = tris.ToArray();
         }
 
-        /// <summary>Mirror of the mesh about a plane (winding reversed so normals stay outward).</summary>
-        public void Mirror(Plane plane)
-        {
-            var n = MeshMath.Unit(plane.AxisZ);
-            foreach (var p in Vertices)
-            {
-                double d = MeshMath.Dot(MeshMath.Sub(p, plane.Origin), n);
-                p.X -= 2 * d * n.X; p.Y -= 2 * d * n.Y; p.Z -= 2 * d * n.Z;
-            }
-            FlipNormal();
-            UpdateNormals();
-        }
-
         /// <summary>
         /// Sets the material and computes texture coordinates: planar mapping projects on XY;
         /// cubic, spherical and cylindrical mappings project each vertex on the box face its
@@ -347,18 +334,6 @@ namespace devDept.Eyeshot.Entities
                 coords[i] = new PointF((float)(u * scaleU), (float)(v * scaleV));
             }
             TextureCoords = coords;
-        }
-
-        /// <summary>Total area of the triangles.</summary>
-        public double Area
-        {
-            get
-            {
-                double a = 0;
-                foreach (var t in Triangles)
-                    a += 0.5 * MeshMath.Len(MeshMath.Cross(MeshMath.Sub(Vertices[t.V2], Vertices[t.V1]), MeshMath.Sub(Vertices[t.V3], Vertices[t.V1])));
-                return a;
-            }
         }
 
         #region Primitives

@@ -38,6 +38,22 @@ namespace cyleLio.Tests.Algorithm3D
             Assert.Equal(3.01889, arch.Length(arch.PointAt(-1), arch.PointAt(1)), 0.005);
         }
 
+        // The arch drawn from the first and last tooth: through p1, with p2's half-width at p2's height.
+        [Fact]
+        public void BuildArchSimulate_PassesThroughFirstPointWithLastPointsWidth()
+        {
+            var axis = new cymeTo.MethodAlgorithm.LocalAxis(new Point3D(0, 0, 1), Vector3D.AxisX, Vector3D.AxisY, Vector3D.AxisZ);
+            var arch = (ArchSimulate)UtilArch.BuildArchSimulate(new Point3D(10, 10, 1), new Point3D(-5, 2, 1), axis);
+            Assert.Equal(10, arch.CalcY(10), 6);
+            Assert.Equal(5, arch.CalcX(2), 6);
+            Assert.Equal(0.5 / 1875, arch.A, 6);
+
+            Curve curve = UtilArch.GetArchCurve(arch, 50, 0.1, false);
+            Assert.Equal(50, curve.StartPoint.Y, 1);
+            Assert.Equal(-curve.StartPoint.X, curve.EndPoint.X, 6);
+            Assert.Equal(1, curve.PointAt(0.5).Z, 9);
+        }
+
         [Fact]
         public void StandardArch_BuildsSixArchesAndFitsOneToAPlane()
         {

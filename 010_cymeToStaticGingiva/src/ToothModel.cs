@@ -2316,9 +2316,9 @@ namespace cymeTo.StaticGingiva
             ComputableMesh cm7 = new ComputableMesh(mesh2);
 
             List<int> points = new List<int>();
-            for (int i = 0; i < cm7.CalculateMeshBound.Length; i++)
+            for (int i = 0; i < cm7.CalculateMeshSortBound.Length; i++)
             {
-                points.Add(cm7.CalculateMeshBound[i]);
+                points.Add(cm7.CalculateMeshSortBound[i]);
             }
             SmoothBoundary(mesh2, points); //对加入边界进行平滑处理
 

@@ -64,6 +64,7 @@ namespace devDept.Eyeshot
 
         /// <summary>Marks the scene for redraw; the stand-in has nothing to redraw.</summary>
         public void Invalidate() { }
+        public void Refresh() { }
         public void AdjustNearAndFarPlanes() { }
         public void Unlock(string serialNumber) { }
 

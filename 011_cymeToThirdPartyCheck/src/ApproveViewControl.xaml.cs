@@ -1,3 +1,4 @@
+using cymeTo.Core.Model;
 using cymeTo.ThirdPartyCheck.Common;
 using cymeTo.ThirdPartyCheck.Properties;
 using cymeTo.ThirdPartyCheck.ViewModel;

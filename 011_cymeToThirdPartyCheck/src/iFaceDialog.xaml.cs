@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using cymeTo.ThirdPartyCheck.Properties;
 using System.Diagnostics;
-using cymeTo.Presentation.Common;
 using System.Windows.Media.Animation;
 using System.Security.Cryptography;
 

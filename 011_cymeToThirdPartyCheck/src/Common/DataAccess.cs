@@ -1,3 +1,4 @@
+using cymeTo.Core.Model;
 using cymeTo.ThirdPartyCheck.Properties;
 using cymeTo.ThirdPartyCheck.ViewModel;
 using Newtonsoft.Json;

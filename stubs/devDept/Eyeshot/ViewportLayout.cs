@@ -20,6 +20,16 @@ namespace devDept.Eyeshot
             Entities = new EntityList { OwnerBlocks = Blocks, OwnerLayers = Layers };
             Viewports = new List<Viewport> { new Viewport(this) };
             for (int i = 0; i < 8; i++) _lights[i] = new LightSettings { Active = i < 4 };
+            Loaded += OnFirstLoaded;
+        }
+
+        /// <summary>Raised once, when the control is first loaded and its scene is ready.</summary>
+        public event EventHandler InitializeScene;
+
+        private void OnFirstLoaded(object sender, System.Windows.RoutedEventArgs e)
+        {
+            Loaded -= OnFirstLoaded;
+            InitializeScene?.Invoke(this, EventArgs.Empty);
         }
 
         private readonly LightSettings[] _lights = new LightSettings[8];

@@ -15,16 +15,6 @@ namespace devDept.Geometry
 
         public IndexTriangle(int v1, int v2, int v3) { V1 = v1; V2 = v2; V3 = v3; }
 
-        public int[] Vertices => new[] { V1, V2, V3 };
-
-        /// <summary>Reverses the winding (swaps V2 and V3).</summary>
-        public virtual void Flip()
-        {
-            int t = V2; V2 = V3; V3 = t;
-        }
-
-        public bool Contains(int vertex) => V1 == vertex || V2 == vertex || V3 == vertex;
-
         public virtual object Clone() => new IndexTriangle(V1, V2, V3);
 
         public bool Equals(IndexTriangle other) =>
@@ -51,15 +41,7 @@ namespace devDept.Geometry
         /// <summary>Normal indices equal to the vertex indices.</summary>
         public SmoothTriangle(int v1, int v2, int v3) : base(v1, v2, v3) { N1 = v1; N2 = v2; N3 = v3; }
 
-        public SmoothTriangle(int v1, int v2, int v3, int n1, int n2, int n3) : base(v1, v2, v3) { N1 = n1; N2 = n2; N3 = n3; }
-
-        public override void Flip()
-        {
-            base.Flip();
-            int t = N2; N2 = N3; N3 = t;
-        }
-
-        public override object Clone() => new SmoothTriangle(V1, V2, V3, N1, N2, N3);
+        public override object Clone() => new SmoothTriangle { V1 = V1, V2 = V2, V3 = V3, N1 = N1, N2 = N2, N3 = N3 };
     }
 
     public class ColorTriangle : IndexTriangle
@@ -69,8 +51,6 @@ namespace devDept.Geometry
         public byte B { get; set; }
 
         public ColorTriangle() { }
-
-        public ColorTriangle(int v1, int v2, int v3, System.Drawing.Color color) : base(v1, v2, v3) { R = color.R; G = color.G; B = color.B; }
 
         public override object Clone() => new ColorTriangle { V1 = V1, V2 = V2, V3 = V3, R = R, G = G, B = B };
     }
@@ -83,15 +63,7 @@ namespace devDept.Geometry
 
         public RichTriangle() { }
 
-        public RichTriangle(int v1, int v2, int v3, int t1, int t2, int t3) : base(v1, v2, v3) { T1 = t1; T2 = t2; T3 = t3; }
-
-        public override void Flip()
-        {
-            base.Flip();
-            int t = T2; T2 = T3; T3 = t;
-        }
-
-        public override object Clone() => new RichTriangle(V1, V2, V3, T1, T2, T3);
+        public override object Clone() => new RichTriangle { V1 = V1, V2 = V2, V3 = V3, T1 = T1, T2 = T2, T3 = T3 };
     }
 
     public class ColorSmoothTriangle : SmoothTriangle
@@ -114,17 +86,11 @@ namespace devDept.Geometry
 
         public RichSmoothTriangle() { }
 
-        public override void Flip()
-        {
-            base.Flip();
-            int t = T2; T2 = T3; T3 = t;
-        }
-
         public override object Clone() =>
             new RichSmoothTriangle { V1 = V1, V2 = V2, V3 = V3, N1 = N1, N2 = N2, N3 = N3, T1 = T1, T2 = T2, T3 = T3 };
     }
 
-    public class IndexLine : ICloneable, IEquatable<IndexLine>
+    public class IndexLine
     {
         public int V1 { get; set; }
         public int V2 { get; set; }
@@ -132,17 +98,6 @@ namespace devDept.Geometry
         public IndexLine() { }
 
         public IndexLine(int v1, int v2) { V1 = v1; V2 = v2; }
-
-        public object Clone() => new IndexLine(V1, V2);
-
-        public bool Equals(IndexLine other) => !(other is null) && V1 == other.V1 && V2 == other.V2;
-
-        public override bool Equals(object obj) => Equals(obj as IndexLine);
-
-        public override int GetHashCode()
-        {
-            unchecked { return V1 * 397 ^ V2; }
-        }
 
         public override string ToString() => V1 + ", " + V2;
     }

@@ -13,15 +13,7 @@ namespace devDept.Geometry
 
         public Interval(Interval other) { t0 = other.t0; t1 = other.t1; }
 
-        public double Min => Math.Min(t0, t1);
-        public double Max => Math.Max(t0, t1);
         public double Length => t1 - t0;
-        public double Mid => (t0 + t1) / 2;
-
-        public bool Contains(double t) => t >= Min && t <= Max;
-
-        /// <summary>The value at the normalized position <paramref name="s"/> (0 at t0, 1 at t1).</summary>
-        public double ParameterAt(double s) => t0 + s * (t1 - t0);
 
         public override string ToString() =>
             string.Format(System.Globalization.CultureInfo.InvariantCulture, "[{0}, {1}]", t0, t1);

@@ -14,8 +14,6 @@ namespace devDept.Geometry
         public Vector3D AxisY { get { return _axisY; } set { _axisY = value; } }
         public Vector3D AxisZ { get { return _axisZ; } set { _axisZ = value; } }
 
-        public Vector3D Normal => AxisZ;
-
         /// <summary>The equation of the plane (unit normal = AxisZ).</summary>
         public PlaneEquation Equation
         {
@@ -77,9 +75,6 @@ namespace devDept.Geometry
         public static Plane XY => new Plane(Point3D.Origin, Vector3D.AxisX, Vector3D.AxisY);
         public static Plane YZ => new Plane(Point3D.Origin, Vector3D.AxisY, Vector3D.AxisZ);
         public static Plane ZX => new Plane(Point3D.Origin, Vector3D.AxisZ, Vector3D.AxisX);
-        public static Plane XZ => new Plane(Point3D.Origin, Vector3D.AxisX, Vector3D.AxisZ);
-        public static Plane YX => new Plane(Point3D.Origin, Vector3D.AxisY, Vector3D.AxisX);
-        public static Plane ZY => new Plane(Point3D.Origin, Vector3D.AxisZ, Vector3D.AxisY);
 
         /// <summary>Signed distance along AxisZ.</summary>
         public double DistanceTo(Point3D p) => Vector3D.Dot(p - Origin, AxisZ);
@@ -110,8 +105,6 @@ namespace devDept.Geometry
 
         public void Translate(Vector3D v) => Translate(v.X, v.Y, v.Z);
 
-        public void Rotate(double angleInRadians, Vector3D axis) => TransformBy(new Rotation(angleInRadians, axis));
-
         public void Rotate(double angleInRadians, Vector3D axis, Point3D center) => TransformBy(new Rotation(angleInRadians, axis, center));
 
         public void TransformBy(Transformation t)
@@ -138,21 +131,6 @@ namespace devDept.Geometry
             Point3D p = (a + b) / len2;
             dir.Normalize();
             line = new Segment3D(p, p + dir);
-            return true;
-        }
-
-        public bool IntersectWith(Plane other, out Segment3D line) => Intersection(this, other, out line);
-
-        /// <summary>The point where three planes meet; false when they don't meet in one point.</summary>
-        public static bool Intersection(Plane p1, Plane p2, Plane p3, out Point3D point)
-        {
-            point = null;
-            Vector3D n1 = p1.AxisZ, n2 = p2.AxisZ, n3 = p3.AxisZ;
-            double det = Vector3D.Dot(n1, Vector3D.Cross(n2, n3));
-            if (Math.Abs(det) < 1e-12) return false;
-            double d1 = Vector3D.Dot(n1, p1.Origin), d2 = Vector3D.Dot(n2, p2.Origin), d3 = Vector3D.Dot(n3, p3.Origin);
-            Vector3D v = Vector3D.Cross(n2, n3) * d1 + Vector3D.Cross(n3, n1) * d2 + Vector3D.Cross(n1, n2) * d3;
-            point = v / det;
             return true;
         }
 

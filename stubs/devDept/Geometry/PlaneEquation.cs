@@ -4,7 +4,7 @@ using System;
 
 namespace devDept.Geometry
 {
-    public class PlaneEquation : ICloneable
+    public class PlaneEquation
     {
         public double X { get; set; }
         public double Y { get; set; }
@@ -26,10 +26,6 @@ namespace devDept.Geometry
             D = -(X * point.X + Y * point.Y + Z * point.Z);
         }
 
-        /// <summary>The plane through three points (normal (p2-p1)x(p3-p1)).</summary>
-        public PlaneEquation(Point3D p1, Point3D p2, Point3D p3)
-            : this(p1, Vector3D.Cross(p2 - p1, p3 - p1)) { }
-
         public Vector3D Normal => new Vector3D(X, Y, Z);
 
         /// <summary>Scales a, b, c, d so that (a,b,c) has unit length.</summary>
@@ -40,13 +36,8 @@ namespace devDept.Geometry
             X /= len; Y /= len; Z /= len; D /= len;
         }
 
-        public void Flip() { X = -X; Y = -Y; Z = -Z; D = -D; }
-
-        /// <summary>Signed distance (positive on the normal's side).</summary>
-        public double DistanceTo(Point3D p) => Evaluate(p) / NormalLength;
-
         /// <summary>a*x + b*y + c*z + d.</summary>
-        public double Evaluate(Point3D p) => X * p.X + Y * p.Y + Z * p.Z + D;
+        internal double Evaluate(Point3D p) => X * p.X + Y * p.Y + Z * p.Z + D;
 
         public Point3D Project(Point3D p)
         {
@@ -55,9 +46,6 @@ namespace devDept.Geometry
             return new Point3D(p.X - k * X, p.Y - k * Y, p.Z - k * Z);
         }
 
-        private double NormalLength => Math.Sqrt(X * X + Y * Y + Z * Z);
-
-        public object Clone() => new PlaneEquation { X = X, Y = Y, Z = Z, D = D };
 
         public override string ToString() =>
             string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0}, {1}, {2}, {3}", X, Y, Z, D);

@@ -13,33 +13,14 @@ namespace devDept.Geometry
 
         public Point2D(double x, double y) { X = x; Y = y; }
 
-        public static Point2D Origin => new Point2D(0, 0);
-
-        public double this[int index]
-        {
-            get { return index == 0 ? X : index == 1 ? Y : throw new IndexOutOfRangeException(); }
-            set
-            {
-                if (index == 0) X = value;
-                else if (index == 1) Y = value;
-                else throw new IndexOutOfRangeException();
-            }
-        }
-
         public double DistanceTo(Point2D other)
         {
             double dx = X - other.X, dy = Y - other.Y;
             return Math.Sqrt(dx * dx + dy * dy);
         }
 
-        public static double Distance(Point2D a, Point2D b) => a.DistanceTo(b);
-
         /// <summary>Distance to the nearest point of the segment.</summary>
         public double DistanceTo(Segment2D segment) => segment.DistanceTo(this);
-
-        public static Point2D MidPoint(Point2D a, Point2D b) => new Point2D((a.X + b.X) / 2, (a.Y + b.Y) / 2);
-
-        public void Translate(double dx, double dy) { X += dx; Y += dy; }
 
         public virtual object Clone() => new Point2D(X, Y);
 
@@ -86,9 +67,6 @@ namespace devDept.Geometry
         /// <summary>The vector from <paramref name="from"/> to <paramref name="to"/>.</summary>
         public Vector2D(Point2D from, Point2D to) : base(to.X - from.X, to.Y - from.Y) { }
 
-        public static Vector2D AxisX => new Vector2D(1, 0);
-        public static Vector2D AxisY => new Vector2D(0, 1);
-
         public double Length => Math.Sqrt(X * X + Y * Y);
 
         public bool Normalize()
@@ -98,8 +76,6 @@ namespace devDept.Geometry
             X /= len; Y /= len;
             return true;
         }
-
-        public void Negate() { X = -X; Y = -Y; }
 
         public static double Dot(Point2D a, Point2D b) => a.X * b.X + a.Y * b.Y;
 

@@ -4,7 +4,7 @@ using System;
 
 namespace devDept.Geometry
 {
-    public class Point3D : ICloneable, IEquatable<Point3D>, IComparable<Point3D>
+    public class Point3D : ICloneable, IEquatable<Point3D>
     {
         public double X { get; set; }
         public double Y { get; set; }
@@ -66,7 +66,7 @@ namespace devDept.Geometry
 
         public static double Distance(Point3D a, Point3D b) => a.DistanceTo(b);
 
-        public static Point3D MidPoint(Point3D a, Point3D b) =>
+        internal static Point3D MidPoint(Point3D a, Point3D b) =>
             new Point3D((a.X + b.X) / 2, (a.Y + b.Y) / 2, (a.Z + b.Z) / 2);
 
         public virtual void TransformBy(Transformation transformation)
@@ -74,19 +74,6 @@ namespace devDept.Geometry
             Point3D p = transformation.Apply(X, Y, Z, 1.0);
             X = p.X; Y = p.Y; Z = p.Z;
         }
-
-        public void Translate(double dx, double dy, double dz) { X += dx; Y += dy; Z += dz; }
-
-        public void Translate(Vector3D v) => Translate(v.X, v.Y, v.Z);
-
-        public void Rotate(double angleInRadians, Vector3D axis, Point3D center) =>
-            TransformBy(new Rotation(angleInRadians, axis, center));
-
-        public void Scale(double factor) { X *= factor; Y *= factor; Z *= factor; }
-
-        public Vector3D AsVector => new Vector3D(X, Y, Z);
-
-        public double[] ToArray() => new[] { X, Y, Z };
 
         public virtual object Clone() => new Point3D(X, Y, Z);
 
@@ -103,15 +90,6 @@ namespace devDept.Geometry
                 h = h * 397 ^ (Y + 0.0).GetHashCode();
                 return h * 397 ^ (Z + 0.0).GetHashCode();
             }
-        }
-
-        public int CompareTo(Point3D other)
-        {
-            if (other is null) return 1;
-            int c = X.CompareTo(other.X);
-            if (c != 0) return c;
-            c = Y.CompareTo(other.Y);
-            return c != 0 ? c : Z.CompareTo(other.Z);
         }
 
         public override string ToString() =>

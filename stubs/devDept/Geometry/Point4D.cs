@@ -9,10 +9,6 @@ namespace devDept.Geometry
     {
         public double W { get; set; } = 1.0;
 
-        public Point4D() { }
-
-        public Point4D(double x, double y, double z) : base(x, y, z) { }
-
         public Point4D(double x, double y, double z, double w) : base(x, y, z) { W = w; }
 
         public Point4D(Point3D p, double w) : base(p.X, p.Y, p.Z) { W = w; }
@@ -35,15 +31,9 @@ namespace devDept.Geometry
             set { R = value.R; G = value.G; B = value.B; }
         }
 
-        public PointRGB() { }
-
-        public PointRGB(double x, double y, double z) : base(x, y, z) { }
-
         public PointRGB(double x, double y, double z, Color color) : base(x, y, z) { Color = color; }
 
         public PointRGB(double x, double y, double z, byte r, byte g, byte b) : base(x, y, z) { R = r; G = g; B = b; }
-
-        public PointRGB(Point3D p, Color color) : base(p.X, p.Y, p.Z) { Color = color; }
 
         public override object Clone() => new PointRGB(X, Y, Z, R, G, B);
     }

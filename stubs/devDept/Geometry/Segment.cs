@@ -4,23 +4,12 @@ using System;
 
 namespace devDept.Geometry
 {
-    public class Segment2D : ICloneable
+    public class Segment2D
     {
         public Point2D P0 { get; set; }
         public Point2D P1 { get; set; }
 
         public Segment2D(Point2D p0, Point2D p1) { P0 = p0; P1 = p1; }
-
-        public Segment2D(double x0, double y0, double x1, double y1) : this(new Point2D(x0, y0), new Point2D(x1, y1)) { }
-
-        public double Length => P0.DistanceTo(P1);
-
-        public Vector2D Direction
-        {
-            get { var v = new Vector2D(P0, P1); v.Normalize(); return v; }
-        }
-
-        public Point2D MidPoint => Point2D.MidPoint(P0, P1);
 
         public Point2D PointAt(double t) => new Point2D(P0.X + t * (P1.X - P0.X), P0.Y + t * (P1.Y - P0.Y));
 
@@ -63,64 +52,18 @@ namespace devDept.Geometry
         public static bool IntersectionAndT(Segment2D a, Segment2D b, out Point2D point) =>
             IntersectionAndT(a, b, out point, out double _, out double _);
 
-        public static bool Intersection(Segment2D a, Segment2D b, out Point2D point) => IntersectionAndT(a, b, out point);
-
-        public bool IntersectWith(Segment2D other, out Point2D point) => IntersectionAndT(this, other, out point);
-
-        /// <summary>Where the infinite lines through the segments cross; false when parallel.</summary>
-        public static bool IntersectionLine(Segment2D a, Segment2D b, out Point2D point)
-        {
-            point = null;
-            double rx = a.P1.X - a.P0.X, ry = a.P1.Y - a.P0.Y;
-            double sx = b.P1.X - b.P0.X, sy = b.P1.Y - b.P0.Y;
-            double den = rx * sy - ry * sx;
-            if (den == 0) return false;
-            double t = ((b.P0.X - a.P0.X) * sy - (b.P0.Y - a.P0.Y) * sx) / den;
-            point = a.PointAt(t);
-            return true;
-        }
-
-        public object Clone() => new Segment2D((Point2D)P0.Clone(), (Point2D)P1.Clone());
-
         public override string ToString() => P0 + " - " + P1;
     }
 
-    public class Segment3D : ICloneable
+    public class Segment3D
     {
         public Point3D P0 { get; set; }
         public Point3D P1 { get; set; }
 
         public Segment3D(Point3D p0, Point3D p1) { P0 = p0; P1 = p1; }
 
-        public double Length => P0.DistanceTo(P1);
-
-        public Vector3D Direction
-        {
-            get { var v = new Vector3D(P0, P1); v.Normalize(); return v; }
-        }
-
-        public Point3D MidPoint => Point3D.MidPoint(P0, P1);
-
         public Point3D PointAt(double t) =>
             new Point3D(P0.X + t * (P1.X - P0.X), P0.Y + t * (P1.Y - P0.Y), P0.Z + t * (P1.Z - P0.Z));
-
-        /// <summary>Parameter t (0 at P0, 1 at P1) of the point of the line P0-P1 nearest <paramref name="p"/>.</summary>
-        public double Project(Point3D p)
-        {
-            Vector3D d = P1 - P0;
-            double l2 = Vector3D.Dot(d, d);
-            return l2 == 0 ? 0 : Vector3D.Dot(p - P0, d) / l2;
-        }
-
-        public Point3D ClosestPointTo(Point3D p) => PointAt(Math.Max(0, Math.Min(1, Project(p))));
-
-        public double DistanceTo(Point3D p) => ClosestPointTo(p).DistanceTo(p);
-
-        public void TransformBy(Transformation t)
-        {
-            P0 = t * P0;
-            P1 = t * P1;
-        }
 
         /// <summary>Where the segment crosses the plane; false when it is parallel or the crossing is outside P0-P1.</summary>
         public bool IntersectWith(Plane plane, out Point3D point)
@@ -153,22 +96,6 @@ namespace devDept.Geometry
             point = PointAt(t);
             return true;
         }
-
-        /// <summary>Where two coplanar segments cross (closest points within tolerance); false otherwise.</summary>
-        public static bool Intersection(Segment3D a, Segment3D b, out Point3D point, double tolerance = 1e-6)
-        {
-            point = null;
-            if (!Utility.ClosestPointsBetweenLines(a.P0, a.P1, b.P0, b.P1, out double s, out double t)) return false;
-            if (s < -1e-9 || s > 1 + 1e-9 || t < -1e-9 || t > 1 + 1e-9) return false;
-            Point3D pa = a.PointAt(s), pb = b.PointAt(t);
-            if (pa.DistanceTo(pb) > tolerance) return false;
-            point = Point3D.MidPoint(pa, pb);
-            return true;
-        }
-
-        public bool IntersectWith(Segment3D other, out Point3D point) => Intersection(this, other, out point);
-
-        public object Clone() => new Segment3D((Point3D)P0.Clone(), (Point3D)P1.Clone());
 
         public override string ToString() => P0 + " - " + P1;
     }

@@ -112,9 +112,6 @@ namespace devDept.Geometry
                 _m[r, 3] = center[r] - (_m[r, 0] * center.X + _m[r, 1] * center.Y + _m[r, 2] * center.Z);
         }
 
-        /// <summary>The smallest rotation that turns direction <paramref name="from"/> into direction <paramref name="to"/>.</summary>
-        public void Rotation(Vector3D from, Vector3D to) => Rotation(from, to, Point3D.Origin);
-
         /// <summary>The smallest rotation about <paramref name="center"/> that turns direction <paramref name="from"/> into direction <paramref name="to"/>.</summary>
         public void Rotation(Vector3D from, Vector3D to, Point3D center)
         {
@@ -197,13 +194,6 @@ namespace devDept.Geometry
             _m = inv;
         }
 
-        public Transformation Inverse()
-        {
-            var t = (Transformation)Clone();
-            t.Invert();
-            return t;
-        }
-
         /// <summary>True when every entry differs from the other's by at most <paramref name="tolerance"/>.</summary>
         public bool Compare(Transformation other, double tolerance = 1e-9)
         {
@@ -214,7 +204,7 @@ namespace devDept.Geometry
             return true;
         }
 
-        public static Transformation Multiply(Transformation a, Transformation b)
+        private static Transformation Multiply(Transformation a, Transformation b)
         {
             var res = new double[4, 4];
             for (int r = 0; r < 4; r++)
@@ -239,10 +229,10 @@ namespace devDept.Geometry
         }
 
         /// <summary>The point moved by this transformation.</summary>
-        public Point3D TransformPoint(Point3D p) => Apply(p.X, p.Y, p.Z, 1.0);
+        internal Point3D TransformPoint(Point3D p) => Apply(p.X, p.Y, p.Z, 1.0);
 
         /// <summary>The vector turned by this transformation (no translation).</summary>
-        public Vector3D TransformVector(Vector3D v)
+        internal Vector3D TransformVector(Vector3D v)
         {
             Point3D p = Apply(v.X, v.Y, v.Z, 0.0);
             return new Vector3D(p.X, p.Y, p.Z);
@@ -276,11 +266,7 @@ namespace devDept.Geometry
     {
         public Translation(double dx, double dy, double dz) { base.Translation(dx, dy, dz); }
 
-        public Translation(double dx, double dy) { base.Translation(dx, dy, 0); }
-
         public Translation(Vector3D v) { base.Translation(v.X, v.Y, v.Z); }
-
-        public Translation(Point3D from, Point3D to) { base.Translation(to.X - from.X, to.Y - from.Y, to.Z - from.Z); }
     }
 
     public class Rotation : Transformation
@@ -288,20 +274,10 @@ namespace devDept.Geometry
         public Rotation(double angleInRadians, Vector3D axis) { base.Rotation(angleInRadians, axis); }
 
         public Rotation(double angleInRadians, Vector3D axis, Point3D center) { base.Rotation(angleInRadians, axis, center); }
-
-        public Rotation(Vector3D from, Vector3D to) { base.Rotation(from, to); }
-
-        public Rotation(Vector3D from, Vector3D to, Point3D center) { base.Rotation(from, to, center); }
     }
 
     public class Scale : Transformation
     {
-        public Scale(double factor) { base.Scale(factor); }
-
         public Scale(double sx, double sy, double sz) { base.Scale(sx, sy, sz); }
-
-        public Scale(Point3D fixedPoint, double factor) { base.Scale(fixedPoint, factor); }
-
-        public Scale(Point3D fixedPoint, double sx, double sy, double sz) { base.Scale(fixedPoint, sx, sy, sz); }
     }
 }

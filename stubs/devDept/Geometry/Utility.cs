@@ -11,10 +11,6 @@ namespace devDept.Geometry
         /// <summary>Distance under which two lines count as meeting.</summary>
         private const double LineTolerance = 1e-6;
 
-        public static double DegToRad(double degrees) => degrees * Math.PI / 180.0;
-
-        public static double RadToDeg(double radians) => radians * 180.0 / Math.PI;
-
         /// <summary>
         /// Where the infinite line through <paramref name="p1"/> and <paramref name="p2"/> meets the plane;
         /// false, with <paramref name="intersection"/> null, when the line is parallel to it (or p1 = p2).
@@ -31,15 +27,6 @@ namespace devDept.Geometry
             intersection = new Point3D(p1.X + t * (p2.X - p1.X), p1.Y + t * (p2.Y - p1.Y), p1.Z + t * (p2.Z - p1.Z));
             return true;
         }
-
-        public static bool LinePlaneIntersection(Point3D p1, Point3D p2, Plane plane, out Point3D intersection) =>
-            LinePlaneIntersection(p1, p2, plane.Equation, out intersection);
-
-        /// <summary>
-        /// Parameters of the closest points of the lines a0 + s (a1 - a0) and b0 + t (b1 - b0); false when parallel.
-        /// </summary>
-        internal static bool ClosestPointsBetweenLines(Point3D a0, Point3D a1, Point3D b0, Point3D b1, out double s, out double t) =>
-            ClosestParameters(a0, a1 - a0, b0, b1 - b0, out s, out t);
 
         private static bool ClosestParameters(Point3D pa, Point3D da, Point3D pb, Point3D db, out double s, out double t)
         {
@@ -68,9 +55,6 @@ namespace devDept.Geometry
             intersection = Point3D.MidPoint(qa, qb);
             return true;
         }
-
-        public static bool Intersect3DLines(Point3D p1, Vector3D dir1, Point3D p2, Vector3D dir2, out Point3D intersection) =>
-            Intersect3DLines(p1, dir1, p2, dir2, out double _, out double _, out intersection);
 
         /// <summary>
         /// True when the triangle is inside or crosses the frustum given by its planes (normals facing inward):

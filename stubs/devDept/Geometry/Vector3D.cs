@@ -30,14 +30,11 @@ namespace devDept.Geometry
         public static Vector3D AxisX => new Vector3D(1, 0, 0);
         public static Vector3D AxisY => new Vector3D(0, 1, 0);
         public static Vector3D AxisZ => new Vector3D(0, 0, 1);
-        public static Vector3D AxisMinusX => new Vector3D(-1, 0, 0);
-        public static Vector3D AxisMinusY => new Vector3D(0, -1, 0);
-        public static Vector3D AxisMinusZ => new Vector3D(0, 0, -1);
-        public static Vector3D Zero => new Vector3D(0, 0, 0);
 
         public double Length => Math.Sqrt(X * X + Y * Y + Z * Z);
 
-        public bool IsZero => X == 0 && Y == 0 && Z == 0;
+        /// <summary>Signed angle in radians between the vector and the XY plane (positive when Z > 0), in [-pi/2, pi/2].</summary>
+        public double AngleFromXY => Math.Atan2(Z, Math.Sqrt(X * X + Y * Y));
 
         /// <summary>Scales to unit length; false (and unchanged) when the vector has no length.</summary>
         public bool Normalize()
@@ -47,10 +44,6 @@ namespace devDept.Geometry
             X /= len; Y /= len; Z /= len;
             return true;
         }
-
-        public void Negate() { X = -X; Y = -Y; Z = -Z; }
-
-        public Point3D AsPoint => new Point3D(X, Y, Z);
 
         public static Vector3D Cross(Point3D a, Point3D b) =>
             new Vector3D(a.Y * b.Z - a.Z * b.Y, a.Z * b.X - a.X * b.Z, a.X * b.Y - a.Y * b.X);
@@ -66,30 +59,7 @@ namespace devDept.Geometry
             return Math.Atan2(Cross(a, b).Length, Dot(a, b));
         }
 
-        /// <summary>Signed angle in radians from <paramref name="a"/> to <paramref name="b"/> about <paramref name="normal"/>, in (-pi, pi].</summary>
-        public static double AngleBetween(Point3D a, Point3D b, Point3D normal)
-        {
-            double angle = AngleBetween(a, b);
-            return Dot(Cross(a, b), normal) < 0 ? -angle : angle;
-        }
-
         public static Vector3D Subtract(Point3D a, Point3D b) => new Vector3D(a.X - b.X, a.Y - b.Y, a.Z - b.Z);
-
-        public static Vector3D Add(Point3D a, Point3D b) => new Vector3D(a.X + b.X, a.Y + b.Y, a.Z + b.Z);
-
-        public static bool AreParallel(Vector3D a, Vector3D b, double tolerance = 1e-9)
-        {
-            Vector3D ua = (Vector3D)a.Clone(), ub = (Vector3D)b.Clone();
-            if (!ua.Normalize() || !ub.Normalize()) return false;
-            return Cross(ua, ub).Length <= tolerance;
-        }
-
-        public static bool AreOrthogonal(Vector3D a, Vector3D b, double tolerance = 1e-9)
-        {
-            Vector3D ua = (Vector3D)a.Clone(), ub = (Vector3D)b.Clone();
-            if (!ua.Normalize() || !ub.Normalize()) return false;
-            return Math.Abs(Dot(ua, ub)) <= tolerance;
-        }
 
         /// <summary>A unit vector perpendicular to this one (crossed with the axis it is least aligned with).</summary>
         public Vector3D FindAnyPerpendicular()

@@ -161,10 +161,10 @@ namespace devDept.Eyeshot.Entities
         /// Sweeps the section along the rail: the section is moved with rotation-minimizing frames
         /// that start from the rail's start tangent; closed sections give closed tubes (no caps).
         /// </summary>
-        internal static T Sweep<T>(ICurve section, ICurve rail, double tol, Mesh.natureType nature) where T : Mesh, new()
+        private static List<Point3D> SweepGrid(ICurve section, ICurve rail, double tol, out int rows, out int cols, out bool closed)
         {
             var sec = Tessellate(section, tol, 16);
-            bool closed = section.IsClosed && sec.Length > 2 && sec[0].DistanceTo(sec[sec.Length - 1]) < 1e-9;
+            closed = section.IsClosed && sec.Length > 2 && sec[0].DistanceTo(sec[sec.Length - 1]) < 1e-9;
             if (closed) sec = sec.Take(sec.Length - 1).ToArray();
             var rd = rail.Domain;
             var railTs = new List<double>();
@@ -204,10 +204,18 @@ namespace devDept.Eyeshot.Entities
                     verts.Add(new Point3D(p.X + r.X * l[0] + s.X * l[1] + t.X * l[2], p.Y + r.Y * l[0] + s.Y * l[1] + t.Y * l[2], p.Z + r.Z * l[0] + s.Z * l[1] + t.Z * l[2]));
                 prevP = p; prevT = t;
             }
-            int m = local.Length;
+            rows = railTs.Count;
+            cols = local.Length;
+            return verts;
+        }
+
+        internal static T Sweep<T>(ICurve section, ICurve rail, double tol, Mesh.natureType nature) where T : Mesh, new()
+        {
+            int rows, m; bool closed;
+            var verts = SweepGrid(section, rail, tol, out rows, out m, out closed);
             var tris = new List<IndexTriangle>();
             int cols = closed ? m : m - 1;
-            for (int i = 0; i + 1 < railTs.Count; i++)
+            for (int i = 0; i + 1 < rows; i++)
                 for (int j = 0; j < cols; j++)
                 {
                     int a = i * m + j, b = i * m + (j + 1) % m, c = a + m, d = b + m;
@@ -223,10 +231,34 @@ namespace devDept.Eyeshot.Entities
             {
                 var tr = tris[0];
                 var n = MeshMath.TriangleNormal(verts[tr.V1], verts[tr.V2], verts[tr.V3]);
-                if (MeshMath.Dot(n, MeshMath.Sub(verts[tr.V1], rail.PointAt(railTs[0]))) < 0) mesh.FlipNormal();
+                if (MeshMath.Dot(n, MeshMath.Sub(verts[tr.V1], rail.PointAt(rail.Domain.t0))) < 0) mesh.FlipNormal();
             }
             mesh.UpdateNormals();
             return mesh;
+        }
+
+        /// <summary>The sweep as one degree-1 (bilinear) NURBS surface through the swept points.</summary>
+        internal static Surface[] SweepSurface(ICurve section, ICurve rail, double tol)
+        {
+            int rows, cols; bool closed;
+            var verts = SweepGrid(section, rail, tol, out rows, out cols, out closed);
+            int colsOut = closed ? cols + 1 : cols;
+            var ctrl = new Point4D[rows, colsOut];
+            for (int i = 0; i < rows; i++)
+                for (int j = 0; j < colsOut; j++)
+                {
+                    var p = verts[i * cols + j % cols];
+                    ctrl[i, j] = new Point4D(p.X, p.Y, p.Z, 1);
+                }
+            return new[] { new Surface(1, LinearKnots(rows), 1, LinearKnots(colsOut), ctrl) };
+        }
+
+        private static double[] LinearKnots(int count)
+        {
+            var k = new double[count + 2];
+            for (int i = 0; i < count; i++) k[i + 1] = (double)i / (count - 1);
+            k[0] = 0; k[count + 1] = 1;
+            return k;
         }
     }
 
@@ -299,6 +331,7 @@ namespace devDept.Eyeshot.Entities
         public T SweepAsMesh<T>(ICurve rail, double tol) where T : Mesh, new() { return CurveOps.Sweep<T>(this, rail, tol, Mesh.natureType.Smooth); }
         public T SweepAsMesh<T>(ICurve rail, double tol, sweepMethodType method) where T : Mesh, new() { return CurveOps.Sweep<T>(this, rail, tol, Mesh.natureType.Smooth); }
         public T SweepAsMesh<T>(ICurve rail, double tol, sweepMethodType method, Mesh.natureType meshNature) where T : Mesh, new() { return CurveOps.Sweep<T>(this, rail, tol, meshNature); }
+        public Surface[] SweepAsSurface(ICurve rail, double tol, sweepMethodType method = sweepMethodType.RotationMinimizingFrames) { return CurveOps.SweepSurface(this, rail, tol); }
     }
 
     /// <summary>NURBS curve: degree, knot vector and (weighted) control points.</summary>

@@ -38,13 +38,15 @@ namespace cymeTo.MethodAlgorithm
         public void InvokeMethod(string methodName, int methodType) {
             // Type 0 looks up a public instance method on Measurement and calls it on the
             // Measurement singleton with no arguments. Type 1 does the same on Function, and any
-            // other type throws. An unknown name makes GetMethod return null, so Invoke then
-            // throws NullReferenceException.
+            // other type throws. The lookup asks for the parameterless overload, the one that
+            // Invoke can call, so a name that also has overloads with parameters still resolves.
+            // An unknown name makes GetMethod return null, so Invoke then throws
+            // NullReferenceException.
             if (methodType == 0) {
-                MethodInfo m = typeof(Measurement).GetMethod(methodName);
+                MethodInfo m = typeof(Measurement).GetMethod(methodName, Type.EmptyTypes);
                 m.Invoke(cymeTo.MethodAlgorithm.Method.Measurement.Instance, null);
             } else if (methodType == 1) {
-                MethodInfo m = typeof(Function).GetMethod(methodName);
+                MethodInfo m = typeof(Function).GetMethod(methodName, Type.EmptyTypes);
                 m.Invoke(cymeTo.MethodAlgorithm.Method.Function.Instance, null);
             } else {
                 throw new ArgumentOutOfRangeException("Method type error");

@@ -58,9 +58,10 @@ namespace cyleLio.Tests.MethodAlgorithm
             var z = new Vector3D(0, 0, 1);
             buffer.ArcList = new List<Arc> { new Arc(new Point3D(), new Vector3D(1, 0, 0), new Vector3D(0, -1, 0), z * -1), new Arc(new Point3D(), new Vector3D(-1, 0, 0), new Vector3D(0, -1, 0), z) };
 
-            Measurement.Instance.OverjetMeasure();
+            // By name, as the editor bar invokes jobs; both names also have overloads with parameters.
+            MethodInvoker.Instance.InvokeMethod("OverjetMeasure", 0);
             Assert.Equal(DeepOverjet.LevelOneOverjet, buffer.DeepOverJet);
-            Measurement.Instance.DeepMalocclusionMeasure();
+            MethodInvoker.Instance.InvokeMethod("DeepMalocclusionMeasure", 0);
             Assert.Equal(DeepOverbite.LevelOneOverbite, buffer.DeepOverbite);
             Assert.Equal("DeepOverbite", buffer.ChangedPropertyNames);
         }

@@ -93,7 +93,7 @@ namespace devDept.Geometry
         }
 
         public override string ToString() =>
-            string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0}, {1}, {2}", X, Y, Z);
+            string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:R}, {1:R}, {2:R}", X, Y, Z); // round-trips: CoordinateSystem.WriteXml writes it and parses it back
 
         public static bool operator ==(Point3D a, Point3D b)
         {

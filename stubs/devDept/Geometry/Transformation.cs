@@ -194,13 +194,13 @@ namespace devDept.Geometry
             _m = inv;
         }
 
-        /// <summary>True when every entry differs from the other's by at most <paramref name="tolerance"/>.</summary>
-        public bool Compare(Transformation other, double tolerance = 1e-9)
+        /// <summary>True when every entry equals the other's exactly.</summary>
+        public bool Compare(Transformation other)
         {
             if (other is null) return false;
             for (int r = 0; r < 4; r++)
                 for (int c = 0; c < 4; c++)
-                    if (Math.Abs(_m[r, c] - other._m[r, c]) > tolerance) return false;
+                    if (_m[r, c] != other._m[r, c]) return false;
             return true;
         }
 

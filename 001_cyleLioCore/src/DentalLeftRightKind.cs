@@ -1,10 +1,11 @@
 namespace cyleLio.Core
 {
 	/// <summary>
-	/// There is no zero member, so default(DentalLeftRightKind) is unnamed.
+	/// None (0) is the default: the side is not known.
 	/// </summary>
 	public enum DentalLeftRightKind
 	{
+		None = 0,
 		Left = 1,
 		Right = 2,
 	}

@@ -1,3 +1,5 @@
+using cyleLio.Model;
+
 namespace cyleLio.Core.ComponentModel
 {
     /// <summary>

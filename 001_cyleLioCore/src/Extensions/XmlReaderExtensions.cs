@@ -42,6 +42,23 @@ namespace cyleLio.Core.Extensions
 		}
 
 		/// <summary>
+		/// Reads the value inside a wrapper element (StartPoint, EndPoint, Center, Origin, VectorX,
+		/// VectorY, Domain), as XmlWriterExtensions writes them, and steps past the wrapper.
+		/// </summary>
+		private static T ReadChild<T>(this XmlReader reader, System.Func<XmlReader, T> read)
+		{
+			if (reader.IsEmptyElement)
+			{
+				reader.Read();
+				return default(T);
+			}
+			reader.ReadStartElement();
+			T value = read(reader);
+			reader.ReadEndElement();
+			return value;
+		}
+
+		/// <summary>
 		/// Returns Origin and consumes nothing when the reader is not on a Point3D element, so
 		/// callers cannot tell a missing point from one at the origin.
 		/// </summary>
@@ -131,10 +148,10 @@ namespace cyleLio.Core.Extensions
 					// Children are matched in a fixed order, StartPoint then EndPoint; swapping
 					// them in the XML skips both.
 					if (reader.MoveToContent() == XmlNodeType.Element && reader.LocalName == "StartPoint")
-						startPoint = reader.ReadPoint3D();
+						startPoint = reader.ReadChild(r => r.ReadPoint3D());
 
 					if (reader.MoveToContent() == XmlNodeType.Element && reader.LocalName == "EndPoint")
-						endPoint = reader.ReadPoint3D();
+						endPoint = reader.ReadChild(r => r.ReadPoint3D());
 
 					line = new Line(startPoint ?? Point3D.Origin, endPoint ?? Point3D.Origin);
 
@@ -169,7 +186,7 @@ namespace cyleLio.Core.Extensions
 					Plane plane = null;
 
 					if (reader.MoveToContent() == XmlNodeType.Element && reader.LocalName == "Center")
-						center = reader.ReadPoint3D();
+						center = reader.ReadChild(r => r.ReadPoint3D());
 
 					if (reader.MoveToContent() == XmlNodeType.Element && reader.LocalName == "Plane")
 						plane = reader.ReadPlane();
@@ -207,13 +224,13 @@ namespace cyleLio.Core.Extensions
 					Interval domain = new Interval();
 
 					if (reader.MoveToContent() == XmlNodeType.Element && reader.LocalName == "Center")
-						center = reader.ReadPoint3D();
+						center = reader.ReadChild(r => r.ReadPoint3D());
 
 					if (reader.MoveToContent() == XmlNodeType.Element && reader.LocalName == "Plane")
 						plane = reader.ReadPlane();
 
 					if (reader.MoveToContent() == XmlNodeType.Element && reader.LocalName == "Domain")
-						domain = reader.ReadInterval();
+						domain = reader.ReadChild(r => r.ReadInterval());
 
 					arc = new Arc(plane ?? Plane.XY, center ?? Point3D.Origin, radius, domain.t0, domain.t1);
 
@@ -243,13 +260,13 @@ namespace cyleLio.Core.Extensions
 					Vector3D axisY = null;
 
 					if (reader.MoveToContent() == XmlNodeType.Element && reader.LocalName == "Origin")
-						origin = reader.ReadPoint3D();
+						origin = reader.ReadChild(r => r.ReadPoint3D());
 
 					if (reader.MoveToContent() == XmlNodeType.Element && reader.LocalName == "VectorX")
-						axisX = reader.ReadVector3D();
+						axisX = reader.ReadChild(r => r.ReadVector3D());
 
 					if (reader.MoveToContent() == XmlNodeType.Element && reader.LocalName == "VectorY")
-						axisY = reader.ReadVector3D();
+						axisY = reader.ReadChild(r => r.ReadVector3D());
 
 					plane = new Plane(origin ?? Point3D.Origin, axisX ?? Vector3D.AxisX, axisY ?? Vector3D.AxisY);
 

@@ -91,7 +91,7 @@ namespace cyleLio.Core.Extensions
 
 		public static void WriteArc(this XmlWriter writer, Arc arc)
 		{
-			writer.WriteStartElement("arc");
+			writer.WriteStartElement("Arc");
 			writer.WriteCommonProperties(arc);
 
 			writer.WriteAttributeString("Radius", arc.Radius.ToString());
@@ -113,7 +113,7 @@ namespace cyleLio.Core.Extensions
 		{
 			writer.WriteStartElement("Plane");
 			{
-				writer.WriteStartElement("Orgin");
+				writer.WriteStartElement("Origin");
 				writer.WritePoint3D(plane.Origin);
 				writer.WriteEndElement();
 

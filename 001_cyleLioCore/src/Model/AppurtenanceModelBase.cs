@@ -3,7 +3,6 @@ using System.Xml;
 using System.Xml.Linq;
 using System.Xml.Schema;
 using System.Xml.Serialization;
-using devDept.Eyeshot.Controls;
 using devDept.Eyeshot.Entities;
 using devDept.Geometry;
 using cymeTo.Core.Extensions;
@@ -107,7 +106,7 @@ namespace cyleLio.Core.Model
         [Obsolete("Using the 'ReadXml(XElement) intead.'")]
         public virtual void ReadXml(XmlReader reader)
         {
-            if (reader.MoveToContent() == XmlNodeType.Element && reader.LocalName == SerializationHelper.GetXmlRoot(this.GetType()))
+            if (reader.MoveToContent() == XmlNodeType.Element && reader.LocalName == cymeTo.SkullMeasurements.Common.Helper.GetXmlRoot(this.GetType()))
             {
                 string value = reader["TargetNum"];
 

@@ -127,7 +127,7 @@ namespace cyleLio.Core.Model
         /// </summary>
         public void ReadXml(System.Xml.XmlReader reader)
         {
-            if (reader.MoveToContent() == System.Xml.XmlNodeType.Element && (reader.LocalName == cymeTo.Core.Helpers.SerializationHelper.GetXmlRoot(typeof(Arch))))
+            if (reader.MoveToContent() == System.Xml.XmlNodeType.Element && (reader.LocalName == cymeTo.SkullMeasurements.Common.Helper.GetXmlRoot(typeof(Arch))))
             {
                 //读取Arch元素的属性
                 var attr = reader["Id"];

@@ -9,9 +9,9 @@ namespace cyleLio.Core.Model
     /// </summary>
     public class ArchBlockReference : BlockReference,IEntity
     {
-        public Arch Arch;
+        public cymeTo.Algorithm3D.Model.Arch Arch;
 
-        public ArchBlockReference(Transformation t,string blockName,Arch curve):base(t,blockName)
+        public ArchBlockReference(Transformation t,string blockName,cymeTo.Algorithm3D.Model.Arch curve):base(t,blockName)
         {
             this.Arch = curve;
         }

@@ -9,6 +9,7 @@ using cymeTo.MethodAlgorithm;
 using Point = System.Windows.Point;
 using Transformation = devDept.Geometry.Transformation;
 using Entity = devDept.Eyeshot.Entities.Entity;
+using Arc = devDept.Eyeshot.Entities.Arc;
 using cymeTo.Core;
 using devDept.Graphics;
 namespace cyleLio.Core.Model

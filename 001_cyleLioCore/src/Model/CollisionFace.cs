@@ -1,5 +1,5 @@
 using devDept.Eyeshot.Entities;
-using cyleLio.Core.Visual3D;
+using cyleLio.Extensions;
 
 namespace cyleLio.Core.Model
 {

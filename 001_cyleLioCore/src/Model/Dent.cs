@@ -253,12 +253,12 @@ namespace cyleLio.Core.Model
 
         /// <summary>
         /// Reads the shape WriteXml produces. Child elements are checked one at a time in a fixed
-        /// order (upper arch, lower arch, upper gum, lower gum, widgets), so any other order leaves
+        /// order (upper arch, lower arch, upper gum, lower gum, Wala points, widgets), so any other order leaves
         /// an element unread and the closing ReadEndElement throws.
         /// </summary>
         public void ReadXml(XmlReader reader)
         {
-            if (reader.MoveToContent() == XmlNodeType.Element && reader.LocalName == SerializationHelper.GetXmlRoot(GetType()))
+            if (reader.MoveToContent() == XmlNodeType.Element && reader.LocalName == cymeTo.SkullMeasurements.Common.Helper.GetXmlRoot(GetType()))
             {
                 var att = reader["Id"];
                 if (att != null)
@@ -278,6 +278,18 @@ namespace cyleLio.Core.Model
                 att = reader["AxisZ"];
                 if (att != null)
                     AxisZ = Vector3DExtensions.Parse(att);
+                att = reader["UpperArchCurve"];
+                if (att != null)
+                    UpperArchCurve = att;
+                att = reader["LowerArchCurve"];
+                if (att != null)
+                    LowerArchCurve = att;
+                att = reader["UpperGingivaUV"];
+                if (att != null)
+                    UpperGingivaUV = att;
+                att = reader["LowerGingivaUV"];
+                if (att != null)
+                    LowerGingivaUV = att;
                 
                 // Attributes must be read before this point, because Read moves past the start tag
                 // and they are no longer available.
@@ -321,6 +333,16 @@ namespace cyleLio.Core.Model
                     reader.ReadStartElement();
                     LowerGingiva = (Gingiva)serializer.Deserialize(reader);
                     reader.ReadEndElement();
+                }
+                if (reader.MoveToContent() == XmlNodeType.Element && reader.LocalName == "WalaList")
+                {
+                    // Points are appended as in ReadXml(XElement).
+                    foreach (var point in ((XElement)XNode.ReadFrom(reader)).Elements("Point3D"))
+                    {
+                        var attribute = point.Attribute("Value");
+                        if (attribute != null)
+                            WalaList.Add(Point3DExtensions.Parse(attribute.Value));
+                    }
                 }
                 ReadAppendedObjects(reader);
                 reader.ReadEndElement();

@@ -65,10 +65,10 @@ namespace cyleLio.Core.Model
         {
             // The element is read only when its local name matches the XML root of the runtime
             // type; otherwise the reader is not advanced past it.
-            if (reader.MoveToContent() == XmlNodeType.Element && reader.LocalName == SerializationHelper.GetXmlRoot(GetType()))
+            if (reader.MoveToContent() == XmlNodeType.Element && reader.LocalName == cymeTo.SkullMeasurements.Common.Helper.GetXmlRoot(GetType()))
             {
                 natureType meshNature = natureType.Plain;
-                if (reader["MeshNature"] != null) meshNature = (natureType)5;
+                if (reader["MeshNature"] != null) meshNature = (natureType)Enum.Parse(typeof(natureType), reader["MeshNature"]);
                 reader.ReadCommonProperties(this);
                 ReadProperties(reader);
                 // An empty element has no geometry children, so it is simply stepped over.
@@ -83,6 +83,13 @@ namespace cyleLio.Core.Model
                     // and triangles.
                     if (reader.MoveToContent() == XmlNodeType.Element && reader.LocalName == "TextureCoordinates")
                         TextureCoords = reader.ReadTextureCoords();
+                    // Child elements a subclass writes in WriteProperties (a tooth's Surface and
+                    // BoundPoints) are read by its ReadProperties(XElement).
+                    var children = new XElement("Children");
+                    while (reader.MoveToContent() == XmlNodeType.Element)
+                        children.Add(XNode.ReadFrom(reader));
+                    if (children.HasElements)
+                        ReadProperties(children);
                     reader.ReadEndElement();
                 }
             }

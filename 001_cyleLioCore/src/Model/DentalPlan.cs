@@ -2,7 +2,6 @@
 
 using cyleLio.Core.Extensions;
 using cymeTo.Core.Helpers;
-using cymeTo.Core.Utility;
 using cymeTo.SkullMeasurements.Model;
 using System;
 using System.Collections.Generic;
@@ -511,7 +510,7 @@ namespace cyleLio.Core.Model
             // Reads only when the reader is on this type's root element; anything else is left
             // unread. Child elements must come in the order WriteXml writes them, since each check
             // only looks at the current node.
-            if (reader.MoveToContent() == XmlNodeType.Element && reader.LocalName == SerializationHelper.GetXmlRoot(typeof(DentalPlan)))
+            if (reader.MoveToContent() == XmlNodeType.Element && reader.LocalName == cymeTo.SkullMeasurements.Common.Helper.GetXmlRoot(typeof(DentalPlan)))
             {
                 string att = null;
 
@@ -587,7 +586,7 @@ namespace cyleLio.Core.Model
 
 
                     if (reader.MoveToContent() == XmlNodeType.Element &&
-                        reader.LocalName == SerializationHelper.GetXmlRoot(typeof(DentalRecord)))
+                        reader.LocalName == cymeTo.SkullMeasurements.Common.Helper.GetXmlRoot(typeof(DentalRecord)))
                     {
                         XmlSerializer serializer =
                             new XmlSerializer(typeof(DentalRecord));
@@ -621,7 +620,7 @@ namespace cyleLio.Core.Model
                             // Only DentalTreatmentStep elements are read; the loop stops at the
                             // first other element, which ReadEndElement then fails on. Steps are
                             // appended to any already present.
-                            while (reader.MoveToContent() == XmlNodeType.Element && reader.LocalName == SerializationHelper.GetXmlRoot(typeof(DentalTreatmentStep)))
+                            while (reader.MoveToContent() == XmlNodeType.Element && reader.LocalName == cymeTo.SkullMeasurements.Common.Helper.GetXmlRoot(typeof(DentalTreatmentStep)))
                             {
                                 DentalTreatmentStep subTemp = (DentalTreatmentStep)serializer.Deserialize(reader);
                                 this.Steps.Add(subTemp);

@@ -14,6 +14,7 @@ using System.Xml.Schema;
 using System.Xml.Serialization;
 using cymeTo.Core.Helpers;
 using cyleLio.Core.Extensions;
+using cymeTo.MethodAlgorithm.Models;
 using cyleLio.Model;
 using devDept.Geometry;
 using System.Windows;
@@ -124,7 +125,7 @@ namespace cyleLio.Core.Model
         {
             // Leaves the reader unmoved unless it sits on this type's root element. All attributes
             // are read before the reader moves off the start tag.
-            if (reader.MoveToContent() != XmlNodeType.Element || reader.LocalName != SerializationHelper.GetXmlRoot(typeof(DentalRecord))) return;
+            if (reader.MoveToContent() != XmlNodeType.Element || reader.LocalName != cymeTo.SkullMeasurements.Common.Helper.GetXmlRoot(typeof(DentalRecord))) return;
 
             string value;
             //UID

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using devDept.Geometry;
-using System.Windows.Media.Imaging;
-using DRARINO.WorkMain.Helper;
 using devDept.Eyeshot.Entities;
 using devDept.Eyeshot;
 using cymeTo.MethodAlgorithm;
@@ -16,7 +14,6 @@ using cymeTo.Core.Extensions;
 using cymeTo.Core.Model;
 using System.Xml;
 using cymeTo.Algorithm3D;
-using cymeTo.Core.WorkMain;
 using cymeTo.SkullMeasurements;
 using System.Xml.Schema;
 
@@ -93,7 +90,17 @@ namespace cyleLio.Core.Model
         {
             // Returns without reading when the reader is not on this type's root element, leaving
             // the reader where it was and this step unchanged.
-            if (XmlNodeType.Element != reader.MoveToContent() || (reader.LocalName != SerializationHelper.GetXmlRoot(typeof(DentalTreatmentStep)))) return;
+            if (XmlNodeType.Element != reader.MoveToContent() || (reader.LocalName != cymeTo.SkullMeasurements.Common.Helper.GetXmlRoot(typeof(DentalTreatmentStep)))) return;
+
+            // The attributes StepBase writes (KeyFrameName, IsJump, TypeName, gingiva UVs, planes,
+            // JumpTransformation ...) are read by its XElement reader.
+            XElement attributes = new XElement(reader.LocalName);
+            while (reader.MoveToNextAttribute())
+            {
+                attributes.SetAttributeValue(XName.Get(reader.LocalName, reader.NamespaceURI), reader.Value);
+            }
+            reader.MoveToElement();
+            base.ReadXml(attributes);
 
             string isInitial = reader["IsInitial"];
             if (null != isInitial)
@@ -141,8 +148,8 @@ namespace cyleLio.Core.Model
                 return;
             }
 
-            // Child sections are read in a fixed order: TreatInfos, Brackets, AddedIPRs,
-            // RemovedIPRs. Each is optional, but a section placed out of this order is not read
+            // Child sections are read in the fixed order WriteXml writes them: TreatInfos, the other
+            // StepBase sections, Brackets, Attachments, AddedIPRs, RemovedIPRs. Each is optional, but a section placed out of this order is not read
             // before the closing ReadEndElement.
             reader.ReadStartElement();
 
@@ -155,7 +162,7 @@ namespace cyleLio.Core.Model
                 else
                 {
                     reader.ReadStartElement();
-                    string rootElementName = SerializationHelper.GetXmlRoot(typeof(ToothTreatInfo));
+                    string rootElementName = cymeTo.SkullMeasurements.Common.Helper.GetXmlRoot(typeof(ToothTreatInfo));
                     XmlSerializer itemSerializer = new XmlSerializer(typeof(ToothTreatInfo));
                     // The loop runs while the next element carries ToothTreatInfo's XML root name.
                     // Each Deserialize call consumes one whole item and leaves the reader on the
@@ -177,6 +184,8 @@ namespace cyleLio.Core.Model
                 }
             }
 
+            base.ReadXml(ReadSections(reader, "MaxIPRSiteValueInfoSet", "UpperWidth", "LowerWidth", "UpperToothCuts", "LowerToothCuts", "UpperRemovalAmount", "LowerRemovalAmount"));
+
             if (XmlNodeType.Element == reader.MoveToContent() && reader.LocalName == "Brackets")
             {
                 if (reader.IsEmptyElement) //判断当前元素内容是否为空
@@ -186,7 +195,7 @@ namespace cyleLio.Core.Model
                 else
                 {
                     reader.ReadStartElement();
-                    string rootElementName = SerializationHelper.GetXmlRoot(typeof(Bracket));
+                    string rootElementName = cymeTo.SkullMeasurements.Common.Helper.GetXmlRoot(typeof(Bracket));
                     XmlSerializer itemSerializer = new XmlSerializer(typeof(Bracket));
                     while (XmlNodeType.Element == reader.MoveToContent()
                         && reader.LocalName == rootElementName)
@@ -197,11 +206,17 @@ namespace cyleLio.Core.Model
                         {
                             Brackets = new ObservableCollection<Bracket>();
                         }
-                        Brackets.Add((Bracket)itemSerializer.Deserialize(reader));
+                        // Read through Bracket's XElement reader, which also reads its own
+                        // attributes (the XmlReader one of the base reads the frame only).
+                        Bracket bracket = new Bracket();
+                        bracket.ReadXml((XElement)XNode.ReadFrom(reader));
+                        Brackets.Add(bracket);
                     }
                     reader.ReadEndElement();
                 }
             }
+
+            ReadXml(ReadSections(reader, "Attachments"));
 
             #region IPRs
             if (XmlNodeType.Element == reader.MoveToContent() && reader.LocalName == "AddedIPRs")
@@ -242,6 +257,20 @@ namespace cyleLio.Core.Model
             }
             #endregion
             reader.ReadEndElement();
+        }
+
+        /// <summary>
+        /// Moves the next sibling sections with one of the given names into an element for the
+        /// XElement readers.
+        /// </summary>
+        private static XElement ReadSections(XmlReader reader, params string[] names)
+        {
+            XElement sections = new XElement("Sections");
+            while (XmlNodeType.Element == reader.MoveToContent() && names.Contains(reader.LocalName))
+            {
+                sections.Add(XNode.ReadFrom(reader));
+            }
+            return sections;
         }
 
         /// <summary>
@@ -311,7 +340,7 @@ namespace cyleLio.Core.Model
                 // split used when reading.
                 if (RemovedIPRIds != null && RemovedIPRIds.Count > 0)
                 {
-                    writer.WriteStartElement("RemovedCuttings");
+                    writer.WriteStartElement("RemovedIPRs");
                     writer.WriteAttributeString("Ids", string.Join(",", RemovedIPRIds));
                     writer.WriteEndElement();
                 }

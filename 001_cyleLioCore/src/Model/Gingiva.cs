@@ -6,7 +6,6 @@ using System.Linq;
 using devDept.Geometry;
 using cymeTo.Core.Extensions;
 
-using cymeTo.Algorithm.Dental;
 
 namespace cyleLio.Core.Model
 {
@@ -35,16 +34,14 @@ namespace cyleLio.Core.Model
 				BasePlane = PlaneExtensions.Parse(attr);
 		}
 
-		/// <summary>
-		/// BasePlane is read back by ReadProperties but never written here, so it does not survive
-		/// a save and load through this method.
-		/// </summary>
 		protected override void WriteProperties(XmlWriter writer)
 		{
 			base.WriteProperties(writer);
 
 			if (JointPoints != null)
-				writer.WriteAttributeString("JointPoints", string.Join("|", JointPoints.Select(p => p.ToString())));
+				writer.WriteAttributeString("JointPoints", string.Join("|", JointPoints.Select(p => Point3DExtensions.ToString(p))));
+			if (BasePlane != null)
+				writer.WriteAttributeString("BasePlane", PlaneExtensions.ToString(BasePlane));
 		}
 
 

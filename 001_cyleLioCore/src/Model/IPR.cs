@@ -35,7 +35,7 @@ namespace cyleLio.Core.Model
 		{
 			try
 			{
-				if (reader.MoveToContent() == XmlNodeType.Element && reader.LocalName == SerializationHelper.GetXmlRoot(typeof(IPR)))
+				if (reader.MoveToContent() == XmlNodeType.Element && reader.LocalName == cymeTo.SkullMeasurements.Common.Helper.GetXmlRoot(typeof(IPR)))
 				{
 					var targetAttr = reader["Id"];
 					if (targetAttr != null)

@@ -25,6 +25,26 @@ namespace cyleLio.Core.Model
 
         }
 
+        /// <summary>
+        /// Copies the tooth entries deeply and the flags directly, as DentalTreatmentStep.Clone does.
+        /// </summary>
+        public override object Clone()
+        {
+            InsertCompareStep step = new InsertCompareStep();
+            if (TreatInfos != null)
+            {
+                foreach (ToothTreatInfo info in TreatInfos)
+                {
+                    step.TreatInfos.Add((ToothTreatInfo)info.Clone());
+                }
+            }
+            step.IsInitial = IsInitial;
+            step.IsKey = IsKey;
+            step.IsFinal = IsFinal;
+            step.IsOver = IsOver;
+            return step;
+        }
+
         public static InsertCompareStep GenerateCompareKeyStep(StepBase step)
         {
             var keyStep = new InsertCompareStep();

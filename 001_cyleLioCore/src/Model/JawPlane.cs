@@ -1,6 +1,7 @@
 using System.ComponentModel;
 using devDept.Geometry;
 using cyleLio.Core.ComponentModel;
+using cyleLio.Model;
 using devDept.Eyeshot.Entities;
 using System.Collections.Generic;
 using System;

@@ -6,7 +6,6 @@ using System.Windows;
 using System.Diagnostics;
 using System.Drawing;
 using devDept.Geometry;
-using devDept.Serialization;
 using devDept.Eyeshot.Entities;
 using devDept.Eyeshot;
 using devDept.Graphics;
@@ -372,7 +371,7 @@ namespace cyleLio.Core.Model
         /// <param name="blockName"></param>
         /// <param name="blockDic"></param>
         /// <param name="entities"></param>
-        public ManipulatorBlockReference BuildManipulatorBlockReference(string blockName, BlockDictionary blockDic, Entity[] entities)
+        public ManipulatorBlockReference BuildManipulatorBlockReference(string blockName, BlockDictionary blockDic, params Entity[] entities)
         {
             // Registers the entities as a named block, so blockName must not already be a key in
             // blockDic while the handle exists.

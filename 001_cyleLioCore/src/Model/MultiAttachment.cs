@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using devDept.Geometry;
 using cymeTo.Core.Helpers;
 using cymeTo.Core.Extensions;
-using cymeTo.Algorithm.Dental;
 
 namespace cyleLio.Core.Model
 {

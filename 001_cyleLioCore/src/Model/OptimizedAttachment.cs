@@ -1,8 +1,6 @@
 using System;
 using devDept.Geometry;
-using Calrotix.Dental.Algorithm;
 using devDept.Eyeshot.Entities;
-using cymeTo.Core.Dental.Algorithm;
 
 namespace cyleLio.Core.Model
 {

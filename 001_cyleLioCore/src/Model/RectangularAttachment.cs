@@ -1,9 +1,7 @@
 using System;
 using System.Xml;
 using devDept.Geometry;
-using Calrotix.Dental.Algorithm;
 using devDept.Eyeshot.Entities;
-using cymeTo.Core.Dental.Algorithm;
 
 namespace cyleLio.Core.Model
 {

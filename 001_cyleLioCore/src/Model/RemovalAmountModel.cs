@@ -148,9 +148,8 @@ namespace cyleLio.Core.Model
                 att = element.Attribute("Vec");
                 if (att != null)
                 {
-                    // Parse comes from the same extensions and must accept the form written by
-                    // Vector3DExtensions.ToString in WriteXml.
-                    Vec = att.Value.Parse();
+                    // Read with the parser that matches Vector3DExtensions.ToString in WriteXml.
+                    Vec = Vector3DExtensions.Parse(att.Value);
                 }
             }
         }

@@ -136,7 +136,7 @@ namespace cyleLio.Core.Model
         /// </summary>
         public void ReadXml(XmlReader reader)
         {
-            if (reader.MoveToContent() == XmlNodeType.Element && reader.LocalName == SerializationHelper.GetXmlRoot(this.GetType()))
+            if (reader.MoveToContent() == XmlNodeType.Element && reader.LocalName == cymeTo.SkullMeasurements.Common.Helper.GetXmlRoot(this.GetType()))
             {
 
                 string value = reader["Id"];

@@ -4,7 +4,6 @@ using cymeTo.Core.Extensions;
 using cymeTo.Algorithm3D;
 using cyleLio.Model;
 using System.Linq;
-using cyleLio.Model.DentalPlan;
 using System.Xml.Linq;
 using System.Xml.Serialization;
 using System;
@@ -57,8 +56,8 @@ namespace cyleLio.Core.Model
 		private devDept.Geometry.Plane upperPlane;
 		private devDept.Geometry.Plane lowerPlane;
 		private devDept.Geometry.Transformation jumpTransformation;
-		private List<cyleLio.Model.DentalPlan.ToothCutsModelBase> upperToothCuts;
-		private List<cyleLio.Model.DentalPlan.ToothCutsModelBase> lowerToothCuts;
+		private List<ToothCutsModelBase> upperToothCuts;
+		private List<ToothCutsModelBase> lowerToothCuts;
 		private List<RemovalAmountModel> upperRemovalAmount;
 		private List<RemovalAmountModel> lowerRemovalAmount;
 
@@ -207,14 +206,14 @@ namespace cyleLio.Core.Model
 				if (ele != null)
 				{
 					if (this.upperToothCuts == null)
-						this.upperToothCuts = new List<cyleLio.Model.DentalPlan.ToothCutsModelBase>();
+						this.upperToothCuts = new List<ToothCutsModelBase>();
 					if (ele.HasElements)
 					{
 						var ls = from e in ele.Elements("ToothCutsModelBase")
 								 select e;
 						foreach (XElement e in ls)
 						{
-							cyleLio.Model.DentalPlan.ToothCutsModelBase r = new cyleLio.Model.DentalPlan.ToothCutsModelBase();
+							ToothCutsModelBase r = new ToothCutsModelBase();
 							r.ReadXml(e);
 							this.upperToothCuts.Add(r);
 						}
@@ -224,14 +223,14 @@ namespace cyleLio.Core.Model
 				if (ele != null)
 				{
 					if (this.lowerToothCuts == null)
-						this.lowerToothCuts = new List<cyleLio.Model.DentalPlan.ToothCutsModelBase>();
+						this.lowerToothCuts = new List<ToothCutsModelBase>();
 					if (ele.HasElements)
 					{
 						var ls = from e in ele.Elements("ToothCutsModelBase")
 								 select e;
 						foreach (XElement e in ls)
 						{
-							cyleLio.Model.DentalPlan.ToothCutsModelBase r = new cyleLio.Model.DentalPlan.ToothCutsModelBase();
+							ToothCutsModelBase r = new ToothCutsModelBase();
 							r.ReadXml(e);
 							this.lowerToothCuts.Add(r);
 						}
@@ -345,7 +344,7 @@ namespace cyleLio.Core.Model
 			if (this.UpperToothCuts != null)
 			{
 				writer.WriteStartElement("UpperToothCuts");
-				System.Xml.Serialization.XmlSerializer sl = new System.Xml.Serialization.XmlSerializer(typeof(cyleLio.Model.DentalPlan.ToothCutsModelBase));
+				System.Xml.Serialization.XmlSerializer sl = new System.Xml.Serialization.XmlSerializer(typeof(ToothCutsModelBase));
 				for (int i = 0; i < this.UpperToothCuts.Count; i++)
 				{
 					sl.Serialize(writer, this.UpperToothCuts[i]);
@@ -355,7 +354,7 @@ namespace cyleLio.Core.Model
 			if (this.LowerToothCuts != null)
 			{
 				writer.WriteStartElement("LowerToothCuts");
-				System.Xml.Serialization.XmlSerializer sl = new System.Xml.Serialization.XmlSerializer(typeof(cyleLio.Model.DentalPlan.ToothCutsModelBase));
+				System.Xml.Serialization.XmlSerializer sl = new System.Xml.Serialization.XmlSerializer(typeof(ToothCutsModelBase));
 				for (int i = 0; i < this.LowerToothCuts.Count; i++)
 				{
 					sl.Serialize(writer, this.LowerToothCuts[i]);
@@ -786,7 +785,7 @@ namespace cyleLio.Core.Model
 			}
 		}
 
-		public List<cyleLio.Model.DentalPlan.ToothCutsModelBase> UpperToothCuts
+		public List<ToothCutsModelBase> UpperToothCuts
 		{
 			get
 			{
@@ -801,7 +800,7 @@ namespace cyleLio.Core.Model
 			}
 		}
 
-		public List<cyleLio.Model.DentalPlan.ToothCutsModelBase> LowerToothCuts
+		public List<ToothCutsModelBase> LowerToothCuts
 		{
 			get
 			{

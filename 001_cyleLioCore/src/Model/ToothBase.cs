@@ -928,8 +928,8 @@ namespace cyleLio.Core.Model
            
         }
         /// <summary>
-        /// Reads attributes only; surfaces, bound points and the intersection lists are not read on
-        /// this path.
+        /// Reads attributes only; DentalObjectBase.ReadXml hands the Surface and BoundPoints children
+        /// to ReadProperties(XElement).
         /// </summary>
         protected override void ReadProperties(XmlReader reader)
         {
@@ -1051,7 +1051,12 @@ namespace cyleLio.Core.Model
             var XGingivaPoints = reader["GingivaPoints"];
             if (XGingivaPoints != null)
                 GingivaPoints = XGingivaPoints.Split('|').Select(p => Point3DExtensions.Parse(p)).ToArray();
-            
+            var XIntersectionIndex = reader["IntersectionIndex"];
+            if (XIntersectionIndex != null)
+                IntersectionIndex = ConvertStringToList(XIntersectionIndex);
+            var XIntersectionPoints = reader["IntersectionPoints"];
+            if (XIntersectionPoints != null)
+                IntersectionPoints = ConvertStringToPoint3DList(XIntersectionPoints);
         }
 
         /// <summary>
@@ -1301,8 +1306,6 @@ namespace cyleLio.Core.Model
                 MolarMesialCuspPoint.TransformBy(transform);
             if (RootResistanceCenter != null)
                 RootResistanceCenter.TransformBy(transform);
-            if (FacialAxisVector != null)
-                FacialNormalVector.TransformBy(transform);
             if (FacialOcclusalPoint != null)
                 FacialOcclusalPoint.TransformBy(transform);
             if (FacialGingivaPoint != null)
@@ -1543,7 +1546,7 @@ namespace cyleLio.Core.Model
             string[] source = datas.Split(';');
             foreach (var item in source)
             {
-                string[] source2 = item.Split(",");
+                string[] source2 = item.Split(',');
                 list.Add(new Point3D(Convert.ToDouble(source2[0]), Convert.ToDouble(source2[1]), Convert.ToDouble(source2[2])));
             }
             return list;

@@ -1,7 +1,6 @@
 using devDept.Eyeshot.Entities;
 using devDept.Geometry;
 using cymeTo.Core;
-using cymeTo.Core.Enums;
 using cymeTo.Core.Helpers;
 using cymeTo.MethodAlgorithm;
 using System.Windows;

@@ -2,6 +2,7 @@ using devDept.Eyeshot.Entities;
 using devDept.Geometry;
 using cymeTo.Core.Helpers;
 using cymeTo.MethodAlgorithm;
+using cymeTo.MethodAlgorithm.Models;
 using System;
 using System.Collections.Generic;
 
@@ -55,7 +56,7 @@ namespace cyleLio.Core.Model
             LocalAxis uncenToothAxis = new LocalAxis(toothBase.Position, toothBase.BuccalVector, toothBase.DistalVector, toothBase.ExtrusionVector);
             // Pontics are labelled "P"; every other tooth is labelled with its converted FDI
             // number. The label sits 0.5 off the surface.
-            return CreateText(toothBase.Num, (toothBase is Pontic ? "P" : ToothHelper.Instance.NumAndFDINumConverter(toothBase.Num)), 1, toothBase.FacialAxisPoint, uncenToothAxis, toothBase, 0.5);
+            return CreateText(toothBase.Num, (toothBase is Pontic ? "P" : toothBase.Num.ConvertToothNum()), 1, toothBase.FacialAxisPoint, uncenToothAxis, toothBase, 0.5);
         }
         /// <summary>
         /// 创造带有平面的文字文字，注意，originPoint必须是牙齿的中心点，这样会投影更加标准

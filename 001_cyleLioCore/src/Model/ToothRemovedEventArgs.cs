@@ -1,5 +1,4 @@
 using System;
-using Calrotix.Dental.Algorithm;
 
 namespace cyleLio.Core.Model
 {

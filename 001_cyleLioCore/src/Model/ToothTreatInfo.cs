@@ -138,6 +138,9 @@ namespace cyleLio.Core.Model
                 attribute = element.Attribute("IsIntermediate");
                 if (attribute != null)
                     this.IsIntermediate = bool.Parse(attribute.Value);
+                attribute = element.Attribute("Width");
+                if (attribute != null)
+                    this.Width = attribute.Value.ToDouble();
                 attribute = element.Attribute("IsOver");
                 if (attribute != null)
                     this.IsOver = bool.Parse(attribute.Value);
@@ -215,7 +218,7 @@ namespace cyleLio.Core.Model
         {
             // Attributes are read only when the current node is an element whose name matches the
             // type's XML root. Any other position is left unread and unchanged.
-            if (reader.MoveToContent() == System.Xml.XmlNodeType.Element && reader.LocalName == SerializationHelper.GetXmlRoot(this.GetType()))
+            if (reader.MoveToContent() == System.Xml.XmlNodeType.Element && reader.LocalName == cymeTo.SkullMeasurements.Common.Helper.GetXmlRoot(this.GetType()))
             {
                 string attribute = reader["ToothId"];
                 if (attribute != null)
@@ -244,6 +247,9 @@ namespace cyleLio.Core.Model
                 attribute = reader["IsIntermediate"];
                 if (attribute != null)
                     this.IsIntermediate = bool.Parse(attribute);
+                attribute = reader["Width"];
+                if (attribute != null)
+                    this.Width = attribute.ToDouble();
                 attribute = reader["IsOver"];
                 if (attribute != null)
                     this.IsOver = bool.Parse(attribute);
@@ -309,10 +315,8 @@ namespace cyleLio.Core.Model
                 attribute = reader["ScaleTrans"];
                 if (attribute != null)
                     this.ScaleTrans = ToothTreatInfo.ParseVector(attribute.ToString());
-                // An empty element is consumed here so the caller's reader moves past it. A
-                // non-empty element is not advanced.
-                if (reader.IsEmptyElement)
-                    reader.Read();
+                // The element, empty or not, is consumed here so the caller's reader moves past it.
+                reader.Skip();
             }
         }
 
@@ -343,7 +347,6 @@ namespace cyleLio.Core.Model
                 writer.WriteAttributeString("IsKey", this.IsKey.ToString());
             if (this.IsIntermediate)
                 writer.WriteAttributeString("IsIntermediate", this.IsIntermediate.ToString());
-            // Width is written but neither ReadXml reads it, so it is lost on a round trip.
             if (this.Width > 0)
                 writer.WriteAttributeString("Width", this.Width.ToString());
             if (this.IsOver)

@@ -4,6 +4,7 @@ using cyleLio.Core.Model;using cyleLio.Model;
 using cymeTo.Algorithm3D;
 using cymeTo.Core.Extensions;
 using cymeTo.MethodAlgorithm;
+using Tooth = cymeTo.MethodAlgorithm.Tooth;
 using System;
 using static cymeTo.Core.Extensions.StringExtensions;
 using System.Collections.Generic;

@@ -57,7 +57,7 @@ namespace cyleLio.Extensions
 
         /// <returns>新网格的顶点</returns>
 
-        public static Point3D[] VerticesClone(Point3D[] oldVertices)
+        public static Point3D[] VerticesClone(this Point3D[] oldVertices)
 
         {
 
@@ -91,7 +91,7 @@ namespace cyleLio.Extensions
 
         /// <returns>新网格的三角形集合</returns>
 
-        public static IndexTriangle[] TrianglesClone(IndexTriangle[] oldTriangles)
+        public static IndexTriangle[] TrianglesClone(this IndexTriangle[] oldTriangles)
 
         {
 

@@ -1,0 +1,44 @@
+using System.Globalization;
+using System.Xml.Linq;
+
+namespace cyleLio.Core.Model
+{
+    /// <summary>
+    /// The largest IPR (positive) or space (negative) value, in mm, that a contact site reaches,
+    /// and the step where it is reached. StepBase saves it with XmlSerializer (one child element
+    /// per property) and reads it back with GetInstanceFromXElement.
+    /// </summary>
+    public class MaxIPRSiteValueInfo
+    {
+        public string SiteType { get; set; }
+
+        public string SiteCode { get; set; }
+
+        public double IPRSpaceValue { get; set; }
+
+        public int StepIndex { get; set; }
+
+        public MaxIPRSiteValueInfo()
+        {
+        }
+
+        /// <summary>
+        /// Reads the element XmlSerializer writes for this type; returns null for a null element.
+        /// </summary>
+        public static MaxIPRSiteValueInfo GetInstanceFromXElement(XElement element)
+        {
+            if (element == null)
+                return null;
+            MaxIPRSiteValueInfo info = new MaxIPRSiteValueInfo();
+            info.SiteType = (string)element.Element("SiteType");
+            info.SiteCode = (string)element.Element("SiteCode");
+            XElement value = element.Element("IPRSpaceValue");
+            if (value != null)
+                info.IPRSpaceValue = double.Parse(value.Value, CultureInfo.InvariantCulture);
+            XElement stepIndex = element.Element("StepIndex");
+            if (stepIndex != null)
+                info.StepIndex = int.Parse(stepIndex.Value, CultureInfo.InvariantCulture);
+            return info;
+        }
+    }
+}

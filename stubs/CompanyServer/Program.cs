@@ -191,9 +191,12 @@ namespace CompanyServer
                         var comments = ReadArray(PatientFile(pid, "comments.json")).Where(x => string.IsNullOrEmpty(ver) || (string)x["ver_num"] == ver);
                         return Reply(0, "ok", new JArray(comments));
                     }
+                // 003's clinical data (and 012's clinical summary upload) use the bare base address
                 case "":
                     return Clinical(req.HttpMethod == "POST", p, pid);
-                case "upload/uploadfile":
+
+                // calls that change data; only under ifacesrole/
+                case "upload/uploadfile" when role:
                     {
                         if (!PatientExists(pid)) return Reply(1, "no such patient", null);
                         string name = Path.GetFileName(Get(p, "file_name") ?? "");
@@ -204,8 +207,6 @@ namespace CompanyServer
                         File.WriteAllBytes(file, body);
                         return Reply(0, "ok", "files/" + rel);
                     }
-
-                // calls that change data; only under ifacesrole/
                 case "advice/addadvice" when role:
                     {
                         if (!PatientExists(pid)) return Reply(1, "no such patient", null);

@@ -325,6 +325,13 @@ namespace devDept.Eyeshot.Entities
 
         internal override IEnumerable<Point3D> GetBoxPoints() { return CurveOps.Tessellate(this, 1e-3); }
 
+        /// <summary>Tessellates the curve into Vertices within the chordal error.</summary>
+        public override void Regen(double chordalErr)
+        {
+            Vertices = CurveOps.Tessellate(this, chordalErr);
+            base.Regen(chordalErr);
+        }
+
         public Mesh SweepAsMesh(ICurve rail, double tol) { return CurveOps.Sweep<Mesh>(this, rail, tol, Mesh.natureType.Smooth); }
         public Mesh SweepAsMesh(ICurve rail, double tol, sweepMethodType method) { return CurveOps.Sweep<Mesh>(this, rail, tol, Mesh.natureType.Smooth); }
         public Mesh SweepAsMesh(ICurve rail, double tol, sweepMethodType method, Mesh.natureType meshNature) { return CurveOps.Sweep<Mesh>(this, rail, tol, meshNature); }
@@ -417,12 +424,14 @@ namespace devDept.Eyeshot.Entities
             c.drawData = new devDept.Graphics.EntityGraphicsData();
             c.KnotVector = (double[])KnotVector.Clone();
             c.ControlPoints = ControlPoints.Select(p => (Point4D)p.Clone()).ToArray();
+            c.Vertices = null;
             return c;
         }
 
         public override void TransformBy(Transformation transform)
         {
             foreach (var p in ControlPoints) p.TransformBy(transform);
+            Vertices = null;
         }
 
         public void Reverse()
@@ -616,6 +625,7 @@ namespace devDept.Eyeshot.Entities
             l.drawData = new devDept.Graphics.EntityGraphicsData();
             l.StartPoint = (Point3D)StartPoint.Clone();
             l.EndPoint = (Point3D)EndPoint.Clone();
+            l.Vertices = null;
             return l;
         }
 
@@ -623,6 +633,7 @@ namespace devDept.Eyeshot.Entities
         {
             StartPoint.TransformBy(transform);
             EndPoint.TransformBy(transform);
+            Vertices = null;
         }
 
         public void Reverse() { var s = StartPoint; StartPoint = EndPoint; EndPoint = s; }
@@ -633,8 +644,6 @@ namespace devDept.Eyeshot.Entities
     {
         public LinearPath(IList<Point3D> vertices) { Vertices = vertices.ToArray(); }
         public LinearPath(params Point3D[] vertices) { Vertices = vertices; }
-
-        public Point3D[] Vertices { get; set; }
 
         private Interval? _domain;
         public override Interval Domain => _domain ?? new Interval(0, Math.Max(0, Vertices.Length - 1));
@@ -650,6 +659,9 @@ namespace devDept.Eyeshot.Entities
         }
 
         internal override IEnumerable<Point3D> GetBoxPoints() { return Vertices; }
+
+        /// <summary>The points are the polyline itself, so Regen leaves them.</summary>
+        public override void Regen(double chordalErr) { RegenMode = regenType.CompileOnly; }
 
         public override object Clone()
         {
@@ -754,6 +766,7 @@ namespace devDept.Eyeshot.Entities
             var c = (Circle)MemberwiseClone();
             c.drawData = new devDept.Graphics.EntityGraphicsData();
             c.Plane = (Plane)Plane.Clone();
+            c.Vertices = null;
             return c;
         }
 
@@ -763,6 +776,7 @@ namespace devDept.Eyeshot.Entities
             edge.TransformBy(transform);
             Plane.TransformBy(transform);
             Radius = edge.DistanceTo(Plane.Origin);
+            Vertices = null;
         }
 
         internal static void ThroughThreePoints(Point3D p1, Point3D p2, Point3D p3, out Plane plane, out Point3D center, out double radius)

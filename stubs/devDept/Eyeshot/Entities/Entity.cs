@@ -52,6 +52,8 @@ namespace devDept.Eyeshot.Entities
         public object EntityData { get; set; }
         public List<KeyValuePair<short, object>> XData { get; set; }
         public string MaterialName { get; set; }
+        /// <summary>The points that describe the entity (mesh vertices, polyline points; a curve's tessellation after Regen).</summary>
+        public Point3D[] Vertices { get; set; }
         public regenType RegenMode { get; set; } = regenType.RegenAndCompile;
 
         /// <summary>Lower corner of the axis-aligned bounding box, from the entity's current geometry.</summary>
@@ -76,7 +78,7 @@ namespace devDept.Eyeshot.Entities
         }
 
         /// <summary>Points whose box bounds the entity.</summary>
-        internal virtual IEnumerable<Point3D> GetBoxPoints() { yield break; }
+        internal virtual IEnumerable<Point3D> GetBoxPoints() { return Vertices ?? new Point3D[0]; }
 
         internal static bool BoxOf(IEnumerable<Point3D> points, Transformation t, out Point3D boxMin, out Point3D boxMax)
         {

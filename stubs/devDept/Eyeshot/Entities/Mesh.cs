@@ -23,7 +23,6 @@ namespace devDept.Eyeshot.Entities
 
         protected internal natureType nature = natureType.Plain;
 
-        public Point3D[] Vertices { get; set; } = new Point3D[0];
         public IndexTriangle[] Triangles { get; set; } = new IndexTriangle[0];
         public Vector3D[] Normals { get; set; } = new Vector3D[0];
         public PointF[] TextureCoords { get; set; }
@@ -42,11 +41,11 @@ namespace devDept.Eyeshot.Entities
             set { nature = value; }
         }
 
-        public Mesh() { }
+        public Mesh() { Vertices = new Point3D[0]; }
 
-        public Mesh(natureType meshNature) { nature = meshNature; }
+        public Mesh(natureType meshNature) : this() { nature = meshNature; }
 
-        public Mesh(natureType meshNature, edgeStyleType edgeStyle) { nature = meshNature; EdgeStyle = edgeStyle; }
+        public Mesh(natureType meshNature, edgeStyleType edgeStyle) : this() { nature = meshNature; EdgeStyle = edgeStyle; }
 
         public Mesh(int vertexCount, int triangleCount, natureType meshNature)
         {
@@ -73,6 +72,7 @@ namespace devDept.Eyeshot.Entities
         /// <summary>Deep copy of another mesh's data and common properties.</summary>
         public Mesh(Mesh another) : base(another)
         {
+            Vertices = new Point3D[0];
             if (another == null) return;
             nature = another.nature;
             EdgeStyle = another.EdgeStyle;

@@ -135,7 +135,8 @@ namespace devDept.Eyeshot.Entities
             return true;
         }
 
-        public bool ClosestPointTo(Point3D point, out double u, out double v)
+        /// <summary>Parameters of the surface point nearest to point.</summary>
+        public bool Project(Point3D point, out double u, out double v)
         {
             ClosestParameters(point, out u, out v);
             return true;

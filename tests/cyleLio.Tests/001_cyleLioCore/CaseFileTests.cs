@@ -1,0 +1,137 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Xml.Linq;
+using System.Xml.Serialization;
+using devDept.Geometry;
+using cyleLio.Core;
+using cyleLio.Core.Model;
+using Xunit;
+
+namespace cyleLio.Tests.CyleLioCore
+{
+    public class CaseFileTests : CoreTestBase
+    {
+        private static DentalPlan SmallPlan()
+        {
+            var plan = new DentalPlan("p1")
+            {
+                Name = "Case",
+                IsTeen = true,
+                PatientName = new StructuredPersonName("Wei", "Li"),
+                BeginDate = new DateTime(2020, 1, 2),
+                Denture = SmallDenture(),
+            };
+            plan.Record.PatientId = 42;
+            plan.Record.VisitTime = new DateTime(2020, 1, 2, 3, 4, 5);
+            plan.Record.DoctorComment = "keep 1.8";
+
+            var initial = StepWith32Infos();
+            initial.IsInitial = true;
+            var later = StepWith32Infos();
+            later.KeyFrameName = "K1";
+            later.IsKey = true;
+            later.TreatInfos[0].Translation = new Vector3D(0.5, 0, 0);
+            later.TreatInfos[0].Width = 7.25;
+            later.TreatInfos[17].IsMissing = true;
+            later.Attachments = new ObservableCollection<Attachment>
+            {
+                new Attachment { Id = "a1", Name = "Rect", AttachmentSize = 2, TargetNum = "01", Width = 3 }
+            };
+            var ipr = new IPR("01", "02", 0.3) { TargetSiteNumber = "01" };
+            later.AddedIPRs.Add(ipr);
+            later.RemovedIPRIds = new ObservableCollection<string> { "old" };
+            later.MaxIPRSiteValueInfoSet = new List<MaxIPRSiteValueInfo>
+            {
+                new MaxIPRSiteValueInfo { SiteType = "IPR", SiteCode = "01", IPRSpaceValue = 0.3, StepIndex = 1 }
+            };
+            plan.Steps.Add(initial);
+            plan.Steps.Add(later);
+            return plan;
+        }
+
+        private static string Save(DentalPlan plan)
+        {
+            var writer = new StringWriter();
+            new XmlSerializer(typeof(DentalPlan)).Serialize(writer, plan);
+            return writer.ToString();
+        }
+
+        [Fact]
+        public void Plan_SavedThroughXmlSerializer_LoadsBackEqual()
+        {
+            var plan = SmallPlan();
+            string xml = Save(plan);
+
+            var loaded = (DentalPlan)new XmlSerializer(typeof(DentalPlan)).Deserialize(new StringReader(xml));
+
+            Assert.Equal("p1", loaded.Id);
+            Assert.Equal("Case", loaded.Name);
+            Assert.True(loaded.IsTeen);
+            Assert.Equal("Li", loaded.PatientName.LastName);
+            Assert.Equal(new DateTime(2020, 1, 2), loaded.BeginDate);
+            Assert.Equal(42, loaded.Record.PatientId);
+            Assert.Equal(new DateTime(2020, 1, 2, 3, 4, 5), loaded.Record.VisitTime);
+            Assert.Equal("keep 1.8", loaded.Record.DoctorComment);
+
+            Assert.Equal(new[] { "01", "02" }, loaded.Denture.UpperMandible.Teeth.Select(t => t.Num));
+            Assert.Null(loaded.Denture.LowerMandible.Teeth[0]);
+            Assert.IsType<Tooth>(loaded.Denture.LowerMandible.Teeth[1]);
+            Assert.Equal(new Point3D(2.5, 0.5, -2.5), loaded.Denture.LowerMandible.Teeth[1].Position);
+
+            Assert.Equal(2, loaded.Steps.Count);
+            Assert.True(loaded.Steps[0].IsInitial);
+            var later = (DentalTreatmentStep)loaded.Steps[1];
+            Assert.Equal("K1", later.KeyFrameName);
+            Assert.True(later.IsKey);
+            Assert.Equal(32, later.TreatInfos.Count);
+            Assert.Equal(new Vector3D(0.5, 0, 0), later.TreatInfos[0].Translation);
+            Assert.Equal(7.25, later.TreatInfos[0].Width);
+            Assert.True(later.TreatInfos[17].IsMissing);
+            Assert.Equal("Rect", Assert.Single(later.Attachments).Name);
+            Assert.Equal("01", later.Attachments[0].TargetNum);
+            var ipr = Assert.Single(later.AddedIPRs);
+            Assert.Equal(plan.Steps[1].AddedIPRs[0].Id, ipr.Id);
+            Assert.Equal(0.3, ipr.Value);
+            Assert.Equal(new[] { "old" }, later.RemovedIPRIds);
+            Assert.Equal(0.3, Assert.Single(later.MaxIPRSiteValueInfoSet).IPRSpaceValue);
+            Assert.Equal(32, loaded.DoctorFinalStep.TreatInfos.Count);
+        }
+
+        [Fact]
+        public void Plan_ReadFromXElement_TakesAttributesRecordAndDenture()
+        {
+            string xml = Save(SmallPlan());
+
+            var loaded = new DentalPlan();
+            loaded.ReadXml(XElement.Parse(xml));
+
+            Assert.Equal("p1", loaded.Id);
+            Assert.Equal("Wei", loaded.PatientName.FirstName);
+            Assert.Equal(42, loaded.Record.PatientId);
+            Assert.Equal(new[] { "01", "02" }, loaded.Denture.UpperMandible.Teeth.Select(t => t.Num));
+            Assert.Equal(new Point3D(0.5, 0.5, 0.5), loaded.Denture.UpperMandible.Teeth[0].Position);
+            Assert.Null(loaded.Denture.LowerMandible.Teeth[0]);
+        }
+
+        [Fact]
+        public void Step_WithNonEmptyToothTreatInfo_IsReadAndReaderMovesOn()
+        {
+            // A ToothTreatInfo with an end tag (as an editor may save it) used to stop the reader.
+            string xml = "<DentalTreatmentStep Id=\"s1\" KeyFrameName=\"K\"><TreatInfos>"
+                + "<ToothTreatInfo ToothNum=\"01\" Translation=\"1, 0, 0\"></ToothTreatInfo>"
+                + "<ToothTreatInfo ToothNum=\"02\"/></TreatInfos><RemovedIPRs Ids=\"a|b\"/></DentalTreatmentStep>";
+
+            var reading = Task.Run(() => (DentalTreatmentStep)new XmlSerializer(typeof(DentalTreatmentStep)).Deserialize(new StringReader(xml)));
+            Assert.True(reading.Wait(TimeSpan.FromSeconds(20)), "the step reader does not leave the ToothTreatInfo element");
+            var step = reading.Result;
+
+            Assert.Equal(new[] { "01", "02" }, step.TreatInfos.Select(i => i.ToothNum));
+            Assert.Equal("K", step.KeyFrameName);
+            Assert.Equal(new[] { "a", "b" }, step.RemovedIPRIds);
+        }
+    }
+}

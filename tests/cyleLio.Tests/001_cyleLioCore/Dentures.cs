@@ -1,0 +1,67 @@
+using System;
+using System.Globalization;
+using System.Threading;
+using devDept.Geometry;
+using cyleLio.Core.Model;
+
+namespace cyleLio.Tests.CyleLioCore
+{
+    /// <summary>Small teeth and dentures for the 001 tests; pins the invariant culture.</summary>
+    public abstract class CoreTestBase : IDisposable
+    {
+        private readonly CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+
+        protected CoreTestBase()
+        {
+            Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
+        }
+
+        public void Dispose()
+        {
+            Thread.CurrentThread.CurrentCulture = culture;
+        }
+
+        /// <summary>A 1 mm cube tooth with its corner at (x, y, z) and its frame on the cube's centre.</summary>
+        internal static Tooth CubeTooth(string num, double x, double y = 0, double z = 0)
+        {
+            var tooth = new Tooth { Num = num };
+            var v = new Point3D[8];
+            for (int i = 0; i < 8; i++)
+                v[i] = new Point3D(x + (i & 1), y + ((i >> 1) & 1), z + ((i >> 2) & 1));
+            int[] t = { 0, 2, 3, 0, 3, 1, 4, 5, 7, 4, 7, 6, 0, 1, 5, 0, 5, 4, 2, 6, 7, 2, 7, 3, 0, 4, 6, 0, 6, 2, 1, 3, 7, 1, 7, 5 };
+            var tris = new IndexTriangle[12];
+            for (int i = 0; i < 12; i++)
+                tris[i] = new IndexTriangle(t[3 * i], t[3 * i + 1], t[3 * i + 2]);
+            tooth.Vertices = v;
+            tooth.Triangles = tris;
+            tooth.Position = new Point3D(x + 0.5, y + 0.5, z + 0.5);
+            tooth.BuccalVector = new Vector3D(0, -1, 0);
+            tooth.DistalVector = new Vector3D(1, 0, 0);
+            tooth.ExtrusionVector = new Vector3D(0, 0, 1);
+            return tooth;
+        }
+
+        /// <summary>Upper arch: 1.8 ("01") and 1.7 ("02"); lower arch: an empty slot, then 3.7 ("18").</summary>
+        internal static Dent SmallDenture()
+        {
+            var dent = new Dent { Name = "D" };
+            dent.UpperMandible = new Arch();
+            dent.UpperMandible.Teeth.Add(CubeTooth("01", 0));
+            dent.UpperMandible.Teeth.Add(CubeTooth("02", 2));
+            dent.LowerMandible = new Arch();
+            dent.LowerMandible.Teeth.Add(null);
+            dent.LowerMandible.Teeth.Add(CubeTooth("18", 2, 0, -3));
+            return dent;
+        }
+
+        /// <summary>A step with one ToothTreatInfo per slot of both arches (upper first).</summary>
+        internal static DentalTreatmentStep StepWith32Infos()
+        {
+            var step = new DentalTreatmentStep();
+            step.TreatInfos = new System.Collections.ObjectModel.ObservableCollection<ToothTreatInfo>();
+            for (int i = 1; i <= 32; i++)
+                step.TreatInfos.Add(new ToothTreatInfo { ToothNum = i.ToString("00") });
+            return step;
+        }
+    }
+}

@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
+using devDept.Geometry;
 using cymeTo.MethodAlgorithm;
 using cymeTo.MethodAlgorithm.Method;
 using Xunit;
@@ -46,6 +49,30 @@ namespace cyleLio.Tests.MethodAlgorithm
             Arc arc = AdjustAndRefit("AdjustLowerArcDepth", -0.2, false);
             Assert.Equal(Teeth.D * 224 / 225 - 0.2, arc.depth, 9);
             Assert.Equal(Teeth.W, arc.width, 9);
+        }
+
+        // IPRSpaceManager.CloseSingleIPROrSpace: the pair and the target gap in, the teeth moved so the
+        // gap measured again is the target (-0.1: 0.1 mm reduction between two teeth 1 mm apart).
+        [Fact]
+        public void AdjustToothPosition_BringsTheGapToTheTarget()
+        {
+            Teeth.FreshBuffer();
+            var t1 = Teeth.Box(7, new Point3D(-1.5, -30, 0), 1, 1, 1);
+            var t2 = Teeth.Box(8, new Point3D(1.5, -30, 0), 1, 1, 1);
+            var buffer = IODataBuffer.Instance;
+            buffer.PlaneList = new List<Plane> { Teeth.XY(), Teeth.XY(), Teeth.XY() };
+            buffer.InputToothIndexs.Clear();
+            buffer.InputToothIndexs.Add(7);
+            buffer.InputToothIndexs.Add(8);
+            buffer.InputDoubleList.Clear();
+            buffer.InputDoubleList.Add(-0.1);
+            MethodInvoker.Instance.InvokeMethod("調整牙坯位置", 1);
+            Assert.Equal("TransList", buffer.ChangedPropertyNames);
+            Assert.Equal(2, buffer.TransList.Count(t => t != null));
+            t1.TransformBy(buffer.TransList[7].TransValue);
+            t2.TransformBy(buffer.TransList[8].TransValue);
+            Measurement.Instance.GetDiastema();
+            Assert.Equal(-0.1, buffer.DoubleList[0], 6);
         }
 
         [Fact]

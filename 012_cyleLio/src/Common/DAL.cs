@@ -12,7 +12,6 @@ using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
-using System.Web;
 
 namespace cyleLio.Common
 {
@@ -266,7 +265,7 @@ namespace cyleLio.Common
         {
             StringBuilder sb = new StringBuilder(role ? URL.Replace("ifaces/", "ifacesrole/") : URL).Append(action);
             for (int i = 0; i + 1 < args.Length; i += 2)
-                sb.Append('&').Append(args[i]).Append('=').Append(HttpUtility.UrlEncode(Convert.ToString(args[i + 1])));
+                sb.Append('&').Append(args[i]).Append('=').Append(Uri.EscapeDataString(Convert.ToString(args[i + 1]) ?? ""));
             return sb.ToString();
         }
 

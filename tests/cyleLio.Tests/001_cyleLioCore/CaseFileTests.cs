@@ -25,6 +25,13 @@ namespace cyleLio.Tests.CyleLioCore
                 BeginDate = new DateTime(2020, 1, 2),
                 Denture = SmallDenture(),
             };
+            var first = plan.Denture.UpperMandible.Teeth[0];
+            first.BoundPoints = new List<Point3D> { new Point3D(1, 2, 3), new Point3D(4, 5, 6) };
+            var knots = new double[] { 0, 0, 1, 1 };
+            first.ToothSurList = new List<ToothSurface>
+            {
+                new ToothSurface(2, 2, 1, 1, knots, knots, new Point4D[,] { { new Point4D(0, 0, 0, 1), new Point4D(0, 1, 0, 1) }, { new Point4D(1, 0, 0, 1), new Point4D(1, 1, 0.5, 1) } })
+            };
             plan.Record.PatientId = 42;
             plan.Record.VisitTime = new DateTime(2020, 1, 2, 3, 4, 5);
             plan.Record.DoctorComment = "keep 1.8";
@@ -78,6 +85,8 @@ namespace cyleLio.Tests.CyleLioCore
             Assert.Equal("keep 1.8", loaded.Record.DoctorComment);
 
             Assert.Equal(new[] { "01", "02" }, loaded.Denture.UpperMandible.Teeth.Select(t => t.Num));
+            Assert.Equal(new[] { new Point3D(1, 2, 3), new Point3D(4, 5, 6) }, loaded.Denture.UpperMandible.Teeth[0].BoundPoints);
+            Assert.Equal(0.5, Assert.Single(loaded.Denture.UpperMandible.Teeth[0].ToothSurList).Points[1, 1].Z);
             Assert.Null(loaded.Denture.LowerMandible.Teeth[0]);
             Assert.IsType<Tooth>(loaded.Denture.LowerMandible.Teeth[1]);
             Assert.Equal(new Point3D(2.5, 0.5, -2.5), loaded.Denture.LowerMandible.Teeth[1].Position);

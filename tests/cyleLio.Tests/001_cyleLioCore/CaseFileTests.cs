@@ -35,6 +35,7 @@ namespace cyleLio.Tests.CyleLioCore
             plan.Record.PatientId = 42;
             plan.Record.VisitTime = new DateTime(2020, 1, 2, 3, 4, 5);
             plan.Record.DoctorComment = "keep 1.8";
+            plan.Record.Photos = new Dictionary<string, object> { { "Front", new System.Drawing.Bitmap(3, 2) } };
 
             var initial = StepWith32Infos();
             initial.IsInitial = true;
@@ -83,6 +84,7 @@ namespace cyleLio.Tests.CyleLioCore
             Assert.Equal(42, loaded.Record.PatientId);
             Assert.Equal(new DateTime(2020, 1, 2, 3, 4, 5), loaded.Record.VisitTime);
             Assert.Equal("keep 1.8", loaded.Record.DoctorComment);
+            Assert.Equal(3, ((System.Drawing.Bitmap)loaded.Record.Photos["Front"]).Width);
 
             Assert.Equal(new[] { "01", "02" }, loaded.Denture.UpperMandible.Teeth.Select(t => t.Num));
             Assert.Equal(new[] { new Point3D(1, 2, 3), new Point3D(4, 5, 6) }, loaded.Denture.UpperMandible.Teeth[0].BoundPoints);

@@ -302,6 +302,9 @@ namespace cyleLio.Core.Model
         {
             try
             {
+                // Notes is an attribute, so it goes before the children base.WriteXml writes.
+                if (Notes != null)
+                    writer.WriteAttributeString("Notes", Notes);
                 base.WriteXml(writer);
 
                 if (Brackets != null && Brackets.Count > 0)

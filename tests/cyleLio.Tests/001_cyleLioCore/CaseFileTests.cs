@@ -41,6 +41,7 @@ namespace cyleLio.Tests.CyleLioCore
             initial.IsInitial = true;
             var later = StepWith32Infos();
             later.KeyFrameName = "K1";
+            later.Notes = "close the gap";
             later.IsKey = true;
             later.TreatInfos[0].Translation = new Vector3D(0.5, 0, 0);
             later.TreatInfos[0].Width = 7.25;
@@ -97,6 +98,7 @@ namespace cyleLio.Tests.CyleLioCore
             Assert.True(loaded.Steps[0].IsInitial);
             var later = (DentalTreatmentStep)loaded.Steps[1];
             Assert.Equal("K1", later.KeyFrameName);
+            Assert.Equal("close the gap", later.Notes);
             Assert.True(later.IsKey);
             Assert.Equal(32, later.TreatInfos.Count);
             Assert.Equal(new Vector3D(0.5, 0, 0), later.TreatInfos[0].Translation);

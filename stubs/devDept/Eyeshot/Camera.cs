@@ -140,7 +140,7 @@ namespace devDept.Eyeshot
     public class ZoomSettings
     {
         public bool Enabled { get; set; } = true;
-        public zoomStyleType Style { get; set; } = zoomStyleType.AtCursorLocation;
+        public zoomStyleType ZoomStyle { get; set; } = zoomStyleType.AtCursorLocation;
         public bool ReverseMouseWheel { get; set; }
         public double Speed { get; set; } = 1;
         public System.Windows.Input.MouseButton MouseButton { get; set; } = System.Windows.Input.MouseButton.Middle;

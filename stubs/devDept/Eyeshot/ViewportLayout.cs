@@ -43,8 +43,8 @@ namespace devDept.Eyeshot
         public Camera Camera { get { return _camera; } set { _camera = value ?? new Camera(); } }
         public actionType ActionMode { get; set; } = actionType.None;
         public bool AnimateCamera { get; set; }
-        public RotateSettings Rotate { get; } = new RotateSettings();
-        public ZoomSettings Zoom { get; } = new ZoomSettings();
+        public RotateSettings Rotate { get; set; } = new RotateSettings();
+        public ZoomSettings Zoom { get; set; } = new ZoomSettings();
         public RenderContextBase RenderContext => renderContext;
 
         public LightSettings Light1 => _lights[0];
@@ -75,10 +75,14 @@ namespace devDept.Eyeshot
         /// <summary>Marks the scene for redraw; the stand-in has nothing to redraw.</summary>
         public void Invalidate() { }
         public void Refresh() { }
+        /// <summary>Regenerates one entity after its data changed.</summary>
+        public void RefreshEntity(Entity entity) { entity?.Regen(0.1); }
         public void AdjustNearAndFarPlanes() { }
         public void Unlock(string serialNumber) { }
 
         protected virtual void DrawOverlay(DrawSceneParams data) { }
+        /// <summary>Screen text in an overlay pass; the stand-in draws nothing.</summary>
+        public void DrawText(int x, int y, string text, Font textFont, Color textColor, ContentAlignment textAlign) { }
 
         #region View
 
@@ -232,7 +236,7 @@ namespace devDept.Eyeshot
         }
 
         /// <summary>Indices of visible entities whose screen box meets the rectangle (y from the top).</summary>
-        public int[] GetAllVisibleEntities(Rectangle selectionBox)
+        public int[] GetAllVisibleEntities(Rectangle selectionBox, bool firstOnly = false)
         {
             var result = new List<int>();
             for (int i = 0; i < Entities.Count; i++)

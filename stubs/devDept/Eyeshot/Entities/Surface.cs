@@ -136,6 +136,12 @@ namespace devDept.Eyeshot.Entities
         }
 
         /// <summary>Parameters of the surface point nearest to point.</summary>
+        public bool ClosestPointTo(Point3D point, out double u, out double v)
+        {
+            ClosestParameters(point, out u, out v);
+            return true;
+        }
+
         public bool Project(Point3D point, out double u, out double v)
         {
             ClosestParameters(point, out u, out v);

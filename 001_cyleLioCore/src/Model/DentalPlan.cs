@@ -617,12 +617,16 @@ namespace cyleLio.Core.Model
                             reader.ReadStartElement();
                             XmlSerializer serializer =
                                 new XmlSerializer(typeof(DentalTreatmentStep));
-                            // Only DentalTreatmentStep elements are read; the loop stops at the
-                            // first other element, which ReadEndElement then fails on. Steps are
-                            // appended to any already present.
-                            while (reader.MoveToContent() == XmlNodeType.Element && reader.LocalName == cymeTo.SkullMeasurements.Common.Helper.GetXmlRoot(typeof(DentalTreatmentStep)))
+                            XmlSerializer serializerInsert =
+                                new XmlSerializer(typeof(InsertCompareStep));
+                            string insertRoot = cymeTo.SkullMeasurements.Common.Helper.GetXmlRoot(typeof(InsertCompareStep));
+                            // DentalTreatmentStep and InsertCompareStep elements are read, as
+                            // WriteXml writes them; the loop stops at the first other element,
+                            // which ReadEndElement then fails on. Steps are appended to any
+                            // already present.
+                            while (reader.MoveToContent() == XmlNodeType.Element && (reader.LocalName == cymeTo.SkullMeasurements.Common.Helper.GetXmlRoot(typeof(DentalTreatmentStep)) || reader.LocalName == insertRoot))
                             {
-                                DentalTreatmentStep subTemp = (DentalTreatmentStep)serializer.Deserialize(reader);
+                                StepBase subTemp = reader.LocalName == insertRoot ? (StepBase)serializerInsert.Deserialize(reader) : (StepBase)serializer.Deserialize(reader);
                                 this.Steps.Add(subTemp);
                             }
                             reader.ReadEndElement();
@@ -823,16 +827,16 @@ namespace cyleLio.Core.Model
         {
             if (e.OldItems != null)
             {
-                // The cast assumes every step in the collection is a DentalTreatmentStep; any
-                // other StepBase, such as an InsertCompareStep, throws here.
-                foreach (DentalTreatmentStep step in e.OldItems)
+                // Only DentalTreatmentStep raises DentModified; other steps, such as an
+                // InsertCompareStep, are skipped.
+                foreach (DentalTreatmentStep step in e.OldItems.OfType<DentalTreatmentStep>())
                 {
                     step.DentModified -= DentalPlan_DentModified;
                 }
             }
             if (e.NewItems != null)
             {
-                foreach (DentalTreatmentStep step in e.NewItems)
+                foreach (DentalTreatmentStep step in e.NewItems.OfType<DentalTreatmentStep>())
                 {
                     step.DentModified += DentalPlan_DentModified;
                 }

@@ -101,7 +101,8 @@ namespace cyleLio.Core.Model
 
         public void ReadXml(XmlReader reader)
         {
-            ReadXml(XElement.Load(reader));
+            reader.MoveToContent();
+            ReadXml((XElement)XNode.ReadFrom(reader));
         }
         /// <summary>
         /// Each attribute is optional; a missing one leaves the current value in place, so reading

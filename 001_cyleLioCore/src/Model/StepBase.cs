@@ -73,9 +73,10 @@ namespace cyleLio.Core.Model
 
 		public void ReadXml(System.Xml.XmlReader reader)
 		{
-			// Only the XElement overload below reads a step. Going through XmlSerializer's reader
-			// path throws.
-			throw new NotSupportedException();
+			// XmlSerializer's reader path (an InsertCompareStep in a plan's Steps) goes through the
+			// XElement overload below; DentalTreatmentStep has its own reader.
+			reader.MoveToContent();
+			ReadXml((XElement)XNode.ReadFrom(reader));
 		}
 		/// <summary>
 		/// Attributes that are absent leave the current values. Flags that WriteXml omitted when

@@ -32,7 +32,8 @@ namespace cyleLio.Core.Model
 
         public void ReadXml(XmlReader reader)
         {
-            ReadXml(XElement.Load(reader));
+            reader.MoveToContent();
+            ReadXml((XElement)XNode.ReadFrom(reader));
         }
 
         public void WriteXml(XmlWriter writer)

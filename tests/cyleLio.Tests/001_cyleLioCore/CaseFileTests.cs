@@ -58,6 +58,7 @@ namespace cyleLio.Tests.CyleLioCore
                 new MaxIPRSiteValueInfo { SiteType = "IPR", SiteCode = "01", IPRSpaceValue = 0.3, StepIndex = 1 }
             };
             plan.Steps.Add(initial);
+            plan.Steps.Add(new InsertCompareStep { IsKey = true });
             plan.Steps.Add(later);
             return plan;
         }
@@ -94,9 +95,10 @@ namespace cyleLio.Tests.CyleLioCore
             Assert.IsType<Tooth>(loaded.Denture.LowerMandible.Teeth[1]);
             Assert.Equal(new Point3D(2.5, 0.5, -2.5), loaded.Denture.LowerMandible.Teeth[1].Position);
 
-            Assert.Equal(2, loaded.Steps.Count);
+            Assert.Equal(3, loaded.Steps.Count);
             Assert.True(loaded.Steps[0].IsInitial);
-            var later = (DentalTreatmentStep)loaded.Steps[1];
+            Assert.True(Assert.IsType<InsertCompareStep>(loaded.Steps[1]).IsKey);
+            var later = (DentalTreatmentStep)loaded.Steps[2];
             Assert.Equal("K1", later.KeyFrameName);
             Assert.Equal("close the gap", later.Notes);
             Assert.True(later.IsKey);
@@ -107,7 +109,7 @@ namespace cyleLio.Tests.CyleLioCore
             Assert.Equal("Rect", Assert.Single(later.Attachments).Name);
             Assert.Equal("01", later.Attachments[0].TargetNum);
             var ipr = Assert.Single(later.AddedIPRs);
-            Assert.Equal(plan.Steps[1].AddedIPRs[0].Id, ipr.Id);
+            Assert.Equal(plan.Steps[2].AddedIPRs[0].Id, ipr.Id);
             Assert.Equal(0.3, ipr.Value);
             Assert.Equal(new[] { "old" }, later.RemovedIPRIds);
             Assert.Equal(0.3, Assert.Single(later.MaxIPRSiteValueInfoSet).IPRSpaceValue);

@@ -70,10 +70,11 @@ namespace devDept.Eyeshot.Entities
         private static readonly double[] GaussW = { 0.2369268850561891, 0.4786286704993665, 0.5688888888888889, 0.4786286704993665, 0.2369268850561891 };
 
         /// <summary>Arc length between two parameters (Gauss-Legendre on 64 pieces).</summary>
-        internal static double Length(ICurve c, double t0, double t1)
+        internal static double Length(ICurve c, double t0, double t1) { return Length(c, t0, t1, 64); }
+
+        private static double Length(ICurve c, double t0, double t1, int pieces)
         {
             if (t1 == t0) return 0;
-            const int pieces = 64;
             double sum = 0, step = (t1 - t0) / pieces;
             for (int i = 0; i < pieces; i++)
             {
@@ -115,18 +116,27 @@ namespace devDept.Eyeshot.Entities
             return dx * dx + dy * dy + dz * dz;
         }
 
-        /// <summary>Parameter at which the arc length from the domain start equals length (bisection).</summary>
+        /// <summary>
+        /// Parameter at which the arc length from the domain start equals length: a table of
+        /// piece lengths finds the piece, bisection inside it finds the parameter.
+        /// </summary>
         internal static bool ParamFromLength(ICurve c, double length, out double t)
         {
             var d = c.Domain;
-            double total = Length(c, d.t0, d.t1);
+            const int pieces = 256;
+            double step = (d.t1 - d.t0) / pieces;
+            var acc = new double[pieces + 1];
+            for (int i = 0; i < pieces; i++) acc[i + 1] = acc[i] + Length(c, d.t0 + i * step, d.t0 + (i + 1) * step, 1);
+            double total = acc[pieces];
             t = d.t0;
             if (length < 0 || length > total * (1 + 1e-9)) return false;
-            double lo = d.t0, hi = d.t1;
-            for (int i = 0; i < 60; i++)
+            int piece = 0;
+            while (piece < pieces - 1 && acc[piece + 1] < length) piece++;
+            double lo = d.t0 + piece * step, hi = lo + step, start = lo, rest = length - acc[piece];
+            for (int i = 0; i < 50; i++)
             {
                 double mid = (lo + hi) / 2;
-                if (Length(c, d.t0, mid) < length) lo = mid; else hi = mid;
+                if (Length(c, start, mid, 1) < rest) lo = mid; else hi = mid;
             }
             t = (lo + hi) / 2;
             return true;

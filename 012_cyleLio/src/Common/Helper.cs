@@ -718,6 +718,10 @@ namespace cyleLio.Common
         /// 实体内部数据
         /// </summary>
         public static readonly string EntityDataBracket = VS.P6oWXCWBvwh(71516);
+        /// <summary>
+        /// 辅助显示实体标记 (the tag RotateManipulator puts on its axis arrows and removes them by)
+        /// </summary>
+        public static readonly string DefaultDistance = "DefaultDistance";
 
         /// <summary>
         /// 上牙龈Layer

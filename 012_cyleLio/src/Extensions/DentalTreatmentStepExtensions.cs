@@ -1,6 +1,5 @@
 using cyleLio.Core.Model;
 
-using cyleLio.Core.ToothPosition;
 
 using cyleLio.Properties;
 

@@ -2,7 +2,6 @@ using devDept.Graphics;
 using devDept.Eyeshot;
 using devDept.Geometry;
 using System.Windows;
-using devDept.Eyeshot.Environment;
 
 namespace cyleLio.Extensions
 {

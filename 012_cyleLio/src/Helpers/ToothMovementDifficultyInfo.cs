@@ -188,6 +188,13 @@ namespace cyleLio.Helpers
             return string.Format(((string)(format)), arg0, arg1, arg2);
         }
 
+        /// <summary>
+        /// Instance hook of the obfuscator's runtime (plain stand-in, see Protection/ObfuscatorRuntime.cs); does nothing.
+        /// </summary>
+        static void FessF6uXAymfk1eOmVk(object instance)
+        {
+        }
+
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static void InitializeRuntime() {
             v5UvE2TJBmGOOJd4gD.wLtxAhqBtl7LS8aeSP.ujLpXPMzq94Mx();

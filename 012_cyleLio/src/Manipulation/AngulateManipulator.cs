@@ -12,6 +12,7 @@ using System.Windows.Input;
 using Mesh = devDept.Eyeshot.Entities.Mesh;
 using devDept.Eyeshot;
 using devDept.Graphics;
+using ManipulatorBlockReference = cyleLio.Core.Model.ManipulatorBlockReference;
 
 namespace cyleLio.Manipulation
 {
@@ -78,6 +79,21 @@ namespace cyleLio.Manipulation
 			}
 		}
 
+
+		public AngulateManipulator(ViewportLayout viewportLayout)
+		{
+			ViewportLayout = viewportLayout;
+			Name = "Angulation";
+			RenderColor = Color.FromArgb(120, Color.YellowGreen);
+			HoverColor = Color.YellowGreen;
+			m_Radius = 8;
+			m_TubeRadius = 0.1;
+			m_ScaleFactor = 3;
+			m_Color = Color.Red;
+			RelativeTransformation = new Identity();
+			AbsoluteTransformation = new Identity();
+			ManipulatorObject = ManipulatorCreator();
+		}
 
 		public override void Enable()
 		{

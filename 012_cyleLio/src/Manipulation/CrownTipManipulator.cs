@@ -1,3 +1,4 @@
+using devDept.Eyeshot;
 using devDept.Eyeshot.Entities;
 using devDept.Geometry;
 using cyleLio.Core.Model;
@@ -5,6 +6,7 @@ using cyleLio.Model;
 using System;
 using System.Drawing;
 using System.Windows.Input;
+using ManipulatorBlockReference = cyleLio.Core.Model.ManipulatorBlockReference;
 
 namespace cyleLio.Manipulation
 {
@@ -57,9 +59,24 @@ namespace cyleLio.Manipulation
                 if (_parallelPlane != value)
                 {
                     _parallelPlane = value;
-                    OnPropertyChanged();
+                    OnPropertyChanged(nameof(ParallelPlane));
                 }
             }
+        }
+
+        public CrownTipManipulator(ViewportLayout viewportLayout)
+        {
+            ViewportLayout = viewportLayout;
+            Name = "CrownTip";
+            RenderColor = Color.FromArgb(120, Color.YellowGreen);
+            HoverColor = Color.YellowGreen;
+            _largeRadius = 25;
+            _smallRadius = 0.1;
+            _sm = 3;
+            _crownTipColor = Color.Magenta;
+            RelativeTransformation = new Identity();
+            AbsoluteTransformation = new Identity();
+            ManipulatorObject = ManipulatorCreator();
         }
 
         public override void Enable()

@@ -9,6 +9,7 @@ using cymeTo.Core.Extensions;
 using System;
 using devDept.Eyeshot.Translators;
 using devDept.Eyeshot;
+using ManipulatorBlockReference = cyleLio.Core.Model.ManipulatorBlockReference;
 
 namespace cyleLio.Manipulation
 {
@@ -20,6 +21,21 @@ namespace cyleLio.Manipulation
     {
         public double Length { get; }
         public Vector3D Direction { get; protected set; }
+
+        public ExtrualManipulator(ViewportLayout viewportLayout)
+        {
+            ViewportLayout = viewportLayout;
+            Name = "AttachmentExtrual";
+            RenderColor = System.Drawing.Color.FromArgb(120, System.Drawing.Color.YellowGreen);
+            HoverColor = System.Drawing.Color.YellowGreen;
+            minorRadius = 0.02;
+            expandParam = 3;
+            Length = 1;
+            Direction = Vector3D.AxisZ;
+            RelativeTransformation = new Identity();
+            AbsoluteTransformation = new Identity();
+            ManipulatorObject = ManipulatorCreator();
+        }
 
         public override void Enable()
         {

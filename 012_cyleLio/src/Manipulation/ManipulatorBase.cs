@@ -12,6 +12,7 @@ using System.Windows;
 using System.Windows.Input;
 
 using System.Drawing;
+using ManipulatorBlockReference = cyleLio.Core.Model.ManipulatorBlockReference;
 
 namespace cyleLio.Manipulation
 {
@@ -19,7 +20,7 @@ namespace cyleLio.Manipulation
     {
         private string name;
 
-        private string id;
+        private string id = Guid.NewGuid().ToString();
         public string Id
         {
             get
@@ -285,7 +286,7 @@ namespace cyleLio.Manipulation
         }
 
 
-        public ManipulatorBlockReference BuildManipulatorBlockReference(string blockName, BlockDictionary blockDic, Entity[] entities)
+        public ManipulatorBlockReference BuildManipulatorBlockReference(string blockName, BlockDictionary blockDic, params Entity[] entities)
         {
             Block block;
             block = new Block();

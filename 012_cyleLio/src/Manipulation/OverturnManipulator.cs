@@ -1,3 +1,4 @@
+using devDept.Eyeshot;
 using System;
 using System.Windows.Input;
 using devDept.Geometry;
@@ -6,9 +7,9 @@ using System.Windows;
 using devDept.Graphics;
 using cyleLio.Model;
 using System.Runtime.CompilerServices;
-using devDept.Eyeshot.Control;
 using System.Drawing;
 using cyleLio.Core.Model;
+using ManipulatorBlockReference = cyleLio.Core.Model.ManipulatorBlockReference;
 
 namespace cyleLio.Manipulation
 {
@@ -36,6 +37,20 @@ namespace cyleLio.Manipulation
 
         private Color freeAngleColor = Color.PaleGreen;
 
+
+        public OverturnManipulator(ViewportLayout viewportLayout)
+        {
+            ViewportLayout = viewportLayout;
+            Name = "AttachmentOverturn";
+            RenderColor = Color.FromArgb(120, Color.YellowGreen);
+            HoverColor = Color.YellowGreen;
+            arcRadius = 1;
+            minorRadius = 0.02;
+            expandParam = 3;
+            RelativeTransformation = new Identity();
+            AbsoluteTransformation = new Identity();
+            ManipulatorObject = ManipulatorCreator();
+        }
 
         public override void Enable()
         {

@@ -10,8 +10,8 @@ using cymeTo.MethodAlgorithm;
 using cyleLio.Core;
 using cyleLio;
 using System.Windows;
-using cyleLio.Controls;
 using System.Drawing;
+using ManipulatorBlockReference = cyleLio.Core.Model.ManipulatorBlockReference;
 namespace cyleLio.Manipulation
 {
     public class PieCyliderManipulator: AttachmentManipulatorBase
@@ -137,6 +137,21 @@ namespace cyleLio.Manipulation
         }
         #endregion
 
+
+        public PieCyliderManipulator(ViewportLayout viewportLayout, ToothBlockReference tooth, Color manipulatorColor)
+        {
+            ViewportLayout = viewportLayout;
+            _upperLowerHeightProvidable = tooth;
+            Name = "Manipulator_" + Id;
+            RenderColor = manipulatorColor;
+            HoverColor = manipulatorColor;
+            _localAxisX = Vector3D.AxisX;
+            _localAxisY = Vector3D.AxisY;
+            _localAxisZ = Vector3D.AxisZ;
+            RelativeTransformation = new Identity();
+            AbsoluteTransformation = new Identity();
+            ManipulatorObject = ManipulatorCreator();
+        }
 
         #region Interface
 

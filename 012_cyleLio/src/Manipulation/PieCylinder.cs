@@ -1,6 +1,5 @@
 using devDept.Eyeshot;
 using devDept.Eyeshot.Entities;
-using devDept.Eyeshot.Trasformations;
 using devDept.Geometry;
 using cyleLio.Core;
 using System;

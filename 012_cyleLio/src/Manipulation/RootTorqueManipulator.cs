@@ -10,6 +10,7 @@ using cyleLio.Common;
 using cyleLio.Core;
 using cyleLio.Core.Model;
 using cyleLio.Model;
+using ManipulatorBlockReference = cyleLio.Core.Model.ManipulatorBlockReference;
 
 namespace cyleLio.Manipulation
 {
@@ -67,6 +68,21 @@ namespace cyleLio.Manipulation
 				}
 			}
 		}
+
+        public RootTorqueManipulator(ViewportLayout viewportLayout)
+        {
+            ViewportLayout = viewportLayout;
+            Name = "RootTorque";
+            RenderColor = Color.FromArgb(120, Color.YellowGreen);
+            HoverColor = Color.YellowGreen;
+            _radius = 25;
+            _innerRadius = 0.1;
+            _angleRatio = 3;
+            _colorContent = Color.Magenta;
+            RelativeTransformation = new Identity();
+            AbsoluteTransformation = new Identity();
+            ManipulatorObject = ManipulatorCreator();
+        }
 
         #region 初始化旋转器
         public override void Enable()

@@ -1,3 +1,4 @@
+using devDept.Eyeshot;
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
@@ -12,8 +13,8 @@ using Point = devDept.Geometry.Point3D;
 using System.Windows.Media;
 using Mesh = devDept.Eyeshot.Entities.Mesh;
 using Color = System.Drawing.Color;
-using cyleLio.Model.Base;
 using cyleLio.Core.Model;
+using ManipulatorBlockReference = cyleLio.Core.Model.ManipulatorBlockReference;
 
 namespace cyleLio.Manipulation
 {
@@ -80,6 +81,20 @@ namespace cyleLio.Manipulation
         }
 
         /// <summary>
+        public RotateManipulator(ViewportLayout viewportLayout)
+        {
+            ViewportLayout = viewportLayout;
+            Name = "Rotation";
+            RenderColor = Color.FromArgb(120, Color.YellowGreen);
+            HoverColor = Color.YellowGreen;
+            ArcRadius = 8;
+            MinorRadius = 0.1;
+            ExpandParam = 3;
+            RelativeTransformation = new Identity();
+            AbsoluteTransformation = new Identity();
+            ManipulatorObject = ManipulatorCreator();
+        }
+
         /// 启用操作工具
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]

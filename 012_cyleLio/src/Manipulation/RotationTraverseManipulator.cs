@@ -1,3 +1,4 @@
+using devDept.Eyeshot;
 using System;
 using System.Windows.Input;
 using devDept.Eyeshot.Entities;
@@ -7,6 +8,7 @@ using Point = System.Windows.Point;
 using EntityColor = devDept.Eyeshot.Entities.colorMethodType;
 using cyleLio.Core.Model;
 using cyleLio.Model;
+using ManipulatorBlockReference = cyleLio.Core.Model.ManipulatorBlockReference;
 
 namespace cyleLio.Manipulation
 {
@@ -92,6 +94,21 @@ namespace cyleLio.Manipulation
 
 
  
+
+        public RotationTraverseManipulator(ViewportLayout viewportLayout)
+        {
+            ViewportLayout = viewportLayout;
+            Name = "AttachmentRotationTraverse";
+            RenderColor = Color.FromArgb(120, Color.YellowGreen);
+            HoverColor = Color.YellowGreen;
+            arcRadius = 1;
+            minorRadius = 0.02;
+            expandParam = 3;
+            SpokeColor = Color.Red;
+            RelativeTransformation = new Identity();
+            AbsoluteTransformation = new Identity();
+            ManipulatorObject = ManipulatorCreator();
+        }
 
         public override void Enable()
         {

@@ -1,3 +1,4 @@
+using devDept.Eyeshot;
 using System;
 using System.Windows.Input;
 using devDept.Eyeshot.Entities;
@@ -9,6 +10,7 @@ using cymeTo.Core.Extensions;
 using cyleLio.Common;
 using cyleLio.Model;
 using cyleLio;
+using ManipulatorBlockReference = cyleLio.Core.Model.ManipulatorBlockReference;
 namespace cyleLio.Manipulation
 {
     /// <summary>
@@ -100,6 +102,20 @@ namespace cyleLio.Manipulation
                     OnPropertyChanged(GetString(90144));
                 }
             }
+        }
+
+        public TranslateManipulator(ViewportLayout viewportLayout)
+        {
+            ViewportLayout = viewportLayout;
+            Name = "Translation";
+            RenderColor = System.Drawing.Color.FromArgb(120, System.Drawing.Color.YellowGreen);
+            HoverColor = System.Drawing.Color.YellowGreen;
+            MinorRadius = 0.1;
+            ExpandParam = 3;
+            Length = 10;
+            RelativeTransformation = new Identity();
+            AbsoluteTransformation = new Identity();
+            ManipulatorObject = ManipulatorCreator();
         }
 
         /// <summary>

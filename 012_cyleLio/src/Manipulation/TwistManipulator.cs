@@ -1,3 +1,4 @@
+using devDept.Eyeshot;
 using devDept.Eyeshot.Entities;
 using devDept.Geometry;
 using devDept.Graphics;
@@ -7,6 +8,7 @@ using System;
 using System.Drawing;
 using System.Windows;
 using System.Windows.Input;
+using ManipulatorBlockReference = cyleLio.Core.Model.ManipulatorBlockReference;
 
 namespace cyleLio.Manipulation
 {
@@ -29,6 +31,20 @@ namespace cyleLio.Manipulation
             }
         }
         #endregion
+        public TwistManipulator(ViewportLayout viewportLayout)
+        {
+            ViewportLayout = viewportLayout;
+            Name = "AttachmentTwist";
+            RenderColor = Color.FromArgb(120, Color.YellowGreen);
+            HoverColor = Color.YellowGreen;
+            arcRadius = 1;
+            minorRadius = 0.02;
+            expandParam = 3;
+            RelativeTransformation = new Identity();
+            AbsoluteTransformation = new Identity();
+            ManipulatorObject = ManipulatorCreator();
+        }
+
         #region Method
         public override void Enable()
         {

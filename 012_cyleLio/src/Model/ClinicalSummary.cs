@@ -1,4 +1,3 @@
-using cymeTo.BoltonIndex;
 
 namespace cyleLio.Model
 {

@@ -5,28 +5,16 @@ using System.Linq;
 using System.Windows.Controls;
 using System.Windows.Forms;
 using devDept.Eyeshot;
-using devDept.Eyeshot.Control;
 using devDept.Eyeshot.Entities;
 using devDept.Geometry;
 using cyleLio.Common;
 using cyleLio.Core;
-using cyleLio.Core.BLL;
-using cyleLio.Core.DAL;
-using cyleLio.Core.DTO.GalverexDentureDesign;
-using cyleLio.Core.Entities;
-using cyleLio.Core.ServiceProxies.GalverexService.Service;
 using cyleLio.Properties;
 using cymeTo.Core.Extensions;
 using cymeTo.MethodAlgorithm;
-using cymeTo.MethodAlgorithm.JoePtStructures;
-using cymeTo.MethodAlgorithm.LabelStructures;
-using cymeTo.MethodAlgorithm.LineStructures;
-using cymeTo.MethodAlgorithm.SurfaceStructures;
 using Brushes = System.Windows.Media.Brushes;
-using Label = cymeTo.MethodAlgorithm.LabelStructures.Label;
 using Mesh = devDept.Eyeshot.Entities.Mesh;
 using Plane = devDept.Geometry.Plane;
-using Point = cymeTo.MethodAlgorithm.JoePtStructures.Point;
 using Point3D = devDept.Geometry.Point3D;
 
 namespace cyleLio.Model

@@ -4,16 +4,8 @@ using System.Windows;
 using System.Windows.Resources;
 using System.IO;
 using cymeTo.Core;
-using cymeTo.Presentation;
-using cymeTo.Presentation.Model;
-using cymeTo.Presentation.Display;
-using cymeTo.Presentation.Core;
-using cymeTo.Presentation.Controls;
 using System.Windows.Controls;
 using System.Linq;
-using cymeTo.Presentation.Converts;
-using cymeTo.Presentation.Model.StaticGingiva;
-using cymeTo.Presentation.Service.Interface;
 using System.Drawing;
 using cymeTo.Presentation.Utilities;
 

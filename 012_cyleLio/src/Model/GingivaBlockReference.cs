@@ -1,4 +1,3 @@
-using OpenCvSharp;
 using System.ComponentModel;
 using devDept.Eyeshot;
 using devDept.Geometry;

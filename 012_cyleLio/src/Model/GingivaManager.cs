@@ -1,5 +1,4 @@
 using cyleLio.Core.Model;
-using OpenCvSharp;
 using devDept.Eyeshot;
 using devDept.Geometry;
 using devDept.Eyeshot.Entities;

@@ -1,4 +1,3 @@
-using cymeTo.Presentation.Model.StaticGingiva;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;

@@ -5,7 +5,6 @@ using Image = System.Drawing.Image;
 using Bitmap = System.Drawing.Bitmap;
 using ImageFormat = System.Drawing.Imaging.ImageFormat;
 using System.ComponentModel;
-using LogViewer;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Interop;

@@ -1,17 +1,14 @@
+using devDept.Eyeshot;
 using System.Runtime.CompilerServices;
 using System.Windows.Input;
 using devDept.Eyeshot.Entities;
 using devDept.Geometry;
 using devDept.Graphics;
-using cyleLio.Core.CheckOption;
-using cyleLio.Core.CommandSystem;
-using cyleLio.Core.Database;
-using cyleLio.Core.Log;
 using cyleLio.Core.Model;
-using cyleLio.Core.Utility;
 using cyleLio.Model;
 using Plane = devDept.Geometry.Plane;
 using Point = System.Windows.Point;
+using ManipulatorBlockReference = cyleLio.Core.Model.ManipulatorBlockReference;
 
 namespace cyleLio.Manipulation.Arch
 {
@@ -77,6 +74,20 @@ namespace cyleLio.Manipulation.Arch
                 OnPropertyChanged("Length");
             }
         }
+        public ArchControlPointManipulator(ViewportLayout viewportLayout)
+        {
+            ViewportLayout = viewportLayout;
+            Name = "archPoint" + Id;
+            RenderColor = System.Drawing.Color.FromArgb(70, System.Drawing.Color.YellowGreen);
+            HoverColor = System.Drawing.Color.YellowGreen;
+            Length = 10;
+            MinorRadius = 0.1;
+            ExpandParam = 3;
+            RelativeTransformation = new Identity();
+            AbsoluteTransformation = new Identity();
+            ManipulatorObject = ManipulatorCreator();
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override void Enable(Point3D location, Vector3D direction, int index)
         {

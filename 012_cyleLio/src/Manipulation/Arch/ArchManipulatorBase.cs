@@ -5,15 +5,11 @@ using devDept.Eyeshot;
 using devDept.Eyeshot.Entities;
 using devDept.Geometry;
 using devDept.Graphics;
-using cyleLio.Core.CheckOption;
-using cyleLio.Core.CommandSystem;
-using cyleLio.Core.Database;
-using cyleLio.Core.Log;
 using cyleLio.Core.Model;
-using cyleLio.Core.Utility;
 using cyleLio.Model;
 using System;
 using Point = System.Windows.Point;
+using ManipulatorBlockReference = cyleLio.Core.Model.ManipulatorBlockReference;
 
 namespace cyleLio.Manipulation.Arch
 {

@@ -8,13 +8,11 @@ using System.Runtime.CompilerServices;
 using devDept.Geometry;
 using devDept.Eyeshot.Entities;
 
-using OpenCvSharp;
 
 using cymeTo.Core;
 using cymeTo.Core.Extensions;
 using cymeTo.MethodAlgorithm;
 using cymeTo.Algorithm3D;
-using cymeTo.Algorithm3D.ToothTrans;
 
 using cyleLio.Common;
 using cyleLio.Core;

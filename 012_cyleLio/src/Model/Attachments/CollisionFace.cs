@@ -2,7 +2,6 @@ using devDept.Eyeshot.Entities;
 using devDept.Geometry;
 using cyleLio.Common;
 using cyleLio.Core;
-using cyleLio.Model.Render;
 
 namespace cyleLio.Model.Attachments
 {

@@ -4,7 +4,6 @@ using devDept.Geometry;
 using cyleLio.Common;
 using cyleLio.Core;
 using cyleLio.Core.Model;
-using cyleLio.Core.Model.Tooth;
 using cymeTo.Core.Extensions;
 using System;
 using System.Collections.Generic;

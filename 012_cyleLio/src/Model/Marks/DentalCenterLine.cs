@@ -8,23 +8,10 @@ using devDept.Eyeshot.Entities;
 using devDept.Geometry;
 
 using cyleLio.Core.Extensions;
-using cyleLio.Core.IoC;
 using cyleLio.Core.Model;
-using cyleLio.Core.Visual3D;
-using cyleLio.ProcessEngine;
-using cymeTo.Presentation.Core.Entities;
 
-using cyleLio.Model.Design;
-using cyleLio.Model.Design.Tools;
-using cyleLio.SharedVariable;
-using cyleLio.Toolkit.Extensions;
-using cyleLio.Toolkit.MediaProcessing;
-using cymeTo.Presentation;
 
 using devDept.Graphics;
-using cyleLio.Controller;
-using cyleLio.Controller.Design;
-using cyleLio.Dental3D.Core;
 
 namespace cyleLio.Model.Marks
 {

@@ -11,6 +11,7 @@ using cyleLio.Common;
 using cyleLio.Model.Attachments.Traditional.Standard;
 using cyleLio.Model.Attachments.Traditional.Linear;
 using System.Runtime.CompilerServices;
+using ComputableMesh = cymeTo.MeshAlgorithm.ComputableMesh;
 namespace cyleLio.Model.Attachments.Optimization
 {
     /// <summary>

@@ -14,6 +14,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Media;
 using Color = System.Drawing.Color;
+using ComputableMesh = cymeTo.MeshAlgorithm.ComputableMesh;
 
 
 namespace cyleLio.Model.Attachments.Optimization

@@ -8,6 +8,7 @@ using cyleLio.Common;
 using cymeTo.MethodAlgorithm;
 using Block = devDept.Eyeshot.Block;
 using ViewportLayout = devDept.Eyeshot.ViewportLayout;
+using ComputableMesh = cymeTo.MeshAlgorithm.ComputableMesh;
 
 namespace cyleLio.Model.Attachments.Optimization
 {

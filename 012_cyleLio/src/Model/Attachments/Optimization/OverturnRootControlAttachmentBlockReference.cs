@@ -2,7 +2,6 @@ using devDept.Geometry;
 
 using cyleLio.Core;
 
-using cyleLio.Helper;
 
 using cymeTo.MethodAlgorithm;
 

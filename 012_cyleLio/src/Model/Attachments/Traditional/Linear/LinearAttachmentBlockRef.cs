@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using cyleLio.Common;
 using cyleLio.Core;
-using cyleLio.Model.Attachments.Configs;
 
 
 

@@ -9,7 +9,6 @@ using devDept.Geometry;
 using devDept.Graphics;
 
 using cyleLio.Core.Model;
-using cymeTo.TransformationView;
 using cymeTo.MethodAlgorithm;
 using cymeTo.UndoRedoManager;
 using cymeTo.SkullMeasurements;
@@ -17,6 +16,7 @@ using cymeTo.MeshAlgorithm;
 using cymeTo.DynamicGingiva;
 using System.Windows;
 using cymeTo.ClinicalDiagnosis;
+using ComputableMesh = cymeTo.MeshAlgorithm.ComputableMesh;
 
 namespace cyleLio.Model.Attachments.Traditional.Linear
 {

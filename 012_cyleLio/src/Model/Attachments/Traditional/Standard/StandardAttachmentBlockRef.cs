@@ -9,6 +9,7 @@ using cymeTo.MeshAlgorithm;
 using cymeTo.MethodAlgorithm;
 using System;
 using System.Collections.Generic;
+using ComputableMesh = cymeTo.MeshAlgorithm.ComputableMesh;
 
 namespace cyleLio.Model.Attachments.Traditional.Standard
 {

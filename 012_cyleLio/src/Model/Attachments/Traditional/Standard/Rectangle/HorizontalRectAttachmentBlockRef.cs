@@ -1,9 +1,7 @@
 using cyleLio.Extensions;
 using cyleLio.Common;
 using cyleLio.Core;
-using cyleLio.Managers;
 using cyleLio.Model.Attachments.Traditional.Linear;
-using cyleLio.Resource.Languages;
 using devDept.Eyeshot.Entities;
 using devDept.Geometry;
 

@@ -691,23 +691,12 @@ namespace devDept.Eyeshot.Entities
     {
         public Circle(Point3D center, double radius) : this(Plane.XY, center, radius) { }
         public Circle(Plane plane, double radius) : this(plane, plane.Origin, radius) { }
-        public Circle(double x, double y, double z, double radius) : this(Plane.XY, new Point3D(x, y, z), radius) { }
 
         public Circle(Plane plane, Point3D center, double radius)
         {
             var p = (Plane)plane.Clone();
             p.Origin = (Point3D)center.Clone();
             Plane = p;
-            Radius = radius;
-        }
-
-        /// <summary>Circle through three points.</summary>
-        public Circle(Point3D p1, Point3D p2, Point3D p3)
-        {
-            Point3D center; double radius; Plane plane;
-            ThroughThreePoints(p1, p2, p3, out plane, out center, out radius);
-            plane.Origin = center;
-            Plane = plane;
             Radius = radius;
         }
 
@@ -788,20 +777,6 @@ namespace devDept.Eyeshot.Entities
             Radius = edge.DistanceTo(Plane.Origin);
             Vertices = null;
         }
-
-        internal static void ThroughThreePoints(Point3D p1, Point3D p2, Point3D p3, out Plane plane, out Point3D center, out double radius)
-        {
-            var a = MeshMath.Sub(p2, p1); var b = MeshMath.Sub(p3, p1);
-            var n = MeshMath.Cross(a, b);
-            double nn = MeshMath.Dot(n, n);
-            if (nn < 1e-30) throw new ArgumentException("The points are collinear.");
-            var c = (MeshMath.Cross(n, a) * MeshMath.Dot(b, b) + MeshMath.Cross(b, n) * MeshMath.Dot(a, a)) / (2 * nn);
-            center = p1 + c;
-            radius = MeshMath.Len(c);
-            var x = MeshMath.Unit(MeshMath.Sub(p1, center));
-            var y = MeshMath.Unit(MeshMath.Cross(n, x));
-            plane = new Plane(center, x, y);
-        }
     }
 
     /// <summary>Arc of a circle; the domain is the angle range in the arc's plane.</summary>
@@ -820,9 +795,6 @@ namespace devDept.Eyeshot.Entities
             while (_end < _start) _end += 2 * Math.PI;
         }
 
-        public Arc(Plane plane, Point3D center, double radius, double spanAngleInRadians)
-            : this(plane, center, radius, 0, spanAngleInRadians) { }
-
         /// <summary>Arc about center from start to end (the shorter way, in the plane the three points span).</summary>
         public Arc(Point3D center, Point3D start, Point3D end)
             : base(ArcPlane(center, start, end), center, start.DistanceTo(center))
@@ -831,21 +803,6 @@ namespace devDept.Eyeshot.Entities
             var v = MeshMath.Sub(end, center);
             _end = Math.Atan2(MeshMath.Dot(v, Plane.AxisY), MeshMath.Dot(v, Plane.AxisX));
             if (_end < 0) _end += 2 * Math.PI;
-        }
-
-        /// <summary>Arc through three points, from the first to the third.</summary>
-        public Arc(Point3D first, Point3D second, Point3D third, bool throughThreePoints)
-            : base(first, second, third)
-        {
-            _start = 0;
-            double a2 = Angle(second), a3 = Angle(third);
-            _end = a3;
-            if (a2 > a3)
-            {
-                // The middle point lies the other way round: flip the plane so the arc passes through it.
-                Plane = new Plane(Center, Plane.AxisX, new Vector3D(-Plane.AxisY.X, -Plane.AxisY.Y, -Plane.AxisY.Z));
-                _end = Angle(third);
-            }
         }
 
         public Arc(Arc another) : base(another) { _start = another._start; _end = another._end; }
@@ -859,17 +816,8 @@ namespace devDept.Eyeshot.Entities
             return new Plane(center, x, y);
         }
 
-        private double Angle(Point3D p)
-        {
-            var v = MeshMath.Sub(p, Center);
-            double a = Math.Atan2(MeshMath.Dot(v, Plane.AxisY), MeshMath.Dot(v, Plane.AxisX));
-            return a < 0 ? a + 2 * Math.PI : a;
-        }
-
         public override Interval Domain => new Interval(_start, _end);
         internal override void SetDomain(double t0, double t1) { _start = t0; _end = t1; }
-        public double StartAngle => _start;
-        public double EndAngle => _end;
         public override bool IsClosed => Math.Abs(_end - _start) >= 2 * Math.PI - 1e-12;
 
         internal override double ClampAngle(double a)

@@ -15,6 +15,13 @@ namespace cyleLio.Model {
     /// transform, visibility or showing flag actually changes.
     /// </summary>
     public class ToothAppendagesBlockReference : BlockReference, INotifyPropertyChanged {
+        /// <summary>
+        /// Appendage of the tooth numbered targetToothNum, placed like the tooth.
+        /// </summary>
+        public ToothAppendagesBlockReference(string targetToothNum, Transformation t, string blockName) : base(t, blockName) {
+            this.targetToothNum = targetToothNum;
+        }
+
         public event PropertyChangedEventHandler PropertyChanged;
         public void OnPropertyChanged(string propertyName) {
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));

@@ -168,6 +168,24 @@ namespace cyleLio.Model.Attachments {
         public abstract bool IsAttachableChecker(ToothBlockReference tbr);
         #endregion
 
+        #region 构造
+
+        /// <summary>
+        /// 附件挂载实体、放置变换与块名；ID 唯一，局部坐标系为块定义的世界坐标系经放置变换后的位置
+        /// </summary>
+        protected AttachmentBaseBlockRef(Entity entityRef, Transformation t, string blockName) : base(t, blockName) {
+            id = Guid.NewGuid().ToString();
+            _entityReferd = entityRef;
+            _localOrigian = Point3D.Origin;
+            _localAxisX = Vector3D.AxisX;
+            _localAxisY = Vector3D.AxisY;
+            _localAxisZ = Vector3D.AxisZ;
+            if (t != null)
+                DoRelativeTranformation(t);
+        }
+
+        #endregion
+
         #region public properity
         /// <summary>
         /// 是否新创建的Attachment常规查看属性不再使用该值，创建后只显示一次的默认内容

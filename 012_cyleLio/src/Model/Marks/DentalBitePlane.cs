@@ -16,6 +16,13 @@ namespace cyleLio.Model.Marks
 {
     public class DentalBitePlane : Quad, IIdObject, IDentalObject, IEntityCompileAsync
     {
+        /// <summary>
+        /// The quad with the four corners ResolveParams gives, in the bite plane.
+        /// </summary>
+        public DentalBitePlane(devDept.Geometry.Plane plane, Point2D p1, Point2D p2, Point2D p3, Point2D p4) : base(plane, p1, p2, p3, p4)
+        {
+        }
+
         public static void ResolveParams(Point3D centralIncisor1, Point3D literalIncisor1, Point3D centralIncisor2, Point3D literalIncisor2, ViewportLayout viewportLayout, out devDept.Geometry.Plane plane, out Point2D p1, out Point2D p2, out Point2D p3, out Point2D p4)
         {
             Point3D origin = (centralIncisor1 + centralIncisor2) / 2d;

@@ -19,6 +19,13 @@ namespace cyleLio.Model.Attachments.Optimization
     /// </summary>
     public class AngulationRootControlAttachmentBlockReference : OptimizedAttachmentBlockRef
     {
+        /// <summary>
+        /// Placed with the given transformation under the block name, on the tooth with the tooth number as TargetNum.
+        /// </summary>
+        public AngulationRootControlAttachmentBlockReference(Transformation t, string blockName, string num) : base(t, blockName, num)
+        {
+        }
+
         List<AttachmentSizeType> sizeMode;
         ToothType targetToothTypes;
         AttachmentSizeType currentSizeType;

@@ -15,6 +15,13 @@ namespace cyleLio.Model.Attachments.Optimization
     public class ExtrusionAttachmentBlockReference : OptimizedAttachmentBlockRef
     {
         /// <summary>
+        /// Placed with the given transformation under the block name, on the tooth with the tooth number as TargetNum.
+        /// </summary>
+        public ExtrusionAttachmentBlockReference(Transformation t, string blockName, string targetNum) : base(t, blockName, targetNum)
+        {
+        }
+
+        /// <summary>
         /// 当前附件支持的矫治扣类型
         /// </summary>
         private System.Collections.Generic.List<cyleLio.Common.AttachmentSizeType> sizeMode;

@@ -10,6 +10,13 @@ namespace cyleLio.Model.Attachments.Optimization
     public class ExtrusionAttachmentTypeABlockReference : ExtrusionAttachmentBlockReference
     {
         /// <summary>
+        /// Placed with the given transformation under the block name, on the tooth with the tooth's number as TargetNum.
+        /// </summary>
+        public ExtrusionAttachmentTypeABlockReference(devDept.Geometry.Transformation t, string blockName, ToothBlockReference tooth) : base(t, blockName, tooth.Num)
+        {
+        }
+
+        /// <summary>
         /// 目标牙齿类型
         /// </summary>
         private ToothType targetToothTypes = ToothType.标准牙;

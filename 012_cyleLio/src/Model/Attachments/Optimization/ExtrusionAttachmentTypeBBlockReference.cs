@@ -9,6 +9,13 @@ namespace cyleLio.Model.Attachments.Optimization
     /// </summary>
     public class ExtrusionAttachmentTypeBBlockReference : ExtrusionAttachmentBlockReference
     {
+        /// <summary>
+        /// Placed with the given transformation under the block name, on the tooth with the tooth's number as TargetNum.
+        /// </summary>
+        public ExtrusionAttachmentTypeBBlockReference(devDept.Geometry.Transformation t, string blockName, ToothBlockReference tooth) : base(t, blockName, tooth.Num)
+        {
+        }
+
 
         /// <summary>
         /// 目标牙齿类型

@@ -22,6 +22,13 @@ namespace cyleLio.Model.Attachments.Optimization
     //次旋转附件类
     public class MesialDistalRotationAttachmentBlockReference:OptimizedAttachmentBlockRef
     {
+        /// <summary>
+        /// Placed with the given transformation under the block name, on the tooth with the tooth's number as TargetNum.
+        /// </summary>
+        public MesialDistalRotationAttachmentBlockReference(Transformation t, string blockName, ToothBlockReference tooth) : base(t, blockName, tooth.Num)
+        {
+        }
+
 
         private OptimiziedMesialDistalType _mesialDistalType;
         private static AttachmentTypeFormat _typeFormat;  //附件转配方式

@@ -21,6 +21,21 @@ namespace cyleLio.Model.Attachments.Optimization
 		}
 
 		/// <summary>
+		/// The mesh is attached later by AssociatedWithOriginalMesh.
+		/// </summary>
+		protected OptimizedAttachmentBlockRef(Transformation t, string blockName) : base(null, t, blockName)
+		{
+		}
+
+		/// <summary>
+		/// Attachment for the given tooth; its number becomes TargetNum.
+		/// </summary>
+		protected OptimizedAttachmentBlockRef(Transformation t, string blockName, string targetNum) : this(t, blockName)
+		{
+			TargetNum = targetNum;
+		}
+
+		/// <summary>
 		/// Returns the three-millimetre size regardless of the tooth passed in, so the argument may
 		/// be null.
 		/// </summary>

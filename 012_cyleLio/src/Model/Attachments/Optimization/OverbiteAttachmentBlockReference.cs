@@ -15,6 +15,13 @@ namespace cyleLio.Model.Attachments.Optimization
 {
 	public class OverbiteAttachmentBlockReference : OptimizedAttachmentBlockRef
 	{
+		/// <summary>
+		/// Placed with the given transformation under the block name, on the tooth with the tooth's number as TargetNum.
+		/// </summary>
+		public OverbiteAttachmentBlockReference(Transformation t, string blockName, ToothBlockReference tooth) : base(t, blockName, tooth.Num)
+		{
+		}
+
 		public override AttachmentSizeType CurrentSizeType
 		{
 			get

@@ -31,6 +31,13 @@ namespace cyleLio.Model.Attachments.Optimization
     public class OverturnRootControlAttachmentBlockReference : OptimizedAttachmentBlockRef
     {
         /// <summary>
+        /// Placed with the given transformation under the block name, on the tooth with the tooth's number as TargetNum.
+        /// </summary>
+        public OverturnRootControlAttachmentBlockReference(Transformation t, string blockName, ToothBlockReference tooth) : base(t, blockName, tooth.Num)
+        {
+        }
+
+        /// <summary>
         /// 附件尺寸集合
         /// </summary>
         private readonly List<AttachmentSizeType> mAttachmentSizeType = new List<AttachmentSizeType>() { AttachmentSizeType.ThreeMillimeter, AttachmentSizeType.FourMillimeter, AttachmentSizeType.FiveMillimeter };

@@ -13,6 +13,7 @@ using cyleLio.Properties;
 
 using Point3D = devDept.Geometry.Point3D;
 using Axis = cymeTo.MethodAlgorithm.Axis;
+using Arc = devDept.Eyeshot.Entities.Arc;
 
 namespace cyleLio.Model.Attachments.Traditional.Linear
 {
@@ -72,6 +73,26 @@ namespace cyleLio.Model.Attachments.Traditional.Linear
         #endregion
 
 
+
+        #region [构造]
+
+        /// <summary>
+        /// 牙槽附件：块 blockName 中的牙槽网格挂在 tooth 上，中心点与法向给出位置，并生成操作圆柱
+        /// </summary>
+        public CutoutBlockReference(ToothBlockReference tooth, Transformation trans, string blockName, ViewportLayout viewportLayout, Point3D point, Vector3D normal, Color cyliderColor)
+            : base(viewportLayout.Blocks[blockName].Entities[0], trans, blockName)
+        {
+            TargetNum = tooth.Num;
+            this.viewportLayout = viewportLayout;
+            this._centerPoint = point;
+            this.centerNormal = normal;
+            this.manipulatorColor = cyliderColor;
+            this.assistComputerMesh = new ComputableMesh(tooth.EntityRefed as Mesh);
+            this.privateManipulator = GetPieCyliderManipulator(viewportLayout, tooth, point, normal, cyliderColor);
+            this.VisibleChanged += PieManipulator_VisibleChanged;
+        }
+
+        #endregion
 
         #region [属性] 
         /// <summary>

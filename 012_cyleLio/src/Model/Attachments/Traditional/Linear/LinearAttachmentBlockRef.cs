@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using cyleLio.Common;
 using cyleLio.Core;
+using devDept.Eyeshot.Entities;
+using devDept.Geometry;
 
 
 
@@ -12,6 +14,15 @@ namespace cyleLio.Model.Attachments.Traditional.Linear
     /// </summary>
     public abstract class LinearAttachmentBlockRef : TraditionalAttachmentBr
     {
+        /// <summary>
+        /// Linear cut-aways (cutouts, towing hooks) go on canines, premolars and molars and come in one size
+        /// </summary>
+        protected LinearAttachmentBlockRef(Entity entityRef, Transformation t, string blockName) : base(entityRef, t, blockName)
+        {
+            _targetToothTypes = ToothType.Canine | ToothType.Molar;
+            _sizeMode = new List<AttachmentSizeType>() { AttachmentSizeType.ThreeMillimeter };
+        }
+
         private ToothType _targetToothTypes;
         /// <summary>
         /// Target tooth position

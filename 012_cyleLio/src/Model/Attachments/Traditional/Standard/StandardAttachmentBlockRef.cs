@@ -36,6 +36,16 @@ namespace cyleLio.Model.Attachments.Traditional.Standard
         }
         public override AttachmentType Type { get { return AttachmentType.StandardBulge; } }
 
+        /// <summary>
+        /// 标准附件：任何牙位，2–5 mm 四种尺寸，初始尺寸由调用者给出
+        /// </summary>
+        public StandardAttachmentBlockRef(Entity entityRefed, AttachmentSizeType size, Transformation t, string blockName) : base(entityRefed, t, blockName)
+        {
+            targetToothTypes = ToothType.Incisor | ToothType.Canine | ToothType.Molar;
+            sizes = new List<AttachmentSizeType>() { AttachmentSizeType.TwoMillimeter, AttachmentSizeType.ThreeMillimeter, AttachmentSizeType.FourMillimeter, AttachmentSizeType.FiveMillimeter };
+            _CurrentSizeType = size;
+        }
+
         public override bool IsAttachableChecker(ToothBlockReference tbr)
         {
             // TargetToothTypes is a flag set, so a tooth qualifies when its type shares at least

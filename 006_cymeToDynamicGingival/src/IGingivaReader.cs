@@ -1,4 +1,3 @@
-using cymeTo.Core.Tooth;
 using System.Collections.Generic;
 using devDept.Eyeshot.Entities;
 

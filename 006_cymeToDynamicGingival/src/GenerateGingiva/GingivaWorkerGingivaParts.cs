@@ -1,18 +1,14 @@
 using devDept.Eyeshot;
-using devDept.Eyeshot.Control;
 using devDept.Eyeshot.Entities;
 using devDept.Eyeshot.Translators;
 using devDept.Geometry;
 using cyleLio.Core.Common;
-using cymeTo.Core.Algorithm.Geometry;
-using cymeTo.Core.Common;
 using cymeTo.DynamicGingival.Model;
 using cymeTo.MethodAlgorithm;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
-using cymeTo.Core.Algorithm;
 using Curve = devDept.Eyeshot.Entities.Curve;
 using Mesh = devDept.Eyeshot.Entities.Mesh;
 using Newtonsoft.Json;

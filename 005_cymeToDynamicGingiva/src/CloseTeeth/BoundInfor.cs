@@ -11,6 +11,8 @@ using cyleLio.Core.Model;
 using cymeTo.MethodAlgorithm;
 namespace cymeTo.DynamicGingiva.CloseTeeth
 {
+    using ComputableMesh = cymeTo.MethodAlgorithm.ComputableMesh;
+
     /// <summary>
     ///Compute some boundingInfo.
     /// </summary>

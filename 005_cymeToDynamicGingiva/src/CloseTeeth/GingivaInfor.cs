@@ -10,6 +10,8 @@ using cymeTo.Algorithm3D;
 
 namespace cymeTo.DynamicGingiva.CloseTeeth
 {
+    using ComputableMesh = cymeTo.MethodAlgorithm.ComputableMesh;
+
     /// <summary>
     /// Holds the per-tooth boundary data for one arch and the base plane fitted under it; every
     /// public result is built once in a constructor and only read afterwards.

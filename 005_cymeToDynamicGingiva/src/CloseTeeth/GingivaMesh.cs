@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using cymeTo.Algorithm3D.Model;
 using cyleLio.Core;
-using cyleLio.Core.Entities;
 using cyleLio.Core.Extensions;
 using cyleLio.Core.Model;
 using devDept.Eyeshot.Entities;
@@ -13,6 +12,8 @@ using System.Windows;
 
 namespace cymeTo.DynamicGingiva.CloseTeeth
 {
+    using ComputableMesh = cymeTo.MethodAlgorithm.ComputableMesh;
+
     /// <summary>
     /// Builds a gum mesh from a set of teeth. The pipeline is: trace the gum line and base contour,
     /// fill the gaps between teeth, smooth, trim the ends, recentre the base, then optionally add a

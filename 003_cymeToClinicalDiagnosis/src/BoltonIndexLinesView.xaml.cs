@@ -11,6 +11,7 @@ using System.Windows.Documents;
 using System.Windows.Media;
 using cyleLio.Core;
 using System.Resources;
+using Point = System.Windows.Point;
 
 namespace cymeTo.ClinicalDiagnosis
 {
@@ -212,7 +213,7 @@ namespace cymeTo.ClinicalDiagnosis
 					ToothBaseBlockReference p = item as ToothBaseBlockReference;
 					switch (dentalShowingMode)
 					{
-						case DentalShowingMode.UpperJaw:
+						case DentalShowingMode.DentalShowingUpper:
 							// Tooth numbers up to 16 are treated as upper jaw and above 16 as
 							// lower jaw; Num must convert to an int or this throws.
 							if (Convert.ToInt32(p.Num) > 16)
@@ -224,7 +225,7 @@ namespace cymeTo.ClinicalDiagnosis
 								ToothList.Add(p);
 								continue;
 							}
-						case DentalShowingMode.LowerJaw:
+						case DentalShowingMode.DentalShowingLower:
 							if (Convert.ToInt32(p.Num) > 16)
 							{
 								ToothList.Add(p);
@@ -235,7 +236,7 @@ namespace cymeTo.ClinicalDiagnosis
 								continue;
 							}
 						// Both jaws are shown, so every tooth is kept; any other mode keeps none.
-						case DentalShowingMode.OneOpen:
+						case DentalShowingMode.DentalShowingBoth:
 							ToothList.Add(p);
 							break;
 						default:

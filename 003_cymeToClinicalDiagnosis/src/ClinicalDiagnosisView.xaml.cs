@@ -1,6 +1,6 @@
 using devDept.Eyeshot;
 using cyleLio.Core.Model;
-using cyleLio.Core.Model.WebRequest;
+using cyleLio.Common;
 using System;
 using System.Collections.Generic;
 using System.Windows;

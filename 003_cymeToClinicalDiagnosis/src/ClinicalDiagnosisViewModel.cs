@@ -1,9 +1,8 @@
 using cyleLio.Core;
 using cyleLio.Core.Model;
-using cyleLio.Core.Model.WebRequest;
+using ResponseResult = cymeTo.Core.Model.Result;
 using cymeTo.ClinicalDiagnosis.Model;
 using cymeTo.DynamicGingival.Model;
-using cymeTo.Presentation;
 using cymeTo.Resources;
 using Newtonsoft.Json;
 using System;
@@ -240,7 +239,7 @@ namespace cymeTo.ClinicalDiagnosis
             }
         }
 
-        private DentalShowingMode dentalShowingMode = DentalShowingMode.Upper_And_Lower;
+        private DentalShowingMode dentalShowingMode = DentalShowingMode.DentalShowingBoth;
 
         public DentalShowingMode DentalShowingMode
         {
@@ -578,7 +577,7 @@ namespace cymeTo.ClinicalDiagnosis
             }
 
             var teeths = entities.Where(item => Convert.ToInt32(item.Num) <= 16 &&
-                (item.Type == ToothType.Central_Incisor || item.Type == ToothType.Lateral_Incisor)).ToList();
+                (item.Type == ToothType.CentralIncisor || item.Type == ToothType.LiteralIncisor)).ToList();
             if (teeths == null || teeths.Count == 0)
             {
                 return;
@@ -926,12 +925,12 @@ namespace cymeTo.ClinicalDiagnosis
         /// </summary>
         private GingivaSurface GetGingivalByDental(ViewportLayout viewportLayout, bool isUpper)
         {
-            return viewportLayout.Entities.OfType<GingivaSurface>().SingleOrDefault(item => item.DentalType == (isUpper ? DentalUpperLowerKind.Upper : DentalUpperLowerKind.Lower) && item.Visible);
+            return viewportLayout.Entities.OfType<GingivaSurface>().SingleOrDefault(item => (int)item.DentalType == (int)(isUpper ? DentalUpperLowerKind.Upper : DentalUpperLowerKind.Lower) && item.Visible);
         }
 
         private GingivaPart GetGingivalPartByDental(ViewportLayout viewportLayout, bool isUpper)
         {
-            return viewportLayout.Entities.OfType<GingivaPart>().SingleOrDefault(item => item.DentalType == (isUpper ? DentalUpperLowerKind.Upper : DentalUpperLowerKind.Lower) && item.Visible);
+            return viewportLayout.Entities.OfType<GingivaPart>().SingleOrDefault(item => (int)item.DentalType == (int)(isUpper ? DentalUpperLowerKind.Upper : DentalUpperLowerKind.Lower) && item.Visible);
         }
         #endregion
 
@@ -1081,9 +1080,9 @@ namespace cymeTo.ClinicalDiagnosis
         /// </summary>
         private double? DrawingIncisorCoverLines(ViewportLayout viewportLayout)
         {
-            var bottomTeethList = viewportLayout.Entities.Where(item => item is ToothBaseBlockReference && (item as ToothBaseBlockReference).Type == ToothType.Central_Incisor && !(Convert.ToInt32((item as ToothBaseBlockReference).Num) > 16)).Select(item => item as ToothBaseBlockReference).ToList();
+            var bottomTeethList = viewportLayout.Entities.Where(item => item is ToothBaseBlockReference && (item as ToothBaseBlockReference).Type == ToothType.CentralIncisor && !(Convert.ToInt32((item as ToothBaseBlockReference).Num) > 16)).Select(item => item as ToothBaseBlockReference).ToList();
 
-            var upperTopTeethList = viewportLayout.Entities.Where(item => item is ToothBaseBlockReference && (item as ToothBaseBlockReference).Type == ToothType.Central_Incisor && Convert.ToInt32((item as ToothBaseBlockReference).Num) > 16).Select(item => item as ToothBaseBlockReference).ToList();
+            var upperTopTeethList = viewportLayout.Entities.Where(item => item is ToothBaseBlockReference && (item as ToothBaseBlockReference).Type == ToothType.CentralIncisor && Convert.ToInt32((item as ToothBaseBlockReference).Num) > 16).Select(item => item as ToothBaseBlockReference).ToList();
 
             if (bottomTeethList.Count != 2 || upperTopTeethList.Count != 2)
             {

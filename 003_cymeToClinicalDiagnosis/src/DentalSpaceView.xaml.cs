@@ -34,12 +34,12 @@ namespace cymeTo.ClinicalDiagnosis
         }
 
         /// <summary>
-        /// Site numbers up to 15 show only in permanent-teeth mode and higher numbers only in other
-        /// modes; for example, 12 is visible for permanent teeth and 18 is not.
+        /// Site numbers up to 15 (upper arch) show only in upper mode and higher numbers only in other
+        /// modes; for example, 12 is visible for the upper arch and 18 is not.
         /// </summary>
         private void VM_DentalShowingModeChanged(object sender, ClinicalDiagnosisViewModel.DentalShowingModeChangedEventArgs args)
         {
-            bool visible = args.NewMode == cyleLio.Core.DentalShowingMode.DisplayPermanentTeeth;
+            bool visible = args.NewMode == cyleLio.Core.DentalShowingMode.DentalShowingUpper;
             foreach (var item in VM.IPRSiteInfos)
             {
                 item.Visible = (Convert.ToInt32(item.Number) <= 15) == visible;

@@ -233,26 +233,6 @@ namespace cymeTo.ClinicalDiagnosis
         [LocalizableDescription("Intraoral_ToothSpace_Space")] Space,
     }
 
-    /// <summary>
-    /// A converter case exists for this type, but the Tag-based converter does not use it.
-    /// </summary>
-    public enum PeriodontalStone
-    {
-        [LocalizableDescription("ClinicalItem_None")] None,
-        /// <summary>
-        /// Normal means no finding. Its key ends in "_None", which is distinct from the shared
-        /// ClinicalItem_None used for an empty choice.
-        /// </summary>
-        [LocalizableDescription("Periodontal_Stone_None")] Normal,
-        [LocalizableDescription("Periodontal_Stone_AnteriorTeeth")] AnteriorTeeth,
-        [LocalizableDescription("Periodontal_Stone_PosteriorTeethOne")] PosteriorTeethOne,
-        /// <summary>
-        /// "PosteriorTwo" in the key differs from the member name PosteriorTeethTwo.
-        /// </summary>
-        [LocalizableDescription("Periodontal_Stone_PosteriorTwo")] PosteriorTeethTwo,
-        [LocalizableDescription("Periodontal_Stone_PosteriorThree")] PosteriorTeethThree
-    }
-
     public enum GingivalHyperplasia
     {
         [LocalizableDescription("ClinicalItem_None")] None,

@@ -8,9 +8,9 @@ namespace cymeTo.ClinicalDiagnosis.Windows.Data
     using devDept.Eyeshot.Entities;
     using devDept.Geometry;
     using cyleLio.Core.Attributes;
-    using cyleLio.Core.Entities.Blocks;
     using cyleLio.Core.Model;
     using System.Diagnostics;
+    using Point = System.Windows.Point;
 
     /// <summary>
     /// Caches the cut-edge and facial-axis points of teeth "23" and "26" in static fields. They are

@@ -6,7 +6,6 @@ namespace cymeTo.ClinicalDiagnosis.Windows.Data
 
     using devDept.Eyeshot.Entities;
     using devDept.Geometry;
-    using cyleLio.Core.Entities.Blocks;
     using MenuForMeasure;
     using cyleLio.Core.Model;
 

@@ -1,15 +1,12 @@
 // Stand-in for Eyeshot (devDept), a commercial CAD control and geometry kernel that no registry serves.
 // Own code written from how the parts call it: a planar triangle entity holding its three corner points.
-using System.Collections.Generic;
 using devDept.Geometry;
 
 namespace devDept.Eyeshot.Entities
 {
     public class Triangle : Entity
     {
-        /// <summary>The three corners, in order.</summary>
-        public Point3D[] Vertices { get; set; }
-
+        /// <summary>Vertices (the base entity's) holds the three corners, in order.</summary>
         public Triangle(Point3D p1, Point3D p2, Point3D p3)
         {
             Vertices = new[] { p1, p2, p3 };
@@ -22,25 +19,12 @@ namespace devDept.Eyeshot.Entities
                 Vertices[i] = (Point3D)another.Vertices[i]?.Clone();
         }
 
-        /// <summary>Unit normal by the right-hand rule on the corner order.</summary>
-        public Vector3D Normal
-        {
-            get
-            {
-                Vector3D n = Vector3D.Cross(Vertices[1] - Vertices[0], Vertices[2] - Vertices[0]);
-                n.Normalize();
-                return n;
-            }
-        }
-
         public override void TransformBy(Transformation transform)
         {
             // The corners are often shared with a mesh's vertex array: move copies, not the shared points.
             for (int i = 0; i < Vertices.Length; i++)
                 Vertices[i] = transform * Vertices[i];
         }
-
-        internal override IEnumerable<Point3D> GetBoxPoints() => Vertices;
 
         public override object Clone() => new Triangle(this);
     }

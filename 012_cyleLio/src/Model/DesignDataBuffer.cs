@@ -16,6 +16,7 @@ using Brushes = System.Windows.Media.Brushes;
 using Mesh = devDept.Eyeshot.Entities.Mesh;
 using Plane = devDept.Geometry.Plane;
 using Point3D = devDept.Geometry.Point3D;
+using Method = cymeTo.MethodAlgorithm.Method;
 
 namespace cyleLio.Model
 {

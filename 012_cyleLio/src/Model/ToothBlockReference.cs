@@ -935,7 +935,7 @@ namespace cyleLio.Model
             var wmax = new Plane(rayDir.O, rayDir.yAxis);
 
             // 单面调整时将基准面移到最近的顶点处
-            if (model == ExtendMode.UpSide)
+            if (model == ExtendMode.OneSide)
             {
                 var minDist = double.MaxValue;
                 for (var k = 0; k < mesh.Vertices.Length; k++)

@@ -8,6 +8,7 @@ using devDept.Eyeshot.Entities;
 using devDept.Geometry;
 
 using cyleLio.Core.Extensions;
+using cyleLio.Extensions;
 using cyleLio.Core.Model;
 
 

@@ -70,7 +70,7 @@ namespace cyleLio.Model.Attachments.Optimization
                 // throws and leaves the current size unchanged.
                 if (!SizeMode.Contains(value))
                 {
-                    throw new Exception(R.S("Unsupport_Attachment_Size_Type") as string);
+                    throw new Exception(cyleLio.Properties.Rs.GetStringValue("Unsupport_Attachment_Size_Type"));
                 }
                 mCurrentSizeType = value;
                 // Raised only after the field is updated, so listeners read the new size.
@@ -107,7 +107,7 @@ namespace cyleLio.Model.Attachments.Optimization
         /// <returns></returns>
         public override bool AttachedConditionsJudgment(ToothBlockReference tooth)
         {
-            if (tooth == null) { throw new ArgumentNullException(R.S("Empty_Tooth") as string); }
+            if (tooth == null) { throw new ArgumentNullException(cyleLio.Properties.Rs.GetStringValue("Empty_Tooth")); }
             var rootTorqueAngel = tooth.RootTorqueAngle;
             var crownTipAngle = tooth.CrownTipAngle;
             // Both angles arrive in radians; for example 0.05 rad gives about 2.86 degrees, which
@@ -135,7 +135,7 @@ namespace cyleLio.Model.Attachments.Optimization
         /// <returns></returns>
         public override bool IsAttachableChecker(ToothBlockReference tooth)
         {
-            if (tooth == null) { throw new ArgumentNullException(R.S("Empty_Tooth") as string); }
+            if (tooth == null) { throw new ArgumentNullException(cyleLio.Properties.Rs.GetStringValue("Empty_Tooth")); }
 
             // Any standard, optimized or cutout item already on the tooth blocks placement,
             // including another attachment of this same class, since it is also an optimized

@@ -347,7 +347,7 @@ namespace cyleLio.Model.Attachments.Traditional.Linear
             Entity tbrEntity = viewportLayout.Entities.SingleOrDefault(
                 (a) => a is ToothBlockReference && (a as ToothBlockReference).Num == TargetNum);
             // SingleOrDefault also throws if more than one tooth has the same number.
-            if (tbrEntity == null) throw new Exception(Rs.TOOTHANDCUTOUT_ERROR);
+            if (tbrEntity == null) throw new Exception(Rs.GetStringValue("TOOTHANDCUTOUT_ERROR"));
             ToothBlockReference tbr = tbrEntity as ToothBlockReference;
 
             // This uses the overload that moves the notch by offset instead of regenerating it
@@ -484,7 +484,7 @@ namespace cyleLio.Model.Attachments.Traditional.Linear
             //[ToothBlockReference] 需要是运用 ViewportLayout.Entities.Pick 函数来获取，不然， 这个应该是多余的
             Entity tbrEntity = viewportLayout.Entities.SingleOrDefault(
                 (a) => a is ToothBlockReference && (a as ToothBlockReference).Num == TargetNum);
-            if (tbrEntity == null) throw new Exception(Rs.TOOTHANDCUTOUT_ERROR);
+            if (tbrEntity == null) throw new Exception(Rs.GetStringValue("TOOTHANDCUTOUT_ERROR"));
             ToothBlockReference tbr = tbrEntity as ToothBlockReference;
 
             Axis axis = new Axis(tbr.Position, tbr.BuccalVectorAxisX,
@@ -540,7 +540,7 @@ namespace cyleLio.Model.Attachments.Traditional.Linear
             if (cuttingCenterMesh == null)
             {
                 // The user is told when no cut position is available for this offset.
-                cyleLio.Common.Helper.MessageBox(Rs.CUTOUT_AVALIABLE_POINT);
+                cyleLio.Common.Helper.MessageBox(Rs.GetStringValue("CUTOUT_AVALIABLE_POINT"));
                 return false;
             }
 
@@ -582,7 +582,7 @@ namespace cyleLio.Model.Attachments.Traditional.Linear
             {
                 if ((Point3D)facialAxisPoint == null)
                 {
-                    throw new Exception(Rs.TOOTH_NORMAL_ERROR);
+                    throw new Exception(Rs.GetStringValue("TOOTH_NORMAL_ERROR"));
                 }
 
                 Axis axis = (Axis)toothAxis;

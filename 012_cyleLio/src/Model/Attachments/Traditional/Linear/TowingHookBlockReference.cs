@@ -105,7 +105,7 @@ namespace cyleLio.Model.Attachments.Traditional.Linear
             {
                 if (faPoint == null)
                 {
-                    throw new System.Exception(Localization.GetLanguageValue(Localization.string_137));
+                    throw new System.Exception(cyleLio.Properties.Rs.GetStringValue("string_137"));
                 }
 
                 Plane sectionPlane = new Plane(teethAxis.Origin, teethAxis.AxisY);
@@ -385,7 +385,7 @@ namespace cyleLio.Model.Attachments.Traditional.Linear
                                 }
                                 else
                                 {
-                                    throw new System.Exception(Localization.GetLanguageValue(Localization.string_138));
+                                    throw new System.Exception(cyleLio.Properties.Rs.GetStringValue("string_138"));
                                 }
                             }
 
@@ -409,7 +409,7 @@ namespace cyleLio.Model.Attachments.Traditional.Linear
             {
                 if (faPoint == null)
                 {
-                    throw new System.Exception(Localization.GetLanguageValue(Localization.string_137));
+                    throw new System.Exception(cyleLio.Properties.Rs.GetStringValue("string_137"));
                 }
 
                 Plane sectionPlane = new Plane(teethAxis.Origin, teethAxis.AxisY);
@@ -572,7 +572,7 @@ namespace cyleLio.Model.Attachments.Traditional.Linear
                             }
                             else
                             {
-                                throw new System.Exception(Localization.GetLanguageValue(Localization.string_138));
+                                throw new System.Exception(cyleLio.Properties.Rs.GetStringValue("string_138"));
                             }
 
                         }

@@ -1,8 +1,6 @@
 using devDept.Eyeshot;
 using cyleLio.Common;
-using cyleLio.Core.Common.Enum;
 using cyleLio.Core.Model;
-using cyleLio.ScanExtend;
 using cyleLio.ViewModel;
 using cyleLio.Windows.Controls;
 using System;

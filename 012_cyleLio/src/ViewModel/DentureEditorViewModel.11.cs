@@ -11,9 +11,7 @@ using devDept.Geometry;
 
 using cyleLio.Common;
 using cyleLio.Core;
-using cyleLio.Core.Command;
 using cyleLio.Core.Model;
-using cyleLio.Core.Settings;
 using cyleLio.Manipulation;
 using cyleLio.Model;
 using cyleLio.Model.Attachments;
@@ -22,7 +20,6 @@ using cyleLio.Model.Attachments.Traditional.Linear;
 using cyleLio.Windows;
 using cyleLio.Windows.Controls;
 using cymeTo.Core;
-using cymeTo.Core.Entities;
 using cymeTo.Core.Extensions;
 using cymeTo.UndoRedoManager;
 

@@ -5,34 +5,20 @@ using System.Runtime.CompilerServices;
 using System.Windows;
 using devDept.Eyeshot.Entities;
 using devDept.Eyeshot.Translators;
-using cyleLio.Commands;
 using cyleLio.Common;
-using cyleLio.Common.Props;
 using cyleLio.Core;
-using cyleLio.Core.Extract;
-using cyleLio.Core.Extract._3D;
 using cyleLio.Core.Model;
-using cyleLio.Core.Repository;
-using cyleLio.Core.Service;
-using cyleLio.HelperClass;
 using cyleLio.Manipulation;
 using cyleLio.Model;
 using cyleLio.Model.Attachments;
-using cyleLio.Model.Attachments.Traditional.Precise;
 using cyleLio.Model.Attachments.Traditional.Standard;
-using cyleLio.PostgreSql.dao;
-using cyleLio.PostgreSql.domain;
-using cyleLio.PostgreSql.utils.jsonutils;
-using cyleLio.Util;
-using cyleLio.ViewModel.Point;
 using cyleLio.Windows.Controls;
 using cymeTo.Algorithm3D;
 using cymeTo.ClinicalDiagnosis;
 using cymeTo.MethodAlgorithm;
 using cymeTo.UndoRedoManager;
-using cymeTo.UndoRedoManager.Interface;
 using cyleLio.Windows;
-using cymeTo.Presentation.Toolbox;
+using TransformationChangedEventArgs = cyleLio.Manipulation.TransformationChangedEventArgs;
 
 namespace cyleLio.ViewModel
 {

@@ -111,23 +111,6 @@ namespace cyleLio.ViewModel
 			}
 		}
 
-		/// <summary>
-		/// Shared by every instance of this view model, because it is static.
-		/// </summary>
-		public static List<ToothTreatInfo> TreatInfos
-		{
-			[MethodImpl(MethodImplOptions.NoInlining)]
-			get
-			{
-				return DentureEditorViewModel.VfQczVYEbQ;
-			}
-			[MethodImpl(MethodImplOptions.NoInlining)]
-			set
-			{
-				DentureEditorViewModel.VfQczVYEbQ = value;
-			}
-		}
-
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override void ResetViewSettings()
 		{

@@ -10,6 +10,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
+using ManipulatorBase = cyleLio.Manipulation.ManipulatorBase;
 
 namespace cyleLio.ViewModel
 {

@@ -1,8 +1,5 @@
 using cyleLio.Core;
 using cyleLio.Core.Model;
-using cyleLio.Core.Model.Interfaces.Base;
-using cyleLio.Core.ViewModel;
-using cyleLio.Drawing.Shape;
 using cyleLio.Manipulation;
 using cyleLio.Model;
 using cyleLio.Windows.Controls;
@@ -15,20 +12,12 @@ using System.Windows.Media.Imaging;
 using devDept.Eyeshot;
 using devDept.Eyeshot.Entities;
 using devDept.Geometry;
-using WorkAreaVM = cyleLio.ViewModel.WorkAreaVM;
 using System.Windows.Media;
-using cyleLio.Core.Manipulates;
-using devDept.Eyeshot.Control;
 using cyleLio.Common.Extensions;
 using cyleLio.Common;
 using System.Xml.Linq;
-using cyleLio.Windows.Others;
-using cyleLio.Analyse;
 using System.Diagnostics;
-using cyleLio.Model.Interfaces.Base;
 
-using CymeTo.JointMeasure;
-using cyleLio.Core.Plan;
 using cymeTo.Algorithm3D;
 
 namespace cyleLio.ViewModel

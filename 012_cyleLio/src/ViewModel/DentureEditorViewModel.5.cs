@@ -16,6 +16,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Runtime.CompilerServices;
+using ToothManipulatorBase = cyleLio.Manipulation.ToothManipulatorBase;
 
 namespace cyleLio.ViewModel
 {

@@ -18,6 +18,7 @@ using cymeTo.MethodAlgorithm;
 using cymeTo.UndoRedoManager;
 using cymeTo.Core.Extensions;
 using devDept.Eyeshot;
+using TransformationChangedEventArgs = cyleLio.Manipulation.TransformationChangedEventArgs;
 
 #endregion
 

@@ -1,21 +1,12 @@
 using cyleLio.Common;
 using cyleLio.Core.Model;
-using cyleLio.Core.Util;
-using cyleLio.Enum;
-using cyleLio.Interface;
 using cyleLio.Model;
 using cyleLio.Windows;
 using cyleLio.Model.Attachments;
 using cyleLio.Windows.Controls;
-using cyleLio.Windows.Windows;
-using cyleLio.Windows.Controls.Attachments;
-using cyleLio.Windows.Controls.Busy;
-using cyleLio.Model.Enums;
 using cyleLio.Properties;
-using cyleLio.Windows.Controls.Simulation;
 using devDept.Eyeshot;
 using devDept.Eyeshot.Entities;
-using devDept.Eyeshot.Graphics;
 using devDept.Geometry;
 using cymeTo.MethodAlgorithm;
 using Newtonsoft.Json;
@@ -25,12 +16,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Input;
-using cyleLio.UndoRedoActionHandler;
-using cymeTo.Core.Enums;
 using cymeTo.Core.Extensions;
-using cymeTo.Core.IO;
 using cymeTo.UndoRedoManager;
-using cymeTo.UndoRedoManager.Enums;
 
 namespace cyleLio.ViewModel
 {

@@ -11,6 +11,7 @@ using cyleLio.Manipulation;
 using cyleLio.View.DialogViews;
 using cyleLio.Windows.Controls;
 using cymeTo.BoltonIndex;
+using ManipulatorBase = cyleLio.Manipulation.ManipulatorBase;
 
 namespace cyleLio.ViewModel
 {

@@ -13,21 +13,14 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Runtime.CompilerServices;
-using Xceed.Wpf.Toolkit;
 using System.Linq;
-using ArchSpaceAnalysis;
-using cyleLio.ViewModel.IPR;
 using System.Dynamic;
 using cymeTo.ClinicalDiagnosis;
 using cymeTo.Core.Model;
 using System.Windows.Media;
-using cyleLio.ViewModel.Fixture;
 using cymeTo.MeshAlgorithm;
 using cyleLio.Core;
-using cyleLio.Windows.Views;
 using MessageBox = System.Windows.MessageBox;
-using cymeTo.Core.UndoRedoManager;
-using cyleLio.ViewModel.Undo;
 
 namespace cyleLio.ViewModel {
     public partial class DentureViewerViewModel : ViewModelBase {

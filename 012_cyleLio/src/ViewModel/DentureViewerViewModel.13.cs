@@ -5,23 +5,14 @@ using System.Windows;
 using System.Windows.Forms;
 
 using devDept.Geometry;
-using devDept.Eyeshot.Tools;
 using devDept.Graphics;
-using devDept.CommandLineParser;
-using devDept.Eyeshot.Labels;
 using devDept.Eyeshot;
-using devDept.Serialization;
 
 using cyleLio.Common;
 using cyleLio.Core;
 using cyleLio.Core.Model;
-using cyleLio.Measure;
-using cyleLio.Manager;
-using cyleLio.Presentation;
-using cyleLio.Controller;
 using cyleLio.Windows.Controls;
 using cyleLio.Model;
-using cyleLio.Buttons;
 
 namespace cyleLio.ViewModel
 {

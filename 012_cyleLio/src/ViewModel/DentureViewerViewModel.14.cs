@@ -14,7 +14,6 @@ using cymeTo.MethodAlgorithm.Models;
 using cymeTo.Algorithm3D;
 using cymeTo.Core.Helpers;
 using cyleLio.Core;
-using cyleLio.Core.Configuration;
 using cyleLio.Core.Model;
 using cyleLio.Model;
 namespace cyleLio.ViewModel

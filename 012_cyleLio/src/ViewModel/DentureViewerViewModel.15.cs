@@ -7,7 +7,6 @@ using cyleLio.Model;
 using cyleLio.Common;
 using cyleLio.Core.Model;
 using System.ComponentModel;
-using Device.Integration;
 using cyleLio.Core;
 using cymeTo.SkullMeasurements.Model;
 using devDept.Eyeshot;
@@ -18,18 +17,10 @@ using cyleLio.Windows.Controls;
 using cymeTo.StaticGingiva;
 using devDept.Eyeshot.Entities;
 using devDept.Eyeshot.Translators;
-using Extrusion = cyleLio.Core.Model.Entities.Extrusion;
-using IPRSite = cyleLio.Core.Model.IPRSite;
-using Subject = cyleLio.Model.Subject;
-using Spring = cymeTo.SkullMeasurements.Model.Spring;
 using cymeTo.Core;
 using cymeTo.Core.Extensions;
-using cymeTo.Presentation.Models;
 using cymeTo.Algorithm3D.Model;
-using status = cyleLio.Common.Status;
 using System.Diagnostics;
-using cyleLio.Core.Utility;
-using cyleLio.Hardware;
 using cyleLio.Properties;
 
 namespace cyleLio.ViewModel

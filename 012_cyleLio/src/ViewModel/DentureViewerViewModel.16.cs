@@ -4,7 +4,6 @@ using cyleLio.Core;
 using cyleLio.Core.Model;
 using cyleLio.Model;
 using cyleLio.Properties;
-using cyleLio.ViewModel.Messaging;
 using cyleLio.Windows.Controls;
 using cymeTo.ClinicalDiagnosis;
 using cymeTo.DynamicGingival.Model;
@@ -19,20 +18,12 @@ using System.ComponentModel;
 using System.Windows.Input;
 using System.Windows;
 using devDept.Geometry;
-using cyleLio.Core.TclMethodClasses;
-using cymeTo.BoltonIndex;
-using cymeTo.Core.MessageBus;
 using cymeTo.StaticGingiva;
-using cymeTo.Presentation.WorkAreaWindow.Macros;
 using system = System;
 using text = System.Text;
 using devDept.Eyeshot;
 using System.Windows.Controls;
 using cymeTo.Core;
-using cyleLio.Windows.Views;
-using cymeTo.Presentation.WorkAreaWindow.MessageBus;
-using NotificationEventArgs = cyleLio.ViewModel.Messaging.NotificationEventArgs;
-using cyleLio.Windows.Controls.Base;
 
 namespace cyleLio.ViewModel
 {

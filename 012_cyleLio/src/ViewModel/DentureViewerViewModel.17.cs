@@ -1,15 +1,11 @@
 using devDept.Eyeshot;
-using cyleLio.Command;
 using cyleLio.Common;
 using cyleLio.Common.Extensions;
 using cyleLio.Core.Model;
 using cyleLio.Model;
-using cyleLio.Model.Business.ViewportLayoutTask;
 using cyleLio.Utilities;
 using cyleLio.View;
-using cyleLio.View.ResultShare;
 using cyleLio.Windows.Controls;
-using log4net;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -17,19 +13,10 @@ using System.Windows;
 using System.Windows.Input;
 using devDept.Geometry;
 using cymeTo.MethodAlgorithm;
-using cyleLio.Core.Model.Extension;
 using cyleLio.Windows;
 using cyleLio.View.DialogViews;
-using cyleLio.Windows.Views;
-using cymeTo.Algorithm;
-using Matrix = devDept.Geometry.Matrix;
-using cyleLio.View.ReportPages;
 using System.Drawing.Printing;
-using cyleLio.Views;
-using Text = devDept.Graphics.Text;
 using cyleLio.Core;
-using cyleLio.PublicData;
-using cyleLio.ViewModel.Base;
 
 namespace cyleLio.ViewModel
 {

@@ -7,34 +7,19 @@ using System.Reflection.Emit;
 using System.Runtime.CompilerServices;
 using System.Runtime.Remoting.Messaging;
 using System.Windows;
-using IFS.MethodAlgorithm;
-using cyleLio.Algorithm;
 using cyleLio.Common;
-using cyleLio.Common.Helper;
-using cyleLio.Constant;
+using static cyleLio.Common.Helper;
 using cyleLio.Core;
-using cyleLio.Core.Manager;
 using cyleLio.Core.Model;
-using cyleLio.GingivaUtil;
-using cyleLio.ImplantCheck;
-using cyleLio.Native;
-using cyleLio.Views;
 using cyleLio.Windows.Controls;
-using cyleLio.WorkAreaModeManagers;
-using cyleLio.WorkAreaOperations;
-using cymeTo.BoltonIndex;
 using cymeTo.ClinicalDiagnosis;
 using cymeTo.Core;
 using cymeTo.Core.Helpers;
 using cymeTo.DynamicGingiva;
 using cymeTo.SkullMeasurements;
 using cymeTo.StaticGingiva;
-using cymeTo.ThirdPartyCheck.ThirdCheckAlgorithm;
-using cymeTo.ThirdPartyCheck.ThirdPartyCheckModel;
-using Microsoft.Expression.Drawing.Core;
 using Microsoft.Win32;
 using Newtonsoft.Json;
-using Xceed.Wpf.Toolkit.PropertyGrid;
 // ReSharper disable All
 
 namespace cyleLio.ViewModel

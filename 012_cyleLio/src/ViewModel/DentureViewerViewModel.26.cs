@@ -1,7 +1,6 @@
 using System;
 using devDept.Geometry;
 using cyleLio.Core.Model;
-using cyleLio.Core.ViewModel;
 using Point3D = devDept.Geometry.Point3D;
 using Vector3D = devDept.Geometry.Vector3D;
 
@@ -13,19 +12,6 @@ namespace cyleLio.ViewModel
     public partial class DentureViewerViewModel : ViewModelBase
     {
 
-        #region 事件
-
-        /// <summary>
-        ///     视图 Loaded 事件
-        /// </summary>
-        /// <param name="type">视图对应的步骤类型</param>
-        public delegate void ViewLoadedEventHandler(Type type);
-
-        /// <summary>
-        ///     视图清理事件
-        /// </summary>
-        public delegate void ViewClearEventHandler();
-        #endregion
 
     }
 

@@ -1,7 +1,4 @@
 using cyleLio.Common;
-using cyleLio.CommonUI;
-using cyleLio.CommonUI.CustomClasses;
-using cyleLio.Core.CustomClasses;
 using cyleLio.Model;
 using System.Windows;
 using devDept.Eyeshot;
@@ -10,7 +7,6 @@ using cymeTo.Algorithm3D;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using System.Windows.Media.Media3D;
-using X = cyleLio.Core.CustomClasses.Tooth;
 
 namespace cyleLio.ViewModel
 {

@@ -6,10 +6,7 @@ using System.Windows.Media.Animation;
 using Eyeshot = devDept.Eyeshot;
 using devDept.Eyeshot.Entities;
 using devDept.Geometry;
-using devDept.Eyeshot.Labels;
 #region
-using cyleLio.Algorithm3D;
-using cyleLio.Common.Entity;
 using cyleLio.Model;
 using cyleLio.Core;
 using cyleLio.Common;
@@ -18,7 +15,6 @@ using cyleLio.View;
 using cyleLio.Core.Model;
 using devDept.Eyeshot;
 using cyleLio.Windows.Controls;
-using cymeTo.ClinicalDiagnosis.Annotations;
 using cymeTo.ClinicalDiagnosis;
 using cymeTo.MethodAlgorithm;
 #endregion

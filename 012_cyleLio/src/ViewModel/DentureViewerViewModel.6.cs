@@ -1,7 +1,6 @@
 using cyleLio.Common;
 using cyleLio.Common.Extensions;
 using cyleLio.Core;
-using cyleLio.Core.Messenger;
 using cyleLio.Core.Model;
 using cyleLio.Model;
 using cyleLio.Model.Attachments;

@@ -4,7 +4,6 @@ using cyleLio.Common;
 using cyleLio.Common.Extensions;
 using cyleLio.Core;
 using cyleLio.Core.Model;
-using cyleLio.Log;
 using cyleLio.Model;
 using cyleLio.Windows.Controls;
 using cymeTo.MeshAlgorithm;

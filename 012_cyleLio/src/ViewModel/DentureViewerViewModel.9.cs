@@ -16,21 +16,10 @@ using MsgBox = System.Windows.Forms.MessageBox;
 using System.Drawing.Imaging;
 using DrawRectangle = System.Drawing.Rectangle;
 using System.Collections.ObjectModel;
-using Binding = cyleLio.Markups.AnalysisMarkup;
-using OR = cyleLio.Model.ObjectRecognizer.Result;
-using PP = cyleLio.Markups.PhotoPaster;
-using Point = cyleLio.DesignerModule.BoltonAnalysis.ZhangVM.Point;
 using cyleLio.Windows.Controls;
 using devDept.Graphics;
-using cyleLio.Model.Attachments.OnlySvg.Linear;
 using cyleLio.Model.Attachments.Traditional.Linear;
-using cyleLio.Model.Attachments.OnlySvg.Special;
-using cyleLio.Core.Model.Attachments;
 using cyleLio.Core;
-using cyleLio.Framework;
-using cyleLio.Core.Interface;
-using cyleLio.ToothPosition;
-using cyleLio.ToothPosition.Model.DataChange;
 
 namespace cyleLio.ViewModel
 {

@@ -1,10 +1,8 @@
-using DentalCurveManager;
+using static cyleLio.ViewModel.DentalCurveManager;
 using devDept.Eyeshot.Entities;
 using devDept.Eyeshot.Translators;
 using devDept.Geometry;
-using cyleLio.ClinicalSummary;
 using cyleLio.Common;
-using cyleLio.Controllers;
 using cyleLio.Core;
 using cyleLio.Core.Model;
 using cyleLio.View;

@@ -1,20 +1,11 @@
 using System;
 using System.Linq;
 using System.Windows;
-using cyleLio.Algorithm3D;
 using cyleLio.Common;
 using cyleLio.Core.Model;
 using cyleLio.Extensions;
-using cyleLio.IO;
 using cyleLio.Properties;
-using cyleLio.RealTeethArrangement.Guide;
-using cyleLio.Tools;
-using cyleLio.Tools.GuideModule;
-using cyleLio.TSetting;
-using cyleLio.TSetting.Guide;
 using cyleLio.View;
-using cyleLio.ClinicalDiagnosis.ViewModel;
-using cyleLio.TSetting.ViewModel;
 
 namespace cyleLio.ViewModel
 {

@@ -6,7 +6,6 @@ using System.Windows;
 using System.Windows.Interop;
 using cyleLio.Properties;
 using cyleLio.Common;
-using Localizable;
 using System.Windows.Threading;
 using cyleLio.Model;
 using System.Globalization;
@@ -45,6 +44,9 @@ namespace cyleLio
 			else
 				Rs.SetLanguage(CultureInfo.InstalledUICulture.Name);
 
+			// 5. 启动画面：初始化运行环境，完成后打开登录窗口
+			ShowSplash();
+
 			ResourceDictionary dict = new ResourceDictionary();
 			if (string.IsNullOrEmpty(Helper.Themes))
 				return;
@@ -59,6 +61,23 @@ namespace cyleLio
 			// and Remove does nothing.
 			Resources.MergedDictionaries.Remove(dictToDel);
 			Resources.MergedDictionaries.Add(dict);
+		}
+
+		/// <summary>
+		/// The splash creates the folders the program writes to (Config for the saved accounts,
+		/// the plan folder) on a worker thread; when it closes, the login window opens.
+		/// </summary>
+		private void ShowSplash()
+		{
+			SplashWindow splash = new SplashWindow(progress =>
+			{
+				System.IO.Directory.CreateDirectory(GlobalManager.ConfigDirectory);
+				progress(0.5);
+				System.IO.Directory.CreateDirectory(GlobalManager.PlanDirectory);
+				progress(1.0);
+			});
+			splash.Closed += (s, a) => new LoginWindow().Show();
+			splash.Show();
 		}
 
 		/// <summary>
@@ -156,6 +175,11 @@ namespace cyleLio
 		{
 			get { return (MainWindow)Application.Current.MainWindow; }
 		}
+
+		/// <summary>
+		/// A plan file handed over at startup; MainWindow opens it once initialized.
+		/// </summary>
+		public string StartupPlanPath;
 
 		public static bool IsLogout;
 

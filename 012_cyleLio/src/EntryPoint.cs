@@ -6,7 +6,7 @@ internal sealed class EntryPoint {
 		// referenced type failed to load first, startup would fail. A second call is harmless
 		// because Register ignores repeats.
 		AssemblyLoading.EmbeddedAssemblyResolver.Register();
-		hURega0k4mTmnPLKFv.U7KRqN3tvYhXX4AIjB.sor0MBpQJm(args);
+		cyleLio.Program.Main(args);
 	}
 
 	[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

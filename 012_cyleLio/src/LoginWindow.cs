@@ -1,5 +1,3 @@
-using Microsoft.Expression.Shapes;
-using Microsoft.Windows.Shell;
 using Newtonsoft.Json;
 using System;
 using System.ComponentModel;
@@ -22,7 +20,7 @@ using System.Text;
 using System.Configuration;
 using System.Text.RegularExpressions;
 using cyleLio.Model;
-using SystemCommands = Microsoft.Windows.Shell.SystemCommands;
+using SystemCommands = System.Windows.SystemCommands;
 
 namespace cyleLio
 {

@@ -392,7 +392,7 @@ namespace cyleLio
         {
             base.OnInitialized(e);
 
-            string filePath = ((App)Application.Current).hsD0HZbJ1s;
+            string filePath = ((App)Application.Current).StartupPlanPath;
 
             if (filePath != null)
             {

@@ -18,8 +18,6 @@ namespace cyleLio
     /// </summary>
     public partial class TitleBar : UserControl
     {
-        public TitleBarViewModel VM { get; set; }
-
         /// <summary>
         /// Each command handler sends WebException to the network handler and every other exception
         /// to the general one, so a failure shows a message and is not raised into WPF's command

@@ -10,7 +10,7 @@ namespace cyleLio {
 	/// <summary>
 	/// TitleBar
 	/// </summary>
-	public partial class TitleBar : System.Windows.Controls.UserControl, System.Windows.Markup.IComponentConnector, System.Windows.Markup.IStyleConnector {
+	public partial class TitleBar : System.Windows.Controls.UserControl {
 		
 		private void TreatmentOverviewButton_Click(object a, System.Windows.RoutedEventArgs b) {
 			try 
@@ -144,8 +144,8 @@ namespace cyleLio {
         }
 		
 		public void Button_Click(object sender, System.Windows.RoutedEventArgs e) {
-			if (this.rCVFDECSxc != null) {
-				this.rCVFDECSxc.Invoke();
+			if (this.OnStoryboardBegin != null) {
+				this.OnStoryboardBegin.Invoke();
 			}
 		}
 		
@@ -255,30 +255,6 @@ namespace cyleLio {
 				SplashScreenHelper.HideSplashScreen();
 				Common.Helper.ExceptionHandle(ex);
 			}
-		}
-		
-		/// <summary>
-		/// InitializeComponent
-		/// </summary>
-		[System.Diagnostics.DebuggerNonUserCodeAttribute()]
-		[System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-		public void InitializeComponent() {
-			if (rHWFgP36TD) {
-				return;
-			}
-			rHWFgP36TD = true;
-			
-			#line 1 "..\..\TitleBar.xaml"
-			System.Uri resourceLocater = new System.Uri("/cyleLio;component/titlebar.xaml", System.UriKind.Relative);
-			
-			#line default
-			#line hidden
-			
-			#line 1 "..\..\TitleBar.xaml"
-			System.Windows.Application.LoadComponent(this, resourceLocater);
-			
-			#line default
-			#line hidden
 		}
 	}
 }

@@ -307,6 +307,5 @@ namespace cyleLio
             graphics.FillRectangle(brush, x + offset.X, y + offset.Y, width, height);
         }
 
-        public delegate void StoryboardBegin(double msSecond, Uri uri);
     }
 }

@@ -7,10 +7,8 @@ using cyleLio.Properties;
 namespace cyleLio
 {
 #region 타이틀바
-    public partial class TitleBar : System.Windows.Controls.UserControl, System.Windows.Markup.IComponentConnector, System.Windows.Markup.IStyleConnector
+    public partial class TitleBar : System.Windows.Controls.UserControl
     {
-        public bool IsChecked { get; set; }
-
         #region 인쇄
         private void MenuItem_Print(object sender, RoutedEventArgs args)
         {

@@ -360,7 +360,6 @@ namespace AssemblyLoading {
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public EmbeddedAssemblyResolver() {
-			M7mAgeXCl7l6XEFGxJFh(this);
 		}
 	}
 }

@@ -91,14 +91,13 @@ namespace cyleLio.Common
 		}
 
 		/// <summary>
-		/// Every construction calls InitializeRuntime and then InitializeInstance in that order, so
-		/// creating many records repeats the runtime call each time.
+		/// Every construction calls InitializeRuntime, so creating many records repeats the runtime
+		/// call each time.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public VersionCheck()
 		{
 			InitializeRuntime();
-			InitializeInstance(this);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

@@ -44,6 +44,10 @@ namespace cyleLio.Properties
             }
         }
 
+        public Rs() : base(new System.Resources.ResourceManager("cyleLio.Properties.Resources", typeof(Rs).Assembly))
+        {
+        }
+
         public static readonly Rs Instance = new Rs();
     }
 }

@@ -16,7 +16,6 @@ namespace cyleLio.Properties {
         [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public Settings() {
             InitializeRuntime();
-            TZhIYMCslTkf0PHhc0e(this);
         }
         
         [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

@@ -9,12 +9,8 @@ namespace Protection {
 		internal static void Initialize() {
 		}
 
-		/// <summary>
-		/// The constructor passes itself to a helper before any other instance work runs.
-		/// </summary>
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public StartupGuard() {
-			vNHTwXX5Ar4L71ALvQDl(this);
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

@@ -19,7 +19,6 @@ namespace TokenResolution {
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public TokenResolver() {
-			mfs6AQX5DRUbqULtbBuk(this);
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

@@ -38,6 +38,31 @@ namespace cyleLio.Manipulation
         private double _attachTransDOF;
         public double AttachTransDOF { get { return _attachTransDOF; } }
 
+        /// <summary>
+        /// 父坐标系（附件所在牙的变换）
+        /// </summary>
+        public Transformation ParentSCS { get; set; }
+
+        /// <summary>
+        /// Removes the handle from the scene and unhooks it from the viewport.
+        /// </summary>
+        public void Dispose()
+        {
+            Bury();
+        }
+
+        /// <summary>
+        /// Follows the attachment when it moved by itself. A handle being dragged has already moved with
+        /// the drag, so it is left as it is.
+        /// </summary>
+        public void Synchronize(cyleLio.Model.PositionChangedEventArgs e)
+        {
+            if (_plane != null || e == null || e.LastRelativeTransformation == null || ManipulatorObject == null)
+                return;
+            TransformBy(e.LastRelativeTransformation);
+            ViewportLayout?.Invalidate();
+        }
+
         public event AttachmentManipulatorMouseDown OnAttachmentManipulatorMouseDown;
         public delegate void AttachmentManipulatorMouseDown(AttachmentBaseBlockRef atr);
 

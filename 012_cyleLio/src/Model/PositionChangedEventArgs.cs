@@ -20,6 +20,10 @@ namespace cyleLio.Model
         /// construction.
         /// </summary>
         public Transformation LastRelativeTransformation { get => _transform; set => _transform = value; }
+        /// <summary>
+        /// The same transformation, as the change of the moved object's coordinate system.
+        /// </summary>
+        public Transformation SCSTrans { get => _transform; set => _transform = value; }
         bool _isUpper;
         public bool IsUpper { get => _isUpper; set => _isUpper = value; }
     }

@@ -333,6 +333,41 @@ namespace cyleLio.Model
         public bool IsModified { get { return _isModified; } set { if (_isModified != value) { _isModified = value;  OnPropertyChanged("IsModified"); } } }
 
         /// <summary>
+        /// 牙ID（牙数据的 Id）
+        /// </summary>
+        public string ID { get { return EntityRefed?.Id; } }
+
+        /// <summary>
+        /// 牙ID（同 ID）
+        /// </summary>
+        public string ToothId { get { return ID; } }
+
+        /// <summary>
+        /// 牙号（整数）
+        /// </summary>
+        public int tbrNumber { get { return Num.ToInt32(); } }
+
+        /// <summary>
+        /// 牙位（牙号，附件以 TargetPos 对应）
+        /// </summary>
+        public string Pos { get { return Num; } }
+
+        /// <summary>
+        /// 牙位置（同 Location）
+        /// </summary>
+        public DentalUpperLowerKind ToothBlockLocationKind { get { return Location; } }
+
+        /// <summary>
+        /// 是否上颌牙
+        /// </summary>
+        public bool IsUp { get { return Location == DentalUpperLowerKind.Upper; } }
+
+        /// <summary>
+        /// 是否牙列之外（已拔除）
+        /// </summary>
+        public bool IsExternal { get { return IsExelcymosis; } }
+
+        /// <summary>
         /// 牙类型
         /// </summary>
         public ToothType Type
@@ -510,6 +545,14 @@ namespace cyleLio.Model
         /// 初始牙 
         /// </summary>
         public ToothBlockReference() { }
+
+        /// <summary>
+        /// 牙块引用：块名与显示视图
+        /// </summary>
+        public ToothBlockReference(Transformation transformation, string blockName, ViewportLayout viewportLayout) : base(transformation, blockName)
+        {
+            Viewportlayout = viewportLayout;
+        }
 
         #endregion
 

@@ -471,6 +471,46 @@ namespace cyleLio.Model.Attachments {
         /// <summary>
         /// 是否是唇侧面(用于唇侧对齐移动)
         /// </summary>
+        /// <summary>
+        /// 目标牙号（同 TargetNum）
+        /// </summary>
+        public string Num {
+            get { return TargetNum; }
+        }
+
+        /// <summary>
+        /// 目标牙号（同 TargetNum）
+        /// </summary>
+        public string IDToothNum {
+            get { return TargetNum; }
+        }
+
+        /// <summary>
+        /// 目标牙位，对应牙的 Pos
+        /// </summary>
+        public string TargetPos {
+            get { return TargetNum; }
+        }
+
+        /// <summary>
+        /// 附件数据（步骤中保存的形式）
+        /// </summary>
+        public cyleLio.Core.Model.Attachment Attachment {
+            get { return cyleLio.ViewModel.DentureEditorViewModel.SynchAttachmentBaseToAttachmentData(this); }
+        }
+
+        /// <summary>
+        /// 显示附件的控制点（编辑栏显示时）；没有控制点的附件什么也不做
+        /// </summary>
+        public virtual void AttachControlPoint() {
+        }
+
+        /// <summary>
+        /// 移除附件的控制点（编辑栏隐藏时）
+        /// </summary>
+        public virtual void RemoveControlPoint() {
+        }
+
         public bool IsLabial {
             get { return _isLabial; }
             set { _isLabial = value; }

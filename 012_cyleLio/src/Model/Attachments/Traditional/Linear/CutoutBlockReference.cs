@@ -358,6 +358,20 @@ namespace cyleLio.Model.Attachments.Traditional.Linear
         /// <summary>
         /// 移除操作柄
         /// </summary>
+        /// <summary>
+        /// The control point of a cutout is its drag cylinder.
+        /// </summary>
+        public override void AttachControlPoint()
+        {
+            if (privateManipulator == null)
+                EnableManipulator();
+        }
+
+        public override void RemoveControlPoint()
+        {
+            BuryManipulator();
+        }
+
         public void BuryManipulator()
         {
             if (this.privateManipulator != null)

@@ -71,7 +71,8 @@ namespace cyleLio.Tests.ClinicalDiagnosis
             Assert.False(joint.HasNullData());
         }
 
-        // Every member of the finding enums shows a text from the part's resources (Rs).
+        // Every member of the finding enums shows a text from the part's resources (Rs), except
+        // None, whose empty text keeps it out of the choice lists (list index = value - 1).
         [Fact]
         public void Enum_descriptions_come_from_the_resources()
         {
@@ -91,7 +92,7 @@ namespace cyleLio.Tests.ClinicalDiagnosis
                     foreach (LocalizableDescriptionAttribute a in f.GetCustomAttributes(typeof(LocalizableDescriptionAttribute), false))
                     {
                         count++;
-                        if (string.IsNullOrEmpty(a.Description)) missing.Add(t.Name + "." + f.Name);
+                        if (string.IsNullOrEmpty(a.Description) != (f.Name == "None")) missing.Add(t.Name + "." + f.Name);
                     }
                 }
             }

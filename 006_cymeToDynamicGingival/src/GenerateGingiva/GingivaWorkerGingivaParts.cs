@@ -1044,7 +1044,7 @@ namespace cymeTo.DynamicGingival.GenerateGingiva
                 }
                 xAxis[i].Normalize();
                 // get K
-                zAxis[i] = new Vector3D(center, points[i]);
+                zAxis[i] = axes_[i].zAxis;
                 zAxis[i].Normalize();
                 // get J
                 yAxis[i] = Vector3D.Cross(zAxis[i], xAxis[i]);
@@ -1208,15 +1208,15 @@ namespace cymeTo.DynamicGingival.GenerateGingiva
                     }
                     edc += positiveRotateVector * (maxDot + edgeAllowance);
                 }
-                // The sweep turns about this gap's own boundary centre, not the arch centre
-                // GenerateGingiva used, so the slice spacing can differ from the original.
-                Vector3D tv = new Vector3D(centerArray[start], spc);
-                Vector3D nv = new Vector3D(centerArray[start], edc);
+                // The sweep turns about the arch centre GenerateGingiva used, so the rebuilt
+                // slices follow the same arc as the untouched ones.
+                Vector3D tv = new Vector3D(modelCenter, spc);
+                Vector3D nv = new Vector3D(modelCenter, edc);
                 double t = tv.Length;
                 double n = nv.Length;
                 tv.Normalize();
                 nv.Normalize();
-                List<PointVector> interpolationPoints = CurveInterpolation(t, tv, n, nv, centerArray[start], plane.AxisZ, anglePerDetectStep);
+                List<PointVector> interpolationPoints = CurveInterpolation(t, tv, n, nv, modelCenter, plane.AxisZ, anglePerDetectStep);
                 Vector3D dotv = new Vector3D(spc, edc);
                 double dn = dotv.Length;
                 dotv.Normalize();
@@ -1429,20 +1429,20 @@ namespace cymeTo.DynamicGingival.GenerateGingiva
                         _1 /= 2;                    // like dic_ratio
                         for (int j = 0; j < flatPositionIndex; j++)
                         {
-                            double _x = Math.Cos(Math.PI - (px) / (flatPositionIndex - 1) * (j)) * (_1 * (1 - ((1.0) * j) / (flatPositionIndex - 1)) + p2x * ((1.0 * j) / (flatPositionIndex - 1)));
+                            double _x = Math.Cos(Math.PI - (px) / (flatPositionIndex - 1) * (j)) * (_1 * (1 - ((1.0) * j) / (flatPositionIndex - 1)) + p2y * ((1.0 * j) / (flatPositionIndex - 1)));
                             double _y = Math.Sin(Math.PI - (px) / (flatPositionIndex - 1) * (j)) * (_2 * (1 - ((1.0) * j) / (flatPositionIndex - 1)) + p2y * ((1.0 * j) / (flatPositionIndex - 1)));
                             framePoints[j] = section.PointAt(new Point2D(_x, _y));
-                            // Here the cut positions 9 and 20 get outerPoint and the other curved
-                            // points get cutPoint, the reverse of GenerateGingiva. Smoothing below
-                            // moves points by these states.
-                            states[j] = (j == flatPositionIndex - 1) ? State.outerPoint : State.cutPoint;
+                            // As in GenerateGingiva, the cut positions 9 and 20 get cutPoint and
+                            // the other curved points outerPoint. Smoothing below moves points by
+                            // these states.
+                            states[j] = (j == flatPositionIndex - 1) ? State.cutPoint : State.outerPoint;
                         }
                         for (int j = pointNumPerSlice - 1 - flatPositionIndex; j < pointNumPerSlice; j++)
                         {
                             double _x = Math.Cos(py / (flatPositionIndex - 1) * (pointNumPerSlice - 1 - j)) * (_1 * (1 - ((1.0) * (pointNumPerSlice - 1 - j)) / (flatPositionIndex - 1)) + p2x * ((1.0 * (pointNumPerSlice - 1 - j)) / (flatPositionIndex - 1)));
                             double _y = Math.Sin(py / (flatPositionIndex - 1) * (pointNumPerSlice - 1 - j)) * (_2 * (1 - ((1.0) * (pointNumPerSlice - 1 - j)) / (flatPositionIndex - 1)) + p2x * ((1.0 * (pointNumPerSlice - 1 - j)) / (flatPositionIndex - 1)));
                             framePoints[j] = section.PointAt(new Point2D(_x, _y));
-                            states[j] = (j == pointNumPerSlice - 1 - flatPositionIndex) ? State.outerPoint : State.cutPoint;
+                            states[j] = (j == pointNumPerSlice - 1 - flatPositionIndex) ? State.cutPoint : State.outerPoint;
                         }
                         for (int j = flatPositionIndex; j < pointNumPerSlice - 1 - flatPositionIndex; j++)
                         {

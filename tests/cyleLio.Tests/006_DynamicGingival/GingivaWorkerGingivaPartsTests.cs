@@ -1,0 +1,69 @@
+using System.Collections.Generic;
+using System.Linq;
+using devDept.Eyeshot.Entities;
+using devDept.Geometry;
+using cymeTo.DynamicGingival.GenerateGingiva;
+using cymeTo.DynamicGingival.Model;
+using Xunit;
+
+namespace cyleLio.Tests.DynamicGingival
+{
+    public class GingivaWorkerGingivaPartsTests
+    {
+        /// <summary>How far the tooth's gum line (its rim ring) lies from the nearest gum vertex, at worst.</summary>
+        static double RimGap(Mesh tooth, IEnumerable<GingivaPart> gum)
+        {
+            var points = gum.SelectMany(g => g.Vertices).ToList();
+            return Enumerable.Range(0, Arch.Rim).Max(j => points.Min(p => p.DistanceTo(tooth.Vertices[j])));
+        }
+
+        [Fact]
+        public void GenerateGingiva_GivesOnePiecePerGapAlongTheGumLine()
+        {
+            var teeth = Arch.Crowns();
+            var parts = new GingivaWorkerGingivaParts(true).GenerateGingiva(true, teeth, Arch.Axes());
+
+            Assert.Equal(new[] { 0, 1, 2, 3 }, parts.Select(p => p.Num));
+            Assert.All(parts, p => Assert.True(p.IsUpper));
+            Assert.All(parts, p => Assert.NotEmpty(p.Triangles));
+            // The inner teeth are met by the gum all round their rim.
+            for (int i = 1; i < Arch.Count - 1; i++)
+                Assert.InRange(RimGap(teeth[i], parts), 0, 0.6);
+        }
+
+        [Fact]
+        public void UpdateGingiva_RebuildsThePiecesAroundTheMovedTooth()
+        {
+            var worker = new GingivaWorkerGingivaParts(true);
+            var parts = worker.GenerateGingiva(true, Arch.Crowns(), Arch.Axes());
+            var teeth = Arch.Crowns();
+            var move = new Translation(0, 1, 0.5);
+            teeth[2].TransformBy(move);
+            Assert.True(RimGap(teeth[2], parts) > 0.6);
+
+            List<int> changed = worker.UpdateGingiva(teeth, Arch.Axes(), 2, move, parts.ToArray(), out List<GingivaPart> rebuilt);
+
+            Assert.Equal(new[] { 1, 2, 3 }, changed);
+            Assert.Equal(changed, rebuilt.Select(p => p.Num));
+            Assert.All(rebuilt, p => Assert.True(p.IsUpper));
+            var gum = new List<GingivaPart> { parts[0] }.Concat(rebuilt).ToList();
+            Assert.InRange(RimGap(teeth[2], gum), 0, 0.4);
+            Assert.InRange(RimGap(teeth[1], gum), 0, 0.6);
+            // The first rebuilt piece starts on the last slice of the untouched piece 0.
+            Assert.True(rebuilt[0].Vertices.Count(v => parts[0].Vertices.Contains(v)) >= 20);
+        }
+
+        [Fact]
+        public void UpdateGingiva_WithNoMoveRebuildsTheInnerPiecesAsBefore()
+        {
+            var worker = new GingivaWorkerGingivaParts(true);
+            var parts = worker.GenerateGingiva(true, Arch.Crowns(), Arch.Axes());
+
+            worker.UpdateGingiva(Arch.Crowns(), Arch.Axes(), 2, new Identity(), parts.ToArray(), out List<GingivaPart> rebuilt);
+
+            // Pieces 1 and 2 are rebuilt from unmoved teeth: each vertex stays within 0.25 of the first build.
+            for (int k = 0; k < 2; k++)
+                Assert.All(rebuilt[k].Vertices, v => Assert.InRange(parts[k + 1].Vertices.Min(p => p.DistanceTo(v)), 0, 0.25));
+        }
+    }
+}

@@ -304,11 +304,11 @@ namespace cyleLio
 
                     if (Helper.Themes.Equals("Style1"))
                     {
-                        new SplashScreen("Images/SplashDark.png").Show(true, true);
+                        SplashScreenHelper.ShowSplashScreen("Images/SplashDark.png");
                     }
                     else
                     {
-                        new SplashScreen("Images/Splash.png").Show(true, true);
+                        SplashScreenHelper.ShowSplashScreen("Images/Splash.png");
                     }
 
                     this.Hide();
@@ -463,7 +463,7 @@ namespace cyleLio
                 enumerator = ConfigNode.ShowError;
                 isShowError = Helper.ReadXml(enumerator.ToString());
 
-                Helper.Country = (cymeTo.Core.Commons.Country)Convert.ToInt32(ConfigurationManager.AppSettings["Country"]);
+                Helper.Country = (Country)Convert.ToInt32(ConfigurationManager.AppSettings["Country"]);
 
                 if (!string.IsNullOrEmpty(isRemember) && "true".Equals(isRemember.ToLower()))
                 {

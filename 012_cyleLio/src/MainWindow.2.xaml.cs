@@ -2,18 +2,13 @@ using devDept.Eyeshot;
 using devDept.Eyeshot.Entities;
 using devDept.Geometry;
 using cyleLio.Common;
-using cyleLio.Control;
-using cyleLio.Core.Message;
 using cyleLio.Core.Model;
-using cyleLio.Core.Model.Attachments;
-using cyleLio.Core.Model.CollisionCheck;
 using cyleLio.Model;
 using cyleLio.ViewModel;
 using cymeTo.Core.Helpers;
 using cymeTo.Core.Message;
 using cymeTo.MethodAlgorithm;
 using Microsoft.Win32;
-using Microsoft.Windows.Shell;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -49,21 +44,21 @@ namespace cyleLio
             base.OnApplyTemplate();
 
             CommandBindings.Add(new CommandBinding(
-                Microsoft.Windows.Shell.SystemCommands.CloseWindowCommand,
+                SystemCommands.CloseWindowCommand,
                 CloseWindow_Executed));
 
             CommandBindings.Add(new CommandBinding(
-                Microsoft.Windows.Shell.SystemCommands.RestoreWindowCommand,
+                SystemCommands.RestoreWindowCommand,
                 RestoreWindow_Executed,
                 CanResize_CanExecute));
 
             CommandBindings.Add(new CommandBinding(
-                Microsoft.Windows.Shell.SystemCommands.MaximizeWindowCommand,
+                SystemCommands.MaximizeWindowCommand,
                 MaximizeWindow_Executed,
                 CanResize_CanExecute));
 
             CommandBindings.Add(new CommandBinding(
-                Microsoft.Windows.Shell.SystemCommands.MinimizeWindowCommand,
+                SystemCommands.MinimizeWindowCommand,
                 MinimizeWindow_Executed,
                 CanMinimize_CanExecute));
         }
@@ -100,7 +95,7 @@ namespace cyleLio
                     // Closing through the shell helper raises Closing again. That reentry reaches
                     // this handler before the process is killed, so the prompt can be shown a
                     // second time.
-                    Microsoft.Windows.Shell.SystemCommands.CloseWindow(this);
+                    SystemCommands.CloseWindow(this);
 
                     Process sysprocess = Process.GetCurrentProcess();
                     if (sysprocess != null)
@@ -147,7 +142,7 @@ namespace cyleLio
         {
             try
             {
-                Microsoft.Windows.Shell.SystemCommands.CloseWindow(this);
+                SystemCommands.CloseWindow(this);
             }
             catch (Exception ex)
             {
@@ -160,7 +155,7 @@ namespace cyleLio
         {
             try
             {
-                Microsoft.Windows.Shell.SystemCommands.MaximizeWindow(this);
+                SystemCommands.MaximizeWindow(this);
             }
             catch (Exception ex)
             {
@@ -173,7 +168,7 @@ namespace cyleLio
         {
             try
             {
-                Microsoft.Windows.Shell.SystemCommands.MinimizeWindow(this);
+                SystemCommands.MinimizeWindow(this);
             }
             catch (Exception ex)
             {
@@ -186,7 +181,7 @@ namespace cyleLio
         {
             try
             {
-                Microsoft.Windows.Shell.SystemCommands.RestoreWindow(this);
+                SystemCommands.RestoreWindow(this);
             }
             catch (Exception ex)
             {
@@ -373,7 +368,7 @@ namespace cyleLio
             }
             else
             {
-                Microsoft.Windows.Shell.SystemCommands.MaximizeWindow(this);
+                SystemCommands.MaximizeWindow(this);
                 Tick++;
             }
         }
@@ -864,11 +859,11 @@ namespace cyleLio
                 {
                     if (this.WindowState == WindowState.Maximized)
                     {
-                        Microsoft.Windows.Shell.SystemCommands.RestoreWindow(this);
+                        SystemCommands.RestoreWindow(this);
                     }
                     else if (this.WindowState == WindowState.Normal)
                     {
-                        Microsoft.Windows.Shell.SystemCommands.MaximizeWindow(this);
+                        SystemCommands.MaximizeWindow(this);
                     }
                 }
             }
@@ -887,11 +882,11 @@ namespace cyleLio
                 {
                     if (this.WindowState == WindowState.Maximized)
                     {
-                        Microsoft.Windows.Shell.SystemCommands.RestoreWindow(this);
+                        SystemCommands.RestoreWindow(this);
                     }
                     else if (this.WindowState == WindowState.Normal)
                     {
-                        Microsoft.Windows.Shell.SystemCommands.MaximizeWindow(this);
+                        SystemCommands.MaximizeWindow(this);
                     }
                 }
             }

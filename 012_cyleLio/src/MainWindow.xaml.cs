@@ -74,7 +74,7 @@ namespace cyleLio
                     bitmaps = new Bitmap[this.VM.DentureViewerVM.AllViewportLayouts.Count];
                     // Composite mode always fills five bitmaps. AllViewportLayouts must therefore
                     // hold at least five entries, or indexing bitmaps throws.
-                    CompositeViewToBitmaps(1, out bitmaps[0], out bitmaps[1], out bitmaps[2], out bitmaps[3], out bitmaps[4]);
+                    RenderDentureViews(1, out bitmaps[0], out bitmaps[1], out bitmaps[2], out bitmaps[3], out bitmaps[4]);
                     // Every composite bitmap is converted, so bitmaps and renderTargetBitmaps must
                     // have the same length.
                     for (int i = 0; i < bitmaps.Length; i++)
@@ -141,7 +141,7 @@ namespace cyleLio
             base.OnInitialized(e);
             // Only the two supported cultures check a menu item. Any other value leaves both items
             // unchecked.
-            switch (GlobalManager.AppSettings.CultureInfo)
+            switch (GlobalManager.AppSettings.CultureInfo.Name)
             {
                 case "zh-CN":
                     this.miChinese.IsChecked = true;
@@ -236,9 +236,9 @@ namespace cyleLio
             string targetDirectory = Path.Combine(Path.Combine(new string[] { appDirectory.Substring(0, appDirectory.LastIndexOf(Path.DirectorySeparatorChar)) }), "");
             if (!Directory.Exists(targetDirectory))
                 Directory.CreateDirectory(targetDirectory);
-            // Each run copies into a subfolder named by tAQFYtLUYe, one level above the
+            // Each run copies into a subfolder named by _instanceId, one level above the
             // application folder.
-            targetDirectory = Path.Combine(targetDirectory, tAQFYtLUYe.ToString());
+            targetDirectory = Path.Combine(targetDirectory, _instanceId.ToString());
             if (!Directory.Exists(targetDirectory))
                 Directory.CreateDirectory(targetDirectory);
 
@@ -265,7 +265,7 @@ namespace cyleLio
                 "",
                 Convert.ToBase64String(Encoding.UTF8.GetBytes(appName)),
                 "",
-                Convert.ToBase64String(Encoding.UTF8.GetBytes(tAQFYtLUYe.ToString()))
+                Convert.ToBase64String(Encoding.UTF8.GetBytes(_instanceId.ToString()))
             });
             Process.Start(start);
         }

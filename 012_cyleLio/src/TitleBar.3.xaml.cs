@@ -407,7 +407,7 @@ namespace cyleLio
                 };
                 // ShowDialog returns a nullable bool, so it is compared to true; cancel or close
                 // gives false or null, and nothing is written.
-                if (sfd.ShowDialog(this.GetMainWindow()) == true)
+                if (sfd.ShowDialog(Helper.GetMainWindow()) == true)
                 {
                     this.CompressPlanTo(sfd.FileName);
                 }
@@ -755,7 +755,7 @@ namespace cyleLio
                     this.VM.MainWindowVM.ToolWindows.Add(tuple);
                     // The owner is set before ShowWindow so the tool window opens tied to the main
                     // window instead of as a free top-level window.
-                    tw.Owner = this.GetMainWindow();
+                    tw.Owner = Helper.GetMainWindow();
                     tw.ShowWindow();
                 }
                 else if (tuple.Item2.Closed)
@@ -806,7 +806,7 @@ namespace cyleLio
                     // the window is shown, so a repeat click reuses it.
                     tuple = new Tuple<string, ToolWindowWrapper>(comments.Name, comments);
                     this.VM.MainWindowVM.ToolWindows.Add(tuple);
-                    comments.Owner = this.GetMainWindow();
+                    comments.Owner = Helper.GetMainWindow();
                     comments.ShowWindow();
                 }
                 else if (tuple.Item2.Closed)

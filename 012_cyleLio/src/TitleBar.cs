@@ -157,6 +157,51 @@ namespace cyleLio {
 			this.VM.DentureViewerVM.IsSummaryOn = false;
 		}
 		
+		private void btn_Photo_Click(object a, System.Windows.RoutedEventArgs b) {
+			this.VM.DentureViewerVM.IsPhotosOn = true;
+		}
+		
+		private void btnSummary_Click(object a, System.Windows.RoutedEventArgs b) {
+			this.VM.DentureViewerVM.IsSummaryOn = true;
+		}
+		
+		/// <summary>
+		/// Shows a portal page in a browser window placed at (left, top) with the given size.
+		/// </summary>
+		private void OpenExchangeUrl(string url, double left, double top, double width, double height) {
+			System.Windows.Window window = new System.Windows.Window {
+				WindowStartupLocation = System.Windows.WindowStartupLocation.Manual,
+				Left = left, Top = top, Width = width, Height = height,
+				Owner = Common.Helper.GetMainWindow(),
+				Content = new WebBrowser { Source = new Uri(url) }
+			};
+			window.Show();
+		}
+		
+		/// <summary>
+		/// Opens the help document that ships beside the program.
+		/// </summary>
+		private void OpenHelpDocument() {
+			string path = System.IO.Path.Combine(Common.Helper.ApplicationBasePath, "Help.pdf");
+			if (!System.IO.File.Exists(path))
+				throw new System.IO.FileNotFoundException(path);
+			System.Diagnostics.Process.Start(path);
+		}
+		
+		/// <summary>
+		/// Writes the plan as XML into a new zip file.
+		/// </summary>
+		private void CompressPlanTo(string fileName) {
+			string planFile = System.IO.Path.Combine(System.IO.Path.GetTempPath(), System.IO.Path.GetFileNameWithoutExtension(fileName) + ".xml");
+			cymeTo.Core.Helpers.SerializationHelper.XmlSerialize(planFile, this.VM.Plan);
+			if (System.IO.File.Exists(fileName))
+				System.IO.File.Delete(fileName);
+			using (var zip = System.IO.Compression.ZipFile.Open(fileName, System.IO.Compression.ZipArchiveMode.Create)) {
+				System.IO.Compression.ZipFileExtensions.CreateEntryFromFile(zip, planFile, System.IO.Path.GetFileName(planFile));
+			}
+			System.IO.File.Delete(planFile);
+		}
+		
 		private void SummaryToggleButton_Click(object a, System.Windows.RoutedEventArgs b) {
 			this.VM.DentureViewerVM.IsSummaryOn = !this.VM.DentureViewerVM.IsSummaryOn;
 		}

@@ -86,7 +86,7 @@ namespace cyleLio
             // The loop body always returns on its first pass, so this runs once.
             while (true)
             {
-                string tag = GlobalManager.AppSettings.CultureInfo;
+                string tag = GlobalManager.AppSettings.CultureInfo.Name;
                 // With no culture saved, neither menu item is ticked.
                 if (string.IsNullOrEmpty(tag))
                 {

@@ -1,6 +1,7 @@
 using cyleLio.Common;
 using System;
 using System.IO;
+using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media;
@@ -42,6 +43,61 @@ namespace cyleLio
             Cursor = new Cursor(
                 System.Windows.Application.GetResourceStream(
                     new Uri("Resources/Cursor.cur", UriKind.Relative)).Stream);
+            base.Closed += (s, e) => Closed = true;
+        }
+
+        /// <summary>
+        /// Key of this window in the shared tool-window list.
+        /// </summary>
+        public string UniqueID { get; } = Guid.NewGuid().ToString();
+
+        /// <summary>
+        /// The view the window shows.
+        /// </summary>
+        public object CurrentToolWindow
+        {
+            get { return Content; }
+            set { Content = value; }
+        }
+
+        /// <summary>
+        /// True once the window has been closed; a closed window cannot be shown again.
+        /// </summary>
+        public new bool Closed { get; private set; }
+
+        public void AddView(object view)
+        {
+            CurrentToolWindow = view;
+        }
+
+        public void SetTitle(string title)
+        {
+            Title = title;
+        }
+
+        public void ShowWindow()
+        {
+            Show();
+            Activate();
+        }
+
+        /// <summary>
+        /// Moves the view of this closed window into a new wrapper, puts that wrapper in its place
+        /// in the shared list and shows it.
+        /// </summary>
+        public void RecreatToolWindow()
+        {
+            object view = CurrentToolWindow;
+            CurrentToolWindow = null;
+            var wrapper = new ToolWindowWrapper { AllToolWindows = AllToolWindows, Title = Title, Owner = Owner };
+            wrapper.AddView(view);
+            if (AllToolWindows != null)
+            {
+                var old = AllToolWindows.FirstOrDefault(item => item.Item2 == this);
+                if (old != null)
+                    AllToolWindows[AllToolWindows.IndexOf(old)] = new Tuple<string, ToolWindowWrapper>(old.Item1, wrapper);
+            }
+            wrapper.ShowWindow();
         }
 
         public Visibility IsAuxiliary

@@ -1,5 +1,4 @@
 using cyleLio.Common;
-using cyleLio.Enum;
 using cyleLio.View;
 using cyleLio.ViewModel;
 using System;

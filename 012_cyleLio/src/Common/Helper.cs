@@ -2,7 +2,6 @@ using cyleLio.Core;
 using cyleLio.Properties;
 using cyleLio.View.DialogViews;
 using cymeTo.Core;
-using cymeTo.Core.Commons;
 using cymeTo.Core.Control;
 using cymeTo.Core.Extensions;
 using cymeTo.Core.Model;

@@ -1,4 +1,3 @@
-using cymeTo.Presentation.MethodAlgorithm;
 using System;
 using System.Linq;
 

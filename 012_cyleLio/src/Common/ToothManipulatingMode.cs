@@ -1,5 +1,3 @@
-using cymeTo.Core.Common;
-using cymeTo.Core.Json;
 using System.Windows;
 
 namespace cyleLio.Common

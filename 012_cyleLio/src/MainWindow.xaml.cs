@@ -100,10 +100,10 @@ namespace cyleLio
                         mainWindow.VM.DentureViewerVM.RefreshRecordParam();
 
                         //患者方案数据刷新
-                        var item = VM.MainWindowVM.PatientSolutionsList.Where(o => o.select == true).SingleOrDefault();
+                        var item = VM.MainWindowVM.PatientSolutionsList.Where(o => o.IsChecked).SingleOrDefault();
                         //没有选中的方案时取反馈方案
                         if (item == null || item.step_id <= 0)
-                            item = VM.MainWindowVM.FeedBackSolutionsList.Where(o => o.select == true).SingleOrDefault();
+                            item = VM.MainWindowVM.FeedBackSolutionsList.Where(o => o.IsChecked).SingleOrDefault();
                         // When neither list has a selection, the list is refreshed with step 0.
                         VM.MainWindowVM.RefreshSolutionList(item == null ? 0 : item.step_id);
 

@@ -558,7 +558,7 @@ namespace cyleLio
                                         new cymeTo.ThirdPartyCheck.ThirdPartyCheck(
                                             cells.id, beginStep1.path, beginStep1.step_id, DAL.CurrentInfo.token
                                       , DAL.CurrentInfo.login_name, DAL.CurrentInfo.role_id, DAL.CurrentInfo.user_from, DAL.CurrentInfo.user_id
-                                      , ver_num, beginStep1.ver_num, DAL.URL, cells.status, beginStep1.pro_type).Show();
+                                      , ver_num, beginStep1.ver_num, DAL.URL, (int)cells.status, beginStep1.pro_type).Show();
                                         return;
                                     }
                                 }

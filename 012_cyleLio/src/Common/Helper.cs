@@ -167,7 +167,7 @@ namespace cyleLio.Common
         /// </summary>
         public static string ConvertToothNum(string value)
         {
-            return cyleLio.Core.Extensions.ToothNumExtensions.ConvertToothNum(value);
+            return cymeTo.MethodAlgorithm.Models.Helper.ConvertToothNum(value);
         }
 
         /// <summary>

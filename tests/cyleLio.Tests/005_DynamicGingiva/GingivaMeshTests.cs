@@ -1,0 +1,61 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using devDept.Geometry;
+using cymeTo.DynamicGingiva.CloseTeeth;
+using Xunit;
+
+namespace cyleLio.Tests.DynamicGingiva
+{
+    public class GingivaMeshTests
+    {
+        /// <summary>Vertices on edges that only one triangle uses: the mesh's open border.</summary>
+        static List<Point3D> OpenBorder(cymeTo.MethodAlgorithm.ComputableMesh mesh)
+        {
+            var edges = new Dictionary<Tuple<int, int>, int>();
+            foreach (var t in mesh.Triangles)
+                foreach (var e in new[] { Tuple.Create(t.V1, t.V2), Tuple.Create(t.V2, t.V3), Tuple.Create(t.V3, t.V1) })
+                {
+                    var key = e.Item1 < e.Item2 ? e : Tuple.Create(e.Item2, e.Item1);
+                    edges[key] = edges.TryGetValue(key, out int n) ? n + 1 : 1;
+                }
+            Assert.All(edges.Values, n => Assert.InRange(n, 1, 2));
+            return edges.Where(e => e.Value == 1).SelectMany(e => new[] { e.Key.Item1, e.Key.Item2 }).Distinct().Select(i => mesh.Vertices[i]).ToList();
+        }
+
+        [Fact]
+        public void GingivaMesh_IsClosedExceptWhereTheTeethSit()
+        {
+            var teeth = Arch.Teeth();
+
+            // As 012 GingivaWorkerManager builds one step's gum.
+            var gingiva = new GingivaMesh(teeth, null, null, null, 0d);
+
+            var rims = teeth.SelectMany(t => t.Vertices.Take(Arch.Rim)).ToList();
+            var border = OpenBorder(gingiva.Mesh);
+            Assert.Equal(rims.Count, border.Count);
+            Assert.All(border, p => Assert.InRange(rims.Min(r => r.DistanceTo(p)), 0, 1e-6));
+            // The base lies on the bottom plane, above the gum line (the crowns hang below it).
+            Assert.InRange(gingiva.Mesh.Vertices.Max(p => p.Z), gingiva.BottomPlane.Origin.Z - 1e-6, gingiva.BottomPlane.Origin.Z + 1e-6);
+        }
+
+        [Fact]
+        public void TransformBy_MovesTheCloneOnly()
+        {
+            var gingiva = new GingivaMesh(Arch.Teeth(), null, null, null, 0d);
+            var before = gingiva.Mesh.Vertices.Select(p => (Point3D)p.Clone()).ToArray();
+            var baseOrigin = (Point3D)gingiva.BottomPlane.Origin.Clone();
+
+            var copy = gingiva.Clone();
+            copy.TransformBy(new Translation(1, 2, 3));
+
+            Assert.Equal(before, gingiva.Mesh.Vertices);
+            Assert.Equal(baseOrigin, gingiva.BottomPlane.Origin);
+            Assert.Equal(before.Length, copy.Mesh.Vertices.Length);
+            for (int i = 0; i < before.Length; i++)
+                Assert.InRange(copy.Mesh.Vertices[i].DistanceTo(before[i] + new Vector3D(1, 2, 3)), 0, 1e-9);
+            Assert.InRange(copy.BottomPlane.Origin.DistanceTo(baseOrigin + new Vector3D(1, 2, 3)), 0, 1e-9);
+            Assert.Equal(gingiva.GetGingivaLinePoints().Count, copy.GetGingivaLinePoints().Count);
+        }
+    }
+}

@@ -22,6 +22,14 @@ namespace cyleLio.Core
 		/// </summary>
 		Molar = FirstPremolar | SecondPremolar | FirstMolar | SecondMolar,
 		Incisor = CentralIncisor | LiteralIncisor,
+
+		// Names the optimized attachments (012) use for their target teeth.
+		NULL = 0,
+		PreMolar = FirstPremolar | SecondPremolar,
+		MandibularIncisor_lateral = LiteralIncisor,
+		MandibularCanine = Canine,
+		标准牙 = Incisor | Canine | Molar,
+		乳牙 = Incisor | Canine | FirstPremolar | SecondPremolar,
 	}
 
 	/// <summary>

@@ -10,6 +10,9 @@ using System.Windows;
 using System.Windows.Controls;
 using cyleLio.Core.Model;
 using cyleLio.Core;
+using ToothManipulatorType = cyleLio.Common.ToothManipulatorType;
+using CrownTipManipulator = cyleLio.Manipulation.CrownTipManipulator;
+using RootTorqueManipulator = cyleLio.Manipulation.RootTorqueManipulator;
 namespace cyleLio
 {
     #region 编辑底部状态栏
@@ -781,10 +784,10 @@ namespace cyleLio
             switch(VM.DentureEditorVM.ToothManipulatingMode)
             {
                 case ToothManipulatorType.RotationRootTorque:
-                    (VM.DentureEditorVM.manipulate as CrownTipManipulator).ManipulatorPositionChange(tmp);
+                    (VM.DentureEditorVM.manipulate as RootTorqueManipulator).ManipulatorPositionChange(tmp);
                     break;
                 case ToothManipulatorType.RotationCrownTip:
-                    (VM.DentureEditorVM.manipulate as RootTorqueManipulator).ManipulatorPositionChange(tmp);
+                    (VM.DentureEditorVM.manipulate as CrownTipManipulator).ManipulatorPositionChange(tmp);
                     break;
             }
         }

@@ -30,12 +30,15 @@ namespace v5UvE2TJBmGOOJd4gD
     }
 }
 
-/// <summary>Hidden-string lookup called by Common/Helper.cs: returns the id as text.</summary>
+/// <summary>
+/// Hidden-string lookup called by Common/Helper.cs: returns the id as text after the letter S, so
+/// that it can also serve as an XML name (Helper reads the config section by it) and a file name.
+/// </summary>
 internal static class VS
 {
     internal static string P6oWXCWBvwh(int id)
     {
-        return id.ToString(System.Globalization.CultureInfo.InvariantCulture);
+        return "S" + id.ToString(System.Globalization.CultureInfo.InvariantCulture);
     }
 }
 

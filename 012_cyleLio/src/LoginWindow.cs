@@ -42,12 +42,12 @@ namespace cyleLio
             //过滤输入显示的内容
             Regex reg = new Regex(@"(^[A-Za-z0-9_-]+$)"); //正则表达式
             string s = args.NewValue.ToString();
-            if (reg.IsMatch(s))
+            if (!reg.IsMatch(s))
             {
                 for (int i = 0; i < s.Length; i++)
                 {
                     string val = s.Substring(i, 1);
-                    if (reg.IsMatch(val))//正则判断哪些内容不能输入显示
+                    if (!reg.IsMatch(val))//正则判断哪些内容不能输入显示
                     {
                         s = s.Replace(val, "");//把不能输入的内容换成""显示在文本框.这样就阻止了用户在文本框输入的内容显示
                         i--;
@@ -107,7 +107,7 @@ namespace cyleLio
             get { return (int)GetValue(ProgressPercentProperty); }
             set { SetValue(ProgressPercentProperty, value); }
         }
-        public static readonly DependencyProperty ProgressPercentProperty = DependencyProperty.Register("ProgressPercent", typeof(int), typeof(LoginWindow), new PropertyMetadata(null));
+        public static readonly DependencyProperty ProgressPercentProperty = DependencyProperty.Register("ProgressPercent", typeof(int), typeof(LoginWindow), new PropertyMetadata(0));
 
         public LoginWindow()
         {

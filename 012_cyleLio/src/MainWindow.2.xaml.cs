@@ -88,9 +88,10 @@ namespace cyleLio
 
                     if (App.IsLogout)
                     {
-                        // The new instance receives the user to switch to as its only argument. If
-                        // SwitchUser is null, it starts with no argument.
-                        Process.Start(Application.ResourceAssembly.Location, App.SwitchUser != null ? App.SwitchUser.ToString() : null);
+                        // The new instance receives the user to switch to as its only argument, in the
+                        // "log_name=..&pwd=.." form App.ParseStartupArgs reads. If SwitchUser is
+                        // null, it starts with no argument.
+                        Process.Start(Application.ResourceAssembly.Location, App.SwitchUser != null ? string.Format("log_name={0}&pwd={1}", App.SwitchUser.log_name, App.SwitchUser.pwd) : null);
                     }
 
                     // Closing through the shell helper raises Closing again. That reentry reaches

@@ -823,6 +823,14 @@ namespace cyleLio
         {
         }
 
+        /// <summary>
+        /// CanExecuteResetChanges never enables the command, so the reset button stays disabled
+        /// and this handler has nothing to run.
+        /// </summary>
+        private void ExecutedResetChanges(object sender, ExecutedRoutedEventArgs e)
+        {
+        }
+
         private void CanExecuteUpdata(object sender, CanExecuteRoutedEventArgs e)
         {
             e.CanExecute = VM != null && VM.DentureViewerVM != null &&

@@ -336,6 +336,38 @@ namespace cyleLio
                 Helper.ExceptionHandle(ex);
             }
         }
+        /// <summary>
+        /// Prints one item of the print dialog as a picture of the work-area panel that shows it:
+        /// the 3D viewports for the current view, otherwise the photos, summary, measurement or
+        /// clinical panel. Each picture goes on its own page.
+        /// </summary>
+        private void PrintContent(string key)
+        {
+            var editor = Helper.GetMainWindow().wa.viewportLayouts;
+            BitmapSource[] shots;
+            if (key == PrintDocumentSelectDialog.PrintingItemInfo.CURRENT_VIEW)
+                shots = RenderViewShot2(editor.layoutGrid);
+            else if (key == PrintDocumentSelectDialog.PrintingItemInfo.IMAGE_GALLERY_VIEW)
+                shots = RenderViewShot(editor.grid_photos);
+            else if (key == PrintDocumentSelectDialog.PrintingItemInfo.PATIENT_MEDICAL_RECORD)
+                shots = RenderViewShot(editor.grid_summary);
+            else if (key == PrintDocumentSelectDialog.PrintingItemInfo.MODEL_MEASUREMENT)
+                shots = RenderViewShot(editor.grid_insert_measure);
+            else
+                shots = RenderViewShot(editor.grid_clinical);
+
+            var printDialog = new System.Windows.Controls.PrintDialog();
+            if (printDialog.ShowDialog() != true)
+                return;
+            foreach (BitmapSource shot in shots.Where(item => item != null))
+            {
+                var visual = new System.Windows.Media.DrawingVisual();
+                using (var dc = visual.RenderOpen())
+                    dc.DrawImage(shot, new Rect(0, 0, shot.Width, shot.Height));
+                printDialog.PrintVisual(visual, key);
+            }
+        }
+
         private void CanSeting_CanExecute(object sender, CanExecuteRoutedEventArgs e)
         {
             e.CanExecute = true;

@@ -221,8 +221,8 @@ namespace cyleLio.ViewModel
             if(manipulate != null && manipulate.IsModify) {
                 // A modifying gesture that was not pushed in TransTooth is pushed here on mouse
                 // up. The ToothId is then cleared so that record is not extended again.
-                UndoRedoManager.Instance().Push(Redo, zZajFkhpQE, "");
-                zZajFkhpQE.ToothId = string.Empty;
+                UndoRedoManager.Instance().Push(Redo, _transObj, "");
+                _transObj.ToothId = string.Empty;
             }
             // The undo push above happens even when isDrag is false. Only the gum refresh depends
             // on it being a drag.
@@ -267,22 +267,22 @@ namespace cyleLio.ViewModel
             }
             // An empty ToothId means no record is pending, so this transform starts a new undo
             // record. Otherwise it continues the pending one.
-            if(string.IsNullOrEmpty(zZajFkhpQE.ToothId)) {
-                zZajFkhpQE = new TransObj() { ToothId = SelectedTooth.Id, Trans = transform, ManipulatingMode = ToothManipulatingMode, OldValue = oldValue, NewValue = newValue };
+            if(string.IsNullOrEmpty(_transObj.ToothId)) {
+                _transObj = new TransObj() { ToothId = SelectedTooth.Id, Trans = transform, ManipulatingMode = ToothManipulatingMode, OldValue = oldValue, NewValue = newValue };
             }
             else {
                 // Consecutive transforms within one drag are folded into a single pending record.
                 // The composed Trans covers the whole gesture, NewValue tracks the latest value,
                 // and OldValue keeps the value from the gesture's first step.
-                zZajFkhpQE.Trans *= transform;
-                zZajFkhpQE.NewValue = newValue;
+                _transObj.Trans *= transform;
+                _transObj.NewValue = newValue;
             }
             if(manipulator.IsDragOver) {
                 //Undo / Redo
-                UndoRedoManager.Instance().Push(RedoToothTrans, zZajFkhpQE, "");
+                UndoRedoManager.Instance().Push(RedoToothTrans, _transObj, "");
                 // Clearing ToothId marks the record as pushed, so the next transform starts a
                 // fresh record instead of extending one already on the undo stack.
-                zZajFkhpQE.ToothId = string.Empty;
+                _transObj.ToothId = string.Empty;
             }
         }
     }

@@ -227,11 +227,11 @@ namespace cyleLio.ViewModel
         {
             if (null == step) return;
             if (HideToothMovementDifficulties) return;
-            if (TMDcwVwDHg == null) return;
+            if (_toothMovementDifficultyCalculator == null) return;
             Core.Model.ToothBase[] teethData = Plan.Denture.Teeth.ToArray();
             // The whole collection is replaced, so bindings see one change rather than one change
             // per item.
-            ToothMovementDifficulties = new ObservableCollection<ToothMovementDifficultyInfo>(TMDcwVwDHg.Calculate(teethData));
+            ToothMovementDifficulties = new ObservableCollection<ToothMovementDifficultyInfo>(_toothMovementDifficultyCalculator.Calculate(teethData));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -123,16 +123,16 @@ namespace cyleLio.ViewModel
             {
                 // The list is created on first read, so the null check in BuryManipulator never
                 // passes through the getter alone; only the empty check matters.
-                if (uu6j38k7Pg == null)
+                if (_attachmentManipulators == null)
                 {
-                    uu6j38k7Pg = new List<AttachmentManipulatorBase>();
+                    _attachmentManipulators = new List<AttachmentManipulatorBase>();
                 }
-                return uu6j38k7Pg;
+                return _attachmentManipulators;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                uu6j38k7Pg = value;
+                _attachmentManipulators = value;
             }
         }
 

@@ -144,7 +144,7 @@ namespace cyleLio.ViewModel
         {
             // The snapshot is rebuilt from scratch, so Add throws if two sites share a Number.
             zaplxiNP75.Clear();
-            foreach (IPRSiteInfo item in this.Uxilu5pm93.IPRSiteInfos)
+            foreach (IPRSiteInfo item in this.iprSpaceManager.IPRSiteInfos)
             {
                 zaplxiNP75.Add(Convert.ToInt32(item.Number), item.TrueValue);
             }

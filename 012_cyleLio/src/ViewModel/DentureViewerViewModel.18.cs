@@ -191,7 +191,7 @@ namespace cyleLio.ViewModel
                     Dent.LowerGingivaUV = Plan.Steps.First().LowerGingivaUV;
                 }
                 GingivaWorkerManager.SetToothMaterial(teethData);//牙齿CME材质设置
-                SCplJqxLAA.SetSurfaceBoundPoint();
+                gingivaWorkerManager.SetSurfaceBoundPoint();
 
                 if (File.Exists(WorkAreaVM.MainWindowVM.GingivaFileName))
                 {

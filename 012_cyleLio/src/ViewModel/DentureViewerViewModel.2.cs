@@ -30,18 +30,18 @@ namespace cyleLio.ViewModel
 
         public WorkAreaViewModel WorkAreaVM
         {
-            get { return j8eVDyGjGq; }
+            get { return workAreaVM; }
             set
             {
                 // The handler is moved from the old work area to the new one, so only one instance
                 // ever raises OnPlanChanged into this view-model.
-                if (j8eVDyGjGq != value)
+                if (workAreaVM != value)
                 {
-                    if (j8eVDyGjGq != null)
-                        j8eVDyGjGq.PlanChanged -= OnPlanChanged;
-                    j8eVDyGjGq = value;
-                    if (j8eVDyGjGq != null)
-                        j8eVDyGjGq.PlanChanged += OnPlanChanged;
+                    if (workAreaVM != null)
+                        workAreaVM.PlanChanged -= OnPlanChanged;
+                    workAreaVM = value;
+                    if (workAreaVM != null)
+                        workAreaVM.PlanChanged += OnPlanChanged;
                     OnPropertyChanged("WorkAreaVM");
                     // Plan is read through WorkAreaVM, so replacing the work area also changes
                     // Plan.
@@ -88,15 +88,15 @@ namespace cyleLio.ViewModel
             // assigned afterwards.
             get
             {
-                if (lUwVglYMFL == null)
-                    lUwVglYMFL = new InsertMeasureViewModel();
-                return lUwVglYMFL;
+                if (imVM == null)
+                    imVM = new InsertMeasureViewModel();
+                return imVM;
             }
             set
             {
-                if (lUwVglYMFL != value)
+                if (imVM != value)
                 {
-                    lUwVglYMFL = value;
+                    imVM = value;
                     OnPropertyChanged("InsertMeasureViewModel");
                 }
             }
@@ -107,15 +107,15 @@ namespace cyleLio.ViewModel
             // InsertMeasureViewModel.
             get
             {
-                if (HXvVfiq1AH == null)
-                    HXvVfiq1AH = new InsertClinicalSummaryViewModel();
-                return HXvVfiq1AH;
+                if (icsVM == null)
+                    icsVM = new InsertClinicalSummaryViewModel();
+                return icsVM;
             }
             set
             {
-                if (HXvVfiq1AH != value)
+                if (icsVM != value)
                 {
-                    HXvVfiq1AH = value;
+                    icsVM = value;
                     OnPropertyChanged("InsertClinicalViewModel");
                 }
             }
@@ -244,13 +244,13 @@ namespace cyleLio.ViewModel
         {
             get
             {
-                return xrulPPNAPI;
+                return navigationMode;
             }
             protected internal set
             {
-                if (xrulPPNAPI != value)
+                if (navigationMode != value)
                 {
-                    xrulPPNAPI = value;
+                    navigationMode = value;
                     OnPropertyChanged("NavigationMode");
                 }
             }
@@ -259,13 +259,13 @@ namespace cyleLio.ViewModel
         {
             get
             {
-                return CCNVLgfx3t;
+                return dentalShowingMode;
             }
             set
             {
-                if (CCNVLgfx3t != value)
+                if (dentalShowingMode != value)
                 {
-                    CCNVLgfx3t = value;
+                    dentalShowingMode = value;
                     // The viewport is told about the new jaw mode before the gingiva refresh and
                     // before the change event. Both-jaw, upper and lower map to their
                     // DentalUpperLowerKind, and any other mode is treated as lower.
@@ -284,24 +284,24 @@ namespace cyleLio.ViewModel
         {
             get
             {
-                return CnBl8HcGl2;
+                return activeViewportLayoutList;
             }
             set
             {
-                if (CnBl8HcGl2 != value)
+                if (activeViewportLayoutList != value)
                 {
                     // Handlers are detached from every old control before the list is replaced.
                     // This keeps each control from being subscribed twice and keeps old controls
                     // from raising events here.
-                    if (CnBl8HcGl2 != null)
+                    if (activeViewportLayoutList != null)
                         foreach (var view in AllViewportLayouts)
                         {
                             view.PreviewMouseWheel -= DentureViewer_PreviewMouseWheel;
                             view.CameraMoveEnd -= DentureViewer_CameraMoveEnd;
                             view.MouseMove -= DentureViewer_MouseMove;
                         }
-                    CnBl8HcGl2 = value;
-                    if (CnBl8HcGl2 != null)
+                    activeViewportLayoutList = value;
+                    if (activeViewportLayoutList != null)
                         foreach (var view in AllViewportLayouts)
                         {
                             view.PreviewMouseWheel += DentureViewer_PreviewMouseWheel;
@@ -318,15 +318,15 @@ namespace cyleLio.ViewModel
         {
             get
             {
-                return YkvlK6hvRF;
+                return activeViewportLayout;
             }
             set
             {
                 // No change notification is raised, so bindings to the active viewport do not
                 // update when it is switched.
-                if (YkvlK6hvRF != value)
+                if (activeViewportLayout != value)
                 {
-                    YkvlK6hvRF = value;
+                    activeViewportLayout = value;
                 }
 
             }

@@ -78,7 +78,7 @@ namespace cyleLio.ViewModel
         {
             // Pontics are labelled "Pont" instead of a tooth number. The label goes at b when
             // given, otherwise at the tooth's facial axis point.
-            Text text = rfOjGsaPqN(a is Pontic ? "Pont" : Helper.ConvertToothNum(a.Num), 1, b ?? a.FacialAxisPoint, new TeethAxis(a.Position, a.BuccalVector, a.DistalVector, a.ExtrusionVector), a, 0.5);
+            Text text = GetLabelText(a is Pontic ? "Pont" : Helper.ConvertToothNum(a.Num), 1, b ?? a.FacialAxisPoint, new TeethAxis(a.Position, a.BuccalVector, a.DistalVector, a.ExtrusionVector), a, 0.5);
             // New labels follow the current number-display setting.
             text.Visible = IsNumberOn;
             return text;

@@ -123,7 +123,7 @@ namespace cyleLio.ViewModel
                                 Surface surface1 = new Surface(tooth2.ToothSurList[0].DegreeU, tooth2.ToothSurList[0].KnotVectorU, tooth2.ToothSurList[0].DegreeV, tooth2.ToothSurList[0].KnotVectorV, tooth2.ToothSurList[0].Points);
                                 surface1.ClosestPointTo(tooth2.FacialAxisPoint, out point);
 
-                                txt = CreateDypeToothDynamicText(tooth2, point);
+                                txt = CreateToothNumberText(tooth2, point);
                             }
 
                         }
@@ -137,7 +137,7 @@ namespace cyleLio.ViewModel
                                 items.Add(surface);
                                 Point3D point = new Point3D();
                                 surface.ClosestPointTo(tooth2.FacialAxisPoint, out point);
-                                txt = CreateDypeToothDynamicText(tooth2, point);
+                                txt = CreateToothNumberText(tooth2, point);
                             }
                         }
 
@@ -145,7 +145,7 @@ namespace cyleLio.ViewModel
                         // produced one.
                         if (txt == null)
                         {
-                            txt = CreateDypeToothDynamicText(tooth2, null);
+                            txt = CreateToothNumberText(tooth2, null);
                         }
 
                         items.Add(txt);
@@ -239,7 +239,7 @@ namespace cyleLio.ViewModel
                                 Surface surface1 = new Surface(tooth2.ToothSurList[0].DegreeU, tooth2.ToothSurList[0].KnotVectorU, tooth2.ToothSurList[0].DegreeV, tooth2.ToothSurList[0].KnotVectorV, tooth2.ToothSurList[0].Points);
                                 surface1.ClosestPointTo(tooth2.FacialAxisPoint, out point);
 
-                                txt = CreateDypeToothDynamicText(tooth2, point);
+                                txt = CreateToothNumberText(tooth2, point);
                             }
 
                         }
@@ -253,13 +253,13 @@ namespace cyleLio.ViewModel
                                 items.Add(surface);
                                 Point3D point = new Point3D();
                                 surface.ClosestPointTo(tooth2.FacialAxisPoint, out point);
-                                txt = CreateDypeToothDynamicText(tooth2, point);
+                                txt = CreateToothNumberText(tooth2, point);
                             }
                         }
 
                         if (txt == null)
                         {
-                            txt = CreateDypeToothDynamicText(tooth2, null);
+                            txt = CreateToothNumberText(tooth2, null);
                         }
 
                         items.Add(txt);
@@ -320,7 +320,7 @@ namespace cyleLio.ViewModel
 
         public void ClearManager()
         {
-            SCplJqxLAA = null;
+            gingivaWorkerManager = null;
         }
         private void RefreshLeftToothListBox(List<ToothBase> Teeth)
         {

@@ -20,12 +20,12 @@ namespace cyleLio.ViewModel
         /// </summary>
         public bool IsOcclusOn
         {
-            get { return DNYlGUTiNQ; }
+            get { return isOcclusOn; }
             set
             {
-                if (DNYlGUTiNQ != value)
+                if (isOcclusOn != value)
                 {
-                    DNYlGUTiNQ = value;
+                    isOcclusOn = value;
                     TogglePlaneVisibility();
                     OnPropertyChanged("IsOcclusOn");
                 }

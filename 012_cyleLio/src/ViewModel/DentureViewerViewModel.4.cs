@@ -30,16 +30,16 @@ namespace cyleLio.ViewModel
         {
             get
             {
-                return kENlCepAy8;
+                return isMeasureOn;
             }
             protected internal set
             {
                 // The history toolbar is disabled while measuring and re-enabled when measuring
                 // stops; the assignment is skipped when the value is unchanged, so the side
                 // effects run only on a real toggle.
-                if (kENlCepAy8 != value)
+                if (isMeasureOn != value)
                 {
-                    kENlCepAy8 = value;
+                    isMeasureOn = value;
 
                     // Order matters: the field is already updated before OnMeasureChanged and
                     // ToggleMeasure run, so both see the new state, and the change notice goes out
@@ -78,7 +78,7 @@ namespace cyleLio.ViewModel
         {
             get
             {
-                return xaWl5mCUkj;
+                return isVacuoles;
             }
             set
             {
@@ -87,9 +87,9 @@ namespace cyleLio.ViewModel
                 {
                     ToggleIPR(value);
                 }
-                if (xaWl5mCUkj != value)
+                if (isVacuoles != value)
                 {
-                    xaWl5mCUkj = value;
+                    isVacuoles = value;
                     // The second argument is always true from this setter.
                     OnVacuolesChanged(value, true);
                 }
@@ -126,11 +126,11 @@ namespace cyleLio.ViewModel
             {
                 // Created on first read and kept for the life of this view model; upper and lower
                 // arches each get their own worker instance.
-                if (Iv2le3fh5f == null)
+                if (upperStaticGingivaWorker == null)
                 {
-                    Iv2le3fh5f = new cymeTo.StaticGingiva.StaticGingivaWorker();
+                    upperStaticGingivaWorker = new cymeTo.StaticGingiva.StaticGingivaWorker();
                 }
-                return Iv2le3fh5f;
+                return upperStaticGingivaWorker;
             }
         }
         /// <summary>
@@ -140,11 +140,11 @@ namespace cyleLio.ViewModel
         {
             get
             {
-                if (HSDlwNHvsW == null)
+                if (lowerStaticGingivaWorker == null)
                 {
-                    HSDlwNHvsW = new cymeTo.StaticGingiva.StaticGingivaWorker();
+                    lowerStaticGingivaWorker = new cymeTo.StaticGingiva.StaticGingivaWorker();
                 }
-                return HSDlwNHvsW;
+                return lowerStaticGingivaWorker;
             }
         }
 
@@ -155,20 +155,20 @@ namespace cyleLio.ViewModel
         {
             get
             {
-                if (Uxilu5pm93 == null)
+                if (iprSpaceManager == null)
                 {
-                    Uxilu5pm93 = new IPRSpaceManager();
+                    iprSpaceManager = new IPRSpaceManager();
                 }
-                return Uxilu5pm93;
+                return iprSpaceManager;
             }
             set
             {
                 // Reference comparison; assigning the same instance raises no change notice.
                 // Assigning null is allowed, and the next read replaces it with a fresh empty
                 // manager.
-                if (Uxilu5pm93 != value)
+                if (iprSpaceManager != value)
                 {
-                    Uxilu5pm93 = value;
+                    iprSpaceManager = value;
                     OnPropertyChanged("IPRSpaceManager");
                 }
             }
@@ -183,11 +183,11 @@ namespace cyleLio.ViewModel
             {
                 // Built with the ActiveViewportLayout current at first access; later changes to
                 // the layout are not passed to the already created manager.
-                if (SCplJqxLAA == null)
+                if (gingivaWorkerManager == null)
                 {
-                    SCplJqxLAA = new GingivaWorkerManager(ActiveViewportLayout);
+                    gingivaWorkerManager = new GingivaWorkerManager(ActiveViewportLayout);
                 }
-                return SCplJqxLAA;
+                return gingivaWorkerManager;
             }
         }
 
@@ -198,13 +198,13 @@ namespace cyleLio.ViewModel
         {
             get
             {
-                return DPdl76PE1g;
+                return clinicalDiagnosisVM;
             }
             set
             {
-                if (DPdl76PE1g != value)
+                if (clinicalDiagnosisVM != value)
                 {
-                    DPdl76PE1g = value;
+                    clinicalDiagnosisVM = value;
                 }
                 OnPropertyChanged("ClinicalDiagnosisVM");
             }
@@ -217,13 +217,13 @@ namespace cyleLio.ViewModel
         {
             get
             {
-                return uH1lb8u9g4;
+                return skullMeasurementVM;
             }
             set
             {
-                if (uH1lb8u9g4 != value)
+                if (skullMeasurementVM != value)
                 {
-                    uH1lb8u9g4 = value;
+                    skullMeasurementVM = value;
                     OnPropertyChanged("SkullMeasurementVM");
                 }
             }
@@ -510,19 +510,19 @@ namespace cyleLio.ViewModel
             {
                 // Created empty on first read, so the getter never returns null; assigning null is
                 // accepted and replaced by a new empty list on the next read.
-                if (PaRlN3pkZd == null)
+                if (toothAttachmentTableList == null)
                 {
-                    PaRlN3pkZd = new List<ToothAttachmentTable>();
+                    toothAttachmentTableList = new List<ToothAttachmentTable>();
                 }
-                return PaRlN3pkZd;
+                return toothAttachmentTableList;
             }
             set
             {
                 // No change notice is raised for this list, so bindings do not refresh when a new
                 // list is assigned.
-                if (PaRlN3pkZd != value)
+                if (toothAttachmentTableList != value)
                 {
-                    PaRlN3pkZd = value;
+                    toothAttachmentTableList = value;
                 }
             }
         }
@@ -536,13 +536,13 @@ namespace cyleLio.ViewModel
             {
                 // Unlike AttachmentTables this list is not created lazily and may return null
                 // until a value is assigned; no change notice is raised on set.
-                return gsqlRJG4Yq;
+                return neighboorSpaceRecList;
             }
             set
             {
-                if (gsqlRJG4Yq != value)
+                if (neighboorSpaceRecList != value)
                 {
-                    gsqlRJG4Yq = value;
+                    neighboorSpaceRecList = value;
                 }
             }
         }

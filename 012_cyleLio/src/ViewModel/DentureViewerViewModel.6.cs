@@ -441,15 +441,15 @@ namespace cyleLio.ViewModel
 
                     // The space records are built once and cached until the vacuole data is
                     // cleared.
-                    if (gsqlRJG4Yq == null)
+                    if (neighboorSpaceRecList == null)
                     {
-                        gsqlRJG4Yq = GetSpaceRec();
+                        neighboorSpaceRecList = GetSpaceRec();
                     }
 
-                    if (gsqlRJG4Yq != null && gsqlRJG4Yq.Count > 0)
+                    if (neighboorSpaceRecList != null && neighboorSpaceRecList.Count > 0)
                     {
                         // Only the first record whose IPR position has not been altered is used.
-                        SpaceRec firstSpaceRec = gsqlRJG4Yq.FirstOrDefault(oo => oo.IPRPositionAltered == false);
+                        SpaceRec firstSpaceRec = neighboorSpaceRecList.FirstOrDefault(oo => oo.IPRPositionAltered == false);
                         if (firstSpaceRec != null)
                         {
                             firstSpaceRec.SpaceInfos.ForEach(spaceInfo =>
@@ -474,7 +474,7 @@ namespace cyleLio.ViewModel
         public void ClearVacuoleData()
         {
             // Clearing the cache makes the next vacuole display rebuild its space records.
-            gsqlRJG4Yq = null;
+            neighboorSpaceRecList = null;
         }
 
     }

@@ -53,6 +53,20 @@ namespace cyleLio.ViewModel
         public List<InsertStepInfo> AllInsertSteps;
 
         /// <summary>
+        /// 建各栏的视图模型，并让它们都指向本主窗口视图模型
+        /// </summary>
+        public MainWindowViewModel()
+        {
+            AllInsertSteps = new List<InsertStepInfo>();
+            WorkAreaVM = new WorkAreaViewModel { MainWindowVM = this };
+            MenuBarVM = new MenuBarViewModel { MainWindowVM = this };
+            TitleBarVM = new TitleBarViewModel { MainWindowVM = this };
+            ToolBarVM = new ToolBarViewModel { MainWindowVM = this };
+            PlayBarVM = new PlayBarViewModel { MainWindowVM = this };
+            StatusBarVM = new StatusBarViewModel { MainWindowVM = this };
+        }
+
+        /// <summary>
         /// 自定义光标
         /// </summary>
         private Cursor _CustomCursor;

@@ -233,6 +233,8 @@ namespace cyleLio.ViewModel
 				DentureViewerVM = CompositeEditorViewModel;
 				DentureEditorVM.Is3DControlsOn = false;
 			}
+			if (_mainWindow == null)
+				_mainWindow = cyleLio.Common.Helper.GetMainWindow();
 			//如果主窗口的视口布局尚未绑定VM，绑定为 DentureCompositeEditorViewModel类型的model
 			if (_mainWindow.wa != null)
 			{

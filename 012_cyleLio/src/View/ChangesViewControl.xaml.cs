@@ -6,7 +6,6 @@ namespace cyleLio.View
     using System.Windows.Input;
     using cyleLio.Common;
     using cyleLio.Core.Model;
-    using cyleLio.Core.Properties;
 
     public partial class ChangesViewControl : UserControl
     {

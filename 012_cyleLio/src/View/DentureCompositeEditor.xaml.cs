@@ -14,7 +14,6 @@ using devDept.Eyeshot;
 
 using cyleLio.Common;
 using cyleLio.Core.Model;
-using cyleLio.Core.Viewmodels;
 using cyleLio.Model;
 using cyleLio.Model.Attachments;
 using cyleLio.Model.Attachments.Traditional.Standard;
@@ -22,9 +21,9 @@ using cyleLio.ViewModel;
 using cyleLio.Windows.Controls;
 
 using cymeTo.ClinicalDiagnosis;
-using cymeTo.BoltonIndex;
 
 using cymeTo.SkullMeasurements;
+using Button = System.Windows.Controls.Button;
 
 namespace cyleLio.View
 {
@@ -318,19 +317,19 @@ namespace cyleLio.View
 
                         Binding clinicalDatasSourceBinding = new Binding();
                         clinicalDatasSourceBinding.Source = VM.ClinicalDiagnosisVM;
-                        clinicalDatasSourceBinding.Path = new PropertyPath("ClinicalDataSource");
+                        clinicalDatasSourceBinding.Path = new PropertyPath("ClinicalDatas");
 
                         Binding currentSelectedItemBinding = new Binding();
                         currentSelectedItemBinding.Source = VM.ClinicalDiagnosisVM;
-                        currentSelectedItemBinding.Path = new PropertyPath("CurrentClinicalItem");
+                        currentSelectedItemBinding.Path = new PropertyPath("CurrentItem");
 
                         Binding selectedItemIndexBinding = new Binding();
                         selectedItemIndexBinding.Source = VM.ClinicalDiagnosisVM;
-                        selectedItemIndexBinding.Path = new PropertyPath("CurrentClinicalItemIndex");
+                        selectedItemIndexBinding.Path = new PropertyPath("SelectedItemIndex");
 
                         Binding photoBinding = new Binding();
                         photoBinding.Source = VM.WorkAreaVM.MainWindowVM;
-                        photoBinding.Path = new PropertyPath("Bite");
+                        photoBinding.Path = new PropertyPath("PatientPhotos");
 
                         summaryTable.SetBinding(ClinicalSummaryTable.ClinicalDatasProperty, clinicalDatasSourceBinding);
                         summaryTable.SetBinding(ClinicalSummaryTable.CurrentItemProperty, currentSelectedItemBinding);

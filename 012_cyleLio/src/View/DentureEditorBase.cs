@@ -2,8 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using cyleLio.ViewModel;
 using cyleLio.Windows.Controls;
-using cymeTo.Presentation.Base.ModifyModel;
-using cymeTo.Presentation.Base;
 
 namespace cyleLio.View
 {

@@ -1,4 +1,3 @@
-using cyleLio.Commands;
 using devDept.Geometry;
 
 namespace cyleLio.View

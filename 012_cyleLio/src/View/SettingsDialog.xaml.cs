@@ -1,8 +1,4 @@
 using cyleLio.Common;
-using cymeTo.Common;
-using cymeTo.Model;
-using cymeTo.Model.Third;
-using cymeTo.ViewModel.Common;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -1,5 +1,4 @@
 using cyleLio.Common;
-using cyleLio.Core.Manager;
 using cyleLio.Core.Model;
 using cyleLio.ViewModel;
 using System;

@@ -27,6 +27,17 @@ namespace cyleLio.View
 
         internal static double DefaultLength = 80d;
 
+        /// <summary>
+        /// Width of the end slot after the stage columns (doctor-designed plans), where the step
+        /// after the last one is shown.
+        /// </summary>
+        internal static double aroundTopBarW = DefaultLength / 2;
+
+        /// <summary>
+        /// Width the doctor's toolbar takes from the stage columns (doctor-designed plans).
+        /// </summary>
+        internal static double DoctorToolbarWidth = DefaultLength;
+
         #region DentalSteps
 
         public ObservableCollection<StepBase> DentalSteps

@@ -858,7 +858,7 @@ namespace cyleLio.View
                         // A tooth counts as moved in step i only when its matrix differs from the
                         // same tooth's matrix in step i-1. This relies on both steps listing teeth
                         // in the same order and step i-1 having at least as many entries.
-                        if (!curToothTransInfo[j].RealTransformation.IsSameMatrix(lastToothTreatInfo[j].RealTransformation))
+                        if (!cymeTo.Algorithm3D.Model.CommonMethod.IsSameMatrix(curToothTransInfo[j].RealTransformation, lastToothTreatInfo[j].RealTransformation))
                         {
                             ToothTransformInfo[i].Add(j + 1);
                         }

@@ -1,7 +1,6 @@
 using devDept.Geometry;
 using cyleLio.Core.Model;
 using cyleLio.Properties;
-using cyleLio.Util;
 using System;
 using System.Globalization;
 using System.Runtime.CompilerServices;

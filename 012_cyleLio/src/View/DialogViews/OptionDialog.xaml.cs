@@ -1,7 +1,6 @@
 using System.Windows;
 using cyleLio.Common;
 using System.Windows.Controls;
-using Microsoft.Expression.Drawing;
 
 namespace cyleLio.View.DialogViews
 {

@@ -324,7 +324,7 @@ namespace cyleLio.Windows.Controls
                 renderContext.DrawLine(new Point2D(n + gridSize, t), new Point2D(n + gridSize, t + gridSize / 4));
                 renderContext.DrawLine(new Point2D(n, t), new Point2D(n + gridSize, t));
 
-                DrawText((int)n + 4, (int)t - 12, string.Format("{0:0.00}x", v2), new Font(FontFamily.GenericSerif, 8), Color.Black, ContentAlignment.BottomLeft);
+                DrawText((int)n + 4, (int)t - 12, string.Format("{0:0.00}x", v2), new Font(System.Drawing.FontFamily.GenericSerif, 8), Color.Black, ContentAlignment.BottomLeft);
             }
 
             base.DrawOverlay(myParams);

@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using devDept.Eyeshot;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
-using CommonResource = cyleLio.Common.CommonResource;
 
 namespace cyleLio.Windows.Controls
 {

@@ -1,12 +1,10 @@
 using cyleLio.Common;
-using Microsoft.Windows.Shell;
 using System;
 using System.Diagnostics;
 using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Input;
-using CommonResource = cyleLio.Common.CommonResource;
-using SystemCommands = Microsoft.Windows.Shell.SystemCommands;
+using SystemCommands = System.Windows.SystemCommands;
 
 namespace cyleLio.Windows.Controls
 {

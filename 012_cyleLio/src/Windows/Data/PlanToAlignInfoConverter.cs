@@ -1,4 +1,3 @@
-using cyleLio.Core.Extension;
 using cyleLio.Core.Model;
 using cyleLio.View;
 using System;

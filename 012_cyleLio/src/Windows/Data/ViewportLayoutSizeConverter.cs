@@ -8,7 +8,7 @@ namespace cyleLio.Windows.Data
 {
 
     /// <summary>
-    /// Sizes denture-view layout areas; only returns a size while the gallery is in denture view,
+    /// Sizes denture-view layout areas; only returns a size while the gallery is in the composite denture view,
     /// otherwise null.
     /// </summary>
     public class ViewportLayoutSizeConverter : IValueConverter
@@ -40,7 +40,7 @@ namespace cyleLio.Windows.Data
             width = (double)value;
 
             galleryViewMode = mw.wa.VM.GalleryViewMode;
-            if (galleryViewMode != Common.GalleryViewMode.DentureView) { 
+            if (galleryViewMode != Common.GalleryViewMode.Composite) { 
                 return null; 
             }
 

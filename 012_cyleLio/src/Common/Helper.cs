@@ -942,6 +942,10 @@ namespace cyleLio.Common
         /// 显示错误信息开关
         /// </summary>
         public static bool IsShowError = false;
+        /// <summary>
+        /// The staging view last built; it registers itself here.
+        /// </summary>
+        public static View.StageTreatInfoView StageTreatInfoView;
         #endregion
     }
 }

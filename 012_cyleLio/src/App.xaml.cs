@@ -20,6 +20,7 @@ namespace cyleLio
 		protected override void OnStartup(StartupEventArgs e)
 		{
 			base.OnStartup(e);
+			AppDomain.CurrentDomain.UnhandledException += OnUnhandledException;
 
 			// 1. 增加启动参数注册信息检查
 			ParseStartupArgs(e.Args);

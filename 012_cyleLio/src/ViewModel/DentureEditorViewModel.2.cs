@@ -16,6 +16,7 @@ using System.Net;
 using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Input;
+using ToothManipulatorType = cyleLio.Common.ToothManipulatorType;
 
 namespace cyleLio.ViewModel
 {

@@ -11,6 +11,11 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using ManipulatorBase = cyleLio.Manipulation.ManipulatorBase;
+using cymeTo.Core.Extensions;
+using ToothManipulatorType = cyleLio.Common.ToothManipulatorType;
+using CrownTipManipulator = cyleLio.Manipulation.CrownTipManipulator;
+using RootTorqueManipulator = cyleLio.Manipulation.RootTorqueManipulator;
+using TransformationChangedEventHander = cyleLio.Manipulation.TransformationChangedEventHander;
 
 namespace cyleLio.ViewModel
 {
@@ -152,7 +157,7 @@ namespace cyleLio.ViewModel
                         ActiveViewportLayout.Invalidate();
                         // Tooth numbers below 17 choose the upper-arch curve. The mesial/distal
                         // handle is constrained along that curve instead of a straight axis.
-                        var curve = GetCurveBoutPlane(SelectedTooth.Num < 17);
+                        var curve = GetCurveBoutPlane(SelectedTooth.Num.ToInt32() < 17);
                         manipulate.Enable(ManipulatorType.TranslationMesialOrDistal, this.SelectedToothBlockReference, curve);
                         manipulate.TransformationChanged += new TransformationChangedEventHander(TransFrontSide);
                         break;

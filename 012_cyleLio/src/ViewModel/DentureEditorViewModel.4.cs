@@ -19,6 +19,7 @@ using System.Xml.Linq;
 using System.Diagnostics;
 
 using cymeTo.Algorithm3D;
+using ToothManipulatorType = cyleLio.Common.ToothManipulatorType;
 
 namespace cyleLio.ViewModel
 {

@@ -17,6 +17,7 @@ using cymeTo.UndoRedoManager;
 using cymeTo.Core.Helpers;
 using cymeTo.Core.Extensions;
 using cyleLio.Windows.Controls;
+using Helper = cyleLio.Common.Helper;
 
 namespace cyleLio.ViewModel
 {

@@ -19,6 +19,7 @@ using cymeTo.UndoRedoManager;
 using cymeTo.Core.Extensions;
 using devDept.Eyeshot;
 using TransformationChangedEventArgs = cyleLio.Manipulation.TransformationChangedEventArgs;
+using RotationTraverseManipulator = cyleLio.Manipulation.RotationTraverseManipulator;
 
 #endregion
 
@@ -113,7 +114,7 @@ namespace cyleLio.ViewModel
         public void ArchWidthTable()
         {
             var view = new ArchWidthView();
-            DialogHelper.DoModal(view);
+            view.ShowDialog();
         }
 
         public List<AttachmentManipulatorBase> AttachmentManipulators

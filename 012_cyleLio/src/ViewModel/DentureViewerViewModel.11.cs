@@ -41,6 +41,7 @@ using Tooth = cymeTo.MethodAlgorithm.Tooth;
 using ToothBlockReference = cyleLio.Model.ToothBlockReference;
 using IPRSiteInfo = cyleLio.Core.Model.IPRSiteInfo;
 using PositionChangedEventArgs = cyleLio.Core.Model.PositionChangedEventArgs;
+using CollisionFace = cyleLio.Core.Model.CollisionFace;
 
 namespace cyleLio.ViewModel
 {

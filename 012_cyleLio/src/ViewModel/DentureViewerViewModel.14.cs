@@ -57,7 +57,7 @@ namespace cyleLio.ViewModel
 
             // Tooth transforms touch view entities, so each site is applied on the UI dispatcher.
             // The sites run in list order, and each one moves teeth before the next is computed.
-            ApplicationHelper.Instance.MainWindowInstance.Dispatcher.BeginInvoke(new Action(() =>
+            cyleLio.Common.Helper.GetMainWindow().Dispatcher.BeginInvoke(new Action(() =>
             {
                 foreach (IPRSiteInfo iprSiteInfo in data.IPRSiteInfo)
                 {
@@ -296,7 +296,7 @@ namespace cyleLio.ViewModel
                 }
                 #endregion
 
-                ApplicationHelper.Instance.MainWindowInstance.Dispatcher.BeginInvoke(new Action(() =>
+                cyleLio.Common.Helper.GetMainWindow().Dispatcher.BeginInvoke(new Action(() =>
                 {
                     ActiveViewportLayout.Invalidate();
                 }));

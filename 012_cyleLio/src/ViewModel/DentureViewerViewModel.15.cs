@@ -257,7 +257,7 @@ namespace cyleLio.ViewModel
             tooth = new List<ToothBase>();
             // The tooth list created above is replaced by the out value. Only the list filled by
             // GetReferencesForSkull is passed on.
-            refs = GetReferencesForSkull(denture, out tooth);
+            refs = CreatePieces(denture, out tooth);
             // The result array is ordered denture, tooth, refs. The completion handlers pass it on
             // by position, so this order must not change.
             e.Result = new object[] { denture, tooth, refs };

@@ -17,6 +17,7 @@ using cyleLio.Windows;
 using cyleLio.View.DialogViews;
 using System.Drawing.Printing;
 using cyleLio.Core;
+using cymeTo.Core.Extensions;
 
 namespace cyleLio.ViewModel
 {
@@ -328,7 +329,7 @@ namespace cyleLio.ViewModel
             try
             {
                 // Blocks are passed to the measurement in list order, not in upper/lower order.
-                List<ToothBlockReference> single = toothBlockReferences.Where(s => s.Num == upperNum || s.Num == lowerNum).ToList();
+                List<ToothBlockReference> single = toothBlockReferences.Where(s => s.Num.ToInt32() == upperNum || s.Num.ToInt32() == lowerNum).ToList();
                 if (single.Count != 2) return;
                 double dis = Method.Measurement.Instance.OverjetMeasure(Vector3D.AxisZ, Vector3D.AxisY,
                 single[0].CutEdgeCenterPoint, single[1].CutEdgeCenterPoint);
@@ -361,7 +362,7 @@ namespace cyleLio.ViewModel
         {
             try
             {
-                List<ToothBlockReference> single = toothBlockReferences.Where(s => s.Num == upperNum || s.Num == lowerNum).ToList();
+                List<ToothBlockReference> single = toothBlockReferences.Where(s => s.Num.ToInt32() == upperNum || s.Num.ToInt32() == lowerNum).ToList();
                 if (single.Count != 2) return;
                 double dis = Method.Measurement.Instance.DeepMalocclusionMeasure(Vector3D.AxisZ,
                 single[0].CutEdgeCenterPoint, single[1].CutEdgeCenterPoint);

@@ -21,6 +21,8 @@ using System.Runtime.CompilerServices;
 using cymeTo.DynamicGingival;
 using cymeTo.DynamicGingival.Model;
 using cymeTo.DynamicGingiva.CloseTeeth;
+using cymeTo.Core.Extensions;
+using Tooth = cymeTo.MethodAlgorithm.Tooth;
 
 namespace cyleLio.ViewModel
 {
@@ -87,10 +89,10 @@ namespace cyleLio.ViewModel
 
                 // The last digit of a tooth number gives its position in the quadrant, so %10 == 3
                 // picks both canines.
-                List<ToothBlockReference> cuspids = correctTeeth.Where(e => (e.Num % 10) == 3).ToList();
-                List<ToothBlockReference> firstPremolars = correctTeeth.Where(e => (e.Num % 10) == 4).ToList();
-                List<ToothBlockReference> secondPremolars = correctTeeth.Where(e => (e.Num % 10) == 5).ToList();
-                List<ToothBlockReference> firstMolars = correctTeeth.Where(e => (e.Num % 10) == 6).ToList();
+                List<ToothBlockReference> cuspids = correctTeeth.Where(e => (e.Num.ToInt32() % 10) == 3).ToList();
+                List<ToothBlockReference> firstPremolars = correctTeeth.Where(e => (e.Num.ToInt32() % 10) == 4).ToList();
+                List<ToothBlockReference> secondPremolars = correctTeeth.Where(e => (e.Num.ToInt32() % 10) == 5).ToList();
+                List<ToothBlockReference> firstMolars = correctTeeth.Where(e => (e.Num.ToInt32() % 10) == 6).ToList();
 
                 if (isUpper)
                 {

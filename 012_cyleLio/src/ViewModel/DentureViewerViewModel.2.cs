@@ -296,17 +296,17 @@ namespace cyleLio.ViewModel
                     if (activeViewportLayoutList != null)
                         foreach (var view in AllViewportLayouts)
                         {
-                            view.PreviewMouseWheel -= DentureViewer_PreviewMouseWheel;
-                            view.CameraMoveEnd -= DentureViewer_CameraMoveEnd;
-                            view.MouseMove -= DentureViewer_MouseMove;
+                            view.PreviewMouseWheel -= ZoomControl_MouseWheel;
+                            view.CameraMoveEnd -= ActiveViewportLayout_CameraMove;
+                            view.MouseMove -= _3d_MouseMove;
                         }
                     activeViewportLayoutList = value;
                     if (activeViewportLayoutList != null)
                         foreach (var view in AllViewportLayouts)
                         {
-                            view.PreviewMouseWheel += DentureViewer_PreviewMouseWheel;
-                            view.CameraMoveEnd += DentureViewer_CameraMoveEnd;
-                            view.MouseMove += DentureViewer_MouseMove;
+                            view.PreviewMouseWheel += ZoomControl_MouseWheel;
+                            view.CameraMoveEnd += ActiveViewportLayout_CameraMove;
+                            view.MouseMove += _3d_MouseMove;
                         }
                 }
             }

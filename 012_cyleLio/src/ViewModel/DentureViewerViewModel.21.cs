@@ -30,6 +30,7 @@ using System.IO.Compression;
 using System.Runtime.Serialization.Json;
 using System.Security.Principal;
 using Key = System.Windows.Input.Key;
+using Tooth = cyleLio.Core.Model.Tooth;
 
 namespace cyleLio.ViewModel
 {
@@ -155,11 +156,11 @@ namespace cyleLio.ViewModel
                         // next lines would then throw.
                         if (tooth2 is Pontic)
                         {
-                            do1 = CreateTooth(vp, tooth2.Id, vp.Blocks, items.ToArray(), Helper.PonticToothColor, false);
+                            do1 = AddToBlock(vp, tooth2.Id, vp.Blocks, items.ToArray(), Helper.PonticToothColor, false);
                         }
                         if (tooth2 is Tooth || tooth2 is Teen)
                         {
-                            do1 = CreateTooth(vp, tooth2.Id, vp.Blocks, items.ToArray(), Helper.DefaultToothColor);
+                            do1 = AddToBlock(vp, tooth2.Id, vp.Blocks, items.ToArray(), Helper.DefaultToothColor);
 
                         }
 
@@ -266,11 +267,11 @@ namespace cyleLio.ViewModel
 
                         if (tooth2 is Pontic)
                         {
-                            do1 = CreateTooth(vp, tooth2.Id, vp.Blocks, items.ToArray(), Helper.PonticToothColor, false);
+                            do1 = AddToBlock(vp, tooth2.Id, vp.Blocks, items.ToArray(), Helper.PonticToothColor, false);
                         }
                         if (tooth2 is Tooth || tooth2 is Teen)
                         {
-                            do1 = CreateTooth(vp, tooth2.Id, vp.Blocks, items.ToArray(), Helper.DefaultToothColor);
+                            do1 = AddToBlock(vp, tooth2.Id, vp.Blocks, items.ToArray(), Helper.DefaultToothColor);
 
                         }
 
@@ -430,7 +431,7 @@ namespace cyleLio.ViewModel
             {
                 // Stored JSON records are used as they are. The records are rebuilt only when none
                 // come back.
-                List<SpaceRec> spacerecs = GetSpaceJson();
+                List<SpaceRec> spacerecs = ReadSpaceInfo();
                 if (spacerecs == null)
                 {
                     spacerecs = new List<SpaceRec>();

@@ -24,6 +24,7 @@ using System.Resources;
 using System.Web;
 using System.Windows;
 using System.Windows.Controls;
+using ComputableMesh = cymeTo.MeshAlgorithm.ComputableMesh;
 
 namespace cyleLio.ViewModel
 {

@@ -5,6 +5,7 @@ namespace cyleLio.ViewModel
     using cyleLio.Common;
     using cyleLio.Model.Attachments;
     using System.ComponentModel;
+    using PositionChangedEventHandler = cyleLio.Core.Model.PositionChangedEventHandler;
 
     public partial class DentureViewerViewModel : ViewModelBase
     {

@@ -179,7 +179,7 @@ namespace cyleLio.ViewModel
                         // is added on every close, and nothing shown here removes it, so the same
                         // storyboard resource can gain another Completed subscriber each time.
                         Storyboard hideStoryboard = mainWindow.wa.viewportLayouts.FindResource("PhotosHideStoryboard") as Storyboard;
-                        hideStoryboard.Completed += PhotosHideStoryboard_Completed;
+                        hideStoryboard.Completed += Cancel_Click;
                         hideStoryboard.Begin();
                     }
 
@@ -216,7 +216,7 @@ namespace cyleLio.ViewModel
                             WorkAreaVM.MainWindowVM.PlayBarVM.IsOpenStagOn = false;
                         }
 
-                        GatherApprovalResults();
+                        previewHeadPlay();
 
                         ApproveVisible = Visibility.Visible;
                         (mainWindow.wa.viewportLayouts.FindResource("ApproveShowStoryboard") as Storyboard).Begin();
@@ -224,7 +224,7 @@ namespace cyleLio.ViewModel
                     else
                     {
                         Storyboard hideStoryboard = mainWindow.wa.viewportLayouts.FindResource("ApproveHideStoryboard") as Storyboard;
-                        hideStoryboard.Completed += ApproveHideStoryboard_Completed;
+                        hideStoryboard.Completed += ApproveCancel_Click;
                         hideStoryboard.Begin();
                     }
 
@@ -265,7 +265,7 @@ namespace cyleLio.ViewModel
                     else
                     {
                         Storyboard hideStoryboard = mainWindow.wa.viewportLayouts.FindResource("CommentsHideStoryboard") as Storyboard;
-                        hideStoryboard.Completed += CommentsHideStoryboard_Completed;
+                        hideStoryboard.Completed += CommentsCancel_Click;
                         hideStoryboard.Begin();
                     }
                     OnPropertyChanged("IsCommentsOn");
@@ -308,7 +308,7 @@ namespace cyleLio.ViewModel
                     else
                     {
                         Storyboard hideStoryboard = mainWindow.wa.viewportLayouts.FindResource("SummaryHideStoryboard") as Storyboard;
-                        hideStoryboard.Completed += SummaryHideStoryboard_Completed;
+                        hideStoryboard.Completed += HistoryCancel_Click;
                         hideStoryboard.Begin();
                     }
                     OnPropertyChanged("IsSummaryOn");
@@ -341,7 +341,7 @@ namespace cyleLio.ViewModel
                         if (IsSummaryOn)
                             IsSummaryOn = false;
 
-                        ResetStagingScreenSettings();
+                        StagingShow();
 
                         StagingVisible = Visibility.Visible;
                         (mainWindow.wa.viewportLayouts.FindResource("StagingShowStoryboard") as Storyboard).Begin();
@@ -349,7 +349,7 @@ namespace cyleLio.ViewModel
                     else
                     {
                         Storyboard hideStoryboard = mainWindow.wa.viewportLayouts.FindResource("StagingHideStoryboard") as Storyboard;
-                        hideStoryboard.Completed += StagingHideStoryboard_Completed;
+                        hideStoryboard.Completed += StagingCancel_Click;
                         hideStoryboard.Begin();
                     }
                     OnPropertyChanged("IsStagingOn");

@@ -13,6 +13,7 @@ using devDept.Eyeshot;
 using devDept.Eyeshot.Entities;
 using System.Timers;
 using System.Net;
+using CollisionFace = cyleLio.Core.Model.CollisionFace;
 
 namespace cyleLio.ViewModel
 {
@@ -364,11 +365,11 @@ namespace cyleLio.ViewModel
             IsToothRootOn = false;
             if (on)
             {
-                ToothList.ForEach(T8uVknH91u);
+                ToothList.ForEach(Remove);
             }
             else
             {
-                ToothList.ForEach(imhVZTaEIE);
+                ToothList.ForEach(AddToothBlockReferencePositionChanged);
             }
             fEYjUkYnHO(false);
         }

@@ -11,6 +11,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
+using cymeTo.Core.Extensions;
 
 namespace cyleLio.ViewModel
 {
@@ -323,7 +324,7 @@ namespace cyleLio.ViewModel
                 foreach (var blok in viewportLayout.ToothBlockReferenceList())
                 {
                     // Tooth numbers are 1-based, while TreatInfos is indexed from 0.
-                    var index = blok.Num - 1;
+                    var index = blok.Num.ToInt32() - 1;
                     var treatInfo = step.TreatInfos[index];
                     if (treatInfo != null && treatInfo.IsExelcymosis)
                     {

@@ -299,8 +299,8 @@ namespace cyleLio.ViewModel
                 var _combinedBlocks = new List<ToothInsertBlockReference>();
                 // Upper and lower teeth are gathered first and then added in a single AddRange
                 // call.
-                _combinedBlocks.AddRange(GetToothInsertBlockReferences(plan.Denture.UpperMandible.Teeth.ToList(), step));
-                _combinedBlocks.AddRange(GetToothInsertBlockReferences(plan.Denture.LowerMandible.Teeth.ToList(), step));
+                _combinedBlocks.AddRange(CreateToothInsertBlock(plan.Denture.UpperMandible.Teeth.ToList(), step));
+                _combinedBlocks.AddRange(CreateToothInsertBlock(plan.Denture.LowerMandible.Teeth.ToList(), step));
                 if (_combinedBlocks.Count() > 0)
                     ActiveViewportLayout.Entities.AddRange(_combinedBlocks);
             }

@@ -48,7 +48,7 @@ namespace cyleLio.ViewModel
                     // only the prefix and the step, so RefreshInsertModel can match every tooth of
                     // one step at once.
                     string blockName = Helper.EntityDataInsert + insertIndex + "_" + item.Num;
-                    var ToothInsertBlockReference = CreateBlock(blockName, ActiveViewportLayout.Blocks, ToothInsertEntities.ToArray());
+                    var ToothInsertBlockReference = AddToInsertBlock(blockName, ActiveViewportLayout.Blocks, ToothInsertEntities.ToArray());
                     ToothInsertBlockReference.EntityData = Helper.EntityDataInsert + insertIndex;
                     // The insert model is drawn in a semi-transparent green and starts hidden.
                     // RefreshInsertModel decides when it is shown.
@@ -285,7 +285,7 @@ namespace cyleLio.ViewModel
                 {
                     // Stale blocks are cleared before new ones are loaded. The lookup that follows
                     // then finds only the freshly loaded blocks for the added names.
-                    clearAttachmentBaseBlockReferences.ForEach(c => ClearAttachments(c));
+                    clearAttachmentBaseBlockReferences.ForEach(c => WorkAreaVM.DentureEditorVM.ClearAttachment(c));
                 }
                 if (addAttachments != null && addAttachments.Count > 0)
                 {

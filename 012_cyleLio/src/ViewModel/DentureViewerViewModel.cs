@@ -19,6 +19,7 @@ using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
+using Path = System.IO.Path;
 
 namespace cyleLio.ViewModel
 {

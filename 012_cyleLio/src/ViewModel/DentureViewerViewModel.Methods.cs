@@ -1,0 +1,414 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+using System.Windows;
+using devDept.Eyeshot.Entities;
+using devDept.Geometry;
+using cyleLio.Common;
+using cyleLio.Core.Model;
+using cyleLio.Model;
+using cyleLio.Model.Marks;
+using cyleLio.View.DialogViews;
+using cyleLio.Windows.Controls;
+using Rs = cyleLio.Properties.Rs;
+
+namespace cyleLio.ViewModel
+{
+    /// <summary>
+    /// 载入的分析视图种类（ViewLoaded 事件按类型名建对应的面板）
+    /// </summary>
+    public enum LoadingType
+    {
+        ClinicalDiagnosis,
+        SkullMeasure,
+        IPRSpaceRefresh,
+    }
+
+    /// <summary>
+    /// 其余各部分调用、却没有写出的方法
+    /// </summary>
+    public partial class DentureViewerViewModel
+    {
+        /// <summary>
+        /// ViewLoaded 的接收方按类型名 "ClinicalDiag" 建临床诊断面板
+        /// </summary>
+        public sealed class ClinicalDiag { }
+
+        /// <summary>
+        /// ViewLoaded 的接收方按类型名 "SkullMeasureView" 建头影测量面板
+        /// </summary>
+        public sealed class SkullMeasureView { }
+
+        /// <summary>
+        /// 播放中的步骤（空泡刷新时记下）
+        /// </summary>
+        private int playStepIndex = -1;
+
+        #region 载入
+
+        /// <summary>
+        /// 载入分析视图前的准备，返回要建的面板类型
+        /// </summary>
+        private Type Countdown(LoadingType loadingType)
+        {
+            switch (loadingType)
+            {
+                case LoadingType.ClinicalDiagnosis:
+                    return typeof(ClinicalDiag);
+                case LoadingType.SkullMeasure:
+                    return typeof(SkullMeasureView);
+                default:
+                    RefreshIPRSpaceWithCurrentToothState();
+                    return typeof(IPRSpaceManager);
+            }
+        }
+
+        /// <summary>
+        /// 视口换了义齿与步骤之后，按顺序重建牙列：读牙、处理、显示
+        /// </summary>
+        private void RefreshRelatedChildWindows(DentureControl viewportLayout)
+        {
+            if (viewportLayout == null || Plan == null)
+                return;
+            WorkAreaVM.MainWindowVM.IsPlanOnloading = true;
+            onXl4qSQn7 = true;
+            ReadPatientStructure(viewportLayout);
+        }
+
+        private void ProcessPatientStructure_DoWork(object sender, DoWorkEventArgs e)
+        {
+            WorkAreaVM.MainWindowVM.ProgressTip = Rs.GetStringValue("ToothListOnLoading");
+            WorkAreaVM.MainWindowVM.SetPercentageValue(0.01);
+            e.Result = e.Argument;
+        }
+
+        /// <summary>
+        /// 记下基础牙，再在后台建牙列与牙龈（result：视口、基础牙、牙块）
+        /// </summary>
+        private void ShowPatientStructure(object[] result)
+        {
+            yFRlyAidcC = result[1] as List<ToothBase>;
+            BackgroundWorker backgroundWorker = new BackgroundWorker();
+            backgroundWorker.DoWork += BackgroundToothListReload;
+            backgroundWorker.RunWorkerCompleted += ToothListReload_Completed;
+            backgroundWorker.RunWorkerAsync(result);
+        }
+
+        private void ToothListReload_Completed(object sender, RunWorkerCompletedEventArgs e)
+        {
+            if (e.Error != null)
+            {
+                WorkAreaVM.MainWindowVM.IsPlanOnloading = false;
+                SusFlowHelper.StartFlow("BigError", 31540);
+                Helper.Log(e.Error.Message, e.Error.StackTrace);
+                throw e.Error;
+            }
+            LoadingToothListByAsync(e.Result as object[]);
+        }
+
+        /// <summary>
+        /// 新牙列载入前清掉视口里上一个病例的实体
+        /// </summary>
+        private void BeforeToothListReload()
+        {
+            ActiveViewportLayout.Entities.Clear();
+            Wnldaq6jG2.Clear();
+            SLZdFnNrOE.Clear();
+        }
+
+        /// <summary>
+        /// 为新牙列生成各步的牙龈
+        /// </summary>
+        private void PrepareToothList(List<ToothBlockReference> teeth)
+        {
+            if (teeth == null || teeth.Count == 0)
+                return;
+            CreatGingivaPart(teeth);
+        }
+
+        /// <summary>
+        /// 载入后把当前步骤的变换用到牙上
+        /// </summary>
+        private void TransOperation(DentureControl viewportLayout)
+        {
+            if (viewportLayout == null || Step == null)
+                return;
+            RefreshSpecifiedStep(viewportLayout, Step);
+        }
+
+        private void BackgroundViewLoad(object sender, DoWorkEventArgs e)
+        {
+            WorkAreaVM.MainWindowVM.SetPercentageValue(0.01);
+        }
+
+        private void BackgroundViewLoad_Completed(object sender, RunWorkerCompletedEventArgs e)
+        {
+            if (e.Error != null)
+            {
+                Helper.Log(e.Error.Message, e.Error.StackTrace);
+                return;
+            }
+            WorkAreaVM.MainWindowVM.SetPercentageValue(100);
+            ActiveViewportLayout.Invalidate();
+        }
+
+        /// <summary>
+        /// 计划状态变了，让播放条和工具栏重读计划
+        /// </summary>
+        private void RefreshPlanStatus()
+        {
+            var mainWindowVM = WorkAreaVM.MainWindowVM;
+            if (mainWindowVM.ToolBarVM != null)
+                mainWindowVM.ToolBarVM.NotifyPropertyChanged("Plan");
+            if (mainWindowVM.PlayBarVM != null)
+            {
+                mainWindowVM.PlayBarVM.NotifyPropertyChanged("Plan");
+                mainWindowVM.PlayBarVM.RefreshStage();
+            }
+        }
+
+        /// <summary>
+        /// 基础牙的深拷贝，空位保留为 null
+        /// </summary>
+        private List<ToothBase> DeepCopyTeethArray(List<ToothBase> teeth)
+        {
+            if (teeth == null)
+                return new List<ToothBase>();
+            return teeth.Select(t => t == null ? null : t.Clone() as ToothBase).ToList();
+        }
+
+        /// <summary>
+        /// 牙号的 1 起序号
+        /// </summary>
+        private int GetIndexOfTooth(string num)
+        {
+            return Convert.ToInt32(num);
+        }
+
+        private void UpdateToothLocalAxis(ToothBlockReference item)
+        {
+            var tooth = item.EntityRefed;
+            if (tooth == null)
+                return;
+            if (tooth.Position != null)
+                item.Position = tooth.Position.Clone() as Point3D;
+            if (tooth.BuccalVector != null)
+                item.BuccalVectorAxisX = tooth.BuccalVector.Clone() as Vector3D;
+            if (tooth.DistalVector != null)
+                item.DistalVectorAxisY = tooth.DistalVector.Clone() as Vector3D;
+            if (tooth.ExtrusionVector != null)
+                item.ExtrusionVectorAxisZ = tooth.ExtrusionVector.Clone() as Vector3D;
+        }
+
+        private void WriteError()
+        {
+            Helper.Log("WriteError", Environment.StackTrace);
+        }
+
+        #endregion
+
+        #region 步骤与显示
+
+        private void StopAutoPlay()
+        {
+            if (WorkAreaVM.MainWindowVM.PlayBarVM != null && WorkAreaVM.MainWindowVM.PlayBarVM.IsPlaying)
+                WorkAreaVM.MainWindowVM.PlayBarVM.RefreshPlayOrPause(false);
+        }
+
+        /// <summary>
+        /// 出错时回到进入分析视图之前的步骤
+        /// </summary>
+        private void RevertLastStep()
+        {
+            if (Plan == null || Plan.Steps == null || Plan.Steps.Count == 0)
+                return;
+            StepIndex = Math.Max(0, Math.Min(NpklXx8xWh, Plan.Steps.Count - 1));
+        }
+
+        /// <summary>
+        /// 换步之后刷新步骤显示与播放条
+        /// </summary>
+        private void RefreshStepDisplay()
+        {
+            OnPropertyChanged("Step");
+            OnPropertyChanged("StepIndex");
+            var playBar = WorkAreaVM.MainWindowVM.PlayBarVM;
+            if (playBar != null)
+            {
+                playBar.NotifyPropertyChanged("CurrentStepIndex");
+                playBar.RefreshStage();
+            }
+            ActiveViewportLayout.Invalidate();
+        }
+
+        /// <summary>
+        /// 按当前步骤重算咬合接触
+        /// </summary>
+        private void RegenerateOcclusion()
+        {
+            RefreshOcclusalContacts();
+        }
+
+        /// <summary>
+        /// 咬合平面随 IsOcclusOn 显示或隐藏
+        /// </summary>
+        private void TogglePlaneVisibility()
+        {
+            if (ActiveViewportLayout == null)
+                return;
+            foreach (var plane in ActiveViewportLayout.Entities.OfType<DentalBitePlane>())
+                plane.Visible = IsOcclusOn;
+            ActiveViewportLayout.Invalidate();
+        }
+
+        private void RefreshGridState()
+        {
+            foreach (var view in AllViewportLayouts ?? new List<DentureControl>())
+            {
+                if (view != ActiveViewportLayout)
+                {
+                    view.ShowGrid = IsGridOn;
+                    view.Invalidate();
+                }
+            }
+            OnPropertyChanged("IsGridOn");
+        }
+
+        /// <summary>
+        /// IPR 标示按所给步骤的牙位重算
+        /// </summary>
+        private void RefreshStepState(int stepIndex)
+        {
+            if (Plan == null || stepIndex < 0 || stepIndex >= Plan.Steps.Count)
+                return;
+            RefreshSpecifiedStep(ActiveViewportLayout, Plan.Steps[stepIndex]);
+            RefreshIPRSpaceWithCurrentToothState();
+        }
+
+        /// <summary>
+        /// 附件刷新之后重画，叠加对比与咬合接触各自另行刷新
+        /// </summary>
+        private void Ms1j2QQ6Sg()
+        {
+            ActiveViewportLayout.Invalidate();
+        }
+
+        /// <summary>
+        /// 去掉面中线之后按当前步骤重排牙位
+        /// </summary>
+        private void kGRVPRo7dX()
+        {
+            if (Step != null)
+                RefreshSpecifiedStep(ActiveViewportLayout, Step);
+            ActiveViewportLayout.Invalidate();
+        }
+
+        /// <summary>
+        /// 分析视图下关掉牙齿的三维编辑
+        /// </summary>
+        private void fEYjUkYnHO(bool on)
+        {
+            var editor = WorkAreaVM.DentureEditorVM;
+            if (editor != null && editor.Is3DControlsOn != on)
+                editor.Is3DControlsOn = on;
+        }
+
+        /// <summary>
+        /// 第二视图：关掉网格与操纵器，按咬合方向看
+        /// </summary>
+        private void PrepareSecondaryView(DentureControl viewportLayout)
+        {
+            viewportLayout.ShowGrid = false;
+            if (WorkAreaVM.DentureEditorVM != null && WorkAreaVM.DentureEditorVM.manipulate != null)
+                WorkAreaVM.DentureEditorVM.manipulate.Bury();
+            viewportLayout.Camera.ProjectionMode = devDept.Eyeshot.projectionType.Orthographic;
+        }
+
+        /// <summary>
+        /// 实体是否挂在这块网格（托槽）上：EntityData 以网格的 EntityData 开头
+        /// </summary>
+        private bool IsLinkedToMesh(Entity entity, Mesh mesh)
+        {
+            if (entity == null || ReferenceEquals(entity, mesh) || entity.EntityData == null || mesh.EntityData == null)
+                return false;
+            string key = mesh.EntityData.ToString();
+            string tag = key.Substring(0, key.Length - Helper.EntityDataBracket.Length);
+            return entity.Visible && entity.EntityData.ToString().StartsWith(tag) && !(entity is Mesh);
+        }
+
+        /// <summary>
+        /// 度量与诊断共用的面板可见性
+        /// </summary>
+        private void OnMeasureChanged()
+        {
+            if (IsMeasureOn && IsDiagnosticsOn)
+                IsDiagnosticsOn = false;
+            UpdateDiagnosticsPanels();
+        }
+
+        private void UpdateDiagnosticsPanels()
+        {
+            DiagnonsisOrMeasureVisiable = (IsDiagnosticsOn || IsMeasureOn) ? Visibility.Visible : Visibility.Collapsed;
+        }
+
+        /// <summary>
+        /// 牙齿移动后刷新 Bolton 面板
+        /// </summary>
+        private void RefreshBoltonTx(List<ToothBase> teeth)
+        {
+            if (teeth == null || !IsBoltonIndex || WorkAreaVM.DentureEditorVM == null)
+                return;
+            WorkAreaVM.DentureEditorVM.RefreshBoltonIndexView(true);
+        }
+
+        #endregion
+
+        #region 牙弓宽度表
+
+        /// <summary>
+        /// 牙弓宽度表：尖牙、第一前磨牙、第一磨牙的左右距离（水平面内，牙尖/切缘中心）
+        /// </summary>
+        private void InitialStepDatDisAndOpt(bool isUpper, List<ToothBlockReference> toothBlockReferences, int type)
+        {
+            var editor = WorkAreaVM.DentureEditorVM;
+            // 右、左牙号：尖牙、第一前磨牙、第一磨牙
+            int[,] pairs = isUpper ? new int[,] { { 6, 11 }, { 5, 12 }, { 3, 14 } } : new int[,] { { 27, 22 }, { 28, 21 }, { 30, 19 } };
+            string[] labels = { "3-3", "4-4", "6-6" };
+            List<AOOData> rows = isUpper ? editor.UpperArchData : editor.LowerArchData;
+            if (rows == null)
+            {
+                rows = labels.Select(l => new AOOData { ToothNum = l }).ToList();
+                if (isUpper)
+                    editor.UpperArchData = rows;
+                else
+                    editor.LowerArchData = rows;
+            }
+            for (int i = 0; i < labels.Length; i++)
+            {
+                var right = toothBlockReferences.FirstOrDefault(t => Convert.ToInt32(t.Num) == pairs[i, 0]);
+                var left = toothBlockReferences.FirstOrDefault(t => Convert.ToInt32(t.Num) == pairs[i, 1]);
+                if (right == null || left == null || right.CutEdgeCenterPoint == null || left.CutEdgeCenterPoint == null)
+                    continue;
+                double dx = right.CutEdgeCenterPoint.X - left.CutEdgeCenterPoint.X;
+                double dy = right.CutEdgeCenterPoint.Y - left.CutEdgeCenterPoint.Y;
+                double dis = Math.Round(Math.Sqrt(dx * dx + dy * dy), 1);
+                switch (type)
+                {
+                    case 0:
+                        rows[i].InitialValue = dis;
+                        break;
+                    case 1:
+                        rows[i].SmileValue = dis;
+                        rows[i].DoctorValue = dis;
+                        break;
+                    case 2:
+                        rows[i].DoctorValue = dis;
+                        break;
+                }
+            }
+        }
+
+        #endregion
+    }
+}

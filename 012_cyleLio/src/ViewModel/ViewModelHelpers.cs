@@ -1,0 +1,96 @@
+using System;
+using cyleLio.Common;
+
+namespace cyleLio.ViewModel
+{
+    /// <summary>
+    /// 工具栏等视图模型发出的属性变更名（与绑定的属性名一致）
+    /// </summary>
+    public static class StringNodes
+    {
+        public const string Property_IsHistoryEnabled = "IsHistoryEnabled";
+        public const string Property_ApproveOcclusVisibility = "ApproveOcclusVisible";
+        public const string Property_ApproveLastStepVisibility = "ApproveLastStepVisible";
+        public const string Property_ApproveCheckPlanVisibity = "ApprovePlanVisible";
+        public const string Property_ApprovePatientPlanVisibity = "PatientApprovePlanVisible";
+    }
+
+    /// <summary>
+    /// 牙号换算
+    /// </summary>
+    public class ToothHelper
+    {
+        public static readonly ToothHelper Instance = new ToothHelper();
+
+        /// <summary>
+        /// 牙号（"01".."32"）或 FDI 牙号（"1.8".."4.8"）换成 1..32 的序号
+        /// </summary>
+        public int NumAndFDINumConverter(string num)
+        {
+            if (string.IsNullOrEmpty(num))
+                throw new ArgumentNullException("num");
+            if (num.Length == 3 && num[1] == '.')
+            {
+                int quad = num[0] - '0';
+                int pos = num[2] - '0';
+                if (quad < 1 || quad > 4 || pos < 1 || pos > 8)
+                    throw new ArgumentOutOfRangeException("num", num);
+                // 1、3 象限由 8 数到 1，2、4 象限由 1 数到 8
+                return (quad - 1) * 8 + (quad % 2 == 0 ? pos : 9 - pos);
+            }
+            return Convert.ToInt32(num);
+        }
+    }
+
+    /// <summary>
+    /// 严重错误的日志标记
+    /// </summary>
+    public static class LogHeplper
+    {
+        public static void WriteCritical()
+        {
+            Helper.Log("Critical", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
+        }
+    }
+
+    /// <summary>
+    /// 出错流程：记下流程名与编号
+    /// </summary>
+    public static class SusFlowHelper
+    {
+        public static void StartFlow(string flowName, int code)
+        {
+            Helper.Log(flowName, code.ToString());
+        }
+    }
+
+    /// <summary>
+    /// 优化附件的种类编号（块名 "牙号-编号..." 的第二段）
+    /// </summary>
+    public static class AttachmentLibrary
+    {
+        public const string O_ID = "O";
+        public const string MD_ID = "MD";
+        public const string ANGUL_ID = "ANGUL";
+        public const string BOK_ID = "BOK";
+        public const string TYPE_A_ID = "A";
+        public const string TYPE_B_ID = "B";
+        public const string TYPE_BT_ID = "BT";
+    }
+
+    /// <summary>
+    /// 附件名
+    /// </summary>
+    public static class AttachmentNames
+    {
+        public const string M3Attachment = "M3";
+        public const string F1Attachment = "F1";
+        public const string J1Attachment = "J1";
+        public const string R1Attachment = "R1";
+        public const string Plus1Attachment = "Plus1";
+        public const string Increase1ooFlatSurAttName = "Increase1ooFlatSur";
+        public const string Cutout = "Cutout";
+        public const string XA_Curve_152 = "XA_Curve_152";
+        public const string XBLimitStop_150 = "XBLimitStop_150";
+    }
+}

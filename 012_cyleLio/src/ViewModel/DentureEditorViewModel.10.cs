@@ -43,7 +43,7 @@ namespace cyleLio.ViewModel
             // folder and split[1] the attachment kind. Empty segments are dropped, so "a--b" still
             // yields two parts.
             string[] split = attBaseName.Split(new char[] { '-' }, StringSplitOptions.RemoveEmptyEntries);
-            string typeName = split[0], attType = split[1], side = GetAttachmentSide(tbr.Num, split[1]), sizeName = string.Empty;
+            string typeName = split[0], attType = split[1], side = GetAttachementName(tbr.Num, split[1]), sizeName = string.Empty;
 
             switch (size)
             {
@@ -72,7 +72,7 @@ namespace cyleLio.ViewModel
                 ? string.Concat(cyleLio.Utilities.BlockNameManager.AttachBlockPreName, attBaseName, sizeName, tbr.Num, Guid.NewGuid().ToString())
                 : attBlockName;
 
-            Mesh entity = LoadAttachmentMesh(fileName);
+            Mesh entity = GetAttachmentMesh(fileName);
             // The mesh takes its color from the block reference, so MaterialName on the attachment
             // decides how it is drawn.
             entity.ColorMethod = colorMethodType.byParent;
@@ -169,7 +169,7 @@ namespace cyleLio.ViewModel
                 switch (atype)
                 {
                     case AttachmentType.OptimizationBulge:
-                        attachmentBaseBlockRef = BuildOptimizationAttachment(name, blockName, (AttachmentSizeType)stepAttachment.AttachmentSize, strans, tooth);
+                        attachmentBaseBlockRef = FindKeyAttachmentTemplateAndSetProperty(blockName, name, (AttachmentSizeType)stepAttachment.AttachmentSize, strans, tooth);
                         break;
                     case AttachmentType.StandardBulge:
                         attachmentBaseBlockRef = BuildStandardAttachment(name, blockName, tooth, (AttachmentSizeType)stepAttachment.AttachmentSize, strans);

@@ -82,7 +82,7 @@ namespace cyleLio.ViewModel
 
             // Unsubscribe before removal so later position changes of the detached entity no
             // longer reach this view model.
-            attachmentBase.PositionChanged -= AttachmentBaseOnPositionChanged;
+            attachmentBase.PositionChanged -= AttachmentBase_PositionChanged;
 
             if (linkedDentition.AttachmentSet.Count > 0)
             {
@@ -134,10 +134,10 @@ namespace cyleLio.ViewModel
             // The apply flag only chooses which restore callback the undo manager will call later.
             if (apply == false)
             {
-                UndoRedoManager.Instance().Push<AttachmentObj>(RestoreClearedAttachment, ret, "");
+                UndoRedoManager.Instance().Push<AttachmentObj>(ToothAttachmentCancelOperation, ret, "");
                 return;
             }
-            UndoRedoManager.Instance().Push<AttachmentObj>(RestoreAppliedClearedAttachment, ret, "");
+            UndoRedoManager.Instance().Push<AttachmentObj>(ToothAttachmentCancelOperation, ret, "");
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

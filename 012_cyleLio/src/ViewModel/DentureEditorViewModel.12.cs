@@ -58,7 +58,7 @@ namespace cyleLio.ViewModel
 			// block; it is pushed only after the swap succeeded.
 			var newOldAO = GetAttachmentObj(ba, 10);
 			newOldAO.OldAttachmentSize = (int)needChangedAttachment.CurrentSizeType;
-			UndoRedoManager.Instance().Push(OldStandardAttachmentSize_Operation, newOldAO, "");
+			UndoRedoManager.Instance().Push(ToothAttachmentCancelOperation, newOldAO, "");
 		}
 
 		private string GetDentalQuad(ToothBlockReference t)
@@ -186,7 +186,7 @@ namespace cyleLio.ViewModel
 			// The plan's last step is updated first; the displayed value and TreatInfos are then
 			// read back from it rather than computed here, so they match what was recorded. Unit
 			// is millimetres.
-			RecordToothTransformation(manipulate, __.RelativeTransformation, SelectedTooth.IntrusionExtrusion, SelectedTooth.IntrusionExtrusion + manipulate.Delta);
+			TransTooth(manipulate, __.RelativeTransformation, SelectedTooth.IntrusionExtrusion, SelectedTooth.IntrusionExtrusion + manipulate.Delta);
 			//单位毫米
 			SelectedTooth.IntrusionExtrusion = ((ToothTreatInfo)Plan.Steps.Last().TreatInfos[GetToothBlockReferenceIndexOfToothArray(manipulate.Target)]).TranslationExtrusionDelta;
 			TreatInfos[GetToothBlockReferenceIndexOfToothArray(manipulate.Target)].TranslationExtrusionDelta = ((ToothTreatInfo)Plan.Steps.Last().TreatInfos[GetToothBlockReferenceIndexOfToothArray(manipulate.Target)]).TranslationExtrusionDelta;
@@ -208,7 +208,7 @@ namespace cyleLio.ViewModel
 				num = ((SelectedTooth.Side == DentalLeftRightKind.Left) ? (0.0 - manipulate.Delta) : manipulate.Delta);
 			}
 
-			RecordToothTransformation(manipulate, __.RelativeTransformation, SelectedTooth.TranslationBuccalLingual, SelectedTooth.TranslationBuccalLingual + num);
+			TransTooth(manipulate, __.RelativeTransformation, SelectedTooth.TranslationBuccalLingual, SelectedTooth.TranslationBuccalLingual + num);
 			//单位毫米
 			int toothBlockReferenceIndexOfToothArray = GetToothBlockReferenceIndexOfToothArray(manipulate.Target);
 			var lastTreatInfo = Plan.Steps.Last().TreatInfos[toothBlockReferenceIndexOfToothArray];
@@ -223,7 +223,7 @@ namespace cyleLio.ViewModel
 			// Mesial/distal translation uses the raw delta on every quadrant, unlike the
 			// buccal/lingual and rotation handlers.
 			double num = manipulate.Delta;
-			RecordToothTransformation(manipulate, __.RelativeTransformation, SelectedTooth.TranslationMesialDistal, SelectedTooth.TranslationMesialDistal + num);
+			TransTooth(manipulate, __.RelativeTransformation, SelectedTooth.TranslationMesialDistal, SelectedTooth.TranslationMesialDistal + num);
 			//单位毫米
 			int index = GetToothBlockReferenceIndexOfToothArray(manipulate.Target);
 			var tooth = Plan.Steps.Last().TreatInfos[index] as ToothTreatInfo;
@@ -251,7 +251,7 @@ namespace cyleLio.ViewModel
 			{
 				num = ((SelectedTooth.Side == DentalLeftRightKind.Left) ? (0.0 - manipulate.Delta) : manipulate.Delta);
 			}
-			RecordToothTransformation(manipulate, __.RelativeTransformation, SelectedTooth.RotationMesialDistal, SelectedTooth.RotationMesialDistal + num);
+			TransTooth(manipulate, __.RelativeTransformation, SelectedTooth.RotationMesialDistal, SelectedTooth.RotationMesialDistal + num);
 
 			int tothIndex = GetToothBlockReferenceIndexOfToothArray(manipulate.Target);
 			var tooth = Plan.Steps.Last().TreatInfos[tothIndex] as ToothTreatInfo;
@@ -267,7 +267,7 @@ namespace cyleLio.ViewModel
 			double num = 0.0;
 			// Angulation always inverts the delta, whatever the quadrant.
 			num = -manipulate.Delta;
-			RecordToothTransformation(manipulate, __.RelativeTransformation, SelectedTooth.AngulationMesialDistal, SelectedTooth.AngulationMesialDistal + num);
+			TransTooth(manipulate, __.RelativeTransformation, SelectedTooth.AngulationMesialDistal, SelectedTooth.AngulationMesialDistal + num);
 
 			int tothIndex = GetToothBlockReferenceIndexOfToothArray(manipulate.Target);
 			var tooth = Plan.Steps.Last().TreatInfos[tothIndex] as ToothTreatInfo;
@@ -290,7 +290,7 @@ namespace cyleLio.ViewModel
 			{
 				num = ((SelectedTooth.Side == DentalLeftRightKind.Left) ? manipulate.Delta : (0.0 - manipulate.Delta));
 			}
-			RecordToothTransformation(manipulate, __.RelativeTransformation, SelectedTooth.OverturnRootTorqueAngle, SelectedTooth.OverturnRootTorqueAngle + num);
+			TransTooth(manipulate, __.RelativeTransformation, SelectedTooth.OverturnRootTorqueAngle, SelectedTooth.OverturnRootTorqueAngle + num);
 
 			int tothIndex = GetToothBlockReferenceIndexOfToothArray(manipulate.Target);
 			var tooth = Plan.Steps.Last().TreatInfos[tothIndex] as ToothTreatInfo;
@@ -314,7 +314,7 @@ namespace cyleLio.ViewModel
 			{
 				num = ((SelectedTooth.Side == DentalLeftRightKind.Left) ? (0.0 - manipulate.Delta) : (0.0 - manipulate.Delta));
 			}
-			RecordToothTransformation(manipulate, __.RelativeTransformation, SelectedTooth.OverturnRootTorqueAngle, SelectedTooth.OverturnRootTorqueAngle + num);
+			TransTooth(manipulate, __.RelativeTransformation, SelectedTooth.OverturnRootTorqueAngle, SelectedTooth.OverturnRootTorqueAngle + num);
 
 			int tothIndex = GetToothBlockReferenceIndexOfToothArray(manipulate.Target);
 			var tooth = Plan.Steps.Last().TreatInfos[tothIndex] as ToothTreatInfo;
@@ -327,25 +327,25 @@ namespace cyleLio.ViewModel
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void CancelToothTransFirst(TransObj __)
 		{
-			ToothTransCancelOperation(__);
+			TransRedo(__);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void CancelToothTransSecond(TransObj __)
 		{
-			ToothTransCancelOperation(__);
+			TransRedo(__);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void CancelToothTransThird(TransObj __)
 		{
-			ToothTransCancelOperation(__);
+			TransRedo(__);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void RestoreToothTrans(TransObj _)
 		{
-			ToothTransRestoreOperation(_);
+			TransUndo(_);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

@@ -132,7 +132,7 @@ namespace cyleLio.ViewModel
 			}
 			// Runs even for a null step so the difficulty list always reflects the current final
 			// step.
-			this.RecalculateMovementDifficulty(step);
+			this.CalculatorFaceTooth(step);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -148,7 +148,7 @@ namespace cyleLio.ViewModel
 			{
 				// Difficulty is recalculated before verification, and any verification result
 				// replaces the current error.
-				this.RecalculateMovementDifficulty(this.DoctorFinalStep);
+				this.CalculatorFaceTooth(this.DoctorFinalStep);
 				this.Error = this.DoctorFinalStep.Verify();
 			}
 			catch (Exception ex)
@@ -213,7 +213,7 @@ namespace cyleLio.ViewModel
 				this.ActiveViewportLayout.MouseUp += this.OnToothEditMouseUp;
 				// Rotation mode is swapped for the default manipulator whenever tooth editing
 				// starts.
-				if (this.ToothManipulatingMode == ToothManipulatorType.ROTATION)
+				if (this.ToothManipulatingMode == ToothManipulatorType.RotationTransverse)
 				{
 					this.ApplyDefaultToothManipulator();
 				}
@@ -303,7 +303,7 @@ namespace cyleLio.ViewModel
 										// hover target is painted; its colour depends on whether
 										// it is the selected tooth, so selection keeps its
 										// highlight after the cursor leaves.
-										ToothBlockReference toothBlockReference2 = this.toothBlockReferenceList.Where(new Func<ToothBlockReference, bool>(this.MatchesHoveredTooth)).SingleOrDefault();
+										ToothBlockReference toothBlockReference2 = this.toothBlockReferenceList.Where(new Func<ToothBlockReference, bool>(this.IsReferenceOfCurrentTooth)).SingleOrDefault();
 										if (toothBlockReference2 != null)
 										{
 											if (this.SelectedTooth != null)
@@ -333,7 +333,7 @@ namespace cyleLio.ViewModel
 								{
 									// Looked up before the hover field is overwritten below, so
 									// the old hovered block can still be repainted.
-									ToothBlockReference toothBlockReference3 = (this.yAbjoENK8o == null) ? null : this.toothBlockReferenceList.Where(new Func<ToothBlockReference, bool>(this.MatchesHoveredToothBlock)).SingleOrDefault();
+									ToothBlockReference toothBlockReference3 = (this.yAbjoENK8o == null) ? null : this.toothBlockReferenceList.Where(new Func<ToothBlockReference, bool>(this.IsReferenceOfCurrentToothAlt)).SingleOrDefault();
 									if (this.SelectedTooth == null)
 									{
 										if (this.yAbjoENK8o != null && this.yAbjoENK8o.Id != toothBlockReference.EntityRefed.Id)

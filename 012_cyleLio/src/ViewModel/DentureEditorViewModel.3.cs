@@ -144,13 +144,13 @@ namespace cyleLio.ViewModel
                         manipulate = new TranslateManipulator(ActiveViewportLayout);
                         ActiveViewportLayout.Invalidate();
                         manipulate.Enable(ManipulatorType.TranslationExtruOrIntru, this.SelectedToothBlockReference);
-                        manipulate.TransformationChanged += new TransformationChangedEventHander(TransEKMO);
+                        manipulate.TransformationChanged += new TransformationChangedEventHander(OnIntrusionExtrusionChanged);
                         break;
                     case ToothManipulatorType.TranslationBuccalOrLingual:
                         manipulate = new TranslateManipulator(ActiveViewportLayout);
                         ActiveViewportLayout.Invalidate();
                         manipulate.Enable(ManipulatorType.TranslationBuccalOrLingual, this.SelectedToothBlockReference);
-                        manipulate.TransformationChanged += new TransformationChangedEventHander(TransLabiolingual);
+                        manipulate.TransformationChanged += new TransformationChangedEventHander(OnTranslationBuccalLingualChanged);
                         break;
                     case ToothManipulatorType.TranslationMesialOrDistal:
                         manipulate = new TranslateManipulator(ActiveViewportLayout);
@@ -159,31 +159,31 @@ namespace cyleLio.ViewModel
                         // handle is constrained along that curve instead of a straight axis.
                         var curve = GetCurveBoutPlane(SelectedTooth.Num.ToInt32() < 17);
                         manipulate.Enable(ManipulatorType.TranslationMesialOrDistal, this.SelectedToothBlockReference, curve);
-                        manipulate.TransformationChanged += new TransformationChangedEventHander(TransFrontSide);
+                        manipulate.TransformationChanged += new TransformationChangedEventHander(OnTranslationMesialDistalChanged);
                         break;
                     case ToothManipulatorType.RotationTransverse:
                         manipulate = new RotateManipulator(ActiveViewportLayout);
                         ActiveViewportLayout.Invalidate();
                         manipulate.Enable(ManipulatorType.RotationTransverse, this.SelectedToothBlockReference);
-                        manipulate.TransformationChanged += new TransformationChangedEventHander(TransVertical);
+                        manipulate.TransformationChanged += new TransformationChangedEventHander(OnRotationMesialDistalChanged);
                         break;
                     case ToothManipulatorType.RotationCrownAngulation:
                         manipulate = new AngulateManipulator(ActiveViewportLayout);
                         ActiveViewportLayout.Invalidate();
                         manipulate.Enable(ManipulatorType.RotationCrownAngulation, this.SelectedToothBlockReference);
-                        manipulate.TransformationChanged += new TransformationChangedEventHander(TransRandomRotate);
+                        manipulate.TransformationChanged += new TransformationChangedEventHander(OnAngulationMesialDistalChanged);
                         break;
                     case ToothManipulatorType.RotationRootTorque:
                         manipulate = new RootTorqueManipulator(ActiveViewportLayout);
                         ActiveViewportLayout.Invalidate();
                         manipulate.Enable(ManipulatorType.RotationRootTorque, this.SelectedToothBlockReference);
-                        manipulate.TransformationChanged += new TransformationChangedEventHander(TransArc);
+                        manipulate.TransformationChanged += new TransformationChangedEventHander(OnOverturnRootTorqueAngleChanged);
                         break;
                     case ToothManipulatorType.RotationCrownTip:
                         manipulate = new CrownTipManipulator(ActiveViewportLayout);
                         ActiveViewportLayout.Invalidate();
                         manipulate.Enable(ManipulatorType.RotationCrownTip, this.SelectedToothBlockReference);
-                        manipulate.TransformationChanged += new TransformationChangedEventHander(TransSlewing);
+                        manipulate.TransformationChanged += new TransformationChangedEventHander(OnOverturnRootTorqueAngleReversedChanged);
                         break;
                 }
 
@@ -226,7 +226,7 @@ namespace cyleLio.ViewModel
             if(manipulate != null && manipulate.IsModify) {
                 // A modifying gesture that was not pushed in TransTooth is pushed here on mouse
                 // up. The ToothId is then cleared so that record is not extended again.
-                UndoRedoManager.Instance().Push(Redo, _transObj, "");
+                UndoRedoManager.Instance().Push(TransRedo, _transObj, "");
                 _transObj.ToothId = string.Empty;
             }
             // The undo push above happens even when isDrag is false. Only the gum refresh depends
@@ -284,7 +284,7 @@ namespace cyleLio.ViewModel
             }
             if(manipulator.IsDragOver) {
                 //Undo / Redo
-                UndoRedoManager.Instance().Push(RedoToothTrans, _transObj, "");
+                UndoRedoManager.Instance().Push(TransRedo, _transObj, "");
                 // Clearing ToothId marks the record as pushed, so the next transform starts a
                 // fresh record instead of extending one already on the undo stack.
                 _transObj.ToothId = string.Empty;

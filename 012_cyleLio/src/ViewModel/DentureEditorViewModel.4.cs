@@ -69,7 +69,7 @@ namespace cyleLio.ViewModel
                 // The reverse action is pushed after all state is updated, so the new undo entry
                 // describes a finished step.
                 cymeTo.UndoRedoManager.UndoRedoManager.Instance()
-                    .Push(RevertToothTransform, transObj, "");
+                    .Push(TransRedo, transObj, "");
             }
             catch (Exception e)
             {
@@ -129,7 +129,7 @@ namespace cyleLio.ViewModel
                 ActiveViewportLayout.Invalidate();
 
                 cymeTo.UndoRedoManager.UndoRedoManager.Instance()
-                    .Push(ReapplyToothTransform, transObj, "");
+                    .Push(TransUndo, transObj, "");
             }
             catch (Exception e)
             {
@@ -264,7 +264,7 @@ namespace cyleLio.ViewModel
             {
                 // The handler is removed before burying so a late mouse-up cannot reach a
                 // manipulator already dropped.
-                manipulate.OnManipulatorMouseUp -= ManipulatorMouseUp;
+                manipulate.OnManipulatorMouseUp -= OnManiMouseUp;
                 manipulate.Bury();
                 manipulate = null;
             }

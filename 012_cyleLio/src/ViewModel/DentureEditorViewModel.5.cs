@@ -352,7 +352,7 @@ namespace cyleLio.ViewModel
                     if (null != overjetAndOverbiteView)
                     {
                         overjetAndOverbiteView.Close();
-                        overjetAndOverbiteView.OnClosed -= ArchWidthView_OnClosed;
+                        overjetAndOverbiteView.OnClosed -= OverjetAndOverbiteView_OnClosed;
                         overjetAndOverbiteView = null;
                     }
                 }

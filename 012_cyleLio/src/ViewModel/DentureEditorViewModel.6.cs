@@ -18,6 +18,7 @@ using cymeTo.Core.Helpers;
 using cymeTo.Core.Extensions;
 using cyleLio.Windows.Controls;
 using Helper = cyleLio.Common.Helper;
+using Method = cymeTo.MethodAlgorithm.Method;
 
 namespace cyleLio.ViewModel
 {
@@ -287,7 +288,7 @@ namespace cyleLio.ViewModel
                     toothArray[toothNum] = new cymeTo.MethodAlgorithm.Tooth(Helper.ConvertToothNum(list[i].Num), (devDept.Eyeshot.Entities.Mesh)list[i].EntityRefed, list[i].Position, list[i].BuccalVectorAxisX, list[i].DistalVectorAxisY, list[i].ExtrusionVectorAxisZ, "");
                     // The facial axis point is stored as a mesh vertex index, which the arch
                     // adjustment reads by its key.
-                    toothArray[toothNum].featurePoints.Add("facial_axis_point", toothArray[toothNum].Point2Index(list[i].FacialAxisPoint));
+                    toothArray[toothNum].featurePoints.Add(cymeTo.MethodAlgorithm.FeaturePoints.FacialAxisPoint, toothArray[toothNum].Point2Index(list[i].FacialAxisPoint));
                 }
             }
             instance.ToothList = toothArray;

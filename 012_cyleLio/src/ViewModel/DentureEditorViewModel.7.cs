@@ -96,7 +96,7 @@ namespace cyleLio.ViewModel
             Common.ArchObj oldArchObj = AxisTransform(archObj);
 
             Plan.Record.GenerateToothArcComments(UpperArchWidth, UpperArchHeight, LowerArchWidth, LowerArchHeight);
-            UndoRedoManager.Instance().Push(OnToothArchApplyUndoRedo, oldArchObj, "");
+            UndoRedoManager.Instance().Push(ToothArchCancelOperation, oldArchObj, "");
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -107,7 +107,7 @@ namespace cyleLio.ViewModel
             Common.ArchObj oldArchObj = AxisTransform(archObj);
 
             Plan.Record.GenerateToothArcComments(UpperArchWidth, UpperArchHeight, LowerArchWidth, LowerArchHeight);
-            UndoRedoManager.Instance().Push(OnToothArchCancelUndoRedo, oldArchObj, "");
+            UndoRedoManager.Instance().Push(ToothArchApplyOperation, oldArchObj, "");
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -152,14 +152,14 @@ namespace cyleLio.ViewModel
             overturnManipulator.TransformationChanged += AttachmentManipulator_TransformationChanged;
             twistManipulator.TransformationChanged += AttachmentManipulator_TransformationChanged;
 
-            rotationManipulator.OnAttachmentManipulatorMouseDown += AttachmentManipulator_MouseDown;
-            rotationManipulator.OnAttachmentManipulatorMouseUp += AttachmentManipulator_MouseUp;
-            extrualManipulator.OnAttachmentManipulatorMouseDown += AttachmentManipulator_MouseDown;
-            extrualManipulator.OnAttachmentManipulatorMouseUp += AttachmentManipulator_MouseUp;
-            overturnManipulator.OnAttachmentManipulatorMouseDown += AttachmentManipulator_MouseDown;
-            overturnManipulator.OnAttachmentManipulatorMouseUp += AttachmentManipulator_MouseUp;
-            twistManipulator.OnAttachmentManipulatorMouseDown += AttachmentManipulator_MouseDown;
-            twistManipulator.OnAttachmentManipulatorMouseUp += AttachmentManipulator_MouseUp;
+            rotationManipulator.OnAttachmentManipulatorMouseDown += Undo_AxisCanMoved;
+            rotationManipulator.OnAttachmentManipulatorMouseUp += Redo_AxisCanMoved;
+            extrualManipulator.OnAttachmentManipulatorMouseDown += Undo_AxisCanMoved;
+            extrualManipulator.OnAttachmentManipulatorMouseUp += Redo_AxisCanMoved;
+            overturnManipulator.OnAttachmentManipulatorMouseDown += Undo_AxisCanMoved;
+            overturnManipulator.OnAttachmentManipulatorMouseUp += Redo_AxisCanMoved;
+            twistManipulator.OnAttachmentManipulatorMouseDown += Undo_AxisCanMoved;
+            twistManipulator.OnAttachmentManipulatorMouseUp += Redo_AxisCanMoved;
 
             rotationManipulator.Enable();
             extrualManipulator.Enable();
@@ -184,9 +184,9 @@ namespace cyleLio.ViewModel
             AttachmentManipulatorBase rotationTraverseManipulator = sender as AttachmentManipulatorBase;
             // The handler is detached while the dragged attachment moves so that this transform
             // does not also fire Attachment_PositionChanged, then it is attached again.
-            rotationTraverseManipulator.Target.PositionChanged -= Attachment_PositionChanged;
+            rotationTraverseManipulator.Target.PositionChanged -= AttachmentBase_PositionChanged;
             rotationTraverseManipulator.Target.TransformBy(args.RelativeTransformation);
-            rotationTraverseManipulator.Target.PositionChanged += Attachment_PositionChanged;
+            rotationTraverseManipulator.Target.PositionChanged += AttachmentBase_PositionChanged;
 
             // Every other handle follows the same relative transform, so all four stay on the
             // attachment. The dragged one is skipped because its own control already moved it.
@@ -236,11 +236,11 @@ namespace cyleLio.ViewModel
             // pushed for undo.
             if (attaObj.Status == 0)
             {
-                ApplyToToothAttachment(attaObj);
+                Undo_AddedAttachment(attaObj);
             }
             else if (attaObj.Status == 1)
             {
-                ApplyAttachment(attaObj);
+                Redo_AddedAttachment(attaObj);
             }
             else if (attaObj.Status == 2)
             {
@@ -258,12 +258,12 @@ namespace cyleLio.ViewModel
                 int oldAttachmentSize = attaObj.OldAttachmentSize;
                 attaObj.OldAttachmentSize = attaObj.Atta.AttachmentSize;
                 attaObj.Atta.AttachmentSize = oldAttachmentSize;
-                ApplyToToothAttachment(attaObj);
-                ApplyAttachment(attaObj);
+                Undo_AddedAttachment(attaObj);
+                Redo_AddedAttachment(attaObj);
             }
             ActiveViewportLayout.Invalidate();
 
-            UndoRedoManager.Instance().Push(OnToothAttachmentApplyUndoRedo, attaObj, "");
+            UndoRedoManager.Instance().Push(ToothAttachmentCancelOperation, attaObj, "");
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -275,11 +275,11 @@ namespace cyleLio.ViewModel
             // 2. Status 10 works the same either way because of the swap.
             if (attaObj.Status == 0)
             {
-                ApplyAttachment(attaObj);
+                Redo_AddedAttachment(attaObj);
             }
             else if (attaObj.Status == 1)
             {
-                ApplyToToothAttachment(attaObj);
+                Undo_AddedAttachment(attaObj);
             }
             else if (attaObj.Status == 2)
             {
@@ -292,12 +292,12 @@ namespace cyleLio.ViewModel
                 int oldAttachmentSize = attaObj.OldAttachmentSize;
                 attaObj.OldAttachmentSize = attaObj.Atta.AttachmentSize;
                 attaObj.Atta.AttachmentSize = oldAttachmentSize;
-                ApplyToToothAttachment(attaObj);
-                ApplyAttachment(attaObj);
+                Undo_AddedAttachment(attaObj);
+                Redo_AddedAttachment(attaObj);
             }
             ActiveViewportLayout.Invalidate();
 
-            UndoRedoManager.Instance().Push(OnToothAttachmentCancelUndoRedo, attaObj, "");
+            UndoRedoManager.Instance().Push(ToothAttachmentApplyOperation, attaObj, "");
         }
     }
 }

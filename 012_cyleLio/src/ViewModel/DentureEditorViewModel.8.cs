@@ -43,7 +43,7 @@ namespace cyleLio.ViewModel
             // Re-add a copy instead of the stored object, so the undo history's instance is never
             // the entity placed in the viewport. Flags not carried by CopyAttachment are set by
             // hand.
-            var attachment = CopyAttachment(a.Atta);
+            var attachment = CreateAttachmentFromInfo(a.Atta);
             attachment.NewAttachment = a.NewAttachment;
             attachment.CanMoved = a.CanMoved;
             AddAttachment(attachment, null);
@@ -273,7 +273,7 @@ namespace cyleLio.ViewModel
 
             aE4j09s1o7.NewAxis = axis;
 
-            UndoRedoManager.Instance().Push(UndoRedo_AttachmentAxis, aE4j09s1o7, String.Empty);
+            UndoRedoManager.Instance().Push(ToothAttachmentCancelOperation, aE4j09s1o7, String.Empty);
         }
 
         /// <summary>
@@ -362,7 +362,7 @@ namespace cyleLio.ViewModel
                 tb.ExtrusionVector.DeepClone());
                 obj.Axis.Add(tb.Id, axis);
             }
-            UndoRedoManager.Instance().Push(UndoRedo_IPROperation, obj, string.Empty);
+            UndoRedoManager.Instance().Push(ToothIPRCancelOperation, obj, string.Empty);
         }
         #endregion Mouse Event
 

@@ -48,7 +48,7 @@ namespace cyleLio.ViewModel
             // The returned object records every tooth's axis before any transform, so pushing it
             // to undo restores this exact state.
             var iprObj2 = new IPRObj();
-            foreach (var tbr in ActiveViewportLayout.Entities.OfType<ToothBlockReference>().Where(a => a.Layer == OcclusalStaticGingiva.toothLayerName).ToList())
+            foreach (var tbr in ActiveViewportLayout.Entities.OfType<ToothBlockReference>().Where(a => a.EntityRefed is ToothBase).ToList())
             {
                 if (iprObj2.Axis is null)
                     iprObj2.Axis = new Dictionary<string, LocalAxis>();
@@ -111,7 +111,7 @@ namespace cyleLio.ViewModel
 
             #endregion 执行Record中IPR操作和回退的操作
             // Pushed after the move, so undo carries the pre-move snapshot back through undo_r.
-            UndoRedoManager.Instance().Push(undo_r, revocationObj, "");
+            UndoRedoManager.Instance().Push(ToothIPRCancelOperation, revocationObj, "");
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void ToothIPRCancelOperation(IPRObj iprObj)
@@ -134,7 +134,7 @@ namespace cyleLio.ViewModel
             #endregion
             // Cancel uses its own undo handler so the reversal of a cancel is told apart from the
             // reversal of an apply.
-            UndoRedoManager.Instance().Push(undo_cancel_r, revocationObj, "");
+            UndoRedoManager.Instance().Push(ToothIPRApplyOperation, revocationObj, "");
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         protected internal void OnEditingCategoryChanged(EditingCategory category)
@@ -373,7 +373,7 @@ namespace cyleLio.ViewModel
                 // Without an explicit tooth, the tooth on the tooth layer at the attachment's
                 // position is looked up; SingleOrDefault throws if more than one matches.
                 tbr = ActiveViewportLayout.Entities.SingleOrDefault(a =>
-                    a.Layer == OcclusalStaticGingiva.toothLayerName &&
+                    a is ToothBlockReference &&
                     (a as ToothBlockReference).Pos == attachmentBase.TargetPos) as ToothBlockReference;
             }
             if (tbr == null)

@@ -412,7 +412,7 @@ namespace cyleLio.ViewModel
 
                 // Changing the visibility flag recomputes the difficulty data for the doctor's
                 // final step.
-                GetMovementDifficultyInfo(DoctorFinalStep);
+                CalculatorFaceTooth(DoctorFinalStep);
             }
         }
 

@@ -116,7 +116,7 @@ namespace cyleLio.ViewModel
         public void CloseSingleIPROrSpace(IPRSiteInfo iprSiteInfo, double value = 0)
         {
             FillIpreData(iprSiteInfo, value);
-            InvokeMethod("InitInputData", 1);
+            InvokeMethod(nameof(cymeTo.MethodAlgorithm.Method.Function.調整牙坯位置), 1);
             ApplyToothTransformations();
         }
 

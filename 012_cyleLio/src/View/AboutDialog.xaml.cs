@@ -14,7 +14,7 @@ using System.Windows.Markup;
 
 namespace cyleLio.View
 {
-		public class AboutDialog : Window, IComponentConnector
+		public partial class AboutDialog : Window
 		{
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			public AboutDialog()
@@ -64,46 +64,6 @@ namespace cyleLio.View
 				}
 			}
 
-			[MethodImpl(MethodImplOptions.NoInlining)]
-			[GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-			[DebuggerNonUserCode]
-			public void InitializeComponent()
-			{
-				if (_contentLoaded)
-				{
-					return;
-				}
-				_contentLoaded = true;
-				Uri resourceLocator = new Uri("/System.Xaml.Law2403;component/common/aboutdialog.xaml", UriKind.Relative);
-				Application.LoadComponent(this, resourceLocator);
-			}
-
-			[MethodImpl(MethodImplOptions.NoInlining)]
-			[GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-			[DebuggerNonUserCode]
-			[EditorBrowsable(EditorBrowsableState.Never)]
-			void IComponentConnector.Connect(int connectionId, object target)
-			{
-				if (connectionId == 1)
-				{
-					this._this = (AboutDialog)target;
-				}
-				else if (connectionId == 2)
-				{
-					((UIElement)target).MouseMove += new MouseEventHandler(Root_MouseMove);
-				}
-				else if (connectionId != 3)
-				{
-					this._contentLoaded = true;
-				}
-				else
-				{
-					this.btnClose = (Button)target;
-					((ButtonBase)this.btnClose).Click += new RoutedEventHandler(btnClose_Click);
-				}
-
-			}
-
 			/// <summary>
 			/// Gets the version info.
 			/// </summary>
@@ -122,12 +82,6 @@ namespace cyleLio.View
 				}
 			}
 
-			internal AboutDialog _this;
-
-			internal Button btnClose;
-
 			public static readonly DependencyProperty VersionInfoProperty = DependencyProperty.Register("VersionInfo", typeof(FileVersionInfo), typeof(AboutDialog));
-
-			private bool _contentLoaded;
 		}
 }

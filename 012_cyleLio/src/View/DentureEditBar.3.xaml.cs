@@ -11,34 +11,31 @@ using devDept.Eyeshot.Translators;
 using devDept.Geometry;
 using devDept.Graphics;
 using cyleLio.Common;
-using cyleLio.Common.Command;
-using cyleLio.Convert.Algorithm2D;
-using cyleLio.Convert.PatchModel;
 using cyleLio.Core;
 using cyleLio.Core.Extensions;
-using cyleLio.Core.Model.Meshing;
-using cyleLio.Dynamics;
 using cyleLio.Model;
 using cyleLio.Model.Attachments;
 using cyleLio.Model.Attachments.Traditional.Linear;
 using cyleLio.Model.Attachments.Traditional.Standard;
-using cyleLio.Model.Entities;
-using cyleLio.Model.Initialization;
-using cyleLio.Model.UndoOperations.Model.Operations;
-using cyleLio.Model.UndoOperations.Model.Operations.Denture;
-using cyleLio.MVVM;
 using cyleLio.Properties;
 using cyleLio.ViewModel;
 using cymeTo.UndoRedoManager;
-using cymeTo.Windows.Legacy;
 using cyleLio.Core.Model;
 using cyleLio.Core.Utilities;
 using cyleLio.Manipulation;
 using cyleLio.Resource;
-using cymeTo.Core.Algorithm3D;
 using cymeTo.Windows.Helpers;
 using cymeTo.MethodAlgorithm;
 using cymeTo.MethodAlgorithm.Models;
+using ToothManipulatorType = cyleLio.Common.ToothManipulatorType;
+using Helper = cyleLio.Common.Helper;
+using Arch = cymeTo.Algorithm3D.Model.Arch;
+using ArchBlockReference = cyleLio.Manipulation.Arch.ArchBlockReference;
+using ArchControlPointManipulator = cyleLio.Manipulation.Arch.ArchControlPointManipulator;
+using ManipulatorBlockReference = cyleLio.Core.Model.ManipulatorBlockReference;
+using CrownTipManipulator = cyleLio.Manipulation.CrownTipManipulator;
+using RootTorqueManipulator = cyleLio.Manipulation.RootTorqueManipulator;
+using PositionChangedEventArgs = cyleLio.Model.PositionChangedEventArgs;
 namespace cyleLio.View
 {
     /// <summary>
@@ -223,9 +220,9 @@ namespace cyleLio.View
                 }
 
                 var DataTag = image.DataContext;
-                // vdGZ9KR8sN is true while DragDropHandle runs. This check stops a second drag
+                // _isDragging is true while DragDropHandle runs. This check stops a second drag
                 // from starting while one is already in progress.
-                if (e.LeftButton == MouseButtonState.Pressed && !vdGZ9KR8sN)
+                if (e.LeftButton == MouseButtonState.Pressed && !_isDragging)
                 {
                     // The PreviewDragOver handler is detached while the drag runs. The finally
                     // block attaches it again. Without that, the handler would be added twice on
@@ -239,7 +236,7 @@ namespace cyleLio.View
                 AutoSaveManager.EnableAutoSave();
                 Helper.ExceptionHandle(ex);
                 // Clears the flag so that a failed drag does not block every later drag.
-                vdGZ9KR8sN = false;
+                _isDragging = false;
             }
             finally
             {
@@ -308,7 +305,7 @@ namespace cyleLio.View
             var attachmentObj = DentureEditorVM.GetAttachmentObj(attachment, 1);
             // The undo entry is pushed last, after the attachment is added and annotated. Undoing
             // it then reverses a fully recorded placement.
-            UndoRedoManager.Instance().Push(NxqZ1a7r1Y,
+            UndoRedoManager.Instance().Push(DentureEditorVM.Undo_AddedAttachment,
                 attachmentObj, "");
             #endregion
         }
@@ -319,7 +316,7 @@ namespace cyleLio.View
         /// </summary>
         private void DragDropHandle(object image, object attachment, MouseEventArgs e)
         {
-            vdGZ9KR8sN = true;
+            _isDragging = true;
             DataObject data = new DataObject(DataFormats.Text, attachment);
             // The preview is a 40x40 rectangle filled with the captured image.
             System.Windows.Shapes.Rectangle WinigFormrectangle = new System.Windows.Shapes.Rectangle { Width = 40, Height = 40, Fill = new ImageBrush((BitmapSource)image) };
@@ -332,13 +329,13 @@ namespace cyleLio.View
             DragHelper drag = new DragHelper(DentureEditorVM.ActiveViewportLayout,
            DentureEditorViewModel.entityCommandFormat);
             drag.DoDragDrop(data, WinigFormrectangle);
-            vdGZ9KR8sN = false;
+            _isDragging = false;
         }
 
         /// <summary>
         /// A click on the manipulator whose EntityData is "DL" hides the manipulator. A click on a
         /// selected attachment that can move makes that attachment unselectable and stores it in
-        /// BojZC8YsVP. A click on any other attachment or manipulator does nothing. A click
+        /// curAttachmentBlockRef. A click on any other attachment or manipulator does nothing. A click
         /// anywhere else hides the manipulator.
         /// </summary>
         private void ViewportLayoutViewTab3D_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
@@ -365,7 +362,7 @@ namespace cyleLio.View
                             if (attachment.CanMoved)
                             {
                                 attachment.Selectable = false;
-                                BojZC8YsVP = attachment;
+                                curAttachmentBlockRef = attachment;
                             }
                         }
                         return;

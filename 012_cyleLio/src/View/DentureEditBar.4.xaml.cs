@@ -14,6 +14,15 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using ToothManipulatorType = cyleLio.Common.ToothManipulatorType;
+using Helper = cyleLio.Common.Helper;
+using Arch = cymeTo.Algorithm3D.Model.Arch;
+using ArchBlockReference = cyleLio.Manipulation.Arch.ArchBlockReference;
+using ArchControlPointManipulator = cyleLio.Manipulation.Arch.ArchControlPointManipulator;
+using ManipulatorBlockReference = cyleLio.Core.Model.ManipulatorBlockReference;
+using CrownTipManipulator = cyleLio.Manipulation.CrownTipManipulator;
+using RootTorqueManipulator = cyleLio.Manipulation.RootTorqueManipulator;
+using PositionChangedEventArgs = cyleLio.Model.PositionChangedEventArgs;
 
 namespace cyleLio.View
 {
@@ -26,19 +35,19 @@ namespace cyleLio.View
 		{
 			if (!DentureEditorVM.Is3DControlsOn && !DentureEditorVM.IsOcclusOn)
 			{
-				if (lGHZh4FKFm != null)
+				if (_cur_tooth != null)
 				{
-					lGHZh4FKFm.EntityRefed.MaterialName = Helper.ToothDefault_Upper_Normal;
-					if (lGHZh4FKFm.EntityRefed.IsNewSurface)
+					_cur_tooth.EntityRefed.MaterialName = Helper.ToothDefault_Upper_Normal;
+					if (_cur_tooth.EntityRefed.IsNewSurface)
 					{
-						if (lGHZh4FKFm.BeautifySurfaceTooth.Count() > 0)
+						if (_cur_tooth.BeautifySurfaceTooth.Count() > 0)
 						{
-							lGHZh4FKFm.BeautifySurfaceTooth[0].MaterialName = Helper.ToothDefault_Upper_Normal;
+							_cur_tooth.BeautifySurfaceTooth[0].MaterialName = Helper.ToothDefault_Upper_Normal;
 						}
 					}
-					else if (lGHZh4FKFm.SurTooth != null)
+					else if (_cur_tooth.SurTooth != null)
 					{
-						lGHZh4FKFm.SurTooth.MaterialName = Helper.ToothDefault_Upper_Normal;
+						_cur_tooth.SurTooth.MaterialName = Helper.ToothDefault_Upper_Normal;
 					}
 				}
 
@@ -67,7 +76,7 @@ namespace cyleLio.View
 				{
 					toothBlockReference.SurTooth.MaterialName = materialName;
 				}
-				lGHZh4FKFm = toothBlockReference;
+				_cur_tooth = toothBlockReference;
 				return;
 			}
 
@@ -94,14 +103,14 @@ namespace cyleLio.View
 					//如果是附件
 					DentureEditorVM.BuryManipulator();
 					DentureEditorVM.EnableManipulator(attachmentBaseBlockRef);
-					xWbZ5pH4Kl = DentureEditorVM.GetAttachmentObj(attachmentBaseBlockRef, 2);
-					xWbZ5pH4Kl.NewAxis = null;
+					_curAttach_Obj = DentureEditorVM.GetAttachmentObj(attachmentBaseBlockRef, 2);
+					_curAttach_Obj.NewAxis = null;
 				}
-				else if (attachmentBaseBlockRef == null && BojZC8YsVP != null && BojZC8YsVP.CanMoved)
+				else if (attachmentBaseBlockRef == null && curAttachmentBlockRef != null && curAttachmentBlockRef.CanMoved)
 				{
 					//如果是牙齿
 					var toothBlockRef = DentureEditorVM.ActiveViewportLayout.Entities[num2] as ToothBlockReference;
-					if (toothBlockRef == null || toothBlockRef.Num != BojZC8YsVP.TargetNum)
+					if (toothBlockRef == null || toothBlockRef.Num != curAttachmentBlockRef.TargetNum)
 					{
 						return;
 					}
@@ -112,13 +121,13 @@ namespace cyleLio.View
 					DentureEditorVM.ActiveViewportLayout.MouseUp += new MouseButtonEventHandler(ActiveViewportLayout_MouseUpAttachment);
 					// The current navigation mode is saved so the mouse-up handler can restore it
 					// after the drag has turned navigation off.
-					Ey1ZiukgtY = DentureEditorVM.NavigationMode;
+					_currentNavigationMode = DentureEditorVM.NavigationMode;
 					DentureEditorVM.SetNavigationMode(NavigationMode.None);
 					DentureEditorVM.ActiveViewportLayout.CaptureMouse();
-					xWbZ5pH4Kl = DentureEditorVM.GetAttachmentObj(BojZC8YsVP, 2);
+					_curAttach_Obj = DentureEditorVM.GetAttachmentObj(curAttachmentBlockRef, 2);
 
 					//清除 幻影 虚线框
-					xWbZ5pH4Kl.NewAxis = null;
+					_curAttach_Obj.NewAxis = null;
 				}
 			}
 			catch (Exception ex)
@@ -153,19 +162,19 @@ namespace cyleLio.View
 						{
 							// Only one arch control point holds its events at a time, so the
 							// previous one is unregistered before another is looked up.
-							if (belZnVoWYd != null)
+							if (activateCPM != null)
 							{
-								belZnVoWYd.UnRegisteredEvent();
-								belZnVoWYd = null;
+								activateCPM.UnRegisteredEvent();
+								activateCPM = null;
 							}
 							// SingleOrDefault throws if two control points share the manipulator's
 							// number, and the catch below then resets the view mode.
-							var archControlPoint = F5UZUbMJVr.Where(u => u.NoWrap == manipulator?.Num).SingleOrDefault();
+							var archControlPoint = _archControlPointManipulatorList?.SingleOrDefault(u => u.Name == manipulator.EntityData as string);
 							if (archControlPoint != null)
 							{
 								//点击到牙弓调节点上
-								belZnVoWYd = archControlPoint;
-								belZnVoWYd.RegisteredEvent();
+								activateCPM = archControlPoint;
+								activateCPM.RegisteredEvent();
 								return;
 							}
 						}
@@ -182,12 +191,12 @@ namespace cyleLio.View
 				}
 				// The drag only goes on while the attachment is not selectable; the mouse-up
 				// handler sets Selectable back to true.
-				if (BojZC8YsVP == null || BojZC8YsVP.Selectable)
+				if (curAttachmentBlockRef == null || curAttachmentBlockRef.Selectable)
 				{
 					return;
 				}
 
-				string targetNum = BojZC8YsVP.TargetNum;
+				string targetNum = curAttachmentBlockRef.TargetNum;
 				if (string.IsNullOrEmpty(targetNum))
 				{
 					throw new ArgumentException("设置失败:附件目标牙位为空");
@@ -210,17 +219,17 @@ namespace cyleLio.View
 					// The stored axes are orthogonalized and written back before they are cloned,
 					// so the axis that is rebuilt and the axis used for the transform both start
 					// from the same orthonormal frame.
-					var orthogonalAxis = cymeTo.MethodAlgorithm.Axis.OrthogonalizeAxis(new cymeTo.MethodAlgorithm.Axis(BojZC8YsVP.LocalOriginal, BojZC8YsVP.LocalAxisX, BojZC8YsVP.LocalAxisY, BojZC8YsVP.LocalAxisZ));
-					BojZC8YsVP.LocalAxisX = orthogonalAxis.AxisX;
-					BojZC8YsVP.LocalAxisY = orthogonalAxis.AxisY;
-					BojZC8YsVP.LocalAxisZ = orthogonalAxis.AxisZ;
+					var orthogonalAxis = cymeTo.MethodAlgorithm.Axis.OrthogonalizeAxis(new cymeTo.MethodAlgorithm.Axis(curAttachmentBlockRef.LocalOriginal, curAttachmentBlockRef.LocalAxisX, curAttachmentBlockRef.LocalAxisY, curAttachmentBlockRef.LocalAxisZ));
+					curAttachmentBlockRef.LocalAxisX = orthogonalAxis.AxisX;
+					curAttachmentBlockRef.LocalAxisY = orthogonalAxis.AxisY;
+					curAttachmentBlockRef.LocalAxisZ = orthogonalAxis.AxisZ;
 
 					//保存归一化后的长方体轴
-					var axisClone = cymeTo.MethodAlgorithm.Axis.DeepClone(BojZC8YsVP.LocalOriginal, BojZC8YsVP.LocalAxisX, BojZC8YsVP.LocalAxisY, BojZC8YsVP.LocalAxisZ);
-					var axis = new cymeTo.MethodAlgorithm.Axis(BojZC8YsVP.LocalOriginal, BojZC8YsVP.LocalAxisX, BojZC8YsVP.LocalAxisY, BojZC8YsVP.LocalAxisZ);
+					var axisClone = cymeTo.MethodAlgorithm.Axis.DeepClone(curAttachmentBlockRef.LocalOriginal, curAttachmentBlockRef.LocalAxisX, curAttachmentBlockRef.LocalAxisY, curAttachmentBlockRef.LocalAxisZ);
+					var axis = new cymeTo.MethodAlgorithm.Axis(curAttachmentBlockRef.LocalOriginal, curAttachmentBlockRef.LocalAxisX, curAttachmentBlockRef.LocalAxisY, curAttachmentBlockRef.LocalAxisZ);
 					// Mesial-distal rotation attachments take the tooth's BuccalVectorAxisX as
 					// their orientation instead of the surface normal under the cursor.
-					if (IsMesialDistalRotationAttachment(BojZC8YsVP))
+					if (IsMesialDistalRotationAttachment(curAttachmentBlockRef))
 					{
 						normal = toothBlockReference.BuccalVectorAxisX;
 					}
@@ -229,7 +238,7 @@ namespace cyleLio.View
 					// the surface point, so each mouse move applies only the step from the last
 					// pose.
 					Transformation currentTrans = cymeTo.MethodAlgorithm.Axis.AxisTransformation(axis, saveAxis);
-					BojZC8YsVP.TransformBy(currentTrans);
+					curAttachmentBlockRef.TransformBy(currentTrans);
 				}
 				DentureEditorVM.ActiveViewportLayout.Invalidate();
 			}
@@ -254,28 +263,28 @@ namespace cyleLio.View
 				// The handler is detached before the null check, so even a failed release does not
 				// leave it attached for the next mouse-up.
 				DentureEditorVM.ActiveViewportLayout.MouseUp -= new MouseButtonEventHandler(ActiveViewportLayout_MouseUpAttachment);
-				if (BojZC8YsVP == null)
+				if (curAttachmentBlockRef == null)
 				{
 					throw new ArgumentNullException("设置失败:附件不存在");
 				}
-				BojZC8YsVP.Selectable = true;
-				DentureEditorVM.SetNavigationMode(Ey1ZiukgtY);
+				curAttachmentBlockRef.Selectable = true;
+				DentureEditorVM.SetNavigationMode(_currentNavigationMode);
 				DentureEditorVM.ActiveViewportLayout.ReleaseMouseCapture();
 
 				// The attachment is looked up again among the viewport entities by Num, and its
 				// final local axis is cloned so the undo entry keeps the finished pose rather than
 				// live vectors.
-				var aa = DentureEditorVM.ActiveViewportLayout.Entities.OfType<AttachmentBaseBlockRef>().ToList().SingleOrDefault(u => u.Num == BojZC8YsVP.Num);
+				var aa = DentureEditorVM.ActiveViewportLayout.Entities.OfType<AttachmentBaseBlockRef>().ToList().SingleOrDefault(u => u.Num == curAttachmentBlockRef.Num);
 				var surPoint = aa.LocalOriginal.Clone() as Point3D;
 				var surAxisX = aa.LocalAxisX.Clone() as Vector3D;
 				var surAxisY = aa.LocalAxisY.Clone() as Vector3D;
 				var surAxisZ = aa.LocalAxisZ.Clone() as Vector3D;
-				xWbZ5pH4Kl.NewAxis = new cymeTo.MethodAlgorithm.LocalAxis(surPoint, surAxisX, surAxisY, surAxisZ);
+				_curAttach_Obj.NewAxis = new cymeTo.MethodAlgorithm.LocalAxis(surPoint, surAxisX, surAxisY, surAxisZ);
 				// One undo entry is pushed per finished move, not per mouse-move step.
-				cymeTo.UndoRedoManager.UndoRedoManager.Instance().Push(new UndoRedoOperation<AttachmentObj>(ReBuildAttachment), xWbZ5pH4Kl, "");
+				cymeTo.UndoRedoManager.UndoRedoManager.Instance().Push(new UndoRedoOperation<AttachmentObj>(ReBuildAttachment), _curAttach_Obj, "");
 				// The attachment reference is cleared so that later mouse moves without a new
 				// mouse-down do not drag it.
-				BojZC8YsVP = null;
+				curAttachmentBlockRef = null;
 			}
 			catch (Exception ex)
 			{

@@ -3,19 +3,13 @@ using devDept.Eyeshot.Entities;
 using devDept.Graphics;
 using devDept.Geometry;
 using cyleLio.Common;
-using cyleLio.Core.Extended;
-using cyleLio.Core.Helper;
+using cyleLio.Properties;
 using cyleLio.Core.Model;
-using cyleLio.Core.Services;
-using cyleLio.DesignAark;
 using cyleLio.Manipulation;
 using cyleLio.Manipulation.Arch;
 using cyleLio.Model;
 using cyleLio.Model.Attachments;
 using telnoVel.Model.Attachments.Traditional.Standard.Circle;
-using cyleLio.ToothTransform;
-using cyleLio.ToothTransform.Arch;
-using cyleLio.ToothTransform.History;
 using cyleLio.View;
 using cyleLio.ViewModel;
 using System;
@@ -26,6 +20,15 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using cyleLio.Model.Attachments.Traditional.Standard.Rectangle;
+using ToothManipulatorType = cyleLio.Common.ToothManipulatorType;
+using Helper = cyleLio.Common.Helper;
+using Arch = cymeTo.Algorithm3D.Model.Arch;
+using ArchBlockReference = cyleLio.Manipulation.Arch.ArchBlockReference;
+using ArchControlPointManipulator = cyleLio.Manipulation.Arch.ArchControlPointManipulator;
+using ManipulatorBlockReference = cyleLio.Core.Model.ManipulatorBlockReference;
+using CrownTipManipulator = cyleLio.Manipulation.CrownTipManipulator;
+using RootTorqueManipulator = cyleLio.Manipulation.RootTorqueManipulator;
+using PositionChangedEventArgs = cyleLio.Model.PositionChangedEventArgs;
 
 namespace cyleLio.View
 {
@@ -169,16 +172,15 @@ namespace cyleLio.View
             // The slider gives degrees and the manipulators take radians, so 90 becomes about
             // 1.5708.
             a = a * 3.141592653589793 / 180.0;
-            // In RotationRootTorque mode the current manipulator is cast to CrownTipManipulator,
-            // and in RotationCrownTip mode to RootTorqueManipulator. If the mode matches neither,
-            // no manipulator moves, but the gum is still updated.
+            // Each mode moves the manipulator the editor creates for it. If the mode matches
+            // neither, no manipulator moves, but the gum is still updated.
             if (this.DentureEditorVM.ToothManipulatingMode == ToothManipulatorType.RotationRootTorque)
             {
-                (this.DentureEditorVM.manipulate as CrownTipManipulator).ManipulatorPositionChange(a);
+                (this.DentureEditorVM.manipulate as RootTorqueManipulator).ManipulatorPositionChange(a);
             }
             else if (this.DentureEditorVM.ToothManipulatingMode == ToothManipulatorType.RotationCrownTip)
             {
-                (this.DentureEditorVM.manipulate as RootTorqueManipulator).ManipulatorPositionChange(a);
+                (this.DentureEditorVM.manipulate as CrownTipManipulator).ManipulatorPositionChange(a);
             }
             this.DentureEditorVM.UpdateGingivaByToothPositionChanged(false);
         }
@@ -193,33 +195,33 @@ namespace cyleLio.View
                     // Only intraoral teeth are used, sorted by the position number string, so the
                     // curve points follow that string order.
                     List<ToothBlockReference> list = (from d in this.DentureEditorVM.GetToothList()
-                                                      where d.IsIntraoralToothes() == ToothTypeEnum.Teeth
-                                                      orderby d.GetTooothPositionNumberString()
+                                                      where !d.IsExternal
+                                                      orderby d.Num
                                                       select d).ToList<ToothBlockReference>();
                     // The plane is built once and cached until ClearArchData; the margin and slope
                     // curves share it.
-                    if (this.WKkZ2hpwjW == null)
+                    if (this.cutMesh == null)
                     {
-                        this.WKkZ2hpwjW = this.GetPlaneByToothPoint(list);
+                        this.cutMesh = this.GetPlaneByToothPoint(list);
                     }
                     // No plane could be built from these teeth, so no curve is drawn.
-                    if (this.WKkZ2hpwjW == null)
+                    if (this.cutMesh == null)
                     {
                         return;
                     }
                     ViewportLayout activeViewportLayout = DentureEditorVM.ActiveViewportLayout;
                     // Margin points are cached, so later tooth moves do not change them until
                     // ClearArchData is called.
-                    if (this.lcAZSAfAQC == null)
+                    if (this._dicNumToPoint_upper == null)
                     {
-                        this.lcAZSAfAQC = this.GetCurvePoints(list, this.WKkZ2hpwjW);
+                        this._dicNumToPoint_upper = this.GetCurvePoints(list, this.cutMesh);
                     }
-                    Curve curve = CreateCurve(lcAZSAfAQC);
-                    OoYZyewflL();
-                    string @string = LanveNex.ToothModule.ResManager.GetString("PointInfo_Layer_Margin", System.Globalization.CultureInfo.CurrentCulture);
-                    this.EfAZkqM0o7 = curve;
+                    Curve curve = CreateCurve(_dicNumToPoint_upper);
+                    ClearAll();
+                    string @string = Rs.GetStringValue("PointInfo_Layer_Margin");
+                    this.upperCurve = curve;
                     this.AddCurveLayer(curve, @string, activeViewportLayout);
-                    HGuZ818koC(true, curve, list, activeViewportLayout);
+                    CreateArch(true, curve, list, activeViewportLayout);
 
                 }
             }
@@ -240,33 +242,33 @@ namespace cyleLio.View
                     // Unlike the margin curve, this list is not sorted and keeps the order that
                     // GetToothList returns.
                     List<ToothBlockReference> list = (from d in this.DentureEditorVM.GetToothList()
-                                                      where d.IsIntraoralToothes() == ToothTypeEnum.Teeth
+                                                      where !d.IsExternal
                                                       select d).ToList<ToothBlockReference>();
-                    if (this.WKkZ2hpwjW == null)
+                    if (this.cutMesh == null)
                     {
                         List<ToothBlockReference> list2 = (from d in this.DentureEditorVM.GetToothList()
-                                                           where d.IsIntraoralToothes() == ToothTypeEnum.Teeth
+                                                           where !d.IsExternal
                                                            select d).ToList<ToothBlockReference>();
-                        this.WKkZ2hpwjW = this.GetPlaneByToothPoint(list2);
+                        this.cutMesh = this.GetPlaneByToothPoint(list2);
                     }
-                    if (this.WKkZ2hpwjW == null)
+                    if (this.cutMesh == null)
                     {
                         return;
                     }
                     ViewportLayout activeViewportLayout = DentureEditorVM.ActiveViewportLayout;
                     // Slope points are cached in a separate field from the margin points, but both
                     // use the same plane.
-                    if (this.fw7Z4kh376 == null)
+                    if (this._dicNumToPoint_lower == null)
                     {
-                        this.fw7Z4kh376 = this.GetCurvePoints(list, this.WKkZ2hpwjW);
+                        this._dicNumToPoint_lower = this.GetCurvePoints(list, this.cutMesh);
                     }
                     
-                    Curve curve = CreateCurve(this.fw7Z4kh376);
-                    OoYZyewflL();
-                    string @string = LanveNex.ToothModule.ResManager.GetString("PointInfo_Layer_Slope", System.Globalization.CultureInfo.CurrentCulture);
-                    this.aGQZZTCLYc = curve;
+                    Curve curve = CreateCurve(this._dicNumToPoint_lower);
+                    ClearAll();
+                    string @string = Rs.GetStringValue("PointInfo_Layer_Slope");
+                    this.lowerCurve = curve;
                     this.AddCurveLayer(curve, @string, activeViewportLayout);
-                    HGuZ818koC(false, curve, list, activeViewportLayout);
+                    CreateArch(false, curve, list, activeViewportLayout);
 
                 }
             }
@@ -284,11 +286,11 @@ namespace cyleLio.View
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void ClearArchData()
         {
-            this.WKkZ2hpwjW = null;
-            this.lcAZSAfAQC = null;
-            this.fw7Z4kh376 = null;
-            this.EfAZkqM0o7 = null;
-            this.aGQZZTCLYc = null;
+            this.cutMesh = null;
+            this._dicNumToPoint_upper = null;
+            this._dicNumToPoint_lower = null;
+            this.upperCurve = null;
+            this.lowerCurve = null;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -299,7 +301,7 @@ namespace cyleLio.View
                 // Each new curve first removes every arch block reference from the layout, so only
                 // one arch curve is shown at a time.
                 RemoveArchBlockReferences(c);//layout设置
-                ArchBlockReference archBlockReference2 = CC2ZJDlR6x(c, b, new List<Entity>
+                ArchBlockReference archBlockReference2 = CreateArchBlockReference(c, b, new List<Entity>
                 {
                     new DepthZeroCurve(a)
                 }, null);
@@ -311,7 +313,6 @@ namespace cyleLio.View
             }
             catch(Exception e)
             {
-                UOyOGua2JvJbpeG8G5K();
                 throw e;
             }
 

@@ -15,24 +15,26 @@ using System.Windows.Threading;
 using Newtonsoft.Json;
 using devDept.Eyeshot.Translators;
 using System.Diagnostics;
-using devDept.Eyeshot.Labels;
 using cyleLio.Model;
 using devDept.Eyeshot;
-using cymeTo.Core.Common;
-using cyleLio.Common.EditTools;
 using cyleLio.Manipulation.Arch;
 using cyleLio.Manipulation;
-using OpenCvSharp.CPlusPlus;
 using cymeTo.Core;
-using cyleLio.Common.Undo;
-using cyleLio.Common.Undo.UndoMessage;
 using devDept.Eyeshot.Entities;
-using cymeTo.Mesh.Model;
 using cyleLio.Core.Model;
-using devDept.Eyeshot.Control;
+using cyleLio.Core.Utilities;
 using cymeTo.MethodAlgorithm;
 using cymeTo.Algorithm3D.Model;
 using devDept.Graphics;
+using ToothManipulatorType = cyleLio.Common.ToothManipulatorType;
+using Helper = cyleLio.Common.Helper;
+using Arch = cymeTo.Algorithm3D.Model.Arch;
+using ArchBlockReference = cyleLio.Manipulation.Arch.ArchBlockReference;
+using ArchControlPointManipulator = cyleLio.Manipulation.Arch.ArchControlPointManipulator;
+using ManipulatorBlockReference = cyleLio.Core.Model.ManipulatorBlockReference;
+using CrownTipManipulator = cyleLio.Manipulation.CrownTipManipulator;
+using RootTorqueManipulator = cyleLio.Manipulation.RootTorqueManipulator;
+using PositionChangedEventArgs = cyleLio.Model.PositionChangedEventArgs;
 
 namespace cyleLio.View
 {
@@ -73,25 +75,8 @@ namespace cyleLio.View
 
          
             //开始获取中间曲线
-            var middleList = list.Where(x => x.EntityRefed.MolarFix == 1).ToList();
-            // This falls back to teeth with a normal molar condition when fewer than two carry the
-            // fix flag.
-            if (middleList.Count < 2)//有拔牙的情况，会存在MolarFix=1的牙齿不足两颗
-            {
-                middleList =list.Where(x=>x.EntityRefed.MolarCondition==Model.MolarCond.Normal).ToList();
-            }
-            var middleRightList = list.Where(x => x.EntityRefed.RRMolarFix == 1).ToList();
-            if (middleRightList.Count < 2)//有拔牙的情况，会存在MolarFix=1的牙齿不足两颗
-            {
-                middleRightList = list.Where(x => x.EntityRefed.RRMolarCondition == Model.MolarCond.Normal).ToList();
-            }
-            middleList.AddRange(middleRightList);
-            // Both sides must give exactly four teeth together. Otherwise all four are taken from
-            // the frontal flag instead.
-            if (middleList.Count != 4)//如果有统一种类型的牙齿缺失过多
-            {
-                middleList = list.Where(x => x.EntityRefed.FrontalYuanFix == 1).ToList();//自动获取最中心的四颗牙齿
-            }
+            // The four teeth in the middle of the list (自动获取最中心的四颗牙齿).
+            var middleList = list.Skip(Math.Max(0, list.Count / 2 - 2)).Take(4).ToList();
             //然后获取最中间的四颗牙齿，（两同样类型前后牙和两不同类型牙）用于生成弧度的点
             middleList = middleList.OrderBy(x => x.EntityRefed.Num).ToList();
             // After ordering by Num this keeps the two lowest and the two highest numbers. Fewer
@@ -122,7 +107,8 @@ namespace cyleLio.View
             lastPoint = Move(lastPoint, lastDirect, 1);
             curvePoints.Add(lastPoint);
             
-            var list1 = list.Where(x => x.EntityRefed.Num == UpperLowerJaw.EightOrOneSixNum).ToList();
+            // The two central incisors (8 and 9, or 24 and 25).
+            var list1 = list.Where(x => Convert.ToInt32(x.EntityRefed.Num) is 8 or 9 or 24 or 25).ToList();
             if (list1.Count < 2)
             {
                 // When the two teeth with that number are not both present, the two teeth in the
@@ -197,7 +183,6 @@ namespace cyleLio.View
         }
         private void CreateArch(bool isUpper, Curve curve, List<ToothBlockReference> toothPosList, ViewportLayout layout)
         {
-            string blockName = string.Format(Core.Properties.Resource.BlockName, isUpper ? Core.Properties.Resource.BlockUpper : Core.Properties.Resource.BlockLower);
             List<Point3D> curvePoints = isUpper ? _dicNumToPoint_upper : _dicNumToPoint_lower;
             Curve lastCurve = isUpper ? upperCurve : lowerCurve;
             // The first and last points get no manipulator. The loop index becomes the manipulator
@@ -216,42 +201,44 @@ namespace cyleLio.View
                      //鼠标移动过控制点
                      ///1、标记控制点坐标
                      ///2、依次根据控制点生成牙弓，牙弓上的牙齿一起编辑，并输出牙齿坐标到数据源
-                     curvePoints[oManipulate.Id] = origin_; //控制点Id 即为牙列中坐标数据在具体位置Id
-                     Arch oArch = null;
-                     // The old curve is removed from the entities only when it is still in them.
-                     // After that it is disposed and its finaliser suppressed.
-                     var oldCurve = (!(bool)layout.Entities.Contains(lastCurve) ? null : lastCurve);
-                     layout.Entities.Remove(oldCurve);
-                     if (lastCurve != null)
+                     curvePoints[oManipulate.Index] = oManipulate.Location; //控制点Id 即为牙列中坐标数据在具体位置Id
+                     // Each tooth's frame is captured before any transform is applied, so the
+                     // adjustment works from the current positions.
+                     var localAxes = new LocalAxis[toothPosList.Count];
+                     for (int j = 0; j < toothPosList.Count; j++)
                      {
-                         lastCurve.Dispose();
-                         GC.SuppressFinalize(lastCurve);
+                         var tooth = toothPosList[j].EntityRefed;
+                         localAxes[j] = new LocalAxis(tooth.Position, tooth.BuccalVector, tooth.DistalVector, tooth.ExtrusionVector);
                      }
-                     // The rebuilt arch uses only the first and last control points, indexes 1 and
-                     // Count-2.
-                     lastCurve = GetArchCurveByPoint(curvePoints[1], curvePoints[curvePoints.Count - 2], out oArch, layout.Camera.APlane);//curvePoints里面保存这控制点信息
-                     //添加牙弓/ 修改的过程中也会通过这里更新牙弓
-                     if (lastCurve == null) return;
-                     _addSureWhenPositionChanged?.Invoke(lastCurve);
-                     List<Entity> entities1 = new List<Entity>();
-                     entities1.Add(lastCurve);
-                     var archBlockReference = CreateArchBlockReference(layout, blockName, entities1, oArch);
-                     toothPosList.ForEach(x =>
-                     {//更新position
-                         // Every tooth in the list gets its own clone of the same block
-                         // transformation.
-                         x.EntityRefed.ToothPosition = archBlockReference.Transformation.Value.Clone() as Transformation; ;
-                     });
-                     //添加新牙弓
+                     // The transforms map the previous curve to the new one and move every tooth
+                     // of the arch onto it; the new curve is the base of the next adjustment.
+                     Curve newCurve = CreateCurve(curvePoints);
+                     Transformation[] transArr = ToothManager.Instance.ArchAdjustTeeth(lastCurve, newCurve, localAxes, cutMesh);
+                     for (int j = 0; j < toothPosList.Count; j++)
+                     {
+                         toothPosList[j].TransformBy(transArr[j]);
+                     }
+                     lastCurve = newCurve;
 
-                     DeleteArchByToothPosition(toothPosList, blockName, layout);
-                     layout.Blocks.Add(blockName, new TriangleMesh());
-                     AddArchToLayout(archBlockReference, layout);
-                     ChangeMoveDirAfterChangeArch(layout, toothPosList, isUpper);
-                     CloseControlPointSure();
+                     // IPR spacing, the measurement views and the gum (while roots are hidden)
+                     // follow the moved teeth before one redraw.
+                     DentureEditorVM.IPRSpaceManager.GetAllIPRSpaceValueWithDentalKind(DentureEditorVM.IPRSpaceManager.IPRSiteInfos, isUpper ? Core.DentalUpperLowerKind.Upper : Core.DentalUpperLowerKind.Lower, false);
+                     if (DentureEditorVM.archWidthView != null)
+                     {
+                         DentureEditorVM.RefreshCalcData(2, true);
+                     }
+                     if (DentureEditorVM.overjetAndOverbiteView != null)
+                     {
+                         DentureEditorVM.RefreshCalcData(2, false);
+                     }
+                     if (!DentureEditorVM.IsToothRootOn)
+                     {
+                         DentureEditorVM.UpdateGingivaByToothPositionChanged(true);
+                     }
+                     layout.Invalidate();
 
                  };
-                oManipulate.OnManipulatorMouseUp += (origin_, oldTrans_) =>
+                oManipulate.OnManipulatorMouseUp += () =>
                   {//鼠标放开事件
 
                   };
@@ -280,17 +267,13 @@ namespace cyleLio.View
         {
             // The first choice is each pair of tooth numbers. When a pair is incomplete, the next
             // pair is tried. When both stay incomplete, the positional fallback below is used.
-            var points_C = toothList.Where(x => x.Num == UpperLowerJaw.SevenFiveNum || x.Num == UpperLowerJaw.EightOrEightKsNum).OrderBy(x => x.Num);//C点 7、5
-            var points_M = toothList.Where(x => x.Num == UpperLowerJaw.NineThreeNum || x.Num == UpperLowerJaw.EightOrOneSixNum).OrderBy(x => x.Num);//M点 9、3
-            if (points_C.Count() < 2)
-            {
-                points_C = toothList.Where(x => x.Num == UpperLowerJaw.Five2Num || x.Num == UpperLowerJaw.Nine1Num).OrderBy(x => x.Num);
-            }
-
-            if (points_M.Count() < 2)
-            {
-                points_M = toothList.Where(x => x.Num == UpperLowerJaw.Eight1 || x.Num == UpperLowerJaw.Five2DNum).OrderBy(x => x.Num);
-            }
+            // C points are the central incisors, M points the first molars of the list's jaw, as
+            // in the ToothBase overload below.
+            bool isUpper = toothList.Count > 0 && toothList[0].EntityRefed.Location == Core.DentalUpperLowerKind.Upper;
+            string c1 = isUpper ? "8" : "24", c2 = isUpper ? "9" : "25";
+            string m1 = isUpper ? "3" : "19", m2 = isUpper ? "14" : "30";
+            var points_C = toothList.Where(x => x.Num == c1 || x.Num == c2).OrderBy(x => x.Num);//C点
+            var points_M = toothList.Where(x => x.Num == m1 || x.Num == m2).OrderBy(x => x.Num);//M点
             if (points_C.Count() < 2 || points_M.Count() < 2)
             {
                 // The head point is the midpoint of the two middle teeth by list position. It
@@ -334,8 +317,8 @@ namespace cyleLio.View
                 m1 = 19;
                 m2 = 30;
             }
-            var points_C = toothList.Where(x => x.Num == c1 || x.Num == c2).ToList();   //C点 8、9
-            var points_M = toothList.Where(x => x.Num == m1 || x.Num == m2).ToList();   //M点 3、14
+            var points_C = toothList.Where(x => Convert.ToInt32(x.Num) == c1 || Convert.ToInt32(x.Num) == c2).ToList();   //C点 8、9
+            var points_M = toothList.Where(x => Convert.ToInt32(x.Num) == m1 || Convert.ToInt32(x.Num) == m2).ToList();   //M点 3、14
             Point3D head;
             // Missing teeth show a message and return null instead of a plane, so callers must
             // check for null.

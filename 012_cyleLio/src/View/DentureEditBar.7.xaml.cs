@@ -2,20 +2,23 @@ using cyleLio.Common;
 using cyleLio.Properties;
 using cyleLio.Core.Model;
 using cyleLio.Core;
-using cyleLio.CustomControl;
-using cyleLio.CustomControl.Windows;
-using cyleLio.Enums;
-using cyleLio.Interface;
-using cyleLio.Util;
 using cyleLio.ViewModel;
 using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media.Media3D;
-using iFace3dActor;
 using Canvas = System.Windows.Controls.Canvas;
 using Point = System.Windows.Point;
+using ToothManipulatorType = cyleLio.Common.ToothManipulatorType;
+using Helper = cyleLio.Common.Helper;
+using Arch = cymeTo.Algorithm3D.Model.Arch;
+using ArchBlockReference = cyleLio.Manipulation.Arch.ArchBlockReference;
+using ArchControlPointManipulator = cyleLio.Manipulation.Arch.ArchControlPointManipulator;
+using ManipulatorBlockReference = cyleLio.Core.Model.ManipulatorBlockReference;
+using CrownTipManipulator = cyleLio.Manipulation.CrownTipManipulator;
+using RootTorqueManipulator = cyleLio.Manipulation.RootTorqueManipulator;
+using PositionChangedEventArgs = cyleLio.Model.PositionChangedEventArgs;
 
 namespace cyleLio.View
 {
@@ -67,7 +70,7 @@ namespace cyleLio.View
                         // only the difference from the tooth's current value is applied; e.g.
                         // current 0.5, target 2 gives a step of 1.5.
                         double deltaValue = value - toothBase.TranslationMesialDistal;
-                        MoveSelectedTooth(deltaValue);
+                        OnTranslateValueChanged(deltaValue);
                         break;
                     case ToothManipulatorType.TranslationBuccalOrLingual://颊脑向
                         if (toothBase == null)
@@ -82,7 +85,7 @@ namespace cyleLio.View
                             deltaValue *= -1;
                         if (toothBase.Location == DentalUpperLowerKind.Lower && toothBase.Side == DentalLeftRightKind.Left)
                             deltaValue *= -1;
-                        MoveSelectedTooth(deltaValue);
+                        OnTranslateValueChanged(deltaValue);
                         break;
                     case ToothManipulatorType.TranslationExtruOrIntru:
                         if (toothBase == null)
@@ -90,7 +93,7 @@ namespace cyleLio.View
                         if (toothBase.IntrusionExtrusion == value)
                             return;
                         deltaValue = value - toothBase.IntrusionExtrusion;
-                        MoveSelectedTooth(deltaValue);
+                        OnTranslateValueChanged(deltaValue);
                         break;
                     case ToothManipulatorType.RotationRootTorque:
                         if (toothBase == null)
@@ -105,7 +108,7 @@ namespace cyleLio.View
                             deltaValue *= -1;
                         if (toothBase.Location == DentalUpperLowerKind.Lower && toothBase.Side == DentalLeftRightKind.Right)
                             deltaValue *= -1;
-                        OverturnSelectedTooth(deltaValue);
+                        OnTorqueTipValueChanged(deltaValue);
                         break;
                     case ToothManipulatorType.RotationTransverse:
                         if (toothBase == null)
@@ -119,7 +122,7 @@ namespace cyleLio.View
                             deltaValue *= -1;
                         if (toothBase.Location == DentalUpperLowerKind.Lower && toothBase.Side == DentalLeftRightKind.Left)
                             deltaValue *= -1;
-                        RotateSelectedTooth(deltaValue);
+                        OnRotateValueChanged(deltaValue);
                         break;
                     case ToothManipulatorType.RotationCrownAngulation:
                         if (toothBase == null)
@@ -130,7 +133,7 @@ namespace cyleLio.View
                         // Angulation is always negated here whatever the jaw or side, so raising
                         // the target by 1 applies a step of -1.
                         deltaValue *= -1;
-                        AngulateSelectedTooth(deltaValue);
+                        OnAngulateValueChanged(deltaValue);
                         break;
                     case ToothManipulatorType.RotationCrownTip:
                         if (toothBase == null)
@@ -139,9 +142,9 @@ namespace cyleLio.View
                             return;
                         deltaValue = value - toothBase.OverturnCrownTipAngle;
                         // Crown tip is always negated, unlike root torque, even though both go
-                        // through OverturnSelectedTooth.
+                        // through OnTorqueTipValueChanged.
                         deltaValue *= -1;
-                        OverturnSelectedTooth(deltaValue);
+                        OnTorqueTipValueChanged(deltaValue);
                         break;
                 }
             }
@@ -157,7 +160,7 @@ namespace cyleLio.View
             if (DentureEditorVM.ToothManipulatingMode != ToothManipulatorType.TranslationExtruOrIntru)
                 return;
             // Extrusion and mesial-distal steps use no jaw or side flip, unlike buccal-lingual.
-            MoveSelectedTooth(Helper.TranslationMinValue);
+            OnTranslateValueChanged(Helper.TranslationMinValue);
         }
 
         //伸长/压低 减
@@ -167,7 +170,7 @@ namespace cyleLio.View
                 return;
             if (DentureEditorVM.ToothManipulatingMode != ToothManipulatorType.TranslationExtruOrIntru)
                 return;
-            MoveSelectedTooth(-Helper.TranslationMinValue);
+            OnTranslateValueChanged(-Helper.TranslationMinValue);
         }
 
         //颊舌向 加
@@ -186,7 +189,7 @@ namespace cyleLio.View
                 deltaValue = toothBase.Side == DentalLeftRightKind.Left ? Helper.TranslationMinValue : -Helper.TranslationMinValue;
             if (toothBase.Location == DentalUpperLowerKind.Lower) //下颌
                 deltaValue = toothBase.Side == DentalLeftRightKind.Left ? -Helper.TranslationMinValue : Helper.TranslationMinValue;
-            MoveSelectedTooth(deltaValue);
+            OnTranslateValueChanged(deltaValue);
         }
 
         //颊舌向 减
@@ -205,7 +208,7 @@ namespace cyleLio.View
                 deltaValue = toothBase.Side == DentalLeftRightKind.Left ? -Helper.TranslationMinValue : Helper.TranslationMinValue;
             if (toothBase.Location == DentalUpperLowerKind.Lower) //下颌
                 deltaValue = toothBase.Side == DentalLeftRightKind.Left ? Helper.TranslationMinValue : -Helper.TranslationMinValue;
-            MoveSelectedTooth(deltaValue);
+            OnTranslateValueChanged(deltaValue);
         }
 
         //近远中移动 加
@@ -217,7 +220,7 @@ namespace cyleLio.View
                 return;
             // One click moves by the smallest translation step; typing a value in the box gives
             // larger moves.
-            MoveSelectedTooth(Helper.TranslationMinValue);
+            OnTranslateValueChanged(Helper.TranslationMinValue);
         }
 
         //近远中移动 减
@@ -227,7 +230,7 @@ namespace cyleLio.View
                 return;
             if (DentureEditorVM.ToothManipulatingMode != ToothManipulatorType.TranslationMesialOrDistal)
                 return;
-            MoveSelectedTooth(-Helper.TranslationMinValue);
+            OnTranslateValueChanged(-Helper.TranslationMinValue);
         }
 
         //扭转 加
@@ -245,7 +248,7 @@ namespace cyleLio.View
                 deltaValue = toothBase.Side == DentalLeftRightKind.Left ? Helper.RotateMinAbsValue : -Helper.RotateMinAbsValue;
             if (toothBase.Location == DentalUpperLowerKind.Lower) //下颌
                 deltaValue = toothBase.Side == DentalLeftRightKind.Left ? -Helper.RotateMinAbsValue : Helper.RotateMinAbsValue;
-            RotateSelectedTooth(deltaValue);
+            OnRotateValueChanged(deltaValue);
         }
 
         //扭转 减
@@ -263,7 +266,7 @@ namespace cyleLio.View
                 deltaValue = toothBase.Side == DentalLeftRightKind.Left ? -Helper.RotateMinAbsValue : Helper.RotateMinAbsValue;
             if (toothBase.Location == DentalUpperLowerKind.Lower) //下颌
                 deltaValue = toothBase.Side == DentalLeftRightKind.Left ? Helper.RotateMinAbsValue : -Helper.RotateMinAbsValue;
-            RotateSelectedTooth(deltaValue);
+            OnRotateValueChanged(deltaValue);
         }
 
         //冠轴倾 减
@@ -282,7 +285,7 @@ namespace cyleLio.View
                 deltaValue = -Helper.RotateMinAbsValue;
             if (toothBase.Location == DentalUpperLowerKind.Lower) //下颌
                 deltaValue = -Helper.RotateMinAbsValue;
-            AngulateSelectedTooth(deltaValue);
+            OnAngulateValueChanged(deltaValue);
         }
     }
 }

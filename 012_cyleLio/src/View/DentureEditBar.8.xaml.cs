@@ -25,7 +25,7 @@ namespace cyleLio.View
                 actuateValue = Common.Helper.RotateMinAbsValue;
             if (tooth.Location == Core.DentalUpperLowerKind.Lower)
                 actuateValue = Common.Helper.RotateMinAbsValue;
-            this.AdjustToothCrownAngulation(actuateValue);
+            this.OnAngulateValueChanged(actuateValue);
         }
 
         /// <summary>

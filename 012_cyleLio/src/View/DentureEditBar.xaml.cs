@@ -18,6 +18,15 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using Xceed.Wpf.Toolkit;
 using static cyleLio.Common.Helper;
+using ToothManipulatorType = cyleLio.Common.ToothManipulatorType;
+using Helper = cyleLio.Common.Helper;
+using Arch = cymeTo.Algorithm3D.Model.Arch;
+using ArchBlockReference = cyleLio.Manipulation.Arch.ArchBlockReference;
+using ArchControlPointManipulator = cyleLio.Manipulation.Arch.ArchControlPointManipulator;
+using ManipulatorBlockReference = cyleLio.Core.Model.ManipulatorBlockReference;
+using CrownTipManipulator = cyleLio.Manipulation.CrownTipManipulator;
+using RootTorqueManipulator = cyleLio.Manipulation.RootTorqueManipulator;
+using PositionChangedEventArgs = cyleLio.Model.PositionChangedEventArgs;
 
 
 namespace cyleLio.View
@@ -231,13 +240,9 @@ namespace cyleLio.View
             {
                 if (DentureEditorVM != null)
                 {
-                    // Each visibility change moves the viewport's mouse-down handling from one
-                    // handler to the other. While the bar is shown, the cutting-plane highlight
-                    // handler is attached; while it is hidden, the attachment highlight handler
-                    // takes over.
-                    DentureEditorVM.ActiveViewportLayout.MouseDown -= new MouseButtonEventHandler(ActiveViewportLayout_AttachmentHightLight_MouseDown);
+                    // While the bar is shown, the viewport's mouse handlers pick, drag and open
+                    // the menu of attachments; hiding the bar detaches them again.
                     DentureEditorVM.ActiveViewportLayout.MouseDown += new MouseButtonEventHandler(AttachmentsCuttingPlaneHightLight_MouseDown);
-                    DentureEditorVM.ActiveViewportLayout.MouseDown -= new MouseButtonEventHandler(TeethCopyLayout_MouseDown);
                     DentureEditorVM.ActiveViewportLayout.MouseUp += new MouseButtonEventHandler(TeethCopyLayout_MouseUp);
                     DentureEditorVM.ActiveViewportLayout.MouseMove += new MouseEventHandler(ActiveViewportLayout_MouseMove);
 
@@ -253,9 +258,7 @@ namespace cyleLio.View
             {
                 if (DentureEditorVM != null)
                 {
-                    DentureEditorVM.ActiveViewportLayout.MouseDown += new MouseButtonEventHandler(ActiveViewportLayout_AttachmentHightLight_MouseDown);
                     DentureEditorVM.ActiveViewportLayout.MouseDown -= new MouseButtonEventHandler(AttachmentsCuttingPlaneHightLight_MouseDown);
-                    DentureEditorVM.ActiveViewportLayout.MouseDown -= new MouseButtonEventHandler(TeethCopyLayout_MouseDown);
                     DentureEditorVM.ActiveViewportLayout.MouseUp -= new MouseButtonEventHandler(TeethCopyLayout_MouseUp);
                     DentureEditorVM.ActiveViewportLayout.MouseMove -= new MouseEventHandler(ActiveViewportLayout_MouseMove);
 

@@ -129,9 +129,9 @@ namespace cyleLio.View
             this.modelIsMiss = modelIsMiss;
             this.diagnosticsIsMiss = diagnosticsIsMiss;
             this.measureIsMiss = measureIsMiss;
-            default_color = FindResource("") as System.Windows.Media.SolidColorBrush;
-            hoverColor = FindResource("") as System.Windows.Media.SolidColorBrush;
-            selectedColor = FindResource("") as System.Windows.Media.SolidColorBrush;
+            default_color = FindResource("DefaultBrush") as System.Windows.Media.SolidColorBrush;
+            hoverColor = FindResource("HoverBrush") as System.Windows.Media.SolidColorBrush;
+            selectedColor = FindResource("SelectedBrush") as System.Windows.Media.SolidColorBrush;
             PanelBackground = default_color;
             // Forces WPF to re-query the CanExecute handlers, so the buttons pick up the new
             // unavailable flags at once instead of waiting for the next input event.

@@ -34,7 +34,7 @@ namespace cyleLio.View.DialogViews
 			try
 			{
 				this.InitializeComponent();
-				base.Cursor = new Cursor(Application.GetResourceStream(new Uri("/cyleLio2019Revision6.1.14;component/Resources/Cursors/MouseDropArrow.cur", UriKind.Relative)).Stream);
+				base.Cursor = new Cursor(Application.GetResourceStream(new Uri("/cyleLio;component/Resources/Cursors/MouseDropArrow.cur", UriKind.Relative)).Stream);
 				base.SourceInitialized += this.OnSourceInitialized;
 				base.MouseMove += new MouseEventHandler(this.OnWindowMouseMove);
 			}

@@ -6,6 +6,9 @@ using System.Windows;
 using System.Windows.Input;
 using SystemCommands = System.Windows.SystemCommands;
 
+// WindowEx takes its default style from Themes/Generic.xaml in this assembly.
+[assembly: ThemeInfo(ResourceDictionaryLocation.None, ResourceDictionaryLocation.SourceAssembly)]
+
 namespace cyleLio.Windows.Controls
 {
     /// <summary>

@@ -116,7 +116,8 @@ namespace cyleLio.View
                 AttachmentAssetManager source = new AttachmentAssetManager();
                 devDept.Geometry.Transformation transformation = null;
                 SingleAttachment attachement = source.GetAttachmentByKey(partType, false, false, out transformation);
-                attachement.Color = GlobalManager.AppSettings.Display.Attachment.ToColor();
+                var attachmentColor = GlobalManager.AppSettings.Display.Attachment;
+                attachement.Color = System.Drawing.Color.FromArgb(attachmentColor.A, attachmentColor.R, attachmentColor.G, attachmentColor.B);
                 attachement.ColorMethod = colorMethodType.byLayer;
 
                     DentureEditorVM.ActiveViewportLayout.Entities.Add(attachement);
@@ -125,13 +126,10 @@ namespace cyleLio.View
             }
             catch (System.Net.WebException ex)
             {
-                // Both failure paths turn auto-save back on before reporting the error.
-                AutoSaveManager.EnableAutoSave();
                 Helper.WebExceptionHandle(ex);
             }
             catch (Exception ex)
             {
-                AutoSaveManager.EnableAutoSave();
                 Helper.ExceptionHandle(ex);
             }
         }
@@ -224,27 +222,26 @@ namespace cyleLio.View
                 // from starting while one is already in progress.
                 if (e.LeftButton == MouseButtonState.Pressed && !_isDragging)
                 {
-                    // The PreviewDragOver handler is detached while the drag runs. The finally
-                    // block attaches it again. Without that, the handler would be added twice on
-                    // each later press.
-                    DentureEditorVM.ActiveViewportLayout.PreviewDragOver -= ActiveViewportLayoutDragOver;
+                    // The drop handler is attached once for this drag and detached again in the
+                    // finally block, so only the bar's own drags place attachments.
+                    DentureEditorVM.ActiveViewportLayout.PreviewDrop -= ActiveViewportLayoutDragOver;
+                    DentureEditorVM.ActiveViewportLayout.PreviewDrop += ActiveViewportLayoutDragOver;
                     DragDropHandle(bitmap, DataTag, e);
                 }
             }
             catch (Exception ex)
             {
-                AutoSaveManager.EnableAutoSave();
                 Helper.ExceptionHandle(ex);
                 // Clears the flag so that a failed drag does not block every later drag.
                 _isDragging = false;
             }
             finally
             {
-                DentureEditorVM.ActiveViewportLayout.PreviewDragOver += ActiveViewportLayoutDragOver;
+                DentureEditorVM.ActiveViewportLayout.PreviewDrop -= ActiveViewportLayoutDragOver;
             }
         }
         /// <summary>
-        /// Runs as the attachment is dragged over the viewport. It places the attachment on the
+        /// Runs when the attachment is dropped on the viewport. It places the attachment on the
         /// tooth under the cursor, records a comment, and pushes an undo entry.
         /// </summary>
         private void ActiveViewportLayoutDragOver(object sender, DragEventArgs e)
@@ -372,7 +369,6 @@ namespace cyleLio.View
             }
             catch (Exception ex)
             {
-                AutoSaveManager.EnableAutoSave();
                 Helper.ExceptionHandle(ex);
             }
         }

@@ -188,7 +188,7 @@ namespace cyleLio.ViewModel
             {
                 case AttachmentLibrary.O_ID:
                     local = ATTA_MODEL_PATH + "/" + num + "_" + AttachmentLibrary.O_ID + "/" + modelname + "_" +
-                            type.GetAttachemntName() + ".obj";
+                            GetAttType(type) + ".obj";
                     var mesh_O = GetAttachmentMesh(local);
                     attac = new OverbiteAttachmentBlockReference(new Identity(), blockdefinitionname, param);
                     attac.AssociatedWithOriginalMesh(mesh_O, ActiveViewportLayout);
@@ -198,7 +198,7 @@ namespace cyleLio.ViewModel
                 //mesial distal distance  default
                 case AttachmentLibrary.MD_ID:
                     local = ATTA_MODEL_PATH + "/" + num + "_" + AttachmentLibrary.MD_ID + "/" + modelname + "_" +
-                            type.GetAttachemntName() + ".obj";
+                            GetAttType(type) + ".obj";
                     var mesh_MD = GetAttachmentMesh(local);
                     attac = new MesialDistalRotationAttachmentBlockReference(new Identity(), blockdefinitionname,
                         param);
@@ -207,7 +207,7 @@ namespace cyleLio.ViewModel
 
                 case AttachmentLibrary.ANGUL_ID:
                     local = ATTA_MODEL_PATH + "/" + num + "_" + AttachmentLibrary.ANGUL_ID + "/" + modelname + "_" +
-                            type.GetAttachemntName() + ".obj";
+                            GetAttType(type) + ".obj";
                     var mesh_ANG = GetAttachmentMesh(local);
                     attac = new AngulationRootControlAttachmentBlockReference(new Identity(), blockdefinitionname,
                         param.Num);
@@ -216,17 +216,17 @@ namespace cyleLio.ViewModel
 
                 case AttachmentLibrary.BOK_ID:
                     local = ATTA_MODEL_PATH + "/" + num + "_" + AttachmentLibrary.BOK_ID + "/" + modelname + "_" +
-                            type.GetAttachemntName() + ".obj";
+                            GetAttType(type) + ".obj";
                     var mesh_BOK = GetAttachmentMesh(local);
                     attac = new OverturnRootControlAttachmentBlockReference(new Identity(), blockdefinitionname,
                         param);
                     attac.AssociatedWithOriginalMesh(mesh_BOK, ActiveViewportLayout);
                     break;
 
-                // This kind always loads the MediumDefault size file, whatever size was requested.
+                // This kind always loads the default (3 mm) size file, whatever size was requested.
                 case AttachmentLibrary.TYPE_A_ID:
                     path = ATTA_MODEL_PATH + "/" + num + "_" + AttachmentLibrary.TYPE_A_ID + "/"
-                           + modelname + "_" + AttachmentSizeType.MediumDefault.GetAttachemntName() +
+                           + modelname + "_" + GetAttType(AttachmentSizeType.ThreeMillimeter) +
                            ".obj";
                     metal = GetAttachmentMesh(path);
 
@@ -240,7 +240,7 @@ namespace cyleLio.ViewModel
                 case AttachmentLibrary.TYPE_B_ID when blockdefinitionname.Last<char>() == Attachment.BASE_PROXIMAL_CODE:
                     local = ATTA_MODEL_PATH + "/" + num + "_" + AttachmentLibrary.TYPE_B_ID + "/" + modelname +
                             "_" +
-                            type.GetAttachemntName() + ".obj";
+                            GetAttType(type) + ".obj";
                     var mesh_MA = GetAttachmentMesh(local);
                     attac = new ExtrusionAttachmentTypeBBlockReference(new Identity(), blockdefinitionname,
                         param);
@@ -250,7 +250,7 @@ namespace cyleLio.ViewModel
                 case AttachmentLibrary.TYPE_B_ID when blockdefinitionname.Last<char>() == Attachment.BASE_DISTAL_CODE:
                     local = ATTA_MODEL_PATH + "/" + num + "_" + AttachmentLibrary.TYPE_B_ID + "/" + modelname +
                             "_" +
-                            type.GetAttachemntName() + ".obj";
+                            GetAttType(type) + ".obj";
                     var mesh_MB = GetAttachmentMesh(local);
                     attac = new ExtrusionAttachmentTypeBBlockReference(new Identity(), blockdefinitionname,
                         param);
@@ -259,10 +259,10 @@ namespace cyleLio.ViewModel
 
                 case "AT":
                     throw new Exception("未实现该附件!!!");
-                // Like TYPE_A, this kind always loads the MediumDefault model.
+                // Like TYPE_A, this kind always loads the default (3 mm) model.
                 case AttachmentLibrary.TYPE_BT_ID:
                     path = ATTA_MODEL_PATH + "/" + num + "_" + AttachmentLibrary.TYPE_BT_ID + "/" + modelname + "_" +
-                           AttachmentSizeType.MediumDefault.GetAttachemntName() + ".obj";
+                           GetAttType(AttachmentSizeType.ThreeMillimeter) + ".obj";
                     metal = GetAttachmentMesh(path);
                     attac = new ExtrusionAttachmentTypeBBlockReference(new Identity(), blockdefinitionname,
                         param);

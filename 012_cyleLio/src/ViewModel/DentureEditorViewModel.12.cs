@@ -27,9 +27,9 @@ namespace cyleLio.ViewModel
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void ChangedStandardAttachmentSize(AttachmentBaseBlockRef needChangedAttachment, AttachmentSizeType newSize)
 		{
-			//[1]根据UI传入参数定位对应标准附着模型对象
-			var entity = ActiveViewportLayout.Entities.SingleOrDefault(_ => _.EntityData is AttachmentEntityData
-				&& ((AttachmentEntityData)_.EntityData).Id == needChangedAttachment.Id);
+			//[1]根据UI传入参数定位对应标准附着所在的牙
+			var entity = ActiveViewportLayout.Entities.SingleOrDefault(_ => _ is ToothBlockReference
+				&& ((ToothBlockReference)_).AttachmentSet.Contains(needChangedAttachment));
 			// The UI passed an attachment that is not in the active viewport, so there is nothing
 			// to resize.
 			if (entity == null)

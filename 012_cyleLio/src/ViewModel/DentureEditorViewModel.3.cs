@@ -208,8 +208,8 @@ namespace cyleLio.ViewModel
             var brList = cyleLio.Common.Extensions.ViewportLayoutExtension.ToothBlockReferenceList(ActiveViewportLayout);
             // Only visible teeth of the chosen arch supply curve points. The plane is taken from
             // the pin and pontic references of both arches.
-            var pointsBr = brList.Where(x => x.EntityRefed.IsVisible && x.EntityRefed.Location == (isUpper ? DentalUpperLowerKind.Upper : DentalUpperLowerKind.Lower)).ToList();
-            var pins = brList.Where(t => t.EntityRefed is Pin || t.EntityRefed is Pontic).ToList();
+            var pointsBr = brList.Where(x => x.EntityRefed.Visible && x.EntityRefed.Location == (isUpper ? DentalUpperLowerKind.Upper : DentalUpperLowerKind.Lower)).ToList();
+            var pins = brList.Where(t => t.EntityRefed is cyleLio.Core.Model.Tooth || t.EntityRefed is Pontic).ToList();
             var plane = editBar.GetPlaneByToothPoint(pins);
             var curvePoints = editBar.GetCurvePoints(pointsBr, plane);
             return editBar.CreateCurve(curvePoints);

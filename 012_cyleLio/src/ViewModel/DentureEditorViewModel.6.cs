@@ -74,11 +74,11 @@ namespace cyleLio.ViewModel
                             }
                         }
                     }
-                    Helper.GetMainWindow().RenderCtrl.Children.Add(boltonIndexView);
+                    Helper.GetMainWindow().wa.viewportLayouts.main_grid.Children.Add(boltonIndexView);
                 }
                 else if (boltonIndexView != null)
                 {
-                    Helper.GetMainWindow().RenderCtrl.Children.Remove(boltonIndexView);
+                    Helper.GetMainWindow().wa.viewportLayouts.main_grid.Children.Remove(boltonIndexView);
                     boltonIndexView = null;
                 }
             }
@@ -219,14 +219,13 @@ namespace cyleLio.ViewModel
                 {
                     if (transList[i] != null)
                     {
-                        // A tooth number is mapped to the two-digit "NUM#nn" tag, for example a
-                        // converted value of 7 gives "08". This is the reverse of the minus one
-                        // used in DoWork.
-                        string num = (ToothHelper.Instance.NumAndFDINumConverter(transList[i].ToothNumber) + 1).ToString("00");
+                        // The algorithm's tooth number (FDI) and the block's tooth number are
+                        // compared through the same converter.
+                        int num = ToothHelper.Instance.NumAndFDINumConverter(transList[i].ToothNumber);
 
-                        // SingleOrDefault throws if two blocks share a tag. That exception goes to
+                        // SingleOrDefault throws if two blocks share a number. That exception goes to
                         // the catch, which undoes the operation.
-                        var blockRef = list.Where(x => x.EntityRefed.Data.StartsWith("NUM#" + num)).SingleOrDefault();
+                        var blockRef = list.Where(x => ToothHelper.Instance.NumAndFDINumConverter(x.EntityRefed.Num) == num).SingleOrDefault();
                         if (blockRef != null)
                         {
                             blockRef.TransformBy(transList[i].TransValue);
@@ -341,7 +340,7 @@ namespace cyleLio.ViewModel
             undoArch.UpperArchHeight = UpperArchHeight;
             undoArch.LowerArchWidth = LowerArchWidth;
             undoArch.LowerArchHeight = LowerArchHeight;
-            foreach (var blockRef in ActiveViewportLayout.Entities.OfType<ToothBlockReference>().Where(x => x.EntityRefed.Data.StartsWith("NUM#")).ToList())
+            foreach (var blockRef in ActiveViewportLayout.Entities.OfType<ToothBlockReference>().Where(x => !string.IsNullOrEmpty(x.EntityRefed.Num)).ToList())
             {
                 if(undoArch.Axis == null)
                 {
@@ -357,17 +356,17 @@ namespace cyleLio.ViewModel
             {
                 if (arch.Axis != null)
                 {
-                    foreach (var block in ActiveViewportLayout.Entities.OfType<ToothBlockReference>().Where(x => x.EntityRefed.Data.StartsWith("NUM#")).ToList())
+                    foreach (var block in ActiveViewportLayout.Entities.OfType<ToothBlockReference>().Where(x => !string.IsNullOrEmpty(x.EntityRefed.Num)).ToList())
                     {
-                        cymeTo.MethodAlgorithm.LocalAxis axis = new LocalAxis();
+                        cymeTo.MethodAlgorithm.LocalAxis axis;
                         // Teeth without a snapshot, such as ones added after it was taken, keep
                         // their current pose.
                         if (arch.Axis.TryGetValue(block.EntityRefed.Id, out axis))
                         {
-                            block.Position = axis.TransOrgin;
-                            block.BuccalVector = axis.TransX;
-                            block.DistalVector = axis.TransY;
-                            block.ExtrusionVector = axis.TransZ;
+                            block.Position = axis.O;
+                            block.BuccalVector = axis.xAxis;
+                            block.DistalVector = axis.yAxis;
+                            block.ExtrusionVector = axis.zAxis;
                         }
                     }
                 }

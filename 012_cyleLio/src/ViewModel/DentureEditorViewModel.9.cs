@@ -48,7 +48,7 @@ namespace cyleLio.ViewModel
             // The returned object records every tooth's axis before any transform, so pushing it
             // to undo restores this exact state.
             var iprObj2 = new IPRObj();
-            foreach (var tbr in ActiveViewportLayout.Entities.OfType<ToothBlockReference>().Where(a => a.EntityRefed is ToothBase).ToList())
+            foreach (var tbr in ActiveViewportLayout.Entities.OfType<ToothBlockReference>().Where(a => a.LayerName == toothLayerName).ToList())
             {
                 if (iprObj2.Axis is null)
                     iprObj2.Axis = new Dictionary<string, LocalAxis>();
@@ -188,7 +188,7 @@ namespace cyleLio.ViewModel
             // Each info is cloned so later edits to the live TreatInfos do not change the step
             // already saved; index must be a valid step.
             Plan.Steps[index].TreatInfos =
-                new ObservableCollection<ToothTreatInfo>(TreatInfos.Select(x => x.Clone()).ToList());
+                new ObservableCollection<ToothTreatInfo>(TreatInfos.Select(x => (ToothTreatInfo)x.Clone()).ToList());
             // Callers pass false to store only treatment data and leave the step's gingiva as it
             // is.
             if (saveGingiva)
@@ -202,7 +202,7 @@ namespace cyleLio.ViewModel
             int num = 0;
             foreach (var att in tbr.AttachmentSet)
             {
-                if (att.Type == AttachmentType.OptimizationBulge || att.Type == AttachmentType.StandardAttachment)
+                if (att.Type == AttachmentType.OptimizationBulge || att.Type == AttachmentType.StandardBulge)
                 {
                     num++;
                 }
@@ -373,7 +373,7 @@ namespace cyleLio.ViewModel
                 // Without an explicit tooth, the tooth on the tooth layer at the attachment's
                 // position is looked up; SingleOrDefault throws if more than one matches.
                 tbr = ActiveViewportLayout.Entities.SingleOrDefault(a =>
-                    a is ToothBlockReference &&
+                    a is ToothBlockReference && a.LayerName == toothLayerName &&
                     (a as ToothBlockReference).Pos == attachmentBase.TargetPos) as ToothBlockReference;
             }
             if (tbr == null)

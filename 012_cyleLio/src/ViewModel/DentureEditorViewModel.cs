@@ -49,7 +49,7 @@ namespace cyleLio.ViewModel
         /// <summary>
         /// 附件模型路径。 相对路径是："files\\AttachmentModel"
         /// </summary>
-        public static string ATTA_MODEL_PATH = cyleLio.Common.StringValue.userTempPath+ "files\\AttachmentModel";
+        public static string ATTA_MODEL_PATH = System.IO.Path.GetTempPath() + "files\\AttachmentModel";
 
         public List<string> AddAttachmentList = null;
 
@@ -352,7 +352,7 @@ namespace cyleLio.ViewModel
                     cyleLio.Core.Model.ToothBase selectTooth = WorkAreaVM.DentureEditorVM.SelectedTooth;
 
                     //更新选中牙齿数据状态
-                    this.toothDataTable.SelectedDataGridCells((selectTooth == null) ? -1 : (int)selectTooth.Num);
+                    this.toothDataTable.SelectedDataGridCells((selectTooth == null) ? -1 : Convert.ToInt32(selectTooth.Num));
                 }
              
             }

@@ -321,7 +321,7 @@ namespace cyleLio.ViewModel
             {
                 // A site matches only when both SiteType and Code agree, so the same code under
                 // another site type never feeds this site.
-                var tempInfo = maxIPRSiteValueInfoList.Where(mm => mm.SiteType == item.SiteType && mm.SiteCode == item.Code).ToList();
+                var tempInfo = maxIPRSiteValueInfoList.Where(mm => mm.SiteType == IPRSiteType && mm.SiteCode == item.Number).ToList();
                 MaxIPRSiteValueInfo temp = null;
                 
                 // When several steps record the same site, Last() keeps the entry from the latest
@@ -376,7 +376,7 @@ namespace cyleLio.ViewModel
 
             foreach (var item in this.IPRSpaceManager.IPRSiteInfos)
             {
-                var tempInfo = maxIPRSiteValueInfoList.Where(mm => mm.SiteType== item.SiteType && mm.SiteCode == item.Code).ToList();
+                var tempInfo = maxIPRSiteValueInfoList.Where(mm => mm.SiteType == IPRSiteType && mm.SiteCode == item.Number).ToList();
                 MaxIPRSiteValueInfo temp = null;
 
                 if (tempInfo != null && tempInfo.Count() != 0)

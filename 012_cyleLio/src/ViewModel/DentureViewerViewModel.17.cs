@@ -18,6 +18,7 @@ using cyleLio.View.DialogViews;
 using System.Drawing.Printing;
 using cyleLio.Core;
 using cymeTo.Core.Extensions;
+using Method = cymeTo.MethodAlgorithm.Method;
 
 namespace cyleLio.ViewModel
 {

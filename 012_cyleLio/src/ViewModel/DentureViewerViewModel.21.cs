@@ -31,6 +31,7 @@ using System.Runtime.Serialization.Json;
 using System.Security.Principal;
 using Key = System.Windows.Input.Key;
 using Tooth = cyleLio.Core.Model.Tooth;
+using cyleLio.AnalysisV1.Tooth;
 
 namespace cyleLio.ViewModel
 {

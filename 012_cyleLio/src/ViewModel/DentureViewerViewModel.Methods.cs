@@ -41,6 +41,11 @@ namespace cyleLio.ViewModel
         public sealed class SkullMeasureView { }
 
         /// <summary>
+        /// 各步记下的最大 IPR 值里牙间位点的种类（IPRSiteInfos 里都是牙间 IPR 位点，位点码即其牙号）
+        /// </summary>
+        private const string IPRSiteType = "IPR";
+
+        /// <summary>
         /// 播放中的步骤（空泡刷新时记下）
         /// </summary>
         private int playStepIndex = -1;

@@ -813,7 +813,7 @@ namespace cyleLio.ViewModel
                     // The worker receives a clone of the tooth mesh and a transformation rebuilt
                     // from the row-ordered matrix. The displayed tooth entity is not passed in
                     // directly.
-                    gingivaWorker.UpdateGingiva(surface as Surface, toothIndex, cyleLio.Core.Visual3D.MeshExtensions.DeepClone(toothBr.EntityRefed as Mesh),
+                    gingivaWorker.UpdateGingiva(surface as Surface, toothIndex, cyleLio.Extensions.MeshExtension.DeepClone(toothBr.EntityRefed as Mesh),
                         new Transformation(relativeTransformation.MatrixAsVectorByRow, true), outLastPoints, out interOutList);
                 // The surface is regenerated first, and then the viewport entities, so the display
                 // reflects the updated geometry.

@@ -93,4 +93,15 @@ namespace cyleLio.ViewModel
         public const string XA_Curve_152 = "XA_Curve_152";
         public const string XBLimitStop_150 = "XBLimitStop_150";
     }
+
+    /// <summary>
+    /// 病例目录下的固定名称
+    /// </summary>
+    public static class Constants
+    {
+        /// <summary>
+        /// 分段牙龈（每步上下颌 STL）所在的子目录
+        /// </summary>
+        public const string PatientPartGingivaFolderName = "GingivaPart";
+    }
 }

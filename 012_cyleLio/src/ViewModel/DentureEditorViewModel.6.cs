@@ -363,10 +363,10 @@ namespace cyleLio.ViewModel
                         // their current pose.
                         if (arch.Axis.TryGetValue(block.EntityRefed.Id, out axis))
                         {
-                            block.Position = axis.O;
-                            block.BuccalVector = axis.xAxis;
-                            block.DistalVector = axis.yAxis;
-                            block.ExtrusionVector = axis.zAxis;
+                            // The tooth is moved from its current axis onto the snapshot, as
+                            // AxisTransform does; TransformBy also moves the tooth's local frame.
+                            var refe = block.EntityRefed;
+                            block.TransformBy(LocalAxis.AxisTransformation(new LocalAxis(refe.Position, refe.BuccalVector, refe.DistalVector, refe.ExtrusionVector), axis));
                         }
                     }
                 }

@@ -1,0 +1,93 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using cyleLio.Core.Model;
+
+namespace cymeTo.BoltonIndex
+{
+    /// <summary>
+    /// Width of one upper tooth (FDI number, mesial-distal width in mm).
+    /// </summary>
+    public class UpperToothWidthData
+    {
+        public int ToothUpperNum { get; set; }
+        public double ToothUpperWidth { get; set; }
+    }
+
+    /// <summary>
+    /// Width of one lower tooth (FDI number, mesial-distal width in mm).
+    /// </summary>
+    public class LowerToothWidthData
+    {
+        public int ToothLowerNum { get; set; }
+        public double ToothLowerWidth { get; set; }
+    }
+
+    /// <summary>
+    /// Bolton analysis: the lower/upper tooth-width ratios over the twelve teeth of each arch
+    /// (overall) and over canine to canine (anterior).
+    /// </summary>
+    public partial class BoltonIndexView : UserControl
+    {
+        public static readonly DependencyProperty OverallRatioProperty = DependencyProperty.Register("OverallRatio", typeof(double), typeof(BoltonIndexView));
+        public static readonly DependencyProperty AnteriorRatioProperty = DependencyProperty.Register("AnteriorRatio", typeof(double), typeof(BoltonIndexView));
+
+        public BoltonIndexView(List<ToothBase> toothList)
+        {
+            Teeth = toothList;
+            InitializeComponent();
+            // The editor fills the two lists after constructing the view and before showing it.
+            Loaded += (s, e) => Refresh();
+        }
+
+        /// <summary>
+        /// The teeth the widths were measured on.
+        /// </summary>
+        public List<ToothBase> Teeth { get; private set; }
+
+        public List<UpperToothWidthData> UpperBoltonIndexList { get; set; }
+
+        public List<LowerToothWidthData> LowerBoltonIndexList { get; set; }
+
+        /// <summary>
+        /// Sum of the lower widths over the sum of the upper widths, in percent.
+        /// </summary>
+        public double OverallRatio
+        {
+            get { return (double)GetValue(OverallRatioProperty); }
+            private set { SetValue(OverallRatioProperty, value); }
+        }
+
+        /// <summary>
+        /// The same ratio over the six anterior teeth of each arch (FDI x1 to x3).
+        /// </summary>
+        public double AnteriorRatio
+        {
+            get { return (double)GetValue(AnteriorRatioProperty); }
+            private set { SetValue(AnteriorRatioProperty, value); }
+        }
+
+        private void Refresh()
+        {
+            var upper = UpperBoltonIndexList ?? new List<UpperToothWidthData>();
+            var lower = LowerBoltonIndexList ?? new List<LowerToothWidthData>();
+            dgUpper.ItemsSource = upper;
+            dgLower.ItemsSource = lower;
+            OverallRatio = Ratio(lower.Sum(t => t.ToothLowerWidth), upper.Sum(t => t.ToothUpperWidth));
+            AnteriorRatio = Ratio(lower.Where(t => IsAnterior(t.ToothLowerNum)).Sum(t => t.ToothLowerWidth),
+                                  upper.Where(t => IsAnterior(t.ToothUpperNum)).Sum(t => t.ToothUpperWidth));
+        }
+
+        private static bool IsAnterior(int fdiNum)
+        {
+            int position = fdiNum % 10;
+            return position >= 1 && position <= 3;
+        }
+
+        private static double Ratio(double lowerSum, double upperSum)
+        {
+            return upperSum > 0 ? lowerSum / upperSum * 100 : 0;
+        }
+    }
+}

@@ -21,6 +21,15 @@ namespace cyleLio.ViewModel
     {
         #region 字段、属性
 
+        /// <summary>
+        /// 组合编辑视图模型挂在工作区下，主窗口在建时已存在
+        /// </summary>
+        public DentureCompositeEditorViewModel(WorkAreaViewModel workAreaVM)
+        {
+            WorkAreaVM = workAreaVM;
+            mainWin = Helper.GetMainWindow();
+        }
+
         // 矩阵视口布局的长与宽
         private double galleryViewWidth;
         private double galleryViewHeight;
@@ -215,8 +224,8 @@ namespace cyleLio.ViewModel
             // Read the active border before the layout is split, and only when the layouts exist,
             // so its margin can be cleared afterwards.
             Border activeBorder = null;
-            if (mainWin.iFaceClosure.viewportLayouts != null)
-                activeBorder = mainWin.iFaceClosure.viewportLayouts.borderActive;
+            if (mainWin.wa.viewportLayouts != null)
+                activeBorder = mainWin.wa.viewportLayouts.borderActive;
             // Mouse syncing is rewired before the camera reset and the index change, so Dual mode
             // keeps layouts 0 and 1 in step straight away.
             SplitViewMode(viewMode);

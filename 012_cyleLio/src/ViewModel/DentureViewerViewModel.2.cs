@@ -75,7 +75,7 @@ namespace cyleLio.ViewModel
             }
             catch (Exception ex)
             {
-                Log.Debug(ex.Message, ex.StackTrace);
+                Helper.Log(ex.Message, ex.StackTrace);
                 // The exception is rethrown with "throw ex", which resets its stack trace. The
                 // logged StackTrace is the only record of the original one.
                 throw ex;

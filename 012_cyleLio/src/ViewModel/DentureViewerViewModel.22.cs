@@ -57,7 +57,7 @@ namespace cyleLio.ViewModel
                 {
                     // This plane uses the distal axis after it was flipped. A plane with the
                     // reversed normal is the same set of points, so the reflection is unchanged.
-                    Surface[] sfs = Mirror(tooth.EntityRefed.SurfaceToothList, new Plane(tooth.Position, tooth.DistalVectorAxisY));
+                    Surface[] sfs = Mirror(tooth.EntityRefed.SurfaceToothList.ToArray(), new Plane(tooth.Position, tooth.DistalVectorAxisY));
                     ToothSurface[] toothSurfaces = new ToothSurface[sfs.Length];
                     for (int i = 0; i < sfs.Length; i++)
                     {

@@ -53,7 +53,7 @@ namespace cyleLio.ViewModel
                 if (iprSiteInfos != value)
                 {
                     iprSiteInfos = value;
-                    OnPropertyChanged(() => IPRSiteInfos);
+                    OnPropertyChanged("IPRSiteInfos");
                 }
             }
         }

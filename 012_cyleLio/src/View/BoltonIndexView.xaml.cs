@@ -7,7 +7,7 @@ using cyleLio.Core.Model;
 namespace cymeTo.BoltonIndex
 {
     /// <summary>
-    /// Width of one upper tooth (FDI number, mesial-distal width in mm).
+    /// Width of one upper tooth (tooth number 1..32, mesial-distal width in mm).
     /// </summary>
     public class UpperToothWidthData
     {
@@ -16,7 +16,7 @@ namespace cymeTo.BoltonIndex
     }
 
     /// <summary>
-    /// Width of one lower tooth (FDI number, mesial-distal width in mm).
+    /// Width of one lower tooth (tooth number 1..32, mesial-distal width in mm).
     /// </summary>
     public class LowerToothWidthData
     {
@@ -60,7 +60,7 @@ namespace cymeTo.BoltonIndex
         }
 
         /// <summary>
-        /// The same ratio over the six anterior teeth of each arch (FDI x1 to x3).
+        /// The same ratio over the six anterior teeth of each arch (canine to canine: 6..11 and 22..27).
         /// </summary>
         public double AnteriorRatio
         {
@@ -79,10 +79,9 @@ namespace cymeTo.BoltonIndex
                                   upper.Where(t => IsAnterior(t.ToothUpperNum)).Sum(t => t.ToothUpperWidth));
         }
 
-        private static bool IsAnterior(int fdiNum)
+        private static bool IsAnterior(int toothNum)
         {
-            int position = fdiNum % 10;
-            return position >= 1 && position <= 3;
+            return (toothNum >= 6 && toothNum <= 11) || (toothNum >= 22 && toothNum <= 27);
         }
 
         private static double Ratio(double lowerSum, double upperSum)

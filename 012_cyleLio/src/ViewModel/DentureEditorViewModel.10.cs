@@ -145,7 +145,7 @@ namespace cyleLio.ViewModel
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private AttachmentBaseBlockRef CreateAttachmentFromInfo(cyleLio.Core.Model.Attachment stepAttachment)
+        internal AttachmentBaseBlockRef CreateAttachmentFromInfo(cyleLio.Core.Model.Attachment stepAttachment)
         {
             AttachmentBaseBlockRef attachmentBaseBlockRef = null;
             try

@@ -38,9 +38,9 @@ namespace cyleLio.ViewModel
             try
             {
                 Transformation trans = new Transformation(transObj.Trans.Matrix);
-                // SingleOrDefault throws if two entities share the same id; if none matches, tbr
+                // SingleOrDefault throws if two teeth share the same id; if none matches, tbr
                 // is null and the next line throws, which the catch turns into a plan revert.
-                var tbr = (ToothBlockReference)ActiveViewportLayout.Entities.SingleOrDefault(t => t.EntityData.ToString() == transObj.ToothId);
+                var tbr = (ToothBlockReference)ActiveViewportLayout.Entities.SingleOrDefault(t => t is ToothBlockReference b && b.ID == transObj.ToothId);
                 tbr.TransformationEnhance *= (trans);
 
                 // Writing NewValue here pairs with OldValue in TransRedo, so the manipulator value
@@ -95,7 +95,7 @@ namespace cyleLio.ViewModel
                 // recorded step, while TransUndo applies it forward; the pair stay symmetric only
                 // if both read the same transObj.Trans.
                 trans.Invert();
-                var tbr = (ToothBlockReference)ActiveViewportLayout.Entities.SingleOrDefault(t => t.EntityData.ToString() == transObj.ToothId);
+                var tbr = (ToothBlockReference)ActiveViewportLayout.Entities.SingleOrDefault(t => t is ToothBlockReference b && b.ID == transObj.ToothId);
                 tbr.TransformBy(trans);  //逆转一次
 
                 ApplyManipulatorValue(transObj, tbr, false);

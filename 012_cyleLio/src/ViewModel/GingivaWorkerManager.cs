@@ -32,6 +32,8 @@ namespace cyleLio.ViewModel
 
         private GingivaWorker _uppergingiva;
         private GingivaWorker _lowergingiva;
+        private GingivaWorkerGingivaParts _upperGingivaParts;
+        private GingivaWorkerGingivaParts _lowerGingivaParts;
 
         List<Double> _uppergingivaLengthList;
         List<Double> _lowergingivaLengthList;
@@ -43,6 +45,16 @@ namespace cyleLio.ViewModel
         List<List<Point3D>> _upperGingivaBoundPoints;
         List<List<Point3D>> _lowerGingivaBoundPoints;
         #endregion
+
+        /// <summary>
+        /// 牙龈管理挂在一个视口上，上下颌各一个曲面牙龈生成器
+        /// </summary>
+        public GingivaWorkerManager(DentureControl viewportLayout)
+        {
+            ViewportLayout = viewportLayout;
+            _uppergingiva = new GingivaWorker(true);
+            _lowergingiva = new GingivaWorker(false);
+        }
 
         #region ViewportLayout
 
@@ -130,7 +142,14 @@ namespace cyleLio.ViewModel
 
             try
             {
-                return null;
+                List<Mesh> mesh;
+                List<LocalAxis> axis;
+                GetData(toothBrList, out mesh, out axis);
+                var worker = new GingivaWorkerGingivaParts(isUpper);
+                if (isUpper) _upperGingivaParts = worker; else _lowerGingivaParts = worker;
+                List<GingivaPart> parts = worker.GenerateGingiva(isUpper, mesh, axis);
+                parts.ForEach(p => p.flag = isUpper ? "Max" : "Mand");
+                return parts;
 
             }
             catch (Exception ex)
@@ -174,6 +193,21 @@ namespace cyleLio.ViewModel
 
         public void UpdateGingivaWithToothBrPositionChanged(List<ToothBlockReference> toothBrList, ToothBlockReference toothBaseBr, Transformation relativeTransformation, bool isUpper)
         {
+            var worker = isUpper ? _upperGingivaParts : _lowerGingivaParts;
+            string entityData = "DynamicGingiva" + (isUpper ? "1" : "2");
+            var oldParts = ViewportLayout.Entities.OfType<GingivaPart>().Where(p => entityData.Equals(p.EntityData)).ToArray();
+            int changeIndex = toothBrList.IndexOf(toothBaseBr);
+            if (worker == null || oldParts.Length == 0 || changeIndex < 0)
+                return;
+            List<Mesh> mesh;
+            List<LocalAxis> axis;
+            GetData(toothBrList, out mesh, out axis);
+            List<GingivaPart> newParts;
+            worker.UpdateGingiva(mesh, axis, changeIndex, relativeTransformation, oldParts, out newParts);
+            foreach (var part in oldParts)
+                ViewportLayout.Entities.Remove(part);
+            newParts.ForEach(p => p.flag = isUpper ? "Max" : "Mand");
+            DynamicGingivaShow(newParts, isUpper, ViewportLayout);
         }
 
 

@@ -16,6 +16,13 @@ namespace cyleLio.View
         /// </summary>
         public class PrintingItemInfo
         {
+            // Keys of PrintingItemInfos; the dialog shows each key beside its check box.
+            public const string CURRENT_VIEW = "Current 3D view";
+            public const string IMAGE_GALLERY_VIEW = "Photos and X-rays";
+            public const string PATIENT_MEDICAL_RECORD = "Patient medical record";
+            public const string PHYSICAL_MODELS_SLICING = "Physical model slices";
+            public const string MODEL_MEASUREMENT = "Model measurement";
+
             /// <summary>
             /// 此项是否可以打印（存在）
             /// </summary>

@@ -61,10 +61,10 @@ namespace cyleLio.ViewModel
                     break;
             }
 
-            // Path layout is <model root><type>\<base name>[\<side>]\<size>.dae; the side folder
+            // Path layout is <model root>\<type>\<base name>[\<side>]\<size>.dae; the side folder
             // is left out when GetAttachmentSide returns null or empty. A size outside the four
             // handled cases leaves sizeName empty, so the file name becomes "\.dae".
-            string fileName = $@"{ATTA_MODEL_PATH}{typeName}\{attBaseName}" + (string.IsNullOrEmpty(side) ? string.Empty : $@"\{side}") + $@"\{sizeName}.dae";
+            string fileName = $@"{ATTA_MODEL_PATH}\{typeName}\{attBaseName}" + (string.IsNullOrEmpty(side) ? string.Empty : $@"\{side}") + $@"\{sizeName}.dae";
             // A saved block name is reused so a rebuilt attachment keeps the name it was stored
             // under; otherwise a new GUID keeps the name unique, since a block name can be added
             // to the layout only once.

@@ -151,11 +151,6 @@ namespace cyleLio.ViewModel
 		}
 
 
-		static DentureEditorViewModel()
-		{
-			ATTA_MODEL_PATH = "ATTA_MODEL_PATH";
-		}
-
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private bool IsToothOfId(Entity _)
 		{

@@ -51,7 +51,7 @@ namespace cyleLio.ViewModel
         /// </summary>
         public static string ATTA_MODEL_PATH = System.IO.Path.GetTempPath() + "files\\AttachmentModel";
 
-        public List<string> AddAttachmentList = null;
+        public List<string> AddAttachmentList = new List<string>();
 
         /// <summary>
         /// 删除的附件
@@ -83,7 +83,7 @@ namespace cyleLio.ViewModel
         public float[] _gingivaUpperVerticesBufferTemp;
         public float[] _gingivaLowerVerticesBufferTemp;
 
-        public List<string> LockedToothList;
+        public List<string> LockedToothList = new List<string>();
 
         public int UpperArchWidth;
         public int UpperArchHeight;

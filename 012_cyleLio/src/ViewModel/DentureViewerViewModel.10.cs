@@ -44,7 +44,7 @@ namespace cyleLio.ViewModel {
 
                     bool isVisible = true;
                     if (consideredTable != null && consideredTable.Count > 0) {
-                        AttachmentStepTable attachmentStepTable = consideredTable.Where(x => x.ToothNumber == curToothBlockRef.EntityRefed.Num).FirstOrDefault().AttachmentStepTable.Where(p => p.AttachmentBaseBlockRef == item).SingleOrDefault();
+                        AttachmentStepTable attachmentStepTable = consideredTable.Where(x => x.ToothNum == curToothBlockRef.EntityRefed.Num).FirstOrDefault().AttachmentStepTable.Where(p => p.Attachment != null && p.Attachment.Id == item.Id).SingleOrDefault();
 
                         // An attachment with no step entry stays visible. One with an entry is
                         // shown only on the steps it lists.

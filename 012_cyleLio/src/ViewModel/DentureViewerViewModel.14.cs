@@ -303,7 +303,7 @@ namespace cyleLio.ViewModel
             }
             catch (Exception ex)
             {
-                Utility.TryCatch();
+                LogHeplper.WriteCritical();
                 // Rethrowing with "throw ex" resets the stack trace to this line.
                 throw ex;
             }
@@ -450,7 +450,7 @@ namespace cyleLio.ViewModel
             }
             catch (Exception ex)
             {
-                Utility.TryCatch();
+                LogHeplper.WriteCritical();
                 cyleLio.Common.Helper.Log(ex.StackTrace, ex.Message);
                 throw ex;
             }
@@ -481,12 +481,12 @@ namespace cyleLio.ViewModel
             }
             catch (System.Net.WebException webEx)
             {
-                Utility.TryCatch();
+                LogHeplper.WriteCritical();
                 cyleLio.Common.Helper.WebExceptionHandle(webEx);
             }
             catch (Exception ex)
             {
-                Utility.TryCatch();
+                LogHeplper.WriteCritical();
                 cyleLio.Common.Helper.ExceptionHandle(ex);
             }
         }

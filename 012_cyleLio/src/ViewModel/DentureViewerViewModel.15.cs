@@ -94,7 +94,7 @@ namespace cyleLio.ViewModel
                 // An IPR site stays visible only when neither of its two teeth is among the teeth
                 // outside the view rectangle. It is hidden as soon as either its current or its
                 // proximal tooth is off-view.
-                item.Visible = otherRefs.SingleOrDefault(t => t.ToothId == item.ToothCurrent.Id || t.ToothId == item.ToothProximal.Id) == null;
+                item.Visible = otherRefs.SingleOrDefault(t => t.ToothId == item.ToothOne.EntityRefed.Id || t.ToothId == item.ToothTwo.EntityRefed.Id) == null;
             }
         }
 

@@ -433,7 +433,7 @@ public partial class DentureViewerViewModel : ViewModelBase
 
                     Common.Helper.FreeMemory();
 
-                    OnViewLoaded(Settings.Instance.GetFilename("DentureViewMappingFile"));
+                    OnViewLoaded(Countdown(LoadingType.SkullMeasure));
 
                     LoadingViewByAsync();
                 }

@@ -119,7 +119,7 @@ namespace cyleLio.ViewModel
                 {
                     // Teeth are split by DentalType, and the boolean passed along is true for the
                     // upper jaw and false for the lower jaw.
-                    var gpMax = GingivaWorkerManager.DynamicGingivaGenerationByStep(tbrList.Where(x => x.DentalType == DentalType.Maxillary).ToList(), true);
+                    var gpMax = GingivaWorkerManager.DynamicGingivaGenerationByStep(tbrList.Where(x => x.Location == DentalUpperLowerKind.Upper).ToList(), true);
                     gpMax.MaterialName = Helper.Gingival_Cover_DefaultMaterials;
                     // byLayer colouring leaves the displayed colour to the entity's layer, with
                     // the default cover material set just above.
@@ -133,7 +133,7 @@ namespace cyleLio.ViewModel
                     }
                     else
                         Wnldaq6jG2.Add(index, gpMax);
-                    var gpMand = GingivaWorkerManager.DynamicGingivaGenerationByStep(tbrList.Where(x => x.DentalType == DentalType.Mandibulary).ToList(), false);
+                    var gpMand = GingivaWorkerManager.DynamicGingivaGenerationByStep(tbrList.Where(x => x.Location == DentalUpperLowerKind.Lower).ToList(), false);
                     gpMand.MaterialName = Helper.Gingival_Cover_DefaultMaterials;
                     gpMand.ColorMethod = colorMethodType.byLayer;
                     gpMand.StepIndex = index;
@@ -146,7 +146,7 @@ namespace cyleLio.ViewModel
                 }
                 else if (dentalType == DentalType.Maxillary)
                 {
-                    var gpMax = GingivaWorkerManager.DynamicGingivaGenerationByStep(tbrList.Where(x => x.DentalType == DentalType.Maxillary).ToList(), true);
+                    var gpMax = GingivaWorkerManager.DynamicGingivaGenerationByStep(tbrList.Where(x => x.Location == DentalUpperLowerKind.Upper).ToList(), true);
                     gpMax.MaterialName = Helper.Gingival_Cover_DefaultMaterials;
                     gpMax.ColorMethod = colorMethodType.byLayer;
                     gpMax.StepIndex = index;
@@ -159,7 +159,7 @@ namespace cyleLio.ViewModel
                 }
                 else if (dentalType == DentalType.Mandibulary)
                 {
-                    var gpMand = GingivaWorkerManager.DynamicGingivaGenerationByStep(tbrList.Where(x => x.DentalType == DentalType.Mandibulary).ToList(), false);
+                    var gpMand = GingivaWorkerManager.DynamicGingivaGenerationByStep(tbrList.Where(x => x.Location == DentalUpperLowerKind.Lower).ToList(), false);
                     gpMand.MaterialName = Helper.Gingival_Cover_DefaultMaterials;
                     gpMand.ColorMethod = colorMethodType.byLayer;
                     gpMand.StepIndex = index;
@@ -177,14 +177,14 @@ namespace cyleLio.ViewModel
                 {
                     // Surfaces built here are stored as returned; material, colour method and
                     // StepIndex are not set on them in this method.
-                    var gsMax = GingivaWorkerManager.GenerationSingleDentalGingivaWithTooth(DentalType.Maxillary, tbrList.Where(x => x.DentalType == DentalType.Maxillary).ToList());
+                    var gsMax = GingivaWorkerManager.GenerationSingleDentalGingivaWithTooth(DentalType.Maxillary, tbrList.Where(x => x.Location == DentalUpperLowerKind.Upper).ToList());
                     if (Wnldaq6jG2.Keys.Contains(index))
                     {
                         Wnldaq6jG2[index] = gsMax;
                     }
                     else
                         Wnldaq6jG2.Add(index, gsMax);
-                    var gsMand = GingivaWorkerManager.GenerationSingleDentalGingivaWithTooth(DentalType.Mandibulary, tbrList.Where(x => x.DentalType == DentalType.Mandibulary).ToList());
+                    var gsMand = GingivaWorkerManager.GenerationSingleDentalGingivaWithTooth(DentalType.Mandibulary, tbrList.Where(x => x.Location == DentalUpperLowerKind.Lower).ToList());
                     if (SLZdFnNrOE.Keys.Contains(index))
                     {
                         SLZdFnNrOE[index] = gsMand;
@@ -194,7 +194,7 @@ namespace cyleLio.ViewModel
                 }
                 else if (dentalType == DentalType.Maxillary)
                 {
-                    var gsMax = GingivaWorkerManager.GenerationSingleDentalGingivaWithTooth(DentalType.Maxillary, tbrList.Where(x => x.DentalType == DentalType.Maxillary).ToList());
+                    var gsMax = GingivaWorkerManager.GenerationSingleDentalGingivaWithTooth(DentalType.Maxillary, tbrList.Where(x => x.Location == DentalUpperLowerKind.Upper).ToList());
                     if (Wnldaq6jG2.Keys.Contains(index))
                     {
                         Wnldaq6jG2[index] = gsMax;
@@ -204,7 +204,7 @@ namespace cyleLio.ViewModel
                 }
                 else if (dentalType == DentalType.Mandibulary)
                 {
-                    var gsMand = GingivaWorkerManager.GenerationSingleDentalGingivaWithTooth(DentalType.Mandibulary, tbrList.Where(x => x.DentalType == DentalType.Mandibulary).ToList());
+                    var gsMand = GingivaWorkerManager.GenerationSingleDentalGingivaWithTooth(DentalType.Mandibulary, tbrList.Where(x => x.Location == DentalUpperLowerKind.Lower).ToList());
                     if (SLZdFnNrOE.Keys.Contains(index))
                     {
                         SLZdFnNrOE[index] = gsMand;
@@ -223,8 +223,8 @@ namespace cyleLio.ViewModel
         {
             if (tbrList.First().BoundPoints != null)
             {
-                var gpMax = GingivaWorkerManager.DynamicGingivaGenerationByStep(tbrList.Where(x => x.DentalType == DentalType.Maxillary).ToList(), true);
-                var gpMand = GingivaWorkerManager.DynamicGingivaGenerationByStep(tbrList.Where(x => x.DentalType == DentalType.Mandibulary).ToList(), false);
+                var gpMax = GingivaWorkerManager.DynamicGingivaGenerationByStep(tbrList.Where(x => x.Location == DentalUpperLowerKind.Upper).ToList(), true);
+                var gpMand = GingivaWorkerManager.DynamicGingivaGenerationByStep(tbrList.Where(x => x.Location == DentalUpperLowerKind.Lower).ToList(), false);
                 gpMax.MaterialName = Helper.Gingival_Cover_DefaultMaterials;
                 gpMax.ColorMethod = colorMethodType.byLayer;
                 gpMax.StepIndex = 0;
@@ -234,8 +234,8 @@ namespace cyleLio.ViewModel
             }
             else
             {
-                var gsMax = GingivaWorkerManager.GenerationSingleDentalGingivaWithTooth(DentalType.Maxillary, tbrList.Where(x => x.DentalType == DentalType.Maxillary).ToList());
-                var gsMand = GingivaWorkerManager.GenerationSingleDentalGingivaWithTooth(DentalType.Mandibulary, tbrList.Where(x => x.DentalType == DentalType.Mandibulary).ToList());
+                var gsMax = GingivaWorkerManager.GenerationSingleDentalGingivaWithTooth(DentalType.Maxillary, tbrList.Where(x => x.Location == DentalUpperLowerKind.Upper).ToList());
+                var gsMand = GingivaWorkerManager.GenerationSingleDentalGingivaWithTooth(DentalType.Mandibulary, tbrList.Where(x => x.Location == DentalUpperLowerKind.Lower).ToList());
             }
         }
         #endregion

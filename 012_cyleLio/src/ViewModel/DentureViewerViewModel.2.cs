@@ -270,7 +270,7 @@ namespace cyleLio.ViewModel
                     // before the change event. Both-jaw, upper and lower map to their
                     // DentalUpperLowerKind, and any other mode is treated as lower.
                     // ActiveViewportLayout must be set by then.
-                    ActiveViewportLayout.OnToothUpperOrLowerViewModeChanged(value == DentalShowingMode.DentalShowingBoth ? DentalUpperLowerKind.BothUpperLower :
+                    ActiveViewportLayout.OnToothUpperOrLowerViewModeChanged(value == DentalShowingMode.DentalShowingBoth ? DentalUpperLowerKind.Both :
                     value == DentalShowingMode.DentalShowingUpper ? DentalUpperLowerKind.Upper : DentalUpperLowerKind.Lower);
                     // The gingiva visibility is refreshed only when tooth roots are hidden.
                     if(!IsToothRootOn)  GingivaWorkerManager.RefreshGingivaWithVisibility(value);

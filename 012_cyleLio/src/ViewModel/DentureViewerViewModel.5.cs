@@ -153,7 +153,7 @@ namespace cyleLio.ViewModel
                 // Matched by tooth number; SingleOrDefault throws if two blocks share the number,
                 // and yields null when none matches, so the Num check dereferences null in that
                 // case.
-                var tooth = blocks.Where(b => b.Num == item.FirstTeethNum).SingleOrDefault();
+                var tooth = blocks.Where(b => b.Num == item.Number).SingleOrDefault();
                 if (tooth.Num == null) throw new ArgumentNullException("牙齿Num不能为null");
 
                 // A site is shown only while the overlay is on and its first tooth is visible, so
@@ -179,7 +179,7 @@ namespace cyleLio.ViewModel
                 // Each site is cleared first, then shown again only if its first tooth is visible.
                 item.Visible = false;
 
-                var tooth = blocks.Where(b => b.Num == item.FirstTeethNum).SingleOrDefault();
+                var tooth = blocks.Where(b => b.Num == item.Number).SingleOrDefault();
                 if (tooth.Num == null) throw new ArgumentNullException("牙齿Num不能为null");
 
                 item.Visible = tooth.Visible;

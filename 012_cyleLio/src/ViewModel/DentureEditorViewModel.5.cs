@@ -297,7 +297,7 @@ namespace cyleLio.ViewModel
                         archWidthView = new ArchWidthView();
                         archWidthView.UpperArchDataList = this.UpperArchData;
                         archWidthView.LowerArchDataList = this.LowerArchData;
-                        archWidthView.OnClosed += ArchWidthView_OnClosed;
+                        archWidthView.OnClosed += CloseArchWidth;
                         archWidthView.Show();
                     }
                 }
@@ -308,7 +308,7 @@ namespace cyleLio.ViewModel
                         // The window is closed first, and its handler and reference are cleared
                         // afterwards, so a later call creates a new window.
                         archWidthView.Close();
-                        archWidthView.OnClosed -= ArchWidthView_OnClosed;
+                        archWidthView.OnClosed -= CloseArchWidth;
                         archWidthView = null;
                     }
                 }
@@ -343,7 +343,7 @@ namespace cyleLio.ViewModel
                         overjetAndOverbiteView = new OverjetAndOverbiteView();
                         overjetAndOverbiteView.OverjetDataList = this.OverjetData;
                         overjetAndOverbiteView.OverbiteDataList = this.OverbiteData;
-                        overjetAndOverbiteView.OnClosed += new OverjetAndOverbiteView.onClosed(OverjetAndOverbiteView_OnClosed);
+                        overjetAndOverbiteView.OnClosed += new OverjetAndOverbiteView.onClosed(CloseOverjetAndOverbite);
                         overjetAndOverbiteView.Show();
                     }
                 }
@@ -352,7 +352,7 @@ namespace cyleLio.ViewModel
                     if (null != overjetAndOverbiteView)
                     {
                         overjetAndOverbiteView.Close();
-                        overjetAndOverbiteView.OnClosed -= OverjetAndOverbiteView_OnClosed;
+                        overjetAndOverbiteView.OnClosed -= CloseOverjetAndOverbite;
                         overjetAndOverbiteView = null;
                     }
                 }

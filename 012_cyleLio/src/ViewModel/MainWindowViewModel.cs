@@ -528,6 +528,31 @@ namespace cyleLio.ViewModel
         #region Public Method
 
         /// <summary>
+        /// 关闭当前方案：停止播放，清掉视口与插入步骤，计划置空
+        /// </summary>
+        public void ClosePlanFile()
+        {
+            if (PlayBarVM != null)
+                PlayBarVM.RefreshPlayOrPause(false);
+            if (DentureViewerVM != null)
+            {
+                DentureViewerVM.ClearManager();
+                if (DentureViewerVM.ActiveViewportLayout != null)
+                {
+                    DentureViewerVM.ActiveViewportLayout.Entities.Clear();
+                    DentureViewerVM.ActiveViewportLayout.Blocks.Clear();
+                    DentureViewerVM.ActiveViewportLayout.Invalidate();
+                }
+                DentureViewerVM.OnViewClear();
+            }
+            Plan = null;
+            if (AllInsertSteps != null)
+                AllInsertSteps.Clear();
+            if (PlayBarVM != null)
+                PlayBarVM.RefreshData();
+        }
+
+        /// <summary>
         /// 通知DentureViewer视图模型的属性已经发生了改变
         /// </summary>
         public void NotifyDentureViewerVMChanged()

@@ -201,7 +201,12 @@ namespace cyleLio.ViewModel
                     _isOpenStepOn = value;
                     var mainWindow = Helper.GetMainWindow();
                     if (mainWindow != null && mainWindow.playBar != null)
+                    {
+                        // 步骤表（牙齿数据表）第一次打开时放进播放条的步骤表格子
+                        if (value && mainWindow.playBar.grid_steptable.Children.Count == 0)
+                            mainWindow.playBar.grid_steptable.Children.Add(new ToothDataTable { VM = MainWindowVM });
                         mainWindow.playBar.btnOpenStep.IsChecked = value;
+                    }
                     OnPropertyChanged("IsOpenStepOn");
                 }
             }

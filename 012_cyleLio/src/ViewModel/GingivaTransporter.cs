@@ -86,17 +86,22 @@ namespace cyleLio.ViewModel
                 string lower = Path.Combine(folder, step.NumStr + "_lower.stl");
                 if (!File.Exists(upper) || !File.Exists(lower) || result.ContainsKey(step.NumStr))
                     continue;
-                result.Add(step.NumStr, new List<GingivaPart> { ReadPart(upper), ReadPart(lower) });
+                result.Add(step.NumStr, new List<GingivaPart> { ReadPart(upper, true), ReadPart(lower, false) });
             }
             return result;
         }
 
-        private static GingivaPart ReadPart(string fileName)
+        private static GingivaPart ReadPart(string fileName, bool isUpper)
         {
             var reader = new ReadSTL(fileName);
             reader.DoWork();
             var mesh = reader.Entities.OfType<Mesh>().First();
-            return new GingivaPart(mesh.Vertices, mesh.Triangles);
+            return new GingivaPart(mesh.Vertices, mesh.Triangles)
+            {
+                IsUpper = isUpper,
+                DentalType = isUpper ? DentalType.Maxillary : DentalType.Mandibulary,
+                flag = isUpper ? "Max" : "Mand",
+            };
         }
 
         private static Surface ReadSurface(ZipArchiveEntry entry)

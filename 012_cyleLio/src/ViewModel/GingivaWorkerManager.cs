@@ -669,7 +669,7 @@ namespace cyleLio.ViewModel
                 }
                 // IsUpper and DentalType are set together so later lookups by DentalType find this
                 // part.
-                return new GingivaPart(part.Mesh.Vertices, part.Mesh.Triangles) { IsUpper = isUpper, DentalType = isUpper ? DentalType.Maxillary : DentalType.Mandibulary };
+                return new GingivaPart(part.Mesh.Vertices, part.Mesh.Triangles) { IsUpper = isUpper, DentalType = isUpper ? DentalType.Maxillary : DentalType.Mandibulary, flag = isUpper ? "Max" : "Mand" };
             }
             catch (Exception ex)
             {

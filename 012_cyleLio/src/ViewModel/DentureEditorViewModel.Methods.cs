@@ -132,24 +132,6 @@ namespace cyleLio.ViewModel
             IsModify = true;
         }
 
-        private void ArchWidthView_OnClosed()
-        {
-            if (archWidthView != null)
-                archWidthView.OnClosed -= ArchWidthView_OnClosed;
-            archWidthView = null;
-            if (IsArchWidthOn)
-                IsArchWidthOn = false;
-        }
-
-        private void OverjetAndOverbiteView_OnClosed()
-        {
-            if (overjetAndOverbiteView != null)
-                overjetAndOverbiteView.OnClosed -= OverjetAndOverbiteView_OnClosed;
-            overjetAndOverbiteView = null;
-            if (IsOverjetAndOverbiteOn)
-                IsOverjetAndOverbiteOn = false;
-        }
-
         /// <summary>
         /// 外部读入的附件建成附件块加到牙上
         /// </summary>

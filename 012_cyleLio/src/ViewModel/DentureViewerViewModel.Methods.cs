@@ -320,14 +320,13 @@ namespace cyleLio.ViewModel
         }
 
         /// <summary>
-        /// 第二视图：关掉网格与操纵器，按咬合方向看
+        /// 第二视图之前：收起牙齿操纵器，整副牙列先缩放到视口里，随后的 SetView 再定相机方向
         /// </summary>
         private void PrepareSecondaryView(DentureControl viewportLayout)
         {
-            viewportLayout.ShowGrid = false;
             if (WorkAreaVM.DentureEditorVM != null && WorkAreaVM.DentureEditorVM.manipulate != null)
                 WorkAreaVM.DentureEditorVM.manipulate.Bury();
-            viewportLayout.Camera.ProjectionMode = devDept.Eyeshot.projectionType.Orthographic;
+            viewportLayout.ZoomFit();
         }
 
         /// <summary>

@@ -162,6 +162,12 @@ namespace cyleLio.View
                 control.Background = Brushes.Transparent; //Background遮罩
                 control.TextColor = Properties.Resources.DiagnosticResultStyle;
                 control.ItemForeground = new SolidColorBrush(Color.FromArgb(255, 16, 16, 16)); //更改相对应的Foreground
+                // Picking a result switches the skull measurement to CheckResult, so the list gets the
+                // editor's skull measurement view model (the one its skull measurement panel uses).
+                control.SetBinding(MeasureResultControl.VMProperty, new System.Windows.Data.Binding("VM.SkullMeasurementVM")
+                {
+                    RelativeSource = new System.Windows.Data.RelativeSource(System.Windows.Data.RelativeSourceMode.FindAncestor, typeof(DentureCompositeEditor), 1)
+                });
                 borderMeasureResults.Child = control; //添加Child UserControl
             }
         }

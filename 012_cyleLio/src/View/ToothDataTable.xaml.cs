@@ -844,7 +844,7 @@ namespace cyleLio.View
                 this.step_table.Children.Clear();
                 Binding binding = new Binding();
                 binding.Path = new PropertyPath("CurrentStepIndex");
-                binding.Source = this;
+                binding.Source = VM.PlayBarVM;
                 var viewFindThree = new StageTreatInfoView()
                 {
                     DentalSteps = VM.PlayBarVM.Plan.Steps,
@@ -852,7 +852,7 @@ namespace cyleLio.View
                 // Changes in the timeline's step index are pushed to the play bar's view model, so
                 // picking a stage there drives the main playback.
                 viewFindThree.CurrentStepIndexChanged += new RoutedPropertyChangedEventHandler<int>(OnStageCurrentStepIndexChanged);
-                // The binding reads CurrentStepIndex from this control.
+                // The binding reads the play bar's CurrentStepIndex, which the handler above writes.
                 viewFindThree.SetBinding(StageTreatInfoView.CurrentStepIndexProperty, binding);
                 this.step_table.Children.Add(viewFindThree);
             }

@@ -48,6 +48,25 @@ namespace cymeTo.Core.Extensions
         }
 
         /// <summary>
+        /// A tooth's number ("01".."32") as the int its callers compute with: they group it in
+        /// blocks of eight per quadrant (1-8, 9-16, 17-24, 25-32), take below 16 as upper and
+        /// compare it with 1-based arch positions.
+        /// </summary>
+        public static int TBNumToFDI(this string num)
+        {
+            return num.ToInt32();
+        }
+
+        /// <summary>
+        /// The same tooth position as TBNumToFDI, for the arch walk that compares it with a
+        /// 1-based position.
+        /// </summary>
+        public static int TreatNumberToIsoNumber(this string num)
+        {
+            return num.TBNumToFDI();
+        }
+
+        /// <summary>
         /// Reads a plane written by PlaneExtensions.ToString (or an "A,B,C,D" equation).
         /// </summary>
         public static Plane Parse(this string text)

@@ -245,9 +245,9 @@ namespace cyleLio.View
                         SkullMeasurementView skullmeasureView = new SkullMeasurementView();
 
                         Binding skullVMBinding = new Binding();
-                        // The binding goes through the element named "root" so the panel follows
-                        // later changes to VM.
-                        skullVMBinding.ElementName = "root";
+                        // The binding goes through the editor itself so the panel follows later
+                        // changes to VM.
+                        skullVMBinding.Source = this;
                         skullVMBinding.Path = new PropertyPath("VM.SkullMeasurementVM");
                         skullmeasureView.SetBinding(SkullMeasurementView.VMProperty, skullVMBinding);
 

@@ -16,6 +16,12 @@ namespace cyleLio.Core.Model
     /// </summary>
     public  sealed class Attachment : AppurtenanceModelBase
     {
+        /// <summary>
+        /// Last character of a TYPE_B optimized attachment's block name: proximal or distal base.
+        /// </summary>
+        public const char BASE_PROXIMAL_CODE = 'P';
+        public const char BASE_DISTAL_CODE = 'D';
+
         public string Id { get; set; }
 
         public string BlockName { get; set; }

@@ -27,6 +27,28 @@ namespace cyleLio.Core.Model
 
         public event EventHandler Changed;
 
+        /// <summary>
+        /// Counter that numbers placeholder (vacuole) blocks.
+        /// </summary>
+        public static int TEEN_ID;
+
+        [NonSerialized]
+        private string lastReadXml;
+
+        /// <summary>
+        /// Reads the plan again from the XML it was last read from, dropping the changes made since.
+        /// </summary>
+        public void Revert()
+        {
+            if (lastReadXml == null)
+                return;
+            while (Steps.Count > 0)
+                Steps.RemoveAt(Steps.Count - 1);
+            DoctorFinalStep = null;
+            using (XmlReader reader = XmlReader.Create(new System.IO.StringReader(lastReadXml)))
+                ReadXml(reader);
+        }
+
         private OrderType currentOrder = OrderType.NormalAligner;
 
         public OrderType CurrentOrder
@@ -512,6 +534,11 @@ namespace cyleLio.Core.Model
             // only looks at the current node.
             if (reader.MoveToContent() == XmlNodeType.Element && reader.LocalName == cymeTo.SkullMeasurements.Common.Helper.GetXmlRoot(typeof(DentalPlan)))
             {
+                // The plan's XML is kept, so Revert can read it again.
+                XElement read = (XElement)XNode.ReadFrom(reader);
+                lastReadXml = read.ToString(SaveOptions.DisableFormatting);
+                reader = read.CreateReader();
+                reader.MoveToContent();
                 string att = null;
 
 

@@ -69,8 +69,14 @@ namespace cyleLio.Core.Model
         public int StepIndex { get; set; } //序号
         public GingivaCover Cover { get; set; }
 
+        /// <summary>
+        /// "Max" for the maxillary surface, "Mand" for the mandibulary one.
+        /// </summary>
+        public string flag { get; set; }
+
         public GingivaSurface(Surface another, DentalType dentalType) : base(another, dentalType)
         {
+            flag = dentalType == DentalType.Maxillary ? "Max" : "Mand";
 
         }
 

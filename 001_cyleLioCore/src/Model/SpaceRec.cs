@@ -8,6 +8,11 @@ namespace cyleLio.Core.Model
     /// </summary>
     public class SpaceRec
     {
+        /// <summary>
+        /// Whether the IPR position of this record was altered (space.json).
+        /// </summary>
+        public bool IPRPositionAltered { get; set; }
+
 
         /// <summary>
         /// 阈值

@@ -434,6 +434,16 @@ namespace cyleLio.Core.Model
 			}
 		}
 
+		/// <summary>
+		/// The step's key in the gingiva files (per-step surfaces and part files).
+		/// </summary>
+		public string NumStr => Id;
+
+		/// <summary>
+		/// A step that counts in the plan's step count (not a jump step).
+		/// </summary>
+		public bool IsValidStep => !IsJump;
+
 		public bool IsJump
 		{
 			get

@@ -47,6 +47,12 @@ namespace cyleLio.Core.Model
                 {
                     this.ToothFDINum = atribute.Value;
                 }
+
+                atribute = element.Attribute("IsConsider");
+                if (atribute != null)
+                {
+                    this.IsConsider = bool.Parse(atribute.Value);
+                }
             }
             // Replaces the list only when child elements exist. Otherwise any earlier list is
             // kept.
@@ -77,6 +83,10 @@ namespace cyleLio.Core.Model
             {
                 writer.WriteAttributeString("ToothFDINum", this.ToothFDINum);
             }
+            if (this.IsConsider)
+            {
+                writer.WriteAttributeString("IsConsider", "true");
+            }
             if (this.AttachmentStepTable != null)
             {
                 for (int i = 0; i < this.AttachmentStepTable.Count; i++)
@@ -87,6 +97,11 @@ namespace cyleLio.Core.Model
                 }
             }
         }
+
+        /// <summary>
+        /// Whether the table's steps limit when the tooth's attachments show.
+        /// </summary>
+        public bool IsConsider { get; set; }
 
         /// <summary>
         /// 牙齿序列号

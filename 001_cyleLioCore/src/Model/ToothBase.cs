@@ -620,6 +620,11 @@ namespace cyleLio.Core.Model
                 }
             }
         }
+        /// <summary>
+        /// Index of the step the tooth (a copy) belongs to.
+        /// </summary>
+        public int StepIndex { get; set; }
+
         public int ToothIndex
         {
             get { return toothIndex; }

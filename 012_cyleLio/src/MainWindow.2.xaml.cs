@@ -377,7 +377,7 @@ namespace cyleLio
 
         public void RefreshAttachment()
         {
-            VM.WorkAreaVM.DentureEditorVM.VMAM4QxSVY();
+            VM.WorkAreaVM.DentureEditorVM.RefreshAttachment(VM.WorkAreaVM.DentureEditorVM.ActiveViewportLayout);
         }
 
         /// <summary>

@@ -857,6 +857,29 @@ namespace cyleLio.Common
         public static string Attachment_Alpha_Normal = VS.P6oWXCWBvwh(73056);
 
         /// <summary>
+        /// 附件模型文件名中的尺寸段（毫米 x 10，同 GetAttType）
+        /// </summary>
+        public static readonly string Attachment_TwoMillimeter = "20";
+        public static readonly string Attachment_ThreeMillimeter = "30";
+        public static readonly string Attachment_FourMillimeter = "40";
+        public static readonly string Attachment_FiveMillimeter = "50";
+
+        /// <summary>
+        /// 附件种类（附件名 "类型-种类" 的第二段）
+        /// </summary>
+        public static readonly string Attachment_CutedgeH = "CutedgeH";
+        public static readonly string Attachment_LingualU = "LingualU";
+        public static readonly string Attachment_TriangleU = "TriangleU";
+        public static readonly string Attachment_TriangleR = "TriangleR";
+        public static readonly string Attachment_VerticalDistal = "VerticalDistal";
+        public static readonly string Attachment_LingualH = "LingualH";
+        public static readonly string Attachment_VerticalEllipse = "VerticalEllipse";
+        public static readonly string Attachment_TriangleV = "TriangleV";
+        public static readonly string Attachment_MesialV = "MesialV";
+        public static readonly string Attachment_LingualOcclusal = "LingualOcclusal";
+        public static readonly string Attachment_DistalV = "DistalV";
+
+        /// <summary>
         /// 线性附件Key(正常)
         /// </summary>
         public static string LinearAttachment_Normal = VS.P6oWXCWBvwh(73106);
@@ -894,6 +917,22 @@ namespace cyleLio.Common
         /// 保存RootDirectory
         /// </summary>
         public static string ApplicationBasePath = AppDomain.CurrentDomain.SetupInformation.ApplicationBase;
+        /// <summary>
+        /// 字典数据目录（托槽等模型）
+        /// </summary>
+        public static string DictionaryData = System.IO.Path.Combine(ApplicationBasePath, "Dictionary");
+        /// <summary>
+        /// 深色主题的图标
+        /// </summary>
+        public static string IconPath = "/cyleLio;component/Images/LogoDark.png";
+
+        /// <summary>
+        /// 按主题设置窗口图标（同登录窗口）
+        /// </summary>
+        public static void TypeIface_OK(Window window)
+        {
+            window.Icon = new System.Windows.Media.Imaging.BitmapImage(new Uri(Themes == "Style1" ? "pack://application:,,,/cyleLio;component/Images/LogoDark.png" : "pack://application:,,,/cyleLio;component/Images/Logo.png", UriKind.Absolute));
+        }
         #region 变量
         /// <summary>
         /// 日志文件路径

@@ -17,6 +17,7 @@ using System.Linq;
 using System.Dynamic;
 using cymeTo.ClinicalDiagnosis;
 using cymeTo.Core.Model;
+using cymeTo.Core.Extensions;
 using System.Windows.Media;
 using cymeTo.MeshAlgorithm;
 using cyleLio.Core;

@@ -65,10 +65,10 @@ namespace cyleLio.ViewModel
         public void RefreshInsertModel(int step, bool value)
         {
             IsInsertModelOn = value;
-            // Only meshes, paths, dimensions and level marks are considered here. Everything of
+            // Only meshes, paths and dimensions are considered here. Everything of
             // these kinds that does not belong to the requested insert step is hidden, and items
             // with no EntityData are hidden too.
-            foreach (var item in ActiveViewportLayout.Entities.Where(c => c is Mesh || c is LinearPath || c is LinearDimension || c is MultiLinearDimension || c is AngularDimension || c is DiameterDimension || c is RadialDimension || c is LevelMark).ToList())
+            foreach (var item in ActiveViewportLayout.Entities.Where(c => c is Mesh || c is LinearPath || c is Dimension).ToList())
             {
                 if (item.EntityData != null)
                 {

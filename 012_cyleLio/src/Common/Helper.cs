@@ -223,9 +223,9 @@ namespace cyleLio.Common
                 // The node must already exist in the config file; this method only updates values
                 // and never creates nodes.
                 _configXml.Element(VS.P6oWXCWBvwh(70912)).Element(NodeName).SetValue(NodeValue);//更新节点值     
-                // Saves the whole cached document, so values written earlier through this method
-                // are persisted together with this one.
-                _configXml.Save(AppDomain.CurrentDomain.SetupInformation.ApplicationBase + VS.P6oWXCWBvwh(70866));//保存文档
+                // Saves the whole cached document where it was loaded from, so values written earlier
+                // through this method are persisted together with this one.
+                _configXml.Save(ApplicationBasePath + VS.P6oWXCWBvwh(70866));//保存文档
                 return true;
             }
             catch (Exception e)
@@ -982,9 +982,10 @@ namespace cyleLio.Common
         /// </summary>
         public static bool IsShowError = false;
         /// <summary>
-        /// The staging view last built; it registers itself here.
+        /// The staging view last built; it registers itself here (kept as object: nothing reads it, and the
+        /// helper's other members then load without the WPF assemblies).
         /// </summary>
-        public static View.StageTreatInfoView StageTreatInfoView;
+        public static object StageTreatInfoView;
         #endregion
     }
 }

@@ -28,10 +28,10 @@ namespace cyleLio.Utilities.Persistence
         {
             Locations = new Dictionary<string, LocationInfo>();
 
-            // Key is the element name, which is always "Location" for the selected nodes, so a
-            // second Location element throws on a duplicate key.
+            // Keyed by the Type attribute, the widget type GetWidget looks up; a repeated Type
+            // throws on a duplicate key.
             foreach (XmlNode xnLocation in xnLocations.SelectNodes("Location"))
-                Locations.Add(xnLocation.LocalName, new LocationInfo(xnLocation.GetAttribute("Path"), xnLocation.GetAttribute("Format")));
+                Locations.Add(xnLocation.GetAttribute("Type"), new LocationInfo(xnLocation.GetAttribute("Path"), xnLocation.GetAttribute("Format")));
         }
 
         /// <summary>

@@ -146,10 +146,8 @@ namespace cyleLio.ViewModel
 		{
 			try
 			{
-				// Difficulty is recalculated before verification, and any verification result
-				// replaces the current error.
+				// Difficulty is recalculated after every change of the final step.
 				this.CalculatorFaceTooth(this.DoctorFinalStep);
-				this.Error = this.DoctorFinalStep.Verify();
 			}
 			catch (Exception ex)
 			{

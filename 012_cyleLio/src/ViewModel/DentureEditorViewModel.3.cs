@@ -207,7 +207,7 @@ namespace cyleLio.ViewModel
             var editBar = Helper.GetMainWindow().wa.viewportLayouts.EditBar3D;
             var brList = cyleLio.Common.Extensions.ViewportLayoutExtension.ToothBlockReferenceList(ActiveViewportLayout);
             // Only visible teeth of the chosen arch supply curve points. The plane is taken from
-            // the pin and pontic references of both arches.
+            // the tooth (Tooth) and pontic references of both arches.
             var pointsBr = brList.Where(x => x.EntityRefed.Visible && x.EntityRefed.Location == (isUpper ? DentalUpperLowerKind.Upper : DentalUpperLowerKind.Lower)).ToList();
             var pins = brList.Where(t => t.EntityRefed is cyleLio.Core.Model.Tooth || t.EntityRefed is Pontic).ToList();
             var plane = editBar.GetPlaneByToothPoint(pins);

@@ -113,9 +113,11 @@ namespace cyleLio.View
             try
             {
                 string partType = e.Parameter as string;
-                AttachmentAssetManager source = new AttachmentAssetManager();
-                devDept.Geometry.Transformation transformation = null;
-                SingleAttachment attachement = source.GetAttachmentByKey(partType, false, false, out transformation);
+                // The attachment library is the attachment model folder: one model per key, in its own frame.
+                var read = new ReadOBJ(System.IO.Path.Combine(DentureEditorViewModel.ATTA_MODEL_PATH, partType + ".obj"));
+                read.DoWork();
+                Mesh model = (Mesh)read.Entities[0];
+                SingleAttachment attachement = new SingleAttachment { Vertices = model.Vertices, Triangles = model.Triangles, Name = partType };
                 var attachmentColor = GlobalManager.AppSettings.Display.Attachment;
                 attachement.Color = System.Drawing.Color.FromArgb(attachmentColor.A, attachmentColor.R, attachmentColor.G, attachmentColor.B);
                 attachement.ColorMethod = colorMethodType.byLayer;

@@ -1,0 +1,190 @@
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Text;
+using System.Xml.Serialization;
+using cyleLio.Common;
+using cyleLio.Core.Model;
+using cyleLio.Tests.CyleLioCore;
+using cyleLio.ViewModel;
+using cymeTo.Core.Model;
+using cymeTo.Core.Zip;
+using devDept.Eyeshot.Translators;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace cyleLio.Tests.CyleLio
+{
+    // 012's DAL against the company server stand-in, as the login window, patient list and plan loading call it.
+    public class DALTests : IClassFixture<CompanyServerFixture>
+    {
+        private readonly CompanyServerFixture server;
+
+        public DALTests(CompanyServerFixture server)
+        {
+            this.server = server;
+            server.Write("accounts.json", "[{\"user_id\":7,\"name\":\"Dr Ma\",\"login_name\":\"ma\",\"password\":\"pw\",\"user_from\":\"1\",\"role_id\":\"2\",\"token\":\"\"}]");
+            DAL.URL = server.Url;
+        }
+
+        private void SignIn()
+        {
+            Result result = DAL.Login("ma", "pw");
+            DAL.CurrentInfo = JsonConvert.DeserializeObject<CurrentLoginInfo>(result.data.ToString());
+        }
+
+        private void Patient(int id, string name, int state = 1, int doctor = 7)
+        {
+            server.Write("patients/" + id + "/patient.json", "{\"id\":" + id + ",\"user_id\":" + doctor + ",\"state\":" + state + ",\"full_name\":\"" + name + "\",\"case_number\":\"K" + id + "\"}");
+        }
+
+        [Fact]
+        public void Login_RightPasswordGivesTheSession_WrongOneIsRefused()
+        {
+            Result ok = DAL.Login("ma", "pw");
+            Assert.Equal(0, ok.code);
+            var info = JsonConvert.DeserializeObject<CurrentLoginInfo>(ok.data.ToString());
+            Assert.Equal(7, info.user_id);
+            Assert.False(string.IsNullOrEmpty(info.token));
+
+            Assert.NotEqual(0, DAL.Login("ma", "wrong").code);
+        }
+
+        [Fact]
+        public void PatientList_IsPagedAndSearched()
+        {
+            Patient(101, "Ann Lee", 1, 8);
+            Patient(102, "Bo Lee", 1, 8);
+            Patient(103, "Cy Tan", 1, 8);
+            Patient(104, "Di Lee", 2, 8);
+
+            var page = DAL.GetPatientListInfoByPageIndex(8, 1, 2, 1, "lee");
+            var list = JsonConvert.DeserializeObject<List<PatientListInfo>>(page.data.ToString());
+
+            Assert.Equal(2, page.count);
+            Assert.Equal("Bo Lee", list.Single().full_name);
+            Assert.Equal(3, DAL.GetPatientListInfoByDoctorID(8, 1).Count);
+        }
+
+        [Fact]
+        public void StepsAndModelPaths_AreThePatientsOfTheAskedType()
+        {
+            Patient(111, "E F");
+            server.Write("patients/111/steps.json", "[{\"step_id\":1,\"type\":2,\"ver_num\":1,\"model_ver\":\"3\",\"programs_num\":2},{\"step_id\":2,\"type\":3,\"ver_num\":2}]");
+            server.Write("patients/111/models.json", "[{\"Id\":5,\"type\":1,\"ver_num\":\"3\",\"model_path\":\"files/m/model.zip\"}]");
+
+            var steps = DAL.GetStepByPaientID(2, 111);
+            var models = DAL.GetPrepareModelPathByPaientID(1, 111);
+
+            Assert.Equal(1, steps.Single().step_id);
+            Assert.Equal("3", steps.Single().model_ver);
+            Assert.Equal(server.BaseUrl + "files/m/model.zip", models.Single().model_path);
+            Assert.Empty(DAL.GetStepByPaientID(2, 999));
+        }
+
+        [Fact]
+        public void ModelZip_IsDownloadedUnzippedAndReadAsThePlanLoaderDoes()
+        {
+            Patient(121, "G H");
+            var plan = new DentalPlan { Denture = CoreTestBase.SmallDenture() };
+            var xml = new StringWriter();
+            new XmlSerializer(typeof(DentalPlan)).Serialize(xml, plan);
+            string stl = "solid t\nfacet normal 0 0 1\nouter loop\nvertex 0 0 0\nvertex 1 0 0\nvertex 0 1 0\nendloop\nendfacet\nendsolid t\n";
+            string zipFile = Path.Combine(server.DataDir, "files", "m", "model.zip");
+            Directory.CreateDirectory(Path.GetDirectoryName(zipFile));
+            using (var zip = ZipFile.Open(zipFile, ZipArchiveMode.Create))
+            {
+                Add(zip, "InsetrTeeth.ifeb", xml.ToString().Replace("utf-16", "utf-8"));
+                Add(zip, "tooth_01.stl", stl);
+            }
+            server.Write("patients/121/models.json", "[{\"Id\":5,\"type\":1,\"ver_num\":\"3\",\"model_path\":\"files/m/model.zip\"}]");
+            string local = Path.Combine(Path.GetTempPath(), "dal_" + System.Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(local);
+            try
+            {
+                var model = DAL.GetPrepareModelPathByPaientID(1, 121).Single();
+                Assert.True(DAL.DownloadFile(model.model_path, Path.Combine(local, "model.zip")));
+                UnZipFloClass.unZipFile(Path.Combine(local, "model.zip"), Path.Combine(local, "model"));
+
+                var read = XmlRead.GetDentalPlan(Path.Combine(local, "model", "InsetrTeeth.ifeb"), false);
+                var stlReader = new ReadSTL(Path.Combine(local, "model", "tooth_" + read.Denture.UpperMandible.Teeth[0].Num + ".stl"));
+                stlReader.DoWork();
+
+                Assert.Equal(new[] { "01", "02" }, read.Denture.UpperMandible.Teeth.Select(t => t.Num));
+                Assert.True(stlReader.Result);
+                Assert.Equal(3, ((devDept.Eyeshot.Entities.Mesh)stlReader.Entities[0]).Vertices.Length);
+            }
+            finally
+            {
+                Directory.Delete(local, true);
+            }
+        }
+
+        private static void Add(ZipArchive zip, string name, string text)
+        {
+            using (var w = new StreamWriter(zip.CreateEntry(name).Open(), new UTF8Encoding(false)))
+                w.Write(text);
+        }
+
+        [Fact]
+        public void Comments_ArePostedUnderTheSignedInAccount_AndReadBackByVersion()
+        {
+            Patient(131, "I J");
+            server.Write("patients/131/steps.json", "[{\"step_id\":9,\"type\":2,\"ver_num\":4}]");
+            SignIn();
+
+            Result posted = DAL.SetCommentInfoBy(131, 1, 7, "close 11-21 gap & more", "", "2", 4);
+
+            Assert.Equal(0, posted.code);
+            var read = DAL.GetCommentInfoByPatientID(131, "4").Single();
+            Assert.Equal("close 11-21 gap & more", read.content);
+            Assert.Equal("Dr Ma", read.name);
+            Assert.Empty(DAL.GetCommentInfoByPatientID(131, "5"));
+        }
+
+        [Fact]
+        public void Approval_NeedsTheSignedInAccount_AndMarksTheStep()
+        {
+            Patient(141, "K L");
+            server.Write("patients/141/steps.json", "[{\"step_id\":31,\"type\":2,\"ver_num\":1,\"confirm_flag\":0}]");
+            DAL.CurrentInfo = new CurrentLoginInfo { login_name = "ma", user_from = "1", role_id = "2", token = "not-a-token" };
+
+            Assert.Equal(401, DAL.ApprovePlan(31, 141, true).code);
+
+            SignIn();
+            Assert.Equal(0, DAL.ApprovePlan(31, 141, false).code);
+            Assert.Equal(2, (int)JArray.Parse(server.Read("patients/141/steps.json"))[0]["confirm_flag"]);
+            int status;
+            DAL.ApprovePlan(1, 141, out status);
+            Assert.Equal(0, status);
+        }
+
+        [Fact]
+        public void InsertStepsAndClinicalData_AreThePatients()
+        {
+            Patient(151, "M N");
+            server.Write("patients/151/insert_steps.json", "[{\"id\":3,\"patient_uid\":151,\"step_up\":4,\"step_down\":5}]");
+            server.Write("patients/151/insert_clinical.json", "[{\"patient_id\":151,\"step_num\":2,\"mouth_check_tooth_gap_up_value\":1.5}]");
+
+            var half = DAL.GetHalfList(151).Single();
+            var clinical = DAL.GetAllInsertClinical(151).Single();
+
+            Assert.Equal(4, half.step_up);
+            Assert.Equal(5, half.step_down);
+            Assert.Equal(2, clinical.step_num);
+            Assert.Equal(1.5, clinical.mouth_check_tooth_gap_up_value);
+        }
+
+        [Fact]
+        public void UpdateCheck_GivesTheNewestVersionOfTheProgramsType_OrNone()
+        {
+            Assert.Equal(0, DAL.GetNewVersion(5).id);
+
+            server.Write("versions.json", "[{\"id\":1,\"version_num\":\"1.2.0\",\"soft_type\":5},{\"id\":4,\"version_num\":\"1.3.0\",\"soft_type\":5},{\"id\":6,\"version_num\":\"9.0.0\",\"soft_type\":1}]");
+
+            Assert.Equal("1.3.0", DAL.GetNewVersion(5).version_num);
+        }
+    }
+}

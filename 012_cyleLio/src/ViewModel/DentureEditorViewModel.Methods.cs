@@ -25,11 +25,6 @@ namespace cyleLio.ViewModel
         private DateTime eoEjaFf3a8;             // 牙齿编辑时按下鼠标的时刻
 
         /// <summary>
-        /// 医生最终步骤的校验结果，无误时为空
-        /// </summary>
-        public string Error { get; private set; }
-
-        /// <summary>
         /// 选中的牙或操作方式变了：没有选中的牙时收起操纵器，否则按当前方式重建
         /// </summary>
         private void _selectedToothChange()

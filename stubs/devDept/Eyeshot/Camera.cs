@@ -45,8 +45,6 @@ namespace devDept.Eyeshot
             }
         }
 
-        public Plane APlane => FarPlane;
-
         public void SetDirection(Vector3D direction, Vector3D up)
         {
             _direction = Unit(direction);
@@ -122,10 +120,6 @@ namespace devDept.Eyeshot
         public Vector3D Direction { get; set; } = new Vector3D(0, 0, -1);
         public Point3D Position { get; set; } = new Point3D(0, 0, 0);
         public double ConstantAttenuation { get; set; } = 1;
-        public double LinearAttenuation { get; set; }
-        public double QuadraticAttenuation { get; set; }
-        public double SpotHalfAngle { get; set; }
-        public double SpotExponent { get; set; }
     }
 
     public class RotateSettings

@@ -130,7 +130,6 @@ namespace devDept.Eyeshot
         public bool Visible { get; set; } = true;
         public bool Locked { get; set; }
         public float LineWeight { get; set; } = 1f;
-        public string LineTypeName { get; set; }
         public string MaterialName { get; set; }
     }
 

@@ -7,12 +7,7 @@ namespace devDept.Graphics
     /// <summary>Surface material (colours, shininess, textures), kept as data.</summary>
     public class Material : ICloneable
     {
-        public Material() { }
-        public Material(string name) { Name = name; }
         public Material(Bitmap texture) { DiffuseTexture = texture; }
-        public Material(string name, Bitmap texture) { Name = name; DiffuseTexture = texture; }
-        public Material(Color diffuse) { Diffuse = diffuse; }
-        public Material(string name, Color diffuse) { Name = name; Diffuse = diffuse; }
 
         public Material(Color ambient, Color diffuse, Color specular, float shininess, float environment, Bitmap diffuseTexture, Bitmap bumpTexture)
         {
@@ -25,13 +20,10 @@ namespace devDept.Graphics
         public Color Ambient { get; set; } = Color.FromArgb(255, 51, 51, 51);
         public Color Diffuse { get; set; } = Color.FromArgb(255, 204, 204, 204);
         public Color Specular { get; set; } = Color.FromArgb(255, 255, 255, 255);
-        public Color Emission { get; set; } = Color.Black;
         public float Shininess { get; set; } = 0.5f;
         public float Environment { get; set; }
-        public float Transparency { get; set; }
         public Bitmap DiffuseTexture { get; set; }
         public Bitmap BumpTexture { get; set; }
-        public bool Compiled => false;
 
         public object Clone() { return MemberwiseClone(); }
     }

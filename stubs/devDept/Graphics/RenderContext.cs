@@ -27,15 +27,12 @@ namespace devDept.Graphics
         public float[] vertices;
         public float[] normals;
         public byte[] colors;
-        public float[] textureCoords;
         public primitiveType primitiveMode;
     }
 
     public class ShaderParams
     {
         public bool Multicolor { get; set; }
-        public bool Lighting { get; set; } = true;
-        public shaderType ShaderType { get; set; }
     }
 
     public delegate void DrawCallback(RenderContextBase renderContext, object myParams);
@@ -43,9 +40,6 @@ namespace devDept.Graphics
     /// <summary>A render context with no device: state setters and draw calls do nothing.</summary>
     public class RenderContextBase : IDisposable
     {
-        public Color CurrentColor { get; private set; } = Color.Black;
-        public float CurrentLineSize { get; private set; } = 1f;
-
         public virtual void SetViewport(Rectangle viewFrame, float minDepth, float maxDepth) { }
         public virtual void SetViewport(int[] viewFrame, float minDepth, float maxDepth) { }
         public virtual void PushMatrices() { }
@@ -63,18 +57,10 @@ namespace devDept.Graphics
         public virtual void SetState(depthStencilStateType state) { }
         public virtual void SetState(rasterizerStateType state) { }
         public virtual void SetShader(shaderType shader) { }
-        public virtual void SetColorWireframe(Color color, bool premultiply = true) { CurrentColor = color; }
-        public virtual void SetColorWireframe(Color color) { CurrentColor = color; }
-        public virtual void SetLineSize(float size, bool applyDpi = true, float lineWidth = 0) { CurrentLineSize = size; }
-        public virtual void SetPointSize(float size) { }
+        public virtual void SetColorWireframe(Color color, bool premultiply = true) { }
+        public virtual void SetLineSize(float size, bool applyDpi = true, float lineWidth = 0) { }
         public virtual void DrawLine(Point2D p1, Point2D p2) { }
         public virtual void DrawLine(Point3D p1, Point3D p2) { }
-        public virtual void DrawLines(Point3D[] points) { }
-        public virtual void DrawLineStrip(Point3D[] points) { }
-        public virtual void DrawLineLoop(Point3D[] points) { }
-        public virtual void DrawPoints(Point3D[] points) { }
-        public virtual void DrawTriangles(Point3D[] points, Vector3D normal) { }
-        public virtual void DrawQuad(RectangleF rect) { }
         public virtual void Dispose() { }
     }
 
@@ -84,21 +70,6 @@ namespace devDept.Graphics
         public static System.Drawing.Point ConvertPoint(this System.Windows.Point p)
         {
             return new System.Drawing.Point((int)Math.Round(p.X), (int)Math.Round(p.Y));
-        }
-
-        public static System.Windows.Point ConvertPoint(System.Drawing.Point p)
-        {
-            return new System.Windows.Point(p.X, p.Y);
-        }
-
-        public static System.Drawing.Color ConvertColor(System.Windows.Media.Color c)
-        {
-            return System.Drawing.Color.FromArgb(c.A, c.R, c.G, c.B);
-        }
-
-        public static System.Windows.Media.Color ConvertColor(System.Drawing.Color c)
-        {
-            return System.Windows.Media.Color.FromArgb(c.A, c.R, c.G, c.B);
         }
     }
 }

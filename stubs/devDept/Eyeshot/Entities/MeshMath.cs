@@ -61,28 +61,5 @@ namespace devDept.Eyeshot.Entities
             hit = new Point3D(p.X + dir.X * t, p.Y + dir.Y * t, p.Z + dir.Z * t);
             return true;
         }
-
-        /// <summary>Closest point to p on triangle a-b-c.</summary>
-        internal static Point3D ClosestOnTriangle(Point3D p, Point3D a, Point3D b, Point3D c)
-        {
-            var ab = Sub(b, a); var ac = Sub(c, a); var ap = Sub(p, a);
-            double d1 = Dot(ab, ap), d2 = Dot(ac, ap);
-            if (d1 <= 0 && d2 <= 0) return new Point3D(a.X, a.Y, a.Z);
-            var bp = Sub(p, b);
-            double d3 = Dot(ab, bp), d4 = Dot(ac, bp);
-            if (d3 >= 0 && d4 <= d3) return new Point3D(b.X, b.Y, b.Z);
-            double vc = d1 * d4 - d3 * d2;
-            if (vc <= 0 && d1 >= 0 && d3 <= 0) return Lerp(a, b, d1 / (d1 - d3));
-            var cp = Sub(p, c);
-            double d5 = Dot(ab, cp), d6 = Dot(ac, cp);
-            if (d6 >= 0 && d5 <= d6) return new Point3D(c.X, c.Y, c.Z);
-            double vb = d5 * d2 - d1 * d6;
-            if (vb <= 0 && d2 >= 0 && d6 <= 0) return Lerp(a, c, d2 / (d2 - d6));
-            double va = d3 * d6 - d5 * d4;
-            if (va <= 0 && (d4 - d3) >= 0 && (d5 - d6) >= 0) return Lerp(b, c, (d4 - d3) / ((d4 - d3) + (d5 - d6)));
-            double denom = 1.0 / (va + vb + vc);
-            double v = vb * denom, w = vc * denom;
-            return new Point3D(a.X + ab.X * v + ac.X * w, a.Y + ab.Y * v + ac.Y * w, a.Z + ab.Z * v + ac.Z * w);
-        }
     }
 }

@@ -44,12 +44,6 @@ namespace devDept.Eyeshot.Translators
 
         protected abstract void Read(Stream s);
 
-        /// <summary>Adds the read entities to the viewport.</summary>
-        public void AddToScene(ViewportLayout viewportLayout)
-        {
-            foreach (var e in Entities) viewportLayout.Entities.Add(e);
-        }
-
         protected static double Num(string s) { return double.Parse(s, NumberStyles.Float, CultureInfo.InvariantCulture); }
     }
 

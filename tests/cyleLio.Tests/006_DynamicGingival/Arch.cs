@@ -15,7 +15,7 @@ namespace cyleLio.Tests.DynamicGingival
         public const int Count = 5, Rim = 24;
         const double Radius = 20, HalfWidth = 3, HalfDepth = 3.5;
 
-        static double Angle(int i) => Math.PI / 2 + (i - (Count - 1) / 2.0) * 0.33;
+        internal static double Angle(int i) => Math.PI / 2 + (i - (Count - 1) / 2.0) * 0.33;
 
         public static Point3D Center(int i) => new Point3D(Radius * Math.Cos(Angle(i)), Radius * Math.Sin(Angle(i)), 0);
 

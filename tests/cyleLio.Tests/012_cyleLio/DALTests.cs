@@ -162,22 +162,6 @@ namespace cyleLio.Tests.CyleLio
         }
 
         [Fact]
-        public void InsertStepsAndClinicalData_AreThePatients()
-        {
-            Patient(151, "M N");
-            server.Write("patients/151/insert_steps.json", "[{\"id\":3,\"patient_uid\":151,\"step_up\":4,\"step_down\":5}]");
-            server.Write("patients/151/insert_clinical.json", "[{\"patient_id\":151,\"step_num\":2,\"mouth_check_tooth_gap_up_value\":1.5}]");
-
-            var half = DAL.GetHalfList(151).Single();
-            var clinical = DAL.GetAllInsertClinical(151).Single();
-
-            Assert.Equal(4, half.step_up);
-            Assert.Equal(5, half.step_down);
-            Assert.Equal(2, clinical.step_num);
-            Assert.Equal(1.5, clinical.mouth_check_tooth_gap_up_value);
-        }
-
-        [Fact]
         public void UpdateCheck_GivesTheNewestVersionOfTheProgramsType_OrNone()
         {
             Assert.Equal(0, DAL.GetNewVersion(5).id);

@@ -155,10 +155,7 @@ namespace cyleLio.Helpers
         
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public ToothMovementDifficultyInfo() {
-            // InitializeRuntime must run before FessF6uXAymfk1eOmVk, because the instance setup
-            // comes after the shared static step.
             InitializeRuntime();
-            FessF6uXAymfk1eOmVk(this);
         }
 
         /// <summary>
@@ -186,13 +183,6 @@ namespace cyleLio.Helpers
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static object FormatText(object format, object arg0, object arg1, object arg2) {
             return string.Format(((string)(format)), arg0, arg1, arg2);
-        }
-
-        /// <summary>
-        /// Instance hook of the obfuscator's runtime (plain stand-in, see Protection/ObfuscatorRuntime.cs); does nothing.
-        /// </summary>
-        static void FessF6uXAymfk1eOmVk(object instance)
-        {
         }
 
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

@@ -23,14 +23,6 @@ namespace cyleLio.ViewModel
             get { return _contrastPhotos; }
         }
 
-        /// <summary>
-        /// 照片对应的步骤，与 ContrastPhotos 同序
-        /// </summary>
-        public List<int> ContrastSteps
-        {
-            get { return _contrastSteps; }
-        }
-
         public InsertContrastMeasure InsertContrastMeasure
         {
             get { return _insertContrastMeasure; }

@@ -30,14 +30,7 @@ namespace cyleLio.ViewModel
             if (string.IsNullOrEmpty(num))
                 throw new ArgumentNullException("num");
             if (num.Length == 3 && num[1] == '.')
-            {
-                int quad = num[0] - '0';
-                int pos = num[2] - '0';
-                if (quad < 1 || quad > 4 || pos < 1 || pos > 8)
-                    throw new ArgumentOutOfRangeException("num", num);
-                // 1、3 象限由 8 数到 1，2、4 象限由 1 数到 8
-                return (quad - 1) * 8 + (quad % 2 == 0 ? pos : 9 - pos);
-            }
+                num = cyleLio.Core.Model.ToothBaseBlockReference.ConvertFDINumToNum(num);
             return Convert.ToInt32(num);
         }
     }

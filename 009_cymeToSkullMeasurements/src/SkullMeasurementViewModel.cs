@@ -1,5 +1,6 @@
 using cymeTo.SkullMeasurements.Enums;
 using cymeTo.SkullMeasurements.Model;
+using cyleLio.Core.Model;
 using System;
 using System.Collections.Generic;
 using System.Linq;

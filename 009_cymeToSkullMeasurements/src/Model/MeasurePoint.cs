@@ -1,4 +1,5 @@
 using System;
+using cyleLio.Core.Model;
 
 namespace cymeTo.SkullMeasurements.Model {
     /// <summary>

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using cyleLio.Core.Model;
 using System.Text;
 using Res = cymeTo.SkullMeasurements.Properties.Rs;
 using _Enums = cymeTo.SkullMeasurements.Enums;

@@ -1,15 +1,12 @@
 using System;
 using System.ComponentModel;
 
-namespace cymeTo.SkullMeasurements.Model
+namespace cyleLio.Core.Model
 {
-    /// <summary>
-    /// Change-notification base of this part's models and view model. 009 keeps its own, since the
-    /// part that holds the program's ModelBase (cyleLio.Core) itself references 009.
-    /// </summary>
     [Serializable]
     public abstract class ModelBase : INotifyPropertyChanged
     {
+
         /// <summary>
         /// Raises PropertyChanged for the named property, and does nothing while there are no
         /// subscribers.

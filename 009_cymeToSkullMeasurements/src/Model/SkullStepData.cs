@@ -1,4 +1,5 @@
 using System.Windows.Media.Imaging;
+using cyleLio.Core.Model;
 using System.Xml.Serialization;
 
 namespace cymeTo.SkullMeasurements.Model

@@ -1,6 +1,7 @@
 using cymeTo.Core.Model;
 using cymeTo.ThirdPartyCheck.Properties;
 using cymeTo.ThirdPartyCheck.ViewModel;
+using cyleLio.ViewModel;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

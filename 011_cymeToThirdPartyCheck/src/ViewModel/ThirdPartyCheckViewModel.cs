@@ -1,5 +1,6 @@
 using System.Linq;
 using System.Windows;
+using cyleLio.ViewModel;
 
 namespace cymeTo.ThirdPartyCheck.ViewModel
 {

@@ -24,7 +24,7 @@ namespace devDept.Eyeshot
         /// <summary>Unit vector from the camera towards the target.</summary>
         public Vector3D Direction => new Vector3D(_direction.X, _direction.Y, _direction.Z);
         public Vector3D UpVector => new Vector3D(_up.X, _up.Y, _up.Z);
-        public Vector3D RightVector => Unit(Cross(_direction, _up));
+        public Vector3D RightVector => Unit(Vector3D.Cross(_direction, _up));
 
         public Point3D Location
         {
@@ -48,9 +48,9 @@ namespace devDept.Eyeshot
         public void SetDirection(Vector3D direction, Vector3D up)
         {
             _direction = Unit(direction);
-            var right = Cross(_direction, up);
-            if (Len(right) < 1e-9) right = Cross(_direction, Math.Abs(_direction.Z) < 0.9 ? new Vector3D(0, 0, 1) : new Vector3D(0, 1, 0));
-            _up = Unit(Cross(Unit(right), _direction));
+            var right = Vector3D.Cross(_direction, up);
+            if (Len(right) < 1e-9) right = Vector3D.Cross(_direction, Math.Abs(_direction.Z) < 0.9 ? new Vector3D(0, 0, 1) : new Vector3D(0, 1, 0));
+            _up = Unit(Vector3D.Cross(Unit(right), _direction));
         }
 
         /// <summary>Column-major 4x4 view matrix (world to camera).</summary>
@@ -105,7 +105,6 @@ namespace devDept.Eyeshot
             return c;
         }
 
-        internal static Vector3D Cross(Point3D a, Point3D b) { return new Vector3D(a.Y * b.Z - a.Z * b.Y, a.Z * b.X - a.X * b.Z, a.X * b.Y - a.Y * b.X); }
         internal static double Len(Point3D a) { return Math.Sqrt(a.X * a.X + a.Y * a.Y + a.Z * a.Z); }
         internal static Vector3D Unit(Point3D a) { double l = Len(a); return l > 0 ? new Vector3D(a.X / l, a.Y / l, a.Z / l) : new Vector3D(0, 0, 1); }
     }

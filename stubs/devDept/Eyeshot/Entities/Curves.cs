@@ -49,9 +49,9 @@ namespace devDept.Eyeshot.Entities
             double h = Math.Max(span, 1e-12) * 1e-3;
             double a = Math.Max(d.t0, t - h), b = Math.Min(d.t1, t + h);
             var ta = Tangent(c, a); var tb = Tangent(c, b);
-            var dt = MeshMath.Sub(tb, ta);
+            var dt = Vector3D.Subtract(tb, ta);
             var tm = Tangent(c, t);
-            var n = MeshMath.Sub(dt, tm * MeshMath.Dot(dt, tm));
+            var n = Vector3D.Subtract(dt, tm * Vector3D.Dot(dt, tm));
             if (MeshMath.Len(n) > 1e-9) return MeshMath.Unit(n);
             // Straight here: the perpendicular in the curve's plane (the XY plane when the curve is a straight line).
             var pts = Tessellate(c, span * 1e-3 + 1e-9, 8);
@@ -59,10 +59,10 @@ namespace devDept.Eyeshot.Entities
             var p0 = pts[0];
             foreach (var q in pts)
             {
-                var cand = MeshMath.Cross(MeshMath.Sub(q, p0), tm);
-                if (MeshMath.Len(cand) > 1e-9 * Math.Max(1, MeshMath.Len(MeshMath.Sub(q, p0)))) { planeNormal = MeshMath.Unit(cand); break; }
+                var cand = Vector3D.Cross(Vector3D.Subtract(q, p0), tm);
+                if (MeshMath.Len(cand) > 1e-9 * Math.Max(1, MeshMath.Len(Vector3D.Subtract(q, p0)))) { planeNormal = MeshMath.Unit(cand); break; }
             }
-            var inPlane = MeshMath.Cross(planeNormal, tm);
+            var inPlane = Vector3D.Cross(planeNormal, tm);
             return MeshMath.Len(inPlane) > 1e-12 ? MeshMath.Unit(inPlane) : MeshMath.AnyPerpendicular(tm);
         }
 
@@ -185,9 +185,9 @@ namespace devDept.Eyeshot.Entities
             var p0 = rail.PointAt(rd.t0);
             var t0 = rail.TangentAt(rd.t0);
             var r0 = MeshMath.AnyPerpendicular(t0);
-            var s0 = MeshMath.Cross(t0, r0);
+            var s0 = Vector3D.Cross(t0, r0);
             // Section points in the start frame.
-            var local = sec.Select(p => { var v = MeshMath.Sub(p, p0); return new[] { MeshMath.Dot(v, r0), MeshMath.Dot(v, s0), MeshMath.Dot(v, t0) }; }).ToArray();
+            var local = sec.Select(p => { var v = Vector3D.Subtract(p, p0); return new[] { Vector3D.Dot(v, r0), Vector3D.Dot(v, s0), Vector3D.Dot(v, t0) }; }).ToArray();
 
             var verts = new List<Point3D>();
             Point3D prevP = p0; Vector3D prevT = t0; Vector3D r = r0;
@@ -198,18 +198,18 @@ namespace devDept.Eyeshot.Entities
                 if (i > 0)
                 {
                     // Double reflection (Wang et al.) carries the reference vector along the rail.
-                    var v1 = MeshMath.Sub(p, prevP);
-                    double c1 = MeshMath.Dot(v1, v1);
+                    var v1 = Vector3D.Subtract(p, prevP);
+                    double c1 = Vector3D.Dot(v1, v1);
                     if (c1 > 1e-24)
                     {
-                        var rL = r - v1 * (2 / c1 * MeshMath.Dot(v1, r));
-                        var tL = prevT - v1 * (2 / c1 * MeshMath.Dot(v1, prevT));
-                        var v2 = MeshMath.Sub(t, tL);
-                        double c2 = MeshMath.Dot(v2, v2);
-                        r = c2 > 1e-24 ? MeshMath.Unit(rL - v2 * (2 / c2 * MeshMath.Dot(v2, rL))) : MeshMath.Unit(rL);
+                        var rL = r - v1 * (2 / c1 * Vector3D.Dot(v1, r));
+                        var tL = prevT - v1 * (2 / c1 * Vector3D.Dot(v1, prevT));
+                        var v2 = Vector3D.Subtract(t, tL);
+                        double c2 = Vector3D.Dot(v2, v2);
+                        r = c2 > 1e-24 ? MeshMath.Unit(rL - v2 * (2 / c2 * Vector3D.Dot(v2, rL))) : MeshMath.Unit(rL);
                     }
                 }
-                var s = MeshMath.Cross(t, r);
+                var s = Vector3D.Cross(t, r);
                 foreach (var l in local)
                     verts.Add(new Point3D(p.X + r.X * l[0] + s.X * l[1] + t.X * l[2], p.Y + r.Y * l[0] + s.Y * l[1] + t.Y * l[2], p.Z + r.Z * l[0] + s.Z * l[1] + t.Z * l[2]));
                 prevP = p; prevT = t;
@@ -241,7 +241,7 @@ namespace devDept.Eyeshot.Entities
             {
                 var tr = tris[0];
                 var n = MeshMath.TriangleNormal(verts[tr.V1], verts[tr.V2], verts[tr.V3]);
-                if (MeshMath.Dot(n, MeshMath.Sub(verts[tr.V1], rail.PointAt(rail.Domain.t0))) < 0) mesh.FlipNormal();
+                if (Vector3D.Dot(n, Vector3D.Subtract(verts[tr.V1], rail.PointAt(rail.Domain.t0))) < 0) mesh.FlipNormal();
             }
             mesh.UpdateNormals();
             return mesh;
@@ -308,9 +308,9 @@ namespace devDept.Eyeshot.Entities
         public virtual bool Project(Point3D point, out double t)
         {
             ClosestPointTo(point, out t);
-            var v = MeshMath.Sub(point, PointAt(t));
+            var v = Vector3D.Subtract(point, PointAt(t));
             var dist = MeshMath.Len(v);
-            return dist < 1e-9 || Math.Abs(MeshMath.Dot(v, TangentAt(t))) < 1e-6 * Math.Max(dist, 1);
+            return dist < 1e-9 || Math.Abs(Vector3D.Dot(v, TangentAt(t))) < 1e-6 * Math.Max(dist, 1);
         }
 
         public virtual bool SubCurve(double t0, double t1, ref ICurve subCurve)
@@ -470,7 +470,7 @@ namespace devDept.Eyeshot.Entities
             {
                 int a = Math.Max(0, i - 1), b = Math.Min(n - 1, i + 1);
                 double du = u[b] - u[a];
-                tan[i] = du > 0 ? MeshMath.Sub(points[b], points[a]) / du : new Vector3D(0, 0, 0);
+                tan[i] = du > 0 ? Vector3D.Subtract(points[b], points[a]) / du : new Vector3D(0, 0, 0);
             }
             if (startTangent != null && MeshMath.Len(startTangent) > 1e-12) tan[0] = MeshMath.Unit(startTangent) * total;
             if (endTangent != null && MeshMath.Len(endTangent) > 1e-12) tan[n - 1] = MeshMath.Unit(endTangent) * total;
@@ -527,7 +527,7 @@ namespace devDept.Eyeshot.Entities
                 for (int k = 1; k < m; k++)
                 {
                     var basis = Basis(knots, degree, n, u[k]);
-                    var r = MeshMath.Sub(points[k], ctrl[0] * basis[0] + ctrl[n] * basis[n]);
+                    var r = Vector3D.Subtract(points[k], ctrl[0] * basis[0] + ctrl[n] * basis[n]);
                     for (int i = 1; i < n; i++)
                     {
                         if (basis[i] == 0) continue;
@@ -614,7 +614,7 @@ namespace devDept.Eyeshot.Entities
             return len == 0 ? (Point3D)StartPoint.Clone() : MeshMath.Lerp(StartPoint, EndPoint, t / len);
         }
 
-        public Vector3D Direction => MeshMath.Unit(MeshMath.Sub(EndPoint, StartPoint));
+        public Vector3D Direction => MeshMath.Unit(Vector3D.Subtract(EndPoint, StartPoint));
         public Vector3D Tangent => Direction;
         public override Vector3D TangentAt(double t) { return Direction; }
         public override double Length() { return StartPoint.DistanceTo(EndPoint); }
@@ -623,9 +623,9 @@ namespace devDept.Eyeshot.Entities
 
         public override bool ClosestPointTo(Point3D point, out double t)
         {
-            var d = MeshMath.Sub(EndPoint, StartPoint);
+            var d = Vector3D.Subtract(EndPoint, StartPoint);
             double len = MeshMath.Len(d);
-            t = len == 0 ? 0 : Math.Max(0, Math.Min(len, MeshMath.Dot(MeshMath.Sub(point, StartPoint), d) / len));
+            t = len == 0 ? 0 : Math.Max(0, Math.Min(len, Vector3D.Dot(Vector3D.Subtract(point, StartPoint), d) / len));
             return true;
         }
 
@@ -726,15 +726,15 @@ namespace devDept.Eyeshot.Entities
             return MeshMath.Unit(new Vector3D(-x.X * Math.Sin(t) + y.X * Math.Cos(t), -x.Y * Math.Sin(t) + y.Y * Math.Cos(t), -x.Z * Math.Sin(t) + y.Z * Math.Cos(t)));
         }
 
-        public override Vector3D NormalAt(double t) { return MeshMath.Unit(MeshMath.Sub(Center, PointAt(t))); }
+        public override Vector3D NormalAt(double t) { return MeshMath.Unit(Vector3D.Subtract(Center, PointAt(t))); }
 
         public override double Length() { return Radius * Math.Abs(Domain.t1 - Domain.t0); }
         public override bool IsClosed => true;
 
         public override bool ClosestPointTo(Point3D point, out double t)
         {
-            var v = MeshMath.Sub(point, Center);
-            double a = Math.Atan2(MeshMath.Dot(v, Plane.AxisY), MeshMath.Dot(v, Plane.AxisX));
+            var v = Vector3D.Subtract(point, Center);
+            double a = Math.Atan2(Vector3D.Dot(v, Plane.AxisY), Vector3D.Dot(v, Plane.AxisX));
             t = ClampAngle(a);
             return true;
         }
@@ -800,8 +800,8 @@ namespace devDept.Eyeshot.Entities
             : base(ArcPlane(center, start, end), center, start.DistanceTo(center))
         {
             _start = 0;
-            var v = MeshMath.Sub(end, center);
-            _end = Math.Atan2(MeshMath.Dot(v, Plane.AxisY), MeshMath.Dot(v, Plane.AxisX));
+            var v = Vector3D.Subtract(end, center);
+            _end = Math.Atan2(Vector3D.Dot(v, Plane.AxisY), Vector3D.Dot(v, Plane.AxisX));
             if (_end < 0) _end += 2 * Math.PI;
         }
 
@@ -809,10 +809,10 @@ namespace devDept.Eyeshot.Entities
 
         private static Plane ArcPlane(Point3D center, Point3D start, Point3D end)
         {
-            var x = MeshMath.Unit(MeshMath.Sub(start, center));
-            var n = MeshMath.Cross(MeshMath.Sub(start, center), MeshMath.Sub(end, center));
+            var x = MeshMath.Unit(Vector3D.Subtract(start, center));
+            var n = Vector3D.Cross(Vector3D.Subtract(start, center), Vector3D.Subtract(end, center));
             if (MeshMath.Len(n) < 1e-15) n = MeshMath.AnyPerpendicular(x);
-            var y = MeshMath.Unit(MeshMath.Cross(n, x));
+            var y = MeshMath.Unit(Vector3D.Cross(n, x));
             return new Plane(center, x, y);
         }
 

@@ -144,7 +144,7 @@ namespace devDept.Eyeshot.Entities
                 {
                     if (t == null) continue;
                     var a = verts[t.V1]; var b = verts[t.V2]; var c = verts[t.V3];
-                    var n = MeshMath.Cross(MeshMath.Sub(b, a), MeshMath.Sub(c, a));
+                    var n = Vector3D.Cross(Vector3D.Subtract(b, a), Vector3D.Subtract(c, a));
                     foreach (var v in new[] { t.V1, t.V2, t.V3 })
                     {
                         acc[3 * v] += n.X; acc[3 * v + 1] += n.Y; acc[3 * v + 2] += n.Z;
@@ -250,7 +250,7 @@ namespace devDept.Eyeshot.Entities
                 foreach (int i in component)
                 {
                     var t = tris[i];
-                    volume += MeshMath.Dot(Vertices[t.V1], MeshMath.Cross(Vertices[t.V2], Vertices[t.V3]));
+                    volume += Vector3D.Dot(Vertices[t.V1], Vector3D.Cross(Vertices[t.V2], Vertices[t.V3]));
                 }
                 if (volume < 0)
                     foreach (int i in component) Flip(tris[i]);
@@ -445,7 +445,7 @@ namespace devDept.Eyeshot.Entities
             slices = Math.Max(3, slices);
             var z = MeshMath.Unit(dir);
             var x = MeshMath.AnyPerpendicular(z);
-            var y = MeshMath.Cross(z, x);
+            var y = Vector3D.Cross(z, x);
             int b0 = verts.Count;
             for (int ring = 0; ring < 2; ring++)
             {

@@ -7,10 +7,7 @@ namespace devDept.Eyeshot.Entities
 {
     internal static class MeshMath
     {
-        internal static Vector3D Sub(Point3D a, Point3D b) { return new Vector3D(a.X - b.X, a.Y - b.Y, a.Z - b.Z); }
-        internal static double Dot(Point3D a, Point3D b) { return a.X * b.X + a.Y * b.Y + a.Z * b.Z; }
-        internal static Vector3D Cross(Point3D a, Point3D b) { return new Vector3D(a.Y * b.Z - a.Z * b.Y, a.Z * b.X - a.X * b.Z, a.X * b.Y - a.Y * b.X); }
-        internal static double Len(Point3D a) { return Math.Sqrt(Dot(a, a)); }
+        internal static double Len(Point3D a) { return Math.Sqrt(Vector3D.Dot(a, a)); }
         internal static Point3D Lerp(Point3D a, Point3D b, double t) { return new Point3D(a.X + (b.X - a.X) * t, a.Y + (b.Y - a.Y) * t, a.Z + (b.Z - a.Z) * t); }
 
         internal static Vector3D Unit(Point3D a)
@@ -23,12 +20,12 @@ namespace devDept.Eyeshot.Entities
         internal static Vector3D AnyPerpendicular(Point3D v)
         {
             var axis = Math.Abs(v.X) < 0.9 * Len(v) ? new Vector3D(1, 0, 0) : new Vector3D(0, 1, 0);
-            return Unit(Cross(v, axis));
+            return Unit(Vector3D.Cross(v, axis));
         }
 
         internal static Vector3D TriangleNormal(Point3D p1, Point3D p2, Point3D p3)
         {
-            return Unit(Cross(Sub(p2, p1), Sub(p3, p1)));
+            return Unit(Vector3D.Cross(Vector3D.Subtract(p2, p1), Vector3D.Subtract(p3, p1)));
         }
 
         /// <summary>Direction transformed by the linear part of t (no translation).</summary>
@@ -43,20 +40,20 @@ namespace devDept.Eyeshot.Entities
         internal static bool SegmentTriangle(Point3D p, Point3D q, Point3D a, Point3D b, Point3D c, out Point3D hit, out double t)
         {
             hit = null; t = 0;
-            var dir = Sub(q, p);
-            var e1 = Sub(b, a);
-            var e2 = Sub(c, a);
-            var h = Cross(dir, e2);
-            double det = Dot(e1, h);
+            var dir = Vector3D.Subtract(q, p);
+            var e1 = Vector3D.Subtract(b, a);
+            var e2 = Vector3D.Subtract(c, a);
+            var h = Vector3D.Cross(dir, e2);
+            double det = Vector3D.Dot(e1, h);
             if (Math.Abs(det) < 1e-15) return false;
             double inv = 1.0 / det;
-            var s = Sub(p, a);
-            double u = inv * Dot(s, h);
+            var s = Vector3D.Subtract(p, a);
+            double u = inv * Vector3D.Dot(s, h);
             if (u < 0 || u > 1) return false;
-            var qv = Cross(s, e1);
-            double v = inv * Dot(dir, qv);
+            var qv = Vector3D.Cross(s, e1);
+            double v = inv * Vector3D.Dot(dir, qv);
             if (v < 0 || u + v > 1) return false;
-            t = inv * Dot(e2, qv);
+            t = inv * Vector3D.Dot(e2, qv);
             if (t < 0 || t > 1) return false;
             hit = new Point3D(p.X + dir.X * t, p.Y + dir.Y * t, p.Z + dir.Z * t);
             return true;

@@ -134,15 +134,6 @@ namespace devDept.Eyeshot
             dir = new Vector3D(-1, 1, -1); up = new Vector3D(0, 0, 1);
         }
 
-        public void SaveView(out Camera savedView) { savedView = (Camera)_camera.Clone(); }
-
-        public void RestoreView(Camera savedView)
-        {
-            if (savedView == null) return;
-            _camera = (Camera)savedView.Clone();
-            OnCameraMoved();
-        }
-
         public void ZoomFit() { ZoomFit(0); }
 
         /// <summary>Centres the camera on the visible entities and fits them (plus a margin in pixels) into the viewport.</summary>

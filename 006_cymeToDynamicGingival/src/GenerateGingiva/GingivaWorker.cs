@@ -20,7 +20,6 @@ namespace cymeTo.DynamicGingival.GenerateGingiva
         /// </summary>
         public Plane plane;
 
-        private readonly bool isUpper;
         private DentalType dentalType;
         // 每颗牙的龈缘点（舌侧、颊侧），以牙齿局部坐标(x,y,z)保存
         private List<Point3D[]> localMargins = new List<Point3D[]>();
@@ -28,7 +27,6 @@ namespace cymeTo.DynamicGingival.GenerateGingiva
 
         public GingivaWorker(bool isUpper)
         {
-            this.isUpper = isUpper;
             this.dentalType = isUpper ? DentalType.Maxillary : DentalType.Mandibulary;
         }
 
@@ -150,8 +148,9 @@ namespace cymeTo.DynamicGingival.GenerateGingiva
                 }
                 var x = Unit(a.xAxis);
                 // 舌侧点：沿颊向(x)最小；颊侧点：沿颊向最大
-                var lingual = margins[i].OrderBy(p => Vector3D.Dot(new Vector3D(a.O, p), x)).First();
-                var buccal = margins[i].OrderBy(p => Vector3D.Dot(new Vector3D(a.O, p), x)).Last();
+                var sorted = margins[i].OrderBy(p => Vector3D.Dot(new Vector3D(a.O, p), x)).ToList();
+                var lingual = sorted[0];
+                var buccal = sorted[sorted.Count - 1];
                 localMargins.Add(new[] { ToLocal(a, lingual), ToLocal(a, buccal) });
             }
             if (localMargins.Count(m => m != null) < 2)

@@ -25,15 +25,9 @@ namespace cyleLio.Tests.CyleLioCore
         internal static Tooth CubeTooth(string num, double x, double y = 0, double z = 0)
         {
             var tooth = new Tooth { Num = num };
-            var v = new Point3D[8];
-            for (int i = 0; i < 8; i++)
-                v[i] = new Point3D(x + (i & 1), y + ((i >> 1) & 1), z + ((i >> 2) & 1));
-            int[] t = { 0, 2, 3, 0, 3, 1, 4, 5, 7, 4, 7, 6, 0, 1, 5, 0, 5, 4, 2, 6, 7, 2, 7, 3, 0, 4, 6, 0, 6, 2, 1, 3, 7, 1, 7, 5 };
-            var tris = new IndexTriangle[12];
-            for (int i = 0; i < 12; i++)
-                tris[i] = new IndexTriangle(t[3 * i], t[3 * i + 1], t[3 * i + 2]);
-            tooth.Vertices = v;
-            tooth.Triangles = tris;
+            var box = Algorithm3D.Meshes.Box(x, y, z, x + 1, y + 1, z + 1);
+            tooth.Vertices = box.Vertices;
+            tooth.Triangles = box.Triangles;
             tooth.Position = new Point3D(x + 0.5, y + 0.5, z + 0.5);
             tooth.BuccalVector = new Vector3D(0, -1, 0);
             tooth.DistalVector = new Vector3D(1, 0, 0);

@@ -240,7 +240,7 @@ namespace devDept.Eyeshot.Entities
             if (closed && tris.Count > 0)
             {
                 var tr = tris[0];
-                var n = MeshMath.TriangleNormal(verts[tr.V1], verts[tr.V2], verts[tr.V3]);
+                var n = new Vector3D(verts[tr.V1], verts[tr.V2], verts[tr.V3]);
                 if (Vector3D.Dot(n, Vector3D.Subtract(verts[tr.V1], rail.PointAt(rail.Domain.t0))) < 0) mesh.FlipNormal();
             }
             mesh.UpdateNormals();

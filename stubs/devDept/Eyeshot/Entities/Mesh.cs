@@ -173,7 +173,7 @@ namespace devDept.Eyeshot.Entities
                 for (int i = 0; i < tris.Length; i++)
                 {
                     var t = tris[i];
-                    normals[i] = t == null ? new Vector3D(0, 0, 0) : MeshMath.TriangleNormal(verts[t.V1], verts[t.V2], verts[t.V3]);
+                    normals[i] = t == null ? new Vector3D(0, 0, 0) : new Vector3D(verts[t.V1], verts[t.V2], verts[t.V3]);
                 }
                 Normals = normals;
             }

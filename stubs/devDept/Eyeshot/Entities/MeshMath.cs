@@ -23,11 +23,6 @@ namespace devDept.Eyeshot.Entities
             return Unit(Vector3D.Cross(v, axis));
         }
 
-        internal static Vector3D TriangleNormal(Point3D p1, Point3D p2, Point3D p3)
-        {
-            return Unit(Vector3D.Cross(Vector3D.Subtract(p2, p1), Vector3D.Subtract(p3, p1)));
-        }
-
         /// <summary>Direction transformed by the linear part of t (no translation).</summary>
         internal static Vector3D TransformDirection(Transformation t, Point3D v)
         {

@@ -39,7 +39,7 @@ namespace devDept.Eyeshot.Translators
                 var sb = new StringBuilder("solid model\n");
                 foreach (var t in tris)
                 {
-                    var n = MeshMath.TriangleNormal(t[0], t[1], t[2]);
+                    var n = new Vector3D(t[0], t[1], t[2]);
                     sb.AppendFormat(CultureInfo.InvariantCulture, "facet normal {0} {1} {2}\n outer loop\n", n.X, n.Y, n.Z);
                     foreach (var p in t)
                         sb.AppendFormat(CultureInfo.InvariantCulture, "  vertex {0} {1} {2}\n", p.X, p.Y, p.Z);
@@ -56,7 +56,7 @@ namespace devDept.Eyeshot.Translators
                     w.Write((uint)tris.Count);
                     foreach (var t in tris)
                     {
-                        var n = MeshMath.TriangleNormal(t[0], t[1], t[2]);
+                        var n = new Vector3D(t[0], t[1], t[2]);
                         w.Write((float)n.X); w.Write((float)n.Y); w.Write((float)n.Z);
                         foreach (var p in t) { w.Write((float)p.X); w.Write((float)p.Y); w.Write((float)p.Z); }
                         w.Write((ushort)0);

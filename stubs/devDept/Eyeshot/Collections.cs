@@ -79,6 +79,9 @@ namespace devDept.Eyeshot
         {
             var br = entity as BlockReference;
             if (br != null && OwnerBlocks != null) br.OwnerBlocks = OwnerBlocks;
+            // An entity added without a layer goes on the layer at its index (the first, "Default").
+            if (entity.LayerName == null && OwnerLayers != null && entity.LayerIndex >= 0 && entity.LayerIndex < OwnerLayers.Count)
+                entity.LayerName = OwnerLayers[entity.LayerIndex].Name;
         }
 
         /// <summary>Regenerates every entity (derived data is kept current here, so this only marks them).</summary>

@@ -1,0 +1,102 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
+using System.Xml.Serialization;
+using cyleLio.Common;
+using cyleLio.Core.Model;
+using cyleLio.Extensions;
+using cyleLio.Model.Curves;
+using cyleLio.Tests.CyleLioCore;
+using cyleLio.Tests.MethodAlgorithm;
+using cyleLio.ViewModel;
+using cymeTo.MethodAlgorithm;
+using devDept.Geometry;
+using Xunit;
+using Mesh = devDept.Eyeshot.Entities.Mesh;
+using Path = System.IO.Path;
+
+namespace cyleLio.Tests.CyleLio
+{
+    // 012's plan files, curve landmarks, IPR gap and mesh copy, as the viewer calls them (no WPF).
+    public class PlanDataTests : CoreTestBase
+    {
+        [Fact]
+        public void SolutionStepsAndAttachmentTables_AreReadInFileOrder()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "xr_" + System.Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            try
+            {
+                var steps = new XElement("Solution", new XElement("Steps",
+                    Element(StepWith32Infos()), Element(new InsertCompareStep()), new XElement("Note")));
+                steps.Save(Path.Combine(dir, "steps.xml"));
+                var tables = new List<ToothAttachmentTable>
+                {
+                    new ToothAttachmentTable { ToothNum = "08", ToothFDINum = "1.1", IsConsider = true },
+                    new ToothAttachmentTable { ToothNum = "09", ToothFDINum = "2.1" }
+                };
+                using (var w = File.Create(Path.Combine(dir, "tables.xml")))
+                    new XmlSerializer(typeof(List<ToothAttachmentTable>)).Serialize(w, tables);
+
+                List<StepBase> read = XmlRead.GetSolutionSteps(Path.Combine(dir, "steps.xml"));
+                List<ToothAttachmentTable> readTables = XmlRead.GetToothAttachtTables(Path.Combine(dir, "tables.xml"));
+
+                Assert.Equal(2, read.Count);
+                Assert.Equal(32, Assert.IsType<DentalTreatmentStep>(read[0]).TreatInfos.Count);
+                Assert.IsType<InsertCompareStep>(read[1]);
+                Assert.Equal(new[] { "08", "09" }, readTables.Select(t => t.ToothNum));
+                Assert.Equal(new[] { true, false }, readTables.Select(t => t.IsConsider));
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
+
+        private static XElement Element(object o)
+        {
+            var doc = new XDocument();
+            using (var w = doc.CreateWriter())
+                new XmlSerializer(o.GetType()).Serialize(w, o);
+            return doc.Root;
+        }
+
+        [Fact]
+        public void CurveLandmarks_CutEdgeForFrontTeeth_BothCuspsForMolars()
+        {
+            var canine = new ToothBaseBlockReference(CubeTooth("06", 0)) { CutEdgeCenterPoint = new Point3D(1, 2, 3) };
+            var molar = new ToothBaseBlockReference(CubeTooth("03", 0)) { MalorMesialCuspPoint = new Point3D(4, 0, 0), MalorDistalCuspPoint = new Point3D(5, 0, 0) };
+
+            Assert.Equal(new Point3D(1, 2, 3), DentalCurveManager.GetFearurePointWithToothForCurve(CurveTypes.SpeeCurve, canine).Single());
+            Assert.Equal(new[] { 4.0, 5 }, DentalCurveManager.GetFearurePointWithToothForCurve(CurveTypes.CompensationCurve, molar).Select(p => p.X));
+            Assert.Equal(new Point3D(1, 2, 3), DentalCurveManager.GetFearurePointWithToothForCurve(CurveTypes.WilsonCurveUpper, canine).Single());
+            Assert.Null(DentalCurveManager.GetFearurePointWithToothForCurve(CurveTypes.RealTimeArchCurveUpper, canine));
+        }
+
+        [Fact]
+        public void IprSpace_BetweenTwoBufferedTeeth_IsTheirGap()
+        {
+            Teeth.FreshBuffer();
+            IODataBuffer.Instance.PlaneList = new List<Plane> { Teeth.XY(), Teeth.XY() };
+            Teeth.Box(7, new Point3D(0.5, 0.5, 0.5), 0.5, 0.5, 0.5);
+            Teeth.Box(8, new Point3D(3.5, 0.5, 0.5), 0.5, 0.5, 0.5);
+
+            double gap = new IPRSpaceManager().GetSingleIPRSpaceValue("8", "9", null, null);
+
+            Assert.Equal(2, gap, 6);
+        }
+
+        [Fact]
+        public void MeshDeepClone_CopiesVerticesAndTriangles_SourceUntouched()
+        {
+            var box = Algorithm3D.Meshes.Box(0, 0, 0, 1, 1, 1);
+            Mesh copy = box.DeepClone();
+            copy.Vertices[0].X = 9;
+            copy.Triangles[0].V1 = 5;
+            Assert.NotEqual(9, box.Vertices[0].X);
+            Assert.NotEqual(5, box.Triangles[0].V1);
+            Assert.Equal(box.Vertices.Length, copy.Vertices.Length);
+        }
+    }
+}

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Xml.Linq;
 using System.Xml.Serialization;
+using cyleLio.AnalysisV1.Tooth;
 using cyleLio.Common;
 using cyleLio.Core.Model;
 using cyleLio.Extensions;
@@ -15,10 +16,11 @@ using devDept.Geometry;
 using Xunit;
 using Mesh = devDept.Eyeshot.Entities.Mesh;
 using Path = System.IO.Path;
+using ComputableMesh = cymeTo.MethodAlgorithm.ComputableMesh;
 
 namespace cyleLio.Tests.CyleLio
 {
-    // 012's plan files, curve landmarks, IPR gap and mesh copy, as the viewer calls them (no WPF).
+    // 012's plan files, curve landmarks, IPR gap, IPR grid mesh and mesh copy, as the viewer calls them (no WPF).
     public class PlanDataTests : CoreTestBase
     {
         [Fact]
@@ -85,6 +87,39 @@ namespace cyleLio.Tests.CyleLio
             double gap = new IPRSpaceManager().GetSingleIPRSpaceValue("8", "9", null, null);
 
             Assert.Equal(2, gap, 6);
+        }
+
+        [Fact]
+        public void Mnteeth_GridsTheCrownFromItsCutEdge_OnCrownVertices_NoStartGivesNone()
+        {
+            // An open dome crown, 6 x 6 mm, highest (cut edge) at the centre.
+            const int n = 25;
+            var v = new List<Point3D>();
+            for (int i = 0; i < n; i++)
+                for (int j = 0; j < n; j++)
+                {
+                    double x = -3 + i * 0.25, y = -3 + j * 0.25;
+                    v.Add(new Point3D(x, y, 5 - (x * x + y * y) / 5));
+                }
+            var t = new List<IndexTriangle>();
+            for (int i = 0; i + 1 < n; i++)
+                for (int j = 0; j + 1 < n; j++)
+                {
+                    int a = i * n + j;
+                    t.Add(new IndexTriangle(a, a + n, a + 1));
+                    t.Add(new IndexTriangle(a + 1, a + n, a + n + 1));
+                }
+            var axis = new LocalAxis(new Point3D(0, 0, 2), new Vector3D(1, 0, 0), new Vector3D(0, 1, 0), new Vector3D(0, 0, 1));
+            var tooth = CubeTooth("24", 0);
+
+            Mesh grid = AbstractTeeth.Mnteeth(new ComputableMesh(new Mesh(v.ToArray(), t.ToArray())), axis, new Point3D(0, 0, 5), new Point3D(0, 0, 1.4), tooth);
+
+            Assert.True(grid.Triangles.Length > 100);
+            Assert.All(grid.Vertices, p => Assert.Contains(p, v));
+            Assert.Equal(-3, grid.Vertices.Min(p => p.X));
+            Assert.Equal(3, grid.Vertices.Max(p => p.Y));
+            Assert.Equal(5, grid.Vertices.Max(p => p.Z));
+            Assert.Null(AbstractTeeth.Mnteeth(new ComputableMesh(new Mesh(v.ToArray(), t.ToArray())), axis, null, new Point3D(0, 0, 1.4), tooth));
         }
 
         [Fact]

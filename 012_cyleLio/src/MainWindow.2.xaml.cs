@@ -266,6 +266,7 @@ namespace cyleLio
                 this.Closing += new System.ComponentModel.CancelEventHandler(ClientArea_Closing);
 
                 this.Loaded += Window_Loaded;
+                GlobalManager.MM.MessageOutput += LS_MessageOutput;
                 titleBar.OnStoryboardBegin += new TitleBar.StoryboardBegin(titleBar_OnStoryboardBegin);
 
                 patientControl.OnDragMove += new PatientControl.DragMove(patientControl_OnDragMove);

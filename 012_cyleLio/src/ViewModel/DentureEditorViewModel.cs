@@ -49,7 +49,7 @@ namespace cyleLio.ViewModel
         /// <summary>
         /// 附件模型路径。 相对路径是："files\\AttachmentModel"
         /// </summary>
-        public static string ATTA_MODEL_PATH = System.IO.Path.GetTempPath() + "files\\AttachmentModel";
+        public static string ATTA_MODEL_PATH = AppDomain.CurrentDomain.BaseDirectory + "files\\AttachmentModel";
 
         public List<string> AddAttachmentList = new List<string>();
 

@@ -72,16 +72,16 @@ namespace cyleLio.ViewModel
     }
 
     /// <summary>
-    /// 附件名
+    /// 附件名；标准附件名为 "类型-种类"（BuildStandardAttachment 按 '-' 拆开，种类见 Helper.Attachment_*）
     /// </summary>
     public static class AttachmentNames
     {
-        public const string M3Attachment = "M3";
-        public const string F1Attachment = "F1";
-        public const string J1Attachment = "J1";
-        public const string R1Attachment = "R1";
-        public const string Plus1Attachment = "Plus1";
-        public const string Increase1ooFlatSurAttName = "Increase1ooFlatSur";
+        public const string M3Attachment = "M3-CutedgeH";
+        public const string F1Attachment = "F1-TriangleR";
+        public const string J1Attachment = "J1-VerticalEllipse";
+        public const string R1Attachment = "R1-TriangleV";
+        public const string Plus1Attachment = "Plus1-LingualU";
+        public const string Increase1ooFlatSurAttName = "Increase1ooFlatSur-TriangleU";
         public const string Cutout = "Cutout";
         public const string XA_Curve_152 = "XA_Curve_152";
         public const string XBLimitStop_150 = "XBLimitStop_150";

@@ -393,10 +393,11 @@ namespace cyleLio.ViewModel
                 try
                 {
 
-                    // Bound points are recomputed from yFRlyAidcC on every call and written back
-                    // onto it by index. This assumes BoundInfors lines up one-to-one with
-                    // yFRlyAidcC.
-                    GingivaInfor gi = new GingivaInfor(yFRlyAidcC, 2.0, 0.4, 0, 3.0, 3.0, false, 0, null, 0);
+                    // Bound points are recomputed from the teeth of yFRlyAidcC on every call and
+                    // written back onto them by index. GingivaInfor skips empty slots, so its
+                    // BoundInfors line up with the non-null teeth, not with yFRlyAidcC itself.
+                    List<ToothBase> baseTeeth = yFRlyAidcC.Where(t => t != null).ToList();
+                    GingivaInfor gi = new GingivaInfor(baseTeeth, 2.0, 0.4, 0, 3.0, 3.0, false, 0, null, 0);
 
                     for (int i = 0; i < gi.BoundInfors.Count; i++)
                     {
@@ -419,7 +420,7 @@ namespace cyleLio.ViewModel
                             bi_BoundPoints.AddRange(bi.LeftBounds);
                         }
 
-                        yFRlyAidcC[i].BoundPoints = bi_BoundPoints;
+                        baseTeeth[i].BoundPoints = bi_BoundPoints;
                     }
 
                     StepBase stepData = Plan.Steps[suffixNum];
@@ -435,7 +436,7 @@ namespace cyleLio.ViewModel
                             Transformation transform = toothTranssDictionary[blockReference.BlockName].Clone() as Transformation;
                             // This throws if yFRlyAidcC has no tooth with this Num, or has more
                             // than one.
-                            var tb = yFRlyAidcC.Where(m => m.Num == blockReference.EntityRefed.Num).SingleOrDefault().Clone() as ToothBase;
+                            var tb = baseTeeth.Where(m => m.Num == blockReference.EntityRefed.Num).SingleOrDefault().Clone() as ToothBase;
                             // The transform is applied to a clone, so yFRlyAidcC stays in its base
                             // pose for later steps.
                             tb.TransformBy(transform);

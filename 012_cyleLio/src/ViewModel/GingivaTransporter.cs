@@ -94,6 +94,7 @@ namespace cyleLio.ViewModel
         private static GingivaPart ReadPart(string fileName, bool isUpper)
         {
             var reader = new ReadSTL(fileName);
+            reader.Unlock(cyleLio.Common.Helper.Licensed);
             reader.DoWork();
             var mesh = reader.Entities.OfType<Mesh>().First();
             return new GingivaPart(mesh.Vertices, mesh.Triangles)

@@ -64,6 +64,9 @@ namespace cyleLio.ViewModel
             ToolBarVM = new ToolBarViewModel { MainWindowVM = this };
             PlayBarVM = new PlayBarViewModel { MainWindowVM = this };
             StatusBarVM = new StatusBarViewModel { MainWindowVM = this };
+            LoadPlanBackWorker = new BackgroundWorker();
+            LoadPlanBackWorker.DoWork += iFace_DoWork;
+            LoadPlanBackWorker.RunWorkerCompleted += LoadPlanBackWorker_RunWorkerCompleted;
         }
 
         /// <summary>
@@ -1008,6 +1011,7 @@ namespace cyleLio.ViewModel
                     Mesh mesh = LoadStLData(toothPath);
                     teeth[i].Vertices = mesh.Vertices;
                     teeth[i].Triangles = mesh.Triangles;
+                    teeth[i].UpdateNormals();
                 }
                 ProgressPercent += step;
                 ProgressPercent += step;

@@ -49,7 +49,7 @@ namespace cymeTo.Core.Extensions
 
         /// <summary>
         /// A tooth's number ("01".."32") as the int its callers compute with: they group it in
-        /// blocks of eight per quadrant (1-8, 9-16, 17-24, 25-32), take below 16 as upper and
+        /// blocks of eight per quadrant (1-8, 9-16, 17-24, 25-32), take 1-16 as upper and
         /// compare it with 1-based arch positions.
         /// </summary>
         public static int TBNumToFDI(this string num)

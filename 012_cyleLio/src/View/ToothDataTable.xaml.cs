@@ -164,7 +164,7 @@ namespace cyleLio.View
                 else
                     column = dg_lowerL[7 - toothNum + 25];
 
-                column.Header = Helper.ConvertToothNum(string.Format("{0}", toothNum));
+                column.Header = Helper.ConvertToothNum(string.Format("{0:00}", toothNum));
 
                 // Pontic and Teen teeth keep their column but show "-" as the header in place of a
                 // tooth number.

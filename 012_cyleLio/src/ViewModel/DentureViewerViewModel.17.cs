@@ -222,8 +222,8 @@ namespace cyleLio.ViewModel
         }
 
         /// <summary>
-        /// Selects the last cell of the table. The argument is true when the selected tooth's FDI
-        /// number is below 16.
+        /// Selects the last cell of the table. The argument is true when the selected tooth's
+        /// number is 16 or below (an upper tooth).
         /// </summary>
         public void RefreshSelectedCell()
         {
@@ -231,7 +231,7 @@ namespace cyleLio.ViewModel
             {
                 if (WorkAreaVM.DentureEditorVM.SelectedTooth != null)
                 {
-                    toothDataTable.SelectedLastCell(WorkAreaVM.DentureEditorVM.SelectedTooth.Num.TBNumToFDI() < 16 ? true : false);
+                    toothDataTable.SelectedLastCell(WorkAreaVM.DentureEditorVM.SelectedTooth.Num.TBNumToFDI() <= 16 ? true : false);
                 }
             }
         }
@@ -267,7 +267,7 @@ namespace cyleLio.ViewModel
 
         /// <summary>
         /// The four rows are built only once and then reused. Index 0 is the 7/26 pair, 1 is 8/25,
-        /// 2 is 9/24 and 3 is 10/23. Row labels go right 2, right 1, left 2, left 1, so the calls
+        /// 2 is 9/24 and 3 is 10/23. Row labels go right 2, right 1, left 1, left 2, so the calls
         /// must keep this index order.
         /// </summary>
         private void DisTableData(List<ToothBlockReference> toothBlockReferences, int type)
@@ -283,7 +283,7 @@ namespace cyleLio.ViewModel
                         item.ToothNum = $"右{i}";
                         WorkAreaVM.DentureEditorVM.OverjetData.Add(item);
                     }
-                    for (int i = 2; i >= 1; i--)
+                    for (int i = 1; i <= 2; i++)
                     {
                         AOOData item = new AOOData();
                         item.ToothNum = $"左{i}";
@@ -305,7 +305,7 @@ namespace cyleLio.ViewModel
                         item.ToothNum = $"右{i}";
                         WorkAreaVM.DentureEditorVM.OverbiteData.Add(item);
                     }
-                    for (int i = 2; i >= 1; i--)
+                    for (int i = 1; i <= 2; i++)
                     {
                         AOOData item = new AOOData();
                         item.ToothNum = $"左{i}";

@@ -311,6 +311,8 @@ namespace cyleLio.ViewModel
             CurrentStepIndex++;
             if (CurrentStepIndex >= MaximumStepIndex)
                 RefreshPlayOrPause(false);
+            // 计时器换步不经输入，首/上/下/末按钮的可用状态要另行刷新
+            CommandManager.InvalidateRequerySuggested();
         }
 
         public void GotoFirst()
@@ -374,9 +376,10 @@ namespace cyleLio.ViewModel
             var stage = new Stage();
             stage.VM = DentureViewerVM;
             stage.ID = id;
+            // 标题在 Min/Max 改变时按 IsDoctorKey 生成，所以先设 IsDoctorKey
+            stage.IsDoctorKey = isDoctorKey;
             stage.MinValue = min;
             stage.MaxValue = max;
-            stage.IsDoctorKey = isDoctorKey;
             stage.IsInsertKey = insertCount > 0;
             stage.InsertStepCount = insertCount;
             stage.StepIndexValueChangedHandle += Stage_StepIndexValueChanged;

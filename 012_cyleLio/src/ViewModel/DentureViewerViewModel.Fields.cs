@@ -62,7 +62,7 @@ namespace cyleLio.ViewModel
         private Curve YDUlzQGLNh;                // 下颌牙的 Z 轴偏移曲线
         private List<string> yjPlSR18r3;         // 锁定的牙号
         private Dictionary<int, double> zaplxiNP75 = new Dictionary<int, double>();   // 牙号 → 实际 IPR 值
-        private List<ToothBase> yFRlyAidcC;      // 生成牙龈所用的基础牙
+        private List<ToothBase> yFRlyAidcC = new List<ToothBase>();      // 生成牙龈所用的基础牙
         /// <summary>
         /// 每隔几步保留一份牙龈（作除数，不为 0）
         /// </summary>

@@ -144,7 +144,7 @@ namespace cyleLio.ViewModel
 
         private void BackgroundViewLoad(object sender, DoWorkEventArgs e)
         {
-            WorkAreaVM.MainWindowVM.SetPercentageValue(0.01);
+            backgroundWorker_ProgressChanged();
         }
 
         private void BackgroundViewLoad_Completed(object sender, RunWorkerCompletedEventArgs e)
@@ -154,7 +154,7 @@ namespace cyleLio.ViewModel
                 Helper.Log(e.Error.Message, e.Error.StackTrace);
                 return;
             }
-            WorkAreaVM.MainWindowVM.SetPercentageValue(100);
+            backgroundWorker_RemoveFaceMidLineCompleted(sender, e);
             ActiveViewportLayout.Invalidate();
         }
 
@@ -180,7 +180,7 @@ namespace cyleLio.ViewModel
         {
             if (teeth == null)
                 return new List<ToothBase>();
-            return teeth.Select(t => t == null ? null : t.Clone() as ToothBase).ToList();
+            return teeth.Where(t => t != null).Select(t => t.Clone() as ToothBase).ToList();
         }
 
         /// <summary>
@@ -363,6 +363,7 @@ namespace cyleLio.ViewModel
         {
             if (teeth == null || !IsBoltonIndex || WorkAreaVM.DentureEditorVM == null)
                 return;
+            WorkAreaVM.DentureEditorVM.RefreshBoltonIndexView(false);
             WorkAreaVM.DentureEditorVM.RefreshBoltonIndexView(true);
         }
 

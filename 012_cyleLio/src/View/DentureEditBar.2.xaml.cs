@@ -452,8 +452,8 @@ namespace cyleLio.View
         #region 牙弓一键整形
         /// <summary>
         /// Reshapes the arch for the jaw or jaws chosen by the radio buttons. The last argument of
-        /// AdjustArcWidth selects the jaw: true for upper, false for lower. The second argument is
-        /// false here.
+        /// AdjustArcWidth selects the jaw: true for upper, false for lower. The first argument is
+        /// true (expand) and the second false (width) here.
         /// </summary>
         private void ArchExpandWidthEvent(object sender, ExecutedRoutedEventArgs e)
         {
@@ -467,16 +467,16 @@ namespace cyleLio.View
                 DentureEditorVM.UndoArchOperation();
                 if (rbtnArchModeUpper.IsChecked == true)
                 {
-                    DentureEditorVM.AdjustArcWidth(ArchExpandWidthIsOnceClick, false, true);
+                    DentureEditorVM.AdjustArcWidth(true, false, true);
                 }
                 if (rbtnArchModeLower.IsChecked == true)
                 {
-                    DentureEditorVM.AdjustArcWidth(ArchExpandWidthIsOnceClick, false, false);
+                    DentureEditorVM.AdjustArcWidth(true, false, false);
                 }
                 else if (rbtnArchModeBoth.IsChecked == true)
                 {
-                    DentureEditorVM.AdjustArcWidth(ArchExpandWidthIsOnceClick, false, true);
-                    DentureEditorVM.AdjustArcWidth(ArchExpandWidthIsOnceClick, false, false);
+                    DentureEditorVM.AdjustArcWidth(true, false, true);
+                    DentureEditorVM.AdjustArcWidth(true, false, false);
                 }
             }
             catch (System.Net.WebException webex)
@@ -501,7 +501,8 @@ namespace cyleLio.View
             e.CanExecute = DentureEditorVM != null;
         }
         /// <summary>
-        /// Same flow as ArchExpandWidthEvent, with true as the second argument to AdjustArcWidth.
+        /// Same flow as ArchExpandWidthEvent, with false as the first argument and true as the
+        /// second argument to AdjustArcWidth.
         /// </summary>
         private void ArchContractHeightEvent(object sender, ExecutedRoutedEventArgs e)
         {
@@ -514,16 +515,16 @@ namespace cyleLio.View
                 DentureEditorVM.UndoArchOperation();
                 if (rbtnArchModeUpper.IsChecked == true)
                 {
-                    DentureEditorVM.AdjustArcWidth(ArchContractHeightIsOnceClick, true, true);
+                    DentureEditorVM.AdjustArcWidth(false, true, true);
                 }
                 if (rbtnArchModeLower.IsChecked == true)
                 {
-                    DentureEditorVM.AdjustArcWidth(ArchContractHeightIsOnceClick, true, false);
+                    DentureEditorVM.AdjustArcWidth(false, true, false);
                 }
                 else if (rbtnArchModeBoth.IsChecked == true)
                 {
-                    DentureEditorVM.AdjustArcWidth(ArchContractHeightIsOnceClick, true, true);
-                    DentureEditorVM.AdjustArcWidth(ArchContractHeightIsOnceClick, true, false);
+                    DentureEditorVM.AdjustArcWidth(false, true, true);
+                    DentureEditorVM.AdjustArcWidth(false, true, false);
                 }
             }
             catch (System.Net.WebException webex)
@@ -543,8 +544,8 @@ namespace cyleLio.View
             e.CanExecute = DentureEditorVM != null;
         }
         /// <summary>
-        /// Passes true as the first argument and false as the second, for every jaw mode. Errors
-        /// are handled without rethrowing.
+        /// Passes true for both the first and second arguments (expand the depth), for every jaw
+        /// mode. Errors are handled without rethrowing.
         /// </summary>
         private void ArchExpandHeightEvent(object sender, ExecutedRoutedEventArgs e)
         {
@@ -555,16 +556,16 @@ namespace cyleLio.View
                 DentureEditorVM.UndoArchOperation();
                 if (rbtnArchModeUpper.IsChecked == true)
                 {
-                    DentureEditorVM.AdjustArcWidth(true, false, true);
+                    DentureEditorVM.AdjustArcWidth(true, true, true);
                 }
                 if (rbtnArchModeLower.IsChecked == true)
                 {
-                    DentureEditorVM.AdjustArcWidth(true, false, false);
+                    DentureEditorVM.AdjustArcWidth(true, true, false);
                 }
                 else if (rbtnArchModeBoth.IsChecked == true)
                 {
-                    DentureEditorVM.AdjustArcWidth(true, false, true);
-                    DentureEditorVM.AdjustArcWidth(true, false, false);
+                    DentureEditorVM.AdjustArcWidth(true, true, true);
+                    DentureEditorVM.AdjustArcWidth(true, true, false);
                 }
             }
             catch (System.Net.WebException webex)

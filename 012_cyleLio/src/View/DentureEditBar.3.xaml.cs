@@ -304,7 +304,7 @@ namespace cyleLio.View
             var attachmentObj = DentureEditorVM.GetAttachmentObj(attachment, 1);
             // The undo entry is pushed last, after the attachment is added and annotated. Undoing
             // it then reverses a fully recorded placement.
-            UndoRedoManager.Instance().Push(DentureEditorVM.Undo_AddedAttachment,
+            UndoRedoManager.Instance().Push(DentureEditorVM.ToothAttachmentCancelOperation,
                 attachmentObj, "");
             #endregion
         }

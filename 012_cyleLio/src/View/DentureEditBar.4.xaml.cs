@@ -271,10 +271,10 @@ namespace cyleLio.View
 				DentureEditorVM.SetNavigationMode(_currentNavigationMode);
 				DentureEditorVM.ActiveViewportLayout.ReleaseMouseCapture();
 
-				// The attachment is looked up again among the viewport entities by Num, and its
+				// The attachment is looked up again among the viewport entities by Id, and its
 				// final local axis is cloned so the undo entry keeps the finished pose rather than
 				// live vectors.
-				var aa = DentureEditorVM.ActiveViewportLayout.Entities.OfType<AttachmentBaseBlockRef>().ToList().SingleOrDefault(u => u.Num == curAttachmentBlockRef.Num);
+				var aa = DentureEditorVM.ActiveViewportLayout.Entities.OfType<AttachmentBaseBlockRef>().ToList().SingleOrDefault(u => u.Id == curAttachmentBlockRef.Id);
 				var surPoint = aa.LocalOriginal.Clone() as Point3D;
 				var surAxisX = aa.LocalAxisX.Clone() as Vector3D;
 				var surAxisY = aa.LocalAxisY.Clone() as Vector3D;

@@ -1,9 +1,8 @@
 using System;
-using System.Linq;
+using System.Windows;
 using System.Windows.Input;
 using devDept.Eyeshot;
 using cyleLio.Common;
-using cyleLio.Model.Attachments;
 using ToothManipulatorType = cyleLio.Common.ToothManipulatorType;
 using ArchControlPointManipulator = cyleLio.Manipulation.Arch.ArchControlPointManipulator;
 
@@ -72,19 +71,21 @@ namespace cyleLio.View
         }
 
         /// <summary>
-        /// Undo of an attachment move: the attachment is built again in the pose stored before the
-        /// move.
+        /// Undo of an attachment move (status 2): the attachment goes from the new axis back to the
+        /// one stored before the move, and the move is pushed again for redo.
         /// </summary>
         private void ReBuildAttachment(AttachmentObj a)
         {
-            var current = DentureEditorVM.ActiveViewportLayout.Entities.OfType<AttachmentBaseBlockRef>().SingleOrDefault(p => p.Id == a.Atta.Id);
-            if (current != null)
-                DentureEditorVM.ClearAttachment(current, false, false);
-            var attachment = DentureEditorVM.CreateAttachmentFromInfo(a.Atta);
-            attachment.NewAttachment = a.NewAttachment;
-            attachment.CanMoved = a.CanMoved;
-            DentureEditorVM.AddAttachment(attachment, null);
-            DentureEditorVM.ActiveViewportLayout.Invalidate();
+            DentureEditorVM.ToothAttachmentCancelOperation(a);
+        }
+
+        /// <summary>
+        /// A movement was chosen on the tooth bar: the editor takes it as its manipulating mode and
+        /// rebuilds the selected tooth's manipulator for it.
+        /// </summary>
+        private void ToothMode_Click(object sender, RoutedEventArgs e)
+        {
+            ToothManipulatingModeSet((ToothManipulatorType)((FrameworkElement)sender).Tag);
         }
 
         /// <summary>

@@ -145,7 +145,7 @@ namespace cyleLio.ViewModel
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal AttachmentBaseBlockRef CreateAttachmentFromInfo(cyleLio.Core.Model.Attachment stepAttachment)
+        private AttachmentBaseBlockRef CreateAttachmentFromInfo(cyleLio.Core.Model.Attachment stepAttachment)
         {
             AttachmentBaseBlockRef attachmentBaseBlockRef = null;
             try

@@ -223,7 +223,7 @@ namespace cyleLio.ViewModel
         }
 
         private void UpdateGingivaAfterToothMoved(bool isDrag = true) {
-            if(manipulate != null && manipulate.IsModify) {
+            if(manipulate != null && manipulate.IsModify && !string.IsNullOrEmpty(_transObj.ToothId)) {
                 // A modifying gesture that was not pushed in TransTooth is pushed here on mouse
                 // up. The ToothId is then cleared so that record is not extended again.
                 UndoRedoManager.Instance().Push(TransRedo, _transObj, "");
@@ -282,7 +282,9 @@ namespace cyleLio.ViewModel
                 _transObj.Trans *= transform;
                 _transObj.NewValue = newValue;
             }
-            if(manipulator.IsDragOver) {
+            // A step outside a drag (a button, key or typed value) is pushed at once; during a drag
+            // the record is pushed on mouse up.
+            if(manipulator.IsDragOver || !manipulator.IsModify) {
                 //Undo / Redo
                 UndoRedoManager.Instance().Push(TransRedo, _transObj, "");
                 // Clearing ToothId marks the record as pushed, so the next transform starts a

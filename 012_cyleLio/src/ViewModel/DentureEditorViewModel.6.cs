@@ -352,30 +352,9 @@ namespace cyleLio.ViewModel
                 // Add throws if two teeth share an Id.
                 undoArch.Axis.Add(refe.Id, toothAxis);
             }
-            UndoRedoManager.Instance().Push(new UndoRedoOperation<ArchObj>((arch) =>
-            {
-                if (arch.Axis != null)
-                {
-                    foreach (var block in ActiveViewportLayout.Entities.OfType<ToothBlockReference>().Where(x => !string.IsNullOrEmpty(x.EntityRefed.Num)).ToList())
-                    {
-                        cymeTo.MethodAlgorithm.LocalAxis axis;
-                        // Teeth without a snapshot, such as ones added after it was taken, keep
-                        // their current pose.
-                        if (arch.Axis.TryGetValue(block.EntityRefed.Id, out axis))
-                        {
-                            // The tooth is moved from its current axis onto the snapshot, as
-                            // AxisTransform does; TransformBy also moves the tooth's local frame.
-                            var refe = block.EntityRefed;
-                            block.TransformBy(LocalAxis.AxisTransformation(new LocalAxis(refe.Position, refe.BuccalVector, refe.DistalVector, refe.ExtrusionVector), axis));
-                        }
-                    }
-                }
-                UpperArchWidth = arch.UpperArchWidth;
-                UpperArchHeight = arch.UpperArchHeight;
-                LowerArchWidth = arch.LowerArchWidth;
-                LowerArchHeight = arch.LowerArchHeight;
-                ActiveViewportLayout.Invalidate();
-            }), undoArch, "");    
+            // Undo puts every tooth and the arch sizes back to this snapshot and pushes the change
+            // again for redo.
+            UndoRedoManager.Instance().Push(ToothArchCancelOperation, undoArch, "");    
         }    
     }
 }

@@ -30,6 +30,10 @@ namespace cyleLio.ViewModel
         [MethodImpl(MethodImplOptions.NoInlining)]
         private Common.ArchObj AxisTransform(Common.ArchObj archObj)
         {
+            // The snapshot keeps the arch sizes from before this change, so the pushed reverse
+            // puts them back too.
+            Common.ArchObj oldArchObj = new Common.ArchObj() { UpperArchWidth = UpperArchWidth, UpperArchHeight = UpperArchHeight, LowerArchWidth = LowerArchWidth, LowerArchHeight = LowerArchHeight };
+
             // The arch sizes are copied before any tooth moves, so GenerateToothArcComments in the
             // callers reads the new values.
             UpperArchWidth = archObj.UpperArchWidth;
@@ -39,7 +43,6 @@ namespace cyleLio.ViewModel
 
             // Every tooth gets an entry in the snapshot, even when it is not moved. Undo then puts
             // back the whole arch, not just the teeth this change touched.
-            Common.ArchObj oldArchObj = new Common.ArchObj();
             foreach (ToothBlockReference BlockReference in ActiveViewportLayout.Entities.OfType<ToothBlockReference>().Where(g => g.EntityRefed is ToothBase).ToList())
             {
                 // The map is created lazily on the first tooth. With no teeth in the viewport,

@@ -59,7 +59,7 @@ namespace cyleLio.ViewModel
         /// Undo相关. 删除一个附件
         /// </summary>
         /// <param name="a"></param>
-        internal void Undo_AddedAttachment(AttachmentObj a)
+        private void Undo_AddedAttachment(AttachmentObj a)
         {
             int length;
             string attaName;

@@ -270,8 +270,8 @@ namespace cyleLio.View
             // C points are the central incisors, M points the first molars of the list's jaw, as
             // in the ToothBase overload below.
             bool isUpper = toothList.Count > 0 && toothList[0].EntityRefed.Location == Core.DentalUpperLowerKind.Upper;
-            string c1 = isUpper ? "8" : "24", c2 = isUpper ? "9" : "25";
-            string m1 = isUpper ? "3" : "19", m2 = isUpper ? "14" : "30";
+            string c1 = isUpper ? "08" : "24", c2 = isUpper ? "09" : "25";
+            string m1 = isUpper ? "03" : "19", m2 = isUpper ? "14" : "30";
             var points_C = toothList.Where(x => x.Num == c1 || x.Num == c2).OrderBy(x => x.Num);//C点
             var points_M = toothList.Where(x => x.Num == m1 || x.Num == m2).OrderBy(x => x.Num);//M点
             if (points_C.Count() < 2 || points_M.Count() < 2)

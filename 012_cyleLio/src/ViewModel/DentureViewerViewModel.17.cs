@@ -250,10 +250,10 @@ namespace cyleLio.ViewModel
                 List<ToothBlockReference> 当前步骤选牙列表 = ActiveViewportLayout.ToothBlockReferenceList();
                 if (IsArchWidth)
                 {
-                    // Arch width is computed twice, once with true and once with false, on the
+                    // Arch width is computed for the upper (true) and the lower (false) jaw on the
                     // same tooth list.
-                    InitialStepDatDisAndOpt(true, 当前步骤选牙列表, type);
-                    InitialStepDatDisAndOpt(false, 当前步骤选牙列表, type);
+                    SetArchLengthData(true, 当前步骤选牙列表, type);
+                    SetArchLengthData(false, 当前步骤选牙列表, type);
                 }
                 else
                 {

@@ -87,12 +87,12 @@ namespace cyleLio.ViewModel
                     }
                 }
 
-                // The last digit of a tooth number gives its position in the quadrant, so %10 == 3
-                // picks both canines.
-                List<ToothBlockReference> cuspids = correctTeeth.Where(e => (e.Num.ToInt32() % 10) == 3).ToList();
-                List<ToothBlockReference> firstPremolars = correctTeeth.Where(e => (e.Num.ToInt32() % 10) == 4).ToList();
-                List<ToothBlockReference> secondPremolars = correctTeeth.Where(e => (e.Num.ToInt32() % 10) == 5).ToList();
-                List<ToothBlockReference> firstMolars = correctTeeth.Where(e => (e.Num.ToInt32() % 10) == 6).ToList();
+                // The last digit of a tooth's FDI number gives its position in the quadrant, so
+                // %10 == 3 picks both canines.
+                List<ToothBlockReference> cuspids = correctTeeth.Where(e => (e.FDINum.Replace(".", "").ToInt32() % 10) == 3).ToList();
+                List<ToothBlockReference> firstPremolars = correctTeeth.Where(e => (e.FDINum.Replace(".", "").ToInt32() % 10) == 4).ToList();
+                List<ToothBlockReference> secondPremolars = correctTeeth.Where(e => (e.FDINum.Replace(".", "").ToInt32() % 10) == 5).ToList();
+                List<ToothBlockReference> firstMolars = correctTeeth.Where(e => (e.FDINum.Replace(".", "").ToInt32() % 10) == 6).ToList();
 
                 if (isUpper)
                 {

@@ -368,52 +368,5 @@ namespace cyleLio.ViewModel
         }
 
         #endregion
-
-        #region 牙弓宽度表
-
-        /// <summary>
-        /// 牙弓宽度表：尖牙、第一前磨牙、第一磨牙的左右距离（水平面内，牙尖/切缘中心）
-        /// </summary>
-        private void InitialStepDatDisAndOpt(bool isUpper, List<ToothBlockReference> toothBlockReferences, int type)
-        {
-            var editor = WorkAreaVM.DentureEditorVM;
-            // 右、左牙号：尖牙、第一前磨牙、第一磨牙
-            int[,] pairs = isUpper ? new int[,] { { 6, 11 }, { 5, 12 }, { 3, 14 } } : new int[,] { { 27, 22 }, { 28, 21 }, { 30, 19 } };
-            string[] labels = { "3-3", "4-4", "6-6" };
-            List<AOOData> rows = isUpper ? editor.UpperArchData : editor.LowerArchData;
-            if (rows == null)
-            {
-                rows = labels.Select(l => new AOOData { ToothNum = l }).ToList();
-                if (isUpper)
-                    editor.UpperArchData = rows;
-                else
-                    editor.LowerArchData = rows;
-            }
-            for (int i = 0; i < labels.Length; i++)
-            {
-                var right = toothBlockReferences.FirstOrDefault(t => Convert.ToInt32(t.Num) == pairs[i, 0]);
-                var left = toothBlockReferences.FirstOrDefault(t => Convert.ToInt32(t.Num) == pairs[i, 1]);
-                if (right == null || left == null || right.CutEdgeCenterPoint == null || left.CutEdgeCenterPoint == null)
-                    continue;
-                double dx = right.CutEdgeCenterPoint.X - left.CutEdgeCenterPoint.X;
-                double dy = right.CutEdgeCenterPoint.Y - left.CutEdgeCenterPoint.Y;
-                double dis = Math.Round(Math.Sqrt(dx * dx + dy * dy), 1);
-                switch (type)
-                {
-                    case 0:
-                        rows[i].InitialValue = dis;
-                        break;
-                    case 1:
-                        rows[i].SmileValue = dis;
-                        rows[i].DoctorValue = dis;
-                        break;
-                    case 2:
-                        rows[i].DoctorValue = dis;
-                        break;
-                }
-            }
-        }
-
-        #endregion
     }
 }

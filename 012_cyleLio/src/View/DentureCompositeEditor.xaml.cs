@@ -142,6 +142,8 @@ namespace cyleLio.View
             // control that already has it.
             dentureControl1.PreviewMouseDown -= dentureControl_PreviewMouseDown;
             dentureControl1.PreviewMouseDown += dentureControl_PreviewMouseDown;
+            dentureControl1.MouseRightButtonUp -= dentureControl_MouseRightButtonUp;
+            dentureControl1.MouseRightButtonUp += dentureControl_MouseRightButtonUp;
 
             // Only a DentureControl at index 0 is removed, so the IPR and attachment overlays
             // further down the grid stay and are drawn above the model.
@@ -400,6 +402,33 @@ namespace cyleLio.View
                 Debugger.Break();
                 Helper.ExceptionHandle(xcp);
             }
+        }
+
+        /// <summary>
+        /// 右键牙齿：锁定/固定菜单（命令参数为牙的块名，从视口发出）；右键附件：附件尺寸/删除菜单
+        /// </summary>
+        private void dentureControl_MouseRightButtonUp(object sender, MouseButtonEventArgs e)
+        {
+            var viewport = (DentureControl)sender;
+            int index = viewport.GetEntityUnderMouseCursor(devDept.Graphics.RenderContextUtility.ConvertPoint(e.GetPosition(viewport)), true);
+            if (index < 0)
+                return;
+            var entity = viewport.Entities[index];
+            ContextMenu menu = null;
+            if (entity is AttachmentBaseBlockRef)
+            {
+                menu = (ContextMenu)this.FindResource("MenuContextAttachmentSingle");
+                menu.DataContext = entity;
+            }
+            else if (entity is ToothBlockReference)
+            {
+                menu = (ContextMenu)this.FindResource("MenuContextTooth");
+                menu.DataContext = (entity as ToothBlockReference).BlockName;
+            }
+            if (menu == null)
+                return;
+            menu.PlacementTarget = viewport;
+            menu.IsOpen = true;
         }
 
         private void btnCompare_MouseEnter(object sender, MouseEventArgs e)

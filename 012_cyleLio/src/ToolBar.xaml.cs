@@ -680,6 +680,20 @@ namespace cyleLio
 
         private void ExecutedBoltonIndex(object sender, ExecutedRoutedEventArgs e)
         {
+            try
+            {
+                VM.DentureViewerVM.ToggleBoltonIndex((bool)e.Parameter);
+            }
+            catch (System.Net.WebException ex)
+            {
+                System.Diagnostics.Debugger.Break();
+                Helper.WebExceptionHandle(ex);
+            }
+            catch (Exception ex)
+            {
+                System.Diagnostics.Debugger.Break();
+                Helper.ExceptionHandle(ex);
+            }
         }
 
         private void CanExecuteApproveOcclus(object sender, CanExecuteRoutedEventArgs e)
@@ -1131,7 +1145,20 @@ namespace cyleLio
 
         private void ExecutedMeasure(object sender, ExecutedRoutedEventArgs e)
         {
-
+            try
+            {
+                VM.DentureViewerVM.IsMeasureOn = !VM.DentureViewerVM.IsMeasureOn;
+            }
+            catch (System.Net.WebException ex)
+            {
+                System.Diagnostics.Debugger.Break();
+                Helper.WebExceptionHandle(ex);
+            }
+            catch (Exception ex)
+            {
+                System.Diagnostics.Debugger.Break();
+                Helper.ExceptionHandle(ex);
+            }
         }
 
         /// <summary>

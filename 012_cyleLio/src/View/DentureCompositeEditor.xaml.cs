@@ -78,6 +78,13 @@ namespace cyleLio.View
 
         #endregion
 
+        public DentureCompositeEditor()
+        {
+            InitializeComponent();
+            CreateViewportLayout();
+            this.Loaded += Win_Loaded;
+        }
+
         /// <summary>
         /// Get all viewport Layout Controls
         /// </summary>

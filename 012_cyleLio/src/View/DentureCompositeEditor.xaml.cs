@@ -73,6 +73,10 @@ namespace cyleLio.View
         #region Private Fields
 
         private DentureControl dentureControl1 = null; 
+        private DentureControl dentureControl2 = null;
+        private DentureControl dentureControl3 = null;
+        private DentureControl dentureControl4 = null;
+        private DentureControl dentureControl5 = null;
 
         private double _pushPullDist = 0.1;
 
@@ -93,8 +97,9 @@ namespace cyleLio.View
             get
             {
                 // A new list is built on each read, so callers always see the current
-                // dentureControl1 after CreateViewportLayout replaces it; only index 0 exists.
-                return new List<DentureControl>() { dentureControl1 };
+                // controls after CreateViewportLayout replaces them; the gallery view modes read
+                // indexes 0 to 4.
+                return new List<DentureControl>() { dentureControl1, dentureControl2, dentureControl3, dentureControl4, dentureControl5 };
             }
         }
         /// <summary>
@@ -104,8 +109,7 @@ namespace cyleLio.View
         {
             get
             {
-                // Only index 0 is valid because the list holds a single control; the index is
-                // never changed from 0 in this file.
+                // The index is never changed from 0 in this file.
                 return this.AllViewportLayouts[_mActiveViewportLayoutIndex];
             }
         }
@@ -130,40 +134,95 @@ namespace cyleLio.View
         /// </summary>
         public void CreateViewportLayout()
         {
-            // Each call builds a fresh control and replaces the old one in the grid, so anything
-            // kept from the previous control goes stale.
-            dentureControl1 = new DentureControl();
+            // Each call builds fresh controls and replaces the old ones in the grid, so anything
+            // kept from the previous controls goes stale.
+            dentureControl1 = NewDentureControl();
+            dentureControl2 = NewDentureControl();
+            dentureControl3 = NewDentureControl();
+            dentureControl4 = NewDentureControl();
+            dentureControl5 = NewDentureControl();
+
+            // The viewport grid comes first in layoutGrid, so the IPR and attachment overlays
+            // further down the grid are drawn above the models.
+            viewportGrid.Children.Clear();
+            foreach (DentureControl dentureControl in AllViewportLayouts)
+            {
+                viewportGrid.Children.Add(dentureControl);
+            }
+            PlaceViewportLayouts(GalleryViewMode.Single);
+
+            // The handler detaches itself once it has run, so the default view is applied only on
+            // the first scene initialisation.
+            dentureControl1.InitializeScene -= dentureControl_InitializeScene;
+            dentureControl1.InitializeScene += dentureControl_InitializeScene;
+        }
+
+        private DentureControl NewDentureControl()
+        {
+            DentureControl dentureControl = new DentureControl();
 
             RotateSettings rotateSettings = new RotateSettings();
             rotateSettings.RotationCenter = rotationCenterType.Point;
             // Rotation is fixed around the origin rather than the cursor, so the model turns about
             // a stable point.
             rotateSettings.Center = new devDept.Geometry.Point3D(0, 0, 0);
-            dentureControl1.Rotate = rotateSettings;
+            dentureControl.Rotate = rotateSettings;
 
             ZoomSettings zoomSettings = new ZoomSettings();
             zoomSettings.ZoomStyle = zoomStyleType.Centered;
-            dentureControl1.Zoom = zoomSettings;
+            dentureControl.Zoom = zoomSettings;
 
             // Removing before adding keeps the handler single if this method is called on a
             // control that already has it.
-            dentureControl1.PreviewMouseDown -= dentureControl_PreviewMouseDown;
-            dentureControl1.PreviewMouseDown += dentureControl_PreviewMouseDown;
-            dentureControl1.MouseRightButtonUp -= dentureControl_MouseRightButtonUp;
-            dentureControl1.MouseRightButtonUp += dentureControl_MouseRightButtonUp;
+            dentureControl.PreviewMouseDown -= dentureControl_PreviewMouseDown;
+            dentureControl.PreviewMouseDown += dentureControl_PreviewMouseDown;
+            dentureControl.MouseRightButtonUp -= dentureControl_MouseRightButtonUp;
+            dentureControl.MouseRightButtonUp += dentureControl_MouseRightButtonUp;
+            return dentureControl;
+        }
 
-            // Only a DentureControl at index 0 is removed, so the IPR and attachment overlays
-            // further down the grid stay and are drawn above the model.
-            if (layoutGrid.Children.Count > 0 && layoutGrid.Children[0] is DentureControl)
+        /// <summary>
+        /// Shows the viewports of a gallery view mode in the viewport grid (six columns, two rows)
+        /// and collapses the others: Single 0; Dual 1 on the left and 0 on the right (the left and
+        /// right dentures of the composite view model); Occlusal 3 (maxillary) and 4 (mandibular)
+        /// side by side; Composite 2 (left), 1 (anterior) and 0 (right) above 3 and 4.
+        /// </summary>
+        public void PlaceViewportLayouts(GalleryViewMode viewMode)
+        {
+            foreach (DentureControl dentureControl in AllViewportLayouts)
             {
-                layoutGrid.Children.RemoveAt(0);
+                dentureControl.Visibility = Visibility.Collapsed;
             }
-            layoutGrid.Children.Insert(0, dentureControl1);
+            switch (viewMode)
+            {
+                case GalleryViewMode.Single:
+                    PlaceViewportLayout(dentureControl1, 0, 0, 6, 2);
+                    break;
+                case GalleryViewMode.Dual:
+                    PlaceViewportLayout(dentureControl2, 0, 0, 3, 2);
+                    PlaceViewportLayout(dentureControl1, 3, 0, 3, 2);
+                    break;
+                case GalleryViewMode.Occlusal:
+                    PlaceViewportLayout(dentureControl4, 0, 0, 3, 2);
+                    PlaceViewportLayout(dentureControl5, 3, 0, 3, 2);
+                    break;
+                case GalleryViewMode.Composite:
+                    PlaceViewportLayout(dentureControl3, 0, 0, 2, 1);
+                    PlaceViewportLayout(dentureControl2, 2, 0, 2, 1);
+                    PlaceViewportLayout(dentureControl1, 4, 0, 2, 1);
+                    PlaceViewportLayout(dentureControl4, 1, 1, 2, 1);
+                    PlaceViewportLayout(dentureControl5, 3, 1, 2, 1);
+                    break;
+            }
+        }
 
-            // The handler detaches itself once it has run, so the default view is applied only on
-            // the first scene initialisation.
-            dentureControl1.InitializeScene -= dentureControl_InitializeScene;
-            dentureControl1.InitializeScene += dentureControl_InitializeScene;
+        private static void PlaceViewportLayout(DentureControl dentureControl, int column, int row, int columnSpan, int rowSpan)
+        {
+            Grid.SetColumn(dentureControl, column);
+            Grid.SetRow(dentureControl, row);
+            Grid.SetColumnSpan(dentureControl, columnSpan);
+            Grid.SetRowSpan(dentureControl, rowSpan);
+            dentureControl.Visibility = Visibility.Visible;
         }
 
         private void Win_Loaded(object sender, RoutedEventArgs e)

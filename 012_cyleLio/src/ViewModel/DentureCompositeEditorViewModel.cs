@@ -229,7 +229,15 @@ namespace cyleLio.ViewModel
             // Mouse syncing is rewired before the camera reset and the index change, so Dual mode
             // keeps layouts 0 and 1 in step straight away.
             SplitViewMode(viewMode);
+            mainWin.wa.viewportLayouts.PlaceViewportLayouts(viewMode);
             ViewDefaultForSingle();
+            // The other modes' viewports take their own cameras.
+            if (viewMode == GalleryViewMode.Dual)
+                ViewDefaultForDual();
+            else if (viewMode == GalleryViewMode.Occlusal)
+                ViewDefaultForOcclusal();
+            else if (viewMode == GalleryViewMode.Composite)
+                viewDefaultForComposite();
             // Going back to index 0 can change IsEditable, which is raised explicitly at the end.
             ActiveViewportLayoutIndex = 0;
             if (activeBorder != null)

@@ -40,8 +40,9 @@ namespace cyleLio.ViewModel
                 Transformation trans = new Transformation(transObj.Trans.Matrix);
                 // SingleOrDefault throws if two teeth share the same id; if none matches, tbr
                 // is null and the next line throws, which the catch turns into a plan revert.
+                // Applied after the current pose, as the move (TransTooth) and the undo did.
                 var tbr = (ToothBlockReference)ActiveViewportLayout.Entities.SingleOrDefault(t => t is ToothBlockReference b && b.ID == transObj.ToothId);
-                tbr.TransformationEnhance *= (trans);
+                tbr.TransformBy(trans);
 
                 // Writing NewValue here pairs with OldValue in TransRedo, so the manipulator value
                 // and TreatInfos follow the direction the matrix was applied in.

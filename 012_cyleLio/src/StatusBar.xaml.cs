@@ -938,13 +938,15 @@ namespace cyleLio
                     {
                         break;
                     }
-                    if(t.RotationMesialDistal == offset)
+                    // Tip is measured from the crown-tip angle and torque from the root-torque
+                    // angle, the values each one sets.
+                    double current = m == ToothManipulatorType.RotationCrownTip ? t.OverturnCrownTipAngle : t.OverturnRootTorqueAngle;
+                    if(current == offset)
                     {
                         break;
                     }
 
-                    // The comparison and delta here use RotationMesialDistal for both modes.
-                    SelectedToothTranslationBuccalLingualChange(offset - t.RotationMesialDistal);
+                    SelectedToothTranslationBuccalLingualChange(offset - current);
                     break;
             }
         }

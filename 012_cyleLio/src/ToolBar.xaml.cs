@@ -1161,6 +1161,75 @@ namespace cyleLio
             }
         }
 
+        private void CanExecuteDiagnostics(object sender, CanExecuteRoutedEventArgs e)
+        {
+            e.CanExecute = VM != null && VM.DentureViewerVM != null && VM.DentureViewerVM.Step != null && !VM.DentureViewerVM.IsMeasureOn && !VM.DentureEditorVM.Is3DControlsOn;
+        }
+
+        private void ExecutedDiagnostics(object sender, ExecutedRoutedEventArgs e)
+        {
+            try
+            {
+                VM.DentureViewerVM.IsDiagnosticsOn = !VM.DentureViewerVM.IsDiagnosticsOn;
+            }
+            catch (System.Net.WebException ex)
+            {
+                System.Diagnostics.Debugger.Break();
+                Helper.WebExceptionHandle(ex);
+            }
+            catch (Exception ex)
+            {
+                System.Diagnostics.Debugger.Break();
+                Helper.ExceptionHandle(ex);
+            }
+        }
+
+        private void CanExecuteToothRoot(object sender, CanExecuteRoutedEventArgs e)
+        {
+            e.CanExecute = VM != null && VM.DentureViewerVM != null && VM.DentureViewerVM.Step != null && !VM.DentureViewerVM.IsDiagnosticsOn && !VM.DentureViewerVM.IsMeasureOn;
+        }
+
+        private void ExecutedToothRoot(object sender, ExecutedRoutedEventArgs e)
+        {
+            try
+            {
+                VM.DentureViewerVM.IsToothRootOn = !VM.DentureViewerVM.IsToothRootOn;
+            }
+            catch (System.Net.WebException ex)
+            {
+                System.Diagnostics.Debugger.Break();
+                Helper.WebExceptionHandle(ex);
+            }
+            catch (Exception ex)
+            {
+                System.Diagnostics.Debugger.Break();
+                Helper.ExceptionHandle(ex);
+            }
+        }
+
+        private void CanExecutePhotos(object sender, CanExecuteRoutedEventArgs e)
+        {
+            e.CanExecute = VM != null && VM.DentureViewerVM != null && VM.DentureViewerVM.Step != null;
+        }
+
+        private void ExecutedPhotos(object sender, ExecutedRoutedEventArgs e)
+        {
+            try
+            {
+                VM.DentureViewerVM.IsPhotosOn = !VM.DentureViewerVM.IsPhotosOn;
+            }
+            catch (System.Net.WebException ex)
+            {
+                System.Diagnostics.Debugger.Break();
+                Helper.WebExceptionHandle(ex);
+            }
+            catch (Exception ex)
+            {
+                System.Diagnostics.Debugger.Break();
+                Helper.ExceptionHandle(ex);
+            }
+        }
+
         /// <summary>
         /// Raised when any view radio button is unchecked, closing the View drop-down after a
         /// choice; marking it handled stops it bubbling further.

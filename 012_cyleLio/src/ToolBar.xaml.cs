@@ -1058,9 +1058,9 @@ namespace cyleLio
         {
             try
             {
-                // The Summary button toggles the Bolton index display in the viewer; it handles
-                // only the generic exception type.
-                VM.DentureViewerVM.ToggleBoltonIndex((bool)e.Parameter);
+                // The Summary button shows or hides the information summary with its state; it
+                // handles only the generic exception type.
+                VM.DentureViewerVM.IsSummaryOn = (bool)e.Parameter;
             }
             catch (Exception ex)
             {

@@ -1058,9 +1058,9 @@ namespace cyleLio
         {
             try
             {
-                // The Summary button toggles the Bolton index display in the viewer; it handles
-                // only the generic exception type.
-                VM.DentureViewerVM.ToggleBoltonIndex((bool)e.Parameter);
+                // The Summary button shows or hides the information summary with its state; it
+                // handles only the generic exception type.
+                VM.DentureViewerVM.IsSummaryOn = (bool)e.Parameter;
             }
             catch (Exception ex)
             {
@@ -1148,6 +1148,75 @@ namespace cyleLio
             try
             {
                 VM.DentureViewerVM.IsMeasureOn = !VM.DentureViewerVM.IsMeasureOn;
+            }
+            catch (System.Net.WebException ex)
+            {
+                System.Diagnostics.Debugger.Break();
+                Helper.WebExceptionHandle(ex);
+            }
+            catch (Exception ex)
+            {
+                System.Diagnostics.Debugger.Break();
+                Helper.ExceptionHandle(ex);
+            }
+        }
+
+        private void CanExecuteDiagnostics(object sender, CanExecuteRoutedEventArgs e)
+        {
+            e.CanExecute = VM != null && VM.DentureViewerVM != null && VM.DentureViewerVM.Step != null && !VM.DentureViewerVM.IsMeasureOn && !VM.DentureEditorVM.Is3DControlsOn;
+        }
+
+        private void ExecutedDiagnostics(object sender, ExecutedRoutedEventArgs e)
+        {
+            try
+            {
+                VM.DentureViewerVM.IsDiagnosticsOn = !VM.DentureViewerVM.IsDiagnosticsOn;
+            }
+            catch (System.Net.WebException ex)
+            {
+                System.Diagnostics.Debugger.Break();
+                Helper.WebExceptionHandle(ex);
+            }
+            catch (Exception ex)
+            {
+                System.Diagnostics.Debugger.Break();
+                Helper.ExceptionHandle(ex);
+            }
+        }
+
+        private void CanExecuteToothRoot(object sender, CanExecuteRoutedEventArgs e)
+        {
+            e.CanExecute = VM != null && VM.DentureViewerVM != null && VM.DentureViewerVM.Step != null && !VM.DentureViewerVM.IsDiagnosticsOn && !VM.DentureViewerVM.IsMeasureOn;
+        }
+
+        private void ExecutedToothRoot(object sender, ExecutedRoutedEventArgs e)
+        {
+            try
+            {
+                VM.DentureViewerVM.IsToothRootOn = !VM.DentureViewerVM.IsToothRootOn;
+            }
+            catch (System.Net.WebException ex)
+            {
+                System.Diagnostics.Debugger.Break();
+                Helper.WebExceptionHandle(ex);
+            }
+            catch (Exception ex)
+            {
+                System.Diagnostics.Debugger.Break();
+                Helper.ExceptionHandle(ex);
+            }
+        }
+
+        private void CanExecutePhotos(object sender, CanExecuteRoutedEventArgs e)
+        {
+            e.CanExecute = VM != null && VM.DentureViewerVM != null && VM.DentureViewerVM.Step != null;
+        }
+
+        private void ExecutedPhotos(object sender, ExecutedRoutedEventArgs e)
+        {
+            try
+            {
+                VM.DentureViewerVM.IsPhotosOn = !VM.DentureViewerVM.IsPhotosOn;
             }
             catch (System.Net.WebException ex)
             {

@@ -171,10 +171,11 @@ namespace cyleLio.Model.Attachments {
         #region 构造
 
         /// <summary>
-        /// 附件挂载实体、放置变换与块名；ID 唯一，局部坐标系为块定义的世界坐标系经放置变换后的位置
+        /// 附件挂载实体、放置变换与块名；ID 唯一，新建附件允许移动，局部坐标系为块定义的世界坐标系经放置变换后的位置
         /// </summary>
         protected AttachmentBaseBlockRef(Entity entityRef, Transformation t, string blockName) : base(t, blockName) {
             id = Guid.NewGuid().ToString();
+            _canMoved = true;
             _entityReferd = entityRef;
             _localOrigian = Point3D.Origin;
             _localAxisX = Vector3D.AxisX;

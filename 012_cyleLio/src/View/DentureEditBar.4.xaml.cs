@@ -106,7 +106,9 @@ namespace cyleLio.View
 					_curAttach_Obj = DentureEditorVM.GetAttachmentObj(attachmentBaseBlockRef, 2);
 					_curAttach_Obj.NewAxis = null;
 				}
-				else if (attachmentBaseBlockRef == null && curAttachmentBlockRef != null && curAttachmentBlockRef.CanMoved)
+				// The viewport holds the mouse from the drag's start to its release, so later moves of
+				// the same drag do not start it again.
+				else if (attachmentBaseBlockRef == null && curAttachmentBlockRef != null && curAttachmentBlockRef.CanMoved && !DentureEditorVM.ActiveViewportLayout.IsMouseCaptured)
 				{
 					//如果是牙齿
 					var toothBlockRef = DentureEditorVM.ActiveViewportLayout.Entities[num2] as ToothBlockReference;
@@ -115,10 +117,11 @@ namespace cyleLio.View
 						return;
 					}
 
-					// The mouse-up handler is attached here and detached again in
+					// The mouse-up and drag handlers are attached here and detached again in
 					// ActiveViewportLayout_MouseUpAttachment, so each drag that reaches this point
 					// gets one matching release.
 					DentureEditorVM.ActiveViewportLayout.MouseUp += new MouseButtonEventHandler(ActiveViewportLayout_MouseUpAttachment);
+					DentureEditorVM.ActiveViewportLayout.MouseMove += new MouseEventHandler(ActiveViewportLayout_MouseMoveAttachment);
 					// The current navigation mode is saved so the mouse-up handler can restore it
 					// after the drag has turned navigation off.
 					_currentNavigationMode = DentureEditorVM.NavigationMode;
@@ -260,9 +263,10 @@ namespace cyleLio.View
 				{
 					return;
 				}
-				// The handler is detached before the null check, so even a failed release does not
-				// leave it attached for the next mouse-up.
+				// The handlers are detached before the null check, so even a failed release does not
+				// leave them attached for the next mouse-up or move.
 				DentureEditorVM.ActiveViewportLayout.MouseUp -= new MouseButtonEventHandler(ActiveViewportLayout_MouseUpAttachment);
+				DentureEditorVM.ActiveViewportLayout.MouseMove -= new MouseEventHandler(ActiveViewportLayout_MouseMoveAttachment);
 				if (curAttachmentBlockRef == null)
 				{
 					throw new ArgumentNullException("设置失败:附件不存在");

@@ -233,9 +233,9 @@ namespace cyleLio.ViewModel
             var resultList = new List<Attachment>();
             for (int i = 0; i < addList.Count; i++)
             {
-                // An attachment is added only when no shown block carries the same Name. Names
+                // An attachment is added only when no shown block carries the same Id. Ids
                 // must be unique within allList, because SingleOrDefault throws on duplicates.
-                if (allList.Where(c => c.Attachment.Name == addList[i].Name).SingleOrDefault() == null)
+                if (allList.Where(c => c.Attachment.Id == addList[i].Id).SingleOrDefault() == null)
                 {
                     resultList.Add(addList[i]);
                 }
@@ -249,8 +249,8 @@ namespace cyleLio.ViewModel
             for (int i = 0; i < allList.Count; i++)
             {
                 // This is the mirror of the method above. A shown block is cleared when the step's
-                // list has no attachment with its Name, and duplicate names in addList throw.
-                if (addList.Where(c => c.Name == allList[i].Attachment.Name).SingleOrDefault() == null)
+                // list has no attachment with its Id, and duplicate Ids in addList throw.
+                if (addList.Where(c => c.Id == allList[i].Attachment.Id).SingleOrDefault() == null)
                 {
                     resultList.Add(allList[i]);
                 }
@@ -274,7 +274,7 @@ namespace cyleLio.ViewModel
         {
             try
             {
-                // Shown and planned attachments are compared by Name only. Blocks that already
+                // Shown and planned attachments are compared by Id only. Blocks that already
                 // match stay untouched, so a refresh only clears the extras and loads the missing
                 // ones.
                 List<AttachmentBaseBlockRef> allAttachmentBaseBlockReferences = WorkAreaVM.DentureEditorVM.GetAllAttachments();
@@ -284,18 +284,18 @@ namespace cyleLio.ViewModel
                 if (clearAttachmentBaseBlockReferences != null && clearAttachmentBaseBlockReferences.Count > 0)
                 {
                     // Stale blocks are cleared before new ones are loaded. The lookup that follows
-                    // then finds only the freshly loaded blocks for the added names.
+                    // then finds only the freshly loaded blocks for the added Ids.
                     clearAttachmentBaseBlockReferences.ForEach(c => WorkAreaVM.DentureEditorVM.ClearAttachment(c));
                 }
                 if (addAttachments != null && addAttachments.Count > 0)
                 {
                     WorkAreaVM.DentureEditorVM.LoadingAttachmentsFromOutside(addAttachments);
                     List<AttachmentBaseBlockRef> attas = new List<AttachmentBaseBlockRef>();
-                    // The loaded blocks are found again in the viewport by Name.
+                    // The loaded blocks are found again in the viewport by Id.
                     // LoadingAttachmentsFromOutside returns nothing to collect them from.
                     foreach (var item in ActiveViewportLayout.Entities)
                     {
-                        if (item is AttachmentBaseBlockRef atta && addAttachments.Where(c => c.Name == atta.Attachment.Name).SingleOrDefault() != null)
+                        if (item is AttachmentBaseBlockRef atta && addAttachments.Where(c => c.Id == atta.Attachment.Id).SingleOrDefault() != null)
                         {
                             attas.Add(atta);
                         }

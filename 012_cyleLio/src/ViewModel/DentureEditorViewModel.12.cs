@@ -85,6 +85,11 @@ namespace cyleLio.ViewModel
 
 			switch (type)
 			{
+				case AttachmentSizeType.TwoMillimeter:
+					{
+						value = "20";
+					}
+					break;
 				case AttachmentSizeType.ThreeMillimeter:
 					{
 						value = "30";

@@ -558,17 +558,16 @@ namespace cyleLio.View
             {
                 IPRSiteInfo iprSiteInfo = (e.OriginalSource as FrameworkElement).DataContext as IPRSiteInfo;
                 var step = this.ActiveViewportLayout.Context as DentalTreatmentStep;
-                // The mode comes from the existing IPR, so this line needs iprSiteInfo.IPR to be
-                // non-null even though the check comes later; 0 marks reduction and 1 marks
-                // spacing, as in the add commands.
-                int mode = iprSiteInfo.IPR.IsIPR ? 0 : 1;
-                // The undo snapshot is taken before the IPR is cleared so the removed value can be
-                // restored; the last argument 0 matches the remove action passed to
-                // GenerateIPRComments below.
-                VM.UndoIPROperation(iprSiteInfo.ToothOne.Num, iprSiteInfo.ToothTwo.Num, mode, 0);
 
                 if (iprSiteInfo != null && iprSiteInfo.IPR != null)
                 {
+                    // The mode comes from the existing IPR; 0 marks reduction and 1 marks
+                    // spacing, as in the add commands.
+                    int mode = iprSiteInfo.IPR.IsIPR ? 0 : 1;
+                    // The undo snapshot is taken before the IPR is cleared so the removed value can be
+                    // restored; the last argument 0 matches the remove action passed to
+                    // GenerateIPRComments below.
+                    VM.UndoIPROperation(iprSiteInfo.ToothOne.Num, iprSiteInfo.ToothTwo.Num, mode, 0);
                     // Closing the site to 0 happens before the IPR is removed from the step and
                     // detached from the site, because the call reads the site's current IPR.
                     VM.IPRSpaceManager.CloseSingleIPROrSpace(iprSiteInfo, VM.ToothList, 0);

@@ -489,7 +489,7 @@ namespace cyleLio.View
             try
             {
                 IPRSiteInfo iprSiteInfo = (e.OriginalSource as FrameworkElement).DataContext as IPRSiteInfo;
-                var step = this.ActiveViewportLayout.Context as DentalTreatmentStep;
+                var step = VM.Step as DentalTreatmentStep;
                 /// mode 0 -> IPR
                 VM.UndoIPROperation(iprSiteInfo.ToothOne.Num, iprSiteInfo.ToothTwo.Num, 0, 1);
                 // Reduction is stored as a negative distance, so a new IPR here starts at -0.1
@@ -524,7 +524,7 @@ namespace cyleLio.View
             try
             {
                 IPRSiteInfo iprSiteInfo = (e.OriginalSource as FrameworkElement).DataContext as IPRSiteInfo;
-                var step = this.ActiveViewportLayout.Context as DentalTreatmentStep;
+                var step = VM.Step as DentalTreatmentStep;
                 /// mode 1 -> space
                 VM.UndoIPROperation(iprSiteInfo.ToothOne.Num, iprSiteInfo.ToothTwo.Num, 1, 1);
                 // A space is a positive distance, here +0.1, the mirror of the -0.1 used for
@@ -557,7 +557,7 @@ namespace cyleLio.View
             try
             {
                 IPRSiteInfo iprSiteInfo = (e.OriginalSource as FrameworkElement).DataContext as IPRSiteInfo;
-                var step = this.ActiveViewportLayout.Context as DentalTreatmentStep;
+                var step = VM.Step as DentalTreatmentStep;
 
                 if (iprSiteInfo != null && iprSiteInfo.IPR != null)
                 {

@@ -66,7 +66,8 @@ namespace cyleLio
 
 		/// <summary>
 		/// The splash creates the folders the program writes to (Config for the saved accounts,
-		/// the plan folder) on a worker thread; when it closes, the login window opens.
+		/// the plan folder) on a worker thread; as it closes, the login window opens, so a window is
+		/// still open when the splash goes and the application does not shut down.
 		/// </summary>
 		private void ShowSplash()
 		{
@@ -77,7 +78,7 @@ namespace cyleLio
 				System.IO.Directory.CreateDirectory(GlobalManager.PlanDirectory);
 				progress(1.0);
 			});
-			splash.Closed += (s, a) => new LoginWindow().Show();
+			splash.Closing += (s, a) => new LoginWindow().Show();
 			splash.Show();
 		}
 

@@ -733,7 +733,7 @@ namespace cyleLio
                 PatientControl ctrl = Helper.GetMainWindow().patientControl;
                 ctrl.CheckLicense();
                 // An expired license stops the flow before any dialog opens.
-                if (ctrl.ActivationInfo.IsTimeOver)
+                if (ctrl.ActivationInfo == null || ctrl.ActivationInfo.IsTimeOver)
                 {
                     Helper.MessageBox(Rs.GetStringValue("License_TimeOver"));
                     return;

@@ -337,7 +337,7 @@ namespace cyleLio.View
                     // The licence is refreshed before IsTimeOver is read, so the flag reflects the
                     // latest check rather than an earlier one.
                     pc.CheckLicense();
-                    if (pc.ActivationInfo.IsTimeOver)
+                    if (pc.ActivationInfo == null || pc.ActivationInfo.IsTimeOver)
                     {
                         Helper.MessageBox(Rs.GetStringValue("SoftwareLicenseOvertime"));
                     }
@@ -409,7 +409,7 @@ namespace cyleLio.View
                 // The licence is checked again here because this method can run after a long
                 // upload. The check before the upload may be out of date by then.
                 patientControl.CheckLicense();
-                if (patientControl.ActivationInfo.IsTimeOver)
+                if (patientControl.ActivationInfo == null || patientControl.ActivationInfo.IsTimeOver)
                 {
                     Helper.MessageBox(Rs.GetStringValue("SoftwareLicenseOvertime"));
                     return false;

@@ -203,7 +203,7 @@ namespace cyleLio.View
                 var patientControl = mainWindow.patientControl;
                 patientControl.CheckLicense();
                 //判断开通时间是否已到
-                if (patientControl.ActivationInfo.IsTimeOver)
+                if (patientControl.ActivationInfo == null || patientControl.ActivationInfo.IsTimeOver)
                 {
                     Helper.MessageBox(Rs.GetStringValue("result_msg_3015"));
                     return;

@@ -966,7 +966,8 @@ namespace cyleLio
 
         /// <summary>
         /// If the app was opened with a case id, that case is opened only when it is on the page
-        /// already loaded. Otherwise a not-found message is shown. The loop always exits after one
+        /// already loaded and the licence check has passed, as opening from the list does.
+        /// Otherwise a licence or not-found message is shown. The loop always exits after one
         /// pass.
         /// </summary>
         public void OpenPatientModel()
@@ -977,6 +978,11 @@ namespace cyleLio
             {
                 if (Helper.PatientID_Web > 0)
                 {
+                    if (ActivationInfo == null || ActivationInfo.IsTimeOver)
+                    {
+                        Helper.MessageBox(Rs.GetStringValue("Form.Permissions.licenseTimeOver"));
+                        break;
+                    }
                     cells = PatientList.Where(t => t.id == Helper.PatientID_Web).SingleOrDefault();
 
                     if (cells != null)

@@ -143,6 +143,7 @@ namespace cyleLio.View
                             // fixed suffix. For example, patient id 123 gives
                             // "<base>\LocalSteps\123Zestimestamp.txt".
                             string timestampFileName = Helper.ApplicationBasePath + "\\LocalSteps" + "\\" + Helper.PatientInfo.id + "Zestimestamp" + ".txt";//时间戳文件
+                            Directory.CreateDirectory(Path.GetDirectoryName(timestampFileName));
 
                             // The old file is deleted first, so the upload always carries only the
                             // current serialization of plan.Steps.

@@ -297,6 +297,7 @@ namespace cyleLio.View
                 // One step file per patient id under modelage\Steps; any old file is deleted first
                 // so the serialized steps fully replace it.
                 string texturePath = Helper.ApplicationBasePath + @"modelage\Steps\" + Helper.PatientInfo.id + @".abx";
+                System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(texturePath));
                 if (System.IO.File.Exists(texturePath))
                 {
                     System.IO.File.Delete(texturePath);

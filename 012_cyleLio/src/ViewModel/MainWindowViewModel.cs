@@ -281,7 +281,7 @@ namespace cyleLio.ViewModel
             }
         }
 
-        private readonly ObservableCollection<Tuple<string, ToolWindowWrapper>> _toolWindows;
+        private readonly ObservableCollection<Tuple<string, ToolWindowWrapper>> _toolWindows = new ObservableCollection<Tuple<string, ToolWindowWrapper>>();
         /// <summary>
         /// 工具窗口
         /// </summary>

@@ -1,4 +1,5 @@
 using cyleLio.Core.Model;
+using cymeTo.Core.Model;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -16,6 +17,8 @@ namespace cymeTo.ThirdPartyCheck
         public CommentsViewControl()
         {
             InitializeComponent();
+            // The comment box edits the shared view model's DoctorComment, which submit posts.
+            DataContext = ThirdPartyCheckViewModel.getInstance();
             InitCommentInfo();
         }
 
@@ -128,22 +131,51 @@ namespace cymeTo.ThirdPartyCheck
 
         private void btnClear_Click(object sender, RoutedEventArgs e)
         {
-            // Clearing needs both a plan and its record. Otherwise the click does nothing.
+            // A plan's record comment is cleared when there is one; the comment box (the view
+            // model's DoctorComment) always is.
             if (null != Plan && null != Plan.Record)
             {
                 Plan.Record.DoctorComment = string.Empty;
             }
+            ThirdPartyCheckViewModel.getInstance().DoctorComment = string.Empty;
         }
 
 
         /// <summary>
         /// 点击确定按钮事件
+        /// Posts the comment for the patient and plan version in the view model, as the approve
+        /// panel does; on success the box is cleared and the comments are read again. An empty
+        /// comment posts nothing.
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
         private void btnSubmit_Click(object sender, RoutedEventArgs e)
         {
-
+            try
+            {
+                var vm = ThirdPartyCheckViewModel.getInstance();
+                if (string.IsNullOrWhiteSpace(vm.DoctorComment))
+                    return;
+                Result result = DataAccess.SetCommentInfoBy(vm.Patient_id, 2, vm.User_id, vm.DoctorComment.Trim(), "", vm.Ver_num, vm.Step_num);
+                if (result.code == 0)
+                {
+                    btnClear_Click(null, null);
+                    InitCommentInfo();
+                }
+                else
+                {
+                    new iFaceDialog()
+                    {
+                        Message = ResourceStrings.GetStringValue(result.code == 401 ? "ApproveHave_No_Right" : "Msg_DataReturn_Error"),
+                        BoxButton = MessageBoxButton.OK,
+                        BoxImage = MessageBoxImage.Information
+                    }.ShowDialog();
+                }
+            }
+            catch (Exception)
+            {
+                Debugger.Break();
+            }
         }
     }
 }

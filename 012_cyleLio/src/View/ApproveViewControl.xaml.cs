@@ -143,6 +143,7 @@ namespace cyleLio.View
                             // fixed suffix. For example, patient id 123 gives
                             // "<base>\LocalSteps\123Zestimestamp.txt".
                             string timestampFileName = Helper.ApplicationBasePath + "\\LocalSteps" + "\\" + Helper.PatientInfo.id + "Zestimestamp" + ".txt";//时间戳文件
+                            Directory.CreateDirectory(Path.GetDirectoryName(timestampFileName));
 
                             // The old file is deleted first, so the upload always carries only the
                             // current serialization of plan.Steps.
@@ -337,7 +338,7 @@ namespace cyleLio.View
                     // The licence is refreshed before IsTimeOver is read, so the flag reflects the
                     // latest check rather than an earlier one.
                     pc.CheckLicense();
-                    if (pc.ActivationInfo.IsTimeOver)
+                    if (pc.ActivationInfo == null || pc.ActivationInfo.IsTimeOver)
                     {
                         Helper.MessageBox(Rs.GetStringValue("SoftwareLicenseOvertime"));
                     }
@@ -409,7 +410,7 @@ namespace cyleLio.View
                 // The licence is checked again here because this method can run after a long
                 // upload. The check before the upload may be out of date by then.
                 patientControl.CheckLicense();
-                if (patientControl.ActivationInfo.IsTimeOver)
+                if (patientControl.ActivationInfo == null || patientControl.ActivationInfo.IsTimeOver)
                 {
                     Helper.MessageBox(Rs.GetStringValue("SoftwareLicenseOvertime"));
                     return false;

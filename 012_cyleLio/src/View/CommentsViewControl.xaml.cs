@@ -203,7 +203,7 @@ namespace cyleLio.View
                 var patientControl = mainWindow.patientControl;
                 patientControl.CheckLicense();
                 //判断开通时间是否已到
-                if (patientControl.ActivationInfo.IsTimeOver)
+                if (patientControl.ActivationInfo == null || patientControl.ActivationInfo.IsTimeOver)
                 {
                     Helper.MessageBox(Rs.GetStringValue("result_msg_3015"));
                     return;
@@ -297,6 +297,7 @@ namespace cyleLio.View
                 // One step file per patient id under modelage\Steps; any old file is deleted first
                 // so the serialized steps fully replace it.
                 string texturePath = Helper.ApplicationBasePath + @"modelage\Steps\" + Helper.PatientInfo.id + @".abx";
+                System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(texturePath));
                 if (System.IO.File.Exists(texturePath))
                 {
                     System.IO.File.Delete(texturePath);

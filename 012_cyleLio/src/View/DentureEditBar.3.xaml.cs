@@ -294,16 +294,10 @@ namespace cyleLio.View
                 return;
             attachment.NewAttachment = true;
             DentureEditorVM.AddAttachment(attachment, tempEntity);
-            var stepattchment = attachment.Attachment;
+            var stepattchment = DentureEditorVM.GenerateStepAttachment(attachment);
             // For a cutout, the step data also stores its centre point.
             if (attachment is CutoutBlockReference)
                 stepattchment.CutoutCenter = (attachment as CutoutBlockReference).CenterPoint;
-            // The first step keeps the plan's attachments until they are submitted; the attachment
-            // refresh keeps on screen only those listed there.
-            var firstStep = DentureEditorVM.Plan.Steps.First() as DentalTreatmentStep;
-            if (firstStep.Attachments == null)
-                firstStep.Attachments = new System.Collections.ObjectModel.ObservableCollection<Core.Model.Attachment>();
-            firstStep.Attachments.Add(stepattchment);
             int attachmentIndex = 0;
             string attachmentName = DentureEditorVM.GetAttachmentName(dragContent, out attachmentIndex);
             DentureEditorVM.Plan.Record.GenerateAttachmentComments(attachment.TargetNum, (int)attachment.CurrentSizeType, attachmentName, true, attachmentIndex);

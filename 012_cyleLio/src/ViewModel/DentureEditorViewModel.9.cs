@@ -386,6 +386,12 @@ namespace cyleLio.ViewModel
             if (attachmentBase.NewAttachment)
             {
                 AddAttachmentList.Add(attachmentBase.Id);
+                // The first step keeps the plan's attachments until they are submitted (ClearAttachment
+                // takes them out there); the attachment refresh keeps on screen only those listed there.
+                var firstStep = Plan.Steps.First() as DentalTreatmentStep;
+                if (firstStep.Attachments == null)
+                    firstStep.Attachments = new System.Collections.ObjectModel.ObservableCollection<Core.Model.Attachment>();
+                firstStep.Attachments.Add(attachmentBase.Attachment);
             }
             // Unsubscribing first keeps a repeated add from attaching the handler twice.
             attachmentBase.PositionChanged -= AttachmentBase_PositionChanged;

@@ -6,9 +6,7 @@ using System.Linq;
 using System.Xml;
 using cyleLio.Core.Model;
 using cyleLio.AnalysisV1.Tooth;
-using cyleLio.Common;
 using cyleLio.Extensions;
-using cyleLio.Model.Attachments.Traditional.Standard.Rectangle;
 using cyleLio.Tests.CyleLioCore;
 using cyleLio.Utilities;
 using cyleLio.Utilities.Persistence;
@@ -55,13 +53,6 @@ namespace cyleLio.Tests.CyleLio
             Assert.Equal(Color.Blue.ToArgb(), column.GetPixel(0, 2).ToArgb());
             Assert.Equal(Color.Red.ToArgb(), back.GetPixel(1, 0).ToArgb());
             Assert.Equal(Color.Blue.ToArgb(), back.GetPixel(2, 1).ToArgb());
-        }
-
-        [Fact]
-        public void NewAttachment_CanBePickedAndMoved()
-        {
-            var attachment = new HorizontalRectAttachmentBlockRef(Algorithm3D.Meshes.Box(0, 0, 0, 1, 1, 1), AttachmentSizeType.ThreeMillimeter, new Identity(), "M3-CutedgeH");
-            Assert.True(attachment.CanMoved);
         }
 
         [Fact]

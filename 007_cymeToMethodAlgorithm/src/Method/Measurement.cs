@@ -1164,17 +1164,17 @@ namespace cymeTo.MethodAlgorithm.Method
             }
             Point3D p = new Point3D();
             double distance = double.MaxValue;
-            //在下切牙中寻找参考点
+            //在下切牙中寻找离上切牙切缘最近的点作参考点（唇面）
             for (int i = 0; i < lowerCut.Length; i++)
             {
                 if (lowerCut[i] != null)
                 {
                     for (int j = 0; j < lowerCut[i].Vertices.Length; j++)
                     {
-                        if (p.DistanceTo(lowerCut[i].Vertices[j]) < distance)
+                        if (u1EdgePoint.DistanceTo(lowerCut[i].Vertices[j]) < distance)
                         {
                             p = lowerCut[i].Vertices[j];
-                            distance = p.DistanceTo(lowerCut[i].Vertices[j]);
+                            distance = u1EdgePoint.DistanceTo(lowerCut[i].Vertices[j]);
                         }
                     }
                 }

@@ -66,6 +66,21 @@ namespace cyleLio.Tests.MethodAlgorithm
             Assert.Equal("DeepOverbite", buffer.ChangedPropertyNames);
         }
 
+        // Overjet is read to the lower incisor's labial face nearest the upper edge (3.5 mm, grade I),
+        // whichever vertex comes first; the lingual corner listed first gives 6 mm (grade II).
+        [Fact]
+        public void Overjet_IsTakenToTheLowerLabialFace()
+        {
+            Teeth.FreshBuffer();
+            foreach (var s in new[] { 7, 8 })
+                Teeth.Points(s, new Point3D(0, -29, 4), "e", new Point3D(s - 7.5, -30, -2), "t", new Point3D(s - 7.5, -30, 9), "a", new Point3D(s - 7.5, -29, 4));
+            foreach (var s in new[] { 23, 24 })
+                Teeth.Points(s, new Point3D(0, -25, -2), "l", new Point3D(23.5 - s, -24, 0), "b", new Point3D(23.5 - s, -26.5, -2), "a", new Point3D(23.5 - s, -26, -7));
+            IODataBuffer.Instance.ArcList = new List<Arc> { null, new Arc(new Point3D(), new Vector3D(-1, 0, 0), new Vector3D(0, -1, 0), new Vector3D(0, 0, 1)) };
+            Measurement.Instance.OverjetMeasure();
+            Assert.Equal(DeepOverjet.LevelOneOverjet, IODataBuffer.Instance.DeepOverJet);
+        }
+
         // Two 2 mm boxes 1 mm apart: the gap between them and between their contact points.
         [Fact]
         public void DiastemaAndCongestion_MeasureTheGapBetweenNeighbours()

@@ -361,9 +361,8 @@ namespace cymeTo.SkullMeasurements
 
         private MeasureResult GetANBResult(string title)
         {
-            // ANB is taken as the absolute difference, so the sign is dropped. Example: SNA 80 and
-            // SNB 83 give 3, the same as SNA 83 and SNB 80.
-            double result = Math.Abs(sna - snb);
+            // ANB keeps its sign: SNA 80 and SNB 83 give -3, below the norm (mandible ahead).
+            double result = sna - snb;
             int status = 1;
             // 0.7000000000000002 is 2.7 - 2.0 in double arithmetic; the normal range for ANB is
             // 0.7 to 4.7.

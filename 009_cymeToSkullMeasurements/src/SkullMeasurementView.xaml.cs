@@ -57,8 +57,9 @@ namespace cymeTo.SkullMeasurements
         {
             bool oldValue = (bool)e.OldValue;
             bool newValue = (bool)e.NewValue;
-            // Reload only on a hidden-to-visible change, not when the view is hidden again.
-            if(!oldValue && newValue)
+            // Reload only on a hidden-to-visible change, not when the view is hidden again, and,
+            // as in MeasureResultControl's constructor, only when every landmark is set.
+            if(!oldValue && newValue && MeasurePoints.PointsIsNotNull())
             {
                 measureResult.LoadData();
             }

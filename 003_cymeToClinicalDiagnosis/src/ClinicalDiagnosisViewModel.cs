@@ -50,6 +50,8 @@ namespace cymeTo.ClinicalDiagnosis
         private string _normalToothMaterialLower = string.Empty;  //正常牙齿的材质
 
         private Tuple<string, int> currentStepInfo;
+        private int patientId;     //Reset 记下的病人与服务器地址，保存时用
+        private string baseUri;
 
         public Tuple<string, int> CurrentStepInfo
         {
@@ -110,7 +112,15 @@ namespace cymeTo.ClinicalDiagnosis
             {
                 throw new Exception("The element not found in collection");
             }
-            var objClinicalDatas = ClinicalDatas;
+            // Posted as the summary table's upload posts it (ClinicalSummaryTable.UploadDatas_Executed).
+            string query = string.Format("data={0}&patientId={1}", JsonConvert.SerializeObject(new ClinicalDatas[] { ds }), patientId);
+            WebClient client = new WebClient();
+            client.Headers.Add("Accept-Type", "application/json");
+            ResponseResult result = JsonConvert.DeserializeObject<ResponseResult>(client.UploadString(new Uri(string.Format("{0}?{1}", baseUri, query)), query));
+            if (result.code != 0)
+            {
+                throw new Exception(result.msg);
+            }
         }
 
         public ClinicalTypes ClinicalType
@@ -349,6 +359,8 @@ namespace cymeTo.ClinicalDiagnosis
         public void Reset(int patientId, string baseUri, int programsNumber = -1, int stepIndex = -1)
         {
             this.Reset();
+            this.patientId = patientId;
+            this.baseUri = baseUri;
             this.ClinicalDatasSet = DownloadClinicalDatas(patientId, baseUri, programsNumber, stepIndex);
             // Calling the handler directly re-selects the record from the new set even when
             // CurrentStepInfo did not change.

@@ -296,6 +296,12 @@ namespace cyleLio
             VM.DentureViewerVM.ControlMargin = new Thickness(0, 82, 0, this.ActualHeight);
         }
 
+        private void main_grid_SizeChanged(object sender, SizeChangedEventArgs e)
+        {
+            // The thumbs sit at their step's share of the bar's width, so they move with it.
+            VM.RefreshThumbs();
+        }
+
         #endregion Event
     }
 }

@@ -114,6 +114,7 @@ namespace cyleLio.ViewModel
                     DentureViewerVM.SuperStepIndex = index;
                     OnPropertyChanged("CurrentSuperStepIndex");
                 }
+                RefreshThumbs();
             }
         }
 
@@ -409,6 +410,30 @@ namespace cyleLio.ViewModel
                 if (index >= stage.MinValue && index <= stage.MaxValue)
                     stage.CurrentValue = index;
             }
+            RefreshThumbs();
+        }
+
+        /// <summary>
+        /// 滑块放到当前步骤（与叠加步骤）在条上的位置，与 ThumbMouseMove 的换算相同
+        /// </summary>
+        public void RefreshThumbs()
+        {
+            var mainWindow = Helper.GetMainWindow();
+            if (mainWindow == null || mainWindow.playBar == null)
+                return;
+            PlayBar playBar = mainWindow.playBar;
+            playBar.btnThumb.Margin = new Thickness(ThumbLeft(CurrentStepIndex, playBar), 0, 0, 0);
+            playBar.btnThumbSuper.Margin = new Thickness(ThumbLeft(CurrentSuperStepIndex, playBar), 0, 0, 0);
+        }
+
+        /// <summary>
+        /// 步骤在条上的 x（第 index 步占宽度的 index / 最后一步），滑块中心对准它，不出条
+        /// </summary>
+        private double ThumbLeft(int index, PlayBar playBar)
+        {
+            double width = playBar.main_grid.ActualWidth;
+            double x = MaximumStepIndex > 0 ? (double)index / MaximumStepIndex * width : 0;
+            return Math.Max(0, Math.Min(x - playBar.btnThumb.Width / 2, width - playBar.btnThumb.Width));
         }
 
         /// <summary>

@@ -405,9 +405,9 @@ public partial class DentureViewerViewModel : ViewModelBase
                     RefreshViewIfInitialLoad();
                     RefreshRecordParam();
 
-                    // The handler is added on every completed load, so repeated loads on the same
-                    // instance add it again and CurrentStepChanged then runs once per
-                    // subscription.
+                    // Removed first, so a load (the gingiva reload ends here too) leaves one
+                    // subscription and a step change refreshes once.
+                    StepChanged -= WorkAreaVM.DentureViewerVM.CurrentStepChanged;
                     StepChanged += WorkAreaVM.DentureViewerVM.CurrentStepChanged;
 
                     WorkAreaVM.DentureEditorVM.toothBlockReferenceList = null;

@@ -590,6 +590,8 @@ namespace cyleLio.ViewModel
         /// <param name="step">指定方案</param>
         public void OpenHistoryPlan(string folder, StepInfo step)
         {
+            // Detached as in OpenPlan, so step changes during loading do not trigger it.
+            DentureViewerVM.StepChanged -= DentureViewerVM.CurrentStepChanged;
             LoadPlan(folder, step);
         }
 

@@ -71,6 +71,12 @@ namespace cyleLio.View
                 // Stages are rebuilt only for a non-empty collection, so an empty one keeps the
                 // previous StageSet.
                 stageTreatInfoView.ReconstructStageSet(dentalSteps.ToList());
+                // The header and table draw from these stages and steps; the stages go first,
+                // since both lay out from them when their steps change.
+                stageTreatInfoView.stageEditorHeader.StageSet = stageTreatInfoView.StageSet;
+                stageTreatInfoView.stageEditorTable.StageSet = stageTreatInfoView.StageSet;
+                stageTreatInfoView.stageEditorHeader.DentalSteps = dentalSteps;
+                stageTreatInfoView.stageEditorTable.DentalSteps = dentalSteps;
             }
         }
 
@@ -94,9 +100,10 @@ namespace cyleLio.View
             int index = (int)e.NewValue;
             if (stageTreatInfoView.DentalSteps?.Count > 0)
             {
-                // The header thumb follows the index only when steps exist. The false option is
-                // passed as the header defines it.
+                // The header thumb and the table's marker and data follow the index only when
+                // steps exist. The false option is passed as the header defines it.
                 stageTreatInfoView.stageEditorHeader.SetThumbIndexWithOption(index, false);
+                stageTreatInfoView.stageEditorTable.CurrentStepIndex = index;
             }
         }
 
@@ -217,6 +224,18 @@ namespace cyleLio.View
 
         private void BtnRemoveStep_Click(object sender, RoutedEventArgs e)
         {
+            // Takes off the last step, where BtnAddStep_Click adds one; the first step stays.
+            if (this.DentalSteps.Count <= 1)
+            {
+                return;
+            }
+            this.DentalSteps.RemoveAt(this.DentalSteps.Count - 1);
+            // Refreshed as BtnAddStep_Click does.
+            DentalStepsChanged(this, new DependencyPropertyChangedEventArgs(DentalStepsProperty, null, this.DentalSteps));
+            this.stageEditorTable.DentalSteps = null;
+            this.stageEditorTable.DentalSteps = this.DentalSteps;
+            this.stageEditorHeader.DentalSteps = null;
+            this.stageEditorHeader.DentalSteps = this.DentalSteps;
         }
 
         private void BtnIndexValueNext_Click(object sender, RoutedEventArgs e)

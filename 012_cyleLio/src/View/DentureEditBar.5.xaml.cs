@@ -192,10 +192,10 @@ namespace cyleLio.View
             {
                 if (a)
                 {
-                    // Only intraoral teeth are used, sorted by the position number string, so the
-                    // curve points follow that string order.
+                    // Only intraoral teeth of the upper jaw are used, sorted by the position
+                    // number string, so the curve points follow that string order.
                     List<ToothBlockReference> list = (from d in this.DentureEditorVM.GetToothList()
-                                                      where !d.IsExternal
+                                                      where !d.IsExternal && d.EntityRefed.Location == Core.DentalUpperLowerKind.Upper
                                                       orderby d.Num
                                                       select d).ToList<ToothBlockReference>();
                     // The plane is built once and cached until ClearArchData; the margin and slope
@@ -239,15 +239,15 @@ namespace cyleLio.View
             {
                 if (a)
                 {
-                    // Unlike the margin curve, this list is not sorted and keeps the order that
-                    // GetToothList returns.
+                    // The lower jaw's teeth. Unlike the margin curve, this list is not sorted and
+                    // keeps the order that GetToothList returns.
                     List<ToothBlockReference> list = (from d in this.DentureEditorVM.GetToothList()
-                                                      where !d.IsExternal
+                                                      where !d.IsExternal && d.EntityRefed.Location == Core.DentalUpperLowerKind.Lower
                                                       select d).ToList<ToothBlockReference>();
                     if (this.cutMesh == null)
                     {
                         List<ToothBlockReference> list2 = (from d in this.DentureEditorVM.GetToothList()
-                                                           where !d.IsExternal
+                                                           where !d.IsExternal && d.EntityRefed.Location == Core.DentalUpperLowerKind.Lower
                                                            select d).ToList<ToothBlockReference>();
                         this.cutMesh = this.GetPlaneByToothPoint(list2);
                     }

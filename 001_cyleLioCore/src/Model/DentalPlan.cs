@@ -32,21 +32,64 @@ namespace cyleLio.Core.Model
         /// </summary>
         public static int TEEN_ID;
 
+        /// <summary>
+        /// Each step's type and XML as the steps were last read or given (Steps set, as the
+        /// program loads a plan's steps), so Revert can read them again.
+        /// </summary>
         [NonSerialized]
-        private string lastReadXml;
+        private List<KeyValuePair<Type, string>> lastReadSteps;
+
+        private void KeepSteps()
+        {
+            lastReadSteps = new List<KeyValuePair<Type, string>>();
+            foreach (StepBase step in Steps)
+            {
+                var writer = new System.IO.StringWriter();
+                new XmlSerializer(step.GetType()).Serialize(writer, step);
+                lastReadSteps.Add(new KeyValuePair<Type, string>(step.GetType(), writer.ToString()));
+            }
+        }
 
         /// <summary>
-        /// Reads the plan again from the XML it was last read from, dropping the changes made since.
+        /// Drops the changes made since the steps were last read or given, of the chosen kinds:
+        /// attachments, cuttings (the IPRs a step adds and removes) and movements (the teeth's
+        /// treat infos). Each step, found by Id, keeps its object and the kinds not chosen; the
+        /// record drops the lines of the kinds chosen.
         /// </summary>
-        public void Revert()
+        public void Revert(bool attachments = true, bool cuttings = true, bool movements = true)
         {
-            if (lastReadXml == null)
+            if (lastReadSteps == null)
                 return;
-            while (Steps.Count > 0)
-                Steps.RemoveAt(Steps.Count - 1);
-            DoctorFinalStep = null;
-            using (XmlReader reader = XmlReader.Create(new System.IO.StringReader(lastReadXml)))
-                ReadXml(reader);
+            foreach (var kept in lastReadSteps)
+            {
+                var read = (StepBase)new XmlSerializer(kept.Key).Deserialize(new System.IO.StringReader(kept.Value));
+                StepBase step = Steps.FirstOrDefault(s => s.Id == read.Id);
+                if (step == null)
+                    continue;
+                if (movements)
+                    step.TreatInfos = read.TreatInfos;
+                if (cuttings)
+                {
+                    step.AddedIPRs = read.AddedIPRs;
+                    step.RemovedIPRIds = read.RemovedIPRIds;
+                }
+                if (attachments && step is DentalTreatmentStep treatmentStep)
+                    treatmentStep.Attachments = ((DentalTreatmentStep)read).Attachments;
+            }
+            Record.Clear(attachments, cuttings, movements);
+        }
+
+        /// <summary>
+        /// The plan has changes while its record lists one made since it was read (an attachment,
+        /// cutting, arch or tooth line).
+        /// </summary>
+        public bool HasChanges
+        {
+            get
+            {
+                return Record.AttachmentGeneratedComment.Count > 0 || Record.IPRGeneratedComment.Count > 0
+                    || !string.IsNullOrEmpty(Record.ToothArcGeneratedComment) || Record.ToothGeneratedComment.Count > 0;
+            }
         }
 
         private OrderType currentOrder = OrderType.NormalAligner;
@@ -128,6 +171,7 @@ namespace cyleLio.Core.Model
                 if (this.steps != value)
                 {
                     this.steps = value;
+                    KeepSteps();
                     OnPropertyChanged("Steps");
                 }
             }
@@ -534,11 +578,6 @@ namespace cyleLio.Core.Model
             // only looks at the current node.
             if (reader.MoveToContent() == XmlNodeType.Element && reader.LocalName == cymeTo.SkullMeasurements.Common.Helper.GetXmlRoot(typeof(DentalPlan)))
             {
-                // The plan's XML is kept, so Revert can read it again.
-                XElement read = (XElement)XNode.ReadFrom(reader);
-                lastReadXml = read.ToString(SaveOptions.DisableFormatting);
-                reader = read.CreateReader();
-                reader.MoveToContent();
                 string att = null;
 
 
@@ -659,6 +698,8 @@ namespace cyleLio.Core.Model
                             reader.ReadEndElement();
                         }
                     }
+                    // The steps as read, for Revert.
+                    KeepSteps();
                     if (reader.MoveToContent() == XmlNodeType.Element && reader.LocalName == "DoctorFinalStep")
                     {
                         if (reader.IsEmptyElement)

@@ -835,14 +835,33 @@ namespace cyleLio
 
         private void CanExecuteResetChanges(object sender, CanExecuteRoutedEventArgs e)
         {
+            // As the Changes window's Reset: offered while the plan has changes to drop.
+            e.CanExecute = VM != null && VM.Plan != null && VM.Plan.HasChanges;
         }
 
         /// <summary>
-        /// CanExecuteResetChanges never enables the command, so the reset button stays disabled
-        /// and this handler has nothing to run.
+        /// Does what the Changes window's Reset does: the dialog's OK resets the kinds left ticked.
         /// </summary>
         private void ExecutedResetChanges(object sender, ExecutedRoutedEventArgs e)
         {
+            try
+            {
+                var dialog = new ResetChangesDialog { Owner = Window.GetWindow(this) };
+                if (dialog.ShowDialog() == true)
+                {
+                    VM.DentureViewerVM.ResetChanges(dialog.ResetAttachments, dialog.ResetCuttings, dialog.ResetMovements);
+                }
+            }
+            catch (System.Net.WebException ex)
+            {
+                System.Diagnostics.Debugger.Break();
+                Helper.WebExceptionHandle(ex);
+            }
+            catch (Exception ex)
+            {
+                System.Diagnostics.Debugger.Break();
+                Helper.ExceptionHandle(ex);
+            }
         }
 
         private void CanExecuteUpdata(object sender, CanExecuteRoutedEventArgs e)

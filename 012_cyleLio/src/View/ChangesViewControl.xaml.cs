@@ -36,6 +36,8 @@ namespace cyleLio.View
 
         private void ResetCommandCanExecute(object o, CanExecuteRoutedEventArgs e)
         {
+            // Reset is offered while the plan has changes to drop.
+            e.CanExecute = Plan != null && Plan.HasChanges;
         }
 
         private void ResetCommandExecuted(object sender, ExecutedRoutedEventArgs e)
@@ -45,8 +47,11 @@ namespace cyleLio.View
                 // Setting Owner keeps the dialog above this control's window and centred on it.
                 // Window.GetWindow returns null if the control is not hosted in a window yet.
                 var dialog = new ResetChangesDialog { Owner = Window.GetWindow(this) };
-                // ShowDialog blocks until the dialog closes.
-                dialog.ShowDialog();
+                // ShowDialog blocks until the dialog closes; OK resets the kinds left ticked.
+                if (dialog.ShowDialog() == true)
+                {
+                    Helper.GetMainWindow().VM.DentureViewerVM.ResetChanges(dialog.ResetAttachments, dialog.ResetCuttings, dialog.ResetMovements);
+                }
             }
             catch (System.Net.WebException ex)
             {

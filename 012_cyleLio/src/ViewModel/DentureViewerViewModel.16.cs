@@ -154,6 +154,34 @@ public partial class DentureViewerViewModel : ViewModelBase
             return ActiveViewportLayout.ToothBlockReferenceList();
         }
 
+        /// <summary>
+        /// 重置修改：所选种类（附件、片切(IPR)、牙齿移动）退回载入时的方案数据，再刷新牙齿与当前步骤
+        /// </summary>
+        public void ResetChanges(bool attachments, bool cuttings, bool movements)
+        {
+            Plan.Revert(attachments, cuttings, movements);
+            // The attachments added or removed while editing are back in the plan already, and the
+            // edit copy of the movements starts again from the current step, as on entering editing.
+            if (attachments)
+                WorkAreaVM.DentureEditorVM.ClearListForAddOrDel();
+            if (movements)
+                DentureEditorViewModel.TreatInfos = Step.TreatInfos.Select(item => item.Clone() as ToothTreatInfo).ToList();
+            // The undo history holds the changes just dropped.
+            cymeTo.UndoRedoManager.UndoRedoManager.Instance().Clear();
+            // The step refresh moves the teeth and redraws the gingiva, IPR and the step shown.
+            CurrentStepChanged(null, new StepChangedEventArgs(null, Step));
+            // The IPR sites are built again on the teeth as after loading, and the attachments are
+            // drawn again from the plan.
+            if (cuttings)
+            {
+                IPRSpaceManager.IPRSiteInfos = null;
+                InitIPRSiteInfos(ActiveViewportLayout.ToothBlockReferenceList(), Plan);
+                IPRSpaceManager.FirstIprSiteInfos = new List<IPRSiteInfo>(IPRSpaceManager.IPRSiteInfos);
+                RefreshIPRSpaceWithCurrentToothState();
+            }
+            RefreshAttachment(ActiveViewportLayout);
+        }
+
         #endregion Method defines
 
         #region Background task

@@ -411,10 +411,11 @@ namespace cyleLio
             try
             {
                 var objSettingsDialog = new SettingsDialog() { Owner = Window.GetWindow(this) };
+                // PatientName goes first: the Settings change callback writes the name with it.
+                objSettingsDialog.PatientName = StructuredPersonName.UnknownPersonName;
                 // The dialog receives the shared settings instance, so edits may already apply to
                 // it before OK. Saving to storage happens only on OK.
                 objSettingsDialog.Settings = GlobalManager.AppSettings;
-                objSettingsDialog.PatientName = StructuredPersonName.UnknownPersonName;
                 objSettingsDialog.VM = this.VM;
                 if (objSettingsDialog.ShowDialog() == true)
                 {

@@ -8,7 +8,8 @@ namespace cyleLio.View
     public class ARGBToStringConverter : IValueConverter
     {
         /// <summary>
-        /// Returns null for every input, so a bound target always receives null.
+        /// Gives a System.Drawing.Color as "#AARRGGBB", the text the settings dialog's OK reads
+        /// back; any other value gives null.
         /// </summary>
         public object Convert(object value,Type type,object parameter,CultureInfo cultureInfo)
         {
@@ -16,6 +17,7 @@ namespace cyleLio.View
             if(value is Color)
             {
                 Color color = (Color)value;
+                return string.Format("#{0:X2}{1:X2}{2:X2}{3:X2}", color.A, color.R, color.G, color.B);
             }
             return null;
         }

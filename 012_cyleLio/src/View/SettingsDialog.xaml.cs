@@ -144,8 +144,8 @@ namespace cyleLio.View
         }
 
         /// <summary>
-        /// The change callback refreshes the rotation mode, the name display mode and the patient
-        /// name text whenever a new settings object is assigned.
+        /// The change callback refreshes the rotation mode, the name display mode, their radio
+        /// buttons and the patient name text whenever a new settings object is assigned.
         /// </summary>
         public static readonly DependencyProperty SettingsProperty =
             DependencyProperty.Register("Settings", typeof(ApplicationSettings), typeof(SettingsDialog),
@@ -439,6 +439,9 @@ namespace cyleLio.View
                 if ((tempObj.Settings.Display != null))
                 {
                     tempObj._rotationMode = tempObj.Settings.Display.Rotation;
+                    tempObj.rbtnRotationFreeForm.IsChecked = tempObj._rotationMode == RotationMode.FreeForm;
+                    tempObj.rbtnRotationSimple.IsChecked = tempObj._rotationMode == RotationMode.Simple;
+                    tempObj.rbtnRotationPrecise.IsChecked = tempObj._rotationMode == RotationMode.Precise;
                 }
 
                 if (tempObj.Settings.Movie != null)
@@ -448,6 +451,8 @@ namespace cyleLio.View
                     // ToString on null throws from this callback unhandled. Assign PatientName
                     // first, or both in an order where it is non-null.
                     tempObj.txtPatientName.Text = tempObj.PatientName.ToString(tempObj.Settings.Movie.PatientDisplayMode);
+                    tempObj.rbtnNameDisplayModeFirstLast.IsChecked = tempObj._nameDisplayMode == NameDisplayMode.FirstLast;
+                    tempObj.rbtnNameDisplayModeLastFirst.IsChecked = tempObj._nameDisplayMode == NameDisplayMode.LastFirst;
                 }
             }
         }

@@ -379,8 +379,9 @@ namespace cyleLio
 
                 // Both occlusal contact colours go into the one OccContac attribute, split by '|'.
                 // LoadSettings splits on the first '|', so the two halves must stay in this order:
-                // the main colour first, then the alternative.
-                var occlusalContacts = string.Format( "{0:P1}|{1:P1}", Display.OcclusalContacts, Display.OcclusalContactsAlternative );
+                // the main colour first, then the alternative. Each is written without a format,
+                // as "#AARRGGBB", which ColorConverter reads back.
+                var occlusalContacts = string.Format( "{0}|{1}", Display.OcclusalContacts, Display.OcclusalContactsAlternative );
 
                 viewMode.SetAttribute( "OccContac", occlusalContacts );
 

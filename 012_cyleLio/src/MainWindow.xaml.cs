@@ -123,10 +123,11 @@ namespace cyleLio
 
                         //刷新台阶条
                         StageTreatInfoView steptable = null;
-                        // The step table follows the same rule: only a StageTreatInfoView in the
-                        // first child slot is refreshed.
-                        if (mainWindow.playBar.grid_steptable.Children.Count > 0)
-                            steptable = mainWindow.playBar.grid_steptable.Children[0] as StageTreatInfoView;
+                        // The play bar's step-table grid holds the ToothDataTable; only a
+                        // StageTreatInfoView in the first slot of its step table is refreshed.
+                        ToothDataTable toothTable = mainWindow.VM.DentureViewerVM.toothDataTable;
+                        if (toothTable != null && toothTable.step_table.Children.Count > 0)
+                            steptable = toothTable.step_table.Children[0] as StageTreatInfoView;
                         if (steptable != null)
                             steptable.RefreshTreateInfo();
                     }

@@ -360,11 +360,13 @@ namespace cyleLio
             var printDialog = new System.Windows.Controls.PrintDialog();
             if (printDialog.ShowDialog() != true)
                 return;
+            // Page Setup's margins are in hundredths of an inch; WPF draws in 1/96 inch.
+            Margins margins = this.VM.PageSettings.Margins;
             foreach (BitmapSource shot in shots.Where(item => item != null))
             {
                 var visual = new System.Windows.Media.DrawingVisual();
                 using (var dc = visual.RenderOpen())
-                    dc.DrawImage(shot, new Rect(0, 0, shot.Width, shot.Height));
+                    dc.DrawImage(shot, new Rect(margins.Left * 0.96, margins.Top * 0.96, shot.Width, shot.Height));
                 printDialog.PrintVisual(visual, key);
             }
         }

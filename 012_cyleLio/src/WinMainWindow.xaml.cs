@@ -16,9 +16,9 @@ namespace cyleLio
             document.PrinterSettings.Copies = 1;
             document.DocumentName = Rs.GetStringValue("SelectMode_Export");
             // With OriginAtMargins true, the Graphics origin sits at the top-left margin, so
-            // drawing coordinates start inside the 20-unit margins.
+            // drawing coordinates start inside the margins set in File > Page Setup.
             document.OriginAtMargins = true;
-            document.DefaultPageSettings.Margins = new Margins(20, 20, 20, 20);
+            document.DefaultPageSettings.Margins = VM.PageSettings.Margins;
 
             var dlg = new System.Windows.Forms.PrintDialog
             {

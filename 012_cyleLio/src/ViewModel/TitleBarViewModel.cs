@@ -126,7 +126,7 @@ namespace cyleLio.ViewModel
         /// <summary>
         /// 页面设置信息
         /// </summary>
-        private PageSettings printPageSettings;
+        private PageSettings printPageSettings = new PageSettings() { Margins = new Margins(20, 20, 20, 20) };
 
         public PageSettings PageSettings
         {

@@ -574,13 +574,14 @@ namespace cyleLio.ViewModel
         /// <summary>
         /// 打开方案
         /// </summary>
-        /// <param name="fileName">方案目录</param>
+        /// <param name="fileName">方案文件或方案目录</param>
         protected internal void OpenPlan(string fileName)
         {
             // The step handler is detached before a plain open so that step changes during loading
             // do not trigger it.
             DentureViewerVM.StepChanged -= DentureViewerVM.CurrentStepChanged;
-            LoadPlan(fileName, null);
+            // A plan file is opened from its folder, under which the load builds every path.
+            LoadPlan(File.Exists(fileName) ? Path.GetDirectoryName(fileName) : fileName, null);
         }
 
         /// <summary>

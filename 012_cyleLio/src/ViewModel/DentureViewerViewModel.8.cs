@@ -289,9 +289,9 @@ namespace cyleLio.ViewModel
         /// </summary>
         public void LoadInsertModel(int step)
         {
-            // The plan for a step is read from carry\<patient id>\<step>\Plan.xml under the
-            // application base path. If that file is missing, nothing is inserted.
-            string path = $"{Helper.ApplicationBasePath}\\carry\\" + Helper.PatientInfo.id + "\\" + step + "\\Plan.xml";
+            // The plan for a step is read from Plan.xml in <case>\insert<step>, where iFace_DoWork
+            // unzips the step. If that file is missing, nothing is inserted.
+            string path = string.Concat(CurrentPatientDataPath, "\\insert", step, "\\Plan.xml");
             if (File.Exists(path))
             {
                 DentalPlan plan = XmlRead.GetDentalPlan(path, false);

@@ -584,9 +584,11 @@ namespace cymeTo.DynamicGingiva.CloseTeeth
                     }
 
                     // Only the front pair's boundary points are used for the clearance check
-                    // below, even when the plane came from all three references.
-                    boundPts.AddRange(frintTeeth[0].BoundPoints);
-                    boundPts.AddRange(frintTeeth[1].BoundPoints);
+                    // below, even when the plane came from all three references. A tooth without
+                    // bound points gives its record's bounds (its mesh edge), as the constructor
+                    // used for it; boundInfors lines up with teeth, which hold no null here.
+                    boundPts.AddRange(frintTeeth[0].BoundPoints ?? boundInfors[teeth.IndexOf(frintTeeth[0])].Bounds);
+                    boundPts.AddRange(frintTeeth[1].BoundPoints ?? boundInfors[teeth.IndexOf(frintTeeth[1])].Bounds);
 
                 }
             }
@@ -631,8 +633,8 @@ namespace cymeTo.DynamicGingiva.CloseTeeth
                         pl = new Plane(p02, p10, p11);
                     }
 
-                    boundPts.AddRange(notTeeth[0].BoundPoints);
-                    boundPts.AddRange(notTeeth[1].BoundPoints);
+                    boundPts.AddRange(notTeeth[0].BoundPoints ?? boundInfors[teeth.IndexOf(notTeeth[0])].Bounds);
+                    boundPts.AddRange(notTeeth[1].BoundPoints ?? boundInfors[teeth.IndexOf(notTeeth[1])].Bounds);
 
                 }
             }

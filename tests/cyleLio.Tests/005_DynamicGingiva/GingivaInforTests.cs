@@ -30,6 +30,24 @@ namespace cyleLio.Tests.DynamicGingiva
         }
 
         [Fact]
+        public void FrontPairWithoutBoundPoints_BottomPlaneStaysTheGingivaDepthFromTheirRims()
+        {
+            var teeth = Arch.Teeth();
+            // The last two crowns as the front pair 08/09 (cut edge at the apex), without bound points
+            // as 012 opens a case that has no gingiva file.
+            foreach (int i in new[] { 3, 4 })
+            {
+                teeth[i].Num = (5 + i).ToString("00");
+                teeth[i].CutEdgeCenterPoint = teeth[i].Vertices.Last();
+            }
+
+            var infor = new GingivaInfor(teeth, 2.0, 0.4, 0, 3.0, 3.0, false, 0, null, 0);
+
+            foreach (var tooth in teeth.Skip(3))
+                Assert.All(tooth.Vertices.Take(Arch.Rim), p => Assert.InRange(p.DistanceTo(infor.BottomPlane), 2.0 - 1e-6, 10));
+        }
+
+        [Fact]
         public void CreateCurvePoints_BowsOutAlongTheGivenVectorOrRunsStraight()
         {
             Point3D a = new Point3D(0, 0, 0), b = new Point3D(4, 0, 0);

@@ -123,10 +123,11 @@ namespace cyleLio
 
                         //刷新台阶条
                         StageTreatInfoView steptable = null;
-                        // The step table follows the same rule: only a StageTreatInfoView in the
-                        // first child slot is refreshed.
-                        if (mainWindow.playBar.grid_steptable.Children.Count > 0)
-                            steptable = mainWindow.playBar.grid_steptable.Children[0] as StageTreatInfoView;
+                        // The play bar's step-table grid holds the ToothDataTable; only a
+                        // StageTreatInfoView in the first slot of its step table is refreshed.
+                        ToothDataTable toothTable = mainWindow.VM.DentureViewerVM.toothDataTable;
+                        if (toothTable != null && toothTable.step_table.Children.Count > 0)
+                            steptable = toothTable.step_table.Children[0] as StageTreatInfoView;
                         if (steptable != null)
                             steptable.RefreshTreateInfo();
                     }
@@ -359,11 +360,13 @@ namespace cyleLio
             var printDialog = new System.Windows.Controls.PrintDialog();
             if (printDialog.ShowDialog() != true)
                 return;
+            // Page Setup's margins are in hundredths of an inch; WPF draws in 1/96 inch.
+            Margins margins = this.VM.PageSettings.Margins;
             foreach (BitmapSource shot in shots.Where(item => item != null))
             {
                 var visual = new System.Windows.Media.DrawingVisual();
                 using (var dc = visual.RenderOpen())
-                    dc.DrawImage(shot, new Rect(0, 0, shot.Width, shot.Height));
+                    dc.DrawImage(shot, new Rect(margins.Left * 0.96, margins.Top * 0.96, shot.Width, shot.Height));
                 printDialog.PrintVisual(visual, key);
             }
         }
@@ -411,10 +414,11 @@ namespace cyleLio
             try
             {
                 var objSettingsDialog = new SettingsDialog() { Owner = Window.GetWindow(this) };
+                // PatientName goes first: the Settings change callback writes the name with it.
+                objSettingsDialog.PatientName = StructuredPersonName.UnknownPersonName;
                 // The dialog receives the shared settings instance, so edits may already apply to
                 // it before OK. Saving to storage happens only on OK.
                 objSettingsDialog.Settings = GlobalManager.AppSettings;
-                objSettingsDialog.PatientName = StructuredPersonName.UnknownPersonName;
                 objSettingsDialog.VM = this.VM;
                 if (objSettingsDialog.ShowDialog() == true)
                 {

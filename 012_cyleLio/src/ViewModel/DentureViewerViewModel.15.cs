@@ -258,6 +258,17 @@ namespace cyleLio.ViewModel
             // The tooth list created above is replaced by the out value. Only the list filled by
             // GetReferencesForSkull is passed on.
             refs = CreatePieces(denture, out tooth);
+            // The gallery view modes' other viewports get the same teeth in blocks of their own,
+            // added on the UI thread as the active one's are; each CreatePieces call lists the
+            // missing teeth again, so only the first call's entries are kept.
+            int lackedCount = Plan.LackedTooth.Count;
+            foreach (var viewportLayout in AllViewportLayouts.Where(v => v != denture))
+            {
+                var pieces = CreatePieces(viewportLayout, out _);
+                App.Current.Dispatcher.Invoke(new Action(delegate { viewportLayout.Entities.AddRange(pieces); }));
+            }
+            while (Plan.LackedTooth.Count > lackedCount)
+                Plan.LackedTooth.RemoveAt(lackedCount);
             // The result array is ordered denture, tooth, refs. The completion handlers pass it on
             // by position, so this order must not change.
             e.Result = new object[] { denture, tooth, refs };

@@ -36,6 +36,15 @@ namespace cyleLio.ViewModel
             // Blocks and boxes are cleared before the denture and step are assigned, so teeth from
             // a previous case do not remain in the viewport.
             ActiveViewportLayout.Context = step;
+            // The gallery view modes' other viewports are emptied and handed the same plan and
+            // step; ReadPatientStructure_DoWork builds their teeth along with the active one's.
+            foreach (var viewportLayout in AllViewportLayouts.Where(v => v != ActiveViewportLayout))
+            {
+                viewportLayout.ClearBox();
+                viewportLayout.Blocks.Clear();
+                viewportLayout.Denture = Plan.Denture;
+                viewportLayout.Context = step;
+            }
 
             //加载各子窗体
             RefreshRelatedChildWindows(ActiveViewportLayout);

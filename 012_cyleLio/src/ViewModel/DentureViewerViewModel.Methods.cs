@@ -140,6 +140,9 @@ namespace cyleLio.ViewModel
             if (viewportLayout == null || Step == null)
                 return;
             RefreshSpecifiedStep(viewportLayout, Step);
+            // The gallery view modes' other viewports show the plan at the same step.
+            foreach (var otherViewportLayout in AllViewportLayouts.Where(v => v != viewportLayout))
+                RefreshSpecifiedStep(otherViewportLayout, Step);
         }
 
         private void BackgroundViewLoad(object sender, DoWorkEventArgs e)

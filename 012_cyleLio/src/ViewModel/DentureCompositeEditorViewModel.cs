@@ -240,6 +240,11 @@ namespace cyleLio.ViewModel
                 viewDefaultForComposite();
             // Going back to index 0 can change IsEditable, which is raised explicitly at the end.
             ActiveViewportLayoutIndex = 0;
+            // The mode's other viewports show the plan: Dual's left one the step its Left* flags
+            // give, the others the current step.
+            if (viewMode == GalleryViewMode.Dual && Plan != null)
+                RefreshLeftDentureColor();
+            RefreshSpecifiedStepOtherGalleryViews(Step);
             if (activeBorder != null)
                 activeBorder.Margin = new Thickness(0);
             if (IsSuperimposedOn)

@@ -405,8 +405,22 @@ namespace cyleLio.ViewModel
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void RefreshSpecifiedStepAllGalleryViewMode(StepBase step)
         {
-            // This always targets the active viewport.
             RefreshSpecifiedStep(this.ActiveViewportLayout, step);
+            RefreshSpecifiedStepOtherGalleryViews(step);
+        }
+
+        /// <summary>
+        /// The other viewports the gallery view mode shows (Occlusal 3 and 4, Composite 1 to 4)
+        /// show the active viewport's (0) denture from other sides and take its step; Dual's left
+        /// viewport (1) keeps the step its Left* flags give, and hidden viewports wait for their
+        /// mode.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void RefreshSpecifiedStepOtherGalleryViews(StepBase step)
+        {
+            foreach (var viewportLayout in AllViewportLayouts.Skip(WorkAreaVM.GalleryViewMode == GalleryViewMode.Dual ? 2 : 1)
+                .Where(v => v.Visibility == System.Windows.Visibility.Visible))
+                RefreshSpecifiedStep(viewportLayout, step);
         }
         #endregion
         #endregion

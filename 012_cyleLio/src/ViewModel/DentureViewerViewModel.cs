@@ -271,8 +271,8 @@ namespace cyleLio.ViewModel
         {
             // The tooth positions for the new step are refreshed first, because the gingiva, IPR
             // spacing, occlusion and attachment refreshes below are computed from the current
-            // tooth state.
-            RefreshSpecifiedStep(ActiveViewportLayout, e.NewStep);
+            // tooth state. The other viewports the gallery view mode shows take the step too.
+            RefreshSpecifiedStepAllGalleryViewMode(e.NewStep);
             RefreshGingivalByIndex(ActiveViewportLayout, StepIndex);
 
             if (IsIPROn)

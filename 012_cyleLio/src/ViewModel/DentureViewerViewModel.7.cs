@@ -36,6 +36,15 @@ namespace cyleLio.ViewModel
             // Blocks and boxes are cleared before the denture and step are assigned, so teeth from
             // a previous case do not remain in the viewport.
             ActiveViewportLayout.Context = step;
+            // The gallery view modes' other viewports are emptied and handed the same plan and
+            // step; ReadPatientStructure_DoWork builds their teeth along with the active one's.
+            foreach (var viewportLayout in AllViewportLayouts.Where(v => v != ActiveViewportLayout))
+            {
+                viewportLayout.ClearBox();
+                viewportLayout.Blocks.Clear();
+                viewportLayout.Denture = Plan.Denture;
+                viewportLayout.Context = step;
+            }
 
             //加载各子窗体
             RefreshRelatedChildWindows(ActiveViewportLayout);
@@ -396,8 +405,22 @@ namespace cyleLio.ViewModel
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void RefreshSpecifiedStepAllGalleryViewMode(StepBase step)
         {
-            // This always targets the active viewport.
             RefreshSpecifiedStep(this.ActiveViewportLayout, step);
+            RefreshSpecifiedStepOtherGalleryViews(step);
+        }
+
+        /// <summary>
+        /// The other viewports the gallery view mode shows (Occlusal 3 and 4, Composite 1 to 4)
+        /// show the active viewport's (0) denture from other sides and take its step; Dual's left
+        /// viewport (1) keeps the step its Left* flags give, and hidden viewports wait for their
+        /// mode.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void RefreshSpecifiedStepOtherGalleryViews(StepBase step)
+        {
+            foreach (var viewportLayout in AllViewportLayouts.Skip(WorkAreaVM.GalleryViewMode == GalleryViewMode.Dual ? 2 : 1)
+                .Where(v => v.Visibility == System.Windows.Visibility.Visible))
+                RefreshSpecifiedStep(viewportLayout, step);
         }
         #endregion
         #endregion

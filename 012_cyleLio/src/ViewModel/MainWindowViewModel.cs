@@ -580,6 +580,8 @@ namespace cyleLio.ViewModel
             // The step handler is detached before a plain open so that step changes during loading
             // do not trigger it.
             DentureViewerVM.StepChanged -= DentureViewerVM.CurrentStepChanged;
+            // Kept so the loaded plan enters Recent Plans under the name it was opened by.
+            FileName = fileName;
             // A plan file is opened from its folder, under which the load builds every path.
             LoadPlan(File.Exists(fileName) ? Path.GetDirectoryName(fileName) : fileName, null);
         }
@@ -666,6 +668,7 @@ namespace cyleLio.ViewModel
                 if (Plan != null)
                 {
                     PlayBarVM.CreateStage();
+                    GlobalManager.AppSettings.AddRecentPlan(Plan, FileName);
                 }
 
                 MainWindow mw = Helper.GetMainWindow();

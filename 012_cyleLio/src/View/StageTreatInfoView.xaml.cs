@@ -171,8 +171,7 @@ namespace cyleLio.View
 
             // Index 0 is never placed in a stage. Each key step closes the stage it belongs to.
             // For five filtered steps with keys at 2 and 4, this gives stage 0 = {1,2} and stage 1
-            // = {3,4}. Indices after the last key step stay in the open stage, which is never
-            // added to the set.
+            // = {3,4}. Indices after the last key step make the last stage.
             for (int i = 1; i < sourceSteps.Count; i++)
             {
                 newStage.StepIndexSet.Add(i);
@@ -184,6 +183,10 @@ namespace cyleLio.View
                         StageIndex = ++newStageIndex,
                     };
                 }
+            }
+            if (newStage.StepIndexSet.Count > 0)
+            {
+                newStageSet.Add(newStage);
             }
 
             StageSet = new ObservableCollection<KeyStageInfo>(newStageSet);

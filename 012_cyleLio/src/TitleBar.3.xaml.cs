@@ -736,10 +736,9 @@ namespace cyleLio
                 // was closed, so rebuild its window; or an open window, so bring it back up.
                 if (tuple == null)
                 {
-                    var changes = new View.ChangesViewControl()
-                    {
-                        Plan = this.VM.Plan
-                    };
+                    var changes = new View.ChangesViewControl();
+                    // Bound, so the window follows the plan opened after it was created.
+                    changes.SetBinding(View.ChangesViewControl.PlanProperty, new System.Windows.Data.Binding("Plan") { Source = this.VM });
                     // The wrapper is given the shared ToolWindows list, so the list it holds is
                     // the same one that the lookup above searches.
                     var tw = new ToolWindowWrapper

@@ -791,10 +791,9 @@ namespace cyleLio
 
                 if (tuple == null)
                 {
-                    var commentsViewControl = new View.CommentsViewControl()
-                    {
-                        Plan = this.VM.Plan
-                    };
+                    var commentsViewControl = new View.CommentsViewControl();
+                    // Bound, as the changes window is, so the window follows the plan opened after it was created.
+                    commentsViewControl.SetBinding(View.CommentsViewControl.PlanProperty, new System.Windows.Data.Binding("Plan") { Source = this.VM });
                     var comments = new ToolWindowWrapper
                     {
                         AllToolWindows = this.VM.MainWindowVM.ToolWindows

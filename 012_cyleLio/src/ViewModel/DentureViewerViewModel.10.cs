@@ -301,10 +301,14 @@ namespace cyleLio.ViewModel {
             // The block is registered under Name, and the reference below uses the same Name to
             // point at it.
             blocks.Add(Name, block);
+            // EntityRefed is a copy of the block's tooth (the first entity) that moves with the
+            // reference, so it holds the tooth where it is shown; the block keeps it as loaded.
+            ToothBase entityRefed = (blockRefList[0] as ToothBase).Clone() as ToothBase;
             ToothBlockReference toothBlockRef = new ToothBlockReference(new Identity(), Name, viewportLayout) {
                 ColorMethod = colorMethodType.byLayer,
                 Color = color,
                 Visible = visible,
+                EntityRefed = entityRefed,
             };
             return toothBlockRef;
         }

@@ -54,7 +54,7 @@ namespace cyleLio.Model
         /// <summary>
         /// 牙 XYZ 轴
         /// </summary>
-        public TeethAxis ToothAxix { get { return _toothAxix; } }
+        public TeethAxis ToothAxix { get { return _toothAxix; } set { _toothAxix = value; } }
 
         /// <summary>
         /// 牙面数据

@@ -309,6 +309,8 @@ namespace cyleLio.ViewModel {
                 Color = color,
                 Visible = visible,
                 EntityRefed = entityRefed,
+                // The tooth's axes as loaded; a step's transformation places them (AlignToToothAxis).
+                ToothAxix = new TeethAxis((Point3D)entityRefed.Position.Clone(), (Vector3D)entityRefed.BuccalVector.Clone(), (Vector3D)entityRefed.DistalVector.Clone(), (Vector3D)entityRefed.ExtrusionVector.Clone()),
             };
             return toothBlockRef;
         }

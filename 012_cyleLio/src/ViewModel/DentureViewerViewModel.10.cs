@@ -311,6 +311,7 @@ namespace cyleLio.ViewModel {
                 EntityRefed = entityRefed,
                 // The tooth's axes as loaded; a step's transformation places them (AlignToToothAxis).
                 ToothAxix = new TeethAxis((Point3D)entityRefed.Position.Clone(), (Vector3D)entityRefed.BuccalVector.Clone(), (Vector3D)entityRefed.DistalVector.Clone(), (Vector3D)entityRefed.ExtrusionVector.Clone()),
+                Location = entityRefed.Location,
             };
             return toothBlockRef;
         }

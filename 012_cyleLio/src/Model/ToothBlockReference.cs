@@ -552,6 +552,12 @@ namespace cyleLio.Model
         public ToothBlockReference(Transformation transformation, string blockName, ViewportLayout viewportLayout) : base(transformation, blockName)
         {
             Viewportlayout = viewportLayout;
+
+            // The surfaces and the number label drawn in the block, which the material and number
+            // refreshes change; the block must be in the viewport's Blocks already.
+            SurTooth = GetTeethSurfaceByType1;
+            BeautifySurfaceTooth = GetTeethSurfaceByType2();
+            NumTooth = GetTeethConfigForText;
         }
 
         #endregion

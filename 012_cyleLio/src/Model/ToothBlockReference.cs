@@ -54,7 +54,7 @@ namespace cyleLio.Model
         /// <summary>
         /// 牙 XYZ 轴
         /// </summary>
-        public TeethAxis ToothAxix { get { return _toothAxix; } }
+        public TeethAxis ToothAxix { get { return _toothAxix; } set { _toothAxix = value; } }
 
         /// <summary>
         /// 牙面数据
@@ -552,6 +552,12 @@ namespace cyleLio.Model
         public ToothBlockReference(Transformation transformation, string blockName, ViewportLayout viewportLayout) : base(transformation, blockName)
         {
             Viewportlayout = viewportLayout;
+
+            // The surfaces and the number label drawn in the block, which the material and number
+            // refreshes change; the block must be in the viewport's Blocks already.
+            SurTooth = GetTeethSurfaceByType1;
+            BeautifySurfaceTooth = GetTeethSurfaceByType2();
+            NumTooth = GetTeethConfigForText;
         }
 
         #endregion

@@ -937,12 +937,12 @@ namespace cymeTo.ClinicalDiagnosis
         /// </summary>
         private GingivaSurface GetGingivalByDental(ViewportLayout viewportLayout, bool isUpper)
         {
-            return viewportLayout.Entities.OfType<GingivaSurface>().SingleOrDefault(item => (int)item.DentalType == (int)(isUpper ? DentalUpperLowerKind.Upper : DentalUpperLowerKind.Lower) && item.Visible);
+            return viewportLayout.Entities.OfType<GingivaSurface>().SingleOrDefault(item => item.DentalType == (isUpper ? DentalType.Maxillary : DentalType.Mandibulary) && item.Visible);
         }
 
         private GingivaPart GetGingivalPartByDental(ViewportLayout viewportLayout, bool isUpper)
         {
-            return viewportLayout.Entities.OfType<GingivaPart>().SingleOrDefault(item => (int)item.DentalType == (int)(isUpper ? DentalUpperLowerKind.Upper : DentalUpperLowerKind.Lower) && item.Visible);
+            return viewportLayout.Entities.OfType<GingivaPart>().SingleOrDefault(item => item.DentalType == (isUpper ? DentalType.Maxillary : DentalType.Mandibulary) && item.Visible);
         }
         #endregion
 

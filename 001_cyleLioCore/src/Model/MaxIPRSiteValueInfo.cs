@@ -1,5 +1,5 @@
-using System.Globalization;
 using System.Xml.Linq;
+using System.Xml.Serialization;
 
 namespace cyleLio.Core.Model
 {
@@ -29,16 +29,7 @@ namespace cyleLio.Core.Model
         {
             if (element == null)
                 return null;
-            MaxIPRSiteValueInfo info = new MaxIPRSiteValueInfo();
-            info.SiteType = (string)element.Element("SiteType");
-            info.SiteCode = (string)element.Element("SiteCode");
-            XElement value = element.Element("IPRSpaceValue");
-            if (value != null)
-                info.IPRSpaceValue = double.Parse(value.Value, CultureInfo.InvariantCulture);
-            XElement stepIndex = element.Element("StepIndex");
-            if (stepIndex != null)
-                info.StepIndex = int.Parse(stepIndex.Value, CultureInfo.InvariantCulture);
-            return info;
+            return (MaxIPRSiteValueInfo)new XmlSerializer(typeof(MaxIPRSiteValueInfo)).Deserialize(element.CreateReader());
         }
     }
 }

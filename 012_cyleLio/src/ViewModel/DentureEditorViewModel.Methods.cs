@@ -72,11 +72,7 @@ namespace cyleLio.ViewModel
         /// </summary>
         private void SetToothMaterialName(ToothBlockReference blockReference, bool occlus)
         {
-            bool upper = blockReference.EntityRefed.Location == DentalUpperLowerKind.Upper;
-            string materialName = occlus
-                ? (upper ? Helper.ToothDefault_Upper_Alpha_Normal : Helper.ToothDefault_Lower_Alpha_Normal)
-                : (upper ? Helper.ToothDefault_Upper_Normal : Helper.ToothDefault_Lower_Normal);
-            ChangeToothColor(blockReference, materialName);
+            ChangeToothColor(blockReference, occlus);
         }
 
         /// <summary>

@@ -220,8 +220,7 @@ namespace cyleLio.ViewModel
 
         private void StopAutoPlay()
         {
-            if (WorkAreaVM.MainWindowVM.PlayBarVM != null && WorkAreaVM.MainWindowVM.PlayBarVM.IsPlaying)
-                WorkAreaVM.MainWindowVM.PlayBarVM.RefreshPlayOrPause(false);
+            RefreshPlayOrPause();
         }
 
         /// <summary>

@@ -16,11 +16,11 @@ using cymeTo.DynamicGingival.Model;
 namespace cyleLio.ViewModel
 {
     /// <summary>
-    /// 牙龈的本地文件读写。
+    /// 牙龈的本地文件读取。
     /// 牙龈曲面：一个 zip，每步两项 "步骤号/upper.srf" 与 "步骤号/lower.srf"（NURBS 曲面的文本）；
     /// 分段牙龈：一个目录，每步两份 STL "步骤号_upper.stl" 与 "步骤号_lower.stl"。
     /// </summary>
-    public class GingivaTransporter : IGingivaReader, IGingivaWriter
+    public class GingivaTransporter : IGingivaReader
     {
         public static readonly GingivaTransporter Instance = new GingivaTransporter();
 
@@ -47,31 +47,6 @@ namespace cyleLio.ViewModel
                 }
             }
             return result;
-        }
-
-        /// <summary>
-        /// 写牙龈曲面，格式同 GingivaReaderFromLocalFile
-        /// </summary>
-        public bool GingivaWriterToLocalFile(string fileName, Dictionary<string, Tuple<Entity, Entity>> gingivaDic)
-        {
-            try
-            {
-                if (File.Exists(fileName))
-                    File.Delete(fileName);
-                using (ZipArchive zip = ZipFile.Open(fileName, ZipArchiveMode.Create))
-                {
-                    foreach (var item in gingivaDic)
-                    {
-                        WriteSurface(zip, item.Key + "/" + UpperEntry, item.Value.Item1 as Surface);
-                        WriteSurface(zip, item.Key + "/" + LowerEntry, item.Value.Item2 as Surface);
-                    }
-                }
-                return true;
-            }
-            catch (IOException)
-            {
-                return false;
-            }
         }
 
         /// <summary>
@@ -126,31 +101,9 @@ namespace cyleLio.ViewModel
             }
         }
 
-        private static void WriteSurface(ZipArchive zip, string entryName, Surface surface)
-        {
-            if (surface == null)
-                throw new ArgumentNullException(entryName);
-            using (var writer = new StreamWriter(zip.CreateEntry(entryName).Open(), Encoding.UTF8))
-            {
-                var points = surface.ControlPoints;
-                writer.WriteLine(Text(surface.DegreeU, surface.DegreeV));
-                writer.WriteLine(Text(surface.KnotVectorU));
-                writer.WriteLine(Text(surface.KnotVectorV));
-                writer.WriteLine(Text(points.GetLength(0), points.GetLength(1)));
-                for (int i = 0; i < points.GetLength(0); i++)
-                    for (int j = 0; j < points.GetLength(1); j++)
-                        writer.WriteLine(Text(points[i, j].X, points[i, j].Y, points[i, j].Z, points[i, j].W));
-            }
-        }
-
         private static double[] Numbers(string line)
         {
             return line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(s => double.Parse(s, CultureInfo.InvariantCulture)).ToArray();
-        }
-
-        private static string Text(params double[] values)
-        {
-            return string.Join(" ", values.Select(v => v.ToString("R", CultureInfo.InvariantCulture)));
         }
     }
 }

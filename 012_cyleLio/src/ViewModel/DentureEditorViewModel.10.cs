@@ -62,7 +62,7 @@ namespace cyleLio.ViewModel
             }
 
             // Path layout is <model root>\<type>\<base name>[\<side>]\<size>.dae; the side folder
-            // is left out when GetAttachmentSide returns null or empty. A size outside the four
+            // is left out when GetAttachementName returns null or empty. A size outside the four
             // handled cases leaves sizeName empty, so the file name becomes "\.dae".
             string fileName = $@"{ATTA_MODEL_PATH}\{typeName}\{attBaseName}" + (string.IsNullOrEmpty(side) ? string.Empty : $@"\{side}") + $@"\{sizeName}.dae";
             // A saved block name is reused so a rebuilt attachment keeps the name it was stored

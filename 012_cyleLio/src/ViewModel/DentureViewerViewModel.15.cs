@@ -256,7 +256,7 @@ namespace cyleLio.ViewModel
             denture = e.Argument as DentureControl;
             tooth = new List<ToothBase>();
             // The tooth list created above is replaced by the out value. Only the list filled by
-            // GetReferencesForSkull is passed on.
+            // CreatePieces is passed on.
             refs = CreatePieces(denture, out tooth);
             // The gallery view modes' other viewports get the same teeth in blocks of their own,
             // added on the UI thread as the active one's are; each CreatePieces call lists the

@@ -177,7 +177,7 @@ namespace cyleLio.ViewModel
         }
 
         /// <summary>
-        /// 基础牙的深拷贝，空位保留为 null
+        /// 基础牙的深拷贝，空位略去
         /// </summary>
         private List<ToothBase> DeepCopyTeethArray(List<ToothBase> teeth)
         {

@@ -177,7 +177,7 @@ namespace cyleLio.ViewModel
         }
 
         /// <summary>
-        /// 基础牙的深拷贝，空位保留为 null
+        /// 基础牙的深拷贝，空位略去
         /// </summary>
         private List<ToothBase> DeepCopyTeethArray(List<ToothBase> teeth)
         {
@@ -220,8 +220,7 @@ namespace cyleLio.ViewModel
 
         private void StopAutoPlay()
         {
-            if (WorkAreaVM.MainWindowVM.PlayBarVM != null && WorkAreaVM.MainWindowVM.PlayBarVM.IsPlaying)
-                WorkAreaVM.MainWindowVM.PlayBarVM.RefreshPlayOrPause(false);
+            RefreshPlayOrPause();
         }
 
         /// <summary>

@@ -7,15 +7,9 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using cyleLio.Manipulation;
 using cymeTo.MethodAlgorithm;
-using ToothManipulatorType = cyleLio.Common.ToothManipulatorType;
 using Helper = cyleLio.Common.Helper;
-using Arch = cymeTo.Algorithm3D.Model.Arch;
-using ArchBlockReference = cyleLio.Manipulation.Arch.ArchBlockReference;
-using ArchControlPointManipulator = cyleLio.Manipulation.Arch.ArchControlPointManipulator;
-using ManipulatorBlockReference = cyleLio.Core.Model.ManipulatorBlockReference;
 using CrownTipManipulator = cyleLio.Manipulation.CrownTipManipulator;
 using RootTorqueManipulator = cyleLio.Manipulation.RootTorqueManipulator;
-using PositionChangedEventArgs = cyleLio.Model.PositionChangedEventArgs;
 
 namespace cyleLio.View
 {

@@ -35,16 +35,10 @@ namespace cymeTo.BoltonIndex
 
         public BoltonIndexView(List<ToothBase> toothList)
         {
-            Teeth = toothList;
             InitializeComponent();
             // The editor fills the two lists after constructing the view and before showing it.
             Loaded += (s, e) => Refresh();
         }
-
-        /// <summary>
-        /// The teeth the widths were measured on.
-        /// </summary>
-        public List<ToothBase> Teeth { get; private set; }
 
         public List<UpperToothWidthData> UpperBoltonIndexList { get; set; }
 

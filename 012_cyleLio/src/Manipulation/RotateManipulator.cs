@@ -80,7 +80,6 @@ namespace cyleLio.Manipulation
             set;
         }
 
-        /// <summary>
         public RotateManipulator(ViewportLayout viewportLayout)
         {
             ViewportLayout = viewportLayout;
@@ -95,6 +94,7 @@ namespace cyleLio.Manipulation
             ManipulatorObject = ManipulatorCreator();
         }
 
+        /// <summary>
         /// 启用操作工具
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]

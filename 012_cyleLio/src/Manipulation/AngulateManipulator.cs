@@ -80,18 +80,13 @@ namespace cyleLio.Manipulation
 		}
 
 
-		public AngulateManipulator(ViewportLayout viewportLayout)
+		public AngulateManipulator(ViewportLayout viewportLayout) : base(viewportLayout)
 		{
-			ViewportLayout = viewportLayout;
 			Name = "Angulation";
-			RenderColor = Color.FromArgb(120, Color.YellowGreen);
-			HoverColor = Color.YellowGreen;
 			m_Radius = 8;
 			m_TubeRadius = 0.1;
 			m_ScaleFactor = 3;
 			m_Color = Color.Red;
-			RelativeTransformation = new Identity();
-			AbsoluteTransformation = new Identity();
 			ManipulatorObject = ManipulatorCreator();
 		}
 

@@ -38,6 +38,10 @@ namespace cyleLio.Manipulation
         private double _attachTransDOF;
         public double AttachTransDOF { get { return _attachTransDOF; } }
 
+        protected AttachmentManipulatorBase(devDept.Eyeshot.ViewportLayout viewportLayout) : base(viewportLayout)
+        {
+        }
+
         /// <summary>
         /// 父坐标系（附件所在牙的变换）
         /// </summary>

@@ -64,18 +64,13 @@ namespace cyleLio.Manipulation
             }
         }
 
-        public CrownTipManipulator(ViewportLayout viewportLayout)
+        public CrownTipManipulator(ViewportLayout viewportLayout) : base(viewportLayout)
         {
-            ViewportLayout = viewportLayout;
             Name = "CrownTip";
-            RenderColor = Color.FromArgb(120, Color.YellowGreen);
-            HoverColor = Color.YellowGreen;
             _largeRadius = 25;
             _smallRadius = 0.1;
             _sm = 3;
             _crownTipColor = Color.Magenta;
-            RelativeTransformation = new Identity();
-            AbsoluteTransformation = new Identity();
             ManipulatorObject = ManipulatorCreator();
         }
 

@@ -22,18 +22,13 @@ namespace cyleLio.Manipulation
         public double Length { get; }
         public Vector3D Direction { get; protected set; }
 
-        public ExtrualManipulator(ViewportLayout viewportLayout)
+        public ExtrualManipulator(ViewportLayout viewportLayout) : base(viewportLayout)
         {
-            ViewportLayout = viewportLayout;
             Name = "AttachmentExtrual";
-            RenderColor = System.Drawing.Color.FromArgb(120, System.Drawing.Color.YellowGreen);
-            HoverColor = System.Drawing.Color.YellowGreen;
             minorRadius = 0.02;
             expandParam = 3;
             Length = 1;
             Direction = Vector3D.AxisZ;
-            RelativeTransformation = new Identity();
-            AbsoluteTransformation = new Identity();
             ManipulatorObject = ManipulatorCreator();
         }
 

@@ -220,6 +220,19 @@ namespace cyleLio.Manipulation
                 TransformationChanged(this, new TransformationChangedEventArgs(relativeTransformation));
         }
 
+        /// <summary>
+        /// A handle on the given viewport, in the editor's yellow-green and not yet moved. The
+        /// derived constructor sets its sizes (and any other colour), then builds ManipulatorObject.
+        /// </summary>
+        protected ManipulatorBase(ViewportLayout viewportLayout)
+        {
+            ViewportLayout = viewportLayout;
+            RenderColor = Color.FromArgb(120, Color.YellowGreen);
+            HoverColor = Color.YellowGreen;
+            RelativeTransformation = new Identity();
+            AbsoluteTransformation = new Identity();
+        }
+
         protected abstract ManipulatorBlockReference ManipulatorCreator();
 
 

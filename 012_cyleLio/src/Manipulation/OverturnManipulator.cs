@@ -38,17 +38,12 @@ namespace cyleLio.Manipulation
         private Color freeAngleColor = Color.PaleGreen;
 
 
-        public OverturnManipulator(ViewportLayout viewportLayout)
+        public OverturnManipulator(ViewportLayout viewportLayout) : base(viewportLayout)
         {
-            ViewportLayout = viewportLayout;
             Name = "AttachmentOverturn";
-            RenderColor = Color.FromArgb(120, Color.YellowGreen);
-            HoverColor = Color.YellowGreen;
             arcRadius = 1;
             minorRadius = 0.02;
             expandParam = 3;
-            RelativeTransformation = new Identity();
-            AbsoluteTransformation = new Identity();
             ManipulatorObject = ManipulatorCreator();
         }
 

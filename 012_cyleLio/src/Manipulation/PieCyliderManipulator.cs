@@ -138,9 +138,8 @@ namespace cyleLio.Manipulation
         #endregion
 
 
-        public PieCyliderManipulator(ViewportLayout viewportLayout, ToothBlockReference tooth, Color manipulatorColor)
+        public PieCyliderManipulator(ViewportLayout viewportLayout, ToothBlockReference tooth, Color manipulatorColor) : base(viewportLayout)
         {
-            ViewportLayout = viewportLayout;
             _upperLowerHeightProvidable = tooth;
             Name = "Manipulator_" + Id;
             RenderColor = manipulatorColor;
@@ -148,8 +147,6 @@ namespace cyleLio.Manipulation
             _localAxisX = Vector3D.AxisX;
             _localAxisY = Vector3D.AxisY;
             _localAxisZ = Vector3D.AxisZ;
-            RelativeTransformation = new Identity();
-            AbsoluteTransformation = new Identity();
             ManipulatorObject = ManipulatorCreator();
         }
 

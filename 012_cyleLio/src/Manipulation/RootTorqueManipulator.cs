@@ -69,18 +69,13 @@ namespace cyleLio.Manipulation
 			}
 		}
 
-        public RootTorqueManipulator(ViewportLayout viewportLayout)
+        public RootTorqueManipulator(ViewportLayout viewportLayout) : base(viewportLayout)
         {
-            ViewportLayout = viewportLayout;
             Name = "RootTorque";
-            RenderColor = Color.FromArgb(120, Color.YellowGreen);
-            HoverColor = Color.YellowGreen;
             _radius = 25;
             _innerRadius = 0.1;
             _angleRatio = 3;
             _colorContent = Color.Magenta;
-            RelativeTransformation = new Identity();
-            AbsoluteTransformation = new Identity();
             ManipulatorObject = ManipulatorCreator();
         }
 

@@ -80,17 +80,12 @@ namespace cyleLio.Manipulation
             set;
         }
 
-        public RotateManipulator(ViewportLayout viewportLayout)
+        public RotateManipulator(ViewportLayout viewportLayout) : base(viewportLayout)
         {
-            ViewportLayout = viewportLayout;
             Name = "Rotation";
-            RenderColor = Color.FromArgb(120, Color.YellowGreen);
-            HoverColor = Color.YellowGreen;
             ArcRadius = 8;
             MinorRadius = 0.1;
             ExpandParam = 3;
-            RelativeTransformation = new Identity();
-            AbsoluteTransformation = new Identity();
             ManipulatorObject = ManipulatorCreator();
         }
 

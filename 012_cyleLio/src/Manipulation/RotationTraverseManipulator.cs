@@ -95,18 +95,13 @@ namespace cyleLio.Manipulation
 
  
 
-        public RotationTraverseManipulator(ViewportLayout viewportLayout)
+        public RotationTraverseManipulator(ViewportLayout viewportLayout) : base(viewportLayout)
         {
-            ViewportLayout = viewportLayout;
             Name = "AttachmentRotationTraverse";
-            RenderColor = Color.FromArgb(120, Color.YellowGreen);
-            HoverColor = Color.YellowGreen;
             arcRadius = 1;
             minorRadius = 0.02;
             expandParam = 3;
             SpokeColor = Color.Red;
-            RelativeTransformation = new Identity();
-            AbsoluteTransformation = new Identity();
             ManipulatorObject = ManipulatorCreator();
         }
 

@@ -104,17 +104,12 @@ namespace cyleLio.Manipulation
             }
         }
 
-        public TranslateManipulator(ViewportLayout viewportLayout)
+        public TranslateManipulator(ViewportLayout viewportLayout) : base(viewportLayout)
         {
-            ViewportLayout = viewportLayout;
             Name = "Translation";
-            RenderColor = System.Drawing.Color.FromArgb(120, System.Drawing.Color.YellowGreen);
-            HoverColor = System.Drawing.Color.YellowGreen;
             MinorRadius = 0.1;
             ExpandParam = 3;
             Length = 10;
-            RelativeTransformation = new Identity();
-            AbsoluteTransformation = new Identity();
             ManipulatorObject = ManipulatorCreator();
         }
 

@@ -31,17 +31,12 @@ namespace cyleLio.Manipulation
             }
         }
         #endregion
-        public TwistManipulator(ViewportLayout viewportLayout)
+        public TwistManipulator(ViewportLayout viewportLayout) : base(viewportLayout)
         {
-            ViewportLayout = viewportLayout;
             Name = "AttachmentTwist";
-            RenderColor = Color.FromArgb(120, Color.YellowGreen);
-            HoverColor = Color.YellowGreen;
             arcRadius = 1;
             minorRadius = 0.02;
             expandParam = 3;
-            RelativeTransformation = new Identity();
-            AbsoluteTransformation = new Identity();
             ManipulatorObject = ManipulatorCreator();
         }
 

@@ -74,17 +74,13 @@ namespace cyleLio.Manipulation.Arch
                 OnPropertyChanged("Length");
             }
         }
-        public ArchControlPointManipulator(ViewportLayout viewportLayout)
+        public ArchControlPointManipulator(ViewportLayout viewportLayout) : base(viewportLayout)
         {
-            ViewportLayout = viewportLayout;
             Name = "archPoint" + Id;
             RenderColor = System.Drawing.Color.FromArgb(70, System.Drawing.Color.YellowGreen);
-            HoverColor = System.Drawing.Color.YellowGreen;
             Length = 10;
             MinorRadius = 0.1;
             ExpandParam = 3;
-            RelativeTransformation = new Identity();
-            AbsoluteTransformation = new Identity();
             ManipulatorObject = ManipulatorCreator();
         }
 

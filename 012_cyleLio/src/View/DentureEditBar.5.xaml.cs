@@ -21,7 +21,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using cyleLio.Model.Attachments.Traditional.Standard.Rectangle;
 using ToothManipulatorType = cyleLio.Common.ToothManipulatorType;
-using ArchBlockReference = cyleLio.Manipulation.Arch.ArchBlockReference;
+using ArchBlockReference = cyleLio.Core.Model.ArchBlockReference;
 using CrownTipManipulator = cyleLio.Manipulation.CrownTipManipulator;
 using RootTorqueManipulator = cyleLio.Manipulation.RootTorqueManipulator;
 

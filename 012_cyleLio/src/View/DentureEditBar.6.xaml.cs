@@ -28,7 +28,7 @@ using cymeTo.Algorithm3D.Model;
 using devDept.Graphics;
 using Helper = cyleLio.Common.Helper;
 using Arch = cymeTo.Algorithm3D.Model.Arch;
-using ArchBlockReference = cyleLio.Manipulation.Arch.ArchBlockReference;
+using ArchBlockReference = cyleLio.Core.Model.ArchBlockReference;
 using ArchControlPointManipulator = cyleLio.Manipulation.Arch.ArchControlPointManipulator;
 
 namespace cyleLio.View

@@ -8,10 +8,5 @@ namespace cyleLio.Manipulation.Arch
     public class ArchBlockReference : BlockReference, IEntity
     {
         public cymeTo.Algorithm3D.Model.Arch Arch;
-
-        public ArchBlockReference(devDept.Geometry.Transformation t, string blockName, cymeTo.Algorithm3D.Model.Arch arch) : base(t, blockName)
-        {
-            Arch = arch;
-        }
     }
 }

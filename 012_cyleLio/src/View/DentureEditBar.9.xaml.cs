@@ -152,8 +152,7 @@ namespace cyleLio.View
         /// </summary>
         private void LowerIntoGingivalLine()
         {
-            ClearAll();
-            ClearToothList(null);
+            ClearArchAndArchControlPoint();
         }
 
         /// <summary>

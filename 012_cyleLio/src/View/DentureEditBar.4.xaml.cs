@@ -278,7 +278,7 @@ namespace cyleLio.View
 				var surAxisZ = aa.LocalAxisZ.Clone() as Vector3D;
 				_curAttach_Obj.NewAxis = new cymeTo.MethodAlgorithm.LocalAxis(surPoint, surAxisX, surAxisY, surAxisZ);
 				// One undo entry is pushed per finished move, not per mouse-move step.
-				cymeTo.UndoRedoManager.UndoRedoManager.Instance().Push(new UndoRedoOperation<AttachmentObj>(ReBuildAttachment), _curAttach_Obj, "");
+				cymeTo.UndoRedoManager.UndoRedoManager.Instance().Push(new UndoRedoOperation<AttachmentObj>(DentureEditorVM.ToothAttachmentCancelOperation), _curAttach_Obj, "");
 				// The attachment reference is cleared so that later mouse moves without a new
 				// mouse-down do not drag it.
 				curAttachmentBlockRef = null;

@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Input;
 using devDept.Eyeshot;
-using cyleLio.Common;
 using ToothManipulatorType = cyleLio.Common.ToothManipulatorType;
 using ArchControlPointManipulator = cyleLio.Manipulation.Arch.ArchControlPointManipulator;
 
@@ -68,15 +67,6 @@ namespace cyleLio.View
                 curAttachmentBlockRef.Selectable = true;
             DentureEditorVM.SetNavigationMode(_currentNavigationMode);
             DentureEditorVM.ActiveViewportLayout.ReleaseMouseCapture();
-        }
-
-        /// <summary>
-        /// Undo of an attachment move (status 2): the attachment goes from the new axis back to the
-        /// one stored before the move, and the move is pushed again for redo.
-        /// </summary>
-        private void ReBuildAttachment(AttachmentObj a)
-        {
-            DentureEditorVM.ToothAttachmentCancelOperation(a);
         }
 
         /// <summary>

@@ -61,7 +61,7 @@ namespace cyleLio.Manipulation
         /// </summary>
         public void Synchronize(cyleLio.Model.PositionChangedEventArgs e)
         {
-            if (_plane != null || e == null || e.LastRelativeTransformation == null || ManipulatorObject == null)
+            if (_plane != null)
                 return;
             TransformBy(e.LastRelativeTransformation);
             ViewportLayout?.Invalidate();

@@ -38,6 +38,10 @@ namespace cyleLio.Manipulation
         private double _attachTransDOF;
         public double AttachTransDOF { get { return _attachTransDOF; } }
 
+        protected AttachmentManipulatorBase(devDept.Eyeshot.ViewportLayout viewportLayout) : base(viewportLayout)
+        {
+        }
+
         /// <summary>
         /// 父坐标系（附件所在牙的变换）
         /// </summary>
@@ -57,7 +61,7 @@ namespace cyleLio.Manipulation
         /// </summary>
         public void Synchronize(cyleLio.Model.PositionChangedEventArgs e)
         {
-            if (_plane != null || e == null || e.LastRelativeTransformation == null || ManipulatorObject == null)
+            if (_plane != null)
                 return;
             TransformBy(e.LastRelativeTransformation);
             ViewportLayout?.Invalidate();

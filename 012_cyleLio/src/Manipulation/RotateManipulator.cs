@@ -80,21 +80,16 @@ namespace cyleLio.Manipulation
             set;
         }
 
-        /// <summary>
-        public RotateManipulator(ViewportLayout viewportLayout)
+        public RotateManipulator(ViewportLayout viewportLayout) : base(viewportLayout)
         {
-            ViewportLayout = viewportLayout;
             Name = "Rotation";
-            RenderColor = Color.FromArgb(120, Color.YellowGreen);
-            HoverColor = Color.YellowGreen;
             ArcRadius = 8;
             MinorRadius = 0.1;
             ExpandParam = 3;
-            RelativeTransformation = new Identity();
-            AbsoluteTransformation = new Identity();
             ManipulatorObject = ManipulatorCreator();
         }
 
+        /// <summary>
         /// 启用操作工具
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -14,15 +14,8 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using ToothManipulatorType = cyleLio.Common.ToothManipulatorType;
 using Helper = cyleLio.Common.Helper;
-using Arch = cymeTo.Algorithm3D.Model.Arch;
-using ArchBlockReference = cyleLio.Manipulation.Arch.ArchBlockReference;
-using ArchControlPointManipulator = cyleLio.Manipulation.Arch.ArchControlPointManipulator;
 using ManipulatorBlockReference = cyleLio.Core.Model.ManipulatorBlockReference;
-using CrownTipManipulator = cyleLio.Manipulation.CrownTipManipulator;
-using RootTorqueManipulator = cyleLio.Manipulation.RootTorqueManipulator;
-using PositionChangedEventArgs = cyleLio.Model.PositionChangedEventArgs;
 
 namespace cyleLio.View
 {
@@ -285,7 +278,7 @@ namespace cyleLio.View
 				var surAxisZ = aa.LocalAxisZ.Clone() as Vector3D;
 				_curAttach_Obj.NewAxis = new cymeTo.MethodAlgorithm.LocalAxis(surPoint, surAxisX, surAxisY, surAxisZ);
 				// One undo entry is pushed per finished move, not per mouse-move step.
-				cymeTo.UndoRedoManager.UndoRedoManager.Instance().Push(new UndoRedoOperation<AttachmentObj>(ReBuildAttachment), _curAttach_Obj, "");
+				cymeTo.UndoRedoManager.UndoRedoManager.Instance().Push(new UndoRedoOperation<AttachmentObj>(DentureEditorVM.ToothAttachmentCancelOperation), _curAttach_Obj, "");
 				// The attachment reference is cleared so that later mouse moves without a new
 				// mouse-down do not drag it.
 				curAttachmentBlockRef = null;

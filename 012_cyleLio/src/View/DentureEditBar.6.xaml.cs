@@ -260,8 +260,8 @@ namespace cyleLio.View
         /// </summary>
         public Plane GetPlaneByToothPoint(List<ToothBlockReference> toothList)
         {
-            // The first choice is each pair of tooth numbers. When a pair is incomplete, the next
-            // pair is tried. When both stay incomplete, the positional fallback below is used.
+            // The first choice is the jaw's pairs of tooth numbers. When either pair is incomplete,
+            // the positional fallback below is used.
             // C points are the central incisors, M points the first molars of the list's jaw, as
             // in the ToothBase overload below.
             bool isUpper = toothList.Count > 0 && toothList[0].EntityRefed.Location == Core.DentalUpperLowerKind.Upper;

@@ -470,16 +470,6 @@ namespace cyleLio.Model.Attachments {
         }
 
         /// <summary>
-        /// 是否是唇侧面(用于唇侧对齐移动)
-        /// </summary>
-        /// <summary>
-        /// 目标牙号（同 TargetNum）
-        /// </summary>
-        public string Num {
-            get { return TargetNum; }
-        }
-
-        /// <summary>
         /// 目标牙号（同 TargetNum）
         /// </summary>
         public string IDToothNum {
@@ -512,6 +502,9 @@ namespace cyleLio.Model.Attachments {
         public virtual void RemoveControlPoint() {
         }
 
+        /// <summary>
+        /// 是否是唇侧面(用于唇侧对齐移动)
+        /// </summary>
         public bool IsLabial {
             get { return _isLabial; }
             set { _isLabial = value; }

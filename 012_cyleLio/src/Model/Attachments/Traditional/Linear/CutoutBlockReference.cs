@@ -356,9 +356,6 @@ namespace cyleLio.Model.Attachments.Traditional.Linear
         }
 
         /// <summary>
-        /// 移除操作柄
-        /// </summary>
-        /// <summary>
         /// The control point of a cutout is its drag cylinder.
         /// </summary>
         public override void AttachControlPoint()
@@ -372,6 +369,9 @@ namespace cyleLio.Model.Attachments.Traditional.Linear
             BuryManipulator();
         }
 
+        /// <summary>
+        /// 移除操作柄
+        /// </summary>
         public void BuryManipulator()
         {
             if (this.privateManipulator != null)

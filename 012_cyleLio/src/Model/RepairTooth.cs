@@ -1,20 +1,10 @@
 using System;
 using devDept.Eyeshot.Entities;
 using devDept.Geometry;
+using ToothAxis = cyleLio.Core.Model.NumberBlockReference.TeethAxis;
 
 namespace cyleLio.Model
 {
-    /// <summary>
-    /// 牙轴：原点与三轴
-    /// </summary>
-    public struct ToothAxis
-    {
-        public Point3D OriginalPoint;
-        public Vector3D AxisX;
-        public Vector3D AxisY;
-        public Vector3D AxisZ;
-    }
-
     /// <summary>
     /// 牙面修复：从变形后的牙网格按牙轴重建牙面（Surface）
     /// </summary>

@@ -12,6 +12,7 @@ using cymeTo.Core.Extensions;
 using cymeTo.DynamicGingival.GenerateGingiva;
 using cymeTo.MethodAlgorithm;
 using cyleLio.Core.Model;
+using ToothAxis = cyleLio.Core.Model.NumberBlockReference.TeethAxis;
 
 namespace cyleLio.Model
 {

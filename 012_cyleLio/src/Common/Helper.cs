@@ -931,7 +931,7 @@ namespace cyleLio.Common
         /// </summary>
         public static void TypeIface_OK(Window window)
         {
-            window.Icon = new System.Windows.Media.Imaging.BitmapImage(new Uri(Themes == "Style1" ? "pack://application:,,,/cyleLio;component/Images/LogoDark.png" : "pack://application:,,,/cyleLio;component/Images/Logo.png", UriKind.Absolute));
+            window.Icon = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,," + (Themes == "Style1" ? IconPath : EnumLogoPath.ENUM_MessageBox), UriKind.Absolute));
         }
         #region 变量
         /// <summary>

@@ -1218,7 +1218,7 @@ namespace cyleLio.Model
         /// <summary>
         /// 根据牙实体同步牙轴与位置
         /// </summary>
-        private void CopyAxesFromEntity()
+        internal void CopyAxesFromEntity()
         {
             if (EntityRefed == null)
                 return;

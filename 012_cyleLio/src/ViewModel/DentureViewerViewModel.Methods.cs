@@ -196,17 +196,7 @@ namespace cyleLio.ViewModel
 
         private void UpdateToothLocalAxis(ToothBlockReference item)
         {
-            var tooth = item.EntityRefed;
-            if (tooth == null)
-                return;
-            if (tooth.Position != null)
-                item.Position = tooth.Position.Clone() as Point3D;
-            if (tooth.BuccalVector != null)
-                item.BuccalVectorAxisX = tooth.BuccalVector.Clone() as Vector3D;
-            if (tooth.DistalVector != null)
-                item.DistalVectorAxisY = tooth.DistalVector.Clone() as Vector3D;
-            if (tooth.ExtrusionVector != null)
-                item.ExtrusionVectorAxisZ = tooth.ExtrusionVector.Clone() as Vector3D;
+            item.CopyAxesFromEntity();
         }
 
         private void WriteError()

@@ -18,7 +18,10 @@ namespace cymeTo.DynamicGingival.Model
         public bool? IsUpper { get; set; }
         public DentalType DentalType { get; set; }
         public int StepIndex { get; set; }
-        public string flag { get; set; }
+        /// <summary>
+        /// "Max" for a maxillary piece, "Mand" for a mandibulary one, as GingivaSurface's flag.
+        /// </summary>
+        public string flag { get { return IsUpper == null ? null : IsUpper.Value ? "Max" : "Mand"; } }
 
         public GingivaPart(IList<Point3D> vertices, IList<IndexTriangle> triangles)
             : base(vertices, triangles)

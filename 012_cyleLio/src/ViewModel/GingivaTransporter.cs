@@ -76,7 +76,6 @@ namespace cyleLio.ViewModel
             {
                 IsUpper = isUpper,
                 DentalType = isUpper ? DentalType.Maxillary : DentalType.Mandibulary,
-                flag = isUpper ? "Max" : "Mand",
             };
         }
 

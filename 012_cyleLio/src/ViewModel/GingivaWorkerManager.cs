@@ -148,7 +148,6 @@ namespace cyleLio.ViewModel
                 var worker = new GingivaWorkerGingivaParts(isUpper);
                 if (isUpper) _upperGingivaParts = worker; else _lowerGingivaParts = worker;
                 List<GingivaPart> parts = worker.GenerateGingiva(isUpper, mesh, axis);
-                parts.ForEach(p => p.flag = isUpper ? "Max" : "Mand");
                 return parts;
 
             }
@@ -206,7 +205,6 @@ namespace cyleLio.ViewModel
             worker.UpdateGingiva(mesh, axis, changeIndex, relativeTransformation, oldParts, out newParts);
             foreach (var part in oldParts)
                 ViewportLayout.Entities.Remove(part);
-            newParts.ForEach(p => p.flag = isUpper ? "Max" : "Mand");
             DynamicGingivaShow(newParts, isUpper, ViewportLayout);
         }
 
@@ -669,7 +667,7 @@ namespace cyleLio.ViewModel
                 }
                 // IsUpper and DentalType are set together so later lookups by DentalType find this
                 // part.
-                return new GingivaPart(part.Mesh.Vertices, part.Mesh.Triangles) { IsUpper = isUpper, DentalType = isUpper ? DentalType.Maxillary : DentalType.Mandibulary, flag = isUpper ? "Max" : "Mand" };
+                return new GingivaPart(part.Mesh.Vertices, part.Mesh.Triangles) { IsUpper = isUpper, DentalType = isUpper ? DentalType.Maxillary : DentalType.Mandibulary };
             }
             catch (Exception ex)
             {

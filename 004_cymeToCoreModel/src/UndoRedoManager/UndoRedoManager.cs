@@ -16,24 +16,16 @@ namespace cymeTo.UndoRedoManager
     /// </summary>
     public class UndoRedoManager
     {
-        private static UndoRedoManager instance;
-        private static readonly object instanceLock = new object();
+        private static readonly UndoRedoManager instance = new UndoRedoManager();
 
-        private readonly Stack<Operation> undoStack = new Stack<Operation>();
-        private readonly Stack<Operation> redoStack = new Stack<Operation>();
-        private bool undoing;
-        private bool redoing;
+        private readonly Stack<Action> undoStack = new Stack<Action>();
+        private readonly Stack<Action> redoStack = new Stack<Action>();
+        // The side an operation pushed while Undo or Redo runs goes to; null otherwise.
+        private Stack<Action> reverseStack;
 
         public static UndoRedoManager Instance()
         {
-            lock (instanceLock)
-            {
-                if (instance == null)
-                {
-                    instance = new UndoRedoManager();
-                }
-                return instance;
-            }
+            return instance;
         }
 
         private UndoRedoManager() { }
@@ -50,14 +42,10 @@ namespace cymeTo.UndoRedoManager
 
         public void Push<T>(UndoRedoOperation<T> undoOperation, T undoData, string description)
         {
-            Operation operation = new Operation(() => undoOperation(undoData), description);
-            if (undoing)
+            Action operation = () => undoOperation(undoData);
+            if (reverseStack != null)
             {
-                redoStack.Push(operation);
-            }
-            else if (redoing)
-            {
-                undoStack.Push(operation);
+                reverseStack.Push(operation);
             }
             else
             {
@@ -68,38 +56,12 @@ namespace cymeTo.UndoRedoManager
 
         public void Undo()
         {
-            if (undoStack.Count == 0)
-            {
-                return;
-            }
-            Operation operation = undoStack.Pop();
-            undoing = true;
-            try
-            {
-                operation.Execute();
-            }
-            finally
-            {
-                undoing = false;
-            }
+            Run(undoStack, redoStack);
         }
 
         public void Redo()
         {
-            if (redoStack.Count == 0)
-            {
-                return;
-            }
-            Operation operation = redoStack.Pop();
-            redoing = true;
-            try
-            {
-                operation.Execute();
-            }
-            finally
-            {
-                redoing = false;
-            }
+            Run(redoStack, undoStack);
         }
 
         public void Clear()
@@ -108,16 +70,21 @@ namespace cymeTo.UndoRedoManager
             redoStack.Clear();
         }
 
-        private sealed class Operation
+        private void Run(Stack<Action> from, Stack<Action> reverse)
         {
-            public Action Execute { get; private set; }
-
-            public string Description { get; private set; }
-
-            public Operation(Action execute, string description)
+            if (from.Count == 0)
             {
-                Execute = execute;
-                Description = description;
+                return;
+            }
+            Action operation = from.Pop();
+            reverseStack = reverse;
+            try
+            {
+                operation();
+            }
+            finally
+            {
+                reverseStack = null;
             }
         }
     }

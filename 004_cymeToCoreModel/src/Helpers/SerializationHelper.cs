@@ -4,7 +4,7 @@ using System.Xml.Serialization;
 namespace cymeTo.Core.Helpers
 {
     /// <summary>
-    /// Saves an object to an XML file with XmlSerializer (its runtime type), and reads it back.
+    /// Saves an object to an XML file with XmlSerializer (its runtime type).
     /// </summary>
     public static class SerializationHelper
     {
@@ -14,15 +14,6 @@ namespace cymeTo.Core.Helpers
             using (StreamWriter writer = new StreamWriter(path))
             {
                 serializer.Serialize(writer, obj);
-            }
-        }
-
-        public static T XmlDeserialize<T>(string path)
-        {
-            XmlSerializer serializer = new XmlSerializer(typeof(T));
-            using (StreamReader reader = new StreamReader(path))
-            {
-                return (T)serializer.Deserialize(reader);
             }
         }
     }

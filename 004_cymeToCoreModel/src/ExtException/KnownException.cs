@@ -5,8 +5,7 @@ using devDept.Geometry;
 namespace cymeTo.Core.ExtException
 {
     /// <summary>
-    /// A failure of a known kind, with the tooth (as "1.8") and the boundary points concerned
-    /// when the thrower knows them.
+    /// A failure of a known kind, with the tooth (as "1.8") concerned when the thrower knows it.
     /// </summary>
     public class KnownException : Exception
     {
@@ -14,18 +13,16 @@ namespace cymeTo.Core.ExtException
 
         public string ToothNum { get; private set; }
 
-        public Dictionary<Point3D, int> ErrorPoints { get; private set; }
+        public KnownException(KnownExceptionType type) : this(type, null) { }
 
-        public KnownException(KnownExceptionType type) : this(type, null, null) { }
+        // The boundary points the thrower gathers are read by nothing.
+        public KnownException(KnownExceptionType type, string toothNum, Dictionary<Point3D, int> errorPoints) : this(type, toothNum) { }
 
-        public KnownException(KnownExceptionType type, string toothNum) : this(type, toothNum, null) { }
-
-        public KnownException(KnownExceptionType type, string toothNum, Dictionary<Point3D, int> errorPoints)
+        public KnownException(KnownExceptionType type, string toothNum)
             : base(string.IsNullOrEmpty(toothNum) ? type.ToString() : string.Format("{0}: tooth {1}", type, toothNum))
         {
             ExceptionType = type;
             ToothNum = toothNum;
-            ErrorPoints = errorPoints;
         }
     }
 }

@@ -11,11 +11,11 @@ namespace cymeTo.Core.Services
     {
         private static readonly object fileLock = new object();
 
-        public string Directory { get; private set; }
+        private readonly string directory;
 
         public LogService(string directory)
         {
-            Directory = directory;
+            this.directory = directory;
         }
 
         public void LogError(string text)
@@ -43,8 +43,8 @@ namespace cymeTo.Core.Services
             DateTime now = DateTime.Now;
             lock (fileLock)
             {
-                System.IO.Directory.CreateDirectory(Directory);
-                File.AppendAllText(Path.Combine(Directory, now.ToString("yyyy-MM-dd") + ".log"),
+                Directory.CreateDirectory(directory);
+                File.AppendAllText(Path.Combine(directory, now.ToString("yyyy-MM-dd") + ".log"),
                     string.Format("{0:yyyy-MM-dd HH:mm:ss.fff} [{1}] {2}{3}", now, rank, text, Environment.NewLine));
             }
         }

@@ -17,15 +17,10 @@ namespace cymeTo.Core.Message
         public void OutputError(string source, string message, string stackTrace)
         {
             string description = string.IsNullOrEmpty(source) ? message : string.Format("{0}: {1}", source, message);
-            Output(new Message(MessageRank.Error, description, stackTrace));
-        }
-
-        private void Output(Message message)
-        {
             EventHandler<MessageOutputEventArgs> handler = MessageOutput;
             if (handler != null)
             {
-                handler(this, new MessageOutputEventArgs(message));
+                handler(this, new MessageOutputEventArgs(new Message(MessageRank.Error, description, stackTrace)));
             }
         }
     }

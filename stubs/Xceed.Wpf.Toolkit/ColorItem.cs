@@ -14,10 +14,5 @@ namespace Xceed.Wpf.Toolkit
         public Color Color { get; set; }
 
         public string Name { get; set; }
-
-        public override string ToString()
-        {
-            return Name;
-        }
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for Xceed's ColorPicker (not served by any registry): a plain drop-down list of the
-// AvailableColors (then StandardColors); picking an item sets SelectedColor and raises SelectedColorChanged.
+// AvailableColors; picking an item sets SelectedColor and raises SelectedColorChanged.
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows;
@@ -16,10 +16,6 @@ namespace Xceed.Wpf.Toolkit
 
         public static readonly DependencyProperty AvailableColorsProperty = DependencyProperty.Register(
             "AvailableColors", typeof(ObservableCollection<ColorItem>), typeof(ColorPicker),
-            new PropertyMetadata(null, OnPaletteChanged));
-
-        public static readonly DependencyProperty StandardColorsProperty = DependencyProperty.Register(
-            "StandardColors", typeof(ObservableCollection<ColorItem>), typeof(ColorPicker),
             new PropertyMetadata(null, OnPaletteChanged));
 
         public static readonly RoutedEvent SelectedColorChangedEvent = EventManager.RegisterRoutedEvent(
@@ -42,12 +38,6 @@ namespace Xceed.Wpf.Toolkit
             set { SetValue(AvailableColorsProperty, value); }
         }
 
-        public ObservableCollection<ColorItem> StandardColors
-        {
-            get { return (ObservableCollection<ColorItem>)GetValue(StandardColorsProperty); }
-            set { SetValue(StandardColorsProperty, value); }
-        }
-
         public event RoutedPropertyChangedEventHandler<Color> SelectedColorChanged
         {
             add { AddHandler(SelectedColorChangedEvent, value); }
@@ -57,9 +47,7 @@ namespace Xceed.Wpf.Toolkit
         private static void OnPaletteChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             ColorPicker picker = (ColorPicker)d;
-            var items = (picker.AvailableColors ?? Enumerable.Empty<ColorItem>())
-                .Concat(picker.StandardColors ?? Enumerable.Empty<ColorItem>()).ToList();
-            picker.ItemsSource = items;
+            picker.ItemsSource = picker.AvailableColors;
             picker.SelectItemOf(picker.SelectedColor);
         }
 

@@ -3,11 +3,9 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
-using System.Windows.Markup;
 
 namespace Xceed.Wpf.Toolkit
 {
-    [ContentProperty("Content")]
     public class DropDownButton : ToggleButton
     {
         public static readonly DependencyProperty DropDownContentProperty = DependencyProperty.Register(

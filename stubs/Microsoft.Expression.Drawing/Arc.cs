@@ -1,5 +1,5 @@
 // Stand-in for Blend's Arc shape (not served by any registry): a plain ring segment from StartAngle to EndAngle
-// (degrees, clockwise from the top) inside the shape's box, ArcThickness wide (pixels, or a fraction of the radius).
+// (degrees, clockwise from the top) inside the shape's box, ArcThickness pixels wide.
 using System;
 using System.Windows;
 using System.Windows.Media;
@@ -56,8 +56,7 @@ namespace Microsoft.Expression.Shapes
                 if (radius <= 0)
                     return Geometry.Empty;
                 Point center = new Point(width / 2, height / 2);
-                double thickness = ArcThicknessUnit == UnitType.Percent ? ArcThickness * radius : ArcThickness;
-                double inner = Math.Max(0, radius - thickness);
+                double inner = Math.Max(0, radius - ArcThickness);
                 double sweep = Math.Max(-359.99, Math.Min(359.99, EndAngle - StartAngle));
 
                 StreamGeometry geometry = new StreamGeometry();

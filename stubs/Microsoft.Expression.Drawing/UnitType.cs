@@ -3,7 +3,6 @@ namespace Microsoft.Expression.Media
 {
     public enum UnitType
     {
-        Pixel,
-        Percent
+        Pixel
     }
 }

@@ -98,12 +98,7 @@ namespace CompanyServer
             bool role = parts.Length > 0 && parts[0].Equals("ifacesrole", StringComparison.OrdinalIgnoreCase);
             var rest = parts.Skip(role || (parts.Length > 0 && parts[0].Equals("ifaces", StringComparison.OrdinalIgnoreCase)) ? 1 : 0).ToList();
             string route = string.Join("/", rest.Skip(Math.Max(0, rest.Count - 2))).ToLowerInvariant();
-            if (body.Length > 0 && route != "upload/uploadfile" && Encoding.UTF8.GetString(body).TrimStart().StartsWith("{"))
-            {
-                foreach (var kv in JObject.Parse(Encoding.UTF8.GetString(body)))
-                    p[kv.Key] = kv.Value.ToString();
-            }
-            else if (body.Length > 0 && route == "")
+            if (body.Length > 0 && route == "")
             {
                 ParseForm(Encoding.UTF8.GetString(body), p);
             }

@@ -172,7 +172,7 @@ namespace CompanyServer
                     return Reply(0, "ok", ReadArray(PatientFile(pid, "insert_clinical.json")));
                 case "step/getspace":
                     {
-                        var step = FindStep(Int(p, "step_id"), out _);
+                        var step = FindStep(Int(p, "step_id"));
                         return step == null ? Reply(1, "no such step", null) : Reply(0, "ok", new JObject { ["space_json21"] = step["space_json21"] ?? "" });
                     }
                 case "step/getattachment":
@@ -345,15 +345,13 @@ namespace CompanyServer
 
         static bool PatientExists(int pid) => File.Exists(Path.Combine(dataDir, PatientFile(pid, "patient.json")));
 
-        static JObject FindStep(int stepId, out int pid)
+        static JObject FindStep(int stepId)
         {
             foreach (var patient in Patients())
             {
-                pid = (int)patient["id"];
-                var step = ReadArray(PatientFile(pid, "steps.json")).OfType<JObject>().FirstOrDefault(x => (int?)x["step_id"] == stepId);
+                var step = ReadArray(PatientFile((int)patient["id"], "steps.json")).OfType<JObject>().FirstOrDefault(x => (int?)x["step_id"] == stepId);
                 if (step != null) return step;
             }
-            pid = 0;
             return null;
         }
 

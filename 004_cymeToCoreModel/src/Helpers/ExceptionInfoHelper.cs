@@ -24,6 +24,7 @@ namespace cymeTo.Core.Helpers
             return string.Format("{0} ({1})", parameter, string.IsNullOrEmpty(source) ? CallerName() : source);
         }
 
+        [MethodImpl(MethodImplOptions.NoInlining)]
         private static string CallerName()
         {
             // Frame 0 is this method, 1 the public helper, 2 the method that throws.

@@ -19,29 +19,34 @@ namespace cyleLio.Tests.DynamicGingival
 
         public static Point3D Center(int i) => new Point3D(Radius * Math.Cos(Angle(i)), Radius * Math.Sin(Angle(i)), 0);
 
-        public static Mesh Crown(int i)
+        public static Mesh Crown(int i) =>
+            Crown(Center(i), new Vector3D(-Math.Sin(Angle(i)), Math.Cos(Angle(i)), 0), Rim, HalfWidth, HalfDepth, 0.4, new[] { 1.0, 0.9, 0.5 }, new[] { 0.0, 3, 6 }, -8);
+
+        /// <summary>
+        /// A crown cup centred at c whose contact sides face along t: rings of rim points, each an ellipse of the
+        /// half sizes times scale[k], scalloped by the given height (low at the contacts) and dropped by drop[k],
+        /// closed at an apex at height apex below c.
+        /// </summary>
+        public static Mesh Crown(Point3D c, Vector3D t, int rim, double halfWidth, double halfDepth, double scallop, double[] scale, double[] drop, double apex)
         {
-            Point3D c = Center(i);
-            var t = new Vector3D(-Math.Sin(Angle(i)), Math.Cos(Angle(i)), 0);
-            double[] scale = { 1.0, 0.9, 0.5 }, drop = { 0, 3, 6 };
             var v = new List<Point3D>();
             for (int k = 0; k < scale.Length; k++)
-                for (int j = 0; j < Rim; j++)
+                for (int j = 0; j < rim; j++)
                 {
-                    double a = 2 * Math.PI * j / Rim, x = scale[k] * HalfWidth * Math.Cos(a), y = scale[k] * HalfDepth * Math.Sin(a);
-                    v.Add(new Point3D(c.X + x * t.X + y * t.Y, c.Y + x * t.Y - y * t.X, -0.4 * Math.Cos(2 * a) - drop[k]));
+                    double a = 2 * Math.PI * j / rim, x = scale[k] * halfWidth * Math.Cos(a), y = scale[k] * halfDepth * Math.Sin(a);
+                    v.Add(new Point3D(c.X + x * t.X + y * t.Y, c.Y + x * t.Y - y * t.X, -scallop * Math.Cos(2 * a) - drop[k]));
                 }
-            v.Add(new Point3D(c.X, c.Y, -8));
+            v.Add(new Point3D(c.X, c.Y, apex));
             var f = new List<IndexTriangle>();
             for (int k = 0; k < scale.Length - 1; k++)
-                for (int j = 0; j < Rim; j++)
+                for (int j = 0; j < rim; j++)
                 {
-                    int a = k * Rim + j, b = k * Rim + (j + 1) % Rim;
-                    f.Add(new IndexTriangle(a, b, b + Rim));
-                    f.Add(new IndexTriangle(a, b + Rim, a + Rim));
+                    int a = k * rim + j, b = k * rim + (j + 1) % rim;
+                    f.Add(new IndexTriangle(a, b, b + rim));
+                    f.Add(new IndexTriangle(a, b + rim, a + rim));
                 }
-            for (int j = 0; j < Rim; j++)
-                f.Add(new IndexTriangle((scale.Length - 1) * Rim + j, (scale.Length - 1) * Rim + (j + 1) % Rim, v.Count - 1));
+            for (int j = 0; j < rim; j++)
+                f.Add(new IndexTriangle((scale.Length - 1) * rim + j, (scale.Length - 1) * rim + (j + 1) % rim, v.Count - 1));
             return new Mesh(v.ToArray(), f.ToArray());
         }
 

@@ -48,39 +48,8 @@ namespace cyleLio.Tests.StaticGingiva
         public static Mesh Crown(int i) => Crown(Center(i), Tangent(i));
 
         /// <summary>A crown centred at c whose contact sides face along t.</summary>
-        public static Mesh Crown(Point3D c, Vector3D t)
-        {
-            double[] scale = { 1.0, 1.08, 0.9, 0.55 };
-            double[] drop = { 0, 1.5, 3.5, 5.5 };
-            var vertices = new List<Point3D>();
-            for (int k = 0; k < scale.Length; k++)
-            {
-                for (int j = 0; j < RimCount; j++)
-                {
-                    double a = 2 * Math.PI * j / RimCount;
-                    double z = -0.5 * Math.Cos(2 * a) - drop[k];
-                    vertices.Add(Local(c, t, scale[k] * HalfWidth * Math.Cos(a), scale[k] * HalfDepth * Math.Sin(a), z));
-                }
-            }
-            vertices.Add(Local(c, t, 0, 0, -7));
-            int apex = vertices.Count - 1;
-            var triangles = new List<IndexTriangle>();
-            for (int k = 0; k < scale.Length - 1; k++)
-            {
-                for (int j = 0; j < RimCount; j++)
-                {
-                    int a = k * RimCount + j, b = k * RimCount + (j + 1) % RimCount;
-                    triangles.Add(new IndexTriangle(a, b, b + RimCount));
-                    triangles.Add(new IndexTriangle(a, b + RimCount, a + RimCount));
-                }
-            }
-            int last = (scale.Length - 1) * RimCount;
-            for (int j = 0; j < RimCount; j++)
-            {
-                triangles.Add(new IndexTriangle(last + j, last + (j + 1) % RimCount, apex));
-            }
-            return new Mesh(vertices.ToArray(), triangles.ToArray());
-        }
+        public static Mesh Crown(Point3D c, Vector3D t) =>
+            DynamicGingival.Arch.Crown(c, t, RimCount, HalfWidth, HalfDepth, 0.5, new[] { 1.0, 1.08, 0.9, 0.55 }, new[] { 0, 1.5, 3.5, 5.5 }, -7);
 
         public static Dictionary<string, Mesh> Crowns()
         {

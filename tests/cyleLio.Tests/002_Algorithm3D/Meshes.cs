@@ -1,10 +1,12 @@
+using System;
 using System.Collections.Generic;
+using System.Linq;
 using devDept.Eyeshot.Entities;
 using devDept.Geometry;
 
 namespace cyleLio.Tests.Algorithm3D
 {
-    /// <summary>Small synthetic meshes for the 002 tests.</summary>
+    /// <summary>Small synthetic meshes for the tests.</summary>
     internal static class Meshes
     {
         // Closed box, triangles wound outwards; vertex i = (x?1:0) + (y?2:0) + (z?4:0).
@@ -36,6 +38,20 @@ namespace cyleLio.Tests.Algorithm3D
                     tris.Add(new IndexTriangle(a, a + n + 1, a + n));
                 }
             return new Mesh(v.ToArray(), tris.ToArray());
+        }
+    
+        /// <summary>Vertices on edges that only one triangle uses: the mesh's open border.</summary>
+        public static List<Point3D> OpenBorder(Point3D[] vertices, IndexTriangle[] triangles)
+        {
+            var edges = new Dictionary<Tuple<int, int>, int>();
+            foreach (var t in triangles)
+                foreach (var e in new[] { Tuple.Create(t.V1, t.V2), Tuple.Create(t.V2, t.V3), Tuple.Create(t.V3, t.V1) })
+                {
+                    var key = e.Item1 < e.Item2 ? e : Tuple.Create(e.Item2, e.Item1);
+                    edges[key] = edges.TryGetValue(key, out int n) ? n + 1 : 1;
+                }
+            Xunit.Assert.All(edges.Values, n => Xunit.Assert.InRange(n, 1, 2));
+            return edges.Where(e => e.Value == 1).SelectMany(e => new[] { e.Key.Item1, e.Key.Item2 }).Distinct().Select(i => vertices[i]).ToList();
         }
     }
 }

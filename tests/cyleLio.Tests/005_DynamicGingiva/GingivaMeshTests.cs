@@ -1,5 +1,3 @@
-using System;
-using System.Collections.Generic;
 using System.Linq;
 using devDept.Geometry;
 using cymeTo.DynamicGingiva.CloseTeeth;
@@ -9,20 +7,6 @@ namespace cyleLio.Tests.DynamicGingiva
 {
     public class GingivaMeshTests
     {
-        /// <summary>Vertices on edges that only one triangle uses: the mesh's open border.</summary>
-        static List<Point3D> OpenBorder(cymeTo.MethodAlgorithm.ComputableMesh mesh)
-        {
-            var edges = new Dictionary<Tuple<int, int>, int>();
-            foreach (var t in mesh.Triangles)
-                foreach (var e in new[] { Tuple.Create(t.V1, t.V2), Tuple.Create(t.V2, t.V3), Tuple.Create(t.V3, t.V1) })
-                {
-                    var key = e.Item1 < e.Item2 ? e : Tuple.Create(e.Item2, e.Item1);
-                    edges[key] = edges.TryGetValue(key, out int n) ? n + 1 : 1;
-                }
-            Assert.All(edges.Values, n => Assert.InRange(n, 1, 2));
-            return edges.Where(e => e.Value == 1).SelectMany(e => new[] { e.Key.Item1, e.Key.Item2 }).Distinct().Select(i => mesh.Vertices[i]).ToList();
-        }
-
         [Fact]
         public void GingivaMesh_IsClosedExceptWhereTheTeethSit()
         {
@@ -32,7 +16,7 @@ namespace cyleLio.Tests.DynamicGingiva
             var gingiva = new GingivaMesh(teeth, null, null, null, 0d);
 
             var rims = teeth.SelectMany(t => t.Vertices.Take(Arch.Rim)).ToList();
-            var border = OpenBorder(gingiva.Mesh);
+            var border = Algorithm3D.Meshes.OpenBorder(gingiva.Mesh.Vertices, gingiva.Mesh.Triangles);
             Assert.Equal(rims.Count, border.Count);
             Assert.All(border, p => Assert.InRange(rims.Min(r => r.DistanceTo(p)), 0, 1e-6));
             // The base lies on the bottom plane, above the gum line (the crowns hang below it).

@@ -63,16 +63,7 @@ namespace cyleLio.Tests.StaticGingiva
 
             // The patch's open edges are exactly the joined ring: both runs and the points filled
             // in across the two gaps.
-            var edgeUse = new Dictionary<(int, int), int>();
-            foreach (IndexTriangle t in patch.Triangles)
-            {
-                foreach (var e in new[] { (t.V1, t.V2), (t.V2, t.V3), (t.V3, t.V1) })
-                {
-                    var key = e.Item1 < e.Item2 ? e : (e.Item2, e.Item1);
-                    edgeUse[key] = edgeUse.TryGetValue(key, out int c) ? c + 1 : 1;
-                }
-            }
-            var rim = new HashSet<Point3D>(edgeUse.Where(kv => kv.Value == 1).SelectMany(kv => new[] { patch.Vertices[kv.Key.Item1], patch.Vertices[kv.Key.Item2] }));
+            var rim = new HashSet<Point3D>(Algorithm3D.Meshes.OpenBorder(patch.Vertices, patch.Triangles));
             Assert.Equal(9 + 9 + 4 + 4, rim.Count);
             Assert.True(run1.Concat(run2).All(rim.Contains));
             // Inner points sit at the ring's distance from the centre mirrored through the ring's

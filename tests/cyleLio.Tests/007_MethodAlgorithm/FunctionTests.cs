@@ -60,7 +60,7 @@ namespace cyleLio.Tests.MethodAlgorithm
             var t1 = Teeth.Box(7, new Point3D(-1.5, -30, 0), 1, 1, 1);
             var t2 = Teeth.Box(8, new Point3D(1.5, -30, 0), 1, 1, 1);
             var buffer = IODataBuffer.Instance;
-            buffer.PlaneList = new List<Plane> { Teeth.XY(), Teeth.XY(), Teeth.XY() };
+            buffer.PlaneList = new List<Plane> { Plane.XY, Plane.XY, Plane.XY };
             buffer.InputToothIndexs.Clear();
             buffer.InputToothIndexs.Add(7);
             buffer.InputToothIndexs.Add(8);

@@ -67,7 +67,7 @@ namespace cyleLio.Tests.MethodAlgorithm
             {
                 Thread.CurrentThread.CurrentCulture = culture;
             }
-            Point3D hit = UtilPlane.Intersection(Teeth.XY(), new Segment3D(new Point3D(1, 1, -1), new Point3D(3, 1, 3)));
+            Point3D hit = UtilPlane.Intersection(Plane.XY, new Segment3D(new Point3D(1, 1, -1), new Point3D(3, 1, 3)));
             Assert.Equal(0, hit.DistanceTo(new Point3D(1.5, 1, 0)), 9);
             Assert.True(UtilVector3D.IsParallel(new Vector3D(0, 0, 1), new Vector3D(0, 0, -1)));
             Assert.True(UtilVector3D.IsVertical(new Vector3D(3, 0, 0), new Vector3D(0, 2, 0)));

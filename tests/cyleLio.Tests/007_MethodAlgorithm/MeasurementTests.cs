@@ -89,7 +89,7 @@ namespace cyleLio.Tests.MethodAlgorithm
             Teeth.Box(7, new Point3D(-1.5, -30, 0), 1, 1, 1, "mesialPoint", new Point3D(-0.5, -31, -1), "distalPoint", new Point3D(-2.5, -31, -1));
             Teeth.Box(8, new Point3D(1.5, -30, 0), 1, 1, 1, "mesialPoint", new Point3D(0.5, -31, -1), "distalPoint", new Point3D(2.5, -31, -1));
             var buffer = IODataBuffer.Instance;
-            buffer.PlaneList = new List<Plane> { Teeth.XY(), Teeth.XY(), Teeth.XY() };
+            buffer.PlaneList = new List<Plane> { Plane.XY, Plane.XY, Plane.XY };
             buffer.InputToothIndexs = new List<int> { 7, 8 };
 
             Measurement.Instance.GetDiastema();
@@ -109,7 +109,7 @@ namespace cyleLio.Tests.MethodAlgorithm
                 Teeth.Points(29, new Point3D(5, 0, -1), "distalPoint", new Point3D(0, 1, -1), "mesialPoint", new Point3D(10, 1, -1),
                     "mesialCuspPoint", new Point3D(8.5, 0, -1), "groovePoint", new Point3D(7, 0.5, -1), "distalCuspPoint", new Point3D(3, 0, -1));
                 var buffer = IODataBuffer.Instance;
-                buffer.PlaneList = new List<Plane> { Teeth.XY(), Teeth.XY(), Teeth.XY() };
+                buffer.PlaneList = new List<Plane> { Plane.XY, Plane.XY, Plane.XY };
                 buffer.InputToothIndexs = new List<int> { 2, 29 };
                 Measurement.Instance.GetRelationshipBetweenTwoMolars();
                 Assert.Equal(expected, buffer.AngleClassification);

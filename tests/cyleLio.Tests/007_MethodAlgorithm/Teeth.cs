@@ -72,9 +72,5 @@ namespace cyleLio.Tests.MethodAlgorithm
             IODataBuffer.Instance.ToothList[slot] = t;
             return t;
         }
-
-        public static Plane XY() => new Plane(new Point3D(0, 0, 0), new Vector3D(0, 0, 1));
-
-        public static Point3D FA(Tooth t) => t.Vertices[t.featurePoints[FeaturePoints.FacialAxisPoint]];
     }
 }

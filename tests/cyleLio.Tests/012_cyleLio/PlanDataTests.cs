@@ -80,7 +80,7 @@ namespace cyleLio.Tests.CyleLio
         public void IprSpace_BetweenTwoBufferedTeeth_IsTheirGap()
         {
             Teeth.FreshBuffer();
-            IODataBuffer.Instance.PlaneList = new List<Plane> { Teeth.XY(), Teeth.XY() };
+            IODataBuffer.Instance.PlaneList = new List<Plane> { Plane.XY, Plane.XY };
             Teeth.Box(7, new Point3D(0.5, 0.5, 0.5), 0.5, 0.5, 0.5);
             Teeth.Box(8, new Point3D(3.5, 0.5, 0.5), 0.5, 0.5, 0.5);
 

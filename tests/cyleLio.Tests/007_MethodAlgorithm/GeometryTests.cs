@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Threading;
-using Mesh = devDept.Eyeshot.Entities.Mesh;
 using devDept.Geometry;
 using cymeTo.MethodAlgorithm;
 using Xunit;
@@ -74,24 +73,12 @@ namespace cyleLio.Tests.MethodAlgorithm
             Assert.False(UtilVector3D.IsVertical(new Vector3D(3, 0, 1), new Vector3D(0, 2, 1)));
         }
 
-        // Open 5x5 plate in z = 0; a plane x = 1.5 cuts it along a line.
+        // Open 5x5 plate in x = 0; a plane y = 1.5 cuts it along a line.
         [Fact]
         public void SlicePoints_LieOnTheCuttingPlane()
         {
-            var v = new List<Point3D>();
-            for (int j = 0; j < 5; j++)
-                for (int i = 0; i < 5; i++)
-                    v.Add(new Point3D(i, j, 0));
-            var tris = new List<IndexTriangle>();
-            for (int j = 0; j < 4; j++)
-                for (int i = 0; i < 4; i++)
-                {
-                    int a = j * 5 + i;
-                    tris.Add(new IndexTriangle(a, a + 1, a + 6));
-                    tris.Add(new IndexTriangle(a, a + 6, a + 5));
-                }
-            var cmesh = new ComputableMesh(new Mesh(v.ToArray(), tris.ToArray()));
-            var plane = new Plane(new Point3D(1.5, 0, 0), new Vector3D(0, 1, 0), new Vector3D(0, 0, 1));
+            var cmesh = new ComputableMesh(Algorithm3D.Meshes.Plate(0, 5, 4));
+            var plane = new Plane(new Point3D(0, 1.5, 0), new Vector3D(0, 0, 1), new Vector3D(1, 0, 0));
             List<Point3D> cut = ComputableMesh.CalcSlicePoints(cmesh, plane);
             // The walk starts at the border vertex nearest the plane; every later point is a crossing.
             Assert.Equal(0.5, Math.Abs(cut[0].DistanceTo(plane)), 9);

@@ -47,9 +47,7 @@ namespace cyleLio.Tests.MethodAlgorithm
         /// <summary>Axis-aligned box (corners only) with the given centre and half sizes.</summary>
         public static Tooth Box(int slot, Point3D c, double hx, double hy, double hz, params object[] features)
         {
-            var v = new Point3D[8];
-            for (int i = 0; i < 8; i++)
-                v[i] = new Point3D(c.X + ((i & 1) == 0 ? -hx : hx), c.Y + ((i & 2) == 0 ? -hy : hy), c.Z + ((i & 4) == 0 ? -hz : hz));
+            var v = Algorithm3D.Meshes.Box(c.X - hx, c.Y - hy, c.Z - hz, c.X + hx, c.Y + hy, c.Z + hz).Vertices;
             return Add(slot, v, c, new Vector3D(0, 0, slot < 16 ? -1 : 1), new Vector3D(0, -1, 0), features);
         }
 

@@ -10,7 +10,6 @@ using Xunit;
 namespace cyleLio.Tests.MethodAlgorithm
 {
     /// <summary>Arch adjustment as 012's DentureEditorViewModel runs it: ToothList, GetArc, step at InputDoubleList[0], then TransList.</summary>
-    [Collection("IODataBuffer")]
     public class FunctionTests
     {
         private static Arc AdjustAndRefit(string method, double step, bool upper)

@@ -8,7 +8,6 @@ using Xunit;
 namespace cyleLio.Tests.MethodAlgorithm
 {
     /// <summary>The measurement jobs, called as the program calls them: input in IODataBuffer, result read back from it.</summary>
-    [Collection("IODataBuffer")]
     public class MeasurementTests
     {
         [Fact]

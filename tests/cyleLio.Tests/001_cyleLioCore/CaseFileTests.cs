@@ -63,18 +63,11 @@ namespace cyleLio.Tests.CyleLioCore
             return plan;
         }
 
-        private static string Save(DentalPlan plan)
-        {
-            var writer = new StringWriter();
-            new XmlSerializer(typeof(DentalPlan)).Serialize(writer, plan);
-            return writer.ToString();
-        }
-
         [Fact]
         public void Plan_SavedThroughXmlSerializer_LoadsBackEqual()
         {
             var plan = SmallPlan();
-            string xml = Save(plan);
+            string xml = Xml(plan);
 
             var loaded = (DentalPlan)new XmlSerializer(typeof(DentalPlan)).Deserialize(new StringReader(xml));
 
@@ -119,7 +112,7 @@ namespace cyleLio.Tests.CyleLioCore
         [Fact]
         public void Plan_ReadFromXElement_TakesAttributesRecordAndDenture()
         {
-            string xml = Save(SmallPlan());
+            string xml = Xml(SmallPlan());
 
             var loaded = new DentalPlan();
             loaded.ReadXml(XElement.Parse(xml));

@@ -1,6 +1,8 @@
 using System;
 using System.Globalization;
+using System.IO;
 using System.Threading;
+using System.Xml.Serialization;
 using devDept.Geometry;
 using cyleLio.Core.Model;
 
@@ -46,6 +48,14 @@ namespace cyleLio.Tests.CyleLioCore
             dent.LowerMandible.Teeth.Add(null);
             dent.LowerMandible.Teeth.Add(CubeTooth("18", 2, 0, -3));
             return dent;
+        }
+
+        /// <summary>The object as XmlSerializer writes it (a case file's text).</summary>
+        internal static string Xml(object o)
+        {
+            var writer = new StringWriter();
+            new XmlSerializer(o.GetType()).Serialize(writer, o);
+            return writer.ToString();
         }
 
         /// <summary>A step with one ToothTreatInfo per slot of both arches (upper first).</summary>

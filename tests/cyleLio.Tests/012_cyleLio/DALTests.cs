@@ -3,7 +3,6 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Text;
-using System.Xml.Serialization;
 using cyleLio.Common;
 using cyleLio.Core.Model;
 using cyleLio.Tests.CyleLioCore;
@@ -89,14 +88,12 @@ namespace cyleLio.Tests.CyleLio
         {
             Patient(121, "G H");
             var plan = new DentalPlan { Denture = CoreTestBase.SmallDenture() };
-            var xml = new StringWriter();
-            new XmlSerializer(typeof(DentalPlan)).Serialize(xml, plan);
             string stl = "solid t\nfacet normal 0 0 1\nouter loop\nvertex 0 0 0\nvertex 1 0 0\nvertex 0 1 0\nendloop\nendfacet\nendsolid t\n";
             string zipFile = Path.Combine(server.DataDir, "files", "m", "model.zip");
             Directory.CreateDirectory(Path.GetDirectoryName(zipFile));
             using (var zip = ZipFile.Open(zipFile, ZipArchiveMode.Create))
             {
-                Add(zip, "InsetrTeeth.ifeb", xml.ToString().Replace("utf-16", "utf-8"));
+                Add(zip, "InsetrTeeth.ifeb", CoreTestBase.Xml(plan).Replace("utf-16", "utf-8"));
                 Add(zip, "tooth_01.stl", stl);
             }
             server.Write("patients/121/models.json", "[{\"Id\":5,\"type\":1,\"ver_num\":\"3\",\"model_path\":\"files/m/model.zip\"}]");

@@ -31,7 +31,7 @@ namespace cyleLio.Tests.CyleLio
             try
             {
                 var steps = new XElement("Solution", new XElement("Steps",
-                    Element(StepWith32Infos()), Element(new InsertCompareStep()), new XElement("Note")));
+                    XElement.Parse(Xml(StepWith32Infos())), XElement.Parse(Xml(new InsertCompareStep())), new XElement("Note")));
                 steps.Save(Path.Combine(dir, "steps.xml"));
                 var tables = new List<ToothAttachmentTable>
                 {
@@ -54,14 +54,6 @@ namespace cyleLio.Tests.CyleLio
             {
                 Directory.Delete(dir, true);
             }
-        }
-
-        private static XElement Element(object o)
-        {
-            var doc = new XDocument();
-            using (var w = doc.CreateWriter())
-                new XmlSerializer(o.GetType()).Serialize(w, o);
-            return doc.Root;
         }
 
         [Fact]

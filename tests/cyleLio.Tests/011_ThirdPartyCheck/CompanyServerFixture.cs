@@ -51,6 +51,10 @@ namespace cyleLio.Tests
             File.WriteAllText(file, text, new UTF8Encoding(false));
         }
 
+        /// <summary>A patient of the doctor (account user_id); state 1 pending, 2 completed.</summary>
+        public void Patient(int id, int doctor, string name = "Ann Lee", int state = 1) =>
+            Write("patients/" + id + "/patient.json", "{\"id\":" + id + ",\"user_id\":" + doctor + ",\"state\":" + state + ",\"full_name\":\"" + name + "\",\"case_number\":\"K" + id + "\"}");
+
         public string Read(string relativePath) =>
             File.ReadAllText(Path.Combine(DataDir, relativePath.Replace('/', Path.DirectorySeparatorChar)));
 

@@ -32,16 +32,10 @@ namespace cyleLio.Tests.ThirdPartyCheck
             DataAccess.header.Clear();
         }
 
-        private void Patient(int id, string steps = "[]")
-        {
-            server.Write("patients/" + id + "/patient.json", "{\"id\":" + id + ",\"user_id\":3,\"state\":1,\"full_name\":\"Ann Lee\",\"case_number\":\"C" + id + "\"}");
-            server.Write("patients/" + id + "/steps.json", steps);
-        }
-
         [Fact]
         public void Comments_AreReadAllOrByVersion_WithTheirPlanTitle()
         {
-            Patient(21);
+            server.Patient(21, 3);
             server.Write("patients/21/comments.json", "[" +
                 "{\"patient_id\":21,\"advice_user\":1,\"ver_num\":\"3\",\"content\":\"a\",\"programme_time\":\"2026-02-03 09:30:00\"}," +
                 "{\"patient_id\":21,\"advice_user\":2,\"ver_num\":\"12\",\"content\":\"b\",\"programme_time\":\"2026-03-04 08:00:00\"}," +
@@ -59,7 +53,8 @@ namespace cyleLio.Tests.ThirdPartyCheck
         [Fact]
         public void SetCommentInfoBy_PostsUnderTheSignedInAccount_AndIsReadBack()
         {
-            Patient(22, "[{\"step_id\":5,\"type\":2,\"ver_num\":4,\"sub_time\":\"2026-01-02 10:00:00\"}]");
+            server.Patient(22, 3);
+            server.Write("patients/22/steps.json", "[{\"step_id\":5,\"type\":2,\"ver_num\":4,\"sub_time\":\"2026-01-02 10:00:00\"}]");
 
             var result = DataAccess.SetCommentInfoBy(22, 2, 3, "Move 11 & 21 + close gaps? 好", "", "2", 4);
 
@@ -74,7 +69,8 @@ namespace cyleLio.Tests.ThirdPartyCheck
         [Fact]
         public void ApprovePlan_PassAndReject_MarkTheStep_AndNeedTheAccountHeaders()
         {
-            Patient(23, "[{\"step_id\":31,\"type\":2,\"ver_num\":1,\"confirm_flag\":0}]");
+            server.Patient(23, 3);
+            server.Write("patients/23/steps.json", "[{\"step_id\":31,\"type\":2,\"ver_num\":1,\"confirm_flag\":0}]");
             Func<int> flag = () => (int)JArray.Parse(server.Read("patients/23/steps.json"))[0]["confirm_flag"];
 
             Assert.Equal(0, DataAccess.ApprovePlan(31, 23, true).code);
@@ -92,7 +88,7 @@ namespace cyleLio.Tests.ThirdPartyCheck
         [Fact]
         public void PatientInfo_IsRead_AndAnErrorAnswerGivesAnEmptyPatient()
         {
-            Patient(24);
+            server.Patient(24, 3);
             var info = DataAccess.GetPatientInfoByPatientId(24);
             Assert.Equal(24, info.id);
             Assert.Equal("Ann Lee", info.full_name);

@@ -34,11 +34,6 @@ namespace cyleLio.Tests.CyleLio
             DAL.CurrentInfo = JsonConvert.DeserializeObject<CurrentLoginInfo>(result.data.ToString());
         }
 
-        private void Patient(int id, string name, int state = 1, int doctor = 7)
-        {
-            server.Write("patients/" + id + "/patient.json", "{\"id\":" + id + ",\"user_id\":" + doctor + ",\"state\":" + state + ",\"full_name\":\"" + name + "\",\"case_number\":\"K" + id + "\"}");
-        }
-
         [Fact]
         public void Login_RightPasswordGivesTheSession_WrongOneIsRefused()
         {
@@ -54,10 +49,10 @@ namespace cyleLio.Tests.CyleLio
         [Fact]
         public void PatientList_IsPagedAndSearched()
         {
-            Patient(101, "Ann Lee", 1, 8);
-            Patient(102, "Bo Lee", 1, 8);
-            Patient(103, "Cy Tan", 1, 8);
-            Patient(104, "Di Lee", 2, 8);
+            server.Patient(101, 8, "Ann Lee");
+            server.Patient(102, 8, "Bo Lee");
+            server.Patient(103, 8, "Cy Tan");
+            server.Patient(104, 8, "Di Lee", 2);
 
             var page = DAL.GetPatientListInfoByPageIndex(8, 1, 2, 1, "lee");
             var list = JsonConvert.DeserializeObject<List<PatientListInfo>>(page.data.ToString());
@@ -70,7 +65,7 @@ namespace cyleLio.Tests.CyleLio
         [Fact]
         public void StepsAndModelPaths_AreThePatientsOfTheAskedType()
         {
-            Patient(111, "E F");
+            server.Patient(111, 7);
             server.Write("patients/111/steps.json", "[{\"step_id\":1,\"type\":2,\"ver_num\":1,\"model_ver\":\"3\",\"programs_num\":2},{\"step_id\":2,\"type\":3,\"ver_num\":2}]");
             server.Write("patients/111/models.json", "[{\"Id\":5,\"type\":1,\"ver_num\":\"3\",\"model_path\":\"files/m/model.zip\"}]");
 
@@ -86,7 +81,7 @@ namespace cyleLio.Tests.CyleLio
         [Fact]
         public void ModelZip_IsDownloadedUnzippedAndReadAsThePlanLoaderDoes()
         {
-            Patient(121, "G H");
+            server.Patient(121, 7);
             var plan = new DentalPlan { Denture = CoreTestBase.SmallDenture() };
             string stl = "solid t\nfacet normal 0 0 1\nouter loop\nvertex 0 0 0\nvertex 1 0 0\nvertex 0 1 0\nendloop\nendfacet\nendsolid t\n";
             string zipFile = Path.Combine(server.DataDir, "files", "m", "model.zip");
@@ -128,7 +123,7 @@ namespace cyleLio.Tests.CyleLio
         [Fact]
         public void Comments_ArePostedUnderTheSignedInAccount_AndReadBackByVersion()
         {
-            Patient(131, "I J");
+            server.Patient(131, 7);
             server.Write("patients/131/steps.json", "[{\"step_id\":9,\"type\":2,\"ver_num\":4}]");
             SignIn();
 
@@ -144,7 +139,7 @@ namespace cyleLio.Tests.CyleLio
         [Fact]
         public void Approval_NeedsTheSignedInAccount_AndMarksTheStep()
         {
-            Patient(141, "K L");
+            server.Patient(141, 7);
             server.Write("patients/141/steps.json", "[{\"step_id\":31,\"type\":2,\"ver_num\":1,\"confirm_flag\":0}]");
             DAL.CurrentInfo = new CurrentLoginInfo { login_name = "ma", user_from = "1", role_id = "2", token = "not-a-token" };
 

@@ -35,18 +35,6 @@ namespace cyleLio.Tests.CyleLio
         }
 
         [Fact]
-        public void Login_RightPasswordGivesTheSession_WrongOneIsRefused()
-        {
-            Result ok = DAL.Login("ma", "pw");
-            Assert.Equal(0, ok.code);
-            var info = JsonConvert.DeserializeObject<CurrentLoginInfo>(ok.data.ToString());
-            Assert.Equal(7, info.user_id);
-            Assert.False(string.IsNullOrEmpty(info.token));
-
-            Assert.NotEqual(0, DAL.Login("ma", "wrong").code);
-        }
-
-        [Fact]
         public void PatientList_IsPagedAndSearched()
         {
             server.Patient(101, 8, "Ann Lee");

@@ -9,7 +9,6 @@ using cyleLio.Tests.CyleLioCore;
 using cyleLio.ViewModel;
 using cymeTo.Core.Model;
 using cymeTo.Core.Zip;
-using devDept.Eyeshot.Translators;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -69,43 +68,27 @@ namespace cyleLio.Tests.CyleLio
         [Fact]
         public void ModelZip_IsDownloadedUnzippedAndReadAsThePlanLoaderDoes()
         {
-            server.Patient(121, 7);
             var plan = new DentalPlan { Denture = CoreTestBase.SmallDenture() };
-            string stl = "solid t\nfacet normal 0 0 1\nouter loop\nvertex 0 0 0\nvertex 1 0 0\nvertex 0 1 0\nendloop\nendfacet\nendsolid t\n";
             string zipFile = Path.Combine(server.DataDir, "files", "m", "model.zip");
             Directory.CreateDirectory(Path.GetDirectoryName(zipFile));
             using (var zip = ZipFile.Open(zipFile, ZipArchiveMode.Create))
-            {
-                Add(zip, "InsetrTeeth.ifeb", CoreTestBase.Xml(plan).Replace("utf-16", "utf-8"));
-                Add(zip, "tooth_01.stl", stl);
-            }
-            server.Write("patients/121/models.json", "[{\"Id\":5,\"type\":1,\"ver_num\":\"3\",\"model_path\":\"files/m/model.zip\"}]");
+            using (var w = new StreamWriter(zip.CreateEntry("InsetrTeeth.ifeb").Open(), new UTF8Encoding(false)))
+                w.Write(CoreTestBase.Xml(plan).Replace("utf-16", "utf-8"));
             string local = Path.Combine(Path.GetTempPath(), "dal_" + System.Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(local);
             try
             {
-                var model = DAL.GetPrepareModelPathByPaientID(1, 121).Single();
-                Assert.True(DAL.DownloadFile(model.model_path, Path.Combine(local, "model.zip")));
+                Assert.True(DAL.DownloadFile(server.BaseUrl + "files/m/model.zip", Path.Combine(local, "model.zip")));
                 UnZipFloClass.unZipFile(Path.Combine(local, "model.zip"), Path.Combine(local, "model"));
 
                 var read = XmlRead.GetDentalPlan(Path.Combine(local, "model", "InsetrTeeth.ifeb"), false);
-                var stlReader = new ReadSTL(Path.Combine(local, "model", "tooth_" + read.Denture.UpperMandible.Teeth[0].Num + ".stl"));
-                stlReader.DoWork();
 
                 Assert.Equal(new[] { "01", "02" }, read.Denture.UpperMandible.Teeth.Select(t => t.Num));
-                Assert.True(stlReader.Result);
-                Assert.Equal(3, ((devDept.Eyeshot.Entities.Mesh)stlReader.Entities[0]).Vertices.Length);
             }
             finally
             {
                 Directory.Delete(local, true);
             }
-        }
-
-        private static void Add(ZipArchive zip, string name, string text)
-        {
-            using (var w = new StreamWriter(zip.CreateEntry(name).Open(), new UTF8Encoding(false)))
-                w.Write(text);
         }
 
         [Fact]

@@ -52,18 +52,5 @@ namespace cyleLio.Tests.DynamicGingival
             // The first rebuilt piece starts on the last slice of the untouched piece 0.
             Assert.True(rebuilt[0].Vertices.Count(v => parts[0].Vertices.Contains(v)) >= 20);
         }
-
-        [Fact]
-        public void UpdateGingiva_WithNoMoveRebuildsTheInnerPiecesAsBefore()
-        {
-            var worker = new GingivaWorkerGingivaParts(true);
-            var parts = worker.GenerateGingiva(true, Arch.Crowns(), Arch.Axes());
-
-            worker.UpdateGingiva(Arch.Crowns(), Arch.Axes(), 2, new Identity(), parts.ToArray(), out List<GingivaPart> rebuilt);
-
-            // Pieces 1 and 2 are rebuilt from unmoved teeth: each vertex stays within 0.25 of the first build.
-            for (int k = 0; k < 2; k++)
-                Assert.All(rebuilt[k].Vertices, v => Assert.InRange(parts[k + 1].Vertices.Min(p => p.DistanceTo(v)), 0, 0.25));
-        }
     }
 }

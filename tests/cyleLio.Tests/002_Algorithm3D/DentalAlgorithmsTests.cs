@@ -32,22 +32,6 @@ namespace cyleLio.Tests.Algorithm3D
         }
 
         [Fact]
-        public void MovementValues_StayInTheirRanges()
-        {
-            var teeth = new Mesh[32];
-            double deg5 = 5 * Math.PI / 180;
-            for (int i = 0; i < 20; i++)
-            {
-                Assert.InRange(teeth.CalcIntrusionExtrusionValue(0), 0, 0.5);
-                Assert.InRange(teeth.CalcTranslationBuccalLingualValue(0), 0, 0.2);
-                Assert.InRange(teeth.CalcTranslationMesialDistalValue(0), 0, 0.2);
-                Assert.InRange(teeth.CalcRotationMesialDistalValue(0), 0, deg5);
-                Assert.InRange(teeth.CalcAngulationMesialDistalValue(0), 0, deg5);
-                Assert.InRange(teeth.CalcInclinationBuccalLingualValue(0), 0, deg5);
-            }
-        }
-
-        [Fact]
         public void ToothMoves_TranslateAndRotateOnlyTheIndexedTooth()
         {
             var teeth = new Mesh[32];

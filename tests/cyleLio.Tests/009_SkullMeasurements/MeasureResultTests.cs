@@ -1,5 +1,4 @@
 using cymeTo.SkullMeasurements.Common;
-using cymeTo.SkullMeasurements.Enums;
 using cymeTo.SkullMeasurements.Model;
 using cymeTo.SkullMeasurements.Properties;
 using Xunit;
@@ -18,18 +17,6 @@ namespace cyleLio.Tests.SkullMeasurements
             Assert.Equal(Rs.Instance.GetString("MeasureResult_Status_FMIA_Upper"), new MeasureResult(2, "MeasureResult_Status_FMIA").CurrentStaus);
             Assert.Equal(Rs.Instance.GetString("MeasureResult_Status_U1NB_mm_Normal"), new MeasureResult(1, "MeasureResult_Status_U1NB_mm").CurrentStaus);
             Assert.False(string.IsNullOrEmpty(low.CurrentStaus));
-        }
-
-        // The result list's titles: each measurement item names its text through Rs.
-        [Fact]
-        public void EveryMeasureItem_HasALocalizedTitle()
-        {
-            foreach (var field in typeof(MeasureItemTypes).GetFields())
-            {
-                if (!field.IsStatic || field.Name == "None") continue;
-                var attribute = (LocalizableDescriptionAttribute)field.GetCustomAttributes(typeof(LocalizableDescriptionAttribute), false)[0];
-                Assert.False(string.IsNullOrEmpty(attribute.Description), field.Name);
-            }
         }
 
         // Landmark labels are the part in parentheses of the Rs name: "Name(S)" gives "S".

@@ -8,7 +8,7 @@ using cyleLio.Core.Model;
 
 namespace cyleLio.Tests.CyleLioCore
 {
-    /// <summary>Small teeth and dentures for the 001 tests; pins the invariant culture.</summary>
+    /// <summary>Small teeth and dentures for the tests; pins the invariant culture for the test classes built on it.</summary>
     public abstract class CoreTestBase : IDisposable
     {
         private readonly CultureInfo culture = Thread.CurrentThread.CurrentCulture;

@@ -1,6 +1,5 @@
-using System.Globalization;
 using System.IO;
-using System.Threading;
+using cyleLio.Tests.CyleLioCore;
 using cymeTo.Algorithm3D;
 using devDept.Geometry;
 using Xunit;
@@ -9,7 +8,7 @@ using ComputableMesh = cymeTo.MeshAlgorithm.ComputableMesh;
 
 namespace cyleLio.Tests.Algorithm3D
 {
-    public class MeshToolsTests
+    public class MeshToolsTests : CoreTestBase
     {
         [Fact]
         public void IsIntersect_IsTrueOnlyForSegmentsCrossingTheMesh()
@@ -65,8 +64,6 @@ namespace cyleLio.Tests.Algorithm3D
         [Fact]
         public void OutsourceMesh_SaveAndReadMesh_KeepGeometryAndProperties()
         {
-            var culture = Thread.CurrentThread.CurrentCulture;
-            Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
             string path = Path.GetTempFileName();
             try
             {
@@ -86,7 +83,6 @@ namespace cyleLio.Tests.Algorithm3D
             }
             finally
             {
-                Thread.CurrentThread.CurrentCulture = culture;
                 File.Delete(path);
             }
         }

@@ -1,15 +1,14 @@
 using System;
-using System.Globalization;
 using System.IO;
-using System.Threading;
 using System.Xml.Serialization;
+using cyleLio.Tests.CyleLioCore;
 using cymeTo.Algorithm3D;
 using devDept.Geometry;
 using Xunit;
 
 namespace cyleLio.Tests.Algorithm3D
 {
-    public class TransformAlgorithmsTests
+    public class TransformAlgorithmsTests : CoreTestBase
     {
         // A tooth's treatment rotation is stored as ZYX Euler angles and rebuilt with GetRotation.
         [Fact]
@@ -57,27 +56,16 @@ namespace cyleLio.Tests.Algorithm3D
         [Fact]
         public void CoordinateSystem_XmlRoundTrip()
         {
-            var culture = Thread.CurrentThread.CurrentCulture;
-            Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
-            try
-            {
-                var cs = new CoordinateSystem(new Point3D(1.5, -2, 3), Vector3D.AxisY, new Vector3D(-1, 0, 0));
-                var ser = new XmlSerializer(typeof(CoordinateSystem));
-                var sw = new StringWriter();
-                ser.Serialize(sw, cs);
-                Assert.DoesNotContain("AxisZ", sw.ToString());
-                var back = (CoordinateSystem)ser.Deserialize(new StringReader(sw.ToString()));
-                Assert.True(cs.Equals(back));
+            var cs = new CoordinateSystem(new Point3D(1.5, -2, 3), Vector3D.AxisY, new Vector3D(-1, 0, 0));
+            var ser = new XmlSerializer(typeof(CoordinateSystem));
+            string xml = Xml(cs);
+            Assert.DoesNotContain("AxisZ", xml);
+            var back = (CoordinateSystem)ser.Deserialize(new StringReader(xml));
+            Assert.True(cs.Equals(back));
 
-                sw = new StringWriter();
-                ser.Serialize(sw, new CoordinateSystem());
-                Assert.DoesNotContain("Origin", sw.ToString());
-                Assert.True(new CoordinateSystem().Equals((CoordinateSystem)ser.Deserialize(new StringReader(sw.ToString()))));
-            }
-            finally
-            {
-                Thread.CurrentThread.CurrentCulture = culture;
-            }
+            xml = Xml(new CoordinateSystem());
+            Assert.DoesNotContain("Origin", xml);
+            Assert.True(new CoordinateSystem().Equals((CoordinateSystem)ser.Deserialize(new StringReader(xml))));
         }
 
         internal static void AssertMatrix(Transformation expected, Transformation actual)

@@ -1,16 +1,15 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
-using System.Threading;
 using devDept.Geometry;
+using cyleLio.Tests.CyleLioCore;
 using cymeTo.MethodAlgorithm;
 using Xunit;
 
 namespace cyleLio.Tests.MethodAlgorithm
 {
     /// <summary>The geometry the measurement jobs rest on.</summary>
-    public class GeometryTests
+    public class GeometryTests : CoreTestBase
     {
         // y = D(1-(2x/W)^2)^E through (±5, 0), (±0.5, 4) and shoulders (±2.5, 3): W 10, D 4, E 1.
         [Fact]
@@ -50,22 +49,13 @@ namespace cyleLio.Tests.MethodAlgorithm
         [Fact]
         public void Util_ParsesWhatItPrintsAndIntersects()
         {
-            var culture = Thread.CurrentThread.CurrentCulture;
-            Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
-            try
-            {
-                var plane = new Plane(new Point3D(1.5, -2, 0.25), new Vector3D(1, 0, 0), new Vector3D(0, 1, 0));
-                Plane back = UtilPlane.Parse(UtilPlane.ToString(plane));
-                Assert.Equal(0, back.Origin.DistanceTo(plane.Origin), 12);
-                Assert.Equal(1, Vector3D.Dot(back.AxisZ, plane.AxisZ), 12);
-                Assert.Null(UtilPlane.Parse("1,2,3;0,0,1"));
-                Assert.Null(UtilPoint3D.Parse("1,2"));
-                Assert.Equal(-4.5, UtilVector3D.Parse(UtilVector3D.ToString(new Vector3D(0, -4.5, 1))).Y);
-            }
-            finally
-            {
-                Thread.CurrentThread.CurrentCulture = culture;
-            }
+            var plane = new Plane(new Point3D(1.5, -2, 0.25), new Vector3D(1, 0, 0), new Vector3D(0, 1, 0));
+            Plane back = UtilPlane.Parse(UtilPlane.ToString(plane));
+            Assert.Equal(0, back.Origin.DistanceTo(plane.Origin), 12);
+            Assert.Equal(1, Vector3D.Dot(back.AxisZ, plane.AxisZ), 12);
+            Assert.Null(UtilPlane.Parse("1,2,3;0,0,1"));
+            Assert.Null(UtilPoint3D.Parse("1,2"));
+            Assert.Equal(-4.5, UtilVector3D.Parse(UtilVector3D.ToString(new Vector3D(0, -4.5, 1))).Y);
             Point3D hit = UtilPlane.Intersection(Plane.XY, new Segment3D(new Point3D(1, 1, -1), new Point3D(3, 1, 3)));
             Assert.Equal(0, hit.DistanceTo(new Point3D(1.5, 1, 0)), 9);
             Assert.True(UtilVector3D.IsParallel(new Vector3D(0, 0, 1), new Vector3D(0, 0, -1)));

@@ -1,14 +1,13 @@
-using System.Globalization;
 using System.IO;
-using System.Threading;
 using System.Xml;
+using cyleLio.Tests.CyleLioCore;
 using cymeTo.SkullMeasurements.Model;
 using Xunit;
 
 namespace cyleLio.Tests.SkullMeasurements
 {
     // The landmarks live in static properties, so every test touching them stays in this class.
-    public class MeasurePointsTests
+    public class MeasurePointsTests : CoreTestBase
     {
         private static void SetAll()
         {
@@ -49,8 +48,6 @@ namespace cyleLio.Tests.SkullMeasurements
         [Fact]
         public void WriteXml_WritesTheSetLandmarks()
         {
-            var culture = Thread.CurrentThread.CurrentCulture;
-            Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
             try
             {
                 SetAll();
@@ -66,7 +63,6 @@ namespace cyleLio.Tests.SkullMeasurements
             }
             finally
             {
-                Thread.CurrentThread.CurrentCulture = culture;
                 MeasurePoints.Clear();
             }
         }

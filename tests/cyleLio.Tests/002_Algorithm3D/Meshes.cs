@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using devDept.Eyeshot.Entities;
 using devDept.Geometry;
+using Xunit;
 
 namespace cyleLio.Tests.Algorithm3D
 {
@@ -39,7 +40,7 @@ namespace cyleLio.Tests.Algorithm3D
                 }
             return new Mesh(v.ToArray(), tris.ToArray());
         }
-    
+
         /// <summary>Vertices on edges that only one triangle uses: the mesh's open border.</summary>
         public static List<Point3D> OpenBorder(Point3D[] vertices, IndexTriangle[] triangles)
         {
@@ -50,7 +51,7 @@ namespace cyleLio.Tests.Algorithm3D
                     var key = e.Item1 < e.Item2 ? e : Tuple.Create(e.Item2, e.Item1);
                     edges[key] = edges.TryGetValue(key, out int n) ? n + 1 : 1;
                 }
-            Xunit.Assert.All(edges.Values, n => Xunit.Assert.InRange(n, 1, 2));
+            Assert.All(edges.Values, n => Assert.InRange(n, 1, 2));
             return edges.Where(e => e.Value == 1).SelectMany(e => new[] { e.Key.Item1, e.Key.Item2 }).Distinct().Select(i => vertices[i]).ToList();
         }
     }

@@ -10,7 +10,6 @@ using Xunit;
 namespace cyleLio.Tests.MethodAlgorithm
 {
     /// <summary>Arch adjustment as 012's DentureEditorViewModel runs it: ToothList, GetArc, step at InputDoubleList[0], then TransList.</summary>
-    [Collection("IODataBuffer")]
     public class FunctionTests
     {
         private static Arc AdjustAndRefit(string method, double step, bool upper)
@@ -60,7 +59,7 @@ namespace cyleLio.Tests.MethodAlgorithm
             var t1 = Teeth.Box(7, new Point3D(-1.5, -30, 0), 1, 1, 1);
             var t2 = Teeth.Box(8, new Point3D(1.5, -30, 0), 1, 1, 1);
             var buffer = IODataBuffer.Instance;
-            buffer.PlaneList = new List<Plane> { Teeth.XY(), Teeth.XY(), Teeth.XY() };
+            buffer.PlaneList = new List<Plane> { Plane.XY, Plane.XY, Plane.XY };
             buffer.InputToothIndexs.Clear();
             buffer.InputToothIndexs.Add(7);
             buffer.InputToothIndexs.Add(8);

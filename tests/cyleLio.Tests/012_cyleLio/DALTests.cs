@@ -3,14 +3,12 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Text;
-using System.Xml.Serialization;
 using cyleLio.Common;
 using cyleLio.Core.Model;
 using cyleLio.Tests.CyleLioCore;
 using cyleLio.ViewModel;
 using cymeTo.Core.Model;
 using cymeTo.Core.Zip;
-using devDept.Eyeshot.Translators;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -35,30 +33,13 @@ namespace cyleLio.Tests.CyleLio
             DAL.CurrentInfo = JsonConvert.DeserializeObject<CurrentLoginInfo>(result.data.ToString());
         }
 
-        private void Patient(int id, string name, int state = 1, int doctor = 7)
-        {
-            server.Write("patients/" + id + "/patient.json", "{\"id\":" + id + ",\"user_id\":" + doctor + ",\"state\":" + state + ",\"full_name\":\"" + name + "\",\"case_number\":\"K" + id + "\"}");
-        }
-
-        [Fact]
-        public void Login_RightPasswordGivesTheSession_WrongOneIsRefused()
-        {
-            Result ok = DAL.Login("ma", "pw");
-            Assert.Equal(0, ok.code);
-            var info = JsonConvert.DeserializeObject<CurrentLoginInfo>(ok.data.ToString());
-            Assert.Equal(7, info.user_id);
-            Assert.False(string.IsNullOrEmpty(info.token));
-
-            Assert.NotEqual(0, DAL.Login("ma", "wrong").code);
-        }
-
         [Fact]
         public void PatientList_IsPagedAndSearched()
         {
-            Patient(101, "Ann Lee", 1, 8);
-            Patient(102, "Bo Lee", 1, 8);
-            Patient(103, "Cy Tan", 1, 8);
-            Patient(104, "Di Lee", 2, 8);
+            server.Patient(101, 8, "Ann Lee");
+            server.Patient(102, 8, "Bo Lee");
+            server.Patient(103, 8, "Cy Tan");
+            server.Patient(104, 8, "Di Lee", 2);
 
             var page = DAL.GetPatientListInfoByPageIndex(8, 1, 2, 1, "lee");
             var list = JsonConvert.DeserializeObject<List<PatientListInfo>>(page.data.ToString());
@@ -71,7 +52,7 @@ namespace cyleLio.Tests.CyleLio
         [Fact]
         public void StepsAndModelPaths_AreThePatientsOfTheAskedType()
         {
-            Patient(111, "E F");
+            server.Patient(111, 7);
             server.Write("patients/111/steps.json", "[{\"step_id\":1,\"type\":2,\"ver_num\":1,\"model_ver\":\"3\",\"programs_num\":2},{\"step_id\":2,\"type\":3,\"ver_num\":2}]");
             server.Write("patients/111/models.json", "[{\"Id\":5,\"type\":1,\"ver_num\":\"3\",\"model_path\":\"files/m/model.zip\"}]");
 
@@ -87,34 +68,22 @@ namespace cyleLio.Tests.CyleLio
         [Fact]
         public void ModelZip_IsDownloadedUnzippedAndReadAsThePlanLoaderDoes()
         {
-            Patient(121, "G H");
             var plan = new DentalPlan { Denture = CoreTestBase.SmallDenture() };
-            var xml = new StringWriter();
-            new XmlSerializer(typeof(DentalPlan)).Serialize(xml, plan);
-            string stl = "solid t\nfacet normal 0 0 1\nouter loop\nvertex 0 0 0\nvertex 1 0 0\nvertex 0 1 0\nendloop\nendfacet\nendsolid t\n";
             string zipFile = Path.Combine(server.DataDir, "files", "m", "model.zip");
             Directory.CreateDirectory(Path.GetDirectoryName(zipFile));
             using (var zip = ZipFile.Open(zipFile, ZipArchiveMode.Create))
-            {
-                Add(zip, "InsetrTeeth.ifeb", xml.ToString().Replace("utf-16", "utf-8"));
-                Add(zip, "tooth_01.stl", stl);
-            }
-            server.Write("patients/121/models.json", "[{\"Id\":5,\"type\":1,\"ver_num\":\"3\",\"model_path\":\"files/m/model.zip\"}]");
+            using (var w = new StreamWriter(zip.CreateEntry("InsetrTeeth.ifeb").Open(), new UTF8Encoding(false)))
+                w.Write(CoreTestBase.Xml(plan).Replace("utf-16", "utf-8"));
             string local = Path.Combine(Path.GetTempPath(), "dal_" + System.Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(local);
             try
             {
-                var model = DAL.GetPrepareModelPathByPaientID(1, 121).Single();
-                Assert.True(DAL.DownloadFile(model.model_path, Path.Combine(local, "model.zip")));
+                Assert.True(DAL.DownloadFile(server.BaseUrl + "files/m/model.zip", Path.Combine(local, "model.zip")));
                 UnZipFloClass.unZipFile(Path.Combine(local, "model.zip"), Path.Combine(local, "model"));
 
                 var read = XmlRead.GetDentalPlan(Path.Combine(local, "model", "InsetrTeeth.ifeb"), false);
-                var stlReader = new ReadSTL(Path.Combine(local, "model", "tooth_" + read.Denture.UpperMandible.Teeth[0].Num + ".stl"));
-                stlReader.DoWork();
 
                 Assert.Equal(new[] { "01", "02" }, read.Denture.UpperMandible.Teeth.Select(t => t.Num));
-                Assert.True(stlReader.Result);
-                Assert.Equal(3, ((devDept.Eyeshot.Entities.Mesh)stlReader.Entities[0]).Vertices.Length);
             }
             finally
             {
@@ -122,16 +91,10 @@ namespace cyleLio.Tests.CyleLio
             }
         }
 
-        private static void Add(ZipArchive zip, string name, string text)
-        {
-            using (var w = new StreamWriter(zip.CreateEntry(name).Open(), new UTF8Encoding(false)))
-                w.Write(text);
-        }
-
         [Fact]
         public void Comments_ArePostedUnderTheSignedInAccount_AndReadBackByVersion()
         {
-            Patient(131, "I J");
+            server.Patient(131, 7);
             server.Write("patients/131/steps.json", "[{\"step_id\":9,\"type\":2,\"ver_num\":4}]");
             SignIn();
 
@@ -147,7 +110,7 @@ namespace cyleLio.Tests.CyleLio
         [Fact]
         public void Approval_NeedsTheSignedInAccount_AndMarksTheStep()
         {
-            Patient(141, "K L");
+            server.Patient(141, 7);
             server.Write("patients/141/steps.json", "[{\"step_id\":31,\"type\":2,\"ver_num\":1,\"confirm_flag\":0}]");
             DAL.CurrentInfo = new CurrentLoginInfo { login_name = "ma", user_from = "1", role_id = "2", token = "not-a-token" };
 

@@ -31,7 +31,7 @@ namespace cyleLio.Tests.CyleLio
             try
             {
                 var steps = new XElement("Solution", new XElement("Steps",
-                    Element(StepWith32Infos()), Element(new InsertCompareStep()), new XElement("Note")));
+                    XElement.Parse(Xml(StepWith32Infos())), XElement.Parse(Xml(new InsertCompareStep())), new XElement("Note")));
                 steps.Save(Path.Combine(dir, "steps.xml"));
                 var tables = new List<ToothAttachmentTable>
                 {
@@ -56,14 +56,6 @@ namespace cyleLio.Tests.CyleLio
             }
         }
 
-        private static XElement Element(object o)
-        {
-            var doc = new XDocument();
-            using (var w = doc.CreateWriter())
-                new XmlSerializer(o.GetType()).Serialize(w, o);
-            return doc.Root;
-        }
-
         [Fact]
         public void CurveLandmarks_CutEdgeForFrontTeeth_BothCuspsForMolars()
         {
@@ -80,7 +72,7 @@ namespace cyleLio.Tests.CyleLio
         public void IprSpace_BetweenTwoBufferedTeeth_IsTheirGap()
         {
             Teeth.FreshBuffer();
-            IODataBuffer.Instance.PlaneList = new List<Plane> { Teeth.XY(), Teeth.XY() };
+            IODataBuffer.Instance.PlaneList = new List<Plane> { Plane.XY, Plane.XY };
             Teeth.Box(7, new Point3D(0.5, 0.5, 0.5), 0.5, 0.5, 0.5);
             Teeth.Box(8, new Point3D(3.5, 0.5, 0.5), 0.5, 0.5, 0.5);
 

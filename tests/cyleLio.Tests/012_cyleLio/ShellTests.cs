@@ -1,8 +1,13 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Xml;
 using System.Xml.Linq;
 using cyleLio.Common;
+using cyleLio.Core;
+using cymeTo.Core.Extensions;
+using devDept.Eyeshot;
 using cyleLio.Tests.CyleLioCore;
 using cymeTo.MethodAlgorithm;
 using Path = System.IO.Path;
@@ -50,6 +55,41 @@ namespace cyleLio.Tests.CyleLio
             Assert.Equal(hours, info.RestHours);
             Assert.Equal(over, info.IsTimeOver);
             Assert.Equal(purchase, info.ShoudPurchased);
+        }
+
+        [Fact]
+        public void Settings_AttributesSavedAtOneStartAreReadAtTheNext()
+        {
+            // ApplicationSettings needs PresentationCore for its display colours, which Mono lacks; its
+            // other attributes go through these calls (SaveSettings writes, LoadSettings reads).
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                var doc = new XmlDocument();
+                XmlNode node = doc.AppendChild(doc.CreateElement("AppSettings"));
+                node.SetAttribute("Rotation", RotationMode.Precise);
+                node.SetAttribute("PatientDisplayMode", NameDisplayMode.LastFirst);
+                node.SetAttribute("DisplayType", displayType.Shaded);
+                node.SetAttribute("Patient", true);
+                node.SetAttribute("PonticColor", System.Drawing.Color.FromArgb(128, 255, 0, 10));
+                node.SetAttribute("SuperColor", System.Drawing.Color.Gold);
+                node.SetAttribute("LastVisitDate", new DateTime(2026, 3, 4, 5, 6, 7));
+                doc.LoadXml(doc.OuterXml);
+                node = doc.DocumentElement;
+
+                Assert.Equal(RotationMode.Precise, node.GetAttribute<RotationMode>("Rotation"));
+                Assert.Equal(NameDisplayMode.LastFirst, node.GetAttribute<NameDisplayMode>("PatientDisplayMode"));
+                Assert.Equal(displayType.Shaded, node.GetAttribute<displayType>("DisplayType"));
+                Assert.True(node.GetAttribute<bool>("Patient"));
+                Assert.Equal(System.Drawing.Color.FromArgb(128, 255, 0, 10).ToArgb(), node.GetAttribute<System.Drawing.Color>("PonticColor").ToArgb());
+                Assert.Equal(System.Drawing.Color.Gold, node.GetAttribute<System.Drawing.Color>("SuperColor"));
+                Assert.Equal(new DateTime(2026, 3, 4, 5, 6, 7), node.GetAttribute<DateTime>("LastVisitDate"));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         private static LocalAxis Axis(Point3D o) => new LocalAxis(o, new Vector3D(1, 0, 0), new Vector3D(0, 1, 0), new Vector3D(0, 0, 1));

@@ -15,7 +15,8 @@ namespace devDept.Geometry
 
         public IndexTriangle(int v1, int v2, int v3) { V1 = v1; V2 = v2; V3 = v3; }
 
-        public virtual object Clone() => new IndexTriangle(V1, V2, V3);
+        /// <summary>A copy of the same kind (every index and colour is a value, so a memberwise copy is whole).</summary>
+        public object Clone() => MemberwiseClone();
 
         public bool Equals(IndexTriangle other) =>
             !(other is null) && other.GetType() == GetType() && V1 == other.V1 && V2 == other.V2 && V3 == other.V3;
@@ -40,8 +41,6 @@ namespace devDept.Geometry
 
         /// <summary>Normal indices equal to the vertex indices.</summary>
         public SmoothTriangle(int v1, int v2, int v3) : base(v1, v2, v3) { N1 = v1; N2 = v2; N3 = v3; }
-
-        public override object Clone() => new SmoothTriangle { V1 = V1, V2 = V2, V3 = V3, N1 = N1, N2 = N2, N3 = N3 };
     }
 
     public class ColorTriangle : IndexTriangle
@@ -49,10 +48,6 @@ namespace devDept.Geometry
         public byte R { get; set; }
         public byte G { get; set; }
         public byte B { get; set; }
-
-        public ColorTriangle() { }
-
-        public override object Clone() => new ColorTriangle { V1 = V1, V2 = V2, V3 = V3, R = R, G = G, B = B };
     }
 
     public class RichTriangle : IndexTriangle
@@ -60,10 +55,6 @@ namespace devDept.Geometry
         public int T1 { get; set; }
         public int T2 { get; set; }
         public int T3 { get; set; }
-
-        public RichTriangle() { }
-
-        public override object Clone() => new RichTriangle { V1 = V1, V2 = V2, V3 = V3, T1 = T1, T2 = T2, T3 = T3 };
     }
 
     public class ColorSmoothTriangle : SmoothTriangle
@@ -71,11 +62,6 @@ namespace devDept.Geometry
         public byte R { get; set; }
         public byte G { get; set; }
         public byte B { get; set; }
-
-        public ColorSmoothTriangle() { }
-
-        public override object Clone() =>
-            new ColorSmoothTriangle { V1 = V1, V2 = V2, V3 = V3, N1 = N1, N2 = N2, N3 = N3, R = R, G = G, B = B };
     }
 
     public class RichSmoothTriangle : SmoothTriangle
@@ -83,19 +69,12 @@ namespace devDept.Geometry
         public int T1 { get; set; }
         public int T2 { get; set; }
         public int T3 { get; set; }
-
-        public RichSmoothTriangle() { }
-
-        public override object Clone() =>
-            new RichSmoothTriangle { V1 = V1, V2 = V2, V3 = V3, N1 = N1, N2 = N2, N3 = N3, T1 = T1, T2 = T2, T3 = T3 };
     }
 
     public class IndexLine
     {
         public int V1 { get; set; }
         public int V2 { get; set; }
-
-        public IndexLine() { }
 
         public IndexLine(int v1, int v2) { V1 = v1; V2 = v2; }
 

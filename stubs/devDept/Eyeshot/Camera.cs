@@ -3,6 +3,7 @@
 // between screen pixels and world points. Nothing is rendered with it.
 using System;
 using System.Drawing;
+using devDept.Eyeshot.Entities;
 using devDept.Geometry;
 
 namespace devDept.Eyeshot
@@ -11,8 +12,6 @@ namespace devDept.Eyeshot
     {
         private Vector3D _direction = new Vector3D(0, 0, -1);
         private Vector3D _up = new Vector3D(0, 1, 0);
-
-        public Camera() { }
 
         public Point3D Target { get; set; } = new Point3D(0, 0, 0);
         public double Distance { get; set; } = 200;
@@ -24,33 +23,23 @@ namespace devDept.Eyeshot
         /// <summary>Unit vector from the camera towards the target.</summary>
         public Vector3D Direction => new Vector3D(_direction.X, _direction.Y, _direction.Z);
         public Vector3D UpVector => new Vector3D(_up.X, _up.Y, _up.Z);
-        public Vector3D RightVector => Unit(Vector3D.Cross(_direction, _up));
+        public Vector3D RightVector => MeshMath.Unit(Vector3D.Cross(_direction, _up));
 
-        public Point3D Location
-        {
-            get { return new Point3D(Target.X - _direction.X * Distance, Target.Y - _direction.Y * Distance, Target.Z - _direction.Z * Distance); }
-        }
+        public Point3D Location => Target - _direction * Distance;
 
         /// <summary>Plane through the target, facing the camera.</summary>
-        public Plane FarPlane => new Plane(new Point3D(Target.X, Target.Y, Target.Z), new Vector3D(-_direction.X, -_direction.Y, -_direction.Z));
+        public Plane FarPlane => new Plane(Target, -_direction);
 
         /// <summary>Plane just in front of the camera, facing it.</summary>
-        public Plane NearPlane
-        {
-            get
-            {
-                var l = Location;
-                double d = Distance * 0.01;
-                return new Plane(new Point3D(l.X + _direction.X * d, l.Y + _direction.Y * d, l.Z + _direction.Z * d), new Vector3D(-_direction.X, -_direction.Y, -_direction.Z));
-            }
-        }
+        public Plane NearPlane => new Plane(Location + _direction * (Distance * 0.01), -_direction);
 
         public void SetDirection(Vector3D direction, Vector3D up)
         {
-            _direction = Unit(direction);
+            // A view between opposite faces (vcBottomFaceTop) has no direction: it looks along +Z.
+            _direction = MeshMath.Len(direction) > 0 ? MeshMath.Unit(direction) : new Vector3D(0, 0, 1);
             var right = Vector3D.Cross(_direction, up);
-            if (Len(right) < 1e-9) right = Vector3D.Cross(_direction, Math.Abs(_direction.Z) < 0.9 ? new Vector3D(0, 0, 1) : new Vector3D(0, 1, 0));
-            _up = Unit(Vector3D.Cross(Unit(right), _direction));
+            if (MeshMath.Len(right) < 1e-9) right = Vector3D.Cross(_direction, Math.Abs(_direction.Z) < 0.9 ? new Vector3D(0, 0, 1) : new Vector3D(0, 1, 0));
+            _up = MeshMath.Unit(Vector3D.Cross(MeshMath.Unit(right), _direction));
         }
 
         /// <summary>Column-major 4x4 view matrix (world to camera).</summary>
@@ -104,9 +93,6 @@ namespace devDept.Eyeshot
             c.Target = new Point3D(Target.X, Target.Y, Target.Z);
             return c;
         }
-
-        internal static double Len(Point3D a) { return Math.Sqrt(a.X * a.X + a.Y * a.Y + a.Z * a.Z); }
-        internal static Vector3D Unit(Point3D a) { double l = Len(a); return l > 0 ? new Vector3D(a.X / l, a.Y / l, a.Z / l) : new Vector3D(0, 0, 1); }
     }
 
     public class LightSettings
@@ -115,27 +101,19 @@ namespace devDept.Eyeshot
         public lightType Type { get; set; } = lightType.Directional;
         public bool Stationary { get; set; }
         public Color Color { get; set; } = Color.White;
-        public Color Specular { get; set; } = Color.White;
         public Vector3D Direction { get; set; } = new Vector3D(0, 0, -1);
-        public Point3D Position { get; set; } = new Point3D(0, 0, 0);
         public double ConstantAttenuation { get; set; } = 1;
     }
 
     public class RotateSettings
     {
-        public bool Enabled { get; set; } = true;
         public rotationCenterType RotationCenter { get; set; } = rotationCenterType.ViewportCenter;
         public Point3D Center { get; set; }
-        public double Speed { get; set; } = 1;
-        public System.Windows.Input.MouseButton MouseButton { get; set; } = System.Windows.Input.MouseButton.Right;
     }
 
     public class ZoomSettings
     {
-        public bool Enabled { get; set; } = true;
         public zoomStyleType ZoomStyle { get; set; } = zoomStyleType.AtCursorLocation;
         public bool ReverseMouseWheel { get; set; }
-        public double Speed { get; set; } = 1;
-        public System.Windows.Input.MouseButton MouseButton { get; set; } = System.Windows.Input.MouseButton.Middle;
     }
 }

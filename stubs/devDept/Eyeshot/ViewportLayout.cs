@@ -260,8 +260,7 @@ namespace devDept.Eyeshot
         {
             index = -1; hit = null;
             var ray = ScreenToRay(screen);
-            var d = ray.P1 - ray.P0;
-            var far = new Point3D(ray.P0.X + d.X * 1000, ray.P0.Y + d.Y * 1000, ray.P0.Z + d.Z * 1000);
+            var sight = new Segment3D(ray.P0, ray.PointAt(1000));
             double best = double.MaxValue;
             for (int i = 0; i < Entities.Count; i++)
             {
@@ -269,11 +268,10 @@ namespace devDept.Eyeshot
                 if (!IsVisible(e) || !e.Selectable) continue;
                 foreach (var tri in SceneTriangles(e, null))
                 {
-                    Point3D p; double t;
-                    if (MeshMath.SegmentTriangle(ray.P0, far, tri[0], tri[1], tri[2], out p, out t) && t < best)
-                    {
-                        best = t; index = i; hit = p;
-                    }
+                    Point3D p;
+                    if (!sight.IntersectWith(tri[0], tri[1], tri[2], out p)) continue;
+                    double d = ray.P0.DistanceTo(p);
+                    if (d < best) { best = d; index = i; hit = p; }
                 }
             }
             return index >= 0;

@@ -63,7 +63,7 @@ namespace devDept.Eyeshot.Entities
                 if (MeshMath.Len(cand) > 1e-9 * Math.Max(1, MeshMath.Len(Vector3D.Subtract(q, p0)))) { planeNormal = MeshMath.Unit(cand); break; }
             }
             var inPlane = Vector3D.Cross(planeNormal, tm);
-            return MeshMath.Len(inPlane) > 1e-12 ? MeshMath.Unit(inPlane) : MeshMath.AnyPerpendicular(tm);
+            return MeshMath.Len(inPlane) > 1e-12 ? MeshMath.Unit(inPlane) : tm.FindAnyPerpendicular();
         }
 
         private static readonly double[] GaussX = { -0.9061798459386640, -0.5384693101056831, 0, 0.5384693101056831, 0.9061798459386640 };
@@ -184,7 +184,7 @@ namespace devDept.Eyeshot.Entities
 
             var p0 = rail.PointAt(rd.t0);
             var t0 = rail.TangentAt(rd.t0);
-            var r0 = MeshMath.AnyPerpendicular(t0);
+            var r0 = t0.FindAnyPerpendicular();
             var s0 = Vector3D.Cross(t0, r0);
             // Section points in the start frame.
             var local = sec.Select(p => { var v = Vector3D.Subtract(p, p0); return new[] { Vector3D.Dot(v, r0), Vector3D.Dot(v, s0), Vector3D.Dot(v, t0) }; }).ToArray();
@@ -811,7 +811,7 @@ namespace devDept.Eyeshot.Entities
         {
             var x = MeshMath.Unit(Vector3D.Subtract(start, center));
             var n = Vector3D.Cross(Vector3D.Subtract(start, center), Vector3D.Subtract(end, center));
-            if (MeshMath.Len(n) < 1e-15) n = MeshMath.AnyPerpendicular(x);
+            if (MeshMath.Len(n) < 1e-15) n = x.FindAnyPerpendicular();
             var y = MeshMath.Unit(Vector3D.Cross(n, x));
             return new Plane(center, x, y);
         }

@@ -195,7 +195,7 @@ namespace devDept.Eyeshot.Entities
         {
             if (edges == null) return false;
             foreach (var e in edges)
-                if (e != null && MeshMath.SegmentTriangle(e.P0, e.P1, p1, p2, p3, out _, out _))
+                if (e != null && e.IntersectWith(p1, p2, p3, out _))
                     return true;
             return false;
         }

@@ -126,7 +126,7 @@ namespace devDept.Eyeshot.Entities
             if (Normals != null)
                 for (int i = 0; i < Normals.Length; i++)
                     if (Normals[i] != null)
-                        Normals[i] = MeshMath.Unit(MeshMath.TransformDirection(transform, Normals[i]));
+                        Normals[i] = MeshMath.Unit(transform * Normals[i]);
         }
 
         /// <summary>
@@ -444,7 +444,7 @@ namespace devDept.Eyeshot.Entities
         {
             slices = Math.Max(3, slices);
             var z = MeshMath.Unit(dir);
-            var x = MeshMath.AnyPerpendicular(z);
+            var x = z.FindAnyPerpendicular();
             var y = Vector3D.Cross(z, x);
             int b0 = verts.Count;
             for (int ring = 0; ring < 2; ring++)

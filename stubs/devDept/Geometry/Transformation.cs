@@ -149,11 +149,7 @@ namespace devDept.Geometry
             return t;
         }
 
-        public void Scale(double factor) => Scale(Point3D.Origin, factor, factor, factor);
-
         public void Scale(double sx, double sy, double sz) => Scale(Point3D.Origin, sx, sy, sz);
-
-        public void Scale(Point3D fixedPoint, double factor) => Scale(fixedPoint, factor, factor, factor);
 
         /// <summary>Scaling by (sx, sy, sz) that keeps <paramref name="fixedPoint"/> in place.</summary>
         public void Scale(Point3D fixedPoint, double sx, double sy, double sz)
@@ -228,16 +224,6 @@ namespace devDept.Geometry
             return new Point3D(rx, ry, rz);
         }
 
-        /// <summary>The point moved by this transformation.</summary>
-        internal Point3D TransformPoint(Point3D p) => Apply(p.X, p.Y, p.Z, 1.0);
-
-        /// <summary>The vector turned by this transformation (no translation).</summary>
-        internal Vector3D TransformVector(Vector3D v)
-        {
-            Point3D p = Apply(v.X, v.Y, v.Z, 0.0);
-            return new Vector3D(p.X, p.Y, p.Z);
-        }
-
         public virtual object Clone() => new Transformation(_m);
 
         public override string ToString()
@@ -252,9 +238,11 @@ namespace devDept.Geometry
         /// <summary>a * b: b is applied first, then a.</summary>
         public static Transformation operator *(Transformation a, Transformation b) => Multiply(a, b);
 
-        public static Point3D operator *(Transformation t, Point3D p) => t.TransformPoint(p);
+        /// <summary>The point moved by the transformation.</summary>
+        public static Point3D operator *(Transformation t, Point3D p) => t.Apply(p.X, p.Y, p.Z, 1.0);
 
-        public static Vector3D operator *(Transformation t, Vector3D v) => t.TransformVector(v);
+        /// <summary>The vector turned by the transformation (no translation).</summary>
+        public static Vector3D operator *(Transformation t, Vector3D v) => new Vector3D(t.Apply(v.X, v.Y, v.Z, 0.0));
     }
 
     public class Identity : Transformation

@@ -143,16 +143,6 @@ namespace devDept.Eyeshot.Entities
             TransformBy(new Rotation(angleInRadians, axis, center));
         }
 
-        public virtual void Scale(double factor)
-        {
-            Scale(Point3D.Origin, factor, factor, factor);
-        }
-
-        public virtual void Scale(double sx, double sy, double sz)
-        {
-            Scale(Point3D.Origin, sx, sy, sz);
-        }
-
         public virtual void Scale(Point3D fixedPoint, double factor)
         {
             Scale(fixedPoint, factor, factor, factor);

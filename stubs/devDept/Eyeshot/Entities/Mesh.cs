@@ -47,13 +47,6 @@ namespace devDept.Eyeshot.Entities
 
         public Mesh(natureType meshNature, edgeStyleType edgeStyle) : this() { nature = meshNature; EdgeStyle = edgeStyle; }
 
-        public Mesh(int vertexCount, int triangleCount, natureType meshNature)
-        {
-            nature = meshNature;
-            Vertices = new Point3D[vertexCount];
-            Triangles = new IndexTriangle[triangleCount];
-        }
-
         public Mesh(IList<Point3D> vertices, IList<IndexTriangle> triangles)
             : this(vertices, triangles, NatureOf(triangles), edgeStyleType.Sharp) { }
 
@@ -354,7 +347,6 @@ namespace devDept.Eyeshot.Entities
         }
 
         public static Mesh CreateSphere(double radius, int slices, int stacks) { return CreateSphere<Mesh>(radius, slices, stacks, natureType.Smooth); }
-        public static Mesh CreateSphere(double radius, int slices, int stacks, natureType meshNature) { return CreateSphere<Mesh>(radius, slices, stacks, meshNature); }
         public static T CreateSphere<T>(double radius, int slices, int stacks) where T : Mesh, new() { return CreateSphere<T>(radius, slices, stacks, natureType.Smooth); }
 
         /// <summary>Sphere about the origin: slices around Z, stacks from pole to pole.</summary>
@@ -391,8 +383,6 @@ namespace devDept.Eyeshot.Entities
         }
 
         public static Mesh CreateBox(double width, double depth, double height) { return CreateBox<Mesh>(width, depth, height, natureType.Plain); }
-        public static Mesh CreateBox(double width, double depth, double height, natureType meshNature) { return CreateBox<Mesh>(width, depth, height, meshNature); }
-        public static T CreateBox<T>(double width, double depth, double height) where T : Mesh, new() { return CreateBox<T>(width, depth, height, natureType.Plain); }
 
         /// <summary>Box from the origin to (width, depth, height); each face has its own four vertices.</summary>
         public static T CreateBox<T>(double width, double depth, double height, natureType meshNature) where T : Mesh, new()
@@ -420,13 +410,8 @@ namespace devDept.Eyeshot.Entities
         }
 
         public static Mesh CreateCylinder(double radius, double height, int slices) { return CreateCone<Mesh>(radius, radius, height, slices, natureType.Smooth); }
-        public static Mesh CreateCylinder(double radius, double height, int slices, natureType meshNature) { return CreateCone<Mesh>(radius, radius, height, slices, meshNature); }
         public static T CreateCylinder<T>(double radius, double height, int slices) where T : Mesh, new() { return CreateCone<T>(radius, radius, height, slices, natureType.Smooth); }
-        public static T CreateCylinder<T>(double radius, double height, int slices, natureType meshNature) where T : Mesh, new() { return CreateCone<T>(radius, radius, height, slices, meshNature); }
 
-        public static Mesh CreateCone(double baseRadius, double topRadius, double height) { return CreateCone<Mesh>(baseRadius, topRadius, height, 10, natureType.Smooth); }
-        public static Mesh CreateCone(double baseRadius, double topRadius, double height, int slices) { return CreateCone<Mesh>(baseRadius, topRadius, height, slices, natureType.Smooth); }
-        public static Mesh CreateCone(double baseRadius, double topRadius, double height, int slices, natureType meshNature) { return CreateCone<Mesh>(baseRadius, topRadius, height, slices, meshNature); }
         public static T CreateCone<T>(double baseRadius, double topRadius, double height) where T : Mesh, new() { return CreateCone<T>(baseRadius, topRadius, height, 10, natureType.Smooth); }
         public static T CreateCone<T>(double baseRadius, double topRadius, double height, int slices) where T : Mesh, new() { return CreateCone<T>(baseRadius, topRadius, height, slices, natureType.Smooth); }
 

@@ -232,10 +232,7 @@ namespace devDept.Eyeshot.Entities
                     tris.Add(new IndexTriangle(a, c, d));
                     tris.Add(new IndexTriangle(a, d, b));
                 }
-            var mesh = new T();
-            mesh.nature = nature;
-            mesh.Vertices = verts.ToArray();
-            mesh.Triangles = tris.ToArray();
+            var mesh = Mesh.Build<T>(verts, tris, nature);
             // Keep the normals pointing away from the rail for a closed section.
             if (closed && tris.Count > 0)
             {
@@ -243,7 +240,6 @@ namespace devDept.Eyeshot.Entities
                 var n = new Vector3D(verts[tr.V1], verts[tr.V2], verts[tr.V3]);
                 if (Vector3D.Dot(n, Vector3D.Subtract(verts[tr.V1], rail.PointAt(rail.Domain.t0))) < 0) mesh.FlipNormal();
             }
-            mesh.UpdateNormals();
             return mesh;
         }
 

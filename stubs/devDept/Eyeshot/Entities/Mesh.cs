@@ -331,7 +331,7 @@ namespace devDept.Eyeshot.Entities
 
         #region Primitives
 
-        private static T Build<T>(List<Point3D> verts, List<IndexTriangle> tris, natureType nature) where T : Mesh, new()
+        internal static T Build<T>(List<Point3D> verts, List<IndexTriangle> tris, natureType nature) where T : Mesh, new()
         {
             var m = new T();
             m.nature = nature;

@@ -293,13 +293,6 @@ namespace devDept.Eyeshot.Entities
             return true;
         }
 
-        public Point3D ClosestPointTo(Point3D point)
-        {
-            double t;
-            ClosestPointTo(point, out t);
-            return PointAt(t);
-        }
-
         /// <summary>Like ClosestPointTo, but false when the nearest point is an end where the curve does not meet the point at right angles.</summary>
         public virtual bool Project(Point3D point, out double t)
         {
@@ -338,11 +331,8 @@ namespace devDept.Eyeshot.Entities
             base.Regen(chordalErr);
         }
 
-        public Mesh SweepAsMesh(ICurve rail, double tol) { return CurveOps.Sweep<Mesh>(this, rail, tol, Mesh.natureType.Smooth); }
-        public Mesh SweepAsMesh(ICurve rail, double tol, sweepMethodType method) { return CurveOps.Sweep<Mesh>(this, rail, tol, Mesh.natureType.Smooth); }
         public Mesh SweepAsMesh(ICurve rail, double tol, sweepMethodType method, Mesh.natureType meshNature) { return CurveOps.Sweep<Mesh>(this, rail, tol, meshNature); }
         public T SweepAsMesh<T>(ICurve rail, double tol) where T : Mesh, new() { return CurveOps.Sweep<T>(this, rail, tol, Mesh.natureType.Smooth); }
-        public T SweepAsMesh<T>(ICurve rail, double tol, sweepMethodType method) where T : Mesh, new() { return CurveOps.Sweep<T>(this, rail, tol, Mesh.natureType.Smooth); }
         public T SweepAsMesh<T>(ICurve rail, double tol, sweepMethodType method, Mesh.natureType meshNature) where T : Mesh, new() { return CurveOps.Sweep<T>(this, rail, tol, meshNature); }
         public Surface[] SweepAsSurface(ICurve rail, double tol, sweepMethodType method = sweepMethodType.RotationMinimizingFrames) { return CurveOps.SweepSurface(this, rail, tol); }
     }
@@ -355,9 +345,6 @@ namespace devDept.Eyeshot.Entities
         /// <summary>Clamped uniform B-spline on [0, 1] (the degree is lowered when there are too few points for it).</summary>
         public Curve(int degree, IList<Point3D> controlPoints)
             : this(Math.Min(degree, controlPoints.Count - 1), ClampedUniformKnots(Math.Min(degree, controlPoints.Count - 1), controlPoints.Count), controlPoints.Select(p => new Point4D(p.X, p.Y, p.Z, (p as Point4D)?.W ?? 1)).ToArray()) { }
-
-        public Curve(int degree, double[] knotVector, IList<Point3D> controlPoints)
-            : this(degree, knotVector, controlPoints.Select(p => new Point4D(p.X, p.Y, p.Z, (p as Point4D)?.W ?? 1)).ToArray()) { }
 
         public Curve(int degree, double[] knotVector, Point4D[] controlPoints)
         {
@@ -438,14 +425,6 @@ namespace devDept.Eyeshot.Entities
         {
             foreach (var p in ControlPoints) p.TransformBy(transform);
             Vertices = null;
-        }
-
-        public void Reverse()
-        {
-            Array.Reverse(ControlPoints);
-            double a = KnotVector[0], b = KnotVector[KnotVector.Length - 1];
-            KnotVector = KnotVector.Reverse().Select(k => a + b - k).ToArray();
-            _domain = new Interval(a + b - _domain.t1, a + b - _domain.t0);
         }
 
         /// <summary>
@@ -586,10 +565,6 @@ namespace devDept.Eyeshot.Entities
     public class Line : CurveEntity
     {
         public Line(Point3D start, Point3D end) { StartPoint = start; EndPoint = end; }
-        public Line(double x1, double y1, double x2, double y2) : this(new Point3D(x1, y1, 0), new Point3D(x2, y2, 0)) { }
-        public Line(double x1, double y1, double z1, double x2, double y2, double z2) : this(new Point3D(x1, y1, z1), new Point3D(x2, y2, z2)) { }
-        public Line(Plane plane, Point2D start, Point2D end) : this(plane.PointAt(start.X, start.Y), plane.PointAt(end.X, end.Y)) { }
-        public Line(Line another) : base(another) { StartPoint = (Point3D)another.StartPoint.Clone(); EndPoint = (Point3D)another.EndPoint.Clone(); }
 
         public new Point3D StartPoint { get; set; }
         public new Point3D EndPoint { get; set; }
@@ -641,14 +616,11 @@ namespace devDept.Eyeshot.Entities
             EndPoint.TransformBy(transform);
             Vertices = null;
         }
-
-        public void Reverse() { var s = StartPoint; StartPoint = EndPoint; EndPoint = s; }
     }
 
     /// <summary>Polyline through its vertices; the parameter runs 0..n-1 across the n vertices.</summary>
     public class LinearPath : CurveEntity
     {
-        public LinearPath(IList<Point3D> vertices) { Vertices = vertices.ToArray(); }
         public LinearPath(params Point3D[] vertices) { Vertices = vertices; }
 
         private Interval? _domain;
@@ -685,7 +657,6 @@ namespace devDept.Eyeshot.Entities
 
     public class Circle : CurveEntity
     {
-        public Circle(Point3D center, double radius) : this(Plane.XY, center, radius) { }
         public Circle(Plane plane, double radius) : this(plane, plane.Origin, radius) { }
 
         public Circle(Plane plane, Point3D center, double radius)
@@ -694,12 +665,6 @@ namespace devDept.Eyeshot.Entities
             p.Origin = (Point3D)center.Clone();
             Plane = p;
             Radius = radius;
-        }
-
-        public Circle(Circle another) : base(another)
-        {
-            Plane = (Plane)another.Plane.Clone();
-            Radius = another.Radius;
         }
 
         public Plane Plane { get; set; }
@@ -801,8 +766,6 @@ namespace devDept.Eyeshot.Entities
             if (_end < 0) _end += 2 * Math.PI;
         }
 
-        public Arc(Arc another) : base(another) { _start = another._start; _end = another._end; }
-
         private static Plane ArcPlane(Point3D center, Point3D start, Point3D end)
         {
             var x = MeshMath.Unit(Vector3D.Subtract(start, center));
@@ -827,12 +790,5 @@ namespace devDept.Eyeshot.Entities
         }
 
         public override double Length() { return Radius * Math.Abs(_end - _start); }
-
-        public void Reverse()
-        {
-            Plane = new Plane(Center, Plane.AxisX, new Vector3D(-Plane.AxisY.X, -Plane.AxisY.Y, -Plane.AxisY.Z));
-            double s = -_end, e = -_start;
-            _start = s; _end = e;
-        }
     }
 }

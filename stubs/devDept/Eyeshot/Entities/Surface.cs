@@ -202,11 +202,6 @@ namespace devDept.Eyeshot.Entities
         {
             return new PlanarSurface(boundary);
         }
-
-        public static PlanarSurface CreatePlanar(IList<Point3D> boundary)
-        {
-            return new PlanarSurface(new LinearPath(boundary));
-        }
     }
 
     /// <summary>Flat surface bounded by a closed curve, lying in the curve's best-fit plane.</summary>

@@ -640,19 +640,6 @@ namespace devDept.Eyeshot.Entities
 
         /// <summary>The points are the polyline itself, so Regen leaves them.</summary>
         public override void Regen(double chordalErr) { RegenMode = regenType.CompileOnly; }
-
-        public override object Clone()
-        {
-            var l = (LinearPath)MemberwiseClone();
-            l.drawData = new devDept.Graphics.EntityGraphicsData();
-            l.Vertices = Vertices.Select(p => (Point3D)p.Clone()).ToArray();
-            return l;
-        }
-
-        public override void TransformBy(Transformation transform)
-        {
-            foreach (var p in Vertices) p.TransformBy(transform);
-        }
     }
 
     public class Circle : CurveEntity

@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
 using devDept.Geometry;
 using devDept.Graphics;
 
@@ -119,9 +120,20 @@ namespace devDept.Eyeshot.Entities
             MaterialName = another.MaterialName;
         }
 
-        public abstract object Clone();
+        /// <summary>A memberwise copy with its own draw data and its own copies of the vertices.</summary>
+        public virtual object Clone()
+        {
+            var e = (Entity)MemberwiseClone();
+            e.drawData = new EntityGraphicsData();
+            e.Vertices = Vertices?.Select(p => (Point3D)p.Clone()).ToArray();
+            return e;
+        }
 
-        public virtual void TransformBy(Transformation transform) { }
+        /// <summary>Moves the points that describe the entity.</summary>
+        public virtual void TransformBy(Transformation transform)
+        {
+            foreach (var p in Vertices) p.TransformBy(transform);
+        }
 
         public virtual void Translate(double dx, double dy, double dz = 0)
         {

@@ -13,9 +13,6 @@ namespace devDept.Eyeshot
     /// <summary>The entities of a scene or of a block.</summary>
     public class EntityList : List<Entity>
     {
-        public EntityList() { }
-        public EntityList(IEnumerable<Entity> entities) : base(entities) { }
-
         // The scene's blocks and layers (set by the viewport; kept apart from the WPF control so
         // that entity code runs where WPF is missing).
         internal BlockDictionary OwnerBlocks { get; set; }
@@ -52,13 +49,6 @@ namespace devDept.Eyeshot
             Add(entity, layerIndex);
         }
 
-        public void Add(Entity entity, string layerName, Color color)
-        {
-            entity.Color = color;
-            entity.ColorMethod = colorMethodType.byEntity;
-            Add(entity, layerName);
-        }
-
         public new void AddRange(IEnumerable<Entity> entities)
         {
             foreach (var e in entities.ToList()) Add(e);
@@ -67,12 +57,6 @@ namespace devDept.Eyeshot
         public void AddRange(IEnumerable<Entity> entities, string layerName)
         {
             foreach (var e in entities.ToList()) Add(e, layerName);
-        }
-
-        public new void Insert(int index, Entity entity)
-        {
-            Attach(entity);
-            base.Insert(index, entity);
         }
 
         private void Attach(Entity entity)
@@ -89,51 +73,27 @@ namespace devDept.Eyeshot
         {
             foreach (var e in this) e.Regen(0.1);
         }
-
-        public void Regen(double chordalErr)
-        {
-            foreach (var e in this) e.Regen(chordalErr);
-        }
-
     }
 
     public class Block
     {
-        public Block() { }
-        public Block(string name) { Name = name; }
-
-        public string Name { get; set; }
         public EntityList Entities { get; } = new EntityList();
     }
 
     /// <summary>Block definitions by name.</summary>
     public class BlockDictionary : Dictionary<string, Block>
     {
-        public BlockDictionary() : base(StringComparer.Ordinal) { }
-
-        public void Add(Block block) { Add(block.Name, block); }
-
-        public new void Add(string name, Block block)
-        {
-            if (block.Name == null) block.Name = name;
-            base[name] = block;
-        }
-
-        public void Regen() { }
+        public new void Add(string name, Block block) { base[name] = block; }
     }
 
     public class Layer
     {
         public Layer(string name) { Name = name; }
         public Layer(string name, Color color) { Name = name; Color = color; }
-        public Layer(string name, Color color, string materialName) { Name = name; Color = color; MaterialName = materialName; }
 
         public string Name { get; set; }
         public Color Color { get; set; } = Color.Black;
         public bool Visible { get; set; } = true;
-        public bool Locked { get; set; }
-        public float LineWeight { get; set; } = 1f;
-        public string MaterialName { get; set; }
     }
 
     /// <summary>Layers, reachable by index or by (case-insensitive) name; index 0 is the default layer.</summary>
@@ -141,7 +101,7 @@ namespace devDept.Eyeshot
     {
         public LayerKeyedCollection() { Add(new Layer("Default")); }
 
-        public Layer this[string name] => this.FirstOrDefault(l => string.Equals(l.Name, name, StringComparison.OrdinalIgnoreCase));
+        public Layer this[string name] { get { int i = IndexOf(name); return i < 0 ? null : this[i]; } }
 
         public int IndexOf(string name)
         {
@@ -149,8 +109,6 @@ namespace devDept.Eyeshot
                 if (string.Equals(this[i].Name, name, StringComparison.OrdinalIgnoreCase)) return i;
             return -1;
         }
-
-        public bool Contains(string name) { return IndexOf(name) >= 0; }
 
         public new int Add(Layer layer)
         {
@@ -173,8 +131,6 @@ namespace devDept.Eyeshot
 
         public void TurnOn(string name) { var l = this[name]; if (l != null) l.Visible = true; }
         public void TurnOff(string name) { var l = this[name]; if (l != null) l.Visible = false; }
-        public void TurnOn(int index) { this[index].Visible = true; }
-        public void TurnOff(int index) { this[index].Visible = false; }
     }
 
     /// <summary>Materials by name.</summary>
@@ -182,15 +138,6 @@ namespace devDept.Eyeshot
     {
         public MaterialKeyedCollection() : base(StringComparer.OrdinalIgnoreCase) { }
 
-        public void Add(Material material) { base[material.Name ?? ("Material" + Count)] = material; }
-
-        public new void Add(string name, Material material)
-        {
-            if (material.Name == null) material.Name = name;
-            base[name] = material;
-        }
-
-        public new bool Remove(string name) { return base.Remove(name); }
-        public bool Contains(string name) { return ContainsKey(name); }
+        public new void Add(string name, Material material) { base[name] = material; }
     }
 }

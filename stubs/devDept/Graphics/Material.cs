@@ -16,7 +16,6 @@ namespace devDept.Graphics
             DiffuseTexture = diffuseTexture; BumpTexture = bumpTexture;
         }
 
-        public string Name { get; set; }
         public Color Ambient { get; set; } = Color.FromArgb(255, 51, 51, 51);
         public Color Diffuse { get; set; } = Color.FromArgb(255, 204, 204, 204);
         public Color Specular { get; set; } = Color.FromArgb(255, 255, 255, 255);

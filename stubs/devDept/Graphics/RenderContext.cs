@@ -10,7 +10,6 @@ namespace devDept.Graphics
     public enum depthStencilStateType { DepthTestLess, DepthTestLessEqual, DepthTestEqual, DepthTestAlways, DepthTestOff }
     public enum rasterizerStateType { CCW_PolygonFill_CullFaceBack_NoPolygonOffset, CCW_PolygonFill_NoCullFace_NoPolygonOffset, CCW_PolygonFill_CullFaceBack_PolygonOffset, CCW_PolygonLine_NoCullFace_NoPolygonOffset }
     public enum primitiveType { Points, Lines, LineStrip, LineLoop, Triangles, TriangleStrip, TriangleFan, Quads, QuadStrip, Polygon }
-    public enum shaderType { NoLights, Flat, NoLightsThickLines, Standard }
 
     /// <summary>Graphics data of one entity (buffer ids); nothing is uploaded, so it is valid once compiled.</summary>
     public class EntityGraphicsData : IDisposable
@@ -41,26 +40,20 @@ namespace devDept.Graphics
     public class RenderContextBase : IDisposable
     {
         public virtual void SetViewport(Rectangle viewFrame, float minDepth, float maxDepth) { }
-        public virtual void SetViewport(int[] viewFrame, float minDepth, float maxDepth) { }
         public virtual void PushMatrices() { }
         public virtual void PopMatrices() { }
         public virtual void MultMatrixModelView(Transformation transformation) { }
         public virtual void SetMatrices(double[] projection, double[] modelView) { }
-        public virtual void SetMatrices(Transformation projection, Transformation modelView) { }
         public virtual void CompileVBO(EntityGraphicsData data, DrawCallback callback, object myParams, bool dynamic) { data?.SetValid(true); }
         public virtual void UpdateVBO(EntityGraphicsData data, DrawCallback callback, object myParams) { data?.SetValid(true); }
-        public virtual void Compile(EntityGraphicsData data, DrawCallback callback, object myParams) { data?.SetValid(true); }
         public virtual void DrawIndexedTriangles(VBOParams myParams) { }
         public virtual void DrawSelected(EntityGraphicsData data, primitiveType primitive) { }
-        public virtual void Draw(EntityGraphicsData data) { }
         public virtual void SetState(blendStateType state) { }
         public virtual void SetState(depthStencilStateType state) { }
         public virtual void SetState(rasterizerStateType state) { }
-        public virtual void SetShader(shaderType shader) { }
         public virtual void SetColorWireframe(Color color, bool premultiply = true) { }
         public virtual void SetLineSize(float size, bool applyDpi = true, float lineWidth = 0) { }
         public virtual void DrawLine(Point2D p1, Point2D p2) { }
-        public virtual void DrawLine(Point3D p1, Point3D p2) { }
         public virtual void Dispose() { }
     }
 

@@ -64,7 +64,7 @@ namespace devDept.Eyeshot.Entities
         private void UpdateBox()
         {
             Point3D min, max;
-            if (ComputeBoundingBox(new TraversalParams(null), out min, out max) && min != null && max != null)
+            if (ComputeBoundingBox(new TraversalParams(), out min, out max) && min != null && max != null)
             {
                 _boxMin = min;
                 _boxMax = max;

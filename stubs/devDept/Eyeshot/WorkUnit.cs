@@ -7,7 +7,6 @@ namespace devDept.Eyeshot
     public abstract class WorkUnit
     {
         public bool Result { get; protected set; }
-        public Exception Error { get; protected set; }
 
         /// <summary>Licence key for the work unit; the stand-in checks nothing.</summary>
         public void Unlock(string serialNumber) { }

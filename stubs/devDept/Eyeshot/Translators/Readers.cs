@@ -21,7 +21,6 @@ namespace devDept.Eyeshot.Translators
         protected ReadFileAsynch(Stream stream) { this.stream = stream; }
 
         public Entity[] Entities { get; protected set; } = new Entity[0];
-        public string FileName => fileName;
 
         public override void DoWork()
         {
@@ -34,9 +33,8 @@ namespace devDept.Eyeshot.Translators
                         Read(s);
                 Result = true;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                Error = ex;
                 Entities = new Entity[0];
                 Result = false;
             }
@@ -57,8 +55,6 @@ namespace devDept.Eyeshot.Translators
 
         public ReadSTL(string fileName) : base(fileName) { }
         public ReadSTL(string fileName, Mesh.natureType meshNature) : base(fileName) { _nature = meshNature; }
-        public ReadSTL(Stream stream) : base(stream) { }
-        public ReadSTL(Stream stream, Mesh.natureType meshNature) : base(stream) { _nature = meshNature; }
 
         protected override void Read(Stream s)
         {
@@ -103,8 +99,6 @@ namespace devDept.Eyeshot.Translators
         private readonly Mesh.edgeStyleType _edgeStyle = Mesh.edgeStyleType.Sharp;
 
         public ReadOBJ(string fileName) : base(fileName) { }
-        public ReadOBJ(string fileName, Mesh.edgeStyleType edgeStyle) : base(fileName) { _edgeStyle = edgeStyle; }
-        public ReadOBJ(Stream stream) : base(stream) { }
         public ReadOBJ(Stream stream, Mesh.edgeStyleType edgeStyle) : base(stream) { _edgeStyle = edgeStyle; }
 
         protected override void Read(Stream s)
@@ -143,7 +137,6 @@ namespace devDept.Eyeshot.Translators
     public class ReadASC : ReadFileAsynch
     {
         public ReadASC(string fileName) : base(fileName) { }
-        public ReadASC(Stream stream) : base(stream) { }
 
         protected override void Read(Stream s)
         {
@@ -169,18 +162,16 @@ namespace devDept.Eyeshot.Translators
     /// <summary>Plain stand-in: IGES is not parsed, so DoWork yields no entities and Result stays false.</summary>
     public class ReadIGES : ReadFileAsynch
     {
-        public ReadIGES(string fileName) : base(fileName) { }
         public ReadIGES(string fileName, bool stitch) : base(fileName) { }
-        public override void DoWork() { Entities = new Entity[0]; Result = false; }
+        public override void DoWork() { }
         protected override void Read(Stream s) { }
     }
 
     /// <summary>Plain stand-in: STEP is not parsed, so DoWork yields no entities and Result stays false.</summary>
     public class ReadSTEP : ReadFileAsynch
     {
-        public ReadSTEP(string fileName) : base(fileName) { }
         public ReadSTEP(string fileName, bool stitch) : base(fileName) { }
-        public override void DoWork() { Entities = new Entity[0]; Result = false; }
+        public override void DoWork() { }
         protected override void Read(Stream s) { }
     }
 }

@@ -10,24 +10,17 @@ using devDept.Geometry;
 
 namespace devDept.Eyeshot.Translators
 {
-    public abstract class WriteFileAsynch : WorkUnit
-    {
-        protected readonly string fileName;
-        protected WriteFileAsynch(string fileName) { this.fileName = fileName; }
-    }
-
-    public class WriteSTL : WriteFileAsynch
+    public class WriteSTL : WorkUnit
     {
         private readonly ViewportLayout _viewportLayout;
+        private readonly string fileName;
         private readonly bool _ascii;
-
-        public WriteSTL(ViewportLayout viewportLayout, string fileName) : this(viewportLayout, fileName, false, false) { }
 
         /// <summary>ascii picks the text format; the other flag (selected-only in the original) is kept and ignored.</summary>
         public WriteSTL(ViewportLayout viewportLayout, string fileName, bool ascii, bool selectedOnly)
-            : base(fileName)
         {
             _viewportLayout = viewportLayout;
+            this.fileName = fileName;
             _ascii = ascii;
         }
 

@@ -58,8 +58,6 @@ namespace devDept.Eyeshot
 
         public class CameraMoveEventArgs : EventArgs
         {
-            public CameraMoveEventArgs(Viewport viewport) { Viewport = viewport; }
-            public Viewport Viewport { get; private set; }
         }
 
         public delegate void CameraMoveEventHandler(object sender, CameraMoveEventArgs e);
@@ -68,8 +66,7 @@ namespace devDept.Eyeshot
 
         protected virtual void OnCameraMoved()
         {
-            var args = new CameraMoveEventArgs(Viewports[0]);
-            CameraMoveEnd?.Invoke(this, args);
+            CameraMoveEnd?.Invoke(this, new CameraMoveEventArgs());
         }
 
         /// <summary>Marks the scene for redraw; the stand-in has nothing to redraw.</summary>
@@ -339,8 +336,6 @@ namespace devDept.Eyeshot
             return bmp;
         }
 
-        public Bitmap RenderToBitmap(double scale) { return RenderToBitmap(scale, false); }
-
         /// <summary>Runs the work unit at once (synchronously).</summary>
         public void DoWork(WorkUnit workUnit)
         {
@@ -355,19 +350,17 @@ namespace devDept.Eyeshot
     {
         private readonly ViewportLayout _owner;
 
-        public Viewport() { }
         public Viewport(ViewportLayout owner) { _owner = owner; }
 
-        public double Width => _owner?.ViewWidth ?? 1;
-        public double Height => _owner?.ViewHeight ?? 1;
-        public Camera Camera => _owner?.Camera;
+        public double Width => _owner.ViewWidth;
+        public double Height => _owner.ViewHeight;
 
         public Rectangle GetViewFrame() { return new Rectangle(0, 0, (int)Width, (int)Height); }
 
         /// <summary>World point to window coordinates (y from the bottom) and depth.</summary>
         public void Project(int height, double x, double y, double z, out double px, out double py, out double pz)
         {
-            var p = _owner == null ? new Point3D(x, y, z) : _owner.WorldToScreen(new Point3D(x, y, z));
+            var p = _owner.WorldToScreen(new Point3D(x, y, z));
             px = p.X; py = p.Y; pz = p.Z;
         }
 
@@ -378,13 +371,10 @@ namespace devDept.Eyeshot
             for (int i = 0; i < screenPoints.Length; i++)
             {
                 var sp = screenPoints[i];
-                if (_owner == null) { result[i] = (Point3D)sp.Clone(); continue; }
                 var ray = _owner.ScreenToRay(new System.Drawing.Point((int)Math.Round(sp.X), (int)Math.Round(height - sp.Y)));
                 var c = _owner.Camera;
                 double along = sp.Z * c.Distance * 101 - c.Distance;
-                var d = c.Direction;
-                var onTarget = ray.P1;
-                result[i] = new Point3D(onTarget.X + d.X * along, onTarget.Y + d.Y * along, onTarget.Z + d.Z * along);
+                result[i] = ray.P1 + c.Direction * along;
             }
             return result;
         }

@@ -1,7 +1,5 @@
 // Stand-in for Eyeshot (devDept.Eyeshot), a commercial CAD control that no registry serves.
 // Background work units; here they run synchronously when DoWork is called.
-using System;
-
 namespace devDept.Eyeshot
 {
     public abstract class WorkUnit

@@ -173,16 +173,8 @@ namespace devDept.Eyeshot
         /// <summary>Where the line of sight through the pixel meets the plane.</summary>
         public bool ScreenToPlane(System.Drawing.Point screen, Plane plane, out Point3D point)
         {
-            point = null;
             var ray = ScreenToRay(screen);
-            var n = plane.AxisZ;
-            var dir = ray.P1 - ray.P0;
-            double den = n.X * dir.X + n.Y * dir.Y + n.Z * dir.Z;
-            if (Math.Abs(den) < 1e-15) return false;
-            var w = plane.Origin - ray.P0;
-            double t = (n.X * w.X + n.Y * w.Y + n.Z * w.Z) / den;
-            point = new Point3D(ray.P0.X + dir.X * t, ray.P0.Y + dir.Y * t, ray.P0.Z + dir.Z * t);
-            return true;
+            return Utility.LinePlaneIntersection(ray.P0, ray.P1, plane.Equation, out point);
         }
 
         /// <summary>Screen position of a world point: x from the left, y from the bottom, z the depth along the view.</summary>

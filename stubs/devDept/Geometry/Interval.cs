@@ -11,10 +11,6 @@ namespace devDept.Geometry
 
         public Interval(double t0, double t1) { this.t0 = t0; this.t1 = t1; }
 
-        public Interval(Interval other) { t0 = other.t0; t1 = other.t1; }
-
-        public double Length => t1 - t0;
-
         public override string ToString() =>
             string.Format(System.Globalization.CultureInfo.InvariantCulture, "[{0}, {1}]", t0, t1);
     }

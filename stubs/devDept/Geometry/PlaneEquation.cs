@@ -11,8 +11,6 @@ namespace devDept.Geometry
         public double Z { get; set; }
         public double D { get; set; }
 
-        public PlaneEquation() { Z = 1; }
-
         public PlaneEquation(double a, double b, double c, double d)
         {
             X = a; Y = b; Z = c; D = d;

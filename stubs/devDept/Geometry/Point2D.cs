@@ -47,21 +47,11 @@ namespace devDept.Geometry
 
         public static Point2D operator +(Point2D a, Point2D b) => new Point2D(a.X + b.X, a.Y + b.Y);
 
-        public static Vector2D operator -(Point2D a, Point2D b) => new Vector2D(a.X - b.X, a.Y - b.Y);
-
-        public static Point2D operator -(Point2D a) => new Point2D(-a.X, -a.Y);
-
-        public static Point2D operator *(Point2D a, double s) => new Point2D(a.X * s, a.Y * s);
-
-        public static Point2D operator *(double s, Point2D a) => new Point2D(a.X * s, a.Y * s);
-
         public static Point2D operator /(Point2D a, double s) => new Point2D(a.X / s, a.Y / s);
     }
 
     public class Vector2D : Point2D
     {
-        public Vector2D() { }
-
         public Vector2D(double x, double y) : base(x, y) { }
 
         /// <summary>The vector from <paramref name="from"/> to <paramref name="to"/>.</summary>
@@ -89,16 +79,6 @@ namespace devDept.Geometry
 
         public static Vector2D operator +(Vector2D a, Vector2D b) => new Vector2D(a.X + b.X, a.Y + b.Y);
 
-        public static Vector2D operator -(Vector2D a, Vector2D b) => new Vector2D(a.X - b.X, a.Y - b.Y);
-
-        public static Vector2D operator -(Vector2D a) => new Vector2D(-a.X, -a.Y);
-
         public static Vector2D operator *(Vector2D a, double s) => new Vector2D(a.X * s, a.Y * s);
-
-        public static Vector2D operator *(double s, Vector2D a) => new Vector2D(a.X * s, a.Y * s);
-
-        public static double operator *(Vector2D a, Vector2D b) => a.X * b.X + a.Y * b.Y;
-
-        public static Vector2D operator /(Vector2D a, double s) => new Vector2D(a.X / s, a.Y / s);
     }
 }

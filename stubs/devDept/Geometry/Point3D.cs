@@ -16,12 +16,6 @@ namespace devDept.Geometry
 
         public Point3D(double x, double y, double z) { X = x; Y = y; Z = z; }
 
-        public Point3D(double[] xyz)
-        {
-            X = xyz[0]; Y = xyz[1];
-            if (xyz.Length > 2) Z = xyz[2];
-        }
-
         /// <summary>A fresh point at (0,0,0) on every call.</summary>
         public static Point3D Origin => new Point3D(0, 0, 0);
 
@@ -110,8 +104,6 @@ namespace devDept.Geometry
 
         /// <summary>A point moved back by a vector stays a point.</summary>
         public static Point3D operator -(Point3D a, Vector3D b) => new Point3D(a.X - b.X, a.Y - b.Y, a.Z - b.Z);
-
-        public static Point3D operator -(Point3D a) => new Point3D(-a.X, -a.Y, -a.Z);
 
         public static Point3D operator *(Point3D a, double s) => new Point3D(a.X * s, a.Y * s, a.Z * s);
 

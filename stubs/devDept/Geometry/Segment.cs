@@ -46,9 +46,6 @@ namespace devDept.Geometry
             return true;
         }
 
-        public static bool IntersectionAndT(Segment2D a, Segment2D b, out Point2D point, out double t) =>
-            IntersectionAndT(a, b, out point, out t, out double _);
-
         public static bool IntersectionAndT(Segment2D a, Segment2D b, out Point2D point) =>
             IntersectionAndT(a, b, out point, out double _, out double _);
 

@@ -12,8 +12,6 @@ namespace devDept.Geometry
 
         public Vector3D(double x, double y, double z) : base(x, y, z) { }
 
-        public Vector3D(double[] xyz) : base(xyz) { }
-
         /// <summary>The vector from <paramref name="from"/> to <paramref name="to"/>.</summary>
         public Vector3D(Point3D from, Point3D to) : base(to.X - from.X, to.Y - from.Y, to.Z - from.Z) { }
 

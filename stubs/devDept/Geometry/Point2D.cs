@@ -4,7 +4,7 @@ using System;
 
 namespace devDept.Geometry
 {
-    public class Point2D : ICloneable, IEquatable<Point2D>
+    public class Point2D : IEquatable<Point2D>
     {
         public double X { get; set; }
         public double Y { get; set; }
@@ -21,8 +21,6 @@ namespace devDept.Geometry
 
         /// <summary>Distance to the nearest point of the segment.</summary>
         public double DistanceTo(Segment2D segment) => segment.DistanceTo(this);
-
-        public virtual object Clone() => new Point2D(X, Y);
 
         public bool Equals(Point2D other) => !(other is null) && X.Equals(other.X) && Y.Equals(other.Y);
 
@@ -74,8 +72,6 @@ namespace devDept.Geometry
 
         /// <summary>Unsigned angle in radians, in [0, pi].</summary>
         public static double AngleBetween(Point2D a, Point2D b) => Math.Abs(Math.Atan2(Cross(a, b), Dot(a, b)));
-
-        public override object Clone() => new Vector2D(X, Y);
 
         public static Vector2D operator +(Vector2D a, Vector2D b) => new Vector2D(a.X + b.X, a.Y + b.Y);
 

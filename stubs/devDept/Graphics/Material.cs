@@ -1,11 +1,10 @@
 // Stand-in for Eyeshot (devDept.Graphics), a commercial CAD control that no registry serves.
-using System;
 using System.Drawing;
 
 namespace devDept.Graphics
 {
     /// <summary>Surface material (colours, shininess, textures), kept as data.</summary>
-    public class Material : ICloneable
+    public class Material
     {
         public Material(Bitmap texture) { DiffuseTexture = texture; }
 
@@ -23,7 +22,5 @@ namespace devDept.Graphics
         public float Environment { get; set; }
         public Bitmap DiffuseTexture { get; set; }
         public Bitmap BumpTexture { get; set; }
-
-        public object Clone() { return MemberwiseClone(); }
     }
 }

@@ -13,16 +13,11 @@ namespace devDept.Eyeshot.Entities
         Point3D StartPoint { get; }
         Point3D EndPoint { get; }
         Vector3D StartTangent { get; }
-        Vector3D EndTangent { get; }
         bool IsClosed { get; }
         Point3D PointAt(double t);
         Vector3D TangentAt(double t);
-        Vector3D NormalAt(double t);
         double Length();
         bool ClosestPointTo(Point3D point, out double t);
-        bool Project(Point3D point, out double t);
-        bool SubCurve(double t0, double t1, ref ICurve subCurve);
-        bool GetParamFromLength(double length, ref double t);
         void TransformBy(Transformation transform);
     }
 

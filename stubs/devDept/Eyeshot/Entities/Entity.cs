@@ -13,17 +13,9 @@ namespace devDept.Eyeshot.Entities
     public enum regenType { RegenAndCompile, CompileOnly, UpToDate }
     public enum sweepMethodType { RotationMinimizing, RotationMinimizingFrames, BiRail, Frenet }
 
+    /// <summary>What every entity is; the parts only name it (no member is called through it).</summary>
     public interface IEntity
     {
-        Color Color { get; set; }
-        colorMethodType ColorMethod { get; set; }
-        bool Visible { get; set; }
-        bool Selected { get; set; }
-        object EntityData { get; set; }
-        Point3D BoxMin { get; }
-        Point3D BoxMax { get; }
-        void TransformBy(Transformation transform);
-        object Clone();
     }
 
     public abstract class Entity : IEntity, ICloneable, IDisposable

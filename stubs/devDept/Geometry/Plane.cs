@@ -101,9 +101,7 @@ namespace devDept.Geometry
             _axisZ = -_axisZ;
         }
 
-        public void Translate(double dx, double dy, double dz) => _origin = new Point3D(Origin.X + dx, Origin.Y + dy, Origin.Z + dz);
-
-        public void Translate(Vector3D v) => Translate(v.X, v.Y, v.Z);
+        public void Translate(Vector3D v) => _origin = Origin + v;
 
         public void Rotate(double angleInRadians, Vector3D axis, Point3D center) => TransformBy(new Rotation(angleInRadians, axis, center));
 

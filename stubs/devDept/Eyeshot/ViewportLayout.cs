@@ -11,7 +11,7 @@ using devDept.Graphics;
 
 namespace devDept.Eyeshot
 {
-    public class ViewportLayout : System.Windows.Controls.Control, IDisposable
+    public class ViewportLayout : System.Windows.Controls.Control
     {
         protected RenderContextBase renderContext = new RenderContextBase();
 
@@ -333,8 +333,6 @@ namespace devDept.Eyeshot
         {
             workUnit.DoWork();
         }
-
-        public void Dispose() { renderContext.Dispose(); }
     }
 
     /// <summary>A viewport of the layout; maps points through the layout's camera.</summary>

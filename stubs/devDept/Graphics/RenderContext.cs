@@ -12,12 +12,11 @@ namespace devDept.Graphics
     public enum primitiveType { Points, Lines, LineStrip, LineLoop, Triangles, TriangleStrip, TriangleFan, Quads, QuadStrip, Polygon }
 
     /// <summary>Graphics data of one entity (buffer ids); nothing is uploaded, so it is valid once compiled.</summary>
-    public class EntityGraphicsData : IDisposable
+    public class EntityGraphicsData
     {
         private bool _valid;
         public bool IsValid() { return _valid; }
         public void SetValid(bool valid) { _valid = valid; }
-        public void Dispose() { _valid = false; }
     }
 
     public class VBOParams
@@ -37,7 +36,7 @@ namespace devDept.Graphics
     public delegate void DrawCallback(RenderContextBase renderContext, object myParams);
 
     /// <summary>A render context with no device: state setters and draw calls do nothing.</summary>
-    public class RenderContextBase : IDisposable
+    public class RenderContextBase
     {
         public virtual void SetViewport(Rectangle viewFrame, float minDepth, float maxDepth) { }
         public virtual void PushMatrices() { }
@@ -54,7 +53,6 @@ namespace devDept.Graphics
         public virtual void SetColorWireframe(Color color, bool premultiply = true) { }
         public virtual void SetLineSize(float size, bool applyDpi = true, float lineWidth = 0) { }
         public virtual void DrawLine(Point2D p1, Point2D p2) { }
-        public virtual void Dispose() { }
     }
 
     public static class RenderContextUtility

@@ -18,7 +18,7 @@ namespace devDept.Eyeshot.Entities
     {
     }
 
-    public abstract class Entity : IEntity, ICloneable, IDisposable
+    public abstract class Entity : IEntity, ICloneable
     {
         protected EntityGraphicsData drawData = new EntityGraphicsData();
         private Point3D _boxMin, _boxMax;
@@ -162,7 +162,6 @@ namespace devDept.Eyeshot.Entities
         /// <summary>Rebuilds derived data (normals, tessellation); entities here keep it current, so nothing is pending.</summary>
         public virtual void Regen(double chordalErr) { RegenMode = regenType.CompileOnly; }
         public virtual void Compile(CompileParams data) { drawData.SetValid(true); }
-        public virtual void Dispose() { drawData.Dispose(); }
 
         // Drawing: the stand-in has no renderer, so these draw nothing.
         protected virtual void Draw(DrawParams data) { }

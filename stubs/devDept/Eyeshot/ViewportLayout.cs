@@ -119,16 +119,11 @@ namespace devDept.Eyeshot
                 dir = new Vector3D(f[0], f[1], f[2]); up = new Vector3D(f[3], f[4], f[5]);
                 return;
             }
-            if (name.StartsWith("vc"))
-            {
-                int i = name.IndexOf("Face", StringComparison.Ordinal);
-                var a = Faces[name.Substring(2, i - 2)];
-                var b = Faces[name.Substring(i + 4)];
-                dir = new Vector3D(a[0] + b[0], a[1] + b[1], a[2] + b[2]);
-                up = new Vector3D(a[3], a[4], a[5]);
-                return;
-            }
-            dir = new Vector3D(-1, 1, -1); up = new Vector3D(0, 0, 1);
+            int i = name.IndexOf("Face", StringComparison.Ordinal);
+            var a = Faces[name.Substring(2, i - 2)];
+            var b = Faces[name.Substring(i + 4)];
+            dir = new Vector3D(a[0] + b[0], a[1] + b[1], a[2] + b[2]);
+            up = new Vector3D(a[3], a[4], a[5]);
         }
 
         public void ZoomFit() { ZoomFit(0); }

@@ -6,10 +6,10 @@ using devDept.Geometry;
 
 namespace devDept.Graphics
 {
-    public enum blendStateType { NoBlend, Blend, Blend_Mask_RGB, NoBlend_NoColor }
-    public enum depthStencilStateType { DepthTestLess, DepthTestLessEqual, DepthTestEqual, DepthTestAlways, DepthTestOff }
-    public enum rasterizerStateType { CCW_PolygonFill_CullFaceBack_NoPolygonOffset, CCW_PolygonFill_NoCullFace_NoPolygonOffset, CCW_PolygonFill_CullFaceBack_PolygonOffset, CCW_PolygonLine_NoCullFace_NoPolygonOffset }
-    public enum primitiveType { Points, Lines, LineStrip, LineLoop, Triangles, TriangleStrip, TriangleFan, Quads, QuadStrip, Polygon }
+    public enum blendStateType { Blend, Blend_Mask_RGB }
+    public enum depthStencilStateType { DepthTestOff }
+    public enum rasterizerStateType { CCW_PolygonFill_NoCullFace_NoPolygonOffset }
+    public enum primitiveType { Triangles }
 
     /// <summary>Graphics data of one entity (buffer ids); nothing is uploaded, so it is valid once compiled.</summary>
     public class EntityGraphicsData

@@ -10,8 +10,8 @@ using devDept.Graphics;
 namespace devDept.Eyeshot.Entities
 {
     public enum colorMethodType { byLayer, byEntity, byParent, byObject }
-    public enum regenType { RegenAndCompile, CompileOnly, UpToDate }
-    public enum sweepMethodType { RotationMinimizing, RotationMinimizingFrames, BiRail, Frenet }
+    public enum regenType { RegenAndCompile, CompileOnly }
+    public enum sweepMethodType { RotationMinimizing, RotationMinimizingFrames, BiRail }
 
     /// <summary>What every entity is; the parts only name it (no member is called through it).</summary>
     public interface IEntity

@@ -8,8 +8,8 @@ using devDept.Geometry;
 
 namespace devDept.Eyeshot.Entities
 {
-    public enum normalAveragingType { Averaged, AveragedByAngle }
-    public enum selectionType { Entity, Triangle, Vertex, Edge }
+    public enum normalAveragingType { Averaged }
+    public enum selectionType { Entity }
 
     public class Mesh : Entity
     {
@@ -304,8 +304,7 @@ namespace devDept.Eyeshot.Entities
 
         /// <summary>
         /// Sets the material and computes texture coordinates: planar mapping projects on XY;
-        /// cubic, spherical and cylindrical mappings project each vertex on the box face its
-        /// normal points at most.
+        /// cubic mapping projects each vertex on the box face its normal points at most.
         /// </summary>
         public void ApplyMaterial(string materialName, textureMappingType mappingType, double scaleU, double scaleV)
         {

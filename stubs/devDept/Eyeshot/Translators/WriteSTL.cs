@@ -13,14 +13,14 @@ namespace devDept.Eyeshot.Translators
     public class WriteSTL : WorkUnit
     {
         private readonly ViewportLayout _viewportLayout;
-        private readonly string fileName;
+        private readonly string _fileName;
         private readonly bool _ascii;
 
         /// <summary>ascii picks the text format; the other flag (selected-only in the original) is kept and ignored.</summary>
         public WriteSTL(ViewportLayout viewportLayout, string fileName, bool ascii, bool selectedOnly)
         {
             _viewportLayout = viewportLayout;
-            this.fileName = fileName;
+            _fileName = fileName;
             _ascii = ascii;
         }
 
@@ -39,11 +39,11 @@ namespace devDept.Eyeshot.Translators
                     sb.Append(" endloop\nendfacet\n");
                 }
                 sb.Append("endsolid model\n");
-                File.WriteAllText(fileName, sb.ToString());
+                File.WriteAllText(_fileName, sb.ToString());
             }
             else
             {
-                using (var w = new BinaryWriter(File.Create(fileName)))
+                using (var w = new BinaryWriter(File.Create(_fileName)))
                 {
                     w.Write(new byte[80]);
                     w.Write((uint)tris.Count);

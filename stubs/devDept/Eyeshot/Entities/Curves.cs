@@ -251,15 +251,7 @@ namespace devDept.Eyeshot.Entities
                     var p = verts[i * cols + j % cols];
                     ctrl[i, j] = new Point4D(p.X, p.Y, p.Z, 1);
                 }
-            return new[] { new Surface(1, LinearKnots(rows), 1, LinearKnots(colsOut), ctrl) };
-        }
-
-        private static double[] LinearKnots(int count)
-        {
-            var k = new double[count + 2];
-            for (int i = 0; i < count; i++) k[i + 1] = (double)i / (count - 1);
-            k[0] = 0; k[count + 1] = 1;
-            return k;
+            return new[] { new Surface(1, Curve.ClampedUniformKnots(1, rows), 1, Curve.ClampedUniformKnots(1, colsOut), ctrl) };
         }
     }
 

@@ -36,14 +36,7 @@ namespace devDept.Geometry
         public Plane(Vector3D normal) : this(Point3D.Origin, normal) { }
 
         /// <summary>Plane through <paramref name="origin"/> spanned by <paramref name="xAxis"/> and <paramref name="yAxis"/>.</summary>
-        public Plane(Point3D origin, Vector3D xAxis, Vector3D yAxis)
-        {
-            Vector3D x = new Vector3D(xAxis.X, xAxis.Y, xAxis.Z);
-            x.Normalize();
-            Vector3D z = Vector3D.Cross(x, yAxis);
-            z.Normalize();
-            Set(origin, x, Vector3D.Cross(z, x), z);
-        }
+        public Plane(Point3D origin, Vector3D xAxis, Vector3D yAxis) { SetAxes(origin, xAxis, yAxis); }
 
         /// <summary>Plane through three points: origin p1, AxisX towards p2, p3 on the positive AxisY side.</summary>
         public Plane(Point3D p1, Point3D p2, Point3D p3) : this(p1, p2 - p1, p3 - p1) { }
@@ -60,6 +53,16 @@ namespace devDept.Geometry
             _axisX = new Vector3D(x.X, x.Y, x.Z);
             _axisY = new Vector3D(y.X, y.Y, y.Z);
             _axisZ = new Vector3D(z.X, z.Y, z.Z);
+        }
+
+        // AxisX along xAxis, AxisZ normal to xAxis and yAxis, AxisY completing the right-handed frame.
+        private void SetAxes(Point3D origin, Vector3D xAxis, Vector3D yAxis)
+        {
+            Vector3D x = new Vector3D(xAxis.X, xAxis.Y, xAxis.Z);
+            x.Normalize();
+            Vector3D z = Vector3D.Cross(x, yAxis);
+            z.Normalize();
+            Set(origin, x, Vector3D.Cross(z, x), z);
         }
 
         // The arbitrary axis rule: world Y crossed with the normal when the normal is near Z, world Z otherwise.
@@ -105,15 +108,7 @@ namespace devDept.Geometry
 
         public void Rotate(double angleInRadians, Vector3D axis, Point3D center) => TransformBy(new Rotation(angleInRadians, axis, center));
 
-        public void TransformBy(Transformation t)
-        {
-            Point3D o = t * Origin;
-            Vector3D x = t * AxisX, y = t * AxisY;
-            x.Normalize();
-            Vector3D z = Vector3D.Cross(x, y);
-            z.Normalize();
-            Set(o, x, Vector3D.Cross(z, x), z);
-        }
+        public void TransformBy(Transformation t) => SetAxes(t * Origin, t * AxisX, t * AxisY);
 
         /// <summary>The line where two planes meet; false when they are parallel.</summary>
         public static bool Intersection(Plane p1, Plane p2, out Segment3D line)

@@ -11,7 +11,7 @@ using devDept.Graphics;
 
 namespace devDept.Eyeshot
 {
-    public class ViewportLayout : System.Windows.Controls.Control, IDisposable
+    public class ViewportLayout : System.Windows.Controls.Control
     {
         protected RenderContextBase renderContext = new RenderContextBase();
 
@@ -58,8 +58,6 @@ namespace devDept.Eyeshot
 
         public class CameraMoveEventArgs : EventArgs
         {
-            public CameraMoveEventArgs(Viewport viewport) { Viewport = viewport; }
-            public Viewport Viewport { get; private set; }
         }
 
         public delegate void CameraMoveEventHandler(object sender, CameraMoveEventArgs e);
@@ -68,8 +66,7 @@ namespace devDept.Eyeshot
 
         protected virtual void OnCameraMoved()
         {
-            var args = new CameraMoveEventArgs(Viewports[0]);
-            CameraMoveEnd?.Invoke(this, args);
+            CameraMoveEnd?.Invoke(this, new CameraMoveEventArgs());
         }
 
         /// <summary>Marks the scene for redraw; the stand-in has nothing to redraw.</summary>
@@ -122,16 +119,11 @@ namespace devDept.Eyeshot
                 dir = new Vector3D(f[0], f[1], f[2]); up = new Vector3D(f[3], f[4], f[5]);
                 return;
             }
-            if (name.StartsWith("vc"))
-            {
-                int i = name.IndexOf("Face", StringComparison.Ordinal);
-                var a = Faces[name.Substring(2, i - 2)];
-                var b = Faces[name.Substring(i + 4)];
-                dir = new Vector3D(a[0] + b[0], a[1] + b[1], a[2] + b[2]);
-                up = new Vector3D(a[3], a[4], a[5]);
-                return;
-            }
-            dir = new Vector3D(-1, 1, -1); up = new Vector3D(0, 0, 1);
+            int i = name.IndexOf("Face", StringComparison.Ordinal);
+            var a = Faces[name.Substring(2, i - 2)];
+            var b = Faces[name.Substring(i + 4)];
+            dir = new Vector3D(a[0] + b[0], a[1] + b[1], a[2] + b[2]);
+            up = new Vector3D(a[3], a[4], a[5]);
         }
 
         public void ZoomFit() { ZoomFit(0); }
@@ -176,16 +168,8 @@ namespace devDept.Eyeshot
         /// <summary>Where the line of sight through the pixel meets the plane.</summary>
         public bool ScreenToPlane(System.Drawing.Point screen, Plane plane, out Point3D point)
         {
-            point = null;
             var ray = ScreenToRay(screen);
-            var n = plane.AxisZ;
-            var dir = ray.P1 - ray.P0;
-            double den = n.X * dir.X + n.Y * dir.Y + n.Z * dir.Z;
-            if (Math.Abs(den) < 1e-15) return false;
-            var w = plane.Origin - ray.P0;
-            double t = (n.X * w.X + n.Y * w.Y + n.Z * w.Z) / den;
-            point = new Point3D(ray.P0.X + dir.X * t, ray.P0.Y + dir.Y * t, ray.P0.Z + dir.Z * t);
-            return true;
+            return Utility.LinePlaneIntersection(ray.P0, ray.P1, plane.Equation, out point);
         }
 
         /// <summary>Screen position of a world point: x from the left, y from the bottom, z the depth along the view.</summary>
@@ -260,8 +244,7 @@ namespace devDept.Eyeshot
         {
             index = -1; hit = null;
             var ray = ScreenToRay(screen);
-            var d = ray.P1 - ray.P0;
-            var far = new Point3D(ray.P0.X + d.X * 1000, ray.P0.Y + d.Y * 1000, ray.P0.Z + d.Z * 1000);
+            var sight = new Segment3D(ray.P0, ray.PointAt(1000));
             double best = double.MaxValue;
             for (int i = 0; i < Entities.Count; i++)
             {
@@ -269,11 +252,10 @@ namespace devDept.Eyeshot
                 if (!IsVisible(e) || !e.Selectable) continue;
                 foreach (var tri in SceneTriangles(e, null))
                 {
-                    Point3D p; double t;
-                    if (MeshMath.SegmentTriangle(ray.P0, far, tri[0], tri[1], tri[2], out p, out t) && t < best)
-                    {
-                        best = t; index = i; hit = p;
-                    }
+                    Point3D p;
+                    if (!sight.IntersectWith(tri[0], tri[1], tri[2], out p)) continue;
+                    double d = ray.P0.DistanceTo(p);
+                    if (d < best) { best = d; index = i; hit = p; }
                 }
             }
             return index >= 0;
@@ -341,15 +323,11 @@ namespace devDept.Eyeshot
             return bmp;
         }
 
-        public Bitmap RenderToBitmap(double scale) { return RenderToBitmap(scale, false); }
-
         /// <summary>Runs the work unit at once (synchronously).</summary>
         public void DoWork(WorkUnit workUnit)
         {
             workUnit.DoWork();
         }
-
-        public void Dispose() { renderContext.Dispose(); }
     }
 
     /// <summary>A viewport of the layout; maps points through the layout's camera.</summary>
@@ -357,19 +335,17 @@ namespace devDept.Eyeshot
     {
         private readonly ViewportLayout _owner;
 
-        public Viewport() { }
         public Viewport(ViewportLayout owner) { _owner = owner; }
 
-        public double Width => _owner?.ViewWidth ?? 1;
-        public double Height => _owner?.ViewHeight ?? 1;
-        public Camera Camera => _owner?.Camera;
+        public double Width => _owner.ViewWidth;
+        public double Height => _owner.ViewHeight;
 
         public Rectangle GetViewFrame() { return new Rectangle(0, 0, (int)Width, (int)Height); }
 
         /// <summary>World point to window coordinates (y from the bottom) and depth.</summary>
         public void Project(int height, double x, double y, double z, out double px, out double py, out double pz)
         {
-            var p = _owner == null ? new Point3D(x, y, z) : _owner.WorldToScreen(new Point3D(x, y, z));
+            var p = _owner.WorldToScreen(new Point3D(x, y, z));
             px = p.X; py = p.Y; pz = p.Z;
         }
 
@@ -380,13 +356,10 @@ namespace devDept.Eyeshot
             for (int i = 0; i < screenPoints.Length; i++)
             {
                 var sp = screenPoints[i];
-                if (_owner == null) { result[i] = (Point3D)sp.Clone(); continue; }
                 var ray = _owner.ScreenToRay(new System.Drawing.Point((int)Math.Round(sp.X), (int)Math.Round(height - sp.Y)));
                 var c = _owner.Camera;
                 double along = sp.Z * c.Distance * 101 - c.Distance;
-                var d = c.Direction;
-                var onTarget = ray.P1;
-                result[i] = new Point3D(onTarget.X + d.X * along, onTarget.Y + d.Y * along, onTarget.Z + d.Z * along);
+                result[i] = ray.P1 + c.Direction * along;
             }
             return result;
         }

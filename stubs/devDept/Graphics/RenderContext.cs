@@ -6,19 +6,17 @@ using devDept.Geometry;
 
 namespace devDept.Graphics
 {
-    public enum blendStateType { NoBlend, Blend, Blend_Mask_RGB, NoBlend_NoColor }
-    public enum depthStencilStateType { DepthTestLess, DepthTestLessEqual, DepthTestEqual, DepthTestAlways, DepthTestOff }
-    public enum rasterizerStateType { CCW_PolygonFill_CullFaceBack_NoPolygonOffset, CCW_PolygonFill_NoCullFace_NoPolygonOffset, CCW_PolygonFill_CullFaceBack_PolygonOffset, CCW_PolygonLine_NoCullFace_NoPolygonOffset }
-    public enum primitiveType { Points, Lines, LineStrip, LineLoop, Triangles, TriangleStrip, TriangleFan, Quads, QuadStrip, Polygon }
-    public enum shaderType { NoLights, Flat, NoLightsThickLines, Standard }
+    public enum blendStateType { Blend, Blend_Mask_RGB }
+    public enum depthStencilStateType { DepthTestOff }
+    public enum rasterizerStateType { CCW_PolygonFill_NoCullFace_NoPolygonOffset }
+    public enum primitiveType { Triangles }
 
     /// <summary>Graphics data of one entity (buffer ids); nothing is uploaded, so it is valid once compiled.</summary>
-    public class EntityGraphicsData : IDisposable
+    public class EntityGraphicsData
     {
         private bool _valid;
         public bool IsValid() { return _valid; }
         public void SetValid(bool valid) { _valid = valid; }
-        public void Dispose() { _valid = false; }
     }
 
     public class VBOParams
@@ -38,30 +36,23 @@ namespace devDept.Graphics
     public delegate void DrawCallback(RenderContextBase renderContext, object myParams);
 
     /// <summary>A render context with no device: state setters and draw calls do nothing.</summary>
-    public class RenderContextBase : IDisposable
+    public class RenderContextBase
     {
         public virtual void SetViewport(Rectangle viewFrame, float minDepth, float maxDepth) { }
-        public virtual void SetViewport(int[] viewFrame, float minDepth, float maxDepth) { }
         public virtual void PushMatrices() { }
         public virtual void PopMatrices() { }
         public virtual void MultMatrixModelView(Transformation transformation) { }
         public virtual void SetMatrices(double[] projection, double[] modelView) { }
-        public virtual void SetMatrices(Transformation projection, Transformation modelView) { }
         public virtual void CompileVBO(EntityGraphicsData data, DrawCallback callback, object myParams, bool dynamic) { data?.SetValid(true); }
         public virtual void UpdateVBO(EntityGraphicsData data, DrawCallback callback, object myParams) { data?.SetValid(true); }
-        public virtual void Compile(EntityGraphicsData data, DrawCallback callback, object myParams) { data?.SetValid(true); }
         public virtual void DrawIndexedTriangles(VBOParams myParams) { }
         public virtual void DrawSelected(EntityGraphicsData data, primitiveType primitive) { }
-        public virtual void Draw(EntityGraphicsData data) { }
         public virtual void SetState(blendStateType state) { }
         public virtual void SetState(depthStencilStateType state) { }
         public virtual void SetState(rasterizerStateType state) { }
-        public virtual void SetShader(shaderType shader) { }
         public virtual void SetColorWireframe(Color color, bool premultiply = true) { }
         public virtual void SetLineSize(float size, bool applyDpi = true, float lineWidth = 0) { }
         public virtual void DrawLine(Point2D p1, Point2D p2) { }
-        public virtual void DrawLine(Point3D p1, Point3D p2) { }
-        public virtual void Dispose() { }
     }
 
     public static class RenderContextUtility

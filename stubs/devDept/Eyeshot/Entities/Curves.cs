@@ -13,16 +13,11 @@ namespace devDept.Eyeshot.Entities
         Point3D StartPoint { get; }
         Point3D EndPoint { get; }
         Vector3D StartTangent { get; }
-        Vector3D EndTangent { get; }
         bool IsClosed { get; }
         Point3D PointAt(double t);
         Vector3D TangentAt(double t);
-        Vector3D NormalAt(double t);
         double Length();
         bool ClosestPointTo(Point3D point, out double t);
-        bool Project(Point3D point, out double t);
-        bool SubCurve(double t0, double t1, ref ICurve subCurve);
-        bool GetParamFromLength(double length, ref double t);
         void TransformBy(Transformation transform);
     }
 
@@ -63,7 +58,7 @@ namespace devDept.Eyeshot.Entities
                 if (MeshMath.Len(cand) > 1e-9 * Math.Max(1, MeshMath.Len(Vector3D.Subtract(q, p0)))) { planeNormal = MeshMath.Unit(cand); break; }
             }
             var inPlane = Vector3D.Cross(planeNormal, tm);
-            return MeshMath.Len(inPlane) > 1e-12 ? MeshMath.Unit(inPlane) : MeshMath.AnyPerpendicular(tm);
+            return MeshMath.Len(inPlane) > 1e-12 ? MeshMath.Unit(inPlane) : tm.FindAnyPerpendicular();
         }
 
         private static readonly double[] GaussX = { -0.9061798459386640, -0.5384693101056831, 0, 0.5384693101056831, 0.9061798459386640 };
@@ -184,7 +179,7 @@ namespace devDept.Eyeshot.Entities
 
             var p0 = rail.PointAt(rd.t0);
             var t0 = rail.TangentAt(rd.t0);
-            var r0 = MeshMath.AnyPerpendicular(t0);
+            var r0 = t0.FindAnyPerpendicular();
             var s0 = Vector3D.Cross(t0, r0);
             // Section points in the start frame.
             var local = sec.Select(p => { var v = Vector3D.Subtract(p, p0); return new[] { Vector3D.Dot(v, r0), Vector3D.Dot(v, s0), Vector3D.Dot(v, t0) }; }).ToArray();
@@ -232,10 +227,7 @@ namespace devDept.Eyeshot.Entities
                     tris.Add(new IndexTriangle(a, c, d));
                     tris.Add(new IndexTriangle(a, d, b));
                 }
-            var mesh = new T();
-            mesh.nature = nature;
-            mesh.Vertices = verts.ToArray();
-            mesh.Triangles = tris.ToArray();
+            var mesh = Mesh.Build<T>(verts, tris, nature);
             // Keep the normals pointing away from the rail for a closed section.
             if (closed && tris.Count > 0)
             {
@@ -243,7 +235,6 @@ namespace devDept.Eyeshot.Entities
                 var n = new Vector3D(verts[tr.V1], verts[tr.V2], verts[tr.V3]);
                 if (Vector3D.Dot(n, Vector3D.Subtract(verts[tr.V1], rail.PointAt(rail.Domain.t0))) < 0) mesh.FlipNormal();
             }
-            mesh.UpdateNormals();
             return mesh;
         }
 
@@ -260,15 +251,7 @@ namespace devDept.Eyeshot.Entities
                     var p = verts[i * cols + j % cols];
                     ctrl[i, j] = new Point4D(p.X, p.Y, p.Z, 1);
                 }
-            return new[] { new Surface(1, LinearKnots(rows), 1, LinearKnots(colsOut), ctrl) };
-        }
-
-        private static double[] LinearKnots(int count)
-        {
-            var k = new double[count + 2];
-            for (int i = 0; i < count; i++) k[i + 1] = (double)i / (count - 1);
-            k[0] = 0; k[count + 1] = 1;
-            return k;
+            return new[] { new Surface(1, Curve.ClampedUniformKnots(1, rows), 1, Curve.ClampedUniformKnots(1, colsOut), ctrl) };
         }
     }
 
@@ -295,13 +278,6 @@ namespace devDept.Eyeshot.Entities
         {
             t = CurveOps.Closest(this, point);
             return true;
-        }
-
-        public Point3D ClosestPointTo(Point3D point)
-        {
-            double t;
-            ClosestPointTo(point, out t);
-            return PointAt(t);
         }
 
         /// <summary>Like ClosestPointTo, but false when the nearest point is an end where the curve does not meet the point at right angles.</summary>
@@ -342,11 +318,8 @@ namespace devDept.Eyeshot.Entities
             base.Regen(chordalErr);
         }
 
-        public Mesh SweepAsMesh(ICurve rail, double tol) { return CurveOps.Sweep<Mesh>(this, rail, tol, Mesh.natureType.Smooth); }
-        public Mesh SweepAsMesh(ICurve rail, double tol, sweepMethodType method) { return CurveOps.Sweep<Mesh>(this, rail, tol, Mesh.natureType.Smooth); }
         public Mesh SweepAsMesh(ICurve rail, double tol, sweepMethodType method, Mesh.natureType meshNature) { return CurveOps.Sweep<Mesh>(this, rail, tol, meshNature); }
         public T SweepAsMesh<T>(ICurve rail, double tol) where T : Mesh, new() { return CurveOps.Sweep<T>(this, rail, tol, Mesh.natureType.Smooth); }
-        public T SweepAsMesh<T>(ICurve rail, double tol, sweepMethodType method) where T : Mesh, new() { return CurveOps.Sweep<T>(this, rail, tol, Mesh.natureType.Smooth); }
         public T SweepAsMesh<T>(ICurve rail, double tol, sweepMethodType method, Mesh.natureType meshNature) where T : Mesh, new() { return CurveOps.Sweep<T>(this, rail, tol, meshNature); }
         public Surface[] SweepAsSurface(ICurve rail, double tol, sweepMethodType method = sweepMethodType.RotationMinimizingFrames) { return CurveOps.SweepSurface(this, rail, tol); }
     }
@@ -359,9 +332,6 @@ namespace devDept.Eyeshot.Entities
         /// <summary>Clamped uniform B-spline on [0, 1] (the degree is lowered when there are too few points for it).</summary>
         public Curve(int degree, IList<Point3D> controlPoints)
             : this(Math.Min(degree, controlPoints.Count - 1), ClampedUniformKnots(Math.Min(degree, controlPoints.Count - 1), controlPoints.Count), controlPoints.Select(p => new Point4D(p.X, p.Y, p.Z, (p as Point4D)?.W ?? 1)).ToArray()) { }
-
-        public Curve(int degree, double[] knotVector, IList<Point3D> controlPoints)
-            : this(degree, knotVector, controlPoints.Select(p => new Point4D(p.X, p.Y, p.Z, (p as Point4D)?.W ?? 1)).ToArray()) { }
 
         public Curve(int degree, double[] knotVector, Point4D[] controlPoints)
         {
@@ -442,14 +412,6 @@ namespace devDept.Eyeshot.Entities
         {
             foreach (var p in ControlPoints) p.TransformBy(transform);
             Vertices = null;
-        }
-
-        public void Reverse()
-        {
-            Array.Reverse(ControlPoints);
-            double a = KnotVector[0], b = KnotVector[KnotVector.Length - 1];
-            KnotVector = KnotVector.Reverse().Select(k => a + b - k).ToArray();
-            _domain = new Interval(a + b - _domain.t1, a + b - _domain.t0);
         }
 
         /// <summary>
@@ -590,10 +552,6 @@ namespace devDept.Eyeshot.Entities
     public class Line : CurveEntity
     {
         public Line(Point3D start, Point3D end) { StartPoint = start; EndPoint = end; }
-        public Line(double x1, double y1, double x2, double y2) : this(new Point3D(x1, y1, 0), new Point3D(x2, y2, 0)) { }
-        public Line(double x1, double y1, double z1, double x2, double y2, double z2) : this(new Point3D(x1, y1, z1), new Point3D(x2, y2, z2)) { }
-        public Line(Plane plane, Point2D start, Point2D end) : this(plane.PointAt(start.X, start.Y), plane.PointAt(end.X, end.Y)) { }
-        public Line(Line another) : base(another) { StartPoint = (Point3D)another.StartPoint.Clone(); EndPoint = (Point3D)another.EndPoint.Clone(); }
 
         public new Point3D StartPoint { get; set; }
         public new Point3D EndPoint { get; set; }
@@ -645,14 +603,11 @@ namespace devDept.Eyeshot.Entities
             EndPoint.TransformBy(transform);
             Vertices = null;
         }
-
-        public void Reverse() { var s = StartPoint; StartPoint = EndPoint; EndPoint = s; }
     }
 
     /// <summary>Polyline through its vertices; the parameter runs 0..n-1 across the n vertices.</summary>
     public class LinearPath : CurveEntity
     {
-        public LinearPath(IList<Point3D> vertices) { Vertices = vertices.ToArray(); }
         public LinearPath(params Point3D[] vertices) { Vertices = vertices; }
 
         private Interval? _domain;
@@ -672,24 +627,10 @@ namespace devDept.Eyeshot.Entities
 
         /// <summary>The points are the polyline itself, so Regen leaves them.</summary>
         public override void Regen(double chordalErr) { RegenMode = regenType.CompileOnly; }
-
-        public override object Clone()
-        {
-            var l = (LinearPath)MemberwiseClone();
-            l.drawData = new devDept.Graphics.EntityGraphicsData();
-            l.Vertices = Vertices.Select(p => (Point3D)p.Clone()).ToArray();
-            return l;
-        }
-
-        public override void TransformBy(Transformation transform)
-        {
-            foreach (var p in Vertices) p.TransformBy(transform);
-        }
     }
 
     public class Circle : CurveEntity
     {
-        public Circle(Point3D center, double radius) : this(Plane.XY, center, radius) { }
         public Circle(Plane plane, double radius) : this(plane, plane.Origin, radius) { }
 
         public Circle(Plane plane, Point3D center, double radius)
@@ -698,12 +639,6 @@ namespace devDept.Eyeshot.Entities
             p.Origin = (Point3D)center.Clone();
             Plane = p;
             Radius = radius;
-        }
-
-        public Circle(Circle another) : base(another)
-        {
-            Plane = (Plane)another.Plane.Clone();
-            Radius = another.Radius;
         }
 
         public Plane Plane { get; set; }
@@ -805,13 +740,11 @@ namespace devDept.Eyeshot.Entities
             if (_end < 0) _end += 2 * Math.PI;
         }
 
-        public Arc(Arc another) : base(another) { _start = another._start; _end = another._end; }
-
         private static Plane ArcPlane(Point3D center, Point3D start, Point3D end)
         {
             var x = MeshMath.Unit(Vector3D.Subtract(start, center));
             var n = Vector3D.Cross(Vector3D.Subtract(start, center), Vector3D.Subtract(end, center));
-            if (MeshMath.Len(n) < 1e-15) n = MeshMath.AnyPerpendicular(x);
+            if (MeshMath.Len(n) < 1e-15) n = x.FindAnyPerpendicular();
             var y = MeshMath.Unit(Vector3D.Cross(n, x));
             return new Plane(center, x, y);
         }
@@ -831,12 +764,5 @@ namespace devDept.Eyeshot.Entities
         }
 
         public override double Length() { return Radius * Math.Abs(_end - _start); }
-
-        public void Reverse()
-        {
-            Plane = new Plane(Center, Plane.AxisX, new Vector3D(-Plane.AxisY.X, -Plane.AxisY.Y, -Plane.AxisY.Z));
-            double s = -_end, e = -_start;
-            _start = s; _end = e;
-        }
     }
 }

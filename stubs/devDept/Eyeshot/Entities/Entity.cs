@@ -3,29 +3,22 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
 using devDept.Geometry;
 using devDept.Graphics;
 
 namespace devDept.Eyeshot.Entities
 {
     public enum colorMethodType { byLayer, byEntity, byParent, byObject }
-    public enum regenType { RegenAndCompile, CompileOnly, UpToDate }
-    public enum sweepMethodType { RotationMinimizing, RotationMinimizingFrames, BiRail, Frenet }
+    public enum regenType { RegenAndCompile, CompileOnly }
+    public enum sweepMethodType { RotationMinimizing, RotationMinimizingFrames, BiRail }
 
+    /// <summary>What every entity is; the parts only name it (no member is called through it).</summary>
     public interface IEntity
     {
-        Color Color { get; set; }
-        colorMethodType ColorMethod { get; set; }
-        bool Visible { get; set; }
-        bool Selected { get; set; }
-        object EntityData { get; set; }
-        Point3D BoxMin { get; }
-        Point3D BoxMax { get; }
-        void TransformBy(Transformation transform);
-        object Clone();
     }
 
-    public abstract class Entity : IEntity, ICloneable, IDisposable
+    public abstract class Entity : IEntity, ICloneable
     {
         protected EntityGraphicsData drawData = new EntityGraphicsData();
         private Point3D _boxMin, _boxMax;
@@ -63,7 +56,7 @@ namespace devDept.Eyeshot.Entities
         private void UpdateBox()
         {
             Point3D min, max;
-            if (ComputeBoundingBox(new TraversalParams(null), out min, out max) && min != null && max != null)
+            if (ComputeBoundingBox(new TraversalParams(), out min, out max) && min != null && max != null)
             {
                 _boxMin = min;
                 _boxMax = max;
@@ -119,9 +112,20 @@ namespace devDept.Eyeshot.Entities
             MaterialName = another.MaterialName;
         }
 
-        public abstract object Clone();
+        /// <summary>A memberwise copy with its own draw data and its own copies of the vertices.</summary>
+        public virtual object Clone()
+        {
+            var e = (Entity)MemberwiseClone();
+            e.drawData = new EntityGraphicsData();
+            e.Vertices = Vertices?.Select(p => (Point3D)p.Clone()).ToArray();
+            return e;
+        }
 
-        public virtual void TransformBy(Transformation transform) { }
+        /// <summary>Moves the points that describe the entity.</summary>
+        public virtual void TransformBy(Transformation transform)
+        {
+            foreach (var p in Vertices) p.TransformBy(transform);
+        }
 
         public virtual void Translate(double dx, double dy, double dz = 0)
         {
@@ -143,16 +147,6 @@ namespace devDept.Eyeshot.Entities
             TransformBy(new Rotation(angleInRadians, axis, center));
         }
 
-        public virtual void Scale(double factor)
-        {
-            Scale(Point3D.Origin, factor, factor, factor);
-        }
-
-        public virtual void Scale(double sx, double sy, double sz)
-        {
-            Scale(Point3D.Origin, sx, sy, sz);
-        }
-
         public virtual void Scale(Point3D fixedPoint, double factor)
         {
             Scale(fixedPoint, factor, factor, factor);
@@ -168,7 +162,6 @@ namespace devDept.Eyeshot.Entities
         /// <summary>Rebuilds derived data (normals, tessellation); entities here keep it current, so nothing is pending.</summary>
         public virtual void Regen(double chordalErr) { RegenMode = regenType.CompileOnly; }
         public virtual void Compile(CompileParams data) { drawData.SetValid(true); }
-        public virtual void Dispose() { drawData.Dispose(); }
 
         // Drawing: the stand-in has no renderer, so these draw nothing.
         protected virtual void Draw(DrawParams data) { }
@@ -195,7 +188,7 @@ namespace devDept.Eyeshot.Entities
         {
             if (edges == null) return false;
             foreach (var e in edges)
-                if (e != null && MeshMath.SegmentTriangle(e.P0, e.P1, p1, p2, p3, out _, out _))
+                if (e != null && e.IntersectWith(p1, p2, p3, out _))
                     return true;
             return false;
         }

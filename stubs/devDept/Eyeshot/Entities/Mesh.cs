@@ -8,8 +8,8 @@ using devDept.Geometry;
 
 namespace devDept.Eyeshot.Entities
 {
-    public enum normalAveragingType { Averaged, AveragedByAngle }
-    public enum selectionType { Entity, Triangle, Vertex, Edge }
+    public enum normalAveragingType { Averaged }
+    public enum selectionType { Entity }
 
     public class Mesh : Entity
     {
@@ -46,13 +46,6 @@ namespace devDept.Eyeshot.Entities
         public Mesh(natureType meshNature) : this() { nature = meshNature; }
 
         public Mesh(natureType meshNature, edgeStyleType edgeStyle) : this() { nature = meshNature; EdgeStyle = edgeStyle; }
-
-        public Mesh(int vertexCount, int triangleCount, natureType meshNature)
-        {
-            nature = meshNature;
-            Vertices = new Point3D[vertexCount];
-            Triangles = new IndexTriangle[triangleCount];
-        }
 
         public Mesh(IList<Point3D> vertices, IList<IndexTriangle> triangles)
             : this(vertices, triangles, NatureOf(triangles), edgeStyleType.Sharp) { }
@@ -126,7 +119,7 @@ namespace devDept.Eyeshot.Entities
             if (Normals != null)
                 for (int i = 0; i < Normals.Length; i++)
                     if (Normals[i] != null)
-                        Normals[i] = MeshMath.Unit(MeshMath.TransformDirection(transform, Normals[i]));
+                        Normals[i] = MeshMath.Unit(transform * Normals[i]);
         }
 
         /// <summary>
@@ -311,8 +304,7 @@ namespace devDept.Eyeshot.Entities
 
         /// <summary>
         /// Sets the material and computes texture coordinates: planar mapping projects on XY;
-        /// cubic, spherical and cylindrical mappings project each vertex on the box face its
-        /// normal points at most.
+        /// cubic mapping projects each vertex on the box face its normal points at most.
         /// </summary>
         public void ApplyMaterial(string materialName, textureMappingType mappingType, double scaleU, double scaleV)
         {
@@ -338,7 +330,7 @@ namespace devDept.Eyeshot.Entities
 
         #region Primitives
 
-        private static T Build<T>(List<Point3D> verts, List<IndexTriangle> tris, natureType nature) where T : Mesh, new()
+        internal static T Build<T>(List<Point3D> verts, List<IndexTriangle> tris, natureType nature) where T : Mesh, new()
         {
             var m = new T();
             m.nature = nature;
@@ -354,7 +346,6 @@ namespace devDept.Eyeshot.Entities
         }
 
         public static Mesh CreateSphere(double radius, int slices, int stacks) { return CreateSphere<Mesh>(radius, slices, stacks, natureType.Smooth); }
-        public static Mesh CreateSphere(double radius, int slices, int stacks, natureType meshNature) { return CreateSphere<Mesh>(radius, slices, stacks, meshNature); }
         public static T CreateSphere<T>(double radius, int slices, int stacks) where T : Mesh, new() { return CreateSphere<T>(radius, slices, stacks, natureType.Smooth); }
 
         /// <summary>Sphere about the origin: slices around Z, stacks from pole to pole.</summary>
@@ -391,8 +382,6 @@ namespace devDept.Eyeshot.Entities
         }
 
         public static Mesh CreateBox(double width, double depth, double height) { return CreateBox<Mesh>(width, depth, height, natureType.Plain); }
-        public static Mesh CreateBox(double width, double depth, double height, natureType meshNature) { return CreateBox<Mesh>(width, depth, height, meshNature); }
-        public static T CreateBox<T>(double width, double depth, double height) where T : Mesh, new() { return CreateBox<T>(width, depth, height, natureType.Plain); }
 
         /// <summary>Box from the origin to (width, depth, height); each face has its own four vertices.</summary>
         public static T CreateBox<T>(double width, double depth, double height, natureType meshNature) where T : Mesh, new()
@@ -420,13 +409,8 @@ namespace devDept.Eyeshot.Entities
         }
 
         public static Mesh CreateCylinder(double radius, double height, int slices) { return CreateCone<Mesh>(radius, radius, height, slices, natureType.Smooth); }
-        public static Mesh CreateCylinder(double radius, double height, int slices, natureType meshNature) { return CreateCone<Mesh>(radius, radius, height, slices, meshNature); }
         public static T CreateCylinder<T>(double radius, double height, int slices) where T : Mesh, new() { return CreateCone<T>(radius, radius, height, slices, natureType.Smooth); }
-        public static T CreateCylinder<T>(double radius, double height, int slices, natureType meshNature) where T : Mesh, new() { return CreateCone<T>(radius, radius, height, slices, meshNature); }
 
-        public static Mesh CreateCone(double baseRadius, double topRadius, double height) { return CreateCone<Mesh>(baseRadius, topRadius, height, 10, natureType.Smooth); }
-        public static Mesh CreateCone(double baseRadius, double topRadius, double height, int slices) { return CreateCone<Mesh>(baseRadius, topRadius, height, slices, natureType.Smooth); }
-        public static Mesh CreateCone(double baseRadius, double topRadius, double height, int slices, natureType meshNature) { return CreateCone<Mesh>(baseRadius, topRadius, height, slices, meshNature); }
         public static T CreateCone<T>(double baseRadius, double topRadius, double height) where T : Mesh, new() { return CreateCone<T>(baseRadius, topRadius, height, 10, natureType.Smooth); }
         public static T CreateCone<T>(double baseRadius, double topRadius, double height, int slices) where T : Mesh, new() { return CreateCone<T>(baseRadius, topRadius, height, slices, natureType.Smooth); }
 
@@ -444,7 +428,7 @@ namespace devDept.Eyeshot.Entities
         {
             slices = Math.Max(3, slices);
             var z = MeshMath.Unit(dir);
-            var x = MeshMath.AnyPerpendicular(z);
+            var x = z.FindAnyPerpendicular();
             var y = Vector3D.Cross(z, x);
             int b0 = verts.Count;
             for (int ring = 0; ring < 2; ring++)

@@ -212,7 +212,7 @@ namespace cymeTo.DynamicGingival.GenerateGingiva
             return fit;
         }
 
-        private static double[] ClampedKnots(int count, int degree)
+        public static double[] ClampedKnots(int count, int degree)
         {
             var knots = new double[count + degree + 1];
             int inner = count - degree;

@@ -1,6 +1,7 @@
 using System;
 using devDept.Eyeshot.Entities;
 using devDept.Geometry;
+using cymeTo.DynamicGingival.GenerateGingiva;
 using ToothAxis = cyleLio.Core.Model.NumberBlockReference.TeethAxis;
 
 namespace cyleLio.Model
@@ -64,17 +65,7 @@ namespace cyleLio.Model
                     controlPoints[i, j] = o + z * (bottom + step * j) + d * last;
                 }
             }
-            return new Surface(1, ClampedKnots(AngleCount + 1), 1, ClampedKnots(heightCount), controlPoints);
-        }
-
-        private static double[] ClampedKnots(int count)
-        {
-            // Degree 1: count + 2 knots, uniform between two clamped ends.
-            double[] knots = new double[count + 2];
-            for (int k = 1; k <= count; k++)
-                knots[k] = (double)(k - 1) / (count - 1);
-            knots[count + 1] = 1;
-            return knots;
+            return new Surface(1, GingivaWorker.ClampedKnots(AngleCount + 1, 1), 1, GingivaWorker.ClampedKnots(heightCount, 1), controlPoints);
         }
     }
 }

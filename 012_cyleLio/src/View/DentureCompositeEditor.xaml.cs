@@ -321,7 +321,7 @@ namespace cyleLio.View
 
                         Binding skullPhotoBinding = new Binding();
                         skullPhotoBinding.Source = VM.WorkAreaVM.MainWindowVM;
-                        skullPhotoBinding.Path = new PropertyPath("HeadLateralRay");
+                        skullPhotoBinding.Path = new PropertyPath("PatientPhotos.PhotoXRay2");
                         skullmeasureView.SetBinding(SkullMeasurementView.XRayImageProperty, skullPhotoBinding);
 
                         // Set directly as well as bound, so the panel has a view model before the
@@ -348,30 +348,10 @@ namespace cyleLio.View
                         viewportLayoutBinding.Path = new PropertyPath("ActiveViewportLayout");
                         clinView.SetBinding(ClinicalDiagnosisView.ViewportLayoutProperty, viewportLayoutBinding);
 
-                        Binding upper_photo_Binding = new Binding();
-                        upper_photo_Binding.Source = VM.WorkAreaVM.MainWindowVM.PatientPhotos; 
-                        upper_photo_Binding.Path = new PropertyPath("Bite"); /// Set Bite
-                        clinView.SetBinding(ClinicalDiagnosisView.DentalCheckUpperImageProperty, upper_photo_Binding);
-
-                        Binding lower_photo_Binding = new Binding();
-                        lower_photo_Binding.Source = VM.WorkAreaVM.MainWindowVM.PatientPhotos;             
-                        lower_photo_Binding.Path = new PropertyPath("FrontPhotoOpen"); /// Set Front Photo, Mouth Open
-                        clinView.SetBinding(ClinicalDiagnosisView.DentalCheckLowerImageProperty, lower_photo_Binding);
-
-                        Binding skull_photo_Binding = new Binding();
-                        skull_photo_Binding.Source = VM.WorkAreaVM.MainWindowVM.PatientPhotos;
-                        skull_photo_Binding.Path = new PropertyPath("HeadLateralRay");
-                        clinView.SetBinding(ClinicalDiagnosisView.SkullXRayImageProperty, skull_photo_Binding);
-
-                        Binding face_front_photo_Binding = new Binding();
-                        face_front_photo_Binding.Source = VM.WorkAreaVM.MainWindowVM.PatientPhotos;
-                        face_front_photo_Binding.Path = new PropertyPath("FrontPhotoStraight");
-                        clinView.SetBinding(ClinicalDiagnosisView.FaceFrontViewImageProperty, face_front_photo_Binding);
-
-                        Binding face_front_tooth_photo_Binding = new Binding();
-                        face_front_tooth_photo_Binding.Source = VM.WorkAreaVM.MainWindowVM.PatientPhotos;
-                        face_front_tooth_photo_Binding.Path = new PropertyPath("FrontPhotoTooth");
-                        clinView.SetBinding(ClinicalDiagnosisView.FaceFrontToothViewImageProperty, face_front_tooth_photo_Binding);
+                        Binding photo_Binding = new Binding();
+                        photo_Binding.Source = VM.WorkAreaVM.MainWindowVM;
+                        photo_Binding.Path = new PropertyPath("PatientPhotos");
+                        clinView.SetBinding(ClinicalDiagnosisView.PatientPhtotosProperty, photo_Binding);
 
                         borderClinicalDiagnonsis.Child = clinView;
                     }

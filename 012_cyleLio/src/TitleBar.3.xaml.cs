@@ -792,6 +792,8 @@ namespace cyleLio
                 if (tuple == null)
                 {
                     var commentsViewControl = new View.CommentsViewControl();
+                    // The editor's view model first: setting it writes Plan, and the binding set after it stands.
+                    commentsViewControl.SolutionVM = this.VM.WorkAreaVM.DentureEditorVM;
                     // Bound, as the changes window is, so the window follows the plan opened after it was created.
                     commentsViewControl.SetBinding(View.CommentsViewControl.PlanProperty, new System.Windows.Data.Binding("Plan") { Source = this.VM });
                     var comments = new ToolWindowWrapper

@@ -288,9 +288,10 @@ namespace cyleLio
 
             if( recentPlansNode != null )
             {
-                // Entries are added after any plans already in the list, so calling LoadSettings
-                // twice on one instance duplicates them. Order in the file becomes order in the
-                // list.
+                // The list is emptied first, so the second LoadSettings at start (GlobalManager,
+                // then App.OnStartup) lists each saved plan once. Order in the file becomes order
+                // in the list.
+                RecentPlans.Clear( );
                 foreach( XmlNode planNode in recentPlansNode.SelectNodes( "Plan" ) )
                 {
                     var plan = new DentalPlanInfo

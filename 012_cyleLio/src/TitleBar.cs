@@ -237,7 +237,7 @@ namespace cyleLio {
 			this.VM.DentureViewerVM.GingivaWorkerManager.ColorSchema = Common.ColorSchema.Vivid;
 		}
 		
-		private void SwitchUserMenu_SubmenuOpened(object a, System.Windows.RoutedEventArgs b) {
+		private void SwitchUserMenu_Loaded(object a, System.Windows.RoutedEventArgs b) {
 			
 			if (GlobalManager.SaveAccounts==null) return;
 			var checkaccount=GlobalManager.SaveAccounts.Count(item=>item.log_name == GlobalManager.CurrentAccount.log_name);

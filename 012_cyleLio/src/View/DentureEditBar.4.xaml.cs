@@ -110,11 +110,10 @@ namespace cyleLio.View
 						return;
 					}
 
-					// The mouse-up and drag handlers are attached here and detached again in
+					// The mouse-up handler is attached here and detached again in
 					// ActiveViewportLayout_MouseUpAttachment, so each drag that reaches this point
-					// gets one matching release.
+					// gets one matching release. The drag handler is attached while the bar is shown.
 					DentureEditorVM.ActiveViewportLayout.MouseUp += new MouseButtonEventHandler(ActiveViewportLayout_MouseUpAttachment);
-					DentureEditorVM.ActiveViewportLayout.MouseMove += new MouseEventHandler(ActiveViewportLayout_MouseMoveAttachment);
 					// The current navigation mode is saved so the mouse-up handler can restore it
 					// after the drag has turned navigation off.
 					_currentNavigationMode = DentureEditorVM.NavigationMode;
@@ -185,9 +184,10 @@ namespace cyleLio.View
 				{
 					return;
 				}
-				// The drag only goes on while the attachment is not selectable; the mouse-up
-				// handler sets Selectable back to true.
-				if (curAttachmentBlockRef == null || curAttachmentBlockRef.Selectable)
+				// The drag only goes on while the attachment is not selectable and the viewport
+				// holds the mouse, from the drag's start to its release; the mouse-up handler sets
+				// Selectable back to true and releases the mouse.
+				if (curAttachmentBlockRef == null || curAttachmentBlockRef.Selectable || !DentureEditorVM.ActiveViewportLayout.IsMouseCaptured)
 				{
 					return;
 				}
@@ -256,10 +256,9 @@ namespace cyleLio.View
 				{
 					return;
 				}
-				// The handlers are detached before the null check, so even a failed release does not
-				// leave them attached for the next mouse-up or move.
+				// The handler is detached before the null check, so even a failed release does not
+				// leave it attached for the next mouse-up.
 				DentureEditorVM.ActiveViewportLayout.MouseUp -= new MouseButtonEventHandler(ActiveViewportLayout_MouseUpAttachment);
-				DentureEditorVM.ActiveViewportLayout.MouseMove -= new MouseEventHandler(ActiveViewportLayout_MouseMoveAttachment);
 				if (curAttachmentBlockRef == null)
 				{
 					throw new ArgumentNullException("设置失败:附件不存在");

@@ -234,10 +234,12 @@ namespace cyleLio.View
                 if (DentureEditorVM != null)
                 {
                     // While the bar is shown, the viewport's mouse handlers pick, drag and open
-                    // the menu of attachments; hiding the bar detaches them again.
+                    // the menu of attachments and hook the arch control points; hiding the bar
+                    // detaches them again.
                     DentureEditorVM.ActiveViewportLayout.MouseDown += new MouseButtonEventHandler(AttachmentsCuttingPlaneHightLight_MouseDown);
                     DentureEditorVM.ActiveViewportLayout.MouseUp += new MouseButtonEventHandler(TeethCopyLayout_MouseUp);
                     DentureEditorVM.ActiveViewportLayout.MouseMove += new MouseEventHandler(ActiveViewportLayout_MouseMove);
+                    DentureEditorVM.ActiveViewportLayout.MouseMove += new MouseEventHandler(ActiveViewportLayout_MouseMoveAttachment);
 
                     // The sequence is copied to a list before the loop, so the per-item call does
                     // not iterate a live query. Control points are attached to existing
@@ -254,6 +256,7 @@ namespace cyleLio.View
                     DentureEditorVM.ActiveViewportLayout.MouseDown -= new MouseButtonEventHandler(AttachmentsCuttingPlaneHightLight_MouseDown);
                     DentureEditorVM.ActiveViewportLayout.MouseUp -= new MouseButtonEventHandler(TeethCopyLayout_MouseUp);
                     DentureEditorVM.ActiveViewportLayout.MouseMove -= new MouseEventHandler(ActiveViewportLayout_MouseMove);
+                    DentureEditorVM.ActiveViewportLayout.MouseMove -= new MouseEventHandler(ActiveViewportLayout_MouseMoveAttachment);
 
                     IEnumerable<AttachmentBaseBlockRef> attachments = DentureEditorVM.GetExistedAttachments(DentureEditorVM.ActiveViewportLayout);
                     attachments.ToList().ForEach(item => item.RemoveControlPoint());

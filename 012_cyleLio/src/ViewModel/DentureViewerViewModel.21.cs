@@ -306,7 +306,7 @@ namespace cyleLio.ViewModel
                 return new List<ToothBlockReference>();
             }
         }
-        private void ClearData()
+        public void ClearData()
         {
             ClinicalDiagnosisVM.Reset(Helper.PatientInfo.id, UpdataClinicalUri, -1, -1);
             OnViewClear();

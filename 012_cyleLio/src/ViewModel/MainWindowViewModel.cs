@@ -681,6 +681,10 @@ namespace cyleLio.ViewModel
                 DentureViewerVM.DiagnonsisOrMeasureVisiable = Visibility.Collapsed;
 
                 DentureViewerVM.ClearManager();
+                // The new patient's clinical record is read and the analysis panels are emptied;
+                // this comes before LoadAllDenture, whose load fills again the tooth transforms,
+                // insert data and panels that ClearData empties.
+                DentureViewerVM.ClearData();
 
                 CommentsViewControl ctrl = null;
                 if (mw.wa.viewportLayouts.grid_comments.Children.Count > 0)

@@ -1,5 +1,6 @@
 // STAND-IN for the company web server, which can't be had. A small HttpListener program that answers, from a folder of
-// local files, the calls the program makes (012 cyleLio.Common.DAL, 011 Common/DataAccess, 003 ClinicalDiagnosisViewModel)
+// local files, the calls the program makes (012 cyleLio.Common.DAL and InfomationSummary, 011 Common/DataAccess,
+// 003 ClinicalDiagnosisViewModel)
 // and keeps what is posted (comments, approvals, uploads, steps, clinical data) in that folder. Its licence and activation
 // answers always refuse.
 //
@@ -10,6 +11,8 @@
 // Protocol (the vendor's): GET/POST {base}ifaces/ctrl/action&k=v&k=v ('&', not '?', after the action); the answer is
 // always HTTP 200 with JSON {code, msg, data}, code 0 = success. Calls under ifacesrole/ need the headers
 // "Authorization: Bearer <token>" and "Auth: md5(login_name_user_from_role_id)" of one account, else code 401.
+// The information summary posts to {base}ifaces//action with the header "model: LoadPatientData" and the body
+// {"data":"{\"data\":\"id,<patient id>$language,<n>\"}"}; the language is not used (texts are kept as written).
 //
 // Data folder:
 //   accounts.json               [{user_id, name, login_name, password, user_from, role_id, token}]  (token made at login if empty)
@@ -19,6 +22,12 @@
 //   patients/<id>/models.json   [{Id, type, ver_num, model_path, ...}]
 //   patients/<id>/photos.json   {tooth_photo0 ... x_photo3}
 //   patients/<id>/comments.json, approvals.json, insert_steps.json, insert_clinical.json, clinical.json
+//   patients/<id>/summary.json  the case's summary form, answered by LoadPatientData as 19 lists in the reader's order:
+//       texts: billing_address, delivery_address, treatment_options, complaint_setting, complaint_input, treatment_objective;
+//       an object of texts or a list of them: treatment_arch, move_restrictions, attachments, overjet, overbite, midline,
+//       dental_lock, tooth_space, extraction, remarks ("checker" holds checked items joined by ',');
+//       sagittal {right, left, select, type, gap, gapNumber, occlusal, routineNumber};
+//       crowding {upper_ExpandArch, upper_BuccalSide, upper_IPRFront, upper_RightBack, upper_LeftBack, lower_... the same}
 //   files/...                   served at {base}files/...; uploads go to files/uploads/<patient id>/
 // A text value starting with "files/" in an answer is given the server's base address.
 using Newtonsoft.Json;
@@ -186,6 +195,8 @@ namespace CompanyServer
                         var comments = ReadArray(PatientFile(pid, "comments.json")).Where(x => string.IsNullOrEmpty(ver) || (string)x["ver_num"] == ver);
                         return Reply(0, "ok", new JArray(comments));
                     }
+                case "action" when req.Headers["model"] == "LoadPatientData":
+                    return Summary(body);
                 // 003's clinical data (and 012's clinical summary upload) use the bare base address
                 case "":
                     return Clinical(req.HttpMethod == "POST", p, pid);
@@ -290,6 +301,44 @@ namespace CompanyServer
             }
             Write(PatientFile(pid, "clinical.json"), saved);
             return Reply(0, "ok", null);
+        }
+
+        // LoadPatientData's 19 positions in InfomationSummary.ReloadData's order: the summary.json field, then the key of a
+        // field given as one text, or the keys each object of the field is answered with (none: its own). 15 is read by nothing.
+        static readonly string[][] SummaryFields =
+        {
+            new[] { "billing_address", "selected" }, new[] { "delivery_address", "selected" }, new[] { "treatment_options", "selected" },
+            new[] { "treatment_arch" }, new[] { "move_restrictions" }, new[] { "attachments" },
+            new[] { "sagittal", "right", "left", "select", "type", "gap", "gapNumber", "occlusal", "routineNumber" },
+            new[] { "overjet" }, new[] { "overbite" }, new[] { "midline" }, new[] { "dental_lock" }, new[] { "tooth_space" },
+            new[] { "crowding", "upper_ExpandArch", "upper_BuccalSide", "upper_IPRFront", "upper_RightBack", "upper_LeftBack",
+                "lower_ExpandArch", "lower_BuccalSide", "lower_IPRFront", "lower_RightBack", "lower_LeftBack" },
+            new[] { "extraction" }, new[] { "remarks" }, new string[] { null },
+            new[] { "complaint_setting", "setting" }, new[] { "complaint_input", "input" }, new[] { "treatment_objective", "selected" },
+        };
+
+        // The information summary: the patient named in the body ("id,<id>$language,<n>" inside two "data" wrappings) and
+        // that patient's summary.json answered as one list of text objects per position; a missing key is answered "".
+        static JObject Summary(byte[] body)
+        {
+            string named = (string)JObject.Parse((string)JObject.Parse(Encoding.UTF8.GetString(body))["data"])["data"] ?? "";
+            var q = named.Split('$').Select(x => x.Split(',')).Where(x => x.Length == 2).ToDictionary(x => x[0], x => x[1]);
+            var summary = ReadObject(PatientFile(Int(q, "id"), "summary.json"));
+            if (summary == null) return Reply(1, "no summary", null);
+            var data = new JArray();
+            foreach (string[] field in SummaryFields)
+            {
+                JToken v = field[0] == null ? null : summary[field[0]];
+                var list = new JArray();
+                if (field.Length == 2)
+                    list.Add(new JObject { [field[1]] = (string)v ?? "" });
+                else
+                    foreach (JObject item in v is JArray ? v : v is JObject ? new JArray(v) : new JArray())
+                        list.Add(new JObject((field.Length == 1 ? item.Properties().Select(x => x.Name) : field.Skip(1))
+                            .Select(k => new JProperty(k, (string)item[k] ?? ""))));
+                data.Add(list);
+            }
+            return Reply(0, "ok", data);
         }
 
         static JObject Approve(int pid, JObject account, string kind, int step, int pass)

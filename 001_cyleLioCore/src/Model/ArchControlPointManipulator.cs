@@ -236,6 +236,7 @@ namespace cyleLio.Core.Model
 
         Point3D _lastPoint;
         Plane _plane;
+        Plane _dragPlane;
 
         #region "Events handler"
 
@@ -253,9 +254,10 @@ namespace cyleLio.Core.Model
                 // movement along that direction only.
                 _plane = new Plane(Location, Direction);
 
-                // Projects the click onto the camera far plane; this is the reference point for
-                // the first move.
-                ViewportLayout.ScreenToPlane(e.GetPosition(ViewportLayout).ConvertPoint(), ViewportLayout.Camera.FarPlane, out _lastPoint);
+                // Projects the click onto a plane through the handle parallel to the camera far
+                // plane; this is the reference point for the first move.
+                _dragPlane = new Plane(Location, ViewportLayout.Camera.FarPlane.AxisZ);
+                ViewportLayout.ScreenToPlane(e.GetPosition(ViewportLayout).ConvertPoint(), _dragPlane, out _lastPoint);
                 ViewportLayout.CaptureMouse();
             }
             catch (Exception ex)
@@ -278,7 +280,7 @@ namespace cyleLio.Core.Model
                 }
 
                 Point3D current;
-                ViewportLayout.ScreenToPlane(e.GetPosition(ViewportLayout).ConvertPoint(), ViewportLayout.Camera.FarPlane, out current);
+                ViewportLayout.ScreenToPlane(e.GetPosition(ViewportLayout).ConvertPoint(), _dragPlane, out current);
 
                 if (current != null)
                 {

@@ -327,9 +327,8 @@ namespace cyleLio.Core.Model
 
                 _plane = new Plane(Location, Direction);
                 Point3D p;
-                // The cursor is projected onto the camera's far plane, not onto _plane, and that
-                // projected point is the drag anchor.
-                ViewportLayout.ScreenToPlane(e.GetPosition(ViewportLayout).ConvertPoint(), ViewportLayout.Camera.FarPlane, out p);
+                // The cursor is projected onto _plane, and that projected point is the drag anchor.
+                ViewportLayout.ScreenToPlane(e.GetPosition(ViewportLayout).ConvertPoint(), _plane, out p);
                 _lastPoint = p;
                 StartPoint = _lastPoint;
 
@@ -355,7 +354,7 @@ namespace cyleLio.Core.Model
                 if (e.LeftButton != MouseButtonState.Pressed || _lastPoint == null) return;
 
                 Point3D p1;
-                ViewportLayout.ScreenToPlane(e.GetPosition(ViewportLayout).ConvertPoint(), ViewportLayout.Camera.FarPlane, out p1);
+                ViewportLayout.ScreenToPlane(e.GetPosition(ViewportLayout).ConvertPoint(), _plane, out p1);
 
                 if (p1 != null)
                 {
@@ -400,7 +399,7 @@ namespace cyleLio.Core.Model
                 _lastPoint = null;
 
                 // A click without movement reports nothing.
-                if (TotalValue != 0)
+                if (TotalValue != 0 && EndPoint != null)
                 {
                     // The finished rotation is rebuilt from the sum of the step angles about the
                     // same axis and centre.

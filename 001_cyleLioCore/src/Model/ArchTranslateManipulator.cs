@@ -31,6 +31,7 @@ namespace cyleLio.Core.Model
 
         private Point3D _lastPoint;
         private Plane _plane;
+        private Plane _dragPlane;
 
         #endregion
 
@@ -238,9 +239,10 @@ namespace cyleLio.Core.Model
 
                 _plane = new Plane(Location, Direction);
                 Point3D p;
-                // As with rotation, the cursor is projected onto the far plane. _plane only
+                // The cursor is projected onto a plane through Location parallel to the far plane. _plane only
                 // measures how far apart the points are along Direction.
-                ViewportLayout.ScreenToPlane(e.GetPosition(ViewportLayout).ConvertPoint(), ViewportLayout.Camera.FarPlane, out p);
+                _dragPlane = new Plane(Location, ViewportLayout.Camera.FarPlane.AxisZ);
+                ViewportLayout.ScreenToPlane(e.GetPosition(ViewportLayout).ConvertPoint(), _dragPlane, out p);
                 _lastPoint = p;
                 ViewportLayout.CaptureMouse();
             }
@@ -260,7 +262,7 @@ namespace cyleLio.Core.Model
                 if (e.LeftButton != MouseButtonState.Pressed || _lastPoint == null) return;
 
                 Point3D p1;
-                ViewportLayout.ScreenToPlane(e.GetPosition(ViewportLayout).ConvertPoint(), ViewportLayout.Camera.FarPlane, out p1);
+                ViewportLayout.ScreenToPlane(e.GetPosition(ViewportLayout).ConvertPoint(), _dragPlane, out p1);
 
                 if (p1 != null)
                 {

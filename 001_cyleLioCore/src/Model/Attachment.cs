@@ -101,22 +101,21 @@ namespace cyleLio.Core.Model
                     atribute = element.Attribute("Offet");
                     if (atribute != null)
                     {
-                        // double.Parse and bool.Parse use the current culture, as do the ToString
-                        // calls in WriteXml. A file written under one decimal separator may fail
-                        // to parse under another.
-                        this.Offet = double.Parse(atribute.Value);
+                        // Numbers are written with the current culture, as elsewhere in the case file,
+                        // and read in the invariant culture first, then in the current one.
+                        this.Offet = atribute.Value.ToDouble();
                     }
 
                     atribute = element.Attribute("Width");
                     if (atribute != null)
                     {
-                        this.Width = double.Parse(atribute.Value);
+                        this.Width = atribute.Value.ToDouble();
                     }
 
                     atribute = element.Attribute("Height");
                     if (atribute != null)
                     {
-                        this.Height = double.Parse(atribute.Value);
+                        this.Height = atribute.Value.ToDouble();
                     }
 
                     atribute = element.Attribute("IsLabial");
@@ -130,7 +129,7 @@ namespace cyleLio.Core.Model
                     if (atribute != null)
                     {
                         // Defaults to 1.0 when the attribute is missing.
-                        this.Proportion = double.Parse(atribute.Value);
+                        this.Proportion = atribute.Value.ToDouble();
                     }
 
                     atribute = element.Attribute("Start");

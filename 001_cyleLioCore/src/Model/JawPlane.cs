@@ -286,7 +286,7 @@ namespace cyleLio.Core.Model
         public void SetPlaneColor(Color color)
         {
             Color = color;
-            ColorMethod = colorMethodType.byLayer;
+            ColorMethod = colorMethodType.byEntity;
         }
 
         private void OnLockedStatusChanged(bool locked)

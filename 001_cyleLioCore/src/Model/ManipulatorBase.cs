@@ -351,6 +351,7 @@ namespace cyleLio.Core.Model
             if (_actionTypeTemp != actionType.None)
             {
                 ViewportLayout.ActionMode = _actionTypeTemp;
+                _actionTypeTemp = actionType.None;
             }
             ViewportLayout.ReleaseMouseCapture();
             // Raising and lowering the zoom factor by one leaves it unchanged overall while

@@ -169,7 +169,7 @@ namespace cyleLio.Core.Model
             var retData = new ToothAttachmentTable();
             retData.ToothNum = this.ToothNum.Clone() as string;
             retData.ToothFDINum = this.ToothFDINum.Clone() as string;
-            retData.AttachmentStepTable = new List<AttachmentStepTable>(this.attachmentStepTable);
+            retData.AttachmentStepTable = this.attachmentStepTable == null ? null : new List<AttachmentStepTable>(this.attachmentStepTable);
             return retData;
         }
     }

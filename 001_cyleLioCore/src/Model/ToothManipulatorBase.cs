@@ -28,9 +28,10 @@ namespace cyleLio.Core.Model
 
         public override void Enable()
         {
-            // SingleOrDefault throws if more than one tooth is selected; with none selected,
-            // Target becomes null and the handle is not placed.
-            Target = ViewportLayout.Entities.SingleOrDefault(ent => ent is ToothBase && ent.Selected) as ToothBase;
+            // Unless exactly one tooth is selected, Target becomes null and the handle is not
+            // placed.
+            var selectedTeeth = ViewportLayout.Entities.Where(ent => ent is ToothBase && ent.Selected).Take(2).ToList();
+            Target = selectedTeeth.Count == 1 ? selectedTeeth[0] as ToothBase : null;
             if (Target == null)
                 return;
 

@@ -1,6 +1,7 @@
 using devDept.Eyeshot.Entities;
 using devDept.Geometry;
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Xml;
 using System.Xml.Linq;
@@ -194,7 +195,7 @@ namespace cyleLio.Core.Model
 
         /// <summary>
         /// Joins the values with commas, for example {0, 0.5, 1} becomes "0,0.5,1". Numbers are
-        /// formatted with the current culture, and an empty array gives an empty string.
+        /// formatted with the invariant culture, and an empty array gives an empty string.
         /// </summary>
         public string DoubleCovertToString(double[] array)
         {
@@ -205,10 +206,10 @@ namespace cyleLio.Core.Model
                 // has been appended.
                 if (string.IsNullOrEmpty(sb.ToString()))
                 {
-                    sb.Append(item.ToString());
+                    sb.Append(item.ToString(CultureInfo.InvariantCulture));
                     continue;
                 }
-                sb.Append(string.Format(",{0}", item.ToString()));
+                sb.Append(string.Format(",{0}", item.ToString(CultureInfo.InvariantCulture)));
             }
 
             return sb.ToString();
@@ -223,7 +224,7 @@ namespace cyleLio.Core.Model
             double[] k = new double[result.Length];
             for (var i = 0; i < result.Length; i++)
             {
-                k[i] = Convert.ToDouble(result[i]);
+                k[i] = Convert.ToDouble(result[i], CultureInfo.InvariantCulture);
             }
             return k;
         }
@@ -241,10 +242,10 @@ namespace cyleLio.Core.Model
                     Point4D p = array[i, j];
                     if (string.IsNullOrEmpty(sb.ToString()))
                     {
-                        sb.Append(string.Format("{0},{1},{2},{3},{4},{5}", i, j, p.X, p.Y, p.Z, p.W));
+                        sb.Append(string.Format(CultureInfo.InvariantCulture, "{0},{1},{2},{3},{4},{5}", i, j, p.X, p.Y, p.Z, p.W));
                         continue;
                     }
-                    sb.Append(string.Format(";{0},{1},{2},{3},{4},{5}", i, j, p.X, p.Y, p.Z, p.W));
+                    sb.Append(string.Format(CultureInfo.InvariantCulture, ";{0},{1},{2},{3},{4},{5}", i, j, p.X, p.Y, p.Z, p.W));
                 }
             }
             return sb.ToString();
@@ -263,8 +264,8 @@ namespace cyleLio.Core.Model
                 var s = item.Split(',');
                 int row = Convert.ToInt32(s[0]);
                 int col = Convert.ToInt32(s[1]);
-                array[row, col] = new Point4D(double.Parse(s[2].Trim()), double.Parse(s[3].Trim()),
-                    double.Parse(s[4].Trim()), double.Parse(s[5].Trim()));
+                array[row, col] = new Point4D(double.Parse(s[2].Trim(), CultureInfo.InvariantCulture), double.Parse(s[3].Trim(), CultureInfo.InvariantCulture),
+                    double.Parse(s[4].Trim(), CultureInfo.InvariantCulture), double.Parse(s[5].Trim(), CultureInfo.InvariantCulture));
             }
             return array;
         }

@@ -148,7 +148,7 @@ namespace cyleLio.Core.Utilities
             {
                 if (index == 16) continue;
                 // SingleOrDefault throws if two teeth share a number.
-                var pickedTeeth1 = toothbaseBrList.SingleOrDefault(br => br.Num.ToInt32() == index);
+                var pickedTeeth1 = temp.SingleOrDefault(br => br.Num.ToInt32() == index);
                 ToothBase pickedTeeth2 = null;
                 if (pickedTeeth1 == null)
                     continue;
@@ -156,7 +156,7 @@ namespace cyleLio.Core.Utilities
                 while (true)
                 {
                     index += 1;
-                    pickedTeeth2 = toothbaseBrList.SingleOrDefault(br => br.Num.ToInt32() == index);
+                    pickedTeeth2 = temp.SingleOrDefault(br => br.Num.ToInt32() == index);
                     if (pickedTeeth2 != null) break;
                     if (pickedTeeth1.Num.ToInt32() < 16 && index == 16) break;
                     if (pickedTeeth1.Num.ToInt32() > 16 && index == 32) break;

@@ -80,8 +80,8 @@ namespace cyleLio.Core.Utilities
                 else
                 {
                     // For example, left 0.1, right 0.3 and curLeft 0.3 give delta 0.2 and rest
-                    // 0.6, so the move is 0.4/0.6*0.2 ≈ 0.133, negated for the left side.
-                    double moveDelta = (((0.5 - left) >= 0 ? 0.5 - left : 0) / rest) * delta;
+                    // 0.6, so the move is 0.2/0.6*0.2 ≈ 0.067, negated for the left side.
+                    double moveDelta = (((0.5 - (isChangeLeft ? right : left)) >= 0 ? 0.5 - (isChangeLeft ? right : left) : 0) / rest) * delta;
                     if (Math.Abs(moveDelta - 0) < 0.00001)
                     {
                         moveDelta = (((0.5 - right) >= 0 ? 0.5 - right : 0) / rest) * delta;
@@ -109,13 +109,14 @@ namespace cyleLio.Core.Utilities
                     double maxDelta = Math.Max(-left - right, delta);
                     // Splits by left's share of the total gap. For example, left 0.2, right 0.3
                     // and delta -0.1 give 0.4*-0.1 = -0.04.
-                    double moveDelta = ((-left) / (-left - right)) * (delta) * (isChangeLeft ? -1 : 1);
+                    double moveDelta = ((-left) / (-left - right)) * (maxDelta) * (isChangeLeft ? -1 : 1);
                     curve.ClosestPointTo(t.axis.O, out double p);
                     var origentP = curve.PointAt(p);
                     Point3D endP = MoveOnCurve(curve, moveDelta, origentP);
                     t1 = new Translation(new Vector3D(origentP, endP));
-                    left = left - (left / maxDelta) * delta;
-                    right = right - (right / maxDelta) * delta;
+                    // Both gaps are closed now; exact zeros let the overlap stage take the rest.
+                    left = 0;
+                    right = 0;
                     delta = delta - maxDelta;
                 }
                 // Runs only when the side being narrowed is not the positive one. The tooth shifts

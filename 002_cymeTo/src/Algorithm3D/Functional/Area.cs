@@ -515,7 +515,7 @@ namespace cymeTo.Algorithm3D.Functional
                             }
                     // Once every point is visited, the last zone is saved only if it has at least
                     // three points.
-                    if (dict.Count == points.Count)
+                    if (points.All(p => dict.ContainsKey(p)))
                     {
                         if (actualArea.Count == 0 || actualArea.Count < 3)
                             break;
@@ -739,7 +739,10 @@ namespace cymeTo.Algorithm3D.Functional
             List<IndexTriangle> tris = new List<IndexTriangle>();
             for (int i = 0; i < compMesh.Triangles.Length; i++)
             {
-                if (dPoints.ContainsKey(compMesh.Vertices[compMesh.Triangles[i].V1]) &&
+                if ((!bound.Contains(compMesh.Triangles[i].V1) ||
+                     !bound.Contains(compMesh.Triangles[i].V2) ||
+                     !bound.Contains(compMesh.Triangles[i].V3)) &&
+                    dPoints.ContainsKey(compMesh.Vertices[compMesh.Triangles[i].V1]) &&
                     dPoints.ContainsKey(compMesh.Vertices[compMesh.Triangles[i].V2]) &&
                     dPoints.ContainsKey(compMesh.Vertices[compMesh.Triangles[i].V3]))
                 {

@@ -169,7 +169,7 @@ namespace cymeTo.Algorithm3D.Model
             // The cast drops Z, so p4 counts only by its local X and Y.
             Point2D id = (Point2D)GlobalToLocal(p4);
             W = Math.Abs(ia.X - ib.X);
-            D = ic.Y / 2;
+            D = ic.Y;
             double h1 =  id.X / 2;
             //deltaY计算的是id的Y/2，必须保证ID在本地坐标系
             double d = id.Y / 2;
@@ -190,9 +190,10 @@ namespace cymeTo.Algorithm3D.Model
             Point3D p2 = Axis.GlobalToLocal(pt2);
             Point3D p3 = Axis.GlobalToLocal(pt3);
             W = Math.Abs(p1.X * 2);
+            // As ExtendToothArch passes them: pt1 an end, pt2 the deepest point, pt3 a side point.
             D = Math.Abs(p1.Y - p2.Y);
-            double h1 = p2.X;
-            double d = Math.Abs(p1.Y - p2.Y);
+            double h1 = p3.X;
+            double d = Math.Abs(p1.Y - p3.Y);
             E = Math.Log(d / D, 1 - 2 * h1 / W * (2 * h1 / W));
 
             IsSuccess = true;

@@ -358,7 +358,11 @@ namespace cymeTo.Algorithm3D.Model
                 {
                     List<Point3D> list = new List<Point3D>();
                     foreach (Point3D p in this.mapXPoints[key])
-                        list.Add(this.planeXY.PointAt(this.planeXY.Project(p)));
+                    {
+                        Point3D q = (Point3D)p.Clone();
+                        q.TransformBy(tran);
+                        list.Add(this.planeXY.PointAt(this.planeXY.Project(q)));
+                    }
                     map.Add(key, list);
                 }
                 this.mapXPoints = map;
@@ -369,7 +373,11 @@ namespace cymeTo.Algorithm3D.Model
                 {
                     List<Point3D> list = new List<Point3D>();
                     foreach (Point3D p in this.mapYPoints[key])
-                        list.Add((this.planeXY.PointAt(this.planeXY.Project(p))));
+                    {
+                        Point3D q = (Point3D)p.Clone();
+                        q.TransformBy(tran);
+                        list.Add((this.planeXY.PointAt(this.planeXY.Project(q))));
+                    }
                     map.Add(key, list);
                 }
                 this.mapYPoints = map;
@@ -551,7 +559,7 @@ namespace cymeTo.Algorithm3D.Model
 
             //用于大致计算的点数目
             //计算应该能按断面的间距像素段数目（前提是时间复杂度够用）
-            int num = (int)(Math.Abs(plane.Project(p1).X - plane.Project(p2).X) / xstep) + 1;
+            int num = Math.Max(2, (int)(Math.Abs(plane.Project(p1).X - plane.Project(p2).X) / xstep) + 1);
 
             //估算
             double avg = (t2 - t1) / (num - 1);

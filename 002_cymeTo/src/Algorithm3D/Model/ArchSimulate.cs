@@ -107,9 +107,8 @@ namespace cymeTo.Algorithm3D.Model
             double y2 = pp2.Y;
 
             // Equal x makes the denominators zero. x1 = -x2 does too, and so does either x being
-            // 0, because the model is even; those cases are not rejected and yield infinite or NaN
-            // values.
-            if (x1 == x2)
+            // 0, because the model is even; those cases are rejected as well.
+            if (x1 == x2 || x1 == -x2 || x1 == 0 || x2 == 0)
                 return;
 
 

@@ -57,7 +57,7 @@ namespace cymeTo.Algorithm3D.Model
                     xValue = arch.CalcX(maxValue);
                 }
             }
-            if (xValue == 0 || double.IsNaN(maxValue))
+            if (xValue == 0 || double.IsNaN(xValue))
             {
                 xValue = maxValue;
             }
@@ -533,7 +533,7 @@ namespace cymeTo.Algorithm3D.Model
             double min = GetDiastema(tooth1, tooth2, vec);
             if (double.IsNaN(min))
             {
-                return 0;
+                return double.NaN;
             }
             return min;
         }
@@ -717,7 +717,7 @@ namespace cymeTo.Algorithm3D.Model
             double len0;
             do
             {
-                newOrigin = arch.LocalToGlobal(new Point3D(0, yValueChange, 0));
+                newOrigin = arch.LocalToGlobal(new Point3D(0, above ? -yValueChange : yValueChange, 0));
                 // test1 is the pure quartic a·x⁴ and test2 the pure parabola b·x² through the same
                 // end point; for the same endpoints the quartic is the longer of the two.
                 a = yValue / Math.Pow(xValue, 4);
@@ -785,8 +785,8 @@ namespace cymeTo.Algorithm3D.Model
                 {
                     if (len0 < lenSource)
                     {
+                        yValue += (yValueChange - yValueBefore) / 2;
                         yValueChange = (yValueChange + yValueBefore) / 2;
-                        yValue += (yValueChange + yValueBefore) / 2;
                     }
                     else
                     {
@@ -805,8 +805,8 @@ namespace cymeTo.Algorithm3D.Model
                     }
                     else
                     {
+                        yValue += (yValueChange - yValueBefore) / 2;
                         yValueChange = (yValueChange + yValueBefore) / 2;
-                        yValue += (yValueChange + yValueBefore) / 2;
                     }
                 }
 

@@ -198,7 +198,7 @@ namespace cymeTo.MeshAlgorithm
                 {
                     currentProcessName = "Calculate mesh bound";
 
-                    if (this.boundaries == null)
+                    if (this.boundaries == null || this.boundaries.Count == 0 || this.boundaries[0] == null)
                     {
                         if (this.nonBoundaries == null)
                         {
@@ -1713,7 +1713,7 @@ namespace cymeTo.MeshAlgorithm
                 Dictionary<IndexTriangle, Vector3D> vectors = new Dictionary<IndexTriangle, Vector3D>();
                 for (int i = 0; i < cmesh.Triangles.Length; i++)
                 {
-                    vectors.Add(cmesh.Triangles[i], cmesh.VertexNormals[i]);
+                    vectors.Add(cmesh.Triangles[i], CalculateTriangleNormal(cmesh, cmesh.Triangles[i]));
                 }
 
                 // Vertices on boundary are never moved.
@@ -2234,8 +2234,10 @@ namespace cymeTo.MeshAlgorithm
 
                 #region Calculate Point Neighbour Triangles
 
-                // Overwrites the adjacency tables of the passed-in cmesh with those of the trimmed
-                // mesh before a fresh ComputableMesh is built and returned.
+                // Builds the adjacency tables of the trimmed mesh in the passed-in cmesh; its own
+                // tables are put back before a fresh ComputableMesh is built and returned.
+                List<IndexTriangle>[] keptPoint2Triangles = cmesh.point2Triangles;
+                List<int>[] keptPoint2Points = cmesh.point2Points;
                 cmesh.point2Triangles = new List<IndexTriangle>[newMesh.Vertices.Length];
                 for (int i = 0; i < newMesh.Vertices.Length; i++)
                 {
@@ -2283,6 +2285,8 @@ namespace cymeTo.MeshAlgorithm
                 }
                 #endregion
 
+                cmesh.point2Triangles = keptPoint2Triangles;
+                cmesh.point2Points = keptPoint2Points;
                 cmesh = new ComputableMesh(newMesh);
 
                 return cmesh;
@@ -2311,6 +2315,11 @@ namespace cymeTo.MeshAlgorithm
                 {
                     Color c = bitmap.GetPixel((int)((bitmap.Width - 1) * cmesh.UV[i].X), (int)((bitmap.Height - 1) * cmesh.UV[i].Y));
                     Point3D p = cmesh.Vertices[i];
+                    if (!(p is PointRGB))
+                    {
+                        p = new PointRGB(p.X, p.Y, p.Z, c);
+                        cmesh.Vertices[i] = p;
+                    }
                     (p as PointRGB).R = c.R;
                     (p as PointRGB).G = c.G;
                     (p as PointRGB).B = c.B;
@@ -3042,11 +3051,15 @@ namespace cymeTo.MeshAlgorithm
                 int hopefulCounts = (int)(Math.Floor(pointCounts * rate));
 
                 // Each pass may remove more or fewer vertices than asked, so passes repeat until
-                // the count reaches the target.
+                // the count reaches the target or a pass removes nothing.
                 while (pointCounts > hopefulCounts)
                 {
                     int count = pointCounts - hopefulCounts;
                     cmesh = ComputableMesh.DecimateModelData(cmesh, count);
+                    if (cmesh.Vertices.Length >= pointCounts)
+                    {
+                        break;
+                    }
                     pointCounts = cmesh.Vertices.Length;
                 }
 
@@ -3056,7 +3069,7 @@ namespace cymeTo.MeshAlgorithm
                     // Positive alpha followed by negative beta is the shrink-then-inflate pairing
                     // of Taubin smoothing.
                     cmesh.Smooth(1, 1, 0.6, -0.2);
-                    return new ComputableMesh(cm.mesh);
+                    return new ComputableMesh(cmesh.mesh);
                 }
                 else
                 {

@@ -436,8 +436,13 @@ namespace cymeTo.Outsource.MeshAlgorithm
             normalOfPoint = new Vector3D[this.mesh.Vertices.Length];
             for (int i = 0; i < this.Vertices.Length; i++)
             {
-                // This indexer throws for a vertex that belongs to no triangle.
-                List<int> tris = TrianglesOfPoint[i];
+                // A vertex that belongs to no triangle gets a zero normal.
+                List<int> tris;
+                if (!TrianglesOfPoint.TryGetValue(i, out tris))
+                {
+                    normalOfPoint[i] = new Vector3D(0, 0, 0);
+                    continue;
+                }
                 Vector3D v = new Vector3D(0, 0, 0);
                 double sum = 0;
                 foreach (int it in tris)
@@ -581,7 +586,12 @@ namespace cymeTo.Outsource.MeshAlgorithm
             // ln counts duplicate triangle entries for the point, but it is never read.
             int ln = 0;
             //一邻域直接加点
-            foreach (int index in TrianglesOfPoint[pointIndex])
+            List<int> startTris;
+            if (!TrianglesOfPoint.TryGetValue(pointIndex, out startTris))
+            {
+                startTris = new List<int>();
+            }
+            foreach (int index in startTris)
             {
                 if (!triPos.ContainsKey(index))
                 {
@@ -618,7 +628,7 @@ namespace cymeTo.Outsource.MeshAlgorithm
                 //点的共有的三角形，也是n-邻域的
                 foreach (int key in pPos.Keys)
                 {
-                    // This lookup throws if the point used as the start belongs to no triangle.
+                    // Every point here comes from a triangle, so it has an entry.
                     foreach (int key2 in TrianglesOfPoint[key])
                     {
                         if (!triPos.ContainsKey(key2))
@@ -920,10 +930,13 @@ namespace cymeTo.Outsource.MeshAlgorithm
                     nps[i] = this.Vertices[i];
                 }
             }
-            // Replacing the vertex array leaves cached triangle normals, point normals and local
-            // axes computed from the old positions.
+            // Replacing the vertex array clears cached triangle normals, point normals and local
+            // axes so they are computed again from the new positions.
             this.mesh.Vertices = nps;
             this.mesh.UpdateNormals();
+            this.normalOfTriangle = null;
+            this.normalOfPoint = null;
+            this.axisOfPoints = null;
         }
         /// <summary>
         /// 边界光滑处理
@@ -972,6 +985,9 @@ namespace cymeTo.Outsource.MeshAlgorithm
                 this.mesh.Vertices[i] = nps[i];
             }
             this.mesh.UpdateNormals();
+            this.normalOfTriangle = null;
+            this.normalOfPoint = null;
+            this.axisOfPoints = null;
         }
         #endregion
 
@@ -1243,6 +1259,14 @@ namespace cymeTo.Outsource.MeshAlgorithm
             // rotating n by that angle is tried, and if the result misses v by more than 1e-4
             // radians, the complementary angle 2π - angle is used.
             axis = Vector3D.Cross(v, n);
+            if (!axis.Normalize())
+            {
+                axis = Vector3D.Cross(n, new Vector3D(1, 0, 0));
+                if (!axis.Normalize())
+                {
+                    axis = Vector3D.Cross(n, new Vector3D(0, 1, 0));
+                }
+            }
             angle = Vector3D.AngleBetween(v, n);
             devDept.Eyeshot.Entities.Point p = new devDept.Eyeshot.Entities.Point(n.X, n.Y, n.Z);
             p.Rotate(angle, axis);

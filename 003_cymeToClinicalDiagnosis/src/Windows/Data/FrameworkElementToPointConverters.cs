@@ -112,13 +112,12 @@ namespace cymeTo.ClinicalDiagnosis.Windows.Data
 
                 if (param == "Line2EndPoint")
                 {
-                    // The Z here starts from tooth 26's facial point, not tooth 23's. When the two
-                    // teeth differ in height, the line's end heights differ from a per-tooth
-                    // mirror.
+                    // The Z here starts from tooth 23's facial point, mirroring its own cut edge
+                    // the same way as tooth 26 above.
                     var point23 = new Point3D(
                         ClinicalOverbitesCheck.LowerIncisorFacialPoint_23.X,
                         ClinicalOverbitesCheck.LowerIncisorFacialPoint_23.Y,
-                        ClinicalOverbitesCheck.LowerIncisorFacialPoint_26.Z + (ClinicalOverbitesCheck.LowerIncisorFacialPoint_23.Z - ClinicalOverbitesCheck.LowerIncisorEdgePoint_23.Z));
+                        ClinicalOverbitesCheck.LowerIncisorFacialPoint_23.Z + (ClinicalOverbitesCheck.LowerIncisorFacialPoint_23.Z - ClinicalOverbitesCheck.LowerIncisorEdgePoint_23.Z));
                     result = viewportLayout.WorldToScreen(point23);
                 }
                 

@@ -29,7 +29,7 @@ namespace cymeTo.ClinicalDiagnosis.Windows.Data
             {
                 // If the text does not parse, TryParse sets ratio to 0, so the result is 0 rather
                 // than the unscaled value.
-                double.TryParse((string)parameter, out ratio);
+                double.TryParse((string)parameter, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out ratio);
             }
 
             return origin * ratio;

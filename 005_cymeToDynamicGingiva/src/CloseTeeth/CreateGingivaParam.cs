@@ -284,6 +284,9 @@ namespace cymeTo.DynamicGingiva.CloseTeeth
             this.isMergerLine = value.IsMergerLine;
             this.isPunch = value.IsPunch;
             this.isUpdataB = value.IsUpdataB;
+            this.falseToothCavity = value.FalseToothCavity;
+            this.isEnableNewGingiva = value.IsEnableNewGingiva;
+            this.isAutoAjust = value.IsAutoAjust;
         }
     }
 }

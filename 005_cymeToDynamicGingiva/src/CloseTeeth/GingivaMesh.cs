@@ -2015,10 +2015,10 @@ namespace cymeTo.DynamicGingiva.CloseTeeth
                         {
                             neibouPt += mesh.Vertices[index];
                         }
-                        // The neighbour sum is normalised by the direct-neighbour count of the
-                        // vertex. alpha then blends it with the old position: alpha = 1 keeps the
+                        // The neighbour sum is normalised by the number of neighbours summed.
+                        // alpha then blends it with the old position: alpha = 1 keeps the
                         // vertex, alpha = 0 moves it fully to the neighbour average.
-                        neibouPt /= mesh.p2Points[i].Count;
+                        neibouPt /= indexs.Count;
                         neibouPt = neibouPt * (1 - alpha) + mesh.Vertices[i] * alpha;
                         mesh.Vertices[i] = new PointRGB(neibouPt.X, neibouPt.Y, neibouPt.Z,
                             (mesh.Vertices[i] as PointRGB).R, (mesh.Vertices[i] as PointRGB).G, (mesh.Vertices[i] as PointRGB).B);

@@ -912,8 +912,10 @@ namespace cymeTo.DynamicGingiva
             Mesh mesh = new Mesh(points, tris);
             mesh.UpdateNormals();
             // This rebuilds the adjacency on the passed-in cmesh so that it matches the trimmed
-            // mesh, although its Mesh is not replaced. The caller's object is left with tables
-            // that no longer match its own vertices.
+            // mesh, although its Mesh is not replaced. The original tables are put back on the
+            // caller's object before returning.
+            List<IndexTriangle>[] oldP2Tri = cmesh.p2Tri;
+            List<int>[] oldP2Points = cmesh.p2Points;
             cmesh.p2Tri = new List<IndexTriangle>[mesh.Vertices.Length];
             for (int i = 0; i < mesh.Vertices.Length; i++)
             {
@@ -947,6 +949,8 @@ namespace cymeTo.DynamicGingiva
                     cmesh.p2Points[i].Add(index);
                 }
             }
+            cmesh.p2Tri = oldP2Tri;
+            cmesh.p2Points = oldP2Points;
             // The returned object is new and welds and indexes the trimmed mesh again.
             cmesh = new ComputableMesh(mesh);
             return cmesh;
@@ -1411,7 +1415,7 @@ namespace cymeTo.DynamicGingiva
                 for (int i = 0; i < newMesh.Vertices.Length; i++)
                 {
                     if (mid1.ContainsKey(i))
-                        newMesh.Vertices[i] = mid1[i];
+                        newMesh.Vertices[i] = AsColouredPoint(mid1[i], newMesh.Vertices[i]);
                 }
                 iterator++;
             } while (iterator <= 5);
@@ -1461,7 +1465,7 @@ namespace cymeTo.DynamicGingiva
                 for (int i = 0; i < newMesh.Vertices.Length; i++)
                 {
                     if (mid1.ContainsKey(i))
-                        newMesh.Vertices[i] = mid1[i];
+                        newMesh.Vertices[i] = AsColouredPoint(mid1[i], newMesh.Vertices[i]);
                 }
                 iterator++;
             } while (iterator <= 5);
@@ -1520,7 +1524,7 @@ namespace cymeTo.DynamicGingiva
                 for (int i = 0; i < newMesh.Vertices.Length; i++)
                 {
                     if (mid1.ContainsKey(i))
-                        newMesh.Vertices[i] = mid1[i];
+                        newMesh.Vertices[i] = AsColouredPoint(mid1[i], newMesh.Vertices[i]);
                 }
                 iterator++;
             } while (iterator <= 5);
@@ -1529,6 +1533,13 @@ namespace cymeTo.DynamicGingiva
                 couplePt.Add(oldPoint[ind], newMesh.Vertices[ind]);
             }
             return newMesh;
+        }
+
+        private static Point3D AsColouredPoint(Point3D p, Point3D source)
+        {
+            PointRGB rgb = source as PointRGB;
+            Color color = rgb != null ? Color.FromArgb(rgb.R, rgb.G, rgb.B) : Color.Pink;
+            return new PointRGB(p.X, p.Y, p.Z, color);
         }
 
         #endregion 光滑边界

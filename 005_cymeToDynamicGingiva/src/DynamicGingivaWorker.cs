@@ -148,9 +148,10 @@ namespace cymeTo.DynamicGingiva {
 
             }
             catch (System.Exception) {
-                // This pauses only when a debugger is attached. Otherwise the exception is dropped
-                // and the gum is still generated from whatever was prepared.
+                // This pauses only when a debugger is attached. The exception is then passed on
+                // to the caller.
                 System.Diagnostics.Debugger.Break();
+                throw;
             }
         }
 

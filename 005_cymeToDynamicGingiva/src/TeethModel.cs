@@ -744,7 +744,7 @@ namespace cymeTo.DynamicGingiva
             teeth.Add(tooth);
             // The outline is stored in cmesh numbering; TeethUpdate renumbers every stored outline
             // afterwards.
-            boundaries.Add(curBoundary);
+            boundaries.Add(new List<int>(curBoundary));
             for (int i = 0; i < curBoundary.Count; i++)
             {
                 // Records every vertex already used by a cut outline.
@@ -759,10 +759,9 @@ namespace cymeTo.DynamicGingiva
             this.eyeshot.Focus();
             this.eyeshot.Refresh();
 
-            // The remaining gum mesh is rebuilt asynchronously with the gum-side vertex list.
-            // Until it finishes, cmesh, boundaries and boundarySet still use the old numbering, so
-            // another cut started before then reads old data.
-            new TeethDivideDelegate(TeethUpdate).BeginInvoke(toothIndex, toothPoints, null, "Callback Param");
+            // The remaining gum mesh is rebuilt with the gum-side vertex list before this method
+            // returns, so cmesh, boundaries and boundarySet use the new numbering afterwards.
+            TeethUpdate(toothIndex, toothPoints);
         }
 
         private void TeethUpdate(List<int> otherIndex, List<PointRGB> otherPoints)
@@ -958,7 +957,7 @@ namespace cymeTo.DynamicGingiva
             {
                 if (!mapVertices.ContainsKey(cmesh.Vertices[i]))
                 {
-                    mapVertices.Add(cmesh.Vertices[i], mapVertices.Count);
+                    mapVertices.Add(cmesh.Vertices[i], i);
                 }
             }
 
@@ -1623,7 +1622,10 @@ namespace cymeTo.DynamicGingiva
             Dictionary<Point3D, int> mapVertices = new Dictionary<Point3D, int>();
             for (int i = 0; i < this.cmesh.Vertices.Length; i++)
             {
-                mapVertices.Add(this.cmesh.Vertices[i], i);
+                if (!mapVertices.ContainsKey(this.cmesh.Vertices[i]))
+                {
+                    mapVertices.Add(this.cmesh.Vertices[i], i);
+                }
             }
             for (int i = 0; i < points.Count; i++)
             {
@@ -1649,7 +1651,7 @@ namespace cymeTo.DynamicGingiva
                 cmesh.Vertices[this.boundaries[toothIndex][i]].TransformBy(trans);
             }
             // 模型需要更新
-            this.teeth[this.teeth.Count / 2].GetMesh().TransformBy(trans);
+            this.teeth[toothIndex].GetMesh().TransformBy(trans);
         }
 
         /// <summary>

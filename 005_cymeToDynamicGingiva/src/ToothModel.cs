@@ -184,14 +184,14 @@ namespace cymeTo.DynamicGingiva
                 boundVec.Normalize();
 
                 // Grows the run from mid both ways around the closed loop; each side stops, set to
-                // -1, at its first vertex more than 60 degrees from the mid direction, so the run
-                // stays contiguous.
-                while (first != -1 || second != -1)
+                // -1, at its first vertex more than 60 degrees from the mid direction, or both stop
+                // once the run covers the whole loop, so the run stays contiguous.
+                while ((first != -1 || second != -1) && connectedBoundLeft.Count < boundary.Count)
                 {
                     // Only true on the first pass: mid is added once, then first and second step
                     // apart with wrap-around, e.g. with 10 rim vertices and mid 0, first becomes 1
                     // and second 9.
-                    if (first == second)
+                    if (first == second && connectedBoundLeft.Count == 0)
                     {
                         Vector3D vec = new Vector3D(center, cmesh.Vertices[boundary[first]]);
                         vec.Normalize();
@@ -238,7 +238,7 @@ namespace cymeTo.DynamicGingiva
                             }
                         }
 
-                        if (second != -1)
+                        if (second != -1 && connectedBoundLeft.Count < boundary.Count)
                         {
                             Vector3D vec = new Vector3D(center, cmesh.Vertices[boundary[second]]);
                             vec.Normalize();
@@ -301,9 +301,9 @@ namespace cymeTo.DynamicGingiva
                 int first = mid;
                 int second = mid;
 
-                while (first != -1 || second != -1)
+                while ((first != -1 || second != -1) && connectedBoundRight.Count < boundary.Count)
                 {
-                    if (first == second)
+                    if (first == second && connectedBoundRight.Count == 0)
                     {
                         Vector3D vec = new Vector3D(center, cmesh.Vertices[boundary[first]]);
                         vec.Normalize();
@@ -347,7 +347,7 @@ namespace cymeTo.DynamicGingiva
                             }
                         }
 
-                        if (second != -1)
+                        if (second != -1 && connectedBoundRight.Count < boundary.Count)
                         {
                             Vector3D vec = new Vector3D(center, cmesh.Vertices[boundary[second]]);
                             vec.Normalize();

@@ -98,9 +98,9 @@ namespace cymeTo.DynamicGingiva
                 Nodes.Add(bound[i]);
                 if (!Vts2Int.ContainsKey(bound[i]))
                 {
-                    // Rim points keep their list index; duplicated positions map to their first
-                    // index only.
-                    Vts2Int.Add(bound[i], i);
+                    // Rim points are numbered in list order; duplicated positions map to their
+                    // first number only.
+                    Vts2Int.Add(bound[i], Vts2Int.Count);
                 }
             }
 
@@ -203,9 +203,8 @@ namespace cymeTo.DynamicGingiva
             Dictionary<Point3D, double> Bound2Dis = new Dictionary<Point3D, double>();
             for (int i = 0; i < bound.Count; i++)
             {
-                // Add throws on a repeated position, so the bound must hold no duplicate points
-                // here.
-                Bound2Dis.Add(bound[i], bound[i].DistanceTo(Center));
+                // A repeated position keeps a single entry, since its distance is the same.
+                Bound2Dis[bound[i]] = bound[i].DistanceTo(Center);
             }
 
             Random ran = new Random();

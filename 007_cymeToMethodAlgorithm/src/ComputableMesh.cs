@@ -192,8 +192,9 @@ namespace cymeTo.MethodAlgorithm
         //外部重设边界
         public void ResetBound()
         {
-            // Unlike the Bound getter, this always recomputes and does not clear the cached bounds
-            // array. Bound keeps returning the old cache until that array is empty.
+            // Unlike the Bound getter, this always recomputes, and it clears the cached bounds
+            // array so the next Bound read uses the new result.
+            this.bounds = null;
             boundaries = new List<List<int>>();
             var boundary = new List<int>();
             for (int i = 0; i < Vertices.Length; i++)
@@ -205,8 +206,9 @@ namespace cymeTo.MethodAlgorithm
                 boundary.Add(i);
             }
             boundary = GetLoopedLine(this, boundary);
-            // A null is added when no loop is found, so boundaries[0] can be null after this call.
-            boundaries.Add(boundary);
+            // Nothing is added when no loop is found, so boundaries[0] is never null after this call.
+            if (null != boundary)
+            { boundaries.Add(boundary); }
         }
 
         //非自身操作，查询操作优先
@@ -1595,8 +1597,9 @@ namespace cymeTo.MethodAlgorithm
             var nmesh = new Mesh(ostPoints, ostTri);
             nmesh.UpdateNormals();
 
-            // These rebuilt lists are stored on the input object, whose Vertices and Triangles are
-            // still the untrimmed ones.
+            // These rebuilt lists are stored on a working object built on the trimmed mesh, so the
+            // input object keeps adjacency that matches its own Vertices and Triangles.
+            cmesh = new ComputableMesh(nmesh, meshType.ForCalculate);
             cmesh.p2Tri = new List<IndexTriangle>[nmesh.Vertices.Length];
             for (int i = 0; i < nmesh.Vertices.Length; i++)
             {
@@ -1709,8 +1712,8 @@ namespace cymeTo.MethodAlgorithm
                 edgeList.Add(bound[i]);
                 if (!edgeMap.ContainsKey(bound[i]))
                 {
-                    // The first occurrence of a repeated boundary point keeps its index i.
-                    edgeMap.Add(bound[i], i);
+                    // The first occurrence of a repeated boundary point keeps the next free index.
+                    edgeMap.Add(bound[i], edgeMap.Count);
                 }
             }
 
@@ -1826,7 +1829,10 @@ namespace cymeTo.MethodAlgorithm
             for (int i = 0; i < bound.Count; i++)
             {
                 // Boundary points are keys here, so they are skipped below and never move.
-                epst.Add(bound[i], bound[i].DistanceTo(twistCenter));
+                if (!epst.ContainsKey(bound[i]))
+                {
+                    epst.Add(bound[i], bound[i].DistanceTo(twistCenter));
+                }
             }
 
             Random ra = new Random();
@@ -2856,6 +2862,7 @@ namespace cymeTo.MethodAlgorithm
 
 
             //如果存在则反向求路径
+            Dictionary<int, int> toEnd = GetReachDistance(mesh, endIdx, exist);
             List<int> finalresult = new List<int>();
             finalresult.Add(startIdx);
             // step is one more than the target's layer. For example, a target 3 edges away gives
@@ -2871,7 +2878,8 @@ namespace cymeTo.MethodAlgorithm
                         for (int j = 0; j < mesh.p2Points[finalresult[finalresult.Count - 1]].Count; j++)
                         {
                             int nPoint = mesh.p2Points[finalresult[finalresult.Count - 1]][j];
-                            if (pathTree.ContainsKey(nPoint) && pathTree[nPoint] == i)
+                            if (pathTree.ContainsKey(nPoint) && pathTree[nPoint] == i &&
+                                toEnd.ContainsKey(nPoint) && toEnd[nPoint] == step - 1 - i)
                             {
                                 if (null != exist && exist.ContainsKey(nPoint))
                                 {//如果被上一个面片包含了，那么不被允许，被包含代表着面片相交
@@ -2897,6 +2905,32 @@ namespace cymeTo.MethodAlgorithm
             finalresult.Add(endIdx);
 
             return finalresult;
+        }
+
+        /// <summary>
+        /// Breadth-first edge distances from fromIdx, never passing through vertices in exist.
+        /// </summary>
+        private static Dictionary<int, int> GetReachDistance(ComputableMesh mesh, int fromIdx, Dictionary<int, int> exist)
+        {
+            Dictionary<int, int> dist = new Dictionary<int, int>();
+            dist.Add(fromIdx, 0);
+            List<int> cur = new List<int>() { fromIdx };
+            while (cur.Count != 0)
+            {
+                List<int> next = new List<int>();
+                foreach (var p in cur)
+                {
+                    foreach (var q in mesh.p2Points[p])
+                    {
+                        if (dist.ContainsKey(q) || (null != exist && exist.ContainsKey(q)))
+                            continue;
+                        dist.Add(q, dist[p] + 1);
+                        next.Add(q);
+                    }
+                }
+                cur = next;
+            }
+            return dist;
         }
 
         /// <summary>

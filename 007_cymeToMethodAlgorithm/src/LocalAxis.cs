@@ -229,14 +229,19 @@ namespace cymeTo.MethodAlgorithm
         }
 
         /// <summary>
-        /// Changes this axis in place, but m and mi are not rebuilt, so only O and the axis getters
-        /// see the change.
+        /// Changes this axis in place and rebuilds m and mi, so the conversions see the change too.
         /// </summary>
         public void TransformBy(Transformation trans) {
             o.TransformBy(trans);
             for (int i = 0; i < axises.Length; i++) {
                 axises[i].TransformBy(trans);
             }
+            for (int i = 0; i < 3; i++) {
+                m.At(0, i, axises[i].X);
+                m.At(1, i, axises[i].Y);
+                m.At(2, i, axises[i].Z);
+            }
+            mi = m.Inverse();
         }
         public object Clone() {
             Vector3D xx = new Vector3D(xAxis.X, xAxis.Y, xAxis.Z);

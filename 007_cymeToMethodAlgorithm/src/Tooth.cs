@@ -425,6 +425,10 @@ namespace cymeTo.MethodAlgorithm
 
         public override void TransformBy(Transformation transform)
         {
+            if (this.FAPoint != null)
+            {
+                this.FAPoint = new Point3D(this.FAPoint.X, this.FAPoint.Y, this.FAPoint.Z);
+            }
             base.TransformBy(transform);
             this.axis.TransformBy(transform);
             if (this.tongueToLip != null)
@@ -435,6 +439,16 @@ namespace cymeTo.MethodAlgorithm
             if (this.archPoint != null)
             {
                 this.archPoint.TransformBy(transform); 
+            }
+
+            if (this.FAPoint != null)
+            {
+                this.FAPoint.TransformBy(transform);
+            }
+
+            if (this.FATangent != null)
+            {
+                this.FATangent.TransformBy(transform);
             }
         }
 
@@ -503,9 +517,13 @@ namespace cymeTo.MethodAlgorithm
             Vector3D yAxis = new Vector3D(axis.yAxis.X, axis.yAxis.Y, axis.yAxis.Z);
             Vector3D zAxis = new Vector3D(axis.zAxis.X, axis.zAxis.Y, axis.zAxis.Z);
 
-            // The constructor resets isMovable to true and featurePoints to empty. FAPoint and
-            // FATangent are also left at their initial values rather than copied.
+            // The constructor resets isMovable to true and featurePoints to empty. These, FAPoint and
+            // FATangent are copied from this tooth afterwards.
             Tooth tooth = new Tooth(this.number, clone, o, xAxis, yAxis, zAxis, clinicalType);
+            tooth.isMovable = this.isMovable;
+            tooth.featurePoints = this.featurePoints != null ? new Dictionary<string, int>(this.featurePoints) : null;
+            tooth.FAPoint = this.FAPoint != null ? new Point3D(this.FAPoint.X, this.FAPoint.Y, this.FAPoint.Z) : null;
+            tooth.FATangent = this.FATangent != null ? new Vector3D(this.FATangent.X, this.FATangent.Y, this.FATangent.Z) : null;
             // This overwrites the direction the constructor derived, so the clone keeps this
             // tooth's current tongueToLip even after transforms.
             tooth.tongueToLip = new Vector3D(this.tongueToLip.X, this.tongueToLip.Y, this.tongueToLip.Z);

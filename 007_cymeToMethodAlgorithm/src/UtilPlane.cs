@@ -46,6 +46,8 @@ namespace cymeTo.MethodAlgorithm
             // The library result is copied into a new segment so callers do not share its
             // instance.
             Plane.Intersection(plane1, plane2, out line);
+            if (line == null)
+                return null;
             return new Segment3D(line.P0, line.P1);
         }
 

@@ -1,5 +1,6 @@
 using devDept.Geometry;
 using System;
+using System.Globalization;
 
 namespace cymeTo.MethodAlgorithm
 {
@@ -18,7 +19,7 @@ namespace cymeTo.MethodAlgorithm
             string[] strs = str.Split(',');
             if (strs.Length == 3)
             {
-                return new Point3D(Convert.ToDouble(strs[0]), Convert.ToDouble(strs[1]), Convert.ToDouble(strs[2]));
+                return new Point3D(Convert.ToDouble(strs[0], CultureInfo.InvariantCulture), Convert.ToDouble(strs[1], CultureInfo.InvariantCulture), Convert.ToDouble(strs[2], CultureInfo.InvariantCulture));
             }
             return null;
         }
@@ -32,7 +33,7 @@ namespace cymeTo.MethodAlgorithm
         {
             // Default double formatting is culture dependent and may lose precision on a round
             // trip.
-            return p.X + "," + p.Y + "," + p.Z;
+            return p.X.ToString("R", CultureInfo.InvariantCulture) + "," + p.Y.ToString("R", CultureInfo.InvariantCulture) + "," + p.Z.ToString("R", CultureInfo.InvariantCulture);
         }
     }
 

@@ -1,5 +1,6 @@
 using devDept.Geometry;
 using System;
+using System.Globalization;
 
 namespace cymeTo.MethodAlgorithm
 {
@@ -17,9 +18,9 @@ namespace cymeTo.MethodAlgorithm
         /// <returns></returns>
         public static bool IsParallel(Vector3D v1, Vector3D v2, double epslon = 1e-10)
         {
-            // Compares the dot product to plus or minus one, so this holds only for unit vectors;
-            // for others it does not test direction.
-            double tmp = Vector3D.Dot(v1, v2);
+            // Compares the dot product of the normalised vectors to plus or minus one, so it tests
+            // direction at any length.
+            double tmp = Vector3D.Dot(v1, v2) / Math.Sqrt(Vector3D.Dot(v1, v1) * Vector3D.Dot(v2, v2));
             if (Math.Abs(tmp - 1) < epslon || Math.Abs(tmp + 1) < epslon)
             {
                 return true;
@@ -36,7 +37,7 @@ namespace cymeTo.MethodAlgorithm
         /// <returns></returns>
         public static bool IsVertical(Vector3D v1, Vector3D v2, double epslon = 1e-10)
         {
-            // Unlike IsParallel, this test does not depend on vector length: a zero dot product
+            // Like IsParallel, this test does not depend on vector length: a zero dot product
             // means perpendicular at any length.
             if (Math.Abs(Vector3D.Dot(v1, v2)) < epslon)
                 return true;
@@ -54,9 +55,9 @@ namespace cymeTo.MethodAlgorithm
             string[] strs = str.Split(',');
             if (strs.Length == 3)
             {
-                // Same culture-dependent parsing as UtilPoint3D.Parse; malformed numbers throw
+                // Culture-invariant parsing; malformed numbers throw
                 // FormatException rather than returning null.
-                return new Vector3D(Convert.ToDouble(strs[0]), Convert.ToDouble(strs[1]), Convert.ToDouble(strs[2]));
+                return new Vector3D(Convert.ToDouble(strs[0], CultureInfo.InvariantCulture), Convert.ToDouble(strs[1], CultureInfo.InvariantCulture), Convert.ToDouble(strs[2], CultureInfo.InvariantCulture));
             }
             return null;
         }
@@ -68,7 +69,7 @@ namespace cymeTo.MethodAlgorithm
         /// <returns></returns>
         public static String ToString(Vector3D v)
         {
-            return v.X + "," + v.Y + "," + v.Z;
+            return v.X.ToString(CultureInfo.InvariantCulture) + "," + v.Y.ToString(CultureInfo.InvariantCulture) + "," + v.Z.ToString(CultureInfo.InvariantCulture);
         }
 
     }

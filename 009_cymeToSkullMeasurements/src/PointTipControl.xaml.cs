@@ -126,12 +126,12 @@ namespace cymeTo.SkullMeasurements
                 case MeasureType.LowerIncisor:
                 case MeasureType.LowerRoot:
                 case MeasureType.UpperCusp:
-                    LeftTipVisible = visible ? Visibility.Hidden : Visibility.Visible;
+                    LeftTipVisible = visible ? Visibility.Visible : Visibility.Hidden;
                     RightTipVisible = Visibility.Collapsed;
                     break;
                 default:
                     LeftTipVisible = Visibility.Collapsed;
-                    RightTipVisible = visible ? Visibility.Hidden : Visibility.Visible;
+                    RightTipVisible = visible ? Visibility.Visible : Visibility.Hidden;
                     break;
             }
         }

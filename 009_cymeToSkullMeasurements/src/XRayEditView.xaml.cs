@@ -189,10 +189,13 @@ namespace cymeTo.SkullMeasurements
             }
             if (e.RemovedItems != null && e.RemovedItems.Count > 0)
             {
-                MeasurePoint removedPoint = e.RemovedItems[e.RemovedItems.Count - 1] as MeasurePoint;
-                if (removedPoint == null)
-                    throw new Exception("Removed item converted to type of MeasurePoint has beed failed.");
-                _customMeasurePointList.Remove(removedPoint);
+                foreach (object removedItem in e.RemovedItems)
+                {
+                    MeasurePoint removedPoint = removedItem as MeasurePoint;
+                    if (removedPoint == null)
+                        throw new Exception("Removed item converted to type of MeasurePoint has beed failed.");
+                    _customMeasurePointList.Remove(removedPoint);
+                }
             }
 
             double xRayActualWidth = this.imgXRay.ActualWidth;

@@ -127,9 +127,15 @@ namespace cymeTo.StaticGingiva
         /// </summary>
         void RotateAngle(Vector3D v, Vector3D n, out Vector3D axis, out double angle)
         {
-            // When v and n are parallel the cross product is zero, which leaves the rotation axis
-            // undefined.
+            // When v and n are parallel the cross product is zero, so an axis perpendicular to n
+            // is used instead.
             axis = Vector3D.Cross(v, n);
+            if (axis.Length == 0)
+            {
+                axis = Vector3D.Cross(n, new Vector3D(1, 0, 0));
+                if (axis.Length == 0)
+                    axis = Vector3D.Cross(n, new Vector3D(0, 1, 0));
+            }
             angle = Vector3D.AngleBetween(v, n);
             Point testRotateP = new Point(n.X, n.Y, n.Z);
             testRotateP.Rotate(angle, axis);

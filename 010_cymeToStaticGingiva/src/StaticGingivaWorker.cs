@@ -651,23 +651,24 @@ namespace cymeTo.StaticGingiva
                     var maxpoints = new List<Point3D>();
                     Point3D[] endpoints = new Point3D[] { pi, pj, pm, pn };
                     Dictionary<Point3D, Point3D> dics = new Dictionary<Point3D, Point3D>();
+                    for (int j = 0; j < endpoints.Length; j++)
+                    {
+                        if (endpoints[j] == null) continue;
+                        Dictionary<double, Point3D> dic = new Dictionary<double, Point3D>();
+                        List<double> dis = new List<double>();
+                        for (int i = 0; i < points.Count; i++)
+                        {
+                            double d = points[i].DistanceTo(endpoints[j]);
+                            dic.Add(d, new Point3D(points[i].X, points[i].Y, points[i].Z));
+                            dis.Add(d);
+                        }
+                        dis.Sort();
+                        dics.Add(endpoints[j], dic[dis[0]]);
+                    }
                     // The first gap needs both pi and pj. Without them maxpoints stays empty, yet
                     // it is still passed to the gap repair.
                     if(pi != null && pj != null)
                     {
-                        for (int j = 0; j < endpoints.Length; j++)
-                        {
-                            Dictionary<double, Point3D> dic = new Dictionary<double, Point3D>();
-                            List<double> dis = new List<double>();
-                            for (int i = 0; i < points.Count; i++)
-                            {
-                                double d = points[i].DistanceTo(endpoints[j]);
-                                dic.Add(d, new Point3D(points[i].X, points[i].Y, points[i].Z));
-                                dis.Add(d);
-                            }
-                            dis.Sort();
-                            dics.Add(endpoints[j], dic[dis[0]]);
-                        }
                         if (Math.Abs(indexing[dics[endpoints[0]]] - indexing[dics[endpoints[1]]]) < points.Count / 2)
                         {
                             int last = indexing[dics[endpoints[0]]] > indexing[dics[endpoints[1]]] ? indexing[dics[endpoints[0]]] : indexing[dics[endpoints[1]]];
@@ -751,6 +752,8 @@ namespace cymeTo.StaticGingiva
             double mindis = double.MaxValue;
             double maxdis = double.MinValue;
             List<Point3D> points = new List<Point3D>();
+            for (int i = 0; i < cmesh.Bound.Length; i++)
+                points.Add(cmesh.Vertices[cmesh.Bound[i]]);
             for (int i = 0; i < points.Count; i++)
             {
                 if (points[i].DistanceTo(zPlane) < mindis)

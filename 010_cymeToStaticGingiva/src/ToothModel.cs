@@ -221,7 +221,10 @@ namespace cymeTo.StaticGingiva
             }
             catch (Exception ex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached)
+                {
+                    System.Diagnostics.Debugger.Break();
+                }
                 throw ex;
             }
         }

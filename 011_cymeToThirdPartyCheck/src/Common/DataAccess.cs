@@ -340,6 +340,7 @@ namespace cymeTo.ThirdPartyCheck.Common
         public static Result SetCommentInfoBy(int patient_id, int advice_user, int user_id, string content, string content_auto, string model_ver, int ver_num)
         {
             content = HttpUtility.UrlEncode(content);
+            content_auto = HttpUtility.UrlEncode(content_auto);
             WebClient wc = new WebClient();
             string RolerURL = URL.Replace("ifaces/", "ifacesrole/");
             if (header == null || header.Count == 0) { header = GetHeaderInfo(); }
@@ -381,7 +382,7 @@ namespace cymeTo.ThirdPartyCheck.Common
         {
             WebClient wc = new WebClient();
             Result re = JsonConvert.DeserializeObject<Result>(UTF8Encoding.UTF8.GetString(wc.DownloadData(new Uri(string.Format("{0}patient/getToothPhoto&patient_id={1}", URL, patient_id)))));
-            if (re == null || re.data.ToString().ToLower() == "false")
+            if (re == null || re.data == null || re.data.ToString().ToLower() == "false")
                 return new PatientPhoto();
             if (re.code == 0)
             {

@@ -102,11 +102,11 @@ namespace cyleLio.Common
             {
                 // Version numbers below 10 get a "v" prefix and larger ones are shown bare:
                 // ver_num "3" gives "v3", "12" gives "12". ver_num must parse as an integer and
-                // programme_time as a date, or this getter throws.
+                // programme_time as a date (or be the "--" placeholder), or this getter throws.
                 return string.Format(Rs.GetStringValue("title_format"),
                 Convert.ToInt32(ver_num) >= 10 ? ver_num : ("v" + ver_num),
                 Rs.GetStringValue("verison_review_comment"),
-                Convert.ToDateTime(programme_time).ToString("yyyy-MM-dd HH:mm:ss"));
+                programme_time == "--" ? programme_time : Convert.ToDateTime(programme_time).ToString("yyyy-MM-dd HH:mm:ss"));
             }
         }
     }

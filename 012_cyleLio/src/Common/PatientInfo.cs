@@ -92,9 +92,8 @@ namespace cyleLio.Common
                 if (_expire_date != value)
                 {
                     _expire_date = value;
-                    // The notification here uses the name "expire_date_string", not this
-                    // property's own name.
-                    OnPropertyChanged("expire_date_string");
+                    // The notification here uses this property's own name.
+                    OnPropertyChanged("expire_date");
                 }
             }
         }

@@ -533,7 +533,7 @@ namespace cyleLio.Manipulation
             var manipulator = BuildManipulatorBlockReference("Manipulator_" + Id, ViewportLayout.Blocks, cylinder);
             // The start check in the mouse-down handler compares the last '_'-separated segment of
             // this string with the tooth number.
-            manipulator.EntityData = _upperLowerHeightProvidable.Location == DentalUpperLowerKind.Upper ? "UpperArchManipulator" : "LowerArchManipulator";
+            manipulator.EntityData = (_upperLowerHeightProvidable.Location == DentalUpperLowerKind.Upper ? "UpperArchManipulator" : "LowerArchManipulator") + "_" + _upperLowerHeightProvidable.Num;
             return manipulator;
         }
 

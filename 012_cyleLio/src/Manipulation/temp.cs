@@ -60,7 +60,7 @@ namespace cyleLio.Manipulation
                     this.transformation = value;
 
                     //同步到驱动
-                    this.ManipulatorObject.Transformation *= this.transformation;
+                    this.ManipulatorObject.Transformation = this.transformation;
 
                     this.OnPropertyChanged(nameof(this.TargetTransformation));
                 }
@@ -153,9 +153,9 @@ namespace cyleLio.Manipulation
 
         public virtual void UpdateGeometry()
         {
-            // Composes the target transformation again on every call, so each call moves the block
-            // further by the same amount.
-            this.ManipulatorObject.Transformation *= this.TargetTransformation;
+            // Sets the block to the target transformation, so repeated calls leave it at the same
+            // pose.
+            this.ManipulatorObject.Transformation = this.TargetTransformation;
         }
 
         protected virtual void ClearGeometry()

@@ -342,10 +342,10 @@ namespace cyleLio.Model.Attachments {
                 // not altered.
                 Transformation transSelf = new Transformation(base.Transformation.MatrixAsVectorByRow, true);
                 transSelf.Invert();
-                // The relative transform is inverse(old) * new, the step that carries the old
+                // The relative transform is new * inverse(old), the step that carries the old
                 // placement to the new one. It must be computed before base.Transformation is
                 // replaced.
-                RelativeTranformation = transSelf * value;
+                RelativeTranformation = value * transSelf;
                 // This runs after the relative step has moved the local frame. An identity target
                 // then resets the frame to the world axes and origin.
                 CriticalReactorEngine(value);

@@ -174,15 +174,15 @@ namespace cyleLio.Model.Attachments.Optimization
             var directionMoveAxis = new Axis(attachmentOriginalPoint, attachmentAxisX, attachmentAxisY, attachmentAxisZ);
             Transformation myTransformation = null;
           
-            // The choice between the type A and type B fitting depends on the static _typeFormat
-            // shared by all instances, not on this tooth's own format.
+            // The choice between the type A and type B fitting depends on this tooth's own format.
+            var typeFormat = GetTypeFormat(tooth);
             switch (tooth.TraverseAngle)
             {
                 case var x when x > 0:
-                    myTransformation = _typeFormat == AttachmentTypeFormat.FormatA ? FitOptimizedMesialRotationAccessoryTypeA(tooth, directionMoveAxis) : FitOptimizedMesialRotationAccessoryTypeB(tooth, directionMoveAxis);
+                    myTransformation = typeFormat == AttachmentTypeFormat.FormatA ? FitOptimizedMesialRotationAccessoryTypeA(tooth, directionMoveAxis) : FitOptimizedMesialRotationAccessoryTypeB(tooth, directionMoveAxis);
                     break;
                 default:
-                    myTransformation = _typeFormat == AttachmentTypeFormat.FormatA ? FitOptimizedDistalRotationAccessoryTypeA(tooth, directionMoveAxis) : FitOptimizedDistalRotationAccessoryTypeB(tooth, directionMoveAxis);
+                    myTransformation = typeFormat == AttachmentTypeFormat.FormatA ? FitOptimizedDistalRotationAccessoryTypeA(tooth, directionMoveAxis) : FitOptimizedDistalRotationAccessoryTypeB(tooth, directionMoveAxis);
                     break;
             }
 

@@ -461,6 +461,7 @@ namespace cyleLio.Model.Attachments.Traditional.Linear
             {
                 Point3D newPoint = args.NewPositionPoint;
                 Point3D oldPoint = args.OldPositionPoint;
+                this.endDraggingPoint = args.NewPositionPoint;
                 if (newPoint == null)
                 {
                     System.Diagnostics.Debugger.Break();
@@ -484,6 +485,7 @@ namespace cyleLio.Model.Attachments.Traditional.Linear
                 viewportLayout.Invalidate();
             };
 
+            privateManipulator.PieCylinderStartDragged += PieManipulator_PieCylinderStartDragged;
             privateManipulator.PieCylinderEndDragged += PieManipulator_PieCylinderEndDragged;
 
             return privateManipulator;
@@ -1912,6 +1914,7 @@ namespace cyleLio.Model.Attachments.Traditional.Linear
 
                 _rate = 1;
                 _cCount = 0;
+                bool side4Found = false;
 
                 // This looks for two boundary points about 3.5 from the nearest boundary point
                 // whose side-plane projections are more than 1 apart. It returns null after 12
@@ -1933,9 +1936,15 @@ namespace cyleLio.Model.Attachments.Traditional.Linear
                         if (AttachmentBaseBlockRef.ProjectToPlane(boundPoint, SPlane).DistanceTo(AttachmentBaseBlockRef.ProjectToPlane(indicatorPointSide3, SPlane)) > 1)
                         {
                             indicatorPointSide4 = boundPoint;
+                            side4Found = true;
                             break;
                         }
                     }
+                    if (side4Found)
+                    {
+                        break;
+                    }
+                    sideCFlag = false;
                     _rate *= 2;
                     if (_cCount++ > 10)
                     {

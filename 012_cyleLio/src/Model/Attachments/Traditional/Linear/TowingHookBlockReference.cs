@@ -51,6 +51,11 @@ namespace cyleLio.Model.Attachments.Traditional.Linear
                 towingHook = FitTraditonalTowingHook(tbr.EntityRefed as Mesh, teethAxis, specifiedPoint, isRightTowingHook, tol, null, true, start, end);
             }
 
+            if (towingHook == null)
+            {
+                return null;
+            }
+
             var towingHookBlock = new Block();
             towingHookBlock.Entities.Add(towingHook);
 
@@ -397,7 +402,7 @@ namespace cyleLio.Model.Attachments.Traditional.Linear
             catch (Exception e)
             {
                 // Any failure, including an unfound path, is shown to the user and yields null,
-                // which the block builder then adds as a block entity.
+                // for which the block builder adds no block and returns null.
                 MessageBox.Show(e.ToString());
                 return null;
             }

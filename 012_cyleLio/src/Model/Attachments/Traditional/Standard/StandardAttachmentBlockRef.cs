@@ -185,8 +185,9 @@ namespace cyleLio.Model.Attachments.Traditional.Standard
             catch (Exception ex)
             {
                 //这种犄角旮旯的情况难以模拟，最好的方法就是让用户自己摆放
-                System.Diagnostics.Debugger.Break();
-                throw ex;
+                if (System.Diagnostics.Debugger.IsAttached)
+                    System.Diagnostics.Debugger.Break();
+                throw;
             }
 
             return t;
@@ -200,9 +201,10 @@ namespace cyleLio.Model.Attachments.Traditional.Standard
         /// <param name="tooth"></param>
         public void AutoFittingAttachment(ToothBlockReference tooth)
         {
-            // A null result from the landmark check is passed straight to TransformBy.
+            // A null result from the landmark check leaves the attachment where it is.
             var trans = this.GetMatchTransformation(tooth);
-            this.TransformBy(trans);
+            if (trans != null)
+                this.TransformBy(trans);
         }
 
     }

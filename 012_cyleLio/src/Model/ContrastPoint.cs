@@ -8,6 +8,7 @@ using System.Text;
 using System.Windows.Media;
 using System.Windows;
 using System.Xml.Linq;
+using System.Globalization;
 
 namespace cyleLio.Model
 {
@@ -155,10 +156,10 @@ namespace cyleLio.Model
                 // A missing X or Y attribute becomes 0, so a point with only X="12.5" loads as
                 // (12.5, 0). A present but malformed value makes Double.Parse throw
                 // FormatException. Points assigned earlier in this call stay set, and later ones
-                // are not read. Parsing follows the current thread culture, so "12,5" and "12.5"
-                // read differently depending on that culture.
-                saddlePointX = att != null ? Double.Parse(att.Value) : 0;
-                saddlePointY = att1 != null ? Double.Parse(att1.Value) : 0;
+                // are not read. Parsing uses the invariant culture, so "12.5" reads the same
+                // whatever the current thread culture is.
+                saddlePointX = att != null ? Double.Parse(att.Value, CultureInfo.InvariantCulture) : 0;
+                saddlePointY = att1 != null ? Double.Parse(att1.Value, CultureInfo.InvariantCulture) : 0;
                 // The Name comes from the resource text for the current language at load time.
                 // UpdatePointNamesWithMultiLanguage uses the same resource keys, so a key changed
                 // here must also change there. Colour groups the points: red for saddle, nasal and
@@ -171,8 +172,8 @@ namespace cyleLio.Model
             {
                 att2 = elem.Attribute("X");
                 att3 = elem.Attribute("Y");
-                nasalPointX = att2 != null ? Double.Parse(att2.Value) : 0;
-                nasalPointY = att3 != null ? Double.Parse(att3.Value) : 0;
+                nasalPointX = att2 != null ? Double.Parse(att2.Value, CultureInfo.InvariantCulture) : 0;
+                nasalPointY = att3 != null ? Double.Parse(att3.Value, CultureInfo.InvariantCulture) : 0;
                 NasalPoint = new StandardMPoint(nasalPointX, nasalPointY) { Name = cymeTo.SkullMeasurements.Properties.Rs.Instance.GetString("ContrastPointNasalPoint"), Color = Brushes.Red, PointType = StandardMeasurePointType.NasalPoint };
             }
 
@@ -181,8 +182,8 @@ namespace cyleLio.Model
             {
                 att4 = elem.Attribute("X");
                 att5 = elem.Attribute("Y");
-                earPointX = att4 != null ? Double.Parse(att4.Value) : 0;
-                earPointY = att5 != null ? Double.Parse(att5.Value) : 0;
+                earPointX = att4 != null ? Double.Parse(att4.Value, CultureInfo.InvariantCulture) : 0;
+                earPointY = att5 != null ? Double.Parse(att5.Value, CultureInfo.InvariantCulture) : 0;
                 EarPoint = new StandardMPoint(earPointX, earPointY) { Name = cymeTo.SkullMeasurements.Properties.Rs.Instance.GetString("ContrastPointEarPoint"), Color = Brushes.Red, PointType = StandardMeasurePointType.EarPoint };
             }
 
@@ -191,8 +192,8 @@ namespace cyleLio.Model
             {
                 att6 = elem.Attribute("X");
                 att7 = elem.Attribute("Y");
-                upperSlotPointX = att6 != null ? Double.Parse(att6.Value) : 0;
-                upperSlotPointY = att7 != null ? Double.Parse(att7.Value) : 0;
+                upperSlotPointX = att6 != null ? Double.Parse(att6.Value, CultureInfo.InvariantCulture) : 0;
+                upperSlotPointY = att7 != null ? Double.Parse(att7.Value, CultureInfo.InvariantCulture) : 0;
                 UpperSlotPoint = new StandardMPoint(upperSlotPointX, upperSlotPointY) { Name = cymeTo.SkullMeasurements.Properties.Rs.Instance.GetString("ContrastPointUpperSlotPoint"), Color = Brushes.Green, PointType = StandardMeasurePointType.UpperSlotPoint };
             }
 
@@ -201,8 +202,8 @@ namespace cyleLio.Model
             {
                 att8 = elem.Attribute("X");
                 att9 = elem.Attribute("Y");
-                upperIncisorPointX = att8 != null ? Double.Parse(att8.Value) : 0;
-                upperIncisorPointY = att9 != null ? Double.Parse(att9.Value) : 0;
+                upperIncisorPointX = att8 != null ? Double.Parse(att8.Value, CultureInfo.InvariantCulture) : 0;
+                upperIncisorPointY = att9 != null ? Double.Parse(att9.Value, CultureInfo.InvariantCulture) : 0;
                 // The upper incisor keeps the upper group's green colour, matching the upper root
                 // and upper alveolar points.
                 UpperIncisorPoint = new StandardMPoint(upperIncisorPointX, upperIncisorPointY)
@@ -216,8 +217,8 @@ namespace cyleLio.Model
             {
                 att10 = elem.Attribute("X");
                 att11 = elem.Attribute("Y");
-                upperRootPointX = att10 != null ? Double.Parse(att10.Value) : 0;
-                upperRootPointY = att11 != null ? Double.Parse(att11.Value) : 0;
+                upperRootPointX = att10 != null ? Double.Parse(att10.Value, CultureInfo.InvariantCulture) : 0;
+                upperRootPointY = att11 != null ? Double.Parse(att11.Value, CultureInfo.InvariantCulture) : 0;
                 UpperRootPoint = new StandardMPoint(upperRootPointX, upperRootPointY) { Name = cymeTo.SkullMeasurements.Properties.Rs.Instance.GetString("ContrastPointUpperRootPoint"), Color = Brushes.Green, PointType = StandardMeasurePointType.UpperRootPoint };
             }
 
@@ -226,8 +227,8 @@ namespace cyleLio.Model
             {
                 att12 = elem.Attribute("X");
                 att13 = elem.Attribute("Y");
-                orbitalPointX = att12 != null ? Double.Parse(att12.Value) : 0;
-                orbitalPointY = att13 != null ? Double.Parse(att13.Value) : 0;
+                orbitalPointX = att12 != null ? Double.Parse(att12.Value, CultureInfo.InvariantCulture) : 0;
+                orbitalPointY = att13 != null ? Double.Parse(att13.Value, CultureInfo.InvariantCulture) : 0;
                 OrbitalPoint = new StandardMPoint(orbitalPointX, orbitalPointY) { Name = cymeTo.SkullMeasurements.Properties.Rs.Instance.GetString("ContrastPointOrbitalPoint"), Color = Brushes.Green, PointType = StandardMeasurePointType.OrbitalPoint };
             }
 
@@ -236,8 +237,8 @@ namespace cyleLio.Model
             {
                 att14 = elem.Attribute("X");
                 att15 = elem.Attribute("Y");
-                lowerSlotPointX = att14 != null ? Double.Parse(att14.Value) : 0;
-                lowerSlotPointY = att15 != null ? Double.Parse(att15.Value) : 0;
+                lowerSlotPointX = att14 != null ? Double.Parse(att14.Value, CultureInfo.InvariantCulture) : 0;
+                lowerSlotPointY = att15 != null ? Double.Parse(att15.Value, CultureInfo.InvariantCulture) : 0;
                 LowerSlotPoint = new StandardMPoint(lowerSlotPointX, lowerSlotPointY) { Name = cymeTo.SkullMeasurements.Properties.Rs.Instance.GetString("ContrastPointLowerSlotPoint"), Color = Brushes.Blue, PointType = StandardMeasurePointType.LowerSlotPoint };
             }
 
@@ -246,8 +247,8 @@ namespace cyleLio.Model
             {
                 att16 = elem.Attribute("X");
                 att17 = elem.Attribute("Y");
-                lowerIncisorPointX = att16 != null ? Double.Parse(att16.Value) : 0;
-                lowerIncisorPointY = att17 != null ? Double.Parse(att17.Value) : 0;
+                lowerIncisorPointX = att16 != null ? Double.Parse(att16.Value, CultureInfo.InvariantCulture) : 0;
+                lowerIncisorPointY = att17 != null ? Double.Parse(att17.Value, CultureInfo.InvariantCulture) : 0;
                 // The lower incisor keeps the lower group's blue colour, matching the other lower
                 // points.
                 LowerIncisorPoint = new StandardMPoint(lowerIncisorPointX, lowerIncisorPointY)
@@ -261,8 +262,8 @@ namespace cyleLio.Model
             {
                 att18 = elem.Attribute("X");
                 att19 = elem.Attribute("Y");
-                lowerRootPointX = att18 != null ? Double.Parse(att18.Value) : 0;
-                lowerRootPointY = att19 != null ? Double.Parse(att19.Value) : 0;
+                lowerRootPointX = att18 != null ? Double.Parse(att18.Value, CultureInfo.InvariantCulture) : 0;
+                lowerRootPointY = att19 != null ? Double.Parse(att19.Value, CultureInfo.InvariantCulture) : 0;
                 LowerRootPoint = new StandardMPoint(lowerRootPointX, lowerRootPointY) { Name = cymeTo.SkullMeasurements.Properties.Rs.Instance.GetString("ContrastPointLowerRootPoint"), Color = Brushes.Blue, PointType = StandardMeasurePointType.LowerRootPoint };
             }
 
@@ -271,8 +272,8 @@ namespace cyleLio.Model
             {
                 att20 = elem.Attribute("X");
                 att21 = elem.Attribute("Y");
-                chinPointX = att20 != null ? Double.Parse(att20.Value) : 0;
-                chinPointY = att21 != null ? Double.Parse(att21.Value) : 0;
+                chinPointX = att20 != null ? Double.Parse(att20.Value, CultureInfo.InvariantCulture) : 0;
+                chinPointY = att21 != null ? Double.Parse(att21.Value, CultureInfo.InvariantCulture) : 0;
                 ChinPoint = new StandardMPoint(chinPointX, chinPointY) { Name = cymeTo.SkullMeasurements.Properties.Rs.Instance.GetString("ContrastPointChinPoint"), Color = Brushes.Blue, PointType = StandardMeasurePointType.ChinPoint };
             }
 
@@ -283,8 +284,8 @@ namespace cyleLio.Model
             {
                 att22 = elem.Attribute("X");
                 att23 = elem.Attribute("Y");
-                lowerAnglePointX = att22 != null ? Double.Parse(att22.Value) : 0;
-                lowerAnglePointY = att23 != null ? Double.Parse(att23.Value) : 0;
+                lowerAnglePointX = att22 != null ? Double.Parse(att22.Value, CultureInfo.InvariantCulture) : 0;
+                lowerAnglePointY = att23 != null ? Double.Parse(att23.Value, CultureInfo.InvariantCulture) : 0;
                 LowerAnglePoint = new StandardMPoint(lowerAnglePointX, lowerAnglePointY) { Name = cymeTo.SkullMeasurements.Properties.Rs.Instance.GetString("ContrastPointLowerAnglePoint"), Color = Brushes.Blue, PointType = StandardMeasurePointType.LowerAnglePoint };
             }
         }

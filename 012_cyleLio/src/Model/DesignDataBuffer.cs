@@ -138,7 +138,7 @@ namespace cyleLio.Model
             {
                 // Stops in an attached debugger, then logs and rethrows so the caller still sees
                 // the failure.
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.Log(e.StackTrace, e.Message);
                 throw e;
             }
@@ -169,7 +169,7 @@ namespace cyleLio.Model
             }
             catch (Exception e)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.Log(e.StackTrace, e.Message);
                 throw e;
             }
@@ -209,7 +209,7 @@ namespace cyleLio.Model
             }
             catch (Exception e)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.Log(e.StackTrace, e.Message);
                 throw e;
             }
@@ -255,7 +255,7 @@ namespace cyleLio.Model
             }
             catch (Exception e)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.Log(e.StackTrace, e.Message);
                 throw e;
             }

@@ -105,7 +105,7 @@ namespace cyleLio.Model
             {
                 Vertices = sphere.Vertices,
                 Triangles = sphere.Triangles,
-                ColorMethod = colorMethodType.byLayer,
+                ColorMethod = colorMethodType.byEntity,
                 Color = renderColor,
                 TargetToothNum = targetToothNum,
                 PointType = pointType,

@@ -63,10 +63,8 @@ namespace cyleLio.Model
                 // rather than added once.
                 if (ic.Contains("Half") == true)
                 {
-                    // The repeat count is the tile count minus paddingCount; with four names and
-                    // paddingCount 4 it is zero, so Half tiles are skipped and only the two Mesial
-                    // tiles remain.
-                    int length = pics.Count - paddingCount;
+                    // The repeat count is paddingCount, so each Half tile is added that many times.
+                    int length = paddingCount;
                     for (int j = 0; j < length; j++)
                     {
                         bms.Add(bm);

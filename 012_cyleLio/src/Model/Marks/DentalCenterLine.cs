@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
@@ -22,7 +23,7 @@ namespace cyleLio.Model.Marks
     /// </summary>
     public sealed class DentalCenterLine : Mesh, IIdObject, IDentalObject, IEntityCompileAsync
     {
-        private string id;
+        private string id = Guid.NewGuid().ToString();
 
         /// <summary>
         /// The border lines are static, so all instances share one border. Each

@@ -203,7 +203,8 @@ namespace cyleLio.Model {
                     Text.alignmentType.MiddleCenter);
                 res.Plane = newPlane;
             } catch (Exception) {
-                Debugger.Break();
+                if (Debugger.IsAttached)
+                    Debugger.Break();
             }
             return res;
         }

@@ -165,7 +165,7 @@ namespace cyleLio.Model
 
                 // Setting the identity marks the tooth as unmodified again. Any other non-null
                 // value marks it as modified.
-                if (value == new Identity())
+                if (value != null && value.IsIdentity())
                     IsModified = false;
                 else if (value != null)
                     IsModified = true;
@@ -756,7 +756,8 @@ namespace cyleLio.Model
             {
                 // The debugger break happens before the exception is thrown again, and only when a
                 // debugger is attached.
-                Debugger.Break();
+                if (Debugger.IsAttached)
+                    Debugger.Break();
                 throw ex;
             }
         }

@@ -991,9 +991,12 @@ namespace cyleLio
                             }
                         }
                     }
-                    // Assigned even when no listed patient matches the open patient id, so
-                    // PatientInfo can become null here and the patient.status reads below would
-                    // then throw into the generic handler.
+                    // Assigned only when a listed patient matches the open patient id; otherwise
+                    // the current PatientInfo and approve buttons are kept as they are.
+                    if (patient == null)
+                    {
+                        return;
+                    }
                     Helper.PatientInfo = patient;
                     // All five approve buttons are hidden first so that at most one, chosen by
                     // status below, becomes visible again.

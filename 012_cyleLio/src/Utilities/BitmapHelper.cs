@@ -71,9 +71,9 @@ namespace cyleLio.Utilities
         {
             if (byteArrayIn == null) return null;
 
-            using (var ms = new MemoryStream(byteArrayIn))
+            var ms = new MemoryStream(byteArrayIn);
             {
-                // The stream is disposed on return, yet GDI+ expects the source stream of an Image
+                // The stream is left open because GDI+ expects the source stream of an Image
                 // to stay open for its lifetime; formats decoded lazily may fail when used later.
                 var returnImage = Image.FromStream(ms);
                 ms.Flush();
@@ -151,8 +151,8 @@ namespace cyleLio.Utilities
             {
                 stream = new MemoryStream();
                 // RawFormat keeps the bitmap's original encoding; a Bitmap created in memory has
-                // MemoryBmp, which Save may reject.
-                Bitmap.Save(stream, Bitmap.RawFormat);
+                // MemoryBmp, which has no encoder, so PNG is used for it instead.
+                Bitmap.Save(stream, Bitmap.RawFormat.Guid == ImageFormat.MemoryBmp.Guid ? ImageFormat.Png : Bitmap.RawFormat);
                 byte[] byteArray = new byte[stream.Length];
 
                 return (byte[])stream.ToArray();

@@ -130,7 +130,7 @@ namespace cyleLio.View
                     {
                         // The wait tip is shown before the slow refresh and upload. Every later
                         // path must hide it again: success, a failed step upload and a missing
-                        // step file. A failed timestamp upload returns before it is hidden.
+                        // step file. A failed timestamp upload hides it before it returns.
                         Helper.ShowWaitTip(Visibility.Visible);
                         Helper.MessageBox(Visibility.Collapsed);
                         // The refresh is called with false before serializing and with true after
@@ -177,9 +177,11 @@ namespace cyleLio.View
                             }
                             else
                             {
-                                // This returns before the wait tip is hidden and before the
-                                // final-step refresh with true.
+                                // This refreshes the final step with true and hides the wait tip
+                                // before it returns.
                                 Helper.MessageBox("Upload" + resTime.msg);
+                                VM.WorkAreaVM.DentureEditorVM.RefreshDoctorFinalStepAllDenture(true);
+                                Helper.ShowWaitTip(Visibility.Collapsed);
                                 return;
                             }
 

@@ -116,7 +116,10 @@ namespace cyleLio.View
         {
             try
             {
-                txtDoctorComment.Text = null;
+                if (string.IsNullOrWhiteSpace(txtDoctorComment.Text))
+                {
+                    txtDoctorComment.Text = null;
+                }
             }
             catch (System.Net.WebException ex)
             {

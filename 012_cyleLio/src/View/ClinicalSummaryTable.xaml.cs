@@ -82,7 +82,7 @@ namespace cyleLio.View
             stack.lbxOthers.UnselectAll();
             var currItem = stack.CurrentItem;
             // For any CurrentItem other than the three list sections, lbx stays null and
-            // ShowOnList fails on it.
+            // nothing is shown on a list.
             switch (currItem)
             {
                 case ClinicalItems.FaceCheck:
@@ -99,6 +99,7 @@ namespace cyleLio.View
                     break;
             }
 
+            if (lbx == null) return;
             // idx must be a valid index in the chosen list, and that entry must be a ListBoxItem,
             // or ShowOnList throws.
             stack.ShowOnList(lbx, idx);
@@ -187,7 +188,7 @@ namespace cyleLio.View
             try
             {
                 // The same query text goes both in the URL and as the request body.
-                string query = string.Format("data={0}&patientId={1}", data, Helper.PatientInfo.id);
+                string query = string.Format("data={0}&patientId={1}", WebUtility.UrlEncode(data), Helper.PatientInfo.id);
                 WebClient client = new WebClient();
                 client.Headers.Add("Accept-Type", "application/json");
                 // Only a result code of 0 counts as success; any other code shows the failure
@@ -203,12 +204,12 @@ namespace cyleLio.View
             }
             catch (WebException ex)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.WebExceptionHandle(ex);
             }
             catch (Exception ex)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.ExceptionHandle(ex);
             }
         }

@@ -146,12 +146,12 @@ namespace cyleLio.View
             }
             catch (System.Net.WebException webex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 Helper.WebExceptionHandle(webex);
             }
             catch (System.Exception ex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 Helper.ExceptionHandle(ex);
             }
         }
@@ -249,12 +249,12 @@ namespace cyleLio.View
             }
             catch (System.Net.WebException webex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 Helper.WebExceptionHandle(webex);
             }
             catch (System.Exception ex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 Helper.ExceptionHandle(ex);
             }
             finally
@@ -336,7 +336,7 @@ namespace cyleLio.View
             }
             catch (System.Net.WebException webex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 Helper.Log(webex.StackTrace, webex.Message);
                 // Rethrowing with throw ex resets the stack trace; the trace is logged first, and
                 // the caller's catch shows the error.
@@ -344,7 +344,7 @@ namespace cyleLio.View
             }
             catch (System.Exception ex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 Helper.Log(ex.StackTrace, ex.Message);
                 throw ex;
             }

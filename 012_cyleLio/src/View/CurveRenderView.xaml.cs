@@ -330,6 +330,10 @@ namespace cyleLio.View
 
             List<ToothBaseBlockReference> upperToothList = toothListNew.Where(tooth => tooth.Num.ToInt32() <= 16).ToList();
             renderView.DentalBitePlane = renderView.GetDentalBitePlane(upperToothList, renderView.IsShowingDentalBitePlane);
+            if (renderView.CenterLine != null)
+            {
+                renderView.CenterLine.RemoveFromViewportLayout(renderView.ViewportLayout);
+            }
             renderView.CenterLine = renderView.GetDentalCenterLine(renderView.ViewportLayout, renderView.IsShowingDentalCenterLine);
             // ViewportLayout must already be set before ToothList is assigned. Every setter here
             // redraws through it without a null check.
@@ -621,7 +625,7 @@ namespace cyleLio.View
         private DentalCenterLine GenerateDentalCenterLine(ViewportLayout vpl)
         {
             // The center line is added to the viewport as it is created. Each ToothList change
-            // adds another one, and only the latest is held in CenterLine.
+            // removes the previous one first, and only the latest is held in CenterLine.
             DentalCenterLine dentalCenterLine = DentalCenterLine.GenerateDentalCenterLine();
             dentalCenterLine.AddIntoViewportLayout(vpl);
 

@@ -121,10 +121,10 @@ namespace cyleLio.View
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void OnMenuItemDataContextChanged(object a, DependencyPropertyChangedEventArgs b)
         {
-            // Only a new context whose runtime type is exactly AttachmentBaseBlockRef is kept; a
-            // subclass or any other value is replaced by the old context, so the menu item stays
+            // Only a new context that is an AttachmentBaseBlockRef (or a subclass) is kept; any
+            // other value is replaced by the old context, so the menu item stays
             // bound to the attachment it was opened for.
-            if (b.NewValue.GetType() == typeof(AttachmentBaseBlockRef))
+            if (b.NewValue is AttachmentBaseBlockRef)
                 return;
 
             (a as MenuItem).DataContext = b.OldValue;

@@ -55,7 +55,8 @@ namespace cyleLio.View.DialogViews
             {
                 // Debugger.Break pauses only when a debugger is attached; a handled exception is
                 // routed to exactly one of the two shared handlers.
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached)
+                    System.Diagnostics.Debugger.Break();
                 if (ex is System.Net.WebException)
                 {
                     Helper.WebExceptionHandle(ex as System.Net.WebException);

@@ -155,6 +155,8 @@ namespace cyleLio.View.DialogViews
                 {
                     _InitialValue = value;
                     OnPropertyChanged(nameof(InitialValue));
+                    OnPropertyChanged(nameof(SmileDifference));
+                    OnPropertyChanged(nameof(DoctorDifference));
                 }
             }
         }

@@ -757,13 +757,15 @@ namespace cyleLio.View
             }
             catch (System.Net.WebException web)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached)
+                    System.Diagnostics.Debugger.Break();
                 Common.Helper.Log(web.StackTrace, web.Message);
                 Common.Helper.WebExceptionHandle(web);
             }
             catch (Exception ex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached)
+                    System.Diagnostics.Debugger.Break();
                 Common.Helper.Log(ex.StackTrace, ex.Message);
                 Common.Helper.ExceptionHandle(ex);
             }

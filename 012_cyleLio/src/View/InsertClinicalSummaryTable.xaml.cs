@@ -130,13 +130,13 @@ namespace cyleLio.View
             try
             {
                 // The "assurl" resource is a format string with the JSON data as {0} and the
-                // patient id as {1}. The URL built here is also sent as the request body.
-                string url = string.Format(Rs.GetStringValue("assurl"), jsonData, Helper.PatientInfo.id);
+                // patient id as {1}. The JSON is escaped only in the URL; the JSON body keeps it as is.
+                string url = string.Format(Rs.GetStringValue("assurl"), Uri.EscapeDataString(jsonData), Helper.PatientInfo.id);
                 var webClient = new System.Net.WebClient();
                 webClient.Headers.Add("content-type", "application/json;charset=utf-8");
                 // A result code of 0 means the save succeeded; any other code shows the error
                 // message.
-                var result = Newtonsoft.Json.JsonConvert.DeserializeObject<cymeTo.Core.Model.Result>(webClient.UploadString(new Uri(DAL.URL + url), url));
+                var result = Newtonsoft.Json.JsonConvert.DeserializeObject<cymeTo.Core.Model.Result>(webClient.UploadString(new Uri(DAL.URL + url), string.Format(Rs.GetStringValue("assurl"), jsonData, Helper.PatientInfo.id)));
                 if (result.code == 0)
                 {
                     Helper.MessageBox(Rs.GetStringValue("Save_Success"), Common.MessageBoxButton.OK, Common.MessageBoxImage.Success);
@@ -148,12 +148,12 @@ namespace cyleLio.View
             }
             catch (System.Net.WebException ex2)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 Common.Helper.WebExceptionHandle(ex2);
             }
             catch (Exception ex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 Common.Helper.ExceptionHandle(ex);
             }
         }

@@ -68,7 +68,8 @@ namespace cyleLio.View
             }
             catch (WebException webEx)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached)
+                    Debugger.Break();
                 Helper.WebExceptionHandle(webEx);
             }
             catch (Exception ex)

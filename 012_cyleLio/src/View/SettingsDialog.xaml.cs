@@ -239,6 +239,29 @@ namespace cyleLio.View
         {
             try
             {
+                // The text must have the form "#AARRGGBB", exactly nine characters. Substring(1,
+                // 2) skips the leading '#'. For example, "#80FF0000" gives a = 128, r = 255, g =
+                // 0, b = 0.
+                string tempPonticColor = txtPonticColor.Text;
+                // Shorter text throws ArgumentOutOfRangeException, and non-hex digits throw
+                // FormatException. Either way the exception is handled below before any setting
+                // is written, and DialogResult is not set.
+                int aValue = Convert.ToInt32(tempPonticColor.Substring(1, 2), 16);
+                int rValue = Convert.ToInt32(tempPonticColor.Substring(3, 2), 16);
+                int gValue = Convert.ToInt32(tempPonticColor.Substring(5, 2), 16);
+                int bValue = Convert.ToInt32(tempPonticColor.Substring(7, 2), 16);
+
+                System.Drawing.Color ponticColor = System.Drawing.Color.FromArgb(aValue, rValue, gValue, bValue);
+
+                // This uses the same "#AARRGGBB" layout as the pontic colour.
+                string tempSuperColor = txtSuperColor.Text;
+                aValue = Convert.ToInt32(tempSuperColor.Substring(1, 2), 16);
+                rValue = Convert.ToInt32(tempSuperColor.Substring(3, 2), 16);
+                gValue = Convert.ToInt32(tempSuperColor.Substring(5, 2), 16);
+                bValue = Convert.ToInt32(tempSuperColor.Substring(7, 2), 16);
+
+                System.Drawing.Color superColor = System.Drawing.Color.FromArgb(aValue, rValue, gValue, bValue);
+
                 // Each value is written straight into the shared settings object. If a later step
                 // throws, the values already assigned here stay changed even though the dialog
                 // remains open.
@@ -264,29 +287,9 @@ namespace cyleLio.View
                 Settings.Performance.DisplayType = (devDept.Eyeshot.displayType)cbxDisplayType.SelectedItem;
                 Settings.Performance.IsHardwareAcceleration = cbxAcceleration.IsChecked.GetValueOrDefault();
 
-                // The text must have the form "#AARRGGBB", exactly nine characters. Substring(1,
-                // 2) skips the leading '#'. For example, "#80FF0000" gives a = 128, r = 255, g =
-                // 0, b = 0.
-                string tempPonticColor = txtPonticColor.Text;
-                // Shorter text throws ArgumentOutOfRangeException, and non-hex digits throw
-                // FormatException. Either way the exception is handled below and DialogResult is
-                // not set.
-                int aValue = Convert.ToInt32(tempPonticColor.Substring(1, 2), 16);
-                int rValue = Convert.ToInt32(tempPonticColor.Substring(3, 2), 16);
-                int gValue = Convert.ToInt32(tempPonticColor.Substring(5, 2), 16);
-                int bValue = Convert.ToInt32(tempPonticColor.Substring(7, 2), 16);
+                Settings.Performance.PonticColor = ponticColor;
 
-                Settings.Performance.PonticColor = System.Drawing.Color.FromArgb(aValue, rValue, gValue, bValue);
-
-                // This uses the same "#AARRGGBB" layout as the pontic colour. It is parsed only
-                // after PonticColor has already been stored.
-                string tempSuperColor = txtSuperColor.Text;
-                aValue = Convert.ToInt32(tempSuperColor.Substring(1, 2), 16);
-                rValue = Convert.ToInt32(tempSuperColor.Substring(3, 2), 16);
-                gValue = Convert.ToInt32(tempSuperColor.Substring(5, 2), 16);
-                bValue = Convert.ToInt32(tempSuperColor.Substring(7, 2), 16);
-
-                Settings.Performance.SuperColor = System.Drawing.Color.FromArgb(aValue, rValue, gValue, bValue);
+                Settings.Performance.SuperColor = superColor;
 
                 // This is reached only when every step above succeeded. Setting DialogResult
                 // closes a dialog opened with ShowDialog and reports true to the caller.
@@ -299,7 +302,8 @@ namespace cyleLio.View
             }
             catch (Exception ex)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached)
+                    Debugger.Break();
                 Common.Helper.ExceptionHandle(ex);
             }
         }

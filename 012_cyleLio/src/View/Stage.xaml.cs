@@ -740,7 +740,7 @@ namespace cyleLio.View
         /// </summary>
         public void SaveStepByApprove()
         {
-            if (!VM.IsModify && VM.WorkAreaVM.DentureEditorVM.AddAttachmentList.Count != 0 && VM.WorkAreaVM.DentureEditorVM.DelAttachmentList.Count != 0)
+            if (!VM.IsModify && VM.WorkAreaVM.DentureEditorVM.AddAttachmentList.Count == 0 && VM.WorkAreaVM.DentureEditorVM.DelAttachmentList.Count == 0)
             {
                 return;
             }

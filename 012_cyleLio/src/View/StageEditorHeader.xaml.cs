@@ -163,7 +163,7 @@ namespace cyleLio.View
                 }
                 else
                 {
-                    x = StageSet[level - 1].KeyStepIndex;
+                    x = level <= StageSet.Count ? StageSet[level - 1].KeyStepIndex : 0;
                 }
 
                 int md = x;

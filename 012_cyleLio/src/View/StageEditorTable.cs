@@ -247,7 +247,7 @@ namespace cyleLio.View
                     startMarginY = TableContentMarginTop;
                     endMarginX = startMarginX;
                     endMarginY = startMarginY + ContentHeight;
-                    if (num != 0)
+                    if (num != 0 && num <= StageSet.Count)
                     {
                         _ = this.StageSet[num - 1].KeyStepIndex;
                     }
@@ -359,7 +359,7 @@ namespace cyleLio.View
                 num = StageSet.Last().StepIndexSet.Last();
                 if (stepIndex == num + 1)
                 {
-                    return TableContentMarginLeft + num * TableColumnWidth;
+                    return TableContentMarginLeft + StageSet.Count * TableColumnWidth;
                 }
                 for (int j = 0; j < StageSet.Count; j++)
                 {
@@ -370,6 +370,10 @@ namespace cyleLio.View
                     }
                 }
                 // If no stage contains the step, keyStageInfo is still null at this point.
+                if (keyStageInfo == null)
+                {
+                    return TableContentMarginLeft + StageSet.Count * TableColumnWidth;
+                }
                 dxCol = TableColumnWidth / keyStageInfo.StepIndexSet.Count;
                 num2 = keyStageInfo.StageIndex * TableColumnWidth + dxCol * (stepIndex - keyStageInfo.StepIndexSet.First() + 1) + TableContentMarginLeft;
                 return num2;

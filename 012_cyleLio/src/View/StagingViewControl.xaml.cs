@@ -916,6 +916,9 @@ namespace cyleLio.View
                 AttachmentInfo[i].AddRange(iprinfo);
             }
 
+            if (steps.Count == 0)
+                return;
+
             var iPRAddedsAll = new List<int>();
             // This removes duplicate tooth numbers from step 0's attachments while keeping their
             // first-seen order.

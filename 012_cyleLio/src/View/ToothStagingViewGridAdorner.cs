@@ -93,9 +93,11 @@ namespace cyleLio.View {
         }
 
         static ToothStagingViewGridAdorner() {
-            StageCountProperty = DependencyProperty.Register ("StageCount", typeof(int), typeof(ToothStagingViewGridAdorner));
-            ToothCountProperty = DependencyProperty.Register("ToothCount", typeof(int), typeof(ToothStagingViewGridAdorner));
-            // Only this property is registered with AffectsRender, so changing it alone triggers a
+            StageCountProperty = DependencyProperty.Register ("StageCount", typeof(int), typeof(ToothStagingViewGridAdorner),
+                new FrameworkPropertyMetadata{AffectsRender = true});
+            ToothCountProperty = DependencyProperty.Register("ToothCount", typeof(int), typeof(ToothStagingViewGridAdorner),
+                new FrameworkPropertyMetadata{AffectsRender = true});
+            // Each property is registered with AffectsRender, so changing any of them triggers a
             // redraw.
             CurrentStageIndexProperty = DependencyProperty.Register("CurrentStageIndex", typeof(int), typeof(ToothStagingViewGridAdorner),
                 new FrameworkPropertyMetadata{AffectsRender = true});

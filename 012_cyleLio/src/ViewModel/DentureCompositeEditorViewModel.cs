@@ -94,12 +94,11 @@ namespace cyleLio.ViewModel
         public bool LeftShowInitialState
         {
             // Derived from LeftShowCompanyFinal rather than its own field, so the two left flags
-            // are always opposites; the setter compares against leftShowInitialState, which is
-            // never assigned.
+            // are always opposites; the setter compares against this derived value.
             get { return !LeftShowCompanyFinal; }
             set
             {
-                if (leftShowInitialState != value)
+                if (LeftShowInitialState != value)
                 {
                     // Setting the paired flag already calls RefreshLeftDentureColor once, so a
                     // change here refreshes the left view twice.
@@ -136,7 +135,7 @@ namespace cyleLio.ViewModel
             get { return !RightShowDoctorFinal; }
             set
             {
-                if (rightShowCompanyFinal != value)
+                if (RightShowCompanyFinal != value)
                 {
                     RightShowDoctorFinal = !value;
                     RefreshRightDentureColor();

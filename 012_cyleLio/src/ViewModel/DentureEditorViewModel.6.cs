@@ -255,6 +255,10 @@ namespace cyleLio.ViewModel
             }
             finally
             {
+                cyleLio.Common.Helper.GetMainWindow().wa.viewportLayouts.EditBar3D.ArchExpandWidthIsOnceClick = true;
+                cyleLio.Common.Helper.GetMainWindow().wa.viewportLayouts.EditBar3D.ArchExpandHeightIsOnceClick = true;
+                cyleLio.Common.Helper.GetMainWindow().wa.viewportLayouts.EditBar3D.ArchContractWidthIsOnceClick = true;
+                cyleLio.Common.Helper.GetMainWindow().wa.viewportLayouts.EditBar3D.ArchContractHeightIsOnceClick = true;
                 Helper.ShowWaitTip(Visibility.Collapsed);
             }
         }

@@ -219,9 +219,9 @@ namespace cyleLio.ViewModel
 
         public virtual bool IsEditable => this.Is3DControlsOn;
         public bool IsEditingTooth => this.Is3DControlsOn && this.EditingCategory != EditingCategory.ToothStop && this.EditingCategory != EditingCategory.None;
-        public bool IsEditingArch => this.Is3DControlsOn && this.EditingCategory != EditingCategory.Arch && this.EditingCategory != EditingCategory.None;
-        public bool IsEditingAttachAndCuts => this.Is3DControlsOn && this.EditingCategory != EditingCategory.AttachAndCuts && this.EditingCategory != EditingCategory.None;
-        public bool IsEditingIPR => this.Is3DControlsOn && this.EditingCategory != EditingCategory.IPR && this.EditingCategory != EditingCategory.None;
+        public bool IsEditingArch => this.Is3DControlsOn && this.EditingCategory == EditingCategory.Arch && this.EditingCategory != EditingCategory.None;
+        public bool IsEditingAttachAndCuts => this.Is3DControlsOn && this.EditingCategory == EditingCategory.AttachAndCuts && this.EditingCategory != EditingCategory.None;
+        public bool IsEditingIPR => this.Is3DControlsOn && this.EditingCategory == EditingCategory.IPR && this.EditingCategory != EditingCategory.None;
 
         public bool IsToothUnderMouse
         {

@@ -375,9 +375,8 @@ namespace cyleLio.ViewModel
             {
                 // Rounds the step index down to the nearest kept step, so with ILSdmM82jT = 3 the
                 // indices 0..7 map to 0,0,0,3,3,3,6,6. The same kept step is checked once for each
-                // index in its group, and the final step is only computed when its index is itself
-                // a multiple of ILSdmM82jT.
-                int suffixNum = (i / ILSdmM82jT) * ILSdmM82jT;
+                // index in its group, and the final step always keeps its own index.
+                int suffixNum = (i == Plan.Steps.Count - 1) ? i : (i / ILSdmM82jT) * ILSdmM82jT;
                 if (!existSuffixs.Contains(suffixNum))
                 {
                     CalculateGingiva(teethData, suffixNum, type);

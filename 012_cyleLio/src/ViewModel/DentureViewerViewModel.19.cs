@@ -50,12 +50,12 @@ namespace cyleLio.ViewModel
                     else
                         Wnldaq6jG2.Add(index, dyncolmax);
                 }
-                // This branch looks up the lower gum as GingivaSurface with flag "Mand", while the
+                // This branch looks up the lower gum as GingivaPart with flag "Mand", as the
                 // upper gum above is looked up as GingivaPart with flag "Max".
-                var dyncolmand = ActiveViewportLayout.Entities.OfType<GingivaSurface>().Where(x => x.flag == "Mand" && x.StepIndex == max).SingleOrDefault();
+                var dyncolmand = ActiveViewportLayout.Entities.OfType<GingivaPart>().Where(x => x.flag == "Mand" && x.StepIndex == max).SingleOrDefault();
                 if (dyncolmand != null)
                 {
-                    var oldmand = ActiveViewportLayout.Entities.OfType<GingivaSurface>().Where(x => x.flag == "Mand" && x.StepIndex == index).SingleOrDefault();
+                    var oldmand = ActiveViewportLayout.Entities.OfType<GingivaPart>().Where(x => x.flag == "Mand" && x.StepIndex == index).SingleOrDefault();
                     if (oldmand != null)
                         ActiveViewportLayout.Entities.Remove(oldmand);
                     dyncolmand.StepIndex = index;

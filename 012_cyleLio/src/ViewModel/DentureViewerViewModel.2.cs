@@ -169,10 +169,10 @@ namespace cyleLio.ViewModel
                     if (!WorkAreaVM.DentureEditorVM.Is3DControlsOn)
                     {
                         // If the new index is out of range, the old step is passed as the new one.
-                        // With an empty Steps list that read uses index -1 and throws.
+                        // With an empty Steps list, null is passed instead.
                         OnStepChanged(oldStepIndex >= 0 ? Plan.Steps[oldStepIndex] : null,
                             (S2Glt5XClW >= 0 && Plan.Steps.Count > S2Glt5XClW) ?
-                            Plan.Steps[S2Glt5XClW] : Plan.Steps[oldStepIndex]);
+                            Plan.Steps[S2Glt5XClW] : (oldStepIndex >= 0 ? Plan.Steps[oldStepIndex] : null));
                         OnPropertyChanged("Step");
                         OnPropertyChanged("StepIndex");
                     }
@@ -189,13 +189,13 @@ namespace cyleLio.ViewModel
                 if (Plan == null || Plan.Steps == null)
                     return null;
                 // Out-of-range indexes clamp to the first or last step rather than returning null.
-                // First() and Last() throw when Steps is empty.
+                // An empty Steps list gives null.
                 if (S2Glt5XClW >= 0 && S2Glt5XClW < Plan.Steps.Count)
                     return Plan.Steps[S2Glt5XClW];
                 else if (S2Glt5XClW < 0)
-                    return Plan.Steps.First();
+                    return Plan.Steps.FirstOrDefault();
                 else if (S2Glt5XClW >= Plan.Steps.Count)
-                    return Plan.Steps.Last();
+                    return Plan.Steps.LastOrDefault();
                 return null;
             }
         }

@@ -301,7 +301,11 @@ namespace cyleLio.ViewModel
             {
                 // Pauses here only when a debugger is attached, then returns empty results instead
                 // of rethrowing.
-                Debugger.Break();
+                WriteError();
+                if (Debugger.IsAttached)
+                {
+                    Debugger.Break();
+                }
                 output = new List<ToothBase>();
                 return new List<ToothBlockReference>();
             }

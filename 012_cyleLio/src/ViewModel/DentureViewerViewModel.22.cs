@@ -291,6 +291,9 @@ namespace cyleLio.ViewModel
                         case 0:
                             center = (oneMesial + twoDistal) / 2;
                             break;
+                        case 2:
+                            center = (oneMesial + twoMesial) / 2;
+                            break;
                         default:
                             center = (oneDistal + twoMesial) / 2;
                             break;

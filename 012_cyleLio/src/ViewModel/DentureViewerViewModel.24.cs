@@ -522,8 +522,8 @@ namespace cyleLio.ViewModel
                             mesh = ViewModelLocator.Instance.CenterLineDisplayViewModel.LowerViewer.viewer.GetEntityByEntityData(item.Number.Split(new string[] { "UU" }, StringSplitOptions.RemoveEmptyEntries)[0]) as Mesh;
                         }
                     }
-                    // This call runs even when the mapping view instance is null.
-                    MapCuttingControlViewModel.Instance.UpdateMesh(mesh, item.IPR.Value);
+                    // This call is skipped when the mapping view instance is null.
+                    MapCuttingControlViewModel.Instance?.UpdateMesh(mesh, item.IPR.Value);
                 }
             });
         }

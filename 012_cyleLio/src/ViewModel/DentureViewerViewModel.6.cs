@@ -140,12 +140,13 @@ namespace cyleLio.ViewModel
                         ViewAnter(ActiveViewportLayout);
                     }
                 }
-                // A new list is created on every toggle, so numbers recorded by an earlier call
-                // are not carried over.
-                yjPlSR18r3 = new List<string>();
+                // A new list is created when switching on, so switching off can read the numbers
+                // recorded by the earlier call.
+                if (on || yjPlSR18r3 == null)
+                    yjPlSR18r3 = new List<string>();
                 // With the view switched on, this releases every locked tooth and records its
-                // number in the freshly created list; switching off reads the new empty list, so
-                // nothing is locked again there.
+                // number in the freshly created list; switching off reads that list and locks
+                // those teeth again.
                 ToothBlockLockRecord(!on, yjPlSR18r3,ActiveViewportLayout);
             }
             catch (WebException webex)

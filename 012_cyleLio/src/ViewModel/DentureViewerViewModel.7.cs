@@ -337,9 +337,12 @@ namespace cyleLio.ViewModel
                     var treatInfo = step.TreatInfos[index];
                     if (treatInfo != null && treatInfo.IsExelcymosis)
                     {
-                        // Extracted teeth are hidden here, but this method never makes a tooth
-                        // visible again.
+                        // Extracted teeth are hidden here.
                         blok.Visible = false;
+                    }
+                    else if (blok.IsExelcymosis)
+                    {
+                        blok.Visible = true;
                     }
                     blok.IsExelcymosis = treatInfo != null && treatInfo.IsExelcymosis;
                     // Teeth that have no transform in this step keep their current transformation.

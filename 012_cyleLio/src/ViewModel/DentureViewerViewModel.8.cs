@@ -65,7 +65,7 @@ namespace cyleLio.ViewModel
                             // An overlay that already exists is updated in place instead of being
                             // rebuilt. Only the step transform, root visibility and visibility are
                             // refreshed.
-                            ToothSuperBlockReference superentity = viewportLayout.Entities.SingleOrDefault(e => e is ToothSuperBlockReference && ((ToothSuperBlockReference)e).BlockName == item.Key) as ToothSuperBlockReference;
+                            ToothSuperBlockReference superentity = viewportLayout.Entities.SingleOrDefault(e => e is ToothSuperBlockReference && ((ToothSuperBlockReference)e).BlockName == $"{item.Key}{Helper.EntityDataSuper}") as ToothSuperBlockReference;
                             if (superentity != null)
                             {
                                 superentity.Transformation = transInfos[item.Key];

@@ -377,14 +377,13 @@ namespace cyleLio.ViewModel
                     _upperGingivaBoundPoints = surfaceTooth.Count > 0 ? _uppergingiva.GetSelectedPoints(surfaceTooth, mesh, axis, index) : null;
                 }
                 List<List<Point3D>> selectedPoints = _upperGingivaBoundPoints;
-                // First() needs at least one tooth of this jaw; the earlier count check covers
-                // both jaws together. A null BoundPoints on the first tooth selects full surface
+                // A jaw with no teeth is skipped. A null BoundPoints on the first tooth selects full surface
                 // generation; otherwise only the dynamic part is rebuilt.
-                if (upperData.First().BoundPoints == null)
+                if (upperData.Count > 0 && upperData.First().BoundPoints == null)
                 {
                     GingivaControlCallback(DentalType.Maxillary, mesh, axis, boundpoints, indexSet, selectedPoints, viewportLayout, currentIndex, upperData);
                 }
-                else
+                else if (upperData.Count > 0)
                 {
                     GenerateDynamicGingivaPart(DentalType.Maxillary, viewportLayout, currentIndex, upperData);
                 }
@@ -395,11 +394,11 @@ namespace cyleLio.ViewModel
                     _lowerGingivaBoundPoints = surfaceTooth.Count > 0 ? _lowergingiva.GetSelectedPoints(surfaceTooth, mesh, axis, index) : null;
                 }
                 selectedPoints = _lowerGingivaBoundPoints;
-                if (lowerData.First().BoundPoints == null)
+                if (lowerData.Count > 0 && lowerData.First().BoundPoints == null)
                 {
                     GingivaControlCallback(DentalType.Mandibulary, mesh, axis, boundpoints, indexSet, selectedPoints, viewportLayout, currentIndex, lowerData);
                 }
-                else
+                else if (lowerData.Count > 0)
                 {
                     GenerateDynamicGingivaPart(DentalType.Mandibulary, viewportLayout, currentIndex, lowerData);
                 }

@@ -747,7 +747,13 @@ namespace cyleLio.ViewModel
         /// </summary>
         private string GetDescription(Type type, object value)
         {
-            foreach (var item in type.GetField(value.ToString()).GetCustomAttributes(false))
+            FieldInfo field = type.GetField(value.ToString());
+            if (field == null)
+            {
+                return string.Empty;
+            }
+
+            foreach (var item in field.GetCustomAttributes(false))
             {
                 if (item is LocalizableDescriptionAttribute)
                 {

@@ -23,7 +23,9 @@ namespace cyleLio.ViewModel
                 }
                 mainWindowVM = value;
                 OnPropertyChanged("MainWindowVM");
-                OnPropertyChanged("MainWindowVM");
+                OnPropertyChanged("WorkAreaVM");
+                OnPropertyChanged("DentureViewerVM");
+                OnPropertyChanged("Plan");
                 if (mainWindowVM != null && mainWindowVM.WorkAreaVM != null)
                 {
                     // The handler is attached only when both the main window model and its work

@@ -69,11 +69,12 @@ namespace cyleLio.ViewModel
 
         /// <summary>
         /// Switching gallery view mode can change which denture viewer the work area exposes, and
-        /// with it whether the animation approval button applies, so both bindings are refreshed.
+        /// with it whether the animation approval button applies, so these bindings are refreshed.
         /// </summary>
         void workArea_GalleryViewModeChanged(object sender, EventArgs e)
         {
             OnPropertyChanged("DentureViewerVM");
+            OnPropertyChanged("DentureEditorVM");
             OnPropertyChanged("ApproveAnimationPlanVisible");
         }
 

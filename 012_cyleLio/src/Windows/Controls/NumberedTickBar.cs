@@ -16,11 +16,11 @@ namespace cyleLio.Windows.Controls
         {
             var size = new Size(this.ActualWidth, this.ActualHeight);
 
-            // Count of tick intervals across the range; one is dropped when the range divides
-            // evenly. Example: range 0..100 with frequency 10 gives 11 then 10, so ticks run 0
+            // Count of tick intervals across the range; one is dropped when the last tick would
+            // fall past Maximum. Example: range 0..100 with frequency 10 gives 11 then 10, so ticks run 0
             // through 10 and the loop's last pass lands on Maximum.
             int iterations = (int)((Maximum - Minimum) / TickFrequency) + 1;
-            if ((Maximum - Minimum) % TickFrequency == 0)
+            if (TickFrequency * iterations > Maximum - Minimum)
                 iterations--;
 
             // Pixels per tick step. Example: 400 px wide, frequency 10, range 100 gives 40 px

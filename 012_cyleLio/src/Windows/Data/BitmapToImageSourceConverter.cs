@@ -18,9 +18,10 @@ namespace cyleLio.Windows.Data
                 // Saving as Bmp keeps the conversion lossless. BitmapImage decodes from the stream
                 // only after EndInit, so the stream must be filled first.
                 bitmap.Save(memory, System.Drawing.Imaging.ImageFormat.Bmp);
+                memory.Position = 0;
                 var bitmapdata = new BitmapImage();
                 bitmapdata.BeginInit();
-                // The stream is left at its end after Save and is never disposed, since
+                // The stream is rewound after Save and is never disposed, since
                 // BitmapImage keeps reading from it.
                 bitmapdata.StreamSource = memory;
                 bitmapdata.EndInit();

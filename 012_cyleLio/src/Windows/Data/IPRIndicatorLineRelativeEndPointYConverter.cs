@@ -30,9 +30,9 @@ namespace cyleLio.Windows.Data
                     Vector3D offsetVector = new Vector3D(0, -15, 0);
                     offsetVector.TransformBy(new Rotation((info.IsUpper ? -1 : 1) * Math.PI * 45 / 180, Vector3D.AxisX));
 
-                    // Precedence divides only the second index by 2; with indices 2 and 4 this
-                    // gives 4, not 3.
-                    double index = info.GetDistalIndex(info.ToothOne) + info.GetDistalIndex(info.ToothTwo) / 2.0;
+                    // Average of the two distal indices; with indices 2 and 4 this
+                    // gives 3.
+                    double index = (info.GetDistalIndex(info.ToothOne) + info.GetDistalIndex(info.ToothTwo)) / 2.0;
                     offsetVector.TransformBy(new Rotation((Math.PI * index) * 10 / 180, Vector3D.AxisZ));
 
                     // Screen Y grows downward, so this is positive when the offset point lands

@@ -46,6 +46,28 @@ namespace cyleLio.Tests.MethodAlgorithm
             Assert.Equal(0, q.DistanceTo(new Point3D(5, 0, 3)), 9);
         }
 
+        // A frame turned a quarter turn about its own z axis converts with its turned axes.
+        [Fact]
+        public void LocalAxis_ConvertsWithTheMovedFrameAfterTransformBy()
+        {
+            var axis = new LocalAxis(new Point3D(1, 2, 3), new Vector3D(1, 0, 0), new Vector3D(0, 1, 0), new Vector3D(0, 0, 1));
+            axis.TransformBy(new Rotation(Math.PI / 2, Vector3D.AxisZ, new Point3D(1, 2, 3)));
+            Assert.Equal(0, axis.GlobalToLocal(new Point3D(1, 5, 3)).DistanceTo(new Point3D(3, 0, 0)), 9);
+            Assert.Equal(0, axis.LocalToGlobal(new Point3D(3, 0, 0)).DistanceTo(new Point3D(1, 5, 3)), 9);
+        }
+
+        // Written and read back on a machine whose decimal separator is a comma.
+        [Fact]
+        public void Util_PlaneRoundTripsUnderACommaDecimalCulture()
+        {
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            var plane = new Plane(new Point3D(1.0 / 3, -2.5, 0.25), new Vector3D(1, 0, 0), new Vector3D(0, 1, 0));
+            Plane back = UtilPlane.Parse(UtilPlane.ToString(plane));
+            Assert.Equal(plane.Origin.X, back.Origin.X);
+            Assert.Equal(0, back.Origin.DistanceTo(plane.Origin), 12);
+            Assert.Equal(-4.5, UtilVector3D.Parse(UtilVector3D.ToString(new Vector3D(0.5, -4.5, 1))).Y);
+        }
+
         [Fact]
         public void Util_ParsesWhatItPrintsAndIntersects()
         {

@@ -55,7 +55,7 @@ namespace cyleLio.Core.Model
             }
             catch (Exception err)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 throw err;
             }
         }

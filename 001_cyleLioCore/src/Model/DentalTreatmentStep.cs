@@ -353,7 +353,7 @@ namespace cyleLio.Core.Model
             {
                 // A failure while writing only breaks into an attached debugger. Otherwise it is
                 // swallowed, and the writer may be left with partly written, unclosed elements.
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
             }
         }
         #endregion

@@ -136,7 +136,7 @@ namespace cyleLio.Core.Model
             }
             catch (Exception ex)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 throw ex;
             }
         }
@@ -178,7 +178,7 @@ namespace cyleLio.Core.Model
             }
             catch (Exception ex)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 throw ex;
             }
         }
@@ -199,7 +199,7 @@ namespace cyleLio.Core.Model
             }
             catch (Exception ex)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 throw ex;
             }
         }

@@ -116,7 +116,7 @@ namespace cyleLio.Core.Model
             }
             catch (Exception ex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 throw ex;
             }
         }
@@ -159,7 +159,7 @@ namespace cyleLio.Core.Model
             }
             catch (Exception ex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 throw ex;
             }
         }
@@ -182,7 +182,7 @@ namespace cyleLio.Core.Model
             }
             catch (Exception ex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 throw ex;
             }
         }

@@ -203,7 +203,7 @@ namespace cyleLio.Core.Model
             }
             catch (Exception ex)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 throw ex;
             }
         }
@@ -253,7 +253,7 @@ namespace cyleLio.Core.Model
             }
             catch (Exception ex)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 throw ex;
             }
         }
@@ -276,7 +276,7 @@ namespace cyleLio.Core.Model
             }
             catch (Exception ex)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 throw ex;
             }
         }
@@ -377,7 +377,7 @@ namespace cyleLio.Core.Model
             }
             catch (Exception ex)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 throw ex;
             }
         }

@@ -66,7 +66,7 @@ namespace cyleLio.Core.Model
             }
             catch (System.Exception ex)
             {            	
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 // Rethrowing with "throw ex" resets the stack trace to this method; Debugger.Break
                 // only acts when a debugger is attached.
                 throw ex;

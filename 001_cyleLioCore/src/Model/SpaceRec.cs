@@ -80,7 +80,7 @@ namespace cyleLio.Core.Model
             }
             catch (System.Exception ex)
             {            	
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 throw ex;
             }
         }

@@ -1037,7 +1037,7 @@ namespace cyleLio.Core.Model
 						}
 						catch (Exception)
 						{
-							Debugger.Break();
+							if (Debugger.IsAttached) Debugger.Break();
 						}
 					}
 					else

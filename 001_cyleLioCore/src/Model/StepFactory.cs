@@ -79,7 +79,7 @@ namespace cyleLio.Core.Model
             }
             catch (Exception ex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 throw ex;
             }
         }

@@ -1482,7 +1482,7 @@ namespace cyleLio.Core.Model
             }
             catch (Exception ex)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 throw ex;
             }
         }

@@ -46,7 +46,7 @@ namespace cyleLio.Core.Model
             }
             catch (Exception ex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 throw ex;
             }
         }
@@ -151,7 +151,7 @@ namespace cyleLio.Core.Model
             }
             catch (Exception ex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 throw ex;
             }
         }

@@ -489,7 +489,7 @@ namespace cymeTo.MethodAlgorithm
             }
             catch (Exception ex)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 throw ex;
             }
         }

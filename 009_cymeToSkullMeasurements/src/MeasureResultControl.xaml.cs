@@ -207,9 +207,9 @@ namespace cymeTo.SkullMeasurements
             }
             catch (Exception ex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 // Rethrowing with "throw ex" resets the stack trace to this line; Debugger.Break
-                // stops here only when a debugger is attached and may prompt for one otherwise.
+                // stops here only when a debugger is attached.
                 throw ex;
             }
         }

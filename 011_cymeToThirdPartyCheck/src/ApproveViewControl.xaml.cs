@@ -65,7 +65,7 @@ namespace cymeTo.ThirdPartyCheck
             }
             catch (Exception )
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 return;
             }
         }
@@ -246,7 +246,7 @@ namespace cymeTo.ThirdPartyCheck
             }
             catch (Exception ex)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 // Rethrowing with throw ex resets the exception's stack trace to this method.
                 throw ex;
             }

@@ -42,7 +42,7 @@ namespace cymeTo.ThirdPartyCheck
             }
             catch (Exception)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
             }
             // The controls read the view model in their constructors, so they are made after it is filled.
             middleMerge.Children.Add(new PhotoViewControl());

@@ -52,11 +52,11 @@ namespace cymeTo.ThirdPartyCheck.View
             }
             catch(WebException)
             {
-                Debugger.Break();     // 找不到目录服务器
+                if (Debugger.IsAttached) Debugger.Break();     // 找不到目录服务器
             }
             catch(Exception)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
             }
         }
     }

@@ -82,7 +82,7 @@ namespace cymeTo.ThirdPartyCheck
             }
             catch (Exception)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
 
             }
         }
@@ -174,7 +174,7 @@ namespace cymeTo.ThirdPartyCheck
             }
             catch (Exception)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
             }
         }
     }

@@ -188,11 +188,11 @@ namespace cymeTo.ThirdPartyCheck
             }
             catch (System.Net.WebException)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
             }
             catch (Exception)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
             }
         }
 

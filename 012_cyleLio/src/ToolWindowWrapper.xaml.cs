@@ -132,12 +132,12 @@ namespace cyleLio
             }
             catch (System.Net.WebException ex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 Helper.WebExceptionHandle(ex);
             }
             catch (Exception ex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 Helper.ExceptionHandle(ex);
             }
         }
@@ -153,12 +153,12 @@ namespace cyleLio
             }
             catch (System.Net.WebException ex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 Helper.WebExceptionHandle(ex);
             }
             catch (Exception ex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 Helper.ExceptionHandle(ex);
             }
         }
@@ -173,12 +173,12 @@ namespace cyleLio
             }
             catch (System.Net.WebException ex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 Helper.WebExceptionHandle(ex);
             }
             catch (Exception ex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 Helper.ExceptionHandle(ex);
             }
         }

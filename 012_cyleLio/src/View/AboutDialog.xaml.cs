@@ -32,12 +32,12 @@ namespace cyleLio.View
 				}
 				catch (WebException e1)
 				{
-					Debugger.Break();
+					if (Debugger.IsAttached) Debugger.Break();
 					Helper.WebExceptionHandle(e1);
 				}
 				catch (Exception e2)
 				{
-					Debugger.Break();
+					if (Debugger.IsAttached) Debugger.Break();
 					Helper.ExceptionHandle(e2);
 				}
 			}
@@ -54,12 +54,12 @@ namespace cyleLio.View
 				}
 				catch (WebException e1)
 				{
-					Debugger.Break();
+					if (Debugger.IsAttached) Debugger.Break();
 					Helper.WebExceptionHandle(e1);
 				}
 				catch (Exception e2)
 				{
-					Debugger.Break();
+					if (Debugger.IsAttached) Debugger.Break();
 					Helper.ExceptionHandle(e2);
 				}
 			}

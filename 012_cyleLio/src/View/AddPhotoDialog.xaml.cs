@@ -67,12 +67,12 @@ namespace cyleLio.View
             }
             catch (System.Net.WebException ex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 cyleLio.Common.Helper.WebExceptionHandle(ex);
             }
             catch (Exception ex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 cyleLio.Common.Helper.ExceptionHandle(ex);
             }
         }
@@ -87,12 +87,12 @@ namespace cyleLio.View
             }
             catch (System.Net.WebException ex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 cyleLio.Common.Helper.WebExceptionHandle(ex);
             }
             catch (Exception ex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 cyleLio.Common.Helper.ExceptionHandle(ex);
             }
         }
@@ -108,12 +108,12 @@ namespace cyleLio.View
             }
             catch (System.Net.WebException ex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 cyleLio.Common.Helper.WebExceptionHandle(ex);
             }
             catch (Exception ex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 cyleLio.Common.Helper.ExceptionHandle(ex);
             }
         }
@@ -129,12 +129,12 @@ namespace cyleLio.View
             }
             catch (System.Net.WebException ex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 cyleLio.Common.Helper.WebExceptionHandle(ex);
             }
             catch (Exception ex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 cyleLio.Common.Helper.ExceptionHandle(ex);
             }
         }
@@ -149,12 +149,12 @@ namespace cyleLio.View
             }
             catch (System.Net.WebException ex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 cyleLio.Common.Helper.WebExceptionHandle(ex);
             }
             catch (Exception ex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 cyleLio.Common.Helper.ExceptionHandle(ex);
             }
         }
@@ -176,12 +176,12 @@ namespace cyleLio.View
             }
             catch (System.Net.WebException ex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 cyleLio.Common.Helper.WebExceptionHandle(ex);
             }
             catch (Exception ex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 cyleLio.Common.Helper.ExceptionHandle(ex);
             }
         }

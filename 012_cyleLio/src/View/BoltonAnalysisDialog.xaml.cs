@@ -51,16 +51,16 @@ namespace cyleLio.View
             }
             catch (WebException ex)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 // WebException derives from Exception, so this catch must come before the general
                 // one or it would never run.
                 Helper.WebExceptionHandle(ex);
             }
             catch (Exception ex)
             {
-                // Debugger.Break also runs outside a debugger and can prompt to attach one, so the
-                // shared handler may not be reached straight away.
-                Debugger.Break();
+                // Debugger.Break runs only under an attached debugger, so outside one the shared
+                // handler is reached straight away.
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.ExceptionHandle(ex);
             }
         }
@@ -73,12 +73,12 @@ namespace cyleLio.View
             }
             catch (WebException ex)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.WebExceptionHandle(ex);
             }
             catch (Exception ex)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.ExceptionHandle(ex);
             }
         }

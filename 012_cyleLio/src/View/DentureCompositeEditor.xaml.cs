@@ -250,7 +250,7 @@ namespace cyleLio.View
             }
             catch (Exception xcp)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.ExceptionHandle(xcp);
             }
         }
@@ -391,7 +391,7 @@ namespace cyleLio.View
             }
             catch (Exception xcp)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.ExceptionHandle(xcp);
             }
         }
@@ -414,7 +414,7 @@ namespace cyleLio.View
             }
             catch (Exception xcp)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.Log(xcp.StackTrace, xcp.Message);
                 // Unlike the other handlers this one rethrows, with "throw xcp" resetting the
                 // stack trace, after logging it.
@@ -440,12 +440,12 @@ namespace cyleLio.View
             }
             catch (WebException xcp)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.WebExceptionHandle(xcp);
             }
             catch (Exception xcp)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.ExceptionHandle(xcp);
             }
         }
@@ -490,12 +490,12 @@ namespace cyleLio.View
             }
             catch (WebException xcp)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.WebExceptionHandle(xcp);
             }
             catch (Exception xcp)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.ExceptionHandle(xcp);
             }
         }
@@ -511,12 +511,12 @@ namespace cyleLio.View
             }
             catch (WebException xcp)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.WebExceptionHandle(xcp);
             }
             catch (Exception xcp)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.ExceptionHandle(xcp);
             }
         }
@@ -550,12 +550,12 @@ namespace cyleLio.View
             }
             catch (WebException xcp)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.WebExceptionHandle(xcp);
             }
             catch (Exception xcp)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.ExceptionHandle(xcp);
             }
         }
@@ -583,12 +583,12 @@ namespace cyleLio.View
             }
             catch (WebException xcp)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.WebExceptionHandle(xcp);
             }
             catch (Exception xcp)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.ExceptionHandle(xcp);
             }
         }
@@ -624,12 +624,12 @@ namespace cyleLio.View
             }
             catch (WebException xcp)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.WebExceptionHandle(xcp);
             }
             catch (Exception xcp)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.ExceptionHandle(xcp);
             }
         }
@@ -648,12 +648,12 @@ namespace cyleLio.View
             }
             catch (WebException xcp)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.WebExceptionHandle(xcp);
             }
             catch (Exception xcp)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.ExceptionHandle(xcp);
             }
         }
@@ -683,12 +683,12 @@ namespace cyleLio.View
             }
             catch (WebException xcp)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.WebExceptionHandle(xcp);
             }
             catch (Exception xcp)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.ExceptionHandle(xcp);
             }
         }
@@ -701,12 +701,12 @@ namespace cyleLio.View
             }
             catch (WebException xcp)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.WebExceptionHandle(xcp);
             }
             catch (Exception xcp)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.ExceptionHandle(xcp);
             }
         }
@@ -730,12 +730,12 @@ namespace cyleLio.View
             }
             catch (WebException xcp)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.WebExceptionHandle(xcp);
             }
             catch (Exception xcp)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.ExceptionHandle(xcp);
             }
         }
@@ -759,12 +759,12 @@ namespace cyleLio.View
             }
             catch (WebException xcp)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.WebExceptionHandle(xcp);
             }
             catch (Exception xcp)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.ExceptionHandle(xcp);
             }
         }
@@ -792,12 +792,12 @@ namespace cyleLio.View
             }
             catch (WebException xcp)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.WebExceptionHandle(xcp);
             }
             catch (Exception xcp)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.ExceptionHandle(xcp);
             }
         }
@@ -823,12 +823,12 @@ namespace cyleLio.View
             }
             catch (WebException xcp)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.WebExceptionHandle(xcp);
             }
             catch (Exception xcp)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.ExceptionHandle(xcp);
             }
         }
@@ -871,12 +871,12 @@ namespace cyleLio.View
             }
             catch (WebException xcp)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.WebExceptionHandle(xcp);
             }
             catch (Exception xcp)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.ExceptionHandle(xcp);
             }
         }
@@ -896,12 +896,12 @@ namespace cyleLio.View
             }
             catch (WebException xcp)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.WebExceptionHandle(xcp);
             }
             catch (Exception xcp)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.ExceptionHandle(xcp);
             }
         }
@@ -924,12 +924,12 @@ namespace cyleLio.View
             }
             catch (WebException xcp)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.WebExceptionHandle(xcp);
             }
             catch (Exception xcp)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.ExceptionHandle(xcp);
             }
         }
@@ -951,12 +951,12 @@ namespace cyleLio.View
             }
             catch (WebException xcp)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.WebExceptionHandle(xcp);
             }
             catch (Exception xcp)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.ExceptionHandle(xcp);
             }
         }
@@ -974,12 +974,12 @@ namespace cyleLio.View
             }
             catch (WebException xcp)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.WebExceptionHandle(xcp);
             }
             catch (Exception xcp)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.ExceptionHandle(xcp);
             }
         }
@@ -998,12 +998,12 @@ namespace cyleLio.View
             }
             catch (WebException xcp)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.WebExceptionHandle(xcp);
             }
             catch (Exception xcp)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.ExceptionHandle(xcp);
             }
         }
@@ -1022,12 +1022,12 @@ namespace cyleLio.View
             }
             catch (WebException xcp)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.WebExceptionHandle(xcp);
             }
             catch (Exception xcp)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.ExceptionHandle(xcp);
             }
         }
@@ -1149,7 +1149,7 @@ namespace cyleLio.View
             }
             catch (Exception xcp)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.ExceptionHandle(xcp);
             }
         }
@@ -1180,7 +1180,7 @@ namespace cyleLio.View
             }
             catch (Exception xcp)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.ExceptionHandle(xcp);
             }
         }
@@ -1207,7 +1207,7 @@ namespace cyleLio.View
             }
             catch (Exception xcp)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.ExceptionHandle(xcp);
             }
         }
@@ -1229,12 +1229,12 @@ namespace cyleLio.View
             }
             catch (WebException xcp)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.WebExceptionHandle(xcp);
             }
             catch (Exception xcp)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.ExceptionHandle(xcp);
             }
         }
@@ -1254,12 +1254,12 @@ namespace cyleLio.View
             }
             catch (WebException xcp)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.WebExceptionHandle(xcp);
             }
             catch (Exception xcp)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.ExceptionHandle(xcp);
             }
         }
@@ -1283,12 +1283,12 @@ namespace cyleLio.View
             }
             catch (WebException xcp)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.WebExceptionHandle(xcp);
             }
             catch (Exception xcp)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.ExceptionHandle(xcp);
             }
         }

@@ -401,7 +401,7 @@ namespace cyleLio.View
             }
             catch (Exception ex) 
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 throw ex;
             }
             return result;

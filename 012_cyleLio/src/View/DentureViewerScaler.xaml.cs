@@ -59,7 +59,7 @@ namespace cyleLio.View
             catch (Exception exception)
             {
                 // Pauses only when a debugger is attached; otherwise execution goes on to logging.
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 GlobalManager.MM.OutputError(exception.Source, exception.Message, exception.StackTrace);
             }
         }
@@ -80,7 +80,7 @@ namespace cyleLio.View
             }
             catch (Exception exception)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 GlobalManager.MM.OutputError(exception.Source, exception.Message, exception.StackTrace);
             }
         }

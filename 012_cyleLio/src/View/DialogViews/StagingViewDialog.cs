@@ -40,7 +40,7 @@ namespace cyleLio.View.DialogViews
 			}
 			catch (Exception ex)
 			{
-				Debugger.Break();
+				if (Debugger.IsAttached) Debugger.Break();
 				Helper.ExceptionHandle(ex);
 			}
 		}
@@ -57,12 +57,12 @@ namespace cyleLio.View.DialogViews
 			}
 			catch (WebException ex)
 			{
-				Debugger.Break();
+				if (Debugger.IsAttached) Debugger.Break();
 				Helper.WebExceptionHandle(ex);
 			}
 			catch (Exception ex2)
 			{
-				Debugger.Break();
+				if (Debugger.IsAttached) Debugger.Break();
 				Helper.ExceptionHandle(ex2);
 			}
 		}
@@ -76,12 +76,12 @@ namespace cyleLio.View.DialogViews
 			}
 			catch (WebException ex)
 			{
-				Debugger.Break();
+				if (Debugger.IsAttached) Debugger.Break();
 				Helper.WebExceptionHandle(ex);
 			}
 			catch (Exception ex2)
 			{
-				Debugger.Break();
+				if (Debugger.IsAttached) Debugger.Break();
 				Helper.ExceptionHandle(ex2);
 			}
 		}
@@ -95,12 +95,12 @@ namespace cyleLio.View.DialogViews
 			}
 			catch (WebException ex)
 			{
-				Debugger.Break();
+				if (Debugger.IsAttached) Debugger.Break();
 				Helper.WebExceptionHandle(ex);
 			}
 			catch (Exception ex2)
 			{
-				Debugger.Break();
+				if (Debugger.IsAttached) Debugger.Break();
 				Helper.ExceptionHandle(ex2);
 			}
 		}

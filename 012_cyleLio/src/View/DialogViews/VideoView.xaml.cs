@@ -84,12 +84,12 @@ DependencyProperty.Register("IsAuxiliary", typeof(Visibility), typeof(PhotoView)
             }
             catch (WebException webEx)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 Helper.WebExceptionHandle(webEx);
             }
             catch (Exception ex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 Helper.ExceptionHandle(ex);
             }
         }
@@ -105,12 +105,12 @@ DependencyProperty.Register("IsAuxiliary", typeof(Visibility), typeof(PhotoView)
             }
             catch (WebException webEx)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 Helper.WebExceptionHandle(webEx);
             }
             catch (Exception ex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 Helper.ExceptionHandle(ex);
             }
         }
@@ -125,12 +125,12 @@ DependencyProperty.Register("IsAuxiliary", typeof(Visibility), typeof(PhotoView)
             }
             catch (WebException webEx)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 Helper.WebExceptionHandle(webEx);
             }
             catch (Exception ex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 Helper.ExceptionHandle(ex);
             }
         }
@@ -148,12 +148,12 @@ DependencyProperty.Register("IsAuxiliary", typeof(Visibility), typeof(PhotoView)
             }
             catch (WebException webEx)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 Helper.WebExceptionHandle(webEx);
             }
             catch (Exception ex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 Helper.ExceptionHandle(ex);
             }
         }
@@ -172,12 +172,12 @@ DependencyProperty.Register("IsAuxiliary", typeof(Visibility), typeof(PhotoView)
             }
             catch (WebException webEx)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 Helper.WebExceptionHandle(webEx);
             }
             catch (Exception ex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 Helper.ExceptionHandle(ex);
             }
         }
@@ -203,12 +203,12 @@ DependencyProperty.Register("IsAuxiliary", typeof(Visibility), typeof(PhotoView)
             }
             catch (WebException webEx)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 Helper.WebExceptionHandle(webEx);
             }
             catch (Exception ex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 Helper.ExceptionHandle(ex);
             }
         }

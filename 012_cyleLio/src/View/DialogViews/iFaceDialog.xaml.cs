@@ -193,13 +193,13 @@ namespace cyleLio.View.DialogViews
             catch (System.Net.WebException Ex)
             {
                 // This breaks into an attached debugger before the helper handles the exception.
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
 
                 Helper.WebExceptionHandle(Ex);
             }
             catch (Exception Ex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
 
                 Helper.ExceptionHandle(Ex);
             }

@@ -37,7 +37,7 @@ namespace cyleLio.View.Dialogs
             }
             catch (Exception ex)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 GlobalManager.MM.OutputError(ex.Source, ex.Message, ex.StackTrace);
             }
         }

@@ -53,13 +53,13 @@ namespace cyleLio.View
             }
             catch (System.Net.WebException webEx)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
 
                 Common.Helper.WebExceptionHandle(webEx);
             }
             catch (Exception ex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
 
                 Common.Helper.ExceptionHandle(ex);
             }
@@ -74,13 +74,13 @@ namespace cyleLio.View
             }
             catch (System.Net.WebException webEx)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
 
                 Common.Helper.WebExceptionHandle(webEx);
             }
             catch (Exception ex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
 
                 Common.Helper.ExceptionHandle(ex);
             }
@@ -99,13 +99,13 @@ namespace cyleLio.View
             }
             catch (System.Net.WebException webEx)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
 
                 Common.Helper.WebExceptionHandle(webEx);
             }
             catch (Exception ex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
 
                 Common.Helper.ExceptionHandle(ex);
             }
@@ -121,13 +121,13 @@ namespace cyleLio.View
             }
             catch (System.Net.WebException webEx)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
 
                 Common.Helper.WebExceptionHandle(webEx);
             }
             catch (Exception ex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
 
                 Common.Helper.ExceptionHandle(ex);
             }

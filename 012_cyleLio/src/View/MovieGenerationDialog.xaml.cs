@@ -112,12 +112,12 @@ namespace cyleLio.View
             {
                 // Only pauses when a debugger is attached, then hands the error to the shared
                 // handler.
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 Helper.WebExceptionHandle(ex);
             }
             catch (Exception ex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 Helper.ExceptionHandle(ex);
             }
         }
@@ -130,12 +130,12 @@ namespace cyleLio.View
             }
             catch (WebException ex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 Helper.WebExceptionHandle(ex);
             }
             catch (Exception ex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 Helper.ExceptionHandle(ex);
             }
         }
@@ -150,12 +150,12 @@ namespace cyleLio.View
             }
             catch (WebException ex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 Helper.WebExceptionHandle(ex);
             }
             catch (Exception ex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 Helper.ExceptionHandle(ex);
             }
         }
@@ -169,12 +169,12 @@ namespace cyleLio.View
             }
             catch (WebException ex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 Helper.WebExceptionHandle(ex);
             }
             catch (Exception ex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 Helper.ExceptionHandle(ex);
             }
         }

@@ -46,13 +46,13 @@ namespace cyleLio.View
             }
             catch (System.Net.WebException webEx)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
 
                 Common.Helper.WebExceptionHandle(webEx);
             }
             catch (Exception ex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
 
                 Common.Helper.ExceptionHandle(ex);
             }
@@ -71,13 +71,13 @@ namespace cyleLio.View
             }
             catch (System.Net.WebException webEx)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
 
                 Common.Helper.WebExceptionHandle(webEx);
             }
             catch (Exception ex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
 
                 Common.Helper.ExceptionHandle(ex);
             }
@@ -93,13 +93,13 @@ namespace cyleLio.View
             }
             catch (System.Net.WebException webEx)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
 
                 Common.Helper.WebExceptionHandle(webEx);
             }
             catch (Exception ex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
 
                 Common.Helper.ExceptionHandle(ex);
             }

@@ -704,13 +704,13 @@ namespace cyleLio.ViewModel
             }
             catch (WebException ex)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.Log(ex.StackTrace, ex.Message);
                 Helper.WebExceptionHandle(ex);
             }
             catch (Exception ex)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 // A failure whose inner message contains "Access" is shown as a too-many-open
                 // message. Every other failure goes to the general handler.
                 if (ex.InnerException != null && ex.InnerException.Message.Contains("Access"))
@@ -941,7 +941,7 @@ namespace cyleLio.ViewModel
                 catch (Exception ex)
                 {
                     Helper.Log(ex.StackTrace == null ? "output is null" : ex.StackTrace.ToString(), ex.Message);
-                    Debugger.Break();
+                    if (Debugger.IsAttached) Debugger.Break();
                     throw ex;
                 }
             }
@@ -1162,7 +1162,7 @@ namespace cyleLio.ViewModel
             catch (Exception ex)
             {
                 Helper.Log(ex.StackTrace == null ? "output is null" : ex.StackTrace.ToString(), ex.Message);
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 throw ex;
             }
 
@@ -1241,13 +1241,13 @@ namespace cyleLio.ViewModel
             }
             catch (WebException ex)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.Log(ex.StackTrace, ex.Message);
                 throw ex;
             }
             catch (Exception ex)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.Log(ex.StackTrace, ex.Message);
                 throw ex;
             }

@@ -67,12 +67,12 @@ namespace cyleLio.Windows.Controls
                 // Halts here under a debugger before passing the failure to the shared handler;
                 // every handler below follows the same pattern, with web failures routed
                 // separately.
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.WebExceptionHandle(we);
             }
             catch (Exception ex)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.ExceptionHandle(ex);
             }
         }
@@ -87,12 +87,12 @@ namespace cyleLio.Windows.Controls
             }
             catch (System.Net.WebException we)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.WebExceptionHandle(we);
             }
             catch (Exception ex)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.ExceptionHandle(ex);
             }
         }
@@ -106,12 +106,12 @@ namespace cyleLio.Windows.Controls
             }
             catch (System.Net.WebException we)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.WebExceptionHandle(we);
             }
             catch (Exception ex)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.ExceptionHandle(ex);
             }
         }
@@ -125,12 +125,12 @@ namespace cyleLio.Windows.Controls
             }
             catch (System.Net.WebException we)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.WebExceptionHandle(we);
             }
             catch (Exception ex)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.ExceptionHandle(ex);
             }
         }
@@ -144,12 +144,12 @@ namespace cyleLio.Windows.Controls
             }
             catch (System.Net.WebException we)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.WebExceptionHandle(we);
             }
             catch (Exception ex)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.ExceptionHandle(ex);
             }
         }
@@ -163,12 +163,12 @@ namespace cyleLio.Windows.Controls
             }
             catch (System.Net.WebException we)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.WebExceptionHandle(we);
             }
             catch (Exception ex)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.ExceptionHandle(ex);
             }
         }
@@ -186,12 +186,12 @@ namespace cyleLio.Windows.Controls
             }
             catch (System.Net.WebException we)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.WebExceptionHandle(we);
             }
             catch (Exception ex)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.ExceptionHandle(ex);
             }
         }

@@ -38,7 +38,7 @@ namespace cyleLio.Windows.Data
             }
             catch(Exception ex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 Helper.Log(ex.StackTrace, ex.Message);
                 throw ex;
             }

@@ -60,7 +60,7 @@ namespace cyleLio.Windows.Data
                 }
                 catch (Exception ex)
                 {
-                    Debugger.Break();
+                    if (Debugger.IsAttached) Debugger.Break();
                     Helper.Log(ex.StackTrace, ex.Message);
                     throw ex;
                 }

@@ -78,12 +78,12 @@ namespace cyleLio
             }
             catch (System.Net.WebException ex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 cyleLio.Common.Helper.WebExceptionHandle(ex);
             }
             catch (Exception ex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 cyleLio.Common.Helper.ExceptionHandle(ex);
             }
         }

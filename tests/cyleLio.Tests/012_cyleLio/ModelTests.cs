@@ -55,6 +55,21 @@ namespace cyleLio.Tests.CyleLio
             Assert.Equal(Color.Blue.ToArgb(), back.GetPixel(2, 1).ToArgb());
         }
 
+        // Placing a turned attachment anew moves its local frame by the world step from the old placement.
+        [Fact]
+        public void Attachment_NewPlacement_MovesLocalFrameByTheWorldStep()
+        {
+            var turned = new devDept.Geometry.Rotation(Math.PI / 2, Vector3D.AxisZ);
+            var hook = new cyleLio.Model.Attachments.Traditional.Linear.TowingHookBlockReference(null, turned, "hook") { TargetNum = "13" };
+
+            hook.Transformation = new Translation(10, 0, 0) * turned;
+
+            Assert.Equal(10, hook.LocalOriginal.X, 6);
+            Assert.Equal(0, hook.LocalOriginal.Y, 6);
+            Assert.Equal(0, hook.LocalAxisX.X, 6);
+            Assert.Equal(1, hook.LocalAxisX.Y, 6);
+        }
+
         [Fact]
         public void Widget_IsLoadedFromTheLocationOfItsType()
         {

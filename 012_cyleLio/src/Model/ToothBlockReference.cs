@@ -155,12 +155,12 @@ namespace cyleLio.Model
                 _lastTransformation = value.Clone() as Transformation;
 
                 // Invert works in place, so the stored transformation is the inverse until the
-                // next line but one replaces it. The product is inverse(old) * new, the step that
+                // next line but one replaces it. The product is new * inverse(old), the step that
                 // takes the old pose to the new one.
                 this.Transformation.Invert();
                 // This must run after _lastTransformation is set and before Transformation is
                 // replaced. The setter reads both the pending copy and the current axes.
-                LastRelativeTransformation = this.Transformation * value;
+                LastRelativeTransformation = value * this.Transformation;
                 this.Transformation = value;
 
                 // Setting the identity marks the tooth as unmodified again. Any other non-null

@@ -434,7 +434,7 @@ namespace cyleLio.Model.Attachments.Traditional.Linear
                 Point3D newPoint = args.NewPositionPoint;
                 if (newPoint == null)
                 {
-                    System.Diagnostics.Debugger.Break();
+                    if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 }
                 this.endDraggingPoint = args.NewPositionPoint;
                 Axis axis = new Axis(tooth.Position, tooth.BuccalVectorAxisX, tooth.DistalVectorAxisY, tooth.ExtrusionVectorAxisZ);
@@ -464,7 +464,7 @@ namespace cyleLio.Model.Attachments.Traditional.Linear
                 this.endDraggingPoint = args.NewPositionPoint;
                 if (newPoint == null)
                 {
-                    System.Diagnostics.Debugger.Break();
+                    if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 }
                 Axis axis = new Axis(tooth.Position, tooth.BuccalVectorAxisX, tooth.DistalVectorAxisY, tooth.ExtrusionVectorAxisZ);
                 // The move distance takes its sign from the Y drop: it is negative when the old Y

@@ -113,7 +113,7 @@ namespace cymeTo.ClinicalDiagnosis
                 throw new Exception("The element not found in collection");
             }
             // Posted as the summary table's upload posts it (ClinicalSummaryTable.UploadDatas_Executed).
-            string query = string.Format("data={0}&patientId={1}", JsonConvert.SerializeObject(new ClinicalDatas[] { ds }), patientId);
+            string query = string.Format("data={0}&patientId={1}", WebUtility.UrlEncode(JsonConvert.SerializeObject(new ClinicalDatas[] { ds })), patientId);
             WebClient client = new WebClient();
             client.Headers.Add("Accept-Type", "application/json");
             ResponseResult result = JsonConvert.DeserializeObject<ResponseResult>(client.UploadString(new Uri(string.Format("{0}?{1}", baseUri, query)), query));

@@ -60,7 +60,8 @@ namespace cyleLio.View.DialogViews
             }
             catch (Exception ex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached)
+                    System.Diagnostics.Debugger.Break();
                 cyleLio.Common.Helper.ExceptionHandle(ex);
             }
         }

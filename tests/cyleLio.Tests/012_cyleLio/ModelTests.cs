@@ -93,5 +93,21 @@ namespace cyleLio.Tests.CyleLio
                 Directory.Delete(dir, true);
             }
         }
+
+        // A row of the overjet/overbite table is reused: a new initial value must refresh both difference columns.
+        [Fact]
+        public void OverjetRow_NewInitialValue_RefreshesBothDifferences()
+        {
+            var row = new cyleLio.View.DialogViews.AOOData { SmileValue = 3.5, DoctorValue = 1.2 };
+            var raised = new List<string>();
+            row.PropertyChanged += (s, e) => raised.Add(e.PropertyName);
+
+            row.InitialValue = 2.0;
+
+            Assert.Contains("SmileDifference", raised);
+            Assert.Contains("DoctorDifference", raised);
+            Assert.Equal(1.5, row.SmileDifference, 9);
+            Assert.Equal(-0.8, row.DoctorDifference, 9);
+        }
     }
 }

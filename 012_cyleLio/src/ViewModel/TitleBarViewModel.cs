@@ -41,6 +41,7 @@ namespace cyleLio.ViewModel
             // are refreshed when it changes.
             OnPropertyChanged("WorkAreaVM");
             OnPropertyChanged("DentureViewerVM");
+            OnPropertyChanged("DentureEditorVM");
         }
 
         /// <summary>

@@ -150,7 +150,9 @@ namespace cymeTo.DynamicGingiva {
             catch (System.Exception) {
                 // This pauses only when a debugger is attached. The exception is then passed on
                 // to the caller.
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) {
+                    System.Diagnostics.Debugger.Break();
+                }
                 throw;
             }
         }

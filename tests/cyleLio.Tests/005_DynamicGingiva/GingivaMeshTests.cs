@@ -24,6 +24,24 @@ namespace cyleLio.Tests.DynamicGingiva
         }
 
         [Fact]
+        public void GingivaMesh_SmoothedOverTwoRings_StaysWhereTheOneRingGumIs()
+        {
+            var plain = new GingivaMesh(Arch.Teeth(), null, null, null, 0d);
+            var param = new CreateGingivaParam { SmoothCircleNum = 2 };
+
+            var gingiva = new GingivaMesh(Arch.Teeth(), null, param, null, 0d);
+
+            // Smoothing averages neighbours, so the gum cannot grow past the one-ring gum's extent.
+            var v = plain.Mesh.Vertices;
+            Assert.All(gingiva.Mesh.Vertices, p =>
+            {
+                Assert.InRange(p.X, v.Min(q => q.X) - 1, v.Max(q => q.X) + 1);
+                Assert.InRange(p.Y, v.Min(q => q.Y) - 1, v.Max(q => q.Y) + 1);
+                Assert.InRange(p.Z, v.Min(q => q.Z) - 1, v.Max(q => q.Z) + 1);
+            });
+        }
+
+        [Fact]
         public void TransformBy_MovesTheCloneOnly()
         {
             var gingiva = new GingivaMesh(Arch.Teeth(), null, null, null, 0d);

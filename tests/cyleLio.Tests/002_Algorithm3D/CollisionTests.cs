@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Drawing;
+using System.Threading.Tasks;
 using cymeTo.Algorithm3D.Functional;
 using devDept.Eyeshot.Entities;
 using devDept.Geometry;
@@ -61,6 +62,18 @@ namespace cyleLio.Tests.Algorithm3D
             var faces = Area.CreateCollisionFace(new List<Point3D>(b.OriginalMesh.Vertices), a, b, 5, Color.Black);
             Assert.Equal(2, faces.Length);
             Assert.NotEmpty(faces[0].Item2);
+        }
+
+        // Contact points may repeat (meshes carry duplicate vertices); the zone search must still end.
+        [Fact]
+        public async Task CreateCollisionFace_EndsWithRepeatedContactPoints()
+        {
+            var a = Face(0.55, 0, "11");
+            var b = Face(0.5, 1.05, "12");
+            var points = new List<Point3D>(b.OriginalMesh.Vertices) { new Point3D(0.5, 0, 0) };
+            var run = Task.Run(() => Area.CreateCollisionFace(points, a, b, 5, Color.Black));
+            Assert.Same(run, await Task.WhenAny(run, Task.Delay(10000)));
+            Assert.Equal(2, run.Result.Length);
         }
     }
 }

@@ -54,6 +54,54 @@ namespace cyleLio.Tests.Algorithm3D
             Assert.Equal(1, curve.PointAt(0.5).Z, 9);
         }
 
+        // Two points mirrored in x, or one on the axis, cannot fix A and B.
+        [Fact]
+        public void ArchSimulate_RejectsPointsThatCannotFixTheCurve()
+        {
+            Assert.False(new ArchSimulate(new Point3D(2, 1, 0), new Point3D(-2, 1, 0)).IsSuccess);
+            Assert.False(new ArchSimulate(new Point3D(0, 0, 0), new Point3D(2, 1, 0)).IsSuccess);
+        }
+
+        // D is the depth at x = 0: the deepest point's local Y; an extended arch is deeper and wider by the distance.
+        [Fact]
+        public void ArchBata_DepthIsTheDeepestPoint_AndExtendingMovesTheCurveOut()
+        {
+            // y = -2.5 (1 - (x/5)^2): p4 is twice the curve point at x = 3.
+            var arch = new ArchBata(new Point3D(-5, 0, 0), new Point3D(5, 0, 0), new Point3D(0, -2.5, 0), new Point3D(6, -3.2, 0));
+            Assert.Equal(-2.5, arch.CalcY(0), 9);
+            Assert.Equal(-1.6, arch.CalcY(3), 6);
+
+            var axis = new cymeTo.MethodAlgorithm.LocalAxis(Point3D.Origin, Vector3D.AxisX, Vector3D.AxisY, Vector3D.AxisZ);
+            var wider = (ArchBata)UtilArch.ExtendToothArch(new ArchBata(10, 2.5, 1.5), axis, 1);
+            Assert.Equal(12, wider.W, 9);
+            Assert.Equal(3.5, wider.CalcY(0), 9);
+            Assert.InRange(wider.CalcY(3), 2.3, 2.6);
+        }
+
+        // Moving a drawn arch moves its lookups with it.
+        [Fact]
+        public void ArchDraw_TransformBy_MovesThePointLookups()
+        {
+            var arch = new ArchDraw(new List<Point3D> { new Point3D(-5, 2.5, 0), new Point3D(0, -2.5, 0), new Point3D(5, 2.5, 0) });
+            arch.TransformBy(new Translation(10, 0, 0));
+            DentalAlgorithmsTests.AssertPoint(new Point3D(13, 0.9, 0), arch.PointAt(3), 0.01);
+            Assert.Equal(0.9, arch.CalcY(3), 2);
+        }
+
+        // The reshaped arch keeps the point and has the asked length, for arches opening either way.
+        [Fact]
+        public void ModifyArch_ReshapesThroughThePointToTheLength()
+        {
+            foreach (var sign in new[] { 1, -1 })
+            {
+                var p = new Point3D(5, 2.5 * sign, 0);
+                var q = new Point3D(-5, 2.5 * sign, 0);
+                Arch arch = UtilArch.ModifyArch(new ArchSimulate(0, 0.1 * sign), p, 12);
+                Assert.InRange(arch.ClosestPointTo(p).DistanceTo(p), 0, 0.01);
+                Assert.Equal(12, arch.Length(arch.ClosestPointTo(p), arch.ClosestPointTo(q)), 1);
+            }
+        }
+
         [Fact]
         public void StandardArch_BuildsSixArchesAndFitsOneToAPlane()
         {

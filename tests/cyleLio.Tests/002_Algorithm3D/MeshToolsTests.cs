@@ -1,4 +1,6 @@
 using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
 using cyleLio.Tests.CyleLioCore;
 using cymeTo.Algorithm3D;
 using devDept.Geometry;
@@ -50,6 +52,44 @@ namespace cyleLio.Tests.Algorithm3D
             var fewer = ComputableMesh.DecimateModelData(plate, 5);
             Assert.InRange(fewer.Vertices.Length, 100, 120);
             Assert.Equal(40, fewer.CalculateMeshBound.Length);
+        }
+
+        // A mesh too small to thin out is returned smoothed instead of looping for ever.
+        [Fact]
+        public async Task MeshDecimation_EndsAndReturnsTheSmoothedMesh()
+        {
+            var plate = Meshes.Plate(0, 5, 4);
+            plate.Vertices[12] = new Point3D(1, 2, 2);
+            var run = Task.Run(() => ComputableMesh.MeshDecimation(new ComputableMesh(plate), 0.5));
+            Assert.Same(run, await Task.WhenAny(run, Task.Delay(10000)));
+            Assert.Equal(25, run.Result.Vertices.Length);
+            Assert.InRange(run.Result.Vertices.Max(v => v.X), 0.1, 0.9);
+        }
+
+        [Fact]
+        public void OutsourceMesh_LooseVerticesSmoothingAndOppositeNormals()
+        {
+            // A part can keep a vertex that no kept triangle uses: it gets a zero normal and still an axis.
+            var plate = new OutsourceMesh(Meshes.Plate(0, 5, 4));
+            var part = plate.ExportPart(Enumerable.Range(0, 25).Select(i => i == 0 || i == 1 || i == 5 || i == 24 ? 1.0 : 0.0).ToArray());
+            Assert.Equal(0, part.NormalOfPoint[3].Length);
+            Assert.NotNull(part.AxisOfPoint[3]);
+
+            // Normals asked before smoothing are worked out again afterwards.
+            var bumped = Meshes.Plate(0, 5, 4);
+            bumped.Vertices[12] = new Point3D(1, 2, 2);
+            var cm = new OutsourceMesh(bumped);
+            Vector3D before = cm.NormalOfPoint[12];
+            cm.Smooth(OutsourceMesh.AvgSA(), 1, true);
+            Assert.NotEqual(before.X, cm.NormalOfPoint[12].X, 3);
+
+            // Turning +Z onto -Z needs an axis at right angles to both.
+            Vector3D axis;
+            double angle;
+            OutsourceMesh.RotateAngle(new Vector3D(0, 0, -1), Vector3D.AxisZ, out axis, out angle);
+            Point3D z = new Point3D(0, 0, 1);
+            z.TransformBy(new Rotation(angle, axis));
+            DentalAlgorithmsTests.AssertPoint(new Point3D(0, 0, -1), z);
         }
 
         private static double Volume(ComputableMesh cm)

@@ -108,6 +108,7 @@ namespace cyleLio.Manipulation.Arch
         }
         private Point3D _downPoint;
         private Plane _applyPlane;
+        private Plane _dragPlane;
         private double _resideLength;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -123,9 +124,10 @@ namespace cyleLio.Manipulation.Arch
             // The plane passes through the handle with Direction as its normal, so signed
             // distances to it measure travel along that axis.
             _applyPlane = new Plane(Location, Direction);
-            // Mouse points are projected at the camera far plane; down and move events must use
-            // the same depth, or deltas mix depths.
-            ViewportLayout.ScreenToPlane(RenderContextUtility.ConvertPoint(e.GetPosition(ViewportLayout)), ViewportLayout.Camera.FarPlane, out _downPoint);
+            // Mouse points are projected on a plane through the handle parallel to the camera far
+            // plane; down and move events must use the same depth, or deltas mix depths.
+            _dragPlane = new Plane(Location, ViewportLayout.Camera.FarPlane.AxisZ);
+            ViewportLayout.ScreenToPlane(RenderContextUtility.ConvertPoint(e.GetPosition(ViewportLayout)), _dragPlane, out _downPoint);
             ViewportLayout.CaptureMouse();
             e.Handled = true;
         }
@@ -138,7 +140,7 @@ namespace cyleLio.Manipulation.Arch
                 return;
             if (_downPoint == null)
                 return;
-            ViewportLayout.ScreenToPlane(RenderContextUtility.ConvertPoint(e.GetPosition(ViewportLayout)), ViewportLayout.Camera.FarPlane, out mouseMovePnt);
+            ViewportLayout.ScreenToPlane(RenderContextUtility.ConvertPoint(e.GetPosition(ViewportLayout)), _dragPlane, out mouseMovePnt);
             if (mouseMovePnt == null)
                 return;
             // Movement is the change in signed distance from the plane: from 2.0 to 2.5 gives a

@@ -20,6 +20,7 @@ namespace cyleLio.Core.Model
         private Vector3D direction;
         private Point3D _lastPoint;
         private Plane _plane;
+        private Plane _dragPlane;
 
         public double Length
         {
@@ -178,8 +179,10 @@ namespace cyleLio.Core.Model
                     return;
 
                 _plane = new Plane(Location, Direction);
-                // Points are taken on the camera's far plane; _plane only measures them.
-                ViewportLayout.ScreenToPlane(RenderContextUtility.ConvertPoint(e.GetPosition(ViewportLayout)), ViewportLayout.Camera.FarPlane, out _lastPoint);
+                // Points are taken on a plane through Location parallel to the camera's far plane;
+                // _plane only measures them.
+                _dragPlane = new Plane(Location, ViewportLayout.Camera.FarPlane.AxisZ);
+                ViewportLayout.ScreenToPlane(RenderContextUtility.ConvertPoint(e.GetPosition(ViewportLayout)), _dragPlane, out _lastPoint);
 
                 ViewportLayout.CaptureMouse();
             }
@@ -200,7 +203,7 @@ namespace cyleLio.Core.Model
                 {
                     Point3D p;
 
-                    ViewportLayout.ScreenToPlane(RenderContextUtility.ConvertPoint(e.GetPosition(ViewportLayout)), ViewportLayout.Camera.FarPlane, out p);
+                    ViewportLayout.ScreenToPlane(RenderContextUtility.ConvertPoint(e.GetPosition(ViewportLayout)), _dragPlane, out p);
                     if (p != null)
                     {
                         // The signed distance from the plane normal to Direction through Location

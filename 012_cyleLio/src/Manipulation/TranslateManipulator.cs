@@ -27,6 +27,7 @@ namespace cyleLio.Manipulation
         Curve _curve;
         Point3D _lastPoint;
         Plane _plane;
+        Plane _dragPlane;
         double _offset;
 
         /// <summary>
@@ -181,7 +182,8 @@ namespace cyleLio.Manipulation
                 return;
             }
             _plane = new Plane(Location, Direction);
-            ViewportLayout.ScreenToPlane(RenderContextUtility.ConvertPoint(e.GetPosition(ViewportLayout)), ViewportLayout.Camera.FarPlane, out _lastPoint);
+            _dragPlane = new Plane(Location, ViewportLayout.Camera.FarPlane.AxisZ);
+            ViewportLayout.ScreenToPlane(RenderContextUtility.ConvertPoint(e.GetPosition(ViewportLayout)), _dragPlane, out _lastPoint);
             ViewportLayout.CaptureMouse();
             e.Handled = true;
         }
@@ -199,7 +201,7 @@ namespace cyleLio.Manipulation
                 return;
             }
             Point3D pointd;
-            ViewportLayout.ScreenToPlane(RenderContextUtility.ConvertPoint(e.GetPosition(ViewportLayout)), ViewportLayout.Camera.FarPlane, out pointd);
+            ViewportLayout.ScreenToPlane(RenderContextUtility.ConvertPoint(e.GetPosition(ViewportLayout)), _dragPlane, out pointd);
             if (pointd == null)
             {
                 return;

@@ -65,10 +65,11 @@ namespace cyleLio.Core.Model
                     resultTrans = new Translation(new Vector3D(curPoint, nextCurPoint));
                     return resultTrans;
                 }
-                // The delta is split in proportion to the left headroom. Example: left 0.2, right
-                // 0.4 gives headroom 0.3 + 0.1 = 0.4; a delta of 0.2 gives a move of 0.3 / 0.4 *
-                // 0.2 = 0.15. If the left headroom is zero, the right share is used instead.
-                double curForceMove = (0.5 - left >= 0.0 ? 0.5 - left : 0.0) / disTo1NoP * curDelta;
+                // The delta is split in proportion to the far side's headroom. Example: left 0.2,
+                // right 0.4 and the right side moved give headroom 0.3 + 0.1 = 0.4; a delta of 0.2
+                // gives a move of 0.3 / 0.4 * 0.2 = 0.15. If that headroom is zero, the right share
+                // is used instead.
+                double curForceMove = (0.5 - (isCurLeftToothMoved ? right : left) >= 0.0 ? 0.5 - (isCurLeftToothMoved ? right : left) : 0.0) / disTo1NoP * curDelta;
                 if (Math.Abs(curForceMove - 0) < 0.00001)
                 {
                     curForceMove = (0.5 - right >= 0.0 ? 0.5 - right : 0.0) / disTo1NoP * curDelta;
@@ -100,7 +101,7 @@ namespace cyleLio.Core.Model
                     // forces.
                     double curLeftToothMove = Math.Max(-left - right, curDelta);
 
-                    double curLeftForceMove = (-left / (-left - right)) * curDelta * (isCurLeftToothMoved ? -1 : 1);
+                    double curLeftForceMove = (-left / (-left - right)) * curLeftToothMove * (isCurLeftToothMoved ? -1 : 1);
                     double param;
                     curve.ClosestPointTo(t.axis.O, out param);
                     Point3D curP = curve.PointAt(param);
@@ -108,10 +109,9 @@ namespace cyleLio.Core.Model
 
                     curTrans1 = new Translation(new Vector3D(curP, nextMove));
 
-                    // Scales both forces by the same ratio. Because curLeftToothMove is nonzero
-                    // here, the division is defined.
-                    left = left - (left / curLeftToothMove * curDelta);
-                    right = right - (right / curLeftToothMove * curDelta);
+                    // Both forces are used up now; exact zeros let the last case take the rest.
+                    left = 0.0;
+                    right = 0.0;
                     curDelta = curDelta - curLeftToothMove;
                 }
                 #endregion

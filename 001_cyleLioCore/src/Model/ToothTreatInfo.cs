@@ -2,6 +2,7 @@ using cymeTo.Core;
 using cymeTo.Core.Extensions;
 using cymeTo.Core.Helpers;
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 using System.Xml;
@@ -35,9 +36,8 @@ namespace cyleLio.Core.Model
             // "1,2" or "1,2,3,4" throws.
             if (strs.Length != 3)
                 throw new ArgumentException("strVector");
-            // double.Parse follows the current culture, so this only round-trips with
-            // ToString(Vector3D) when the same culture writes and reads the value.
-            return new Vector3D(double.Parse(strs[0].Trim()), double.Parse(strs[1].Trim()), double.Parse(strs[2].Trim()));
+            // Read in the invariant culture, as ToString(Vector3D) writes the values.
+            return new Vector3D(double.Parse(strs[0].Trim(), CultureInfo.InvariantCulture), double.Parse(strs[1].Trim(), CultureInfo.InvariantCulture), double.Parse(strs[2].Trim(), CultureInfo.InvariantCulture));
         }
         /// <summary>
         /// 将向量输出为字符串
@@ -46,9 +46,9 @@ namespace cyleLio.Core.Model
         /// <returns></returns>
         private static string ToString(Vector3D vect)
         {
-            // The ", " separator is what ParseVector splits and trims. A culture whose decimal
-            // separator is a comma gives more than three parts, and ParseVector then throws.
-            return string.Format("{0}, {1}, {2}", vect.X, vect.Y, vect.Z);
+            // The ", " separator is what ParseVector splits and trims. The invariant culture keeps
+            // a decimal comma out of the values.
+            return string.Format(CultureInfo.InvariantCulture, "{0}, {1}, {2}", vect.X, vect.Y, vect.Z);
         }
         /// <summary>
         /// 解析一个实坐标变换
@@ -64,7 +64,7 @@ namespace cyleLio.Core.Model
             double[] m = new double[sPair.Length];
             for (int i = 0; i < sPair.Length; i++)
             {
-                m[i] = Convert.ToDouble(sPair[i]);
+                m[i] = Convert.ToDouble(sPair[i], CultureInfo.InvariantCulture);
             }
             // The values are read back in row order, matching MatrixAsVectorByRow in WriteXml.
             return new Transformation(m, true);
@@ -79,7 +79,7 @@ namespace cyleLio.Core.Model
             StringBuilder builder = new StringBuilder();
             for (int i = 0; i < array.Length; i++)
             {
-                builder.Append(array[i].ToString());
+                builder.Append(array[i].ToString(CultureInfo.InvariantCulture));
                 if (i != array.Length - 1)
                     builder.Append(",");
             }

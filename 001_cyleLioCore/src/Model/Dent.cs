@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Xml;
 using System.Xml.Linq;
@@ -90,9 +91,9 @@ namespace cyleLio.Core.Model
                     }
                     else
                     {
-                        // The values are split on ',' or '|' and parsed with the current culture;
+                        // The values are split on ',' or '|' and parsed with the invariant culture;
                         // a 4x4 matrix from TransformationToString gives 16 values.
-                        var elements = transformation.Split(new char[] { ',', '|' }).Select(s => Convert.ToDouble(s.Trim())).ToArray();
+                        var elements = transformation.Split(new char[] { ',', '|' }).Select(s => Convert.ToDouble(s.Trim(), CultureInfo.InvariantCulture)).ToArray();
                         widgetInfo.Transformation = new Transformation(elements);
                     }
 
@@ -123,7 +124,7 @@ namespace cyleLio.Core.Model
                 }
             }
 
-            return String.Join(",", list);
+            return String.Join(",", list.Select(v => v.ToString(CultureInfo.InvariantCulture)));
         }
 
         protected virtual void WriteAppendedObjects(XmlWriter writer)

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using cymeTo.Core.Model;
@@ -1126,11 +1127,11 @@ namespace cyleLio.Core.Model
                 writer.WriteAttributeString("FacialGingivaPoint", Point3DExtensions.ToString(FacialGingivaPoint));
             // A plane is written as its equation coefficients X, Y, Z and D, separated by commas.
             if (MpccPlane != null)
-                writer.WriteAttributeString("MpccPlane", string.Format("{0},{1},{2},{3}", MpccPlane.Equation.X, MpccPlane.Equation.Y, MpccPlane.Equation.Z, MpccPlane.Equation.D));
+                writer.WriteAttributeString("MpccPlane", string.Format(CultureInfo.InvariantCulture, "{0},{1},{2},{3}", MpccPlane.Equation.X, MpccPlane.Equation.Y, MpccPlane.Equation.Z, MpccPlane.Equation.D));
             if (FacialAxisVector != null)
                 writer.WriteAttributeString("FacialAxisVector", Vector3DExtensions.ToString(FacialAxisVector));
             if (FpccPlane != null)
-                writer.WriteAttributeString("FpccPlane", string.Format("{0},{1},{2},{3}", FpccPlane.Equation.X, FpccPlane.Equation.Y, FpccPlane.Equation.Z, FpccPlane.Equation.D));
+                writer.WriteAttributeString("FpccPlane", string.Format(CultureInfo.InvariantCulture, "{0},{1},{2},{3}", FpccPlane.Equation.X, FpccPlane.Equation.Y, FpccPlane.Equation.Z, FpccPlane.Equation.D));
             if (FacialNormalVector != null)
                 writer.WriteAttributeString("FacialNormalVector", Vector3DExtensions.ToString(FacialNormalVector));
             if (GingivaPoints != null)
@@ -1552,15 +1553,14 @@ namespace cyleLio.Core.Model
             foreach (var item in source)
             {
                 string[] source2 = item.Split(',');
-                list.Add(new Point3D(Convert.ToDouble(source2[0]), Convert.ToDouble(source2[1]), Convert.ToDouble(source2[2])));
+                list.Add(new Point3D(Convert.ToDouble(source2[0], CultureInfo.InvariantCulture), Convert.ToDouble(source2[1], CultureInfo.InvariantCulture), Convert.ToDouble(source2[2], CultureInfo.InvariantCulture)));
             }
             return list;
         }
 
         /// <summary>
         /// Writes "x,y,z" per point joined by ';': two points give "1,2,3;4,5,6". Values use the
-        /// current culture, so the decimal separator must not be a comma, or the reader sees extra
-        /// fields.
+        /// invariant culture, so no decimal comma gives the reader extra fields.
         /// </summary>
         private string ConvertPoint3DListToString(List<Point3D> list)
         {
@@ -1569,11 +1569,11 @@ namespace cyleLio.Core.Model
             {
                 if (string.IsNullOrEmpty(source))
                 {
-                    source = string.Format("{0},{1},{2}", item.X, item.Y, item.Z);
+                    source = string.Format(CultureInfo.InvariantCulture, "{0},{1},{2}", item.X, item.Y, item.Z);
                 }
                 else
                 {
-                    source = string.Format("{0};{1},{2},{3}", source, item.X, item.Y, item.Z);
+                    source = string.Format(CultureInfo.InvariantCulture, "{0};{1},{2},{3}", source, item.X, item.Y, item.Z);
                 }
             }
             return source;

@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Xml.Linq;
 using System.Xml.Serialization;
@@ -107,6 +109,29 @@ namespace cyleLio.Tests.CyleLioCore
             Assert.Equal(new[] { "old" }, later.RemovedIPRIds);
             Assert.Equal(0.3, Assert.Single(later.MaxIPRSiteValueInfoSet).IPRSpaceValue);
             Assert.Equal(32, loaded.DoctorFinalStep.TreatInfos.Count);
+        }
+
+        [Fact]
+        public void CaseFile_UnderADecimalComma_KeepsItsNumbers()
+        {
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+
+            // Saved and loaded on the same machine.
+            var knots = new double[] { 0, 0.25, 1, 1 };
+            var surface = new ToothSurface(2, 2, 1, 1, knots, knots, new Point4D[,] { { new Point4D(0, 0, 0, 1), new Point4D(0, 1, 0, 1) }, { new Point4D(1, 0, 0, 1), new Point4D(1, 1, 0.5, 1) } });
+            var loadedSurface = (ToothSurface)new XmlSerializer(typeof(ToothSurface)).Deserialize(new StringReader(Xml(surface)));
+            Assert.Equal(knots, loadedSurface.KnotVectorU);
+            Assert.Equal(0.5, loadedSurface.Points[1, 1].Z);
+
+            var info = new ToothTreatInfo { ToothNum = "01", Translation = new Vector3D(0.5, -1.25, 0) };
+            var loadedInfo = (ToothTreatInfo)new XmlSerializer(typeof(ToothTreatInfo)).Deserialize(new StringReader(Xml(info)));
+            Assert.Equal(new Vector3D(0.5, -1.25, 0), loadedInfo.Translation);
+
+            // Written where the decimal separator is a point.
+            var attachment = new Attachment();
+            attachment.ReadXml(XElement.Parse("<Attachment Width=\"1.5\" Height=\"0.25\"/>"));
+            Assert.Equal(1.5, attachment.Width);
+            Assert.Equal(0.25, attachment.Height);
         }
 
         [Fact]

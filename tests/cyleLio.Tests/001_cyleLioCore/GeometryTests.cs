@@ -56,6 +56,30 @@ namespace cyleLio.Tests.CyleLioCore
         }
 
         [Fact]
+        public void ToothManager_SplitsWideningsAndFullNarrowingsWithoutJumps()
+        {
+            var arch = new Curve(1, new[] { new Point3D(0, 0, 0), new Point3D(10, 0, 0) });
+            var mesh = CubeTooth("03", 4.5, -0.5, -0.5);
+            var tooth = new cymeTo.MethodAlgorithm.Tooth("03", mesh, mesh.Position, mesh.BuccalVector, mesh.DistalVector, mesh.ExtrusionVector, "Normal");
+            var manager = ToothManager.Instance;
+
+            // Left gap widened 0.1 -> 0.3 with 0.3 on the right: the right side's shortfall 0.2 of 0.6, times 0.2.
+            Assert.Equal(-0.2 / 0.6 * 0.2, (manager.NeighbourToothMove(tooth, null, 0.1, 0.3, 0.3, 0.3, arch) * new Point3D(5, 0, 0)).X - 5, 6);
+            // Left gap narrowed by 0.5 with 0.28 on the right: 0.3 closes both gaps (0.02 for the tooth), half the other 0.2 follows.
+            Assert.Equal(0.12, (manager.NeighbourToothMove(tooth, null, 0.02, 0.28, -0.48, 0.28, arch) * new Point3D(5, 0, 0)).X - 5, 6);
+        }
+
+        [Fact]
+        public void IPRSites_LeaveOutSockets()
+        {
+            var teeth = new List<ToothBase> { CubeTooth("03", 0), new Vacuoles(CubeTooth("04", 2)), CubeTooth("05", 4), new Vacuoles(CubeTooth("05", 4)), new Vacuoles(CubeTooth("06", 6)) };
+
+            var sites = IPRSpaceManager.Instance.GenerationIprSiteInfos(teeth);
+
+            Assert.Equal(new[] { "03-05" }, sites.Select(s => s.ToothOne.Num + "-" + s.ToothTwo.Num));
+        }
+
+        [Fact]
         public void IPRSites_PairNeighboursWithinEachJaw()
         {
             var teeth = new List<ToothBase> { CubeTooth("03", 0), CubeTooth("04", 2), CubeTooth("06", 4), CubeTooth("16", 6), CubeTooth("17", 8) };

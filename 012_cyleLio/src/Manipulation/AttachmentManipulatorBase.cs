@@ -76,9 +76,10 @@ namespace cyleLio.Manipulation
         public override void Enable()
         {
 
-            // SingleOrDefault throws if more than one attachment is selected; with none selected
-            // Target becomes null and no handlers are attached.
-            Target = base.ViewportLayout.Entities.SingleOrDefault(ent => ent is AttachmentBaseBlockRef && (ent as AttachmentBaseBlockRef).Selected) as AttachmentBaseBlockRef;
+            // Unless exactly one attachment is selected, Target becomes null and no handlers are
+            // attached.
+            var selectedAttachments = base.ViewportLayout.Entities.Where(ent => ent is AttachmentBaseBlockRef && (ent as AttachmentBaseBlockRef).Selected).Take(2).ToList();
+            Target = selectedAttachments.Count == 1 ? selectedAttachments[0] as AttachmentBaseBlockRef : null;
 
             if (Target == null) return;
             // Tags the handle with a resource key by jaw: upper attachments get "ColorBackground",

@@ -55,6 +55,21 @@ namespace cyleLio.Tests.CyleLio
             Assert.Equal(Color.Blue.ToArgb(), back.GetPixel(2, 1).ToArgb());
         }
 
+        // Placing a turned attachment anew moves its local frame by the world step from the old placement.
+        [Fact]
+        public void Attachment_NewPlacement_MovesLocalFrameByTheWorldStep()
+        {
+            var turned = new devDept.Geometry.Rotation(Math.PI / 2, Vector3D.AxisZ);
+            var hook = new cyleLio.Model.Attachments.Traditional.Linear.TowingHookBlockReference(null, turned, "hook") { TargetNum = "13" };
+
+            hook.Transformation = new Translation(10, 0, 0) * turned;
+
+            Assert.Equal(10, hook.LocalOriginal.X, 6);
+            Assert.Equal(0, hook.LocalOriginal.Y, 6);
+            Assert.Equal(0, hook.LocalAxisX.X, 6);
+            Assert.Equal(1, hook.LocalAxisX.Y, 6);
+        }
+
         [Fact]
         public void Widget_IsLoadedFromTheLocationOfItsType()
         {
@@ -77,6 +92,22 @@ namespace cyleLio.Tests.CyleLio
             {
                 Directory.Delete(dir, true);
             }
+        }
+
+        // A row of the overjet/overbite table is reused: a new initial value must refresh both difference columns.
+        [Fact]
+        public void OverjetRow_NewInitialValue_RefreshesBothDifferences()
+        {
+            var row = new cyleLio.View.DialogViews.AOOData { SmileValue = 3.5, DoctorValue = 1.2 };
+            var raised = new List<string>();
+            row.PropertyChanged += (s, e) => raised.Add(e.PropertyName);
+
+            row.InitialValue = 2.0;
+
+            Assert.Contains("SmileDifference", raised);
+            Assert.Contains("DoctorDifference", raised);
+            Assert.Equal(1.5, row.SmileDifference, 9);
+            Assert.Equal(-0.8, row.DoctorDifference, 9);
         }
     }
 }

@@ -60,7 +60,8 @@ namespace cyleLio.View.DialogViews
             }
             catch (Exception ex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached)
+                    System.Diagnostics.Debugger.Break();
                 cyleLio.Common.Helper.ExceptionHandle(ex);
             }
         }
@@ -155,6 +156,8 @@ namespace cyleLio.View.DialogViews
                 {
                     _InitialValue = value;
                     OnPropertyChanged(nameof(InitialValue));
+                    OnPropertyChanged(nameof(SmileDifference));
+                    OnPropertyChanged(nameof(DoctorDifference));
                 }
             }
         }

@@ -9,487 +9,487 @@ namespace cyleLio.Properties {
     internal partial class Resources {
         internal static string String_01 {
             get {
-                return ResourceManager.GetString("String_01", a54GYFsK1n);
+                return ResourceManager.GetString("String_01", resourceCulture);
             }
         }
         
         internal static string String_02 {
             get {
-                return ResourceManager.GetString("String_02", a54GYFsK1n);
+                return ResourceManager.GetString("String_02", resourceCulture);
             }
         }
         
         internal static string String_03 {
             get {
-                return ResourceManager.GetString("String_03", a54GYFsK1n);
+                return ResourceManager.GetString("String_03", resourceCulture);
             }
         }
         
         internal static string String_04 {
             get {
-                return ResourceManager.GetString("String_04", a54GYFsK1n);
+                return ResourceManager.GetString("String_04", resourceCulture);
             }
         }
         
         internal static string String_05 {
             get {
-                return ResourceManager.GetString("String_05", a54GYFsK1n);
+                return ResourceManager.GetString("String_05", resourceCulture);
             }
         }
         
         internal static string String_06 {
             get {
-                return ResourceManager.GetString("String_06", a54GYFsK1n);
+                return ResourceManager.GetString("String_06", resourceCulture);
             }
         }
         
         internal static string String_07 {
             get {
-                return ResourceManager.GetString("String_07", a54GYFsK1n);
+                return ResourceManager.GetString("String_07", resourceCulture);
             }
         }
         
         internal static string String_08 {
             get {
-                return ResourceManager.GetString("String_08", a54GYFsK1n);
+                return ResourceManager.GetString("String_08", resourceCulture);
             }
         }
         
         internal static string String_09 {
             get {
-                return ResourceManager.GetString("String_09", a54GYFsK1n);
+                return ResourceManager.GetString("String_09", resourceCulture);
             }
         }
         
         internal static string String_10 {
             get {
-                return ResourceManager.GetString("String_10", a54GYFsK1n);
+                return ResourceManager.GetString("String_10", resourceCulture);
             }
         }
         
         internal static string String_11 {
             get {
-                return ResourceManager.GetString("String_11", a54GYFsK1n);
+                return ResourceManager.GetString("String_11", resourceCulture);
             }
         }
         
         internal static string String_12 {
             get {
-                return ResourceManager.GetString("String_12", a54GYFsK1n);
+                return ResourceManager.GetString("String_12", resourceCulture);
             }
         }
         
         internal static string String_13 {
             get {
-                return ResourceManager.GetString("String_13", a54GYFsK1n);
+                return ResourceManager.GetString("String_13", resourceCulture);
             }
         }
         
         internal static string String_14 {
             get {
-                return ResourceManager.GetString("String_14", a54GYFsK1n);
+                return ResourceManager.GetString("String_14", resourceCulture);
             }
         }
         
         internal static string List_Total_Tip {
             get {
-                return ResourceManager.GetString("List_Total_Tip", a54GYFsK1n);
+                return ResourceManager.GetString("List_Total_Tip", resourceCulture);
             }
         }
         
         internal static string String_15 {
             get {
-                return ResourceManager.GetString("String_15", a54GYFsK1n);
+                return ResourceManager.GetString("String_15", resourceCulture);
             }
         }
         
         internal static string List_Updata_Success {
             get {
-                return ResourceManager.GetString("List_Updata_Success", a54GYFsK1n);
+                return ResourceManager.GetString("List_Updata_Success", resourceCulture);
             }
         }
         
         internal static string List_Wait {
             get {
-                return ResourceManager.GetString("List_Wait", a54GYFsK1n);
+                return ResourceManager.GetString("List_Wait", resourceCulture);
             }
         }
         
         internal static string String_16 {
             get {
-                return ResourceManager.GetString("String_16", a54GYFsK1n);
+                return ResourceManager.GetString("String_16", resourceCulture);
             }
         }
         
         internal static string String_17 {
             get {
-                return ResourceManager.GetString("String_17", a54GYFsK1n);
+                return ResourceManager.GetString("String_17", resourceCulture);
             }
         }
         
         internal static string Login_ForgetPwd_Tooltip {
             get {
-                return ResourceManager.GetString("Login_ForgetPwd_Tooltip", a54GYFsK1n);
+                return ResourceManager.GetString("Login_ForgetPwd_Tooltip", resourceCulture);
             }
         }
         
         internal static string String_18 {
             get {
-                return ResourceManager.GetString("String_18", a54GYFsK1n);
+                return ResourceManager.GetString("String_18", resourceCulture);
             }
         }
         
         internal static string String_19 {
             get {
-                return ResourceManager.GetString("String_19", a54GYFsK1n);
+                return ResourceManager.GetString("String_19", resourceCulture);
             }
         }
         
         internal static string String_20 {
             get {
-                return ResourceManager.GetString("String_20", a54GYFsK1n);
+                return ResourceManager.GetString("String_20", resourceCulture);
             }
         }
         
         internal static string String_21 {
             get {
-                return ResourceManager.GetString("String_21", a54GYFsK1n);
+                return ResourceManager.GetString("String_21", resourceCulture);
             }
         }
         
         internal static string String_22 {
             get {
-                return ResourceManager.GetString("String_22", a54GYFsK1n);
+                return ResourceManager.GetString("String_22", resourceCulture);
             }
         }
         
         internal static string String_23 {
             get {
-                return ResourceManager.GetString("String_23", a54GYFsK1n);
+                return ResourceManager.GetString("String_23", resourceCulture);
             }
         }
         
         internal static string String_24 {
             get {
-                return ResourceManager.GetString("String_24", a54GYFsK1n);
+                return ResourceManager.GetString("String_24", resourceCulture);
             }
         }
         
         internal static string String_25 {
             get {
-                return ResourceManager.GetString("String_25", a54GYFsK1n);
+                return ResourceManager.GetString("String_25", resourceCulture);
             }
         }
         
         internal static string String_26 {
             get {
-                return ResourceManager.GetString("String_26", a54GYFsK1n);
+                return ResourceManager.GetString("String_26", resourceCulture);
             }
         }
         
         internal static string String_27 {
             get {
-                return ResourceManager.GetString("String_27", a54GYFsK1n);
+                return ResourceManager.GetString("String_27", resourceCulture);
             }
         }
         
         internal static string String_28 {
             get {
-                return ResourceManager.GetString("String_28", a54GYFsK1n);
+                return ResourceManager.GetString("String_28", resourceCulture);
             }
         }
         
         internal static string String_29 {
             get {
-                return ResourceManager.GetString("String_29", a54GYFsK1n);
+                return ResourceManager.GetString("String_29", resourceCulture);
             }
         }
         
         internal static string String_30 {
             get {
-                return ResourceManager.GetString("String_30", a54GYFsK1n);
+                return ResourceManager.GetString("String_30", resourceCulture);
             }
         }
         
         internal static string String_31 {
             get {
-                return ResourceManager.GetString("String_31", a54GYFsK1n);
+                return ResourceManager.GetString("String_31", resourceCulture);
             }
         }
         
         internal static string String_32 {
             get {
-                return ResourceManager.GetString("String_32", a54GYFsK1n);
+                return ResourceManager.GetString("String_32", resourceCulture);
             }
         }
         
         internal static string String_33 {
             get {
-                return ResourceManager.GetString("String_33", a54GYFsK1n);
+                return ResourceManager.GetString("String_33", resourceCulture);
             }
         }
         
         internal static string String_34 {
             get {
-                return ResourceManager.GetString("String_34", a54GYFsK1n);
+                return ResourceManager.GetString("String_34", resourceCulture);
             }
         }
         
         internal static string String_35 {
             get {
-                return ResourceManager.GetString("String_35", a54GYFsK1n);
+                return ResourceManager.GetString("String_35", resourceCulture);
             }
         }
         
         internal static string String_36 {
             get {
-                return ResourceManager.GetString("String_36", a54GYFsK1n);
+                return ResourceManager.GetString("String_36", resourceCulture);
             }
         }
         
         internal static string String_37 {
             get {
-                return ResourceManager.GetString("String_37", a54GYFsK1n);
+                return ResourceManager.GetString("String_37", resourceCulture);
             }
         }
         
         internal static string String_38 {
             get {
-                return ResourceManager.GetString("String_38", a54GYFsK1n);
+                return ResourceManager.GetString("String_38", resourceCulture);
             }
         }
         
         internal static string String_39 {
             get {
-                return ResourceManager.GetString("String_39", a54GYFsK1n);
+                return ResourceManager.GetString("String_39", resourceCulture);
             }
         }
         
         internal static string String_40 {
             get {
-                return ResourceManager.GetString("String_40", a54GYFsK1n);
+                return ResourceManager.GetString("String_40", resourceCulture);
             }
         }
         
         internal static string String_41 {
             get {
-                return ResourceManager.GetString("String_41", a54GYFsK1n);
+                return ResourceManager.GetString("String_41", resourceCulture);
             }
         }
         
         internal static string String_42 {
             get {
-                return ResourceManager.GetString("String_42", a54GYFsK1n);
+                return ResourceManager.GetString("String_42", resourceCulture);
             }
         }
         
         internal static string String_43 {
             get {
-                return ResourceManager.GetString("String_43", a54GYFsK1n);
+                return ResourceManager.GetString("String_43", resourceCulture);
             }
         }
         
         internal static string String_44 {
             get {
-                return ResourceManager.GetString("String_44", a54GYFsK1n);
+                return ResourceManager.GetString("String_44", resourceCulture);
             }
         }
         
         internal static string String_45 {
             get {
-                return ResourceManager.GetString("String_45", a54GYFsK1n);
+                return ResourceManager.GetString("String_45", resourceCulture);
             }
         }
         
         internal static string String_46 {
             get {
-                return ResourceManager.GetString("String_46", a54GYFsK1n);
+                return ResourceManager.GetString("String_46", resourceCulture);
             }
         }
         
         internal static string String_47 {
             get {
-                return ResourceManager.GetString("String_47", a54GYFsK1n);
+                return ResourceManager.GetString("String_47", resourceCulture);
             }
         }
         
         internal static string String_48 {
             get {
-                return ResourceManager.GetString("String_48", a54GYFsK1n);
+                return ResourceManager.GetString("String_48", resourceCulture);
             }
         }
         
         internal static string String_49 {
             get {
-                return ResourceManager.GetString("String_49", a54GYFsK1n);
+                return ResourceManager.GetString("String_49", resourceCulture);
             }
         }
         
         internal static string String_50 {
             get {
-                return ResourceManager.GetString("String_50", a54GYFsK1n);
+                return ResourceManager.GetString("String_50", resourceCulture);
             }
         }
         
         internal static string String_51 {
             get {
-                return ResourceManager.GetString("String_51", a54GYFsK1n);
+                return ResourceManager.GetString("String_51", resourceCulture);
             }
         }
         
         internal static string String_52 {
             get {
-                return ResourceManager.GetString("String_52", a54GYFsK1n);
+                return ResourceManager.GetString("String_52", resourceCulture);
             }
         }
         
         internal static string String_53 {
             get {
-                return ResourceManager.GetString("String_53", a54GYFsK1n);
+                return ResourceManager.GetString("String_53", resourceCulture);
             }
         }
         
         internal static string String_54 {
             get {
-                return ResourceManager.GetString("String_54", a54GYFsK1n);
+                return ResourceManager.GetString("String_54", resourceCulture);
             }
         }
         
         internal static string String_55 {
             get {
-                return ResourceManager.GetString("String_55", a54GYFsK1n);
+                return ResourceManager.GetString("String_55", resourceCulture);
             }
         }
         
         internal static string String_56 {
             get {
-                return ResourceManager.GetString("String_56", a54GYFsK1n);
+                return ResourceManager.GetString("String_56", resourceCulture);
             }
         }
         
         internal static string String_57 {
             get {
-                return ResourceManager.GetString("String_57", a54GYFsK1n);
+                return ResourceManager.GetString("String_57", resourceCulture);
             }
         }
         
         internal static string String_58 {
             get {
-                return ResourceManager.GetString("String_58", a54GYFsK1n);
+                return ResourceManager.GetString("String_58", resourceCulture);
             }
         }
         
         internal static string String_59 {
             get {
-                return ResourceManager.GetString("String_59", a54GYFsK1n);
+                return ResourceManager.GetString("String_59", resourceCulture);
             }
         }
         
         internal static string String_60 {
             get {
-                return ResourceManager.GetString("String_60", a54GYFsK1n);
+                return ResourceManager.GetString("String_60", resourceCulture);
             }
         }
         
         internal static string String_61 {
             get {
-                return ResourceManager.GetString("String_61", a54GYFsK1n);
+                return ResourceManager.GetString("String_61", resourceCulture);
             }
         }
         
         internal static string String_62 {
             get {
-                return ResourceManager.GetString("String_62", a54GYFsK1n);
+                return ResourceManager.GetString("String_62", resourceCulture);
             }
         }
         
         internal static string String_63 {
             get {
-                return ResourceManager.GetString("String_63", a54GYFsK1n);
+                return ResourceManager.GetString("String_63", resourceCulture);
             }
         }
         
         internal static string String_64 {
             get {
-                return ResourceManager.GetString("String_64", a54GYFsK1n);
+                return ResourceManager.GetString("String_64", resourceCulture);
             }
         }
         
         internal static string String_65 {
             get {
-                return ResourceManager.GetString("String_65", a54GYFsK1n);
+                return ResourceManager.GetString("String_65", resourceCulture);
             }
         }
         
         internal static string String_66 {
             get {
-                return ResourceManager.GetString("String_66", a54GYFsK1n);
+                return ResourceManager.GetString("String_66", resourceCulture);
             }
         }
         
         internal static string String_67 {
             get {
-                return ResourceManager.GetString("String_67", a54GYFsK1n);
+                return ResourceManager.GetString("String_67", resourceCulture);
             }
         }
         
         internal static string String_68 {
             get {
-                return ResourceManager.GetString("String_68", a54GYFsK1n);
+                return ResourceManager.GetString("String_68", resourceCulture);
             }
         }
         
         internal static string String_69 {
             get {
-                return ResourceManager.GetString("String_69", a54GYFsK1n);
+                return ResourceManager.GetString("String_69", resourceCulture);
             }
         }
         
         internal static string String_70 {
             get {
-                return ResourceManager.GetString("String_70", a54GYFsK1n);
+                return ResourceManager.GetString("String_70", resourceCulture);
             }
         }
         
         internal static string String_71 {
             get {
-                return ResourceManager.GetString("String_71", a54GYFsK1n);
+                return ResourceManager.GetString("String_71", resourceCulture);
             }
         }
         
         internal static string String_72 {
             get {
-                return ResourceManager.GetString("String_72", a54GYFsK1n);
+                return ResourceManager.GetString("String_72", resourceCulture);
             }
         }
         
         internal static string String_73 {
             get {
-                return ResourceManager.GetString("String_73", a54GYFsK1n);
+                return ResourceManager.GetString("String_73", resourceCulture);
             }
         }
         
         internal static string String_74 {
             get {
-                return ResourceManager.GetString("String_74", a54GYFsK1n);
+                return ResourceManager.GetString("String_74", resourceCulture);
             }
         }
         
         internal static string String_75 {
             get {
-                return ResourceManager.GetString("String_75", a54GYFsK1n);
+                return ResourceManager.GetString("String_75", resourceCulture);
             }
         }
         
         internal static string String_76 {
             get {
-                return ResourceManager.GetString("String_76", a54GYFsK1n);
+                return ResourceManager.GetString("String_76", resourceCulture);
             }
         }
         
         internal static string String_77 {
             get {
-                return ResourceManager.GetString("String_77", a54GYFsK1n);
+                return ResourceManager.GetString("String_77", resourceCulture);
             }
         }
     }

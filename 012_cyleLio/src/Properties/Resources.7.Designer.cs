@@ -3,7 +3,7 @@ namespace cyleLio.Properties {
 
         internal static string Design_32toothIsNeccessary {
             get {
-                return ResourceManager.GetString("Design_32toothIsNeccessary", a54GYFsK1n);
+                return ResourceManager.GetString("Design_32toothIsNeccessary", resourceCulture);
             }
         }
 
@@ -12,7 +12,7 @@ namespace cyleLio.Properties {
         /// </summary>
         internal static string DiagnosticResultStyle {
             get {
-                return ResourceManager.GetString("DiagnosticResultStyle", a54GYFsK1n);
+                return ResourceManager.GetString("DiagnosticResultStyle", resourceCulture);
             }
         }
     }

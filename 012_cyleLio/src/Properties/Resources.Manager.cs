@@ -14,7 +14,7 @@ namespace cyleLio.Properties {
         /// <summary>
         /// Culture of the lookups; null uses the current UI culture.
         /// </summary>
-        private static CultureInfo a54GYFsK1n;
+        private static CultureInfo resourceCulture;
 
         internal static ResourceManager ResourceManager {
             get {
@@ -26,8 +26,8 @@ namespace cyleLio.Properties {
         }
 
         internal static CultureInfo Culture {
-            get { return a54GYFsK1n; }
-            set { a54GYFsK1n = value; }
+            get { return resourceCulture; }
+            set { resourceCulture = value; }
         }
 
         internal static object GqT9BoCdxJGwTcmM2sb(object resourceManager, object name, object culture) {

@@ -5,127 +5,127 @@ namespace cyleLio.Properties
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static string ResourceString44884()
         {
-            return (string)@GqT9BoCdxJGwTcmM2sb(@ResourceManager, DecodeString(44884), @resourceCulture);
+            return (string)@GetResourceString(@ResourceManager, DecodeString(44884), @resourceCulture);
         }
 
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static string ResourceString44960()
         {
-            return (string)@GqT9BoCdxJGwTcmM2sb(@ResourceManager, DecodeString(44960), @resourceCulture);
+            return (string)@GetResourceString(@ResourceManager, DecodeString(44960), @resourceCulture);
         }
 
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static string ResourceString45018()
         {
-            return (string)@GqT9BoCdxJGwTcmM2sb(@ResourceManager, DecodeString(45018), @resourceCulture);
+            return (string)@GetResourceString(@ResourceManager, DecodeString(45018), @resourceCulture);
         }
 
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static string ResourceString45086()
         {
-            return (string)@GqT9BoCdxJGwTcmM2sb(@ResourceManager, DecodeString(45086), @resourceCulture);
+            return (string)@GetResourceString(@ResourceManager, DecodeString(45086), @resourceCulture);
         }
 
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static string ResourceString45154()
         {
-            return (string)@GqT9BoCdxJGwTcmM2sb(@ResourceManager, DecodeString(45154), @resourceCulture);
+            return (string)@GetResourceString(@ResourceManager, DecodeString(45154), @resourceCulture);
         }
 
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static string ResourceString45228()
         {
-            return (string)@GqT9BoCdxJGwTcmM2sb(@ResourceManager, DecodeString(45228), @resourceCulture);
+            return (string)@GetResourceString(@ResourceManager, DecodeString(45228), @resourceCulture);
         }
 
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static string ResourceString45302()
         {
-            return (string)@GqT9BoCdxJGwTcmM2sb(@ResourceManager, DecodeString(45302), @resourceCulture);
+            return (string)@GetResourceString(@ResourceManager, DecodeString(45302), @resourceCulture);
         }
 
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static string ResourceString45378()
         {
-            return (string)@GqT9BoCdxJGwTcmM2sb(@ResourceManager, DecodeString(45378), @resourceCulture);
+            return (string)@GetResourceString(@ResourceManager, DecodeString(45378), @resourceCulture);
         }
 
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static string ResourceString45452()
         {
-            return (string)@GqT9BoCdxJGwTcmM2sb(@ResourceManager, DecodeString(45452), @resourceCulture);
+            return (string)@GetResourceString(@ResourceManager, DecodeString(45452), @resourceCulture);
         }
 
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static string ResourceString45488()
         {
-            return (string)@GqT9BoCdxJGwTcmM2sb(@ResourceManager, DecodeString(45488), @resourceCulture);
+            return (string)@GetResourceString(@ResourceManager, DecodeString(45488), @resourceCulture);
         }
 
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static string ResourceString45538()
         {
-            return (string)@GqT9BoCdxJGwTcmM2sb(@ResourceManager, DecodeString(45538), @resourceCulture);
+            return (string)@GetResourceString(@ResourceManager, DecodeString(45538), @resourceCulture);
         }
 
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static string ResourceString45574()
         {
-            return (string)@GqT9BoCdxJGwTcmM2sb(@ResourceManager, DecodeString(45574), @resourceCulture);
+            return (string)@GetResourceString(@ResourceManager, DecodeString(45574), @resourceCulture);
         }
 
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static string ResourceString45620()
         {
-            return (string)@GqT9BoCdxJGwTcmM2sb(@ResourceManager, DecodeString(45620), @resourceCulture);
+            return (string)@GetResourceString(@ResourceManager, DecodeString(45620), @resourceCulture);
         }
 
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static string ResourceString45658()
         {
-            return (string)@GqT9BoCdxJGwTcmM2sb(@ResourceManager, DecodeString(45658), @resourceCulture);
+            return (string)@GetResourceString(@ResourceManager, DecodeString(45658), @resourceCulture);
         }
 
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static string ResourceString45702()
         {
-            return (string)@GqT9BoCdxJGwTcmM2sb(@ResourceManager, DecodeString(45702), @resourceCulture);
+            return (string)@GetResourceString(@ResourceManager, DecodeString(45702), @resourceCulture);
         }
 
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static string ResourceString45738()
         {
-            return (string)@GqT9BoCdxJGwTcmM2sb(@ResourceManager, DecodeString(45738), @resourceCulture);
+            return (string)@GetResourceString(@ResourceManager, DecodeString(45738), @resourceCulture);
         }
 
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static string ResourceString45776()
         {
-            return (string)@GqT9BoCdxJGwTcmM2sb(@ResourceManager, DecodeString(45776), @resourceCulture);
+            return (string)@GetResourceString(@ResourceManager, DecodeString(45776), @resourceCulture);
         }
 
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static string ResourceString45812()
         {
-            return (string)@GqT9BoCdxJGwTcmM2sb(@ResourceManager, DecodeString(45812), @resourceCulture);
+            return (string)@GetResourceString(@ResourceManager, DecodeString(45812), @resourceCulture);
         }
 
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static string ResourceString45848()
         {
-            return (string)@GqT9BoCdxJGwTcmM2sb(@ResourceManager, DecodeString(45848), @resourceCulture);
+            return (string)@GetResourceString(@ResourceManager, DecodeString(45848), @resourceCulture);
         }
 
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static string ResourceString45884()
         {
-            return (string)@GqT9BoCdxJGwTcmM2sb(@ResourceManager, DecodeString(45884), @resourceCulture);
+            return (string)@GetResourceString(@ResourceManager, DecodeString(45884), @resourceCulture);
         }
 
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static string ResourceString45928()
         {
-            return (string)@GqT9BoCdxJGwTcmM2sb(@ResourceManager, DecodeString(45928), @resourceCulture);
+            return (string)@GetResourceString(@ResourceManager, DecodeString(45928), @resourceCulture);
         }
 
         internal static string String_Version_Tooltip
@@ -133,14 +133,14 @@ namespace cyleLio.Properties
             [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
-                return (string)@GqT9BoCdxJGwTcmM2sb(@ResourceManager, DecodeString(3500), @resourceCulture);
+                return (string)@GetResourceString(@ResourceManager, DecodeString(3500), @resourceCulture);
             }
         }
 
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static string ResourceString45990()
         {
-            return (string)@GqT9BoCdxJGwTcmM2sb(@ResourceManager, DecodeString(45990), @resourceCulture);
+            return (string)@GetResourceString(@ResourceManager, DecodeString(45990), @resourceCulture);
         }
 
         internal static string Submit_Success
@@ -148,290 +148,290 @@ namespace cyleLio.Properties
             [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
-                return (string)@GqT9BoCdxJGwTcmM2sb(@ResourceManager, DecodeString(46016), @resourceCulture);
+                return (string)@GetResourceString(@ResourceManager, DecodeString(46016), @resourceCulture);
             }
         }
 
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static string ResourceString46048()
         {
-            return (string)@GqT9BoCdxJGwTcmM2sb(@ResourceManager, DecodeString(46048), @resourceCulture);
+            return (string)@GetResourceString(@ResourceManager, DecodeString(46048), @resourceCulture);
         }
 
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static string ResourceString46122()
         {
-            return (string)@GqT9BoCdxJGwTcmM2sb(@ResourceManager, DecodeString(46122), @resourceCulture);
+            return (string)@GetResourceString(@ResourceManager, DecodeString(46122), @resourceCulture);
         }
 
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static string ResourceString46186()
         {
-            return (string)@GqT9BoCdxJGwTcmM2sb(@ResourceManager, DecodeString(46186), @resourceCulture);
+            return (string)@GetResourceString(@ResourceManager, DecodeString(46186), @resourceCulture);
         }
 
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static string ResourceString46250()
         {
-            return (string)@GqT9BoCdxJGwTcmM2sb(@ResourceManager, DecodeString(46250), @resourceCulture);
+            return (string)@GetResourceString(@ResourceManager, DecodeString(46250), @resourceCulture);
         }
 
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static string ResourceString46306()
         {
-            return (string)@GqT9BoCdxJGwTcmM2sb(@ResourceManager, DecodeString(46306), @resourceCulture);
+            return (string)@GetResourceString(@ResourceManager, DecodeString(46306), @resourceCulture);
         }
 
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static string ResourceString46354()
         {
-            return (string)@GqT9BoCdxJGwTcmM2sb(@ResourceManager, DecodeString(46354), @resourceCulture);
+            return (string)@GetResourceString(@ResourceManager, DecodeString(46354), @resourceCulture);
         }
 
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static string ResourceString46400()
         {
-            return (string)@GqT9BoCdxJGwTcmM2sb(@ResourceManager, DecodeString(46400), @resourceCulture);
+            return (string)@GetResourceString(@ResourceManager, DecodeString(46400), @resourceCulture);
         }
 
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static string ResourceString46452()
         {
-            return (string)@GqT9BoCdxJGwTcmM2sb(@ResourceManager, DecodeString(46452), @resourceCulture);
+            return (string)@GetResourceString(@ResourceManager, DecodeString(46452), @resourceCulture);
         }
 
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static string ResourceString46518()
         {
-            return (string)@GqT9BoCdxJGwTcmM2sb(@ResourceManager, DecodeString(46518), @resourceCulture);
+            return (string)@GetResourceString(@ResourceManager, DecodeString(46518), @resourceCulture);
         }
 
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static string ResourceString46574()
         {
-            return (string)@GqT9BoCdxJGwTcmM2sb(@ResourceManager, DecodeString(46574), @resourceCulture);
+            return (string)@GetResourceString(@ResourceManager, DecodeString(46574), @resourceCulture);
         }
 
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static string ResourceString46644()
         {
-            return (string)@GqT9BoCdxJGwTcmM2sb(@ResourceManager, DecodeString(46644), @resourceCulture);
+            return (string)@GetResourceString(@ResourceManager, DecodeString(46644), @resourceCulture);
         }
 
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static string ResourceString46696()
         {
-            return (string)@GqT9BoCdxJGwTcmM2sb(@ResourceManager, DecodeString(46696), @resourceCulture);
+            return (string)@GetResourceString(@ResourceManager, DecodeString(46696), @resourceCulture);
         }
 
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static string ResourceString46754()
         {
-            return (string)@GqT9BoCdxJGwTcmM2sb(@ResourceManager, DecodeString(46754), @resourceCulture);
+            return (string)@GetResourceString(@ResourceManager, DecodeString(46754), @resourceCulture);
         }
 
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static string ResourceString46814()
         {
-            return (string)@GqT9BoCdxJGwTcmM2sb(@ResourceManager, DecodeString(46814), @resourceCulture);
+            return (string)@GetResourceString(@ResourceManager, DecodeString(46814), @resourceCulture);
         }
 
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static string ResourceString46870()
         {
-            return (string)@GqT9BoCdxJGwTcmM2sb(@ResourceManager, DecodeString(46870), @resourceCulture);
+            return (string)@GetResourceString(@ResourceManager, DecodeString(46870), @resourceCulture);
         }
 
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static string ResourceString46926()
         {
-            return (string)@GqT9BoCdxJGwTcmM2sb(@ResourceManager, DecodeString(46926), @resourceCulture);
+            return (string)@GetResourceString(@ResourceManager, DecodeString(46926), @resourceCulture);
         }
 
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static string ResourceString46976()
         {
-            return (string)@GqT9BoCdxJGwTcmM2sb(@ResourceManager, DecodeString(46976), @resourceCulture);
+            return (string)@GetResourceString(@ResourceManager, DecodeString(46976), @resourceCulture);
         }
 
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static string ResourceString47026()
         {
-            return (string)@GqT9BoCdxJGwTcmM2sb(@ResourceManager, DecodeString(47026), @resourceCulture);
+            return (string)@GetResourceString(@ResourceManager, DecodeString(47026), @resourceCulture);
         }
 
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static string ResourceString47086()
         {
-            return (string)@GqT9BoCdxJGwTcmM2sb(@ResourceManager, DecodeString(47086), @resourceCulture);
+            return (string)@GetResourceString(@ResourceManager, DecodeString(47086), @resourceCulture);
         }
 
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static string ResourceString47146()
         {
-            return (string)@GqT9BoCdxJGwTcmM2sb(@ResourceManager, DecodeString(47146), @resourceCulture);
+            return (string)@GetResourceString(@ResourceManager, DecodeString(47146), @resourceCulture);
         }
 
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static string ResourceString47222()
         {
-            return (string)@GqT9BoCdxJGwTcmM2sb(@ResourceManager, DecodeString(47222), @resourceCulture);
+            return (string)@GetResourceString(@ResourceManager, DecodeString(47222), @resourceCulture);
         }
 
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static string ResourceString47308()
         {
-            return (string)@GqT9BoCdxJGwTcmM2sb(@ResourceManager, DecodeString(47308), @resourceCulture);
+            return (string)@GetResourceString(@ResourceManager, DecodeString(47308), @resourceCulture);
         }
 
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static string ResourceString47396()
         {
-            return (string)@GqT9BoCdxJGwTcmM2sb(@ResourceManager, DecodeString(47396), @resourceCulture);
+            return (string)@GetResourceString(@ResourceManager, DecodeString(47396), @resourceCulture);
         }
 
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static string ResourceString47442()
         {
-            return (string)@GqT9BoCdxJGwTcmM2sb(@ResourceManager, DecodeString(47442), @resourceCulture);
+            return (string)@GetResourceString(@ResourceManager, DecodeString(47442), @resourceCulture);
         }
 
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static string ResourceString47488()
         {
-            return (string)@GqT9BoCdxJGwTcmM2sb(@ResourceManager, DecodeString(47488), @resourceCulture);
+            return (string)@GetResourceString(@ResourceManager, DecodeString(47488), @resourceCulture);
         }
 
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static string ResourceString47566()
         {
-            return (string)@GqT9BoCdxJGwTcmM2sb(@ResourceManager, DecodeString(47566), @resourceCulture);
+            return (string)@GetResourceString(@ResourceManager, DecodeString(47566), @resourceCulture);
         }
 
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static string ResourceString47634()
         {
-            return (string)@GqT9BoCdxJGwTcmM2sb(@ResourceManager, DecodeString(47634), @resourceCulture);
+            return (string)@GetResourceString(@ResourceManager, DecodeString(47634), @resourceCulture);
         }
 
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static string ResourceString47710()
         {
-            return (string)@GqT9BoCdxJGwTcmM2sb(@ResourceManager, DecodeString(47710), @resourceCulture);
+            return (string)@GetResourceString(@ResourceManager, DecodeString(47710), @resourceCulture);
         }
 
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static string ResourceString47752()
         {
-            return (string)@GqT9BoCdxJGwTcmM2sb(@ResourceManager, DecodeString(47752), @resourceCulture);
+            return (string)@GetResourceString(@ResourceManager, DecodeString(47752), @resourceCulture);
         }
 
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static string ResourceString47806()
         {
-            return (string)@GqT9BoCdxJGwTcmM2sb(@ResourceManager, DecodeString(47806), @resourceCulture);
+            return (string)@GetResourceString(@ResourceManager, DecodeString(47806), @resourceCulture);
         }
 
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static string ResourceString47860()
         {
-            return (string)@GqT9BoCdxJGwTcmM2sb(@ResourceManager, DecodeString(47860), @resourceCulture);
+            return (string)@GetResourceString(@ResourceManager, DecodeString(47860), @resourceCulture);
         }
 
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static string ResourceString47914()
         {
-            return (string)@GqT9BoCdxJGwTcmM2sb(@ResourceManager, DecodeString(47914), @resourceCulture);
+            return (string)@GetResourceString(@ResourceManager, DecodeString(47914), @resourceCulture);
         }
 
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static string ResourceString47980()
         {
-            return (string)@GqT9BoCdxJGwTcmM2sb(@ResourceManager, DecodeString(47980), @resourceCulture);
+            return (string)@GetResourceString(@ResourceManager, DecodeString(47980), @resourceCulture);
         }
 
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static string ResourceString48048()
         {
-            return (string)@GqT9BoCdxJGwTcmM2sb(@ResourceManager, DecodeString(48048), @resourceCulture);
+            return (string)@GetResourceString(@ResourceManager, DecodeString(48048), @resourceCulture);
         }
 
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static string ResourceString48130()
         {
-            return (string)@GqT9BoCdxJGwTcmM2sb(@ResourceManager, DecodeString(48130), @resourceCulture);
+            return (string)@GetResourceString(@ResourceManager, DecodeString(48130), @resourceCulture);
         }
 
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static string ResourceString48214()
         {
-            return (string)@GqT9BoCdxJGwTcmM2sb(@ResourceManager, DecodeString(48214), @resourceCulture);
+            return (string)@GetResourceString(@ResourceManager, DecodeString(48214), @resourceCulture);
         }
 
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static string ResourceString48292()
         {
-            return (string)@GqT9BoCdxJGwTcmM2sb(@ResourceManager, DecodeString(48292), @resourceCulture);
+            return (string)@GetResourceString(@ResourceManager, DecodeString(48292), @resourceCulture);
         }
 
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static string ResourceString48372()
         {
-            return (string)@GqT9BoCdxJGwTcmM2sb(@ResourceManager, DecodeString(48372), @resourceCulture);
+            return (string)@GetResourceString(@ResourceManager, DecodeString(48372), @resourceCulture);
         }
 
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static string ResourceString48452()
         {
-            return (string)@GqT9BoCdxJGwTcmM2sb(@ResourceManager, DecodeString(48452), @resourceCulture);
+            return (string)@GetResourceString(@ResourceManager, DecodeString(48452), @resourceCulture);
         }
 
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static string ResourceString48534()
         {
-            return (string)@GqT9BoCdxJGwTcmM2sb(@ResourceManager, DecodeString(48534), @resourceCulture);
+            return (string)@GetResourceString(@ResourceManager, DecodeString(48534), @resourceCulture);
         }
 
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static string ResourceString48600()
         {
-            return (string)@GqT9BoCdxJGwTcmM2sb(@ResourceManager, DecodeString(48600), @resourceCulture);
+            return (string)@GetResourceString(@ResourceManager, DecodeString(48600), @resourceCulture);
         }
 
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static string ResourceString48668()
         {
-            return (string)@GqT9BoCdxJGwTcmM2sb(@ResourceManager, DecodeString(48668), @resourceCulture);
+            return (string)@GetResourceString(@ResourceManager, DecodeString(48668), @resourceCulture);
         }
 
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static string ResourceString48738()
         {
-            return (string)@GqT9BoCdxJGwTcmM2sb(@ResourceManager, DecodeString(48738), @resourceCulture);
+            return (string)@GetResourceString(@ResourceManager, DecodeString(48738), @resourceCulture);
         }
 
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static string ResourceString48810()
         {
-            return (string)@GqT9BoCdxJGwTcmM2sb(@ResourceManager, DecodeString(48810), @resourceCulture);
+            return (string)@GetResourceString(@ResourceManager, DecodeString(48810), @resourceCulture);
         }
 
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static string ResourceString48874()
         {
-            return (string)@GqT9BoCdxJGwTcmM2sb(@ResourceManager, DecodeString(48874), @resourceCulture);
+            return (string)@GetResourceString(@ResourceManager, DecodeString(48874), @resourceCulture);
         }
 
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static string ResourceString48926()
         {
-            return (string)@GqT9BoCdxJGwTcmM2sb(@ResourceManager, DecodeString(48926), @resourceCulture);
+            return (string)@GetResourceString(@ResourceManager, DecodeString(48926), @resourceCulture);
         }
 
         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static string ResourceString48982()
         {
-            return (string)@GqT9BoCdxJGwTcmM2sb(@ResourceManager, DecodeString(48982), @resourceCulture);
+            return (string)@GetResourceString(@ResourceManager, DecodeString(48982), @resourceCulture);
         }
 
         internal static string ToothStagingView_AlignActionType_Active
@@ -439,7 +439,7 @@ namespace cyleLio.Properties
             [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
-                return (string)@GqT9BoCdxJGwTcmM2sb(@ResourceManager, DecodeString(49050), @resourceCulture);
+                return (string)@GetResourceString(@ResourceManager, DecodeString(49050), @resourceCulture);
             }
         }
 
@@ -448,7 +448,7 @@ namespace cyleLio.Properties
             [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
-                return (string)@GqT9BoCdxJGwTcmM2sb(@ResourceManager, DecodeString(49132), @resourceCulture);
+                return (string)@GetResourceString(@ResourceManager, DecodeString(49132), @resourceCulture);
             }
         }
 
@@ -457,7 +457,7 @@ namespace cyleLio.Properties
             [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
-                return (string)@GqT9BoCdxJGwTcmM2sb(@ResourceManager, DecodeString(49220), @resourceCulture);
+                return (string)@GetResourceString(@ResourceManager, DecodeString(49220), @resourceCulture);
             }
         }
 
@@ -466,7 +466,7 @@ namespace cyleLio.Properties
             [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
-                return (string)@GqT9BoCdxJGwTcmM2sb(@ResourceManager, DecodeString(49306), @resourceCulture);
+                return (string)@GetResourceString(@ResourceManager, DecodeString(49306), @resourceCulture);
             }
         }
 
@@ -475,7 +475,7 @@ namespace cyleLio.Properties
             [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
-                return (string)@GqT9BoCdxJGwTcmM2sb(@ResourceManager, DecodeString(49384), @resourceCulture);
+                return (string)@GetResourceString(@ResourceManager, DecodeString(49384), @resourceCulture);
             }
         }
 
@@ -484,7 +484,7 @@ namespace cyleLio.Properties
             [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
-                return (string)@GqT9BoCdxJGwTcmM2sb(@ResourceManager, DecodeString(6902), @resourceCulture);
+                return (string)@GetResourceString(@ResourceManager, DecodeString(6902), @resourceCulture);
             }
         }
 

@@ -30,10 +30,6 @@ namespace cyleLio.Properties {
             set { resourceCulture = value; }
         }
 
-        internal static object GqT9BoCdxJGwTcmM2sb(object resourceManager, object name, object culture) {
-            return GetResourceString(resourceManager, name, culture);
-        }
-
         internal static object UALXiHC6pXnS2AW9roj(int id) {
             return b9YHCTK85IKoJpLjyj.X81rrb8acXynQBcdwt.MLtfBL1f6D(id);
         }

@@ -30,10 +30,6 @@ namespace cyleLio.Properties {
             set { resourceCulture = value; }
         }
 
-        internal static object UALXiHC6pXnS2AW9roj(int id) {
-            return b9YHCTK85IKoJpLjyj.X81rrb8acXynQBcdwt.MLtfBL1f6D(id);
-        }
-
         internal static object GetResourceKey(int id) {
             return b9YHCTK85IKoJpLjyj.X81rrb8acXynQBcdwt.MLtfBL1f6D(id);
         }

@@ -14,7 +14,7 @@ namespace cyleLio.Properties {
         /// <summary>
         /// Culture of the lookups; null uses the current UI culture.
         /// </summary>
-        private static CultureInfo a54GYFsK1n;
+        private static CultureInfo resourceCulture;
 
         internal static ResourceManager ResourceManager {
             get {
@@ -26,16 +26,8 @@ namespace cyleLio.Properties {
         }
 
         internal static CultureInfo Culture {
-            get { return a54GYFsK1n; }
-            set { a54GYFsK1n = value; }
-        }
-
-        internal static object GqT9BoCdxJGwTcmM2sb(object resourceManager, object name, object culture) {
-            return GetResourceString(resourceManager, name, culture);
-        }
-
-        internal static object UALXiHC6pXnS2AW9roj(int id) {
-            return b9YHCTK85IKoJpLjyj.X81rrb8acXynQBcdwt.MLtfBL1f6D(id);
+            get { return resourceCulture; }
+            set { resourceCulture = value; }
         }
 
         internal static object GetResourceKey(int id) {

@@ -6,7 +6,7 @@ namespace cyleLio.ViewModel
     public partial class DentureEditorViewModel
     {
         /// <summary>
-        /// 牙块引用所在的 Layer：载入时牙块引用不指定 Layer 加入视口（DentureViewerViewModel.16），即视口的默认 Layer
+        /// 牙块引用所在的 Layer：载入时牙块引用不指定 Layer 加入视口（DentureViewerViewModel.BackgroundLoading），即视口的默认 Layer
         /// </summary>
         private static readonly string toothLayerName = "Default";
 

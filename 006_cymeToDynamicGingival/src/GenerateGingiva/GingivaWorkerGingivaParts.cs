@@ -490,11 +490,11 @@ namespace cymeTo.DynamicGingival.GenerateGingiva
                     {
                         k = 1;
                     }
-                    // flag: -1 means no slice yet in this gap. 0 means the last slice crossed
-                    // fewer than two boundary edges, and 1 means it crossed at least two. flag2
+                    // lastSliceCrossing: -1 means no slice yet in this gap. 0 means the last slice crossed
+                    // fewer than two boundary edges, and 1 means it crossed at least two. crossingChangePending
                     // marks a pending change between those cases.
-                    int flag = -1;
-                    bool flag2 = false;
+                    int lastSliceCrossing = -1;
+                    bool crossingChangePending = false;
                     while (k <= interpolationPoints.Count - 1)
                     {
                         detect = 1 * k;
@@ -542,7 +542,7 @@ namespace cymeTo.DynamicGingival.GenerateGingiva
                         // edge of either neighbouring tooth that only a longer chord would reach.
                         while (true)
                         {
-                            bool flag3 = false; // controll mark
+                            bool sliceWidened = false; // controll mark
                             // check intersect
                             Segment2D line = new Segment2D(framePointsIn2D[0], framePointsIn2D[framePointsIn2D.Length - 1]);
                             intersectionPointsIn2D = new Dictionary<double, Point2D>();
@@ -594,13 +594,13 @@ namespace cymeTo.DynamicGingival.GenerateGingiva
                                         {
                                             framePointsIn2D[z_] = plane.Project(framePoints[z_]);
                                         }
-                                        flag3 = true;
+                                        sliceWidened = true;
                                         break;
                                     }
                                 }
                             }
                             // 配合上一个判定，当控制线段数目完备时候一定不需要重新扩展
-                            if (!flag3)
+                            if (!sliceWidened)
                             {
                                 for (int j = 0; j < OldProjOfBounds[i + 1].Count; j++)
                                 {
@@ -642,13 +642,13 @@ namespace cymeTo.DynamicGingival.GenerateGingiva
                                             {
                                                 framePointsIn2D[z_] = plane.Project(framePoints[z_]);
                                             }
-                                            flag3 = true;
+                                            sliceWidened = true;
                                             break;
                                         }
                                     }
                                 }
                                 // 当两列曲线均没有相交点的时候我们退出最内层的循环
-                                if (!flag3)
+                                if (!sliceWidened)
                                 {
                                     break;
                                 }
@@ -660,23 +660,23 @@ namespace cymeTo.DynamicGingival.GenerateGingiva
                         dl.Sort();
                         if (dl.Count >= 2)
                         {
-                            // flag == -1 begin of smallest unit
-                            // flag == 0 in smallest unit
-                            // flag == 1 end of smallest unit & begin the other smallest unit
-                            if (flag == -1)
+                            // lastSliceCrossing == -1 begin of smallest unit
+                            // lastSliceCrossing == 0 in smallest unit
+                            // lastSliceCrossing == 1 end of smallest unit & begin the other smallest unit
+                            if (lastSliceCrossing == -1)
                             {
-                                flag = 1;
+                                lastSliceCrossing = 1;
                             }
-                            if (flag == 0)
+                            if (lastSliceCrossing == 0)
                             {
-                                if(flag2)
+                                if(crossingChangePending)
                                 {
-                                    flag2 = false;
-                                    flag = 1;
+                                    crossingChangePending = false;
+                                    lastSliceCrossing = 1;
                                 }
                                 else
                                 {
-                                    flag2 = true;
+                                    crossingChangePending = true;
                                 }
                                 
                                     // k is unchanged here, so the same sample is computed again.
@@ -734,20 +734,20 @@ namespace cymeTo.DynamicGingival.GenerateGingiva
                         {
                             // Slices with fewer than two hits keep the plain outline with every
                             // state undefined.
-                            if (flag == -1)
+                            if (lastSliceCrossing == -1)
                             {
-                                flag = 0;
+                                lastSliceCrossing = 0;
                             }
-                            if (flag == 1)
+                            if (lastSliceCrossing == 1)
                             {
-                                if (flag2)
+                                if (crossingChangePending)
                                 {
-                                    flag2 = false;
-                                    flag = 0;   
+                                    crossingChangePending = false;
+                                    lastSliceCrossing = 0;   
                                 }
                                 else
                                 {
-                                    flag2 = true;
+                                    crossingChangePending = true;
                                 }
                                 continue;
                             }
@@ -763,7 +763,7 @@ namespace cymeTo.DynamicGingival.GenerateGingiva
                         }
                         // Advances by one sample only while a change is pending, and by 10
                         // otherwise.
-                        if (flag2)
+                        if (crossingChangePending)
                         {
                             k++;
                         }
@@ -1239,8 +1239,8 @@ namespace cymeTo.DynamicGingival.GenerateGingiva
                 {
                     k = 1;
                 }
-                int flag = -1;
-                bool flag2 = false;
+                int lastSliceCrossing = -1;
+                bool crossingChangePending = false;
                 while (k <= interpolationPoints.Count - 1)
                 {
                     detect = 1 * k;
@@ -1276,7 +1276,7 @@ namespace cymeTo.DynamicGingival.GenerateGingiva
                     intersectionPointsIn2D = new Dictionary<double, Point2D>();
                     while (true)
                     {
-                        bool flag3 = false; // controll mark
+                        bool sliceWidened = false; // controll mark
                         // check intersect
                         intersectionPointsIn2D = new Dictionary<double, Point2D>();
                         // i index is different in this time
@@ -1328,12 +1328,12 @@ namespace cymeTo.DynamicGingival.GenerateGingiva
                                     {
                                         framePointsIn2D[z_] = plane.Project(framePoints[z_]);
                                     }
-                                    flag3 = true;
+                                    sliceWidened = true;
                                     break;
                                 }
                             }
                         }
-                        if (!flag3)
+                        if (!sliceWidened)
                         {
                             // 当控制线上任意一点没有与原弧线相交时候 扩展 x 轴控制区域，因为扩展了x轴是好的，但是扩展y轴则会导致交错
                             for (int j = 0; j < OldProjOfBounds[cutIndex + 1].Count; j++)
@@ -1377,12 +1377,12 @@ namespace cymeTo.DynamicGingival.GenerateGingiva
                                         {
                                             framePointsIn2D[z_] = plane.Project(framePoints[z_]);
                                         }
-                                        flag3 = true;
+                                        sliceWidened = true;
                                         break;
                                     }
                                 }
                             }
-                            if (!flag3)
+                            if (!sliceWidened)
                             {
                                 break;
                             }
@@ -1392,23 +1392,23 @@ namespace cymeTo.DynamicGingival.GenerateGingiva
                     dl.Sort();
                     if (dl.Count >= 2)
                     {
-                        // flag == -1 begin of smallest unit
-                        // flag == 0 in smallest unit
-                        // flag == 1 end of smallest unit & begin the other smallest unit
-                        if (flag == -1)
+                        // lastSliceCrossing == -1 begin of smallest unit
+                        // lastSliceCrossing == 0 in smallest unit
+                        // lastSliceCrossing == 1 end of smallest unit & begin the other smallest unit
+                        if (lastSliceCrossing == -1)
                         {
-                            flag = 1;
+                            lastSliceCrossing = 1;
                         }
-                        if (flag == 0)
+                        if (lastSliceCrossing == 0)
                         {
-                            if (flag2)
+                            if (crossingChangePending)
                             {
-                                flag2 = false;
-                                flag = 1;
+                                crossingChangePending = false;
+                                lastSliceCrossing = 1;
                             }
                             else
                             {
-                                flag2 = true;
+                                crossingChangePending = true;
                             }
                             continue;
                         }
@@ -1452,20 +1452,20 @@ namespace cymeTo.DynamicGingival.GenerateGingiva
                     }
                     else // just one smallest unit
                     {
-                        if (flag == -1)
+                        if (lastSliceCrossing == -1)
                         {
-                            flag = 0;
+                            lastSliceCrossing = 0;
                         }
-                        if (flag == 1)
+                        if (lastSliceCrossing == 1)
                         {
-                            if (flag2)
+                            if (crossingChangePending)
                             {
-                                flag2 = false;
-                                flag = 0;
+                                crossingChangePending = false;
+                                lastSliceCrossing = 0;
                             }
                             else
                             {
-                                flag2 = true;
+                                crossingChangePending = true;
                             }
                             continue;
                         }
@@ -1477,7 +1477,7 @@ namespace cymeTo.DynamicGingival.GenerateGingiva
                         newBreakPoints.Add(newGingivaArcPoints.Count);
                         break;
                     }
-                    if (flag2)
+                    if (crossingChangePending)
                     {
                         k++;
                     }

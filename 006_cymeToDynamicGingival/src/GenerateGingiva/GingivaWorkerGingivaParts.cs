@@ -511,21 +511,21 @@ namespace cymeTo.DynamicGingival.GenerateGingiva
                         nextVector.Normalize();
                         // Linear blend of neighbouring tooth sizes. For example, widths 6 and 8 at
                         // k = 75 of 150 give 7.
-                        double _1 = arcWidth[i] + (arcWidth[i + 1] - arcWidth[i]) * detect / (dn);
-                        double _2 = arcHeight[i] + (arcHeight[i + 1] - arcHeight[i]) * detect / (dn);
+                        double sliceWidth = arcWidth[i] + (arcWidth[i + 1] - arcWidth[i]) * detect / (dn);
+                        double sliceHeight = arcHeight[i] + (arcHeight[i + 1] - arcHeight[i]) * detect / (dn);
                         // Widens the slice when the sweep tangent is oblique to the tooth-to-tooth
                         // direction, so it still spans the tooth's width. At 60° the width
                         // doubles. Near 90° the divisor approaches zero.
-                        _1 /= (Math.Cos(Vector3D.AngleBetween(x, nextVector)));
+                        sliceWidth /= (Math.Cos(Vector3D.AngleBetween(x, nextVector)));
                         Point2D[] framePointsIn2D;
                         Dictionary<double, Point2D> intersectionPointsIn2D;
                         // frame PointSet <T axis>
                         for (int j = 0; j < pointNumPerSlice; j++)
                         {
                             // Half-ellipse of 30 points. j = 0 sits at (-w/2, 0), j = 29 at (+w/2,
-                            // 0) and the top at height _2. The angle step is PI/29.
-                            double _x = Math.Cos(Math.PI - (Math.PI / (pointNumPerSlice - 1)) * (j)) * _1 / 2;
-                            double _y = Math.Sin(Math.PI - (Math.PI / (pointNumPerSlice - 1)) * (j)) * _2;
+                            // 0) and the top at height sliceHeight. The angle step is PI/29.
+                            double _x = Math.Cos(Math.PI - (Math.PI / (pointNumPerSlice - 1)) * (j)) * sliceWidth / 2;
+                            double _y = Math.Sin(Math.PI - (Math.PI / (pointNumPerSlice - 1)) * (j)) * sliceHeight;
                             Point2D fp = new Point2D(_x, _y);
                             framePoints.Add(section.PointAt(fp));
                             states.Add(State.undefined);
@@ -581,11 +581,11 @@ namespace cymeTo.DynamicGingival.GenerateGingiva
                                     {
                                         // a_2d toooo big
                                         /////////////////////////// 当控制线上任意一点没有与原弧线相交时候 扩展 x 轴控制区域，因为扩展了x轴是好的，但是扩展y轴则会导致交错         
-                                        _1 *= 1.1;
+                                        sliceWidth *= 1.1;
                                         for (int z_ = 0; z_ < pointNumPerSlice; z_++)
                                         {
-                                            double _x = Math.Cos(Math.PI - (Math.PI / (pointNumPerSlice - 1)) * (z_)) * _1 / 2;
-                                            double _y = Math.Sin(Math.PI - (Math.PI / (pointNumPerSlice - 1)) * (z_)) * _2;
+                                            double _x = Math.Cos(Math.PI - (Math.PI / (pointNumPerSlice - 1)) * (z_)) * sliceWidth / 2;
+                                            double _y = Math.Sin(Math.PI - (Math.PI / (pointNumPerSlice - 1)) * (z_)) * sliceHeight;
                                             Point2D fp = new Point2D(_x, _y);
                                             framePoints[z_] = section.PointAt(fp);
                                         }
@@ -629,11 +629,11 @@ namespace cymeTo.DynamicGingival.GenerateGingiva
                                         {
                                             // a_2d toooo big
                                             /////////////////////////// 当控制线上任意一点没有与原弧线相交时候 扩展 x 轴控制区域，因为扩展了x轴是好的，但是扩展y轴则会导致交错         
-                                            _1 *= 1.1;
+                                            sliceWidth *= 1.1;
                                             for (int z_ = 0; z_ < pointNumPerSlice; z_++)
                                             {
-                                                double _x = Math.Cos(Math.PI - (Math.PI / (pointNumPerSlice - 1)) * (z_)) * _1 / 2;
-                                                double _y = Math.Sin(Math.PI - (Math.PI / (pointNumPerSlice - 1)) * (z_)) * _2;
+                                                double _x = Math.Cos(Math.PI - (Math.PI / (pointNumPerSlice - 1)) * (z_)) * sliceWidth / 2;
+                                                double _y = Math.Sin(Math.PI - (Math.PI / (pointNumPerSlice - 1)) * (z_)) * sliceHeight;
                                                 Point2D fp = new Point2D(_x, _y);
                                                 framePoints[z_] = section.PointAt(fp);
                                             }
@@ -701,14 +701,14 @@ namespace cymeTo.DynamicGingival.GenerateGingiva
                             // on a straight line in between.
                             int flatPositionIndex = (pointNumPerSlice - innerPointNum) / 2; // value can change to flat insert position
                             // 为了防止切割到两边的部分,进行缩进,踏平弧线的状态
-                            _1 /= 2;
+                            sliceWidth /= 2;
                             for (int j = 0; j < flatPositionIndex; j++)
                             {
                                 // At j = 0 this is the outline point at angle PI. At j = 9 the
                                 // angle has turned by px and the radius has become the distance to
                                 // the first hit, so point 9 lands on that boundary point.
-                                double _x = Math.Cos(Math.PI - (px) / (flatPositionIndex - 1) * (j)) * (_1 * (1 - ((1.0) * j) / (flatPositionIndex - 1)) + p2y * ((1.0 * j) / (flatPositionIndex - 1)));
-                                double _y = Math.Sin(Math.PI - (px) / (flatPositionIndex - 1) * (j)) * (_2 * (1 - ((1.0) * j) / (flatPositionIndex - 1)) + p2y * ((1.0 * j) / (flatPositionIndex - 1)));
+                                double _x = Math.Cos(Math.PI - (px) / (flatPositionIndex - 1) * (j)) * (sliceWidth * (1 - ((1.0) * j) / (flatPositionIndex - 1)) + p2y * ((1.0 * j) / (flatPositionIndex - 1)));
+                                double _y = Math.Sin(Math.PI - (px) / (flatPositionIndex - 1) * (j)) * (sliceHeight * (1 - ((1.0) * j) / (flatPositionIndex - 1)) + p2y * ((1.0 * j) / (flatPositionIndex - 1)));
                                 framePoints[j] = section.PointAt(new Point2D(_x, _y));
                                 states[j] = (j == flatPositionIndex - 1) ? State.cutPoint : State.outerPoint;
                             }
@@ -716,8 +716,8 @@ namespace cymeTo.DynamicGingival.GenerateGingiva
                             {
                                 // Mirror of the loop above, counted from the lingual end: j = 29
                                 // is the outline end and j = 20 lands on the last hit.
-                                double _x = Math.Cos(py / (flatPositionIndex - 1) * (pointNumPerSlice - 1 - j)) * (_1 * (1 - ((1.0) * (pointNumPerSlice - 1 - j)) / (flatPositionIndex - 1)) + p2x * ((1.0 * (pointNumPerSlice - 1 - j)) / (flatPositionIndex - 1)));
-                                double _y = Math.Sin(py / (flatPositionIndex - 1) * (pointNumPerSlice - 1 - j)) * (_2 * (1 - ((1.0) * (pointNumPerSlice - 1 - j)) / (flatPositionIndex - 1)) + p2x * ((1.0 * (pointNumPerSlice - 1 - j)) / (flatPositionIndex - 1)));
+                                double _x = Math.Cos(py / (flatPositionIndex - 1) * (pointNumPerSlice - 1 - j)) * (sliceWidth * (1 - ((1.0) * (pointNumPerSlice - 1 - j)) / (flatPositionIndex - 1)) + p2x * ((1.0 * (pointNumPerSlice - 1 - j)) / (flatPositionIndex - 1)));
+                                double _y = Math.Sin(py / (flatPositionIndex - 1) * (pointNumPerSlice - 1 - j)) * (sliceHeight * (1 - ((1.0) * (pointNumPerSlice - 1 - j)) / (flatPositionIndex - 1)) + p2x * ((1.0 * (pointNumPerSlice - 1 - j)) / (flatPositionIndex - 1)));
                                 framePoints[j] = section.PointAt(new Point2D(_x, _y));
                                 states[j] = (j == pointNumPerSlice - 1 - flatPositionIndex) ? State.cutPoint : State.outerPoint;
                             }
@@ -1252,16 +1252,16 @@ namespace cymeTo.DynamicGingival.GenerateGingiva
                     Plane section = new Plane(interpolationPoints[k].point, z, y);
                     Vector3D nextVector = new Vector3D(plane.PointAt(plane.Project(list[start].axis.O)), plane.PointAt(plane.Project(list[start + 1].axis.O)));
                     nextVector.Normalize();
-                    double _1 = arcWidth[start] + (arcWidth[start + 1] - arcWidth[start]) * detect / (dn);
-                    double _2 = arcHeight[start] + (arcHeight[start + 1] - arcHeight[start]) * detect / (dn);
-                    _1 /= (Math.Cos(Vector3D.AngleBetween(x, nextVector)));
+                    double sliceWidth = arcWidth[start] + (arcWidth[start + 1] - arcWidth[start]) * detect / (dn);
+                    double sliceHeight = arcHeight[start] + (arcHeight[start + 1] - arcHeight[start]) * detect / (dn);
+                    sliceWidth /= (Math.Cos(Vector3D.AngleBetween(x, nextVector)));
                     Point2D[] framePointsIn2D;
                     Dictionary<double, Point2D> intersectionPointsIn2D;
                     // frame PointSet <T axis>
                     for (int j = 0; j < pointNumPerSlice; j++)
                     {
-                        double _x = Math.Cos(Math.PI - (Math.PI / (pointNumPerSlice - 1)) * (j)) * _1 / 2;
-                        double _y = Math.Sin(Math.PI - (Math.PI / (pointNumPerSlice - 1)) * (j)) * _2;
+                        double _x = Math.Cos(Math.PI - (Math.PI / (pointNumPerSlice - 1)) * (j)) * sliceWidth / 2;
+                        double _y = Math.Sin(Math.PI - (Math.PI / (pointNumPerSlice - 1)) * (j)) * sliceHeight;
                         Point2D fp = new Point2D(_x, _y);
                         framePoints.Add(section.PointAt(fp));
                         states.Add(State.undefined);
@@ -1315,11 +1315,11 @@ namespace cymeTo.DynamicGingival.GenerateGingiva
                                 Segment2D.IntersectionAndT(new Segment2D(line.P0 + new Vector2D(line.P1, line.P0), line.P1 + new Vector2D(line.P0, line.P1)), seg, out isPoint);
                                 if (isPoint != null)
                                 {
-                                    _1 *= 1.1;
+                                    sliceWidth *= 1.1;
                                     for (int z_ = 0; z_ < pointNumPerSlice; z_++)
                                     {
-                                        double _x = Math.Cos(Math.PI - (Math.PI / (pointNumPerSlice - 1)) * (z_)) * _1 / 2;
-                                        double _y = Math.Sin(Math.PI - (Math.PI / (pointNumPerSlice - 1)) * (z_)) * _2;
+                                        double _x = Math.Cos(Math.PI - (Math.PI / (pointNumPerSlice - 1)) * (z_)) * sliceWidth / 2;
+                                        double _y = Math.Sin(Math.PI - (Math.PI / (pointNumPerSlice - 1)) * (z_)) * sliceHeight;
                                         Point2D fp = new Point2D(_x, _y);
                                         framePoints[z_] = section.PointAt(fp);
                                     }
@@ -1364,11 +1364,11 @@ namespace cymeTo.DynamicGingival.GenerateGingiva
                                     {
                                         // a_2d toooo big
                                         /////////////////////////// 当控制线上任意一点没有与原弧线相交时候 扩展 x 轴控制区域，因为扩展了x轴是好的，但是扩展y轴则会导致交错         
-                                        _1 *= 1.1;
+                                        sliceWidth *= 1.1;
                                         for (int z_ = 0; z_ < pointNumPerSlice; z_++)
                                         {
-                                            double _x = Math.Cos(Math.PI - (Math.PI / (pointNumPerSlice - 1)) * (z_)) * _1 / 2;
-                                            double _y = Math.Sin(Math.PI - (Math.PI / (pointNumPerSlice - 1)) * (z_)) * _2;
+                                            double _x = Math.Cos(Math.PI - (Math.PI / (pointNumPerSlice - 1)) * (z_)) * sliceWidth / 2;
+                                            double _y = Math.Sin(Math.PI - (Math.PI / (pointNumPerSlice - 1)) * (z_)) * sliceHeight;
                                             Point2D fp = new Point2D(_x, _y);
                                             framePoints[z_] = section.PointAt(fp);
                                         }
@@ -1426,11 +1426,11 @@ namespace cymeTo.DynamicGingival.GenerateGingiva
                         int flatPositionIndex = (pointNumPerSlice - innerPointNum) / 2; // value can change to flat insert position
                         // Halving turns the full width into a half-width radius, as in
                         // GenerateGingiva.
-                        _1 /= 2;                    // like dic_ratio
+                        sliceWidth /= 2;                    // like dic_ratio
                         for (int j = 0; j < flatPositionIndex; j++)
                         {
-                            double _x = Math.Cos(Math.PI - (px) / (flatPositionIndex - 1) * (j)) * (_1 * (1 - ((1.0) * j) / (flatPositionIndex - 1)) + p2y * ((1.0 * j) / (flatPositionIndex - 1)));
-                            double _y = Math.Sin(Math.PI - (px) / (flatPositionIndex - 1) * (j)) * (_2 * (1 - ((1.0) * j) / (flatPositionIndex - 1)) + p2y * ((1.0 * j) / (flatPositionIndex - 1)));
+                            double _x = Math.Cos(Math.PI - (px) / (flatPositionIndex - 1) * (j)) * (sliceWidth * (1 - ((1.0) * j) / (flatPositionIndex - 1)) + p2y * ((1.0 * j) / (flatPositionIndex - 1)));
+                            double _y = Math.Sin(Math.PI - (px) / (flatPositionIndex - 1) * (j)) * (sliceHeight * (1 - ((1.0) * j) / (flatPositionIndex - 1)) + p2y * ((1.0 * j) / (flatPositionIndex - 1)));
                             framePoints[j] = section.PointAt(new Point2D(_x, _y));
                             // As in GenerateGingiva, the cut positions 9 and 20 get cutPoint and
                             // the other curved points outerPoint. Smoothing below moves points by
@@ -1439,8 +1439,8 @@ namespace cymeTo.DynamicGingival.GenerateGingiva
                         }
                         for (int j = pointNumPerSlice - 1 - flatPositionIndex; j < pointNumPerSlice; j++)
                         {
-                            double _x = Math.Cos(py / (flatPositionIndex - 1) * (pointNumPerSlice - 1 - j)) * (_1 * (1 - ((1.0) * (pointNumPerSlice - 1 - j)) / (flatPositionIndex - 1)) + p2x * ((1.0 * (pointNumPerSlice - 1 - j)) / (flatPositionIndex - 1)));
-                            double _y = Math.Sin(py / (flatPositionIndex - 1) * (pointNumPerSlice - 1 - j)) * (_2 * (1 - ((1.0) * (pointNumPerSlice - 1 - j)) / (flatPositionIndex - 1)) + p2x * ((1.0 * (pointNumPerSlice - 1 - j)) / (flatPositionIndex - 1)));
+                            double _x = Math.Cos(py / (flatPositionIndex - 1) * (pointNumPerSlice - 1 - j)) * (sliceWidth * (1 - ((1.0) * (pointNumPerSlice - 1 - j)) / (flatPositionIndex - 1)) + p2x * ((1.0 * (pointNumPerSlice - 1 - j)) / (flatPositionIndex - 1)));
+                            double _y = Math.Sin(py / (flatPositionIndex - 1) * (pointNumPerSlice - 1 - j)) * (sliceHeight * (1 - ((1.0) * (pointNumPerSlice - 1 - j)) / (flatPositionIndex - 1)) + p2x * ((1.0 * (pointNumPerSlice - 1 - j)) / (flatPositionIndex - 1)));
                             framePoints[j] = section.PointAt(new Point2D(_x, _y));
                             states[j] = (j == pointNumPerSlice - 1 - flatPositionIndex) ? State.cutPoint : State.outerPoint;
                         }

@@ -1493,15 +1493,15 @@ namespace cymeTo.DynamicGingiva.CloseTeeth
                         // average radius.
                         tempRelationship.Add(p, (1 / Math.Pow(p.DistanceTo(points[i]), 3)));
                     }
-                    double num1 = 0;
-                    foreach (double num in tempRelationship.Values)
+                    double weightSum = 0;
+                    foreach (double weight in tempRelationship.Values)
                     {
-                        num1 += num;
+                        weightSum += weight;
                     }
-                    double num2 = 0.0;
+                    double weightedRadius = 0.0;
                     foreach (Point3D p in boundRelationship.Keys)
                     {
-                        num2 += boundRelationship[p] * (tempRelationship[p]) / num1;
+                        weightedRadius += boundRelationship[p] * (tempRelationship[p]) / weightSum;
                     }
                     Vector3D tmepVec = new Vector3D(twistCenter, points[i]);
                     double toLength = tmepVec.Length;
@@ -1514,13 +1514,13 @@ namespace cymeTo.DynamicGingiva.CloseTeeth
                     if (mapTris.ContainsKey(points[i]))
                     {
                         twistBoundPoints.Add(new Point3D(twistCenter.X, twistCenter.Y, twistCenter.Z)
-                        + tmepVec * (toLength + (num2 - toLength) * (0.5))
+                        + tmepVec * (toLength + (weightedRadius - toLength) * (0.5))
                         + randV * mDis * 0.05);
                     }
 
                     // The point moves halfway from its own radius toward the weighted radius, plus
                     // a random offset of up to 5% of mDis.
-                    points[i] = new Point3D(twistCenter.X, twistCenter.Y, twistCenter.Z) + tmepVec * (toLength + (num2 - toLength) * (0.5))
+                    points[i] = new Point3D(twistCenter.X, twistCenter.Y, twistCenter.Z) + tmepVec * (toLength + (weightedRadius - toLength) * (0.5))
                         + randV * mDis * 0.05;
                 }
             }
@@ -2434,7 +2434,7 @@ namespace cymeTo.DynamicGingiva.CloseTeeth
                 Dictionary<int, int> mapValue = (i == 0 ? mapLeft : mapRight);
                 Dictionary<Point3D, int> mapPnt = (i == 0 ? left : right);
                 List<Point3D> newPts = (i == 0 ? leftPts : rightPts);
-                int flag = (i == 0 ? 1 : -1);
+                int sideSign = (i == 0 ? 1 : -1);
 
                 Dictionary<int, int> tempmap = new Dictionary<int, int>();
                 foreach (int nowIndex in mapValue.Keys)
@@ -2451,9 +2451,9 @@ namespace cymeTo.DynamicGingiva.CloseTeeth
                             IndexTriangle tri1 = null;
                             IndexTriangle tri2 = null;
                             // The winding depends on which side of the edge the offset point lies,
-                            // measured against the base normal. The flag reverses the test for the
+                            // measured against the base normal. sideSign reverses the test for the
                             // second row so both side walls face outward.
-                            if (Vector3D.Dot(accumulation, bottomPlane.AxisZ) * flag > 0)
+                            if (Vector3D.Dot(accumulation, bottomPlane.AxisZ) * sideSign > 0)
                             {
                                 tri1 = new IndexTriangle(mapPoints[gingivaMesh.Vertices[neiId]], mapPoints[newPts[indexNewPts]], mapPoints[gingivaMesh.Vertices[nowIndex]]);
                                 tri2 = new IndexTriangle(mapPoints[newPts[indexNewPts]], mapPoints[gingivaMesh.Vertices[neiId]], mapPoints[newPts[indexNewPts2]]);

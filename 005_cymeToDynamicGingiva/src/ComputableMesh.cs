@@ -1107,12 +1107,12 @@ namespace cymeTo.DynamicGingiva
             }
             Point3D[] points = new Point3D[point2Index.Count];
             IndexTriangle[] tris = new IndexTriangle[remainTri.Count];
-            int num = 0;
+            int index = 0;
                 foreach (Point3D p in point2Index.Keys)
-                    points[num++] = p;
-                num = 0;
+                    points[index++] = p;
+                index = 0;
                 foreach (IndexTriangle tri in remainTri.Keys)
-                    tris[num++] = tri;
+                    tris[index++] = tri;
             return new ComputableMesh(new Mesh(points, tris));
         }
 

@@ -880,7 +880,7 @@ public string mouth_check_tooth_false_bad
         /// </summary>
         public bool HasNullData()
         {
-            bool flag1 = face_view_front_face_type == ClinicalFaceTypes.None
+            bool faceViewEmpty = face_view_front_face_type == ClinicalFaceTypes.None
                 && face_view_front_face_symmetry == ClinicalFacialSymmetry.None
                 && face_view_front_chin_midline == ClinicalChinCenterLine.None
                 && face_view_front_lip_close == ClinicalLipsClosed.None
@@ -890,7 +890,7 @@ public string mouth_check_tooth_false_bad
                 && face_view_side_jaw_down == ClinicalJawType.None
                 && face_view_side_face_shape == ClinicalSideFaceType.None;
 
-            bool flag2 = mouth_check_tooth_row == IntraoralDentitionTypes.None
+            bool mouthCheckEmpty = mouth_check_tooth_row == IntraoralDentitionTypes.None
                 && mouth_check_tooth_false_lip == string.Empty
                 && mouth_check_tooth_false_tongue == string.Empty
                 && mouth_check_tooth_false_reverse == string.Empty
@@ -916,7 +916,7 @@ public string mouth_check_tooth_false_bad
                 && mouth_check_bolton_index_all == 0
                 && ToothWidthUpperDic.Count == 0
                 && ToothWidthLowerDic.Count == 0;
-            bool flag3 = periodontal_situation_oral_health == OralHygiene.None
+            bool periodontalFunctionJawEmpty = periodontal_situation_oral_health == OralHygiene.None
                          && periodontal_situation_periodontal_stone == PeriodontalStone.None
                          && periodontal_situation_gum_hyperplasia == GingivalHyperplasia.None
                          && periodontal_situation_gum_shrinking == GingivalRecession.None
@@ -926,7 +926,7 @@ public string mouth_check_tooth_false_bad
                          && temporal_jaw_check_joint_noise == JointMurmur.None
                          && temporal_jaw_check_pain == Pain.None;
 
-            return flag1 && flag2 && flag3;
+            return faceViewEmpty && mouthCheckEmpty && periodontalFunctionJawEmpty;
         }
 
         /// <summary>

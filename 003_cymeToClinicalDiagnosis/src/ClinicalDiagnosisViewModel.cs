@@ -720,18 +720,18 @@ namespace cymeTo.ClinicalDiagnosis
         /// <summary>
         /// 获取在区域范围内的总牙齿宽度
         /// </summary>
-        /// <param name="num1"></param>
-        /// <param name="num2"></param>
+        /// <param name="firstNum"></param>
+        /// <param name="lastNum"></param>
         /// <returns></returns>
-        private double GetTotalToothWidthInArea(string num1, string num2, List<ToothBaseBlockReference> toothList)
+        private double GetTotalToothWidthInArea(string firstNum, string lastNum, List<ToothBaseBlockReference> toothList)
         {
             double width = 0.0;
-            int iNum1 = Convert.ToInt32(num1);
-            int iNum2 = Convert.ToInt32(num2);
+            int iFirstNum = Convert.ToInt32(firstNum);
+            int iLastNum = Convert.ToInt32(lastNum);
             foreach (var t in toothList)
             {
-                int iColor = Convert.ToInt32(t.Num);
-                if (iColor >= iNum1 && iColor <= iNum2)
+                int iNum = Convert.ToInt32(t.Num);
+                if (iNum >= iFirstNum && iNum <= iLastNum)
                 {
                     width += t.ToothWidth;
                 }

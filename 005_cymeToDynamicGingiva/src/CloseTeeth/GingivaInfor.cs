@@ -331,16 +331,16 @@ namespace cymeTo.DynamicGingiva.CloseTeeth
         /// </summary>
         /// <param name="p1"></param>
         /// <param name="p2"></param>
-        /// <param name="num"></param>
+        /// <param name="pointCount"></param>
         /// <param name="extendVec"></param>
         /// <param name="extendDis"></param>
         /// <returns></returns>
-        public static List<Point3D> CreateCurvePoints(Point3D p1, Point3D p2, int num, Vector3D extendVec, double extendDis)
+        public static List<Point3D> CreateCurvePoints(Point3D p1, Point3D p2, int pointCount, Vector3D extendVec, double extendDis)
         {
             // Two points or fewer means only the endpoints are returned, with nothing between
-            // them. num comes from distance/step + 1, so a gap shorter than one step gives 1 and
+            // them. pointCount comes from distance/step + 1, so a gap shorter than one step gives 1 and
             // falls here.
-            if (num <= 2)
+            if (pointCount <= 2)
             {
                 return new List<Point3D>() { p1, p2 };
             }
@@ -353,19 +353,19 @@ namespace cymeTo.DynamicGingiva.CloseTeeth
                 // extendDis along extendVec, so the samples bow out that way, e.g. a 2-unit chord
                 // with weight 0.5 pushes the control point out by 1.
                 List<Point3D> ctrs1 = new List<Point3D>() { p1, (p1 + p2) / 2 + extendVec * extendDis, p2 };
-                pts = cymeTo.MethodAlgorithm.UtilCurve.CreateCurvePoints(new devDept.Eyeshot.Entities.Curve(2, ctrs1), ctrs1, num);
+                pts = cymeTo.MethodAlgorithm.UtilCurve.CreateCurvePoints(new devDept.Eyeshot.Entities.Curve(2, ctrs1), ctrs1, pointCount);
             }
             else
             {
-                // Even spacing, e.g. a 3-unit gap with num 4 gives dis 1 and points at 0, 1 and 2
+                // Even spacing, e.g. a 3-unit gap with pointCount 4 gives dis 1 and points at 0, 1 and 2
                 // units along, then p2.
-                double dis = p1.DistanceTo(p2) / (num - 1);
+                double dis = p1.DistanceTo(p2) / (pointCount - 1);
                 Vector3D tmpvec = new Vector3D(p1, p2);
                 tmpvec.Normalize();
                 pts = new List<Point3D>();
-                for (int i = 0; i < num; i++)
+                for (int i = 0; i < pointCount; i++)
                 {
-                    if (i != num - 1)
+                    if (i != pointCount - 1)
                     {
                         pts.Add(p1 + tmpvec * i * dis);
                     }
@@ -2251,21 +2251,21 @@ namespace cymeTo.DynamicGingiva.CloseTeeth
             return path;
         }
         /// <summary>
-        /// Not a mesh search: it samples num points on the straight segment and snaps each to its
+        /// Not a mesh search: it samples sampleCount points on the straight segment and snaps each to its
         /// nearest mesh vertex. It adds each new vertex to exist, which changes the caller's
         /// dictionary, and leaves out vertices already there.
         /// </summary>
-        private List<int> GetPath(ComputableMesh mesh, Point3D start, Point3D end, Dictionary<int, int> exist, int num = 8)
+        private List<int> GetPath(ComputableMesh mesh, Point3D start, Point3D end, Dictionary<int, int> exist, int sampleCount = 8)
         {
-            // num must be at least 2. E.g. a 9.9-unit segment with 100 samples spaces them 0.1
+            // sampleCount must be at least 2. E.g. a 9.9-unit segment with 100 samples spaces them 0.1
             // apart.
-            double dis = start.DistanceTo(end) / (num - 1);
+            double dis = start.DistanceTo(end) / (sampleCount - 1);
             Vector3D vec = new Vector3D(start, end);
             vec.Normalize();
             List<int> pts = new List<int>();
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < sampleCount; i++)
             {
-                if (i != num - 1)
+                if (i != sampleCount - 1)
                 {
                     Point3D t = start + vec * i * dis;
                     int x = GetMeshIndex(t, mesh, null);

@@ -554,7 +554,7 @@ namespace cymeTo.DynamicGingiva.CloseTeeth
             // Every vertex already on the loop is blocked so joining paths do not cut back through
             // the loop, and each vertex is added at most once.
             Dictionary<int, int> bP = new Dictionary<int, int>();
-            for (int i = 0; i < (int)bound.Count; i++)
+            for (int i = 0; i < bound.Count; i++)
             {
                 if (!bP.ContainsKey(bound[i]))
                 {
@@ -562,7 +562,7 @@ namespace cymeTo.DynamicGingiva.CloseTeeth
                 }
             }
 
-            for (int i = 0; i < (int)bound.Count; i++)
+            for (int i = 0; i < bound.Count; i++)
             {
                 newBound.Add(bound[i]);
                 bool isSearch = true;

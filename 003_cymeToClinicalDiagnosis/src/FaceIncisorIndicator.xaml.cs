@@ -87,13 +87,13 @@ namespace cymeTo.ClinicalDiagnosis
         /// </summary>
         private void _this_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
-            bool b = ((bool)e.OldValue);
+            bool wasVisible = ((bool)e.OldValue);
 
-            bool b1 = ((bool)e.NewValue);
+            bool isVisible = ((bool)e.NewValue);
 
             // Runs only on a hidden-to-visible change. The first Border is remembered so the
             // layout can be handed back later.
-            if (!b && b1)
+            if (!wasVisible && isVisible)
             {
                 Border vrLayoutParent = ViewportLayout.Parent as Border;
 
@@ -105,7 +105,7 @@ namespace cymeTo.ClinicalDiagnosis
             }
             // Runs only on a visible-to-hidden change. It returns the layout to the Border
             // remembered when the control was shown.
-            if (b && !b1)
+            if (wasVisible && !isVisible)
             {
                 Border iBorder = ViewportLayout.Parent as Border;
 

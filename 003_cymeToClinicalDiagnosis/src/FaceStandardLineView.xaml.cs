@@ -29,13 +29,13 @@ namespace cymeTo.ClinicalDiagnosis
         private static void OnClinicalTypeChanged(DependencyObject obj, DependencyPropertyChangedEventArgs args)
         {
             FaceStandardLineView line = (FaceStandardLineView)obj;
-            var c = (ClinicalTypes)args.NewValue;
+            var clinicalType = (ClinicalTypes)args.NewValue;
             var b = string.Empty;
-            if (c == ClinicalTypes.Face_AnterView)
+            if (clinicalType == ClinicalTypes.Face_AnterView)
             {
                 line.img.Source = line.FaceBitmapSource;
             }
-            else if (c == ClinicalTypes.Face_SideView)
+            else if (clinicalType == ClinicalTypes.Face_SideView)
             {
                 line.img.Source = line.SkullXRayImage;
             }

@@ -30,7 +30,6 @@ namespace cymeTo.ClinicalDiagnosis
         {
             FaceStandardLineView line = (FaceStandardLineView)obj;
             var clinicalType = (ClinicalTypes)args.NewValue;
-            var b = string.Empty;
             if (clinicalType == ClinicalTypes.Face_AnterView)
             {
                 line.img.Source = line.FaceBitmapSource;

@@ -1107,12 +1107,12 @@ namespace cymeTo.DynamicGingiva
             }
             Point3D[] points = new Point3D[point2Index.Count];
             IndexTriangle[] tris = new IndexTriangle[remainTri.Count];
-            int index = 0;
+            int nextSlot = 0;
                 foreach (Point3D p in point2Index.Keys)
-                    points[index++] = p;
-                index = 0;
+                    points[nextSlot++] = p;
+                nextSlot = 0;
                 foreach (IndexTriangle tri in remainTri.Keys)
-                    tris[index++] = tri;
+                    tris[nextSlot++] = tri;
             return new ComputableMesh(new Mesh(points, tris));
         }
 

@@ -1107,10 +1107,10 @@ namespace cymeTo.DynamicGingiva.CloseTeeth
             {
                 if (parasTemp[i] > parasTemp[i + 1])
                 {
-                    double temp = (parasTemp[i] + parasTemp[i + 1]) / 2.0;
+                    double mean = (parasTemp[i] + parasTemp[i + 1]) / 2.0;
 
-                    double paraB = (parasTemp[i + 1] + temp) / 2.0;
-                    double paraF = (parasTemp[i] + temp) / 2.0;
+                    double paraB = (parasTemp[i + 1] + mean) / 2.0;
+                    double paraF = (parasTemp[i] + mean) / 2.0;
 
                     parasTemp[i] = paraB;
                     parasTemp[i + 1] = paraF;

@@ -241,8 +241,7 @@ namespace cymeTo.DynamicGingiva
                 }
             }
 
-            var res = new ComputableMesh(new Mesh(Points, Tri3s.ToArray()));
-            return res;
+            return new ComputableMesh(new Mesh(Points, Tri3s.ToArray()));
         }
     }
 }

@@ -36,8 +36,7 @@ namespace cymeTo.DynamicGingiva {
 
             PrepareTeethModel(toothMeshs);
 
-            Eyeshot.Entities.Mesh gum = this.GenerationGingiva();
-            return gum;
+            return this.GenerationGingiva();
         }
 
         /// <summary>

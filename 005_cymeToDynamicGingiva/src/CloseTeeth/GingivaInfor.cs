@@ -937,9 +937,9 @@ namespace cymeTo.DynamicGingiva.CloseTeeth
                 var p1 = boundInfors[i + 1].FrontBounds[0];
                 var p2 = boundInfors[i + 1].BackBounds[boundInfors[i + 1].BackBounds.Count - 1];
                 var p3 = boundInfors[i].BackBounds[0];
-                int l0 = (int)(p0.DistanceTo(p1) / addPtStep) + 1;
-                int l1 = (int)(p2.DistanceTo(p3) / addPtStep) + 1;
-                int length = l0 < l1 ? l0 : l1;
+                int frontPointCount = (int)(p0.DistanceTo(p1) / addPtStep) + 1;
+                int backPointCount = (int)(p2.DistanceTo(p3) / addPtStep) + 1;
+                int pointCount = frontPointCount < backPointCount ? frontPointCount : backPointCount;
                 // Both bridges bow along the sum of the two teeth's z axes. The push is the gap
                 // length times extendWeight.
                 Vector3D yv = boundInfors[i].Axis.zAxis + boundInfors[i + 1].Axis.zAxis;
@@ -947,8 +947,8 @@ namespace cymeTo.DynamicGingiva.CloseTeeth
                 vec0.Normalize();
                 Vector3D vec1 = 1 * yv;
                 vec1.Normalize();
-                boundInfors[i].FrontMidPoints = CreateCurvePoints(p0, p1, length, vec0, p0.DistanceTo(p1) * extendWeight);
-                boundInfors[i].BackMidPoints = CreateCurvePoints(p2, p3, length, vec1, p2.DistanceTo(p3) * extendWeight);
+                boundInfors[i].FrontMidPoints = CreateCurvePoints(p0, p1, pointCount, vec0, p0.DistanceTo(p1) * extendWeight);
+                boundInfors[i].BackMidPoints = CreateCurvePoints(p2, p3, pointCount, vec1, p2.DistanceTo(p3) * extendWeight);
             }
 
         }
@@ -1121,9 +1121,9 @@ namespace cymeTo.DynamicGingiva.CloseTeeth
                 var p1 = boundInfors[i + 1].FrontBounds[0];
                 var p2 = boundInfors[i + 1].BackBounds[boundInfors[i + 1].BackBounds.Count - 1];
                 var p3 = boundInfors[i].BackBounds[0];
-                int l0 = (int)(p0.DistanceTo(p1) / addPtStep) + 1;
-                int l1 = (int)(p2.DistanceTo(p3) / addPtStep) + 1;
-                int length = l0 < l1 ? l0 : l1;
+                int frontPointCount = (int)(p0.DistanceTo(p1) / addPtStep) + 1;
+                int backPointCount = (int)(p2.DistanceTo(p3) / addPtStep) + 1;
+                int pointCount = frontPointCount < backPointCount ? frontPointCount : backPointCount;
                 // Front bridges lean along the negated sum of the x axes and back bridges lean the
                 // other way, both lifted along the summed z, so the two bridges bow apart.
                 Vector3D xv = (boundInfors[i].Axis.xAxis + boundInfors[i + 1].Axis.xAxis) * (-1);
@@ -1132,8 +1132,8 @@ namespace cymeTo.DynamicGingiva.CloseTeeth
                 vec0.Normalize();
                 Vector3D vec1 = xv * (-1) + 1 * yv;
                 vec1.Normalize();
-                boundInfors[i].FrontMidPoints = CreateCurvePoints(p0, p1, length, vec0, p0.DistanceTo(p1) * extendWeight);
-                boundInfors[i].BackMidPoints = CreateCurvePoints(p2, p3, length, vec1, p2.DistanceTo(p3) * extendWeight);
+                boundInfors[i].FrontMidPoints = CreateCurvePoints(p0, p1, pointCount, vec0, p0.DistanceTo(p1) * extendWeight);
+                boundInfors[i].BackMidPoints = CreateCurvePoints(p2, p3, pointCount, vec1, p2.DistanceTo(p3) * extendWeight);
             }
         }
         /// <summary>
@@ -1478,17 +1478,17 @@ namespace cymeTo.DynamicGingiva.CloseTeeth
                 var p1 = boundInfors[i + 1].FrontBounds[0];
                 var p2 = boundInfors[i + 1].BackBounds[boundInfors[i + 1].BackBounds.Count - 1];
                 var p3 = boundInfors[i].BackBounds[0];
-                int l0 = (int)(p0.DistanceTo(p1) / addPtStep) + 1;
-                int l1 = (int)(p2.DistanceTo(p3) / addPtStep) + 1;
-                int length = l0 < l1 ? l0 : l1;
+                int frontPointCount = (int)(p0.DistanceTo(p1) / addPtStep) + 1;
+                int backPointCount = (int)(p2.DistanceTo(p3) / addPtStep) + 1;
+                int pointCount = frontPointCount < backPointCount ? frontPointCount : backPointCount;
                 Vector3D xv = (boundInfors[i].Axis.xAxis + boundInfors[i + 1].Axis.xAxis) * (-1);
                 Vector3D yv = boundInfors[i].Axis.zAxis + boundInfors[i + 1].Axis.zAxis;
                 Vector3D vec0 = xv * 1 + 1 * yv;
                 vec0.Normalize();
                 Vector3D vec1 = xv * (-1) + 1 * yv;
                 vec1.Normalize();
-                boundInfors[i].FrontMidPoints = CreateCurvePoints(p0, p1, length, vec0, p0.DistanceTo(p1) * extendWeight);
-                boundInfors[i].BackMidPoints = CreateCurvePoints(p2, p3, length, vec1, p2.DistanceTo(p3) * extendWeight);
+                boundInfors[i].FrontMidPoints = CreateCurvePoints(p0, p1, pointCount, vec0, p0.DistanceTo(p1) * extendWeight);
+                boundInfors[i].BackMidPoints = CreateCurvePoints(p2, p3, pointCount, vec1, p2.DistanceTo(p3) * extendWeight);
             }
         }
         /// <summary>

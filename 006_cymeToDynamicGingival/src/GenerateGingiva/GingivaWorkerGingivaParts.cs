@@ -490,11 +490,11 @@ namespace cymeTo.DynamicGingival.GenerateGingiva
                     {
                         k = 1;
                     }
-                    // flag: -1 means no slice yet in this gap. 0 means the last slice crossed
-                    // fewer than two boundary edges, and 1 means it crossed at least two. flag2
+                    // lastSliceCrossing: -1 means no slice yet in this gap. 0 means the last slice crossed
+                    // fewer than two boundary edges, and 1 means it crossed at least two. crossingChangePending
                     // marks a pending change between those cases.
-                    int flag = -1;
-                    bool flag2 = false;
+                    int lastSliceCrossing = -1;
+                    bool crossingChangePending = false;
                     while (k <= interpolationPoints.Count - 1)
                     {
                         detect = 1 * k;
@@ -511,21 +511,21 @@ namespace cymeTo.DynamicGingival.GenerateGingiva
                         nextVector.Normalize();
                         // Linear blend of neighbouring tooth sizes. For example, widths 6 and 8 at
                         // k = 75 of 150 give 7.
-                        double _1 = arcWidth[i] + (arcWidth[i + 1] - arcWidth[i]) * detect / (dn);
-                        double _2 = arcHeight[i] + (arcHeight[i + 1] - arcHeight[i]) * detect / (dn);
+                        double sliceWidth = arcWidth[i] + (arcWidth[i + 1] - arcWidth[i]) * detect / (dn);
+                        double sliceHeight = arcHeight[i] + (arcHeight[i + 1] - arcHeight[i]) * detect / (dn);
                         // Widens the slice when the sweep tangent is oblique to the tooth-to-tooth
                         // direction, so it still spans the tooth's width. At 60° the width
                         // doubles. Near 90° the divisor approaches zero.
-                        _1 /= (Math.Cos(Vector3D.AngleBetween(x, nextVector)));
+                        sliceWidth /= (Math.Cos(Vector3D.AngleBetween(x, nextVector)));
                         Point2D[] framePointsIn2D;
                         Dictionary<double, Point2D> intersectionPointsIn2D;
                         // frame PointSet <T axis>
                         for (int j = 0; j < pointNumPerSlice; j++)
                         {
                             // Half-ellipse of 30 points. j = 0 sits at (-w/2, 0), j = 29 at (+w/2,
-                            // 0) and the top at height _2. The angle step is PI/29.
-                            double _x = Math.Cos(Math.PI - (Math.PI / (pointNumPerSlice - 1)) * (j)) * _1 / 2;
-                            double _y = Math.Sin(Math.PI - (Math.PI / (pointNumPerSlice - 1)) * (j)) * _2;
+                            // 0) and the top at height sliceHeight. The angle step is PI/29.
+                            double _x = Math.Cos(Math.PI - (Math.PI / (pointNumPerSlice - 1)) * (j)) * sliceWidth / 2;
+                            double _y = Math.Sin(Math.PI - (Math.PI / (pointNumPerSlice - 1)) * (j)) * sliceHeight;
                             Point2D fp = new Point2D(_x, _y);
                             framePoints.Add(section.PointAt(fp));
                             states.Add(State.undefined);
@@ -542,7 +542,7 @@ namespace cymeTo.DynamicGingival.GenerateGingiva
                         // edge of either neighbouring tooth that only a longer chord would reach.
                         while (true)
                         {
-                            bool flag3 = false; // controll mark
+                            bool sliceWidened = false; // controll mark
                             // check intersect
                             Segment2D line = new Segment2D(framePointsIn2D[0], framePointsIn2D[framePointsIn2D.Length - 1]);
                             intersectionPointsIn2D = new Dictionary<double, Point2D>();
@@ -581,11 +581,11 @@ namespace cymeTo.DynamicGingival.GenerateGingiva
                                     {
                                         // a_2d toooo big
                                         /////////////////////////// 当控制线上任意一点没有与原弧线相交时候 扩展 x 轴控制区域，因为扩展了x轴是好的，但是扩展y轴则会导致交错         
-                                        _1 *= 1.1;
+                                        sliceWidth *= 1.1;
                                         for (int z_ = 0; z_ < pointNumPerSlice; z_++)
                                         {
-                                            double _x = Math.Cos(Math.PI - (Math.PI / (pointNumPerSlice - 1)) * (z_)) * _1 / 2;
-                                            double _y = Math.Sin(Math.PI - (Math.PI / (pointNumPerSlice - 1)) * (z_)) * _2;
+                                            double _x = Math.Cos(Math.PI - (Math.PI / (pointNumPerSlice - 1)) * (z_)) * sliceWidth / 2;
+                                            double _y = Math.Sin(Math.PI - (Math.PI / (pointNumPerSlice - 1)) * (z_)) * sliceHeight;
                                             Point2D fp = new Point2D(_x, _y);
                                             framePoints[z_] = section.PointAt(fp);
                                         }
@@ -594,13 +594,13 @@ namespace cymeTo.DynamicGingival.GenerateGingiva
                                         {
                                             framePointsIn2D[z_] = plane.Project(framePoints[z_]);
                                         }
-                                        flag3 = true;
+                                        sliceWidened = true;
                                         break;
                                     }
                                 }
                             }
                             // 配合上一个判定，当控制线段数目完备时候一定不需要重新扩展
-                            if (!flag3)
+                            if (!sliceWidened)
                             {
                                 for (int j = 0; j < OldProjOfBounds[i + 1].Count; j++)
                                 {
@@ -629,11 +629,11 @@ namespace cymeTo.DynamicGingival.GenerateGingiva
                                         {
                                             // a_2d toooo big
                                             /////////////////////////// 当控制线上任意一点没有与原弧线相交时候 扩展 x 轴控制区域，因为扩展了x轴是好的，但是扩展y轴则会导致交错         
-                                            _1 *= 1.1;
+                                            sliceWidth *= 1.1;
                                             for (int z_ = 0; z_ < pointNumPerSlice; z_++)
                                             {
-                                                double _x = Math.Cos(Math.PI - (Math.PI / (pointNumPerSlice - 1)) * (z_)) * _1 / 2;
-                                                double _y = Math.Sin(Math.PI - (Math.PI / (pointNumPerSlice - 1)) * (z_)) * _2;
+                                                double _x = Math.Cos(Math.PI - (Math.PI / (pointNumPerSlice - 1)) * (z_)) * sliceWidth / 2;
+                                                double _y = Math.Sin(Math.PI - (Math.PI / (pointNumPerSlice - 1)) * (z_)) * sliceHeight;
                                                 Point2D fp = new Point2D(_x, _y);
                                                 framePoints[z_] = section.PointAt(fp);
                                             }
@@ -642,13 +642,13 @@ namespace cymeTo.DynamicGingival.GenerateGingiva
                                             {
                                                 framePointsIn2D[z_] = plane.Project(framePoints[z_]);
                                             }
-                                            flag3 = true;
+                                            sliceWidened = true;
                                             break;
                                         }
                                     }
                                 }
                                 // 当两列曲线均没有相交点的时候我们退出最内层的循环
-                                if (!flag3)
+                                if (!sliceWidened)
                                 {
                                     break;
                                 }
@@ -660,23 +660,23 @@ namespace cymeTo.DynamicGingival.GenerateGingiva
                         dl.Sort();
                         if (dl.Count >= 2)
                         {
-                            // flag == -1 begin of smallest unit
-                            // flag == 0 in smallest unit
-                            // flag == 1 end of smallest unit & begin the other smallest unit
-                            if (flag == -1)
+                            // lastSliceCrossing == -1 begin of smallest unit
+                            // lastSliceCrossing == 0 in smallest unit
+                            // lastSliceCrossing == 1 end of smallest unit & begin the other smallest unit
+                            if (lastSliceCrossing == -1)
                             {
-                                flag = 1;
+                                lastSliceCrossing = 1;
                             }
-                            if (flag == 0)
+                            if (lastSliceCrossing == 0)
                             {
-                                if(flag2)
+                                if(crossingChangePending)
                                 {
-                                    flag2 = false;
-                                    flag = 1;
+                                    crossingChangePending = false;
+                                    lastSliceCrossing = 1;
                                 }
                                 else
                                 {
-                                    flag2 = true;
+                                    crossingChangePending = true;
                                 }
                                 
                                     // k is unchanged here, so the same sample is computed again.
@@ -701,14 +701,14 @@ namespace cymeTo.DynamicGingival.GenerateGingiva
                             // on a straight line in between.
                             int flatPositionIndex = (pointNumPerSlice - innerPointNum) / 2; // value can change to flat insert position
                             // 为了防止切割到两边的部分,进行缩进,踏平弧线的状态
-                            _1 /= 2;
+                            sliceWidth /= 2;
                             for (int j = 0; j < flatPositionIndex; j++)
                             {
                                 // At j = 0 this is the outline point at angle PI. At j = 9 the
                                 // angle has turned by px and the radius has become the distance to
                                 // the first hit, so point 9 lands on that boundary point.
-                                double _x = Math.Cos(Math.PI - (px) / (flatPositionIndex - 1) * (j)) * (_1 * (1 - ((1.0) * j) / (flatPositionIndex - 1)) + p2y * ((1.0 * j) / (flatPositionIndex - 1)));
-                                double _y = Math.Sin(Math.PI - (px) / (flatPositionIndex - 1) * (j)) * (_2 * (1 - ((1.0) * j) / (flatPositionIndex - 1)) + p2y * ((1.0 * j) / (flatPositionIndex - 1)));
+                                double _x = Math.Cos(Math.PI - (px) / (flatPositionIndex - 1) * (j)) * (sliceWidth * (1 - ((1.0) * j) / (flatPositionIndex - 1)) + p2y * ((1.0 * j) / (flatPositionIndex - 1)));
+                                double _y = Math.Sin(Math.PI - (px) / (flatPositionIndex - 1) * (j)) * (sliceHeight * (1 - ((1.0) * j) / (flatPositionIndex - 1)) + p2y * ((1.0 * j) / (flatPositionIndex - 1)));
                                 framePoints[j] = section.PointAt(new Point2D(_x, _y));
                                 states[j] = (j == flatPositionIndex - 1) ? State.cutPoint : State.outerPoint;
                             }
@@ -716,8 +716,8 @@ namespace cymeTo.DynamicGingival.GenerateGingiva
                             {
                                 // Mirror of the loop above, counted from the lingual end: j = 29
                                 // is the outline end and j = 20 lands on the last hit.
-                                double _x = Math.Cos(py / (flatPositionIndex - 1) * (pointNumPerSlice - 1 - j)) * (_1 * (1 - ((1.0) * (pointNumPerSlice - 1 - j)) / (flatPositionIndex - 1)) + p2x * ((1.0 * (pointNumPerSlice - 1 - j)) / (flatPositionIndex - 1)));
-                                double _y = Math.Sin(py / (flatPositionIndex - 1) * (pointNumPerSlice - 1 - j)) * (_2 * (1 - ((1.0) * (pointNumPerSlice - 1 - j)) / (flatPositionIndex - 1)) + p2x * ((1.0 * (pointNumPerSlice - 1 - j)) / (flatPositionIndex - 1)));
+                                double _x = Math.Cos(py / (flatPositionIndex - 1) * (pointNumPerSlice - 1 - j)) * (sliceWidth * (1 - ((1.0) * (pointNumPerSlice - 1 - j)) / (flatPositionIndex - 1)) + p2x * ((1.0 * (pointNumPerSlice - 1 - j)) / (flatPositionIndex - 1)));
+                                double _y = Math.Sin(py / (flatPositionIndex - 1) * (pointNumPerSlice - 1 - j)) * (sliceHeight * (1 - ((1.0) * (pointNumPerSlice - 1 - j)) / (flatPositionIndex - 1)) + p2x * ((1.0 * (pointNumPerSlice - 1 - j)) / (flatPositionIndex - 1)));
                                 framePoints[j] = section.PointAt(new Point2D(_x, _y));
                                 states[j] = (j == pointNumPerSlice - 1 - flatPositionIndex) ? State.cutPoint : State.outerPoint;
                             }
@@ -734,20 +734,20 @@ namespace cymeTo.DynamicGingival.GenerateGingiva
                         {
                             // Slices with fewer than two hits keep the plain outline with every
                             // state undefined.
-                            if (flag == -1)
+                            if (lastSliceCrossing == -1)
                             {
-                                flag = 0;
+                                lastSliceCrossing = 0;
                             }
-                            if (flag == 1)
+                            if (lastSliceCrossing == 1)
                             {
-                                if (flag2)
+                                if (crossingChangePending)
                                 {
-                                    flag2 = false;
-                                    flag = 0;   
+                                    crossingChangePending = false;
+                                    lastSliceCrossing = 0;   
                                 }
                                 else
                                 {
-                                    flag2 = true;
+                                    crossingChangePending = true;
                                 }
                                 continue;
                             }
@@ -763,7 +763,7 @@ namespace cymeTo.DynamicGingival.GenerateGingiva
                         }
                         // Advances by one sample only while a change is pending, and by 10
                         // otherwise.
-                        if (flag2)
+                        if (crossingChangePending)
                         {
                             k++;
                         }
@@ -1239,8 +1239,8 @@ namespace cymeTo.DynamicGingival.GenerateGingiva
                 {
                     k = 1;
                 }
-                int flag = -1;
-                bool flag2 = false;
+                int lastSliceCrossing = -1;
+                bool crossingChangePending = false;
                 while (k <= interpolationPoints.Count - 1)
                 {
                     detect = 1 * k;
@@ -1252,16 +1252,16 @@ namespace cymeTo.DynamicGingival.GenerateGingiva
                     Plane section = new Plane(interpolationPoints[k].point, z, y);
                     Vector3D nextVector = new Vector3D(plane.PointAt(plane.Project(list[start].axis.O)), plane.PointAt(plane.Project(list[start + 1].axis.O)));
                     nextVector.Normalize();
-                    double _1 = arcWidth[start] + (arcWidth[start + 1] - arcWidth[start]) * detect / (dn);
-                    double _2 = arcHeight[start] + (arcHeight[start + 1] - arcHeight[start]) * detect / (dn);
-                    _1 /= (Math.Cos(Vector3D.AngleBetween(x, nextVector)));
+                    double sliceWidth = arcWidth[start] + (arcWidth[start + 1] - arcWidth[start]) * detect / (dn);
+                    double sliceHeight = arcHeight[start] + (arcHeight[start + 1] - arcHeight[start]) * detect / (dn);
+                    sliceWidth /= (Math.Cos(Vector3D.AngleBetween(x, nextVector)));
                     Point2D[] framePointsIn2D;
                     Dictionary<double, Point2D> intersectionPointsIn2D;
                     // frame PointSet <T axis>
                     for (int j = 0; j < pointNumPerSlice; j++)
                     {
-                        double _x = Math.Cos(Math.PI - (Math.PI / (pointNumPerSlice - 1)) * (j)) * _1 / 2;
-                        double _y = Math.Sin(Math.PI - (Math.PI / (pointNumPerSlice - 1)) * (j)) * _2;
+                        double _x = Math.Cos(Math.PI - (Math.PI / (pointNumPerSlice - 1)) * (j)) * sliceWidth / 2;
+                        double _y = Math.Sin(Math.PI - (Math.PI / (pointNumPerSlice - 1)) * (j)) * sliceHeight;
                         Point2D fp = new Point2D(_x, _y);
                         framePoints.Add(section.PointAt(fp));
                         states.Add(State.undefined);
@@ -1276,7 +1276,7 @@ namespace cymeTo.DynamicGingival.GenerateGingiva
                     intersectionPointsIn2D = new Dictionary<double, Point2D>();
                     while (true)
                     {
-                        bool flag3 = false; // controll mark
+                        bool sliceWidened = false; // controll mark
                         // check intersect
                         intersectionPointsIn2D = new Dictionary<double, Point2D>();
                         // i index is different in this time
@@ -1315,11 +1315,11 @@ namespace cymeTo.DynamicGingival.GenerateGingiva
                                 Segment2D.IntersectionAndT(new Segment2D(line.P0 + new Vector2D(line.P1, line.P0), line.P1 + new Vector2D(line.P0, line.P1)), seg, out isPoint);
                                 if (isPoint != null)
                                 {
-                                    _1 *= 1.1;
+                                    sliceWidth *= 1.1;
                                     for (int z_ = 0; z_ < pointNumPerSlice; z_++)
                                     {
-                                        double _x = Math.Cos(Math.PI - (Math.PI / (pointNumPerSlice - 1)) * (z_)) * _1 / 2;
-                                        double _y = Math.Sin(Math.PI - (Math.PI / (pointNumPerSlice - 1)) * (z_)) * _2;
+                                        double _x = Math.Cos(Math.PI - (Math.PI / (pointNumPerSlice - 1)) * (z_)) * sliceWidth / 2;
+                                        double _y = Math.Sin(Math.PI - (Math.PI / (pointNumPerSlice - 1)) * (z_)) * sliceHeight;
                                         Point2D fp = new Point2D(_x, _y);
                                         framePoints[z_] = section.PointAt(fp);
                                     }
@@ -1328,12 +1328,12 @@ namespace cymeTo.DynamicGingival.GenerateGingiva
                                     {
                                         framePointsIn2D[z_] = plane.Project(framePoints[z_]);
                                     }
-                                    flag3 = true;
+                                    sliceWidened = true;
                                     break;
                                 }
                             }
                         }
-                        if (!flag3)
+                        if (!sliceWidened)
                         {
                             // 当控制线上任意一点没有与原弧线相交时候 扩展 x 轴控制区域，因为扩展了x轴是好的，但是扩展y轴则会导致交错
                             for (int j = 0; j < OldProjOfBounds[cutIndex + 1].Count; j++)
@@ -1364,11 +1364,11 @@ namespace cymeTo.DynamicGingival.GenerateGingiva
                                     {
                                         // a_2d toooo big
                                         /////////////////////////// 当控制线上任意一点没有与原弧线相交时候 扩展 x 轴控制区域，因为扩展了x轴是好的，但是扩展y轴则会导致交错         
-                                        _1 *= 1.1;
+                                        sliceWidth *= 1.1;
                                         for (int z_ = 0; z_ < pointNumPerSlice; z_++)
                                         {
-                                            double _x = Math.Cos(Math.PI - (Math.PI / (pointNumPerSlice - 1)) * (z_)) * _1 / 2;
-                                            double _y = Math.Sin(Math.PI - (Math.PI / (pointNumPerSlice - 1)) * (z_)) * _2;
+                                            double _x = Math.Cos(Math.PI - (Math.PI / (pointNumPerSlice - 1)) * (z_)) * sliceWidth / 2;
+                                            double _y = Math.Sin(Math.PI - (Math.PI / (pointNumPerSlice - 1)) * (z_)) * sliceHeight;
                                             Point2D fp = new Point2D(_x, _y);
                                             framePoints[z_] = section.PointAt(fp);
                                         }
@@ -1377,12 +1377,12 @@ namespace cymeTo.DynamicGingival.GenerateGingiva
                                         {
                                             framePointsIn2D[z_] = plane.Project(framePoints[z_]);
                                         }
-                                        flag3 = true;
+                                        sliceWidened = true;
                                         break;
                                     }
                                 }
                             }
-                            if (!flag3)
+                            if (!sliceWidened)
                             {
                                 break;
                             }
@@ -1392,23 +1392,23 @@ namespace cymeTo.DynamicGingival.GenerateGingiva
                     dl.Sort();
                     if (dl.Count >= 2)
                     {
-                        // flag == -1 begin of smallest unit
-                        // flag == 0 in smallest unit
-                        // flag == 1 end of smallest unit & begin the other smallest unit
-                        if (flag == -1)
+                        // lastSliceCrossing == -1 begin of smallest unit
+                        // lastSliceCrossing == 0 in smallest unit
+                        // lastSliceCrossing == 1 end of smallest unit & begin the other smallest unit
+                        if (lastSliceCrossing == -1)
                         {
-                            flag = 1;
+                            lastSliceCrossing = 1;
                         }
-                        if (flag == 0)
+                        if (lastSliceCrossing == 0)
                         {
-                            if (flag2)
+                            if (crossingChangePending)
                             {
-                                flag2 = false;
-                                flag = 1;
+                                crossingChangePending = false;
+                                lastSliceCrossing = 1;
                             }
                             else
                             {
-                                flag2 = true;
+                                crossingChangePending = true;
                             }
                             continue;
                         }
@@ -1426,11 +1426,11 @@ namespace cymeTo.DynamicGingival.GenerateGingiva
                         int flatPositionIndex = (pointNumPerSlice - innerPointNum) / 2; // value can change to flat insert position
                         // Halving turns the full width into a half-width radius, as in
                         // GenerateGingiva.
-                        _1 /= 2;                    // like dic_ratio
+                        sliceWidth /= 2;                    // like dic_ratio
                         for (int j = 0; j < flatPositionIndex; j++)
                         {
-                            double _x = Math.Cos(Math.PI - (px) / (flatPositionIndex - 1) * (j)) * (_1 * (1 - ((1.0) * j) / (flatPositionIndex - 1)) + p2y * ((1.0 * j) / (flatPositionIndex - 1)));
-                            double _y = Math.Sin(Math.PI - (px) / (flatPositionIndex - 1) * (j)) * (_2 * (1 - ((1.0) * j) / (flatPositionIndex - 1)) + p2y * ((1.0 * j) / (flatPositionIndex - 1)));
+                            double _x = Math.Cos(Math.PI - (px) / (flatPositionIndex - 1) * (j)) * (sliceWidth * (1 - ((1.0) * j) / (flatPositionIndex - 1)) + p2y * ((1.0 * j) / (flatPositionIndex - 1)));
+                            double _y = Math.Sin(Math.PI - (px) / (flatPositionIndex - 1) * (j)) * (sliceHeight * (1 - ((1.0) * j) / (flatPositionIndex - 1)) + p2y * ((1.0 * j) / (flatPositionIndex - 1)));
                             framePoints[j] = section.PointAt(new Point2D(_x, _y));
                             // As in GenerateGingiva, the cut positions 9 and 20 get cutPoint and
                             // the other curved points outerPoint. Smoothing below moves points by
@@ -1439,8 +1439,8 @@ namespace cymeTo.DynamicGingival.GenerateGingiva
                         }
                         for (int j = pointNumPerSlice - 1 - flatPositionIndex; j < pointNumPerSlice; j++)
                         {
-                            double _x = Math.Cos(py / (flatPositionIndex - 1) * (pointNumPerSlice - 1 - j)) * (_1 * (1 - ((1.0) * (pointNumPerSlice - 1 - j)) / (flatPositionIndex - 1)) + p2x * ((1.0 * (pointNumPerSlice - 1 - j)) / (flatPositionIndex - 1)));
-                            double _y = Math.Sin(py / (flatPositionIndex - 1) * (pointNumPerSlice - 1 - j)) * (_2 * (1 - ((1.0) * (pointNumPerSlice - 1 - j)) / (flatPositionIndex - 1)) + p2x * ((1.0 * (pointNumPerSlice - 1 - j)) / (flatPositionIndex - 1)));
+                            double _x = Math.Cos(py / (flatPositionIndex - 1) * (pointNumPerSlice - 1 - j)) * (sliceWidth * (1 - ((1.0) * (pointNumPerSlice - 1 - j)) / (flatPositionIndex - 1)) + p2x * ((1.0 * (pointNumPerSlice - 1 - j)) / (flatPositionIndex - 1)));
+                            double _y = Math.Sin(py / (flatPositionIndex - 1) * (pointNumPerSlice - 1 - j)) * (sliceHeight * (1 - ((1.0) * (pointNumPerSlice - 1 - j)) / (flatPositionIndex - 1)) + p2x * ((1.0 * (pointNumPerSlice - 1 - j)) / (flatPositionIndex - 1)));
                             framePoints[j] = section.PointAt(new Point2D(_x, _y));
                             states[j] = (j == pointNumPerSlice - 1 - flatPositionIndex) ? State.cutPoint : State.outerPoint;
                         }
@@ -1452,20 +1452,20 @@ namespace cymeTo.DynamicGingival.GenerateGingiva
                     }
                     else // just one smallest unit
                     {
-                        if (flag == -1)
+                        if (lastSliceCrossing == -1)
                         {
-                            flag = 0;
+                            lastSliceCrossing = 0;
                         }
-                        if (flag == 1)
+                        if (lastSliceCrossing == 1)
                         {
-                            if (flag2)
+                            if (crossingChangePending)
                             {
-                                flag2 = false;
-                                flag = 0;
+                                crossingChangePending = false;
+                                lastSliceCrossing = 0;
                             }
                             else
                             {
-                                flag2 = true;
+                                crossingChangePending = true;
                             }
                             continue;
                         }
@@ -1477,7 +1477,7 @@ namespace cymeTo.DynamicGingival.GenerateGingiva
                         newBreakPoints.Add(newGingivaArcPoints.Count);
                         break;
                     }
-                    if (flag2)
+                    if (crossingChangePending)
                     {
                         k++;
                     }

@@ -289,7 +289,7 @@ namespace cyleLio.ViewModel
             Entity entity;
             // The lock serializes file reading and DoWork on the shared viewport, so concurrent
             // loads do not overlap.
-            lock (NS3jvvwZgA)
+            lock (attachmentModelLock)
             {
                 // A missing path throws from File.OpenRead; the stream is not disposed here.
                 var readOBJ = new ReadOBJ(File.OpenRead(path), Mesh.edgeStyleType.Sharp);

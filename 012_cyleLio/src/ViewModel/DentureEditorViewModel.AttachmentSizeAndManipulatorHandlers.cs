@@ -159,25 +159,25 @@ namespace cyleLio.ViewModel
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private bool IsToothOfId(Entity _)
 		{
-			return _ is ToothBase && ((ToothBase)_).Id == gHocZ40Qrk;
+			return _ is ToothBase && ((ToothBase)_).Id == soughtIdOrBlockName;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private bool IsUnboundToothBlockOfName(Entity _)
 		{
-			return _ is ToothBlockReference && ((ToothBlockReference)_).BlockName == gHocZ40Qrk && _.EntityData == null;
+			return _ is ToothBlockReference && ((ToothBlockReference)_).BlockName == soughtIdOrBlockName && _.EntityData == null;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private bool IsReferenceOfCurrentTooth(ToothBlockReference _)
 		{
-			return _.EntityRefed.Id == yAbjoENK8o.Id;
+			return _.EntityRefed.Id == hoveredTooth.Id;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private bool IsReferenceOfCurrentToothAlt(ToothBlockReference _)
 		{
-			return _.EntityRefed.Id == yAbjoENK8o.Id;
+			return _.EntityRefed.Id == hoveredTooth.Id;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

@@ -245,9 +245,9 @@ namespace cyleLio.ViewModel
         private void Redo_AxisCanMoved(AttachmentBaseBlockRef attachment)
         {
             // This needs a prior Undo_AxisCanMoved call to capture the pre-edit state into
-            // aE4j09s1o7. Without one there is nothing to pair the new axis with, so nothing is
+            // attachmentUndoRecord. Without one there is nothing to pair the new axis with, so nothing is
             // pushed.
-            if (aE4j09s1o7.Atta == null)
+            if (attachmentUndoRecord.Atta == null)
             {
                 return;
             }
@@ -263,17 +263,17 @@ namespace cyleLio.ViewModel
 
             // Return early when the realigned axis matches the one captured before the edit
             // (origin and all three axes equal). A no-op realign then pushes no undo step.
-            if (((Point3D)axis.O == (Point3D)aE4j09s1o7.Atta.LocalAxis.O) &&
-                ((Point3D)axis.xAxis == (Point3D)aE4j09s1o7.Atta.LocalAxis.xAxis) &&
-                ((Point3D)axis.yAxis == (Point3D)aE4j09s1o7.Atta.LocalAxis.yAxis) &&
-                ((Point3D)axis.zAxis == (Point3D)aE4j09s1o7.Atta.LocalAxis.zAxis))
+            if (((Point3D)axis.O == (Point3D)attachmentUndoRecord.Atta.LocalAxis.O) &&
+                ((Point3D)axis.xAxis == (Point3D)attachmentUndoRecord.Atta.LocalAxis.xAxis) &&
+                ((Point3D)axis.yAxis == (Point3D)attachmentUndoRecord.Atta.LocalAxis.yAxis) &&
+                ((Point3D)axis.zAxis == (Point3D)attachmentUndoRecord.Atta.LocalAxis.zAxis))
             {
                 return;
             }
 
-            aE4j09s1o7.NewAxis = axis;
+            attachmentUndoRecord.NewAxis = axis;
 
-            UndoRedoManager.Instance().Push(ToothAttachmentCancelOperation, aE4j09s1o7, String.Empty);
+            UndoRedoManager.Instance().Push(ToothAttachmentCancelOperation, attachmentUndoRecord, String.Empty);
         }
 
         /// <summary>
@@ -284,7 +284,7 @@ namespace cyleLio.ViewModel
         {
             // Capture the attachment state before the axis edit starts. Redo_AxisCanMoved later
             // compares against this and completes it.
-            aE4j09s1o7 = GetAttachmentObj(att, 2);
+            attachmentUndoRecord = GetAttachmentObj(att, 2);
         }
 
         /// <summary>
@@ -295,17 +295,17 @@ namespace cyleLio.ViewModel
         private void Redo_AttachmentMove(AttachmentBaseBlockRef att, Point3D p3D)
         {
             // This completes the state captured by Undo_AttachmentMove. Calling it without that
-            // earlier call reuses whatever aE4j09s1o7 last held.
-            aE4j09s1o7.NewMovePoint = p3D;
-            UndoRedoManager.Instance().Push(UndoRedo_AttachmentMove, aE4j09s1o7, string.Empty);
+            // earlier call reuses whatever attachmentUndoRecord last held.
+            attachmentUndoRecord.NewMovePoint = p3D;
+            UndoRedoManager.Instance().Push(UndoRedo_AttachmentMove, attachmentUndoRecord, string.Empty);
         }
 
         private void Undo_AttachmentMove(AttachmentBaseBlockRef att, Point3D p3D)
         {
             // First half of a move pair: record the attachment and its starting point.
             // Redo_AttachmentMove must follow with the end point before anything is pushed.
-            aE4j09s1o7 = GetAttachmentObj(att, 2);
-            aE4j09s1o7.OldMovePoint = p3D;
+            attachmentUndoRecord = GetAttachmentObj(att, 2);
+            attachmentUndoRecord.OldMovePoint = p3D;
         }
 
         #endregion Attachments

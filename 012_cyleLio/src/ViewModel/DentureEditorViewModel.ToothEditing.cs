@@ -295,7 +295,7 @@ namespace cyleLio.ViewModel
 								// undone here.
 								if (toothBlockReference == null || toothBlockReference.IsUnmovable || toothBlockReference.IsLocked || toothBlockReference.EntityData != null)
 								{
-									if (this.yAbjoENK8o != null)
+									if (this.hoveredTooth != null)
 									{
 										// Restores the previously hovered tooth before the new
 										// hover target is painted; its colour depends on whether
@@ -306,7 +306,7 @@ namespace cyleLio.ViewModel
 										{
 											if (this.SelectedTooth != null)
 											{
-												if (this.yAbjoENK8o.Id == this.SelectedTooth.Id)
+												if (this.hoveredTooth.Id == this.SelectedTooth.Id)
 												{
 													this.SetToothMaterialName(toothBlockReference2, this.IsOcclusOn ? Helper.ToothDefault_Alpha_Selected : Helper.ToothDefault_Selected);
 												}
@@ -319,7 +319,7 @@ namespace cyleLio.ViewModel
 											{
 												this.SetToothMaterialName(toothBlockReference2, this.IsOcclusOn);
 											}
-											this.yAbjoENK8o = null;
+											this.hoveredTooth = null;
 										}
 									}
 									if (toothBlockReference != null)
@@ -331,10 +331,10 @@ namespace cyleLio.ViewModel
 								{
 									// Looked up before the hover field is overwritten below, so
 									// the old hovered block can still be repainted.
-									ToothBlockReference toothBlockReference3 = (this.yAbjoENK8o == null) ? null : this.toothBlockReferenceList.Where(new Func<ToothBlockReference, bool>(this.IsReferenceOfCurrentToothAlt)).SingleOrDefault();
+									ToothBlockReference toothBlockReference3 = (this.hoveredTooth == null) ? null : this.toothBlockReferenceList.Where(new Func<ToothBlockReference, bool>(this.IsReferenceOfCurrentToothAlt)).SingleOrDefault();
 									if (this.SelectedTooth == null)
 									{
-										if (this.yAbjoENK8o != null && this.yAbjoENK8o.Id != toothBlockReference.EntityRefed.Id)
+										if (this.hoveredTooth != null && this.hoveredTooth.Id != toothBlockReference.EntityRefed.Id)
 										{
 											if (toothBlockReference3 != null)
 											{
@@ -348,14 +348,14 @@ namespace cyleLio.ViewModel
 									}
 									else
 									{
-										if (this.yAbjoENK8o != null && this.SelectedTooth.Id == this.yAbjoENK8o.Id)
+										if (this.hoveredTooth != null && this.SelectedTooth.Id == this.hoveredTooth.Id)
 										{
 											if (toothBlockReference3 != null)
 											{
 												this.SetToothMaterialName(toothBlockReference3, this.IsOcclusOn);
 											}
 										}
-										else if (this.yAbjoENK8o != null && toothBlockReference3 != null)
+										else if (this.hoveredTooth != null && toothBlockReference3 != null)
 										{
 											this.SetToothMaterialName(toothBlockReference3, this.IsOcclusOn ? Helper.ToothDefault_Alpha_ExceptSelected : Helper.ToothDefault_ExceptSelected);
 										}
@@ -367,7 +367,7 @@ namespace cyleLio.ViewModel
 									// Recorded last so the next move event knows which tooth to
 									// restore; it is cleared only when the cursor leaves all
 									// hoverable teeth.
-									this.yAbjoENK8o = toothBlockReference.EntityRefed;
+									this.hoveredTooth = toothBlockReference.EntityRefed;
 								}
 							}
 						}

@@ -131,7 +131,7 @@ namespace cyleLio.ViewModel
 
                     // Switching off restores the step index saved before the analysis view set it
                     // to step 0.
-                    StepIndex = NpklXx8xWh;
+                    StepIndex = previousStepIndex;
                     SetNavigationMode(NavigationMode);
                     Thread.Sleep(300);
                     // The front view is applied three times in a row after the short pause above.
@@ -142,12 +142,12 @@ namespace cyleLio.ViewModel
                 }
                 // A new list is created when switching on, so switching off can read the numbers
                 // recorded by the earlier call.
-                if (on || yjPlSR18r3 == null)
-                    yjPlSR18r3 = new List<string>();
+                if (on || lockedToothNumbers == null)
+                    lockedToothNumbers = new List<string>();
                 // With the view switched on, this releases every locked tooth and records its
                 // number in the freshly created list; switching off reads that list and locks
                 // those teeth again.
-                ToothBlockLockRecord(!on, yjPlSR18r3,ActiveViewportLayout);
+                ToothBlockLockRecord(!on, lockedToothNumbers,ActiveViewportLayout);
             }
             catch (WebException webex)
             {
@@ -178,7 +178,7 @@ namespace cyleLio.ViewModel
                 }
                 else
                 {
-                    StepIndex = NpklXx8xWh;
+                    StepIndex = previousStepIndex;
                 }
 
 

@@ -165,14 +165,14 @@ namespace cyleLio.ViewModel
         {
             try
             {
-                // Plans with five steps or fewer keep gingiva for every step. Otherwise ILSdmM82jT
+                // Plans with five steps or fewer keep gingiva for every step. Otherwise gingivaStepInterval
                 // keeps whatever value it already had, and it must not be zero, because it is used
                 // as a divisor and modulus below.
-                if (Plan.Steps.Count <= 5) ILSdmM82jT = 1;
+                if (Plan.Steps.Count <= 5) gingivaStepInterval = 1;
                 // Both step dictionaries are rebuilt from scratch. Add throws on a duplicate key,
                 // so stale entries from an earlier call would break the loads below.
-                Wnldaq6jG2.Clear();
-                SLZdFnNrOE.Clear();
+                upperGingivaByStep.Clear();
+                lowerGingivaByStep.Clear();
 
                 // Steps.First() throws on an empty plan. The UV of the first step applies to every
                 // step's material, and "1201" is used when none is stored.
@@ -206,10 +206,10 @@ namespace cyleLio.ViewModel
                         // IndexOf(null) gives -1 and the saved entry is ignored.
                         int suffixNum = Plan.Steps.IndexOf(Plan.Steps.Where(e => e.NumStr == item.Key).SingleOrDefault());
                         if (suffixNum < 0) continue;
-                        // Only every ILSdmM82jT-th step and the last step keep a surface. Other
+                        // Only every gingivaStepInterval-th step and the last step keep a surface. Other
                         // saved steps are skipped, so the dictionaries stay keyed by step index
                         // and match what FillLostGingiva looks for.
-                        if (suffixNum % ILSdmM82jT == 0 || suffixNum == Plan.Steps.IndexOf(Plan.Steps.Last()))
+                        if (suffixNum % gingivaStepInterval == 0 || suffixNum == Plan.Steps.IndexOf(Plan.Steps.Last()))
                         {
                             // Item1 is the upper surface and Item2 the lower. Both must be
                             // GingivaSurface, or the material call throws on null.
@@ -227,20 +227,20 @@ namespace cyleLio.ViewModel
                             GingivaSurface lowerSurface = item.Value.Item2 as GingivaSurface;
                             (item.Value.Item2 as GingivaSurface).SetGingivaMaterialWithSurface(Helper.Gingival_Lower_DefaultMaterials, Helper.Gingival_Cover_DefaultMaterials, Dent.LowerGingivaUV);//设置下
 
-                            Wnldaq6jG2.Add(suffixNum, upperSurface);//添加
-                            SLZdFnNrOE.Add(suffixNum, lowerSurface);//添加
+                            upperGingivaByStep.Add(suffixNum, upperSurface);//添加
+                            lowerGingivaByStep.Add(suffixNum, lowerSurface);//添加
                         }
                     }
 
 
 
                     // When the first step has no stored planes, they are rebuilt from a deep copy
-                    // of yFRlyAidcC. Copying keeps the base teeth unchanged. This must run before
+                    // of gingivaBaseTeeth. Copying keeps the base teeth unchanged. This must run before
                     // FillLostGingiva, which reuses the plane state.
                     if (Plan.Steps.First().UpperPlane == null || Plan.Steps.First().LowerPlane == null)
                     {
                         List<ToothBase> teeth = null;
-                        teeth = DeepCopyTeethArray(yFRlyAidcC);
+                        teeth = DeepCopyTeethArray(gingivaBaseTeeth);
                         GenerationGingival(teeth);
                     }
                     else
@@ -251,18 +251,18 @@ namespace cyleLio.ViewModel
 
 
                     // A full set holds one surface per kept step plus the final step, estimated as
-                    // Steps.Count / ILSdmM82jT + 1. For example, 12 steps with ILSdmM82jT = 3 give
+                    // Steps.Count / gingivaStepInterval + 1. For example, 12 steps with gingivaStepInterval = 3 give
                     // 5. When the final index is itself a multiple, this estimate can differ from
                     // the real count, and the fill pass then runs and recomputes only the keys
                     // that are absent.
-                    if (Wnldaq6jG2.Count != (Plan.Steps.Count / ILSdmM82jT) + 1)
+                    if (upperGingivaByStep.Count != (Plan.Steps.Count / gingivaStepInterval) + 1)
                     {
-                        FillLostGingiva(teethData, Wnldaq6jG2.Keys.ToList(), DentalType.Maxillary);
+                        FillLostGingiva(teethData, upperGingivaByStep.Keys.ToList(), DentalType.Maxillary);
                     }
 
-                    if (SLZdFnNrOE.Count != (Plan.Steps.Count / ILSdmM82jT) + 1)
+                    if (lowerGingivaByStep.Count != (Plan.Steps.Count / gingivaStepInterval) + 1)
                     {
-                        FillLostGingiva(teethData, SLZdFnNrOE.Keys.ToList(), DentalType.Mandibulary);
+                        FillLostGingiva(teethData, lowerGingivaByStep.Keys.ToList(), DentalType.Mandibulary);
                     }
                 }
                 else if (Directory.Exists(GingivaPartDataPath))
@@ -274,7 +274,7 @@ namespace cyleLio.ViewModel
                     {
                         int suffixNum = Plan.Steps.IndexOf(Plan.Steps.Where(e => e.NumStr == item.Key).SingleOrDefault());
                         if (suffixNum < 0) continue;
-                        if (suffixNum % ILSdmM82jT == 0 || suffixNum == Plan.Steps.IndexOf(Plan.Steps.Last()))
+                        if (suffixNum % gingivaStepInterval == 0 || suffixNum == Plan.Steps.IndexOf(Plan.Steps.Last()))
                         {
                             // Index 0 is the upper part and index 1 the lower. Every list returned
                             // must have at least two items.
@@ -298,15 +298,15 @@ namespace cyleLio.ViewModel
                             lowerGingivaPart.MaterialName = Helper.Gingival_Cover_DefaultMaterials;
                             lowerGingivaPart.ColorMethod = colorMethodType.byLayer;
                             lowerGingivaPart.StepIndex = suffixNum; //前后牙段一样，不需要YZ材质
-                            Wnldaq6jG2.Add(suffixNum, upperGingivaPart);//添加
-                            SLZdFnNrOE.Add(suffixNum, lowerGingivaPart);//添加
+                            upperGingivaByStep.Add(suffixNum, upperGingivaPart);//添加
+                            lowerGingivaByStep.Add(suffixNum, lowerGingivaPart);//添加
                         }
                     }
 
                     if (Plan.Steps.First().UpperPlane == null || Plan.Steps.First().LowerPlane == null)
                     {
                         List<ToothBase> teeth = null;
-                        teeth = DeepCopyTeethArray(yFRlyAidcC);
+                        teeth = DeepCopyTeethArray(gingivaBaseTeeth);
                         GenerationGingival(teeth);
                     }
                     else
@@ -315,14 +315,14 @@ namespace cyleLio.ViewModel
                         GingivaWorkerManager.SetLowerGingivaPlane(Plan.Steps.First().LowerPlane);
                     }
 
-                    if (Wnldaq6jG2.Count != (Plan.Steps.Count / ILSdmM82jT) + 1)
+                    if (upperGingivaByStep.Count != (Plan.Steps.Count / gingivaStepInterval) + 1)
                     {
-                        FillLostGingiva(teethData, Wnldaq6jG2.Keys.ToList(), DentalType.Maxillary);
+                        FillLostGingiva(teethData, upperGingivaByStep.Keys.ToList(), DentalType.Maxillary);
                     }
 
-                    if (SLZdFnNrOE.Count != (Plan.Steps.Count / ILSdmM82jT) + 1)
+                    if (lowerGingivaByStep.Count != (Plan.Steps.Count / gingivaStepInterval) + 1)
                     {
-                        FillLostGingiva(teethData, SLZdFnNrOE.Keys.ToList(), DentalType.Mandibulary);
+                        FillLostGingiva(teethData, lowerGingivaByStep.Keys.ToList(), DentalType.Mandibulary);
                     }
                 }
                 else
@@ -334,13 +334,13 @@ namespace cyleLio.ViewModel
                         {
                             // The same sampling rule as the loaded paths applies, so the generated
                             // dictionaries end up with the same keys.
-                            if (suffixNum < 0 || (suffixNum % ILSdmM82jT != 0 && suffixNum != Plan.Steps.IndexOf(Plan.Steps.Last()))) continue;
+                            if (suffixNum < 0 || (suffixNum % gingivaStepInterval != 0 && suffixNum != Plan.Steps.IndexOf(Plan.Steps.Last()))) continue;
 
                             // Step 0 is built straight from the untransformed teeth. Later steps
                             // apply that step's per-tooth transforms first.
                             if (suffixNum == 0)
                             {
-                                List<ToothBase> teeth = DeepCopyTeethArray(yFRlyAidcC);
+                                List<ToothBase> teeth = DeepCopyTeethArray(gingivaBaseTeeth);
                                 GenerationGingival(teeth, suffixNum, DentalType.Anterior);
                             }
                             else
@@ -373,10 +373,10 @@ namespace cyleLio.ViewModel
         {
             for (int i = 0; i < Plan.Steps.Count; i++)
             {
-                // Rounds the step index down to the nearest kept step, so with ILSdmM82jT = 3 the
+                // Rounds the step index down to the nearest kept step, so with gingivaStepInterval = 3 the
                 // indices 0..7 map to 0,0,0,3,3,3,6,6. The same kept step is checked once for each
                 // index in its group, and the final step always keeps its own index.
-                int suffixNum = (i == Plan.Steps.Count - 1) ? i : (i / ILSdmM82jT) * ILSdmM82jT;
+                int suffixNum = (i == Plan.Steps.Count - 1) ? i : (i / gingivaStepInterval) * gingivaStepInterval;
                 if (!existSuffixs.Contains(suffixNum))
                 {
                     CalculateGingiva(teethData, suffixNum, type);
@@ -392,10 +392,10 @@ namespace cyleLio.ViewModel
                 try
                 {
 
-                    // Bound points are recomputed from the teeth of yFRlyAidcC on every call and
+                    // Bound points are recomputed from the teeth of gingivaBaseTeeth on every call and
                     // written back onto them by index. GingivaInfor skips empty slots, so its
-                    // BoundInfors line up with the non-null teeth, not with yFRlyAidcC itself.
-                    List<ToothBase> baseTeeth = yFRlyAidcC.Where(t => t != null).ToList();
+                    // BoundInfors line up with the non-null teeth, not with gingivaBaseTeeth itself.
+                    List<ToothBase> baseTeeth = gingivaBaseTeeth.Where(t => t != null).ToList();
                     GingivaInfor gi = new GingivaInfor(baseTeeth, 2.0, 0.4, 0, 3.0, 3.0, false, 0, null, 0);
 
                     for (int i = 0; i < gi.BoundInfors.Count; i++)
@@ -433,10 +433,10 @@ namespace cyleLio.ViewModel
                         if (toothTranssDictionary.Keys.Contains(blockReference.BlockName) && blockReference.TransformationEnhance != toothTranssDictionary[blockReference.BlockName])
                         {
                             Transformation transform = toothTranssDictionary[blockReference.BlockName].Clone() as Transformation;
-                            // This throws if yFRlyAidcC has no tooth with this Num, or has more
+                            // This throws if gingivaBaseTeeth has no tooth with this Num, or has more
                             // than one.
                             var tb = baseTeeth.Where(m => m.Num == blockReference.EntityRefed.Num).SingleOrDefault().Clone() as ToothBase;
-                            // The transform is applied to a clone, so yFRlyAidcC stays in its base
+                            // The transform is applied to a clone, so gingivaBaseTeeth stays in its base
                             // pose for later steps.
                             tb.TransformBy(transform);
                             newTeeth.Add(tb);

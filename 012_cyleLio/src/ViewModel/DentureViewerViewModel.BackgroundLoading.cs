@@ -62,8 +62,8 @@ public partial class DentureViewerViewModel : ViewModelBase
                 // Only the first entry of each gingiva dictionary is passed on, or null when it is
                 // empty; the completion handler reads only slots 2 and 3, so slots 0 and 1 are
                 // carried but not consumed there.
-                result[0] = Wnldaq6jG2.Count > 0 ? Wnldaq6jG2[0] : null;
-                result[1] = SLZdFnNrOE.Count > 0 ? SLZdFnNrOE[0] : null;
+                result[0] = upperGingivaByStep.Count > 0 ? upperGingivaByStep[0] : null;
+                result[1] = lowerGingivaByStep.Count > 0 ? lowerGingivaByStep[0] : null;
                 result[2] = _UpperLowerTooth;
                 result[3] = ul;
 
@@ -216,13 +216,13 @@ public partial class DentureViewerViewModel : ViewModelBase
                     //上下牙龈
                     if (_UpperLowerTooth.First().EntityRefed.BoundPoints == null)
                     {
-                        RefreshUpperLowerGingivas(ul, Wnldaq6jG2, Common.Helper.LayerUpperGingiva);
-                        RefreshUpperLowerGingivas(ul, SLZdFnNrOE, Common.Helper.LayerLowerGingiva);
+                        RefreshUpperLowerGingivas(ul, upperGingivaByStep, Common.Helper.LayerUpperGingiva);
+                        RefreshUpperLowerGingivas(ul, lowerGingivaByStep, Common.Helper.LayerLowerGingiva);
                     }
                     else
                     {
-                        RefreshUpperLowerGingivaParts(ul, Wnldaq6jG2, Common.Helper.LayerUpperGingiva);
-                        RefreshUpperLowerGingivaParts(ul, SLZdFnNrOE, Common.Helper.LayerLowerGingiva);
+                        RefreshUpperLowerGingivaParts(ul, upperGingivaByStep, Common.Helper.LayerUpperGingiva);
+                        RefreshUpperLowerGingivaParts(ul, lowerGingivaByStep, Common.Helper.LayerLowerGingiva);
                     }
 
                     // Teeth are added after the gingiva so they go into the entity list after the

@@ -34,12 +34,12 @@ namespace cyleLio.ViewModel
 
         public bool IsPonticOn
         {
-            get { return wDYlWv4wjb; }
+            get { return ponticOn; }
             protected internal set
             {
-                if (wDYlWv4wjb != value)
+                if (ponticOn != value)
                 {
-                    wDYlWv4wjb = value;
+                    ponticOn = value;
                     OnPropertyChanged("IsPonticOn");
                 }
             }
@@ -47,12 +47,12 @@ namespace cyleLio.ViewModel
 
         public bool IsTeenOn
         {
-            get { return lnllMfWbl6; }
+            get { return teenOn; }
             protected internal set
             {
-                if (lnllMfWbl6 != value)
+                if (teenOn != value)
                 {
-                    lnllMfWbl6 = value;
+                    teenOn = value;
                     OnPropertyChanged("IsTeenOn");
                 }
             }
@@ -60,12 +60,12 @@ namespace cyleLio.ViewModel
 
         public bool IsArchWidthOn
         {
-            get { return qWXlcslVt6; }
+            get { return archWidthOn; }
             protected internal set
             {
-                if (qWXlcslVt6 != value)
+                if (archWidthOn != value)
                 {
-                    qWXlcslVt6 = value;
+                    archWidthOn = value;
                     OnPropertyChanged("IsArchWidthOn");
                 }
             }
@@ -73,12 +73,12 @@ namespace cyleLio.ViewModel
 
         public bool IsOverjetAndOverbiteOn
         {
-            get { return nZNljxW3c0; }
+            get { return overjetAndOverbiteOn; }
             protected internal set
             {
-                if (nZNljxW3c0 != value)
+                if (overjetAndOverbiteOn != value)
                 {
-                    nZNljxW3c0 = value;
+                    overjetAndOverbiteOn = value;
                     OnPropertyChanged("IsOverjetAndOverbiteOn");
                 }
             }
@@ -90,12 +90,12 @@ namespace cyleLio.ViewModel
         /// </summary>
         public bool IsSuperimposedOn
         {
-            get { return gKglVL3Nv9; }
+            get { return superimposedOn; }
             protected internal set
             {
-                if (gKglVL3Nv9 != value)
+                if (superimposedOn != value)
                 {
-                    gKglVL3Nv9 = value;
+                    superimposedOn = value;
                     WorkAreaVM.MainWindowVM.PlayBarVM.ToggleThumbSuper(value);
                     OnPropertyChanged("IsSuperimposedOn");
                 }
@@ -104,12 +104,12 @@ namespace cyleLio.ViewModel
 
         public bool IsOcclusalContactsOn
         {
-            get { return dtollt3oLQ; }
+            get { return occlusalContactsOn; }
             protected internal set
             {
-                if (dtollt3oLQ != value)
+                if (occlusalContactsOn != value)
                 {
-                    dtollt3oLQ = value;
+                    occlusalContactsOn = value;
                     OnPropertyChanged("IsOcclusalContactsOn");
                 }
             }
@@ -120,12 +120,12 @@ namespace cyleLio.ViewModel
         /// </summary>
         public bool IsToothRootOn
         {
-            get { return y68l1NejlD; }
+            get { return toothRootOn; }
             protected internal set
             {
-                if (y68l1NejlD != value)
+                if (toothRootOn != value)
                 {
-                    y68l1NejlD = value;
+                    toothRootOn = value;
                     ToggleToothRoot(value);
                     OnPropertyChanged("IsToothRootOn");
                 }
@@ -139,12 +139,12 @@ namespace cyleLio.ViewModel
         /// </summary>
         public bool IsPhotosOn
         {
-            get { return tSqlO47DgN; }
+            get { return photosOn; }
             protected internal set
             {
-                if (tSqlO47DgN != value)
+                if (photosOn != value)
                 {
-                    tSqlO47DgN = value;
+                    photosOn = value;
                     // The main window is fetched before the branch because both the show and hide
                     // storyboards are looked up from its viewport layouts resources.
                     var mainWindow = cyleLio.Common.Helper.GetMainWindow();
@@ -190,12 +190,12 @@ namespace cyleLio.ViewModel
 
         public bool IsApproveOn
         {
-            get { return UtnlU9Y0yv; }
+            get { return approveOn; }
             protected internal set
             {
-                if (UtnlU9Y0yv != value)
+                if (approveOn != value)
                 {
-                    UtnlU9Y0yv = value;
+                    approveOn = value;
                     var mainWindow = cyleLio.Common.Helper.GetMainWindow();
 
                     // Approval stops playback before anything else, then closes summary, photos
@@ -235,12 +235,12 @@ namespace cyleLio.ViewModel
 
         public bool IsCommentsOn
         {
-            get { return b4dl2LGyWR; }
+            get { return commentsOn; }
             protected internal set
             {
-                if (b4dl2LGyWR != value)
+                if (commentsOn != value)
                 {
-                    b4dl2LGyWR = value;
+                    commentsOn = value;
                     var mainWindow = cyleLio.Common.Helper.GetMainWindow();
 
                     // Unlike the other panels, opening comments does not call StopAutoPlay, so
@@ -275,12 +275,12 @@ namespace cyleLio.ViewModel
 
         public bool IsSummaryOn
         {
-            get { return bhDlEKhdYn; }
+            get { return summaryOn; }
             protected internal set
             {
-                if (bhDlEKhdYn != value)
+                if (summaryOn != value)
                 {
-                    bhDlEKhdYn = value;
+                    summaryOn = value;
                     var mainWindow = cyleLio.Common.Helper.GetMainWindow();
 
                     if (value)
@@ -318,12 +318,12 @@ namespace cyleLio.ViewModel
 
         public bool IsStagingOn
         {
-            get { return w4xln2iYwx; }
+            get { return stagingOn; }
             protected internal set
             {
-                if (w4xln2iYwx != value)
+                if (stagingOn != value)
                 {
-                    w4xln2iYwx = value;
+                    stagingOn = value;
                     var mainWindow = cyleLio.Common.Helper.GetMainWindow();
 
                     // Opening staging closes approval, photos and summary through their setters.
@@ -363,12 +363,12 @@ namespace cyleLio.ViewModel
         /// </summary>
         public bool IsDiagnosticsOn
         {
-            get { return lYxl9hI2Qg; }
+            get { return diagnosticsOn; }
             protected internal set
             {
-                if (lYxl9hI2Qg != value)
+                if (diagnosticsOn != value)
                 {
-                    lYxl9hI2Qg = value;
+                    diagnosticsOn = value;
                     WorkAreaVM.MainWindowVM.ToolBarVM.IsHistoryEnabled = !value;
                     UpdateDiagnosticsPanels();
                     ToggleDiagnostics(value);

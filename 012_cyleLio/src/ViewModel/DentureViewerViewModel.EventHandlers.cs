@@ -54,13 +54,13 @@ namespace cyleLio.ViewModel
         {
             if (tb == null)
             {
-                yFRlyAidcC.Add(null);
+                gingivaBaseTeeth.Add(null);
                 return;
             }
             // A clone is stored rather than the live tooth, so later edits to the scene object do
             // not change the undo copy. A null tooth still adds a null entry, keeping one entry
             // per add event.
-            yFRlyAidcC.Add(tb.Clone() as ToothBase);
+            gingivaBaseTeeth.Add(tb.Clone() as ToothBase);
         }
 
         private void RemoveToothEvent(ToothBlockReference tb)

@@ -13,69 +13,69 @@ namespace cyleLio.ViewModel
     public partial class DentureViewerViewModel
     {
         // 属性的后备字段
-        private int S2Glt5XClW;                  // StepIndex
-        private int NpklXx8xWh;                  // StepIndex 改变前的步骤
-        private int tyelrmteYE;                  // SuperStepIndex
-        private int uYClIh3ZHZ;                  // SuperAlpha
-        private double CsAdoqtEZx;               // ZoomFactor
-        private Thickness VGHlpIqNo2;            // ControlMargin
-        private List<ToothBaseBlockReference> LAmlLUd5p1;   // CurveToothList
+        private int stepIndex;                  // StepIndex
+        private int previousStepIndex;                  // StepIndex 改变前的步骤
+        private int superStepIndex;                  // SuperStepIndex
+        private int superAlpha;                  // SuperAlpha
+        private double zoomFactor;               // ZoomFactor
+        private Thickness controlMargin;            // ControlMargin
+        private List<ToothBaseBlockReference> curveToothList;   // CurveToothList
 
-        private bool Q2hlQllwwJ;                 // IsGridOn
-        private bool QZGlshIKZg;                 // IsAttachmentOn
-        private bool iwYlBaJkUi;                 // IsCuttingOn
-        private bool TXklqERXEe;                 // IsIPROn
-        private bool cHrlTLV5tb;                 // IsOverOn
-        private bool TgJlHDRenv;                 // IsNumberOn
-        private bool wDYlWv4wjb;                 // IsPonticOn
-        private bool lnllMfWbl6;                 // IsTeenOn
-        private bool qWXlcslVt6;                 // IsArchWidthOn
-        private bool nZNljxW3c0;                 // IsOverjetAndOverbiteOn
-        private bool gKglVL3Nv9;                 // IsSuperimposedOn
-        private bool dtollt3oLQ;                 // IsOcclusalContactsOn
-        private bool y68l1NejlD;                 // IsToothRootOn
-        private bool tSqlO47DgN;                 // IsPhotosOn
-        private bool UtnlU9Y0yv;                 // IsApproveOn
-        private bool b4dl2LGyWR;                 // IsCommentsOn
-        private bool bhDlEKhdYn;                 // IsSummaryOn
-        private bool w4xln2iYwx;                 // IsStagingOn
-        private bool lYxl9hI2Qg;                 // IsDiagnosticsOn
-        private bool MgkliiRNKe;                 // IsInsertModelOn
-        private bool grglh8g8cn;                 // IsBoltonIndex
+        private bool gridOn;                 // IsGridOn
+        private bool attachmentOn;                 // IsAttachmentOn
+        private bool cuttingOn;                 // IsCuttingOn
+        private bool iprOn;                 // IsIPROn
+        private bool overOn;                 // IsOverOn
+        private bool numberOn;                 // IsNumberOn
+        private bool ponticOn;                 // IsPonticOn
+        private bool teenOn;                 // IsTeenOn
+        private bool archWidthOn;                 // IsArchWidthOn
+        private bool overjetAndOverbiteOn;                 // IsOverjetAndOverbiteOn
+        private bool superimposedOn;                 // IsSuperimposedOn
+        private bool occlusalContactsOn;                 // IsOcclusalContactsOn
+        private bool toothRootOn;                 // IsToothRootOn
+        private bool photosOn;                 // IsPhotosOn
+        private bool approveOn;                 // IsApproveOn
+        private bool commentsOn;                 // IsCommentsOn
+        private bool summaryOn;                 // IsSummaryOn
+        private bool stagingOn;                 // IsStagingOn
+        private bool diagnosticsOn;                 // IsDiagnosticsOn
+        private bool insertModelOn;                 // IsInsertModelOn
+        private bool isBoltonIndex;                 // IsBoltonIndex
 
-        private Visibility Bw4VAMpnQ9 = Visibility.Collapsed;   // ApproveVisible
-        private Visibility XiGlorg0UP = Visibility.Collapsed;   // PhotosVisible
-        private Visibility rUjVzlwWdG = Visibility.Collapsed;   // CommentsVisible
-        private Visibility jUslmp8koJ = Visibility.Collapsed;   // SummaryVisible
-        private Visibility RQMla0TUIl = Visibility.Collapsed;   // StagingVisible
-        private Visibility MmNlFOyAfH = Visibility.Collapsed;   // InsertMeasureVisible
-        private Visibility uaNl3nMMF3 = Visibility.Collapsed;   // InsertClinicalVisible
-        private Visibility qH5l0vw8Fm = Visibility.Collapsed;   // DiagnonsisOrMeasureVisiable
-        private Visibility VHwlvkXott = Visibility.Collapsed;   // ToothEditingTipVisibility
-        private Visibility pabVx9pps6 = Visibility.Collapsed;   // EditBarVisiable
+        private Visibility approveVisible = Visibility.Collapsed;   // ApproveVisible
+        private Visibility photosVisible = Visibility.Collapsed;   // PhotosVisible
+        private Visibility commentsVisible = Visibility.Collapsed;   // CommentsVisible
+        private Visibility summaryVisible = Visibility.Collapsed;   // SummaryVisible
+        private Visibility stagingVisible = Visibility.Collapsed;   // StagingVisible
+        private Visibility insertMeasureVisible = Visibility.Collapsed;   // InsertMeasureVisible
+        private Visibility insertClinicalVisible = Visibility.Collapsed;   // InsertClinicalVisible
+        private Visibility diagnosisOrMeasureVisible = Visibility.Collapsed;   // DiagnonsisOrMeasureVisiable
+        private Visibility toothEditingTipVisibility = Visibility.Collapsed;   // ToothEditingTipVisibility
+        private Visibility editBarVisible = Visibility.Collapsed;   // EditBarVisiable
 
         // 其余状态
-        private bool onXl4qSQn7;                 // 载入后回到默认视图
-        private DateTime e4BlZL2UK3;             // 上次滚轮缩放的时间
-        private double FFalkbsxTX = double.NaN;  // 记下的相机缩放
-        private Curve B1ulA4HZsS;                // 上颌牙的 Z 轴偏移曲线
-        private Curve YDUlzQGLNh;                // 下颌牙的 Z 轴偏移曲线
-        private List<string> yjPlSR18r3;         // 锁定的牙号
-        private Dictionary<int, double> zaplxiNP75 = new Dictionary<int, double>();   // 牙号 → 实际 IPR 值
-        private List<ToothBase> yFRlyAidcC = new List<ToothBase>();      // 生成牙龈所用的基础牙
+        private bool applyDefaultView;                 // 载入后回到默认视图
+        private DateTime lastWheelZoomTime;             // 上次滚轮缩放的时间
+        private double savedCameraZoomFactor = double.NaN;  // 记下的相机缩放
+        private Curve upperToothZAxisOffsetCurve;                // 上颌牙的 Z 轴偏移曲线
+        private Curve lowerToothZAxisOffsetCurve;                // 下颌牙的 Z 轴偏移曲线
+        private List<string> lockedToothNumbers;         // 锁定的牙号
+        private Dictionary<int, double> trueIPRByToothNumber = new Dictionary<int, double>();   // 牙号 → 实际 IPR 值
+        private List<ToothBase> gingivaBaseTeeth = new List<ToothBase>();      // 生成牙龈所用的基础牙
         /// <summary>
         /// 每隔几步保留一份牙龈（作除数，不为 0）
         /// </summary>
-        private int ILSdmM82jT = 1;
-        private Dictionary<int, Entity> Wnldaq6jG2 = new Dictionary<int, Entity>();   // 步骤 → 上颌牙龈
-        private Dictionary<int, Entity> SLZdFnNrOE = new Dictionary<int, Entity>();   // 步骤 → 下颌牙龈
+        private int gingivaStepInterval = 1;
+        private Dictionary<int, Entity> upperGingivaByStep = new Dictionary<int, Entity>();   // 步骤 → 上颌牙龈
+        private Dictionary<int, Entity> lowerGingivaByStep = new Dictionary<int, Entity>();   // 步骤 → 下颌牙龈
     }
 
     public partial class DentureEditorViewModel
     {
-        private readonly object NS3jvvwZgA = new object();   // 附件模型读取锁
-        private AttachmentObj aE4j09s1o7;        // 附件坐标系/移动撤销前的状态
-        private string gHocZ40Qrk;               // 查找中的牙 Id / 块名
-        private ToothBase yAbjoENK8o;            // 当前牙
+        private readonly object attachmentModelLock = new object();   // 附件模型读取锁
+        private AttachmentObj attachmentUndoRecord;        // 附件坐标系/移动撤销前的状态
+        private string soughtIdOrBlockName;               // 查找中的牙 Id / 块名
+        private ToothBase hoveredTooth;            // 鼠标悬停中的牙
     }
 }

@@ -43,12 +43,12 @@ namespace cyleLio.ViewModel
                     dyncolmax.StepIndex = index;
                     // The stored entry is overwritten, not duplicated: Dictionary.Add would throw
                     // on an existing key.
-                    if (Wnldaq6jG2.Keys.Contains(index))
+                    if (upperGingivaByStep.Keys.Contains(index))
                     {
-                        Wnldaq6jG2[index] = dyncolmax;
+                        upperGingivaByStep[index] = dyncolmax;
                     }
                     else
-                        Wnldaq6jG2.Add(index, dyncolmax);
+                        upperGingivaByStep.Add(index, dyncolmax);
                 }
                 // This branch looks up the lower gum as GingivaPart with flag "Mand", as the
                 // upper gum above is looked up as GingivaPart with flag "Max".
@@ -59,12 +59,12 @@ namespace cyleLio.ViewModel
                     if (oldmand != null)
                         ActiveViewportLayout.Entities.Remove(oldmand);
                     dyncolmand.StepIndex = index;
-                    if (SLZdFnNrOE.Keys.Contains(index))
+                    if (lowerGingivaByStep.Keys.Contains(index))
                     {
-                        SLZdFnNrOE[index] = dyncolmand;
+                        lowerGingivaByStep[index] = dyncolmand;
                     }
                     else
-                        SLZdFnNrOE.Add(index, dyncolmand);
+                        lowerGingivaByStep.Add(index, dyncolmand);
                 }
             }
             else
@@ -80,12 +80,12 @@ namespace cyleLio.ViewModel
                     if (oldmax != null)
                         oldmax.RemoveFromViewport(ActiveViewportLayout, null);
                     colmax.StepIndex = index;
-                    if (Wnldaq6jG2.Keys.Contains(index))
+                    if (upperGingivaByStep.Keys.Contains(index))
                     {
-                        Wnldaq6jG2[index] = colmax;
+                        upperGingivaByStep[index] = colmax;
                     }
                     else
-                        Wnldaq6jG2.Add(index, colmax);
+                        upperGingivaByStep.Add(index, colmax);
                 }
                 var colmand = ActiveViewportLayout.Entities.OfType<GingivaSurface>().Where(x => x.flag == "Mand" && x.StepIndex == max).SingleOrDefault();
                 if (colmand != null)
@@ -94,12 +94,12 @@ namespace cyleLio.ViewModel
                     if (oldmand != null)
                         oldmand.RemoveFromViewport(ActiveViewportLayout, null);
                     colmand.StepIndex = index;
-                    if (SLZdFnNrOE.Keys.Contains(index))
+                    if (lowerGingivaByStep.Keys.Contains(index))
                     {
-                        SLZdFnNrOE[index] = colmand;
+                        lowerGingivaByStep[index] = colmand;
                     }
                     else
-                        SLZdFnNrOE.Add(index, colmand);
+                        lowerGingivaByStep.Add(index, colmand);
                 }
             }
         }
@@ -127,22 +127,22 @@ namespace cyleLio.ViewModel
                     // StepIndex is the plain step here, not offset by Helper.BaseId, so this is
                     // the stored form and not the edited form that SaveEditGingival looks for.
                     gpMax.StepIndex = index;
-                    if (Wnldaq6jG2.Keys.Contains(index))
+                    if (upperGingivaByStep.Keys.Contains(index))
                     {
-                        Wnldaq6jG2[index] = gpMax;
+                        upperGingivaByStep[index] = gpMax;
                     }
                     else
-                        Wnldaq6jG2.Add(index, gpMax);
+                        upperGingivaByStep.Add(index, gpMax);
                     var gpMand = GingivaWorkerManager.DynamicGingivaGenerationByStep(tbrList.Where(x => x.Location == DentalUpperLowerKind.Lower).ToList(), false);
                     gpMand.MaterialName = Helper.Gingival_Cover_DefaultMaterials;
                     gpMand.ColorMethod = colorMethodType.byLayer;
                     gpMand.StepIndex = index;
-                    if (SLZdFnNrOE.Keys.Contains(index))
+                    if (lowerGingivaByStep.Keys.Contains(index))
                     {
-                        SLZdFnNrOE[index] = gpMand;
+                        lowerGingivaByStep[index] = gpMand;
                     }
                     else
-                        SLZdFnNrOE.Add(index, gpMand);
+                        lowerGingivaByStep.Add(index, gpMand);
                 }
                 else if (dentalType == DentalType.Maxillary)
                 {
@@ -150,12 +150,12 @@ namespace cyleLio.ViewModel
                     gpMax.MaterialName = Helper.Gingival_Cover_DefaultMaterials;
                     gpMax.ColorMethod = colorMethodType.byLayer;
                     gpMax.StepIndex = index;
-                    if (Wnldaq6jG2.Keys.Contains(index))
+                    if (upperGingivaByStep.Keys.Contains(index))
                     {
-                        Wnldaq6jG2[index] = gpMax;
+                        upperGingivaByStep[index] = gpMax;
                     }
                     else
-                        Wnldaq6jG2.Add(index, gpMax);
+                        upperGingivaByStep.Add(index, gpMax);
                 }
                 else if (dentalType == DentalType.Mandibulary)
                 {
@@ -163,12 +163,12 @@ namespace cyleLio.ViewModel
                     gpMand.MaterialName = Helper.Gingival_Cover_DefaultMaterials;
                     gpMand.ColorMethod = colorMethodType.byLayer;
                     gpMand.StepIndex = index;
-                    if (SLZdFnNrOE.Keys.Contains(index))
+                    if (lowerGingivaByStep.Keys.Contains(index))
                     {
-                        SLZdFnNrOE[index] = gpMand;
+                        lowerGingivaByStep[index] = gpMand;
                     }
                     else
-                        SLZdFnNrOE.Add(index, gpMand);
+                        lowerGingivaByStep.Add(index, gpMand);
                 }
             }
             else
@@ -178,39 +178,39 @@ namespace cyleLio.ViewModel
                     // Surfaces built here are stored as returned; material, colour method and
                     // StepIndex are not set on them in this method.
                     var gsMax = GingivaWorkerManager.GenerationSingleDentalGingivaWithTooth(DentalType.Maxillary, tbrList.Where(x => x.Location == DentalUpperLowerKind.Upper).ToList());
-                    if (Wnldaq6jG2.Keys.Contains(index))
+                    if (upperGingivaByStep.Keys.Contains(index))
                     {
-                        Wnldaq6jG2[index] = gsMax;
+                        upperGingivaByStep[index] = gsMax;
                     }
                     else
-                        Wnldaq6jG2.Add(index, gsMax);
+                        upperGingivaByStep.Add(index, gsMax);
                     var gsMand = GingivaWorkerManager.GenerationSingleDentalGingivaWithTooth(DentalType.Mandibulary, tbrList.Where(x => x.Location == DentalUpperLowerKind.Lower).ToList());
-                    if (SLZdFnNrOE.Keys.Contains(index))
+                    if (lowerGingivaByStep.Keys.Contains(index))
                     {
-                        SLZdFnNrOE[index] = gsMand;
+                        lowerGingivaByStep[index] = gsMand;
                     }
                     else
-                        SLZdFnNrOE.Add(index, gsMand);
+                        lowerGingivaByStep.Add(index, gsMand);
                 }
                 else if (dentalType == DentalType.Maxillary)
                 {
                     var gsMax = GingivaWorkerManager.GenerationSingleDentalGingivaWithTooth(DentalType.Maxillary, tbrList.Where(x => x.Location == DentalUpperLowerKind.Upper).ToList());
-                    if (Wnldaq6jG2.Keys.Contains(index))
+                    if (upperGingivaByStep.Keys.Contains(index))
                     {
-                        Wnldaq6jG2[index] = gsMax;
+                        upperGingivaByStep[index] = gsMax;
                     }
                     else
-                        Wnldaq6jG2.Add(index, gsMax);
+                        upperGingivaByStep.Add(index, gsMax);
                 }
                 else if (dentalType == DentalType.Mandibulary)
                 {
                     var gsMand = GingivaWorkerManager.GenerationSingleDentalGingivaWithTooth(DentalType.Mandibulary, tbrList.Where(x => x.Location == DentalUpperLowerKind.Lower).ToList());
-                    if (SLZdFnNrOE.Keys.Contains(index))
+                    if (lowerGingivaByStep.Keys.Contains(index))
                     {
-                        SLZdFnNrOE[index] = gsMand;
+                        lowerGingivaByStep[index] = gsMand;
                     }
                     else
-                        SLZdFnNrOE.Add(index, gsMand);
+                        lowerGingivaByStep.Add(index, gsMand);
                 }
             }
         }
@@ -244,13 +244,13 @@ namespace cyleLio.ViewModel
         {
             // Stored gums are dropped first, so the refresh at the end cannot bring back this
             // step's old geometry.
-            if (Wnldaq6jG2.Keys.Contains(key))
+            if (upperGingivaByStep.Keys.Contains(key))
             {
-                Wnldaq6jG2.Remove(key);
+                upperGingivaByStep.Remove(key);
             }
-            if (SLZdFnNrOE.Keys.Contains(key))
+            if (lowerGingivaByStep.Keys.Contains(key))
             {
-                SLZdFnNrOE.Remove(key);
+                lowerGingivaByStep.Remove(key);
             }
             // Only displayed entities under the offset index key + Helper.BaseId are removed;
             // entities shown under the plain key stay in the view.

@@ -143,9 +143,9 @@ namespace cyleLio.ViewModel
             }
             else
             {
-                // Integer division rounds the step down to a multiple of ILSdmM82jT. For example,
+                // Integer division rounds the step down to a multiple of gingivaStepInterval. For example,
                 // with a divisor of 5, index 7 gives 5 and index 10 gives 10.
-                dataIndex = index / ILSdmM82jT * ILSdmM82jT;
+                dataIndex = index / gingivaStepInterval * gingivaStepInterval;
             }
 
             var gingivaSurfaces = viewportLayout.Entities.OfType<GingivaSurface>().ToList();

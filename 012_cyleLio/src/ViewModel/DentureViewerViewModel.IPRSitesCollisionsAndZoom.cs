@@ -31,13 +31,13 @@ namespace cyleLio.ViewModel
         {
             get
             {
-                return CsAdoqtEZx;
+                return zoomFactor;
             }
             set
             {
-                if (CsAdoqtEZx != value)
+                if (zoomFactor != value)
                 {
-                    CsAdoqtEZx = value;
+                    zoomFactor = value;
                     OnPropertyChanged("ZoomFactor");
                 }
             }
@@ -470,12 +470,12 @@ namespace cyleLio.ViewModel
                 if (IsGridOn)
                 {
 
-                    FFalkbsxTX = ActiveViewportLayout.Camera.ZoomFactor;
+                    savedCameraZoomFactor = ActiveViewportLayout.Camera.ZoomFactor;
                 }
                 else
                 {
 
-                    FFalkbsxTX = double.NaN;
+                    savedCameraZoomFactor = double.NaN;
                 }
                 SetProjectionStyle();
             }

@@ -62,11 +62,11 @@ namespace cyleLio.ViewModel
         {
             // The default view is applied only on the first refresh. The flag is then cleared, so
             // later refreshes keep the user's camera.
-            if (onXl4qSQn7)
+            if (applyDefaultView)
             {
                 ViewDefaultView();
             }
-            onXl4qSQn7 = false;
+            applyDefaultView = false;
         }
         #endregion
 
@@ -365,7 +365,7 @@ namespace cyleLio.ViewModel
 
                 // Bolton values are refreshed after all teeth have moved, and then the viewport is
                 // redrawn once.
-                RefreshBoltonTx(yFRlyAidcC);
+                RefreshBoltonTx(gingivaBaseTeeth);
                 viewportLayout.Invalidate();
             }
             catch (Exception ex)

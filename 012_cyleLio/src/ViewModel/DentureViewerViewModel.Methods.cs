@@ -77,7 +77,7 @@ namespace cyleLio.ViewModel
             if (viewportLayout == null || Plan == null)
                 return;
             WorkAreaVM.MainWindowVM.IsPlanOnloading = true;
-            onXl4qSQn7 = true;
+            applyDefaultView = true;
             ReadPatientStructure(viewportLayout);
         }
 
@@ -93,7 +93,7 @@ namespace cyleLio.ViewModel
         /// </summary>
         private void ShowPatientStructure(object[] result)
         {
-            yFRlyAidcC = result[1] as List<ToothBase>;
+            gingivaBaseTeeth = result[1] as List<ToothBase>;
             BackgroundWorker backgroundWorker = new BackgroundWorker();
             backgroundWorker.DoWork += BackgroundToothListReload;
             backgroundWorker.RunWorkerCompleted += ToothListReload_Completed;
@@ -118,8 +118,8 @@ namespace cyleLio.ViewModel
         private void BeforeToothListReload()
         {
             ActiveViewportLayout.Entities.Clear();
-            Wnldaq6jG2.Clear();
-            SLZdFnNrOE.Clear();
+            upperGingivaByStep.Clear();
+            lowerGingivaByStep.Clear();
         }
 
         /// <summary>
@@ -220,7 +220,7 @@ namespace cyleLio.ViewModel
         {
             if (Plan == null || Plan.Steps == null || Plan.Steps.Count == 0)
                 return;
-            StepIndex = Math.Max(0, Math.Min(NpklXx8xWh, Plan.Steps.Count - 1));
+            StepIndex = Math.Max(0, Math.Min(previousStepIndex, Plan.Steps.Count - 1));
         }
 
         /// <summary>

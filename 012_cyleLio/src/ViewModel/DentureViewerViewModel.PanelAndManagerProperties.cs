@@ -59,13 +59,13 @@ namespace cyleLio.ViewModel
         {
             get
             {
-                return MgkliiRNKe;
+                return insertModelOn;
             }
             protected internal set
             {
-                if (MgkliiRNKe != value)
+                if (insertModelOn != value)
                 {
-                    MgkliiRNKe = value;
+                    insertModelOn = value;
                 }
                 OnPropertyChanged("IsInsertModelOn");
             }
@@ -104,13 +104,13 @@ namespace cyleLio.ViewModel
         {
             get
             {
-                return grglh8g8cn;
+                return isBoltonIndex;
             }
             protected internal set
             {
-                if (grglh8g8cn != value)
+                if (isBoltonIndex != value)
                 {
-                    grglh8g8cn = value;
+                    isBoltonIndex = value;
                 }
                 OnPropertyChanged("IsBoltonIndex");
 
@@ -254,7 +254,7 @@ namespace cyleLio.ViewModel
                 // A null or empty stored list falls back to a fresh copy of ToothList, so the
                 // getter never returns null when ToothList is not null; assigning an empty list
                 // therefore behaves like clearing it.
-                if (LAmlLUd5p1 == null || LAmlLUd5p1.Count <= 0)
+                if (curveToothList == null || curveToothList.Count <= 0)
                 {
                     var lstTmp = new List<ToothBaseBlockReference>();
                     // Copying into a new list keeps callers from modifying the list produced by
@@ -267,14 +267,14 @@ namespace cyleLio.ViewModel
                 }
                 else
                 {
-                    return LAmlLUd5p1;
+                    return curveToothList;
                 }
             }
             set
             {
-                if (LAmlLUd5p1 != value)
+                if (curveToothList != value)
                 {
-                    LAmlLUd5p1 = value;
+                    curveToothList = value;
                     OnPropertyChanged("CurveToothList");
                 }
             }
@@ -287,13 +287,13 @@ namespace cyleLio.ViewModel
         {
             get
             {
-                return pabVx9pps6;
+                return editBarVisible;
             }
             set
             {
-                if (pabVx9pps6 != value)
+                if (editBarVisible != value)
                 {
-                    pabVx9pps6 = value;
+                    editBarVisible = value;
                 }
                 OnPropertyChanged("EditBarVisiable");
             }
@@ -315,13 +315,13 @@ namespace cyleLio.ViewModel
         {
             get
             {
-                return Bw4VAMpnQ9;
+                return approveVisible;
             }
             set
             {
-                if (Bw4VAMpnQ9 != value)
+                if (approveVisible != value)
                 {
-                    Bw4VAMpnQ9 = value;
+                    approveVisible = value;
                 }
                 OnPropertyChanged("ApproveVisible");
             }
@@ -332,16 +332,16 @@ namespace cyleLio.ViewModel
         {
             get
             {
-                return rUjVzlwWdG;
+                return commentsVisible;
             }
             set
             {   
                 // The main window is looked up on every set, even when hiding; the storyboard
                 // below is only started when the panel becomes visible.
                 MainWindow mainWin = cyleLio.Common.Helper.GetMainWindow(); 
-                if (rUjVzlwWdG != value)
+                if (commentsVisible != value)
                 {
-                    rUjVzlwWdG = value;
+                    commentsVisible = value;
                 }
                 // The AnnotationCollapsed storyboard is started whenever Visible is assigned,
                 // including repeated assignments of the same value.
@@ -357,13 +357,13 @@ namespace cyleLio.ViewModel
         {
             get
             {
-                return XiGlorg0UP;
+                return photosVisible;
             }
             set
             {
-                if (XiGlorg0UP != value)
+                if (photosVisible != value)
                 {
-                    XiGlorg0UP = value;
+                    photosVisible = value;
                 }
                 OnPropertyChanged("PhotosVisible");
             }
@@ -373,13 +373,13 @@ namespace cyleLio.ViewModel
         {
             get
             {
-                return jUslmp8koJ;
+                return summaryVisible;
             }
             set
             {
-                if (jUslmp8koJ != value)
+                if (summaryVisible != value)
                 {
-                    jUslmp8koJ = value;
+                    summaryVisible = value;
                 }
                 OnPropertyChanged("SummaryVisible");
             }
@@ -392,13 +392,13 @@ namespace cyleLio.ViewModel
         {
             get
             {
-                return RQMla0TUIl;
+                return stagingVisible;
             }
             set
             {
-                if (RQMla0TUIl != value)
+                if (stagingVisible != value)
                 {
-                    RQMla0TUIl = value;
+                    stagingVisible = value;
                 }
                 OnPropertyChanged("StagingVisible");
             }
@@ -411,13 +411,13 @@ namespace cyleLio.ViewModel
         {
             get
             {
-                return MmNlFOyAfH;
+                return insertMeasureVisible;
             }
             set
             {
-                if (MmNlFOyAfH != value)
+                if (insertMeasureVisible != value)
                 {
-                    MmNlFOyAfH = value;
+                    insertMeasureVisible = value;
                 }
                 OnPropertyChanged("InsertMeasureVisible");
             }
@@ -430,13 +430,13 @@ namespace cyleLio.ViewModel
         {
             get
             {
-                return uaNl3nMMF3;
+                return insertClinicalVisible;
             }
             set
             {
-                if (uaNl3nMMF3 != value)
+                if (insertClinicalVisible != value)
                 {
-                    uaNl3nMMF3 = value;
+                    insertClinicalVisible = value;
                 }
                 OnPropertyChanged("InsertClinicalVisible");
             }
@@ -449,13 +449,13 @@ namespace cyleLio.ViewModel
         {
             get
             {
-                return qH5l0vw8Fm;
+                return diagnosisOrMeasureVisible;
             }
             set
             {
-                if (qH5l0vw8Fm != value)
+                if (diagnosisOrMeasureVisible != value)
                 {
-                    qH5l0vw8Fm = value;
+                    diagnosisOrMeasureVisible = value;
                 }
                 OnPropertyChanged("DiagnonsisOrMeasureVisiable");
             }
@@ -467,13 +467,13 @@ namespace cyleLio.ViewModel
         {
             get
             {
-                return VHwlvkXott;
+                return toothEditingTipVisibility;
             }
             set
             {
-                if (VHwlvkXott != value)
+                if (toothEditingTipVisibility != value)
                 {
-                    VHwlvkXott = value;
+                    toothEditingTipVisibility = value;
                     // The tooth root display follows the editing tip: shown only while the tip is
                     // Visible, turned off for Hidden and Collapsed alike. This only happens on an
                     // actual change.
@@ -487,15 +487,15 @@ namespace cyleLio.ViewModel
         {
             get
             {
-                return VGHlpIqNo2;
+                return controlMargin;
             }
             set
             {
                 // Thickness is a value type, so Equals compares the four edges rather than
                 // references.
-                if (!Equals(VGHlpIqNo2,value))
+                if (!Equals(controlMargin,value))
                 {
-                    VGHlpIqNo2 = value;
+                    controlMargin = value;
                 }
                 OnPropertyChanged("ControlMargin");
             }

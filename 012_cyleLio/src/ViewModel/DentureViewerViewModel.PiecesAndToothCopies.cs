@@ -287,10 +287,10 @@ namespace cyleLio.ViewModel
                 }
                 // Replaces the contents of the kept list rather than the list itself, so anything
                 // holding that list sees the new teeth, null slots included.
-                yFRlyAidcC.Clear();
+                gingivaBaseTeeth.Clear();
                 output.ForEach(e =>
                 {
-                    yFRlyAidcC.Add(e);
+                    gingivaBaseTeeth.Add(e);
 
                 });
 

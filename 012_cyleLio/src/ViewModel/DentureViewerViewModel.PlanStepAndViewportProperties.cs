@@ -55,7 +55,7 @@ namespace cyleLio.ViewModel
             {
                 // The flag is set before any index is reset, and it is never cleared in this
                 // method.
-                onXl4qSQn7 = true;
+                applyDefaultView = true;
                 if (e.Plan != null)
                 {
                     // Both this view-model and the play bar are reset to step 0 and super-step 0
@@ -144,25 +144,25 @@ namespace cyleLio.ViewModel
         {
             get
             {
-                return S2Glt5XClW;
+                return stepIndex;
             }
             set
             {
-                if (S2Glt5XClW != value)
+                if (stepIndex != value)
                 {
                     // The previous index is clamped to 0 here, while the index handed to
                     // OnStepChanged is clamped to the last step below. Keep the two separate,
                     // since they answer different questions.
-                    NpklXx8xWh = S2Glt5XClW < 0 ? 0 : S2Glt5XClW;
+                    previousStepIndex = stepIndex < 0 ? 0 : stepIndex;
                     int oldStepIndex;
                     // An index past the end of Plan.Steps is treated as the last step. Example:
                     // with 5 steps and a stored index of 7, the old step is Steps[4]. An empty
                     // Steps list gives -1, which turns the old step into null.
-                    if (S2Glt5XClW < Plan.Steps.Count)
-                        oldStepIndex = S2Glt5XClW;
+                    if (stepIndex < Plan.Steps.Count)
+                        oldStepIndex = stepIndex;
                     else
                         oldStepIndex = Plan.Steps.Count - 1;
-                    S2Glt5XClW = value;
+                    stepIndex = value;
                     // While the 3D controls are on, the index still changes, but OnStepChanged and
                     // the Step/StepIndex notifications are skipped. Bindings keep showing the old
                     // step until the next change outside that mode.
@@ -171,8 +171,8 @@ namespace cyleLio.ViewModel
                         // If the new index is out of range, the old step is passed as the new one.
                         // With an empty Steps list, null is passed instead.
                         OnStepChanged(oldStepIndex >= 0 ? Plan.Steps[oldStepIndex] : null,
-                            (S2Glt5XClW >= 0 && Plan.Steps.Count > S2Glt5XClW) ?
-                            Plan.Steps[S2Glt5XClW] : (oldStepIndex >= 0 ? Plan.Steps[oldStepIndex] : null));
+                            (stepIndex >= 0 && Plan.Steps.Count > stepIndex) ?
+                            Plan.Steps[stepIndex] : (oldStepIndex >= 0 ? Plan.Steps[oldStepIndex] : null));
                         OnPropertyChanged("Step");
                         OnPropertyChanged("StepIndex");
                     }
@@ -190,11 +190,11 @@ namespace cyleLio.ViewModel
                     return null;
                 // Out-of-range indexes clamp to the first or last step rather than returning null.
                 // An empty Steps list gives null.
-                if (S2Glt5XClW >= 0 && S2Glt5XClW < Plan.Steps.Count)
-                    return Plan.Steps[S2Glt5XClW];
-                else if (S2Glt5XClW < 0)
+                if (stepIndex >= 0 && stepIndex < Plan.Steps.Count)
+                    return Plan.Steps[stepIndex];
+                else if (stepIndex < 0)
                     return Plan.Steps.FirstOrDefault();
-                else if (S2Glt5XClW >= Plan.Steps.Count)
+                else if (stepIndex >= Plan.Steps.Count)
                     return Plan.Steps.LastOrDefault();
                 return null;
             }
@@ -204,20 +204,20 @@ namespace cyleLio.ViewModel
         {
             get
             {
-                return tyelrmteYE;
+                return superStepIndex;
             }
             set
             {
-                if (tyelrmteYE != value)
+                if (superStepIndex != value)
                 {
-                    int oldSuperStepIndex = tyelrmteYE;
-                    tyelrmteYE = value;
+                    int oldSuperStepIndex = superStepIndex;
+                    superStepIndex = value;
                     // Unlike StepIndex, an out-of-range super-step index, old or new, is passed as
                     // null, not clamped. Super-steps are looked up in Plan.Steps, the same list as
                     // normal steps.
                     OnSuperStepChanged(
                         (oldSuperStepIndex >= 0 && oldSuperStepIndex < Plan.Steps.Count) ? Plan.Steps[oldSuperStepIndex] : null,
-                        tyelrmteYE >= 0 && Plan.Steps.Count > tyelrmteYE ? Plan.Steps[tyelrmteYE] : null);
+                        superStepIndex >= 0 && Plan.Steps.Count > superStepIndex ? Plan.Steps[superStepIndex] : null);
                     OnPropertyChanged("SuperStep");
                     OnPropertyChanged("SuperStepIndex");
                 }
@@ -227,7 +227,7 @@ namespace cyleLio.ViewModel
         {
             get
             {
-                return uYClIh3ZHZ;
+                return superAlpha;
             }
             set
             {
@@ -237,7 +237,7 @@ namespace cyleLio.ViewModel
                     throw new ArgumentOutOfRangeException(
                         ExceptionInfoHelper.GetExceptionInfoWithParameter(
                             "SuperAlpha或SmallestMove值超出范围", "value值不在0-50之间"));
-                uYClIh3ZHZ = value;
+                superAlpha = value;
             }
         }
         public NavigationMode NavigationMode
@@ -333,24 +333,24 @@ namespace cyleLio.ViewModel
         }
         public bool IsGridOn
         {
-            get { return Q2hlQllwwJ; }
+            get { return gridOn; }
             protected internal set
             {
-                if (Q2hlQllwwJ != value)
+                if (gridOn != value)
                 {
-                    Q2hlQllwwJ = value;
+                    gridOn = value;
                     OnPropertyChanged("IsGridOn");
                 }
             }
         }
         public bool IsAttachmentOn
         {
-            get { return QZGlshIKZg; }
+            get { return attachmentOn; }
             protected internal set
             {
-                if (QZGlshIKZg != value)
+                if (attachmentOn != value)
                 {
-                    QZGlshIKZg = value;
+                    attachmentOn = value;
                     // The attachment refresh applies only to the active viewport, not to every
                     // control in AllViewportLayouts.
                     RefreshAttachment(ActiveViewportLayout);
@@ -360,36 +360,36 @@ namespace cyleLio.ViewModel
         }
         public bool IsCuttingOn
         {
-            get { return iwYlBaJkUi; }
+            get { return cuttingOn; }
             protected internal set
             {
-                if (iwYlBaJkUi != value)
+                if (cuttingOn != value)
                 {
-                    iwYlBaJkUi = value;
+                    cuttingOn = value;
                     OnPropertyChanged("IsCuttingOn");
                 }
             }
         }
         public bool IsIPROn
         {
-            get { return TXklqERXEe; }
+            get { return iprOn; }
             protected internal set
             {
-                if (TXklqERXEe != value)
+                if (iprOn != value)
                 {
-                    TXklqERXEe = value;
+                    iprOn = value;
                     OnPropertyChanged("IsIPROn");
                 }
             }
         }
         public bool IsOverOn
         {
-            get { return cHrlTLV5tb; }
+            get { return overOn; }
             protected internal set
             {
-                if (cHrlTLV5tb != value)
+                if (overOn != value)
                 {
-                    cHrlTLV5tb = value;
+                    overOn = value;
                     // The overlay switch also raises DentalShowingMode and IsMeshViewOn, as
                     // OnPlanChanged does, so bindings to those properties re-read their values.
                     OnPropertyChanged("IsOverOn");
@@ -400,12 +400,12 @@ namespace cyleLio.ViewModel
         }
         public bool IsNumberOn
         {
-            get { return TgJlHDRenv; }
+            get { return numberOn; }
             protected internal set
             {
-                if (TgJlHDRenv != value)
+                if (numberOn != value)
                 {
-                    TgJlHDRenv = value;
+                    numberOn = value;
                     OnPropertyChanged("IsNumberOn");
                 }
             }

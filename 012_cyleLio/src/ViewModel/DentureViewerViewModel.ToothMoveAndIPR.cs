@@ -144,10 +144,10 @@ namespace cyleLio.ViewModel
         public void CopyValueFromIPR()
         {
             // The snapshot is rebuilt from scratch, so Add throws if two sites share a Number.
-            zaplxiNP75.Clear();
+            trueIPRByToothNumber.Clear();
             foreach (IPRSiteInfo item in this.iprSpaceManager.IPRSiteInfos)
             {
-                zaplxiNP75.Add(Convert.ToInt32(item.Number), item.TrueValue);
+                trueIPRByToothNumber.Add(Convert.ToInt32(item.Number), item.TrueValue);
             }
         }
 
@@ -208,7 +208,7 @@ namespace cyleLio.ViewModel
 
                     // The arch curve is cached per jaw and built once from facial axis points; the
                     // cache is chosen by the moved tooth's jaw, which is the neighbour's jaw too.
-                    Curve offsetToothZaxis = toothIndex <= 16 ? B1ulA4HZsS : YDUlzQGLNh;
+                    Curve offsetToothZaxis = toothIndex <= 16 ? upperToothZAxisOffsetCurve : lowerToothZAxisOffsetCurve;
                     if (offsetToothZaxis == null)
                     {
                         // Both centrals must be present; the arch middle is the midpoint of their
@@ -232,9 +232,9 @@ namespace cyleLio.ViewModel
                         offsetToothZaxis = new Curve(2, new List<Point3D> { molarTeeth[0].FacialAxisPoint, cuspidTeeth[0].FacialAxisPoint, middle, cuspidTeeth[1].FacialAxisPoint, molarTeeth[1].FacialAxisPoint });
 
                         if (toothIndex > 16)
-                            YDUlzQGLNh = offsetToothZaxis;
+                            lowerToothZAxisOffsetCurve = offsetToothZaxis;
                         else
-                            B1ulA4HZsS = offsetToothZaxis;
+                            upperToothZAxisOffsetCurve = offsetToothZaxis;
                     }
 
                     // The new widths are read after the refresh above, so old and new differ by
@@ -278,7 +278,7 @@ namespace cyleLio.ViewModel
 
             // The snapshot is keyed by the lower tooth number of the pair; e.g. the gap between 7
             // and 8 is stored under 7. A missing key yields the default pair, so the value is 0.
-            KeyValuePair<Int32, Double> physicalIpr = zaplxiNP75.Where(w => w.Key == Math.Min(t1, t2)).SingleOrDefault();
+            KeyValuePair<Int32, Double> physicalIpr = trueIPRByToothNumber.Where(w => w.Key == Math.Min(t1, t2)).SingleOrDefault();
             return physicalIpr.Value;
         }
 

@@ -47,7 +47,7 @@ namespace cyleLio.ViewModel
             // This throttles syncing while dragging. It runs at most once per 500 ms. For example,
             // moves at 100 ms and 400 ms after the last sync are ignored, and a move at 520 ms
             // runs the sync.
-            System.TimeSpan expendTime = DateTime.Now - e4BlZL2UK3;
+            System.TimeSpan expendTime = DateTime.Now - lastWheelZoomTime;
             if (expendTime.TotalMilliseconds < 500)
             {
                 return;
@@ -56,7 +56,7 @@ namespace cyleLio.ViewModel
             SyncAllViewportsWithThis();
             // The timestamp is refreshed only after a sync has run, so skipped moves don't push
             // the next sync further out.
-            e4BlZL2UK3 = DateTime.Now;
+            lastWheelZoomTime = DateTime.Now;
         }
 
         private void SyncAllViewportsWithThis()

@@ -18,11 +18,11 @@ namespace cyleLio.ViewModel
     /// </summary>
     public partial class DentureEditorViewModel
     {
-        private ObservableCollection<ToothMovementDifficultyInfo> Jh4cRojwNy;   // ToothMovementDifficulties
-        private bool vQAcLCTK6q;                 // AutoAdjust
-        private bool n8Xcxkf3fj;                 // KeepCurrent
-        private bool R6YcAx3WO2;                 // NoIPR
-        private DateTime eoEjaFf3a8;             // 牙齿编辑时按下鼠标的时刻
+        private ObservableCollection<ToothMovementDifficultyInfo> toothMovementDifficulties;   // ToothMovementDifficulties
+        private bool autoAdjust;                 // AutoAdjust
+        private bool keepCurrent;                 // KeepCurrent
+        private bool noIPR;                 // NoIPR
+        private DateTime leftButtonPressTime;             // 牙齿编辑时按下鼠标的时刻
 
         /// <summary>
         /// 选中的牙或操作方式变了：没有选中的牙时收起操纵器，否则按当前方式重建

@@ -27,14 +27,14 @@ namespace cyleLio.ViewModel
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return this.Jh4cRojwNy;
+				return this.toothMovementDifficulties;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
-				if (this.Jh4cRojwNy != value)
+				if (this.toothMovementDifficulties != value)
 				{
-					this.Jh4cRojwNy = value;
+					this.toothMovementDifficulties = value;
 					base.OnPropertyChanged("ToothMovementDifficulties");
 				}
 			}
@@ -45,14 +45,14 @@ namespace cyleLio.ViewModel
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return this.vQAcLCTK6q;
+				return this.autoAdjust;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
-				if (this.vQAcLCTK6q != value)
+				if (this.autoAdjust != value)
 				{
-					this.vQAcLCTK6q = value;
+					this.autoAdjust = value;
 					// Turning auto-adjust on or off shows every IPR site.
 					foreach (IPRSiteInfo iprsiteInfo in this.IPRSpaceManager.IPRSiteInfos)
 					{
@@ -73,14 +73,14 @@ namespace cyleLio.ViewModel
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return this.n8Xcxkf3fj;
+				return this.keepCurrent;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
-				if (this.n8Xcxkf3fj != value)
+				if (this.keepCurrent != value)
 				{
-					this.n8Xcxkf3fj = value;
+					this.keepCurrent = value;
 					base.OnPropertyChanged("IsKeepCurrentVisible");
 				}
 			}
@@ -91,14 +91,14 @@ namespace cyleLio.ViewModel
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return this.R6YcAx3WO2;
+				return this.noIPR;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
-				if (this.R6YcAx3WO2 != value)
+				if (this.noIPR != value)
 				{
-					this.R6YcAx3WO2 = value;
+					this.noIPR = value;
 					// Changing this flag hides every IPR site, whichever way it changes.
 					foreach (IPRSiteInfo iprsiteInfo in this.IPRSpaceManager.IPRSiteInfos)
 					{
@@ -246,7 +246,7 @@ namespace cyleLio.ViewModel
 						{
 							// Press time is stored so the mouse-up handler can tell a click from a
 							// drag.
-							this.eoEjaFf3a8 = DateTime.Now;
+							this.leftButtonPressTime = DateTime.Now;
 						}
 					}
 				}
@@ -400,7 +400,7 @@ namespace cyleLio.ViewModel
 							// A press and release within 500 ms counts as a click; a longer hold
 							// is treated as a view drag and changes no selection. For example,
 							// releasing 300 ms after pressing selects, 800 ms does not.
-							if ((DateTime.Now - this.eoEjaFf3a8).TotalMilliseconds < 500.0)
+							if ((DateTime.Now - this.leftButtonPressTime).TotalMilliseconds < 500.0)
 							{
 								int entityUnderMouseCursor = this.ActiveViewportLayout.GetEntityUnderMouseCursor(RenderContextUtility.ConvertPoint(e.GetPosition(this.ActiveViewportLayout)), true);
 								// Clicking empty space clears the selection and restores every

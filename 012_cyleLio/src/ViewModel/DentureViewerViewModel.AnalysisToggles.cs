@@ -372,7 +372,7 @@ namespace cyleLio.ViewModel
             {
                 ToothList.ForEach(AddToothBlockReferencePositionChanged);
             }
-            fEYjUkYnHO(false);
+            SetEditor3DControlsOn(false);
         }
 
         /// <summary>

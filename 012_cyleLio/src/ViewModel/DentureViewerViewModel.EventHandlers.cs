@@ -33,7 +33,7 @@ namespace cyleLio.ViewModel
             
             window.wa.viewportLayouts.EditBar3D.ClearArchData();
 
-            kGRVPRo7dX();
+            RefreshCurrentStepAndRedraw();
 
             WorkAreaVM.MainWindowVM.PlayBarVM.IsOpenStepOn = true;
 

@@ -286,7 +286,7 @@ namespace cyleLio.ViewModel
         /// <summary>
         /// 附件刷新之后重画，叠加对比与咬合接触各自另行刷新
         /// </summary>
-        private void Ms1j2QQ6Sg()
+        private void RedrawAfterAttachmentRefresh()
         {
             ActiveViewportLayout.Invalidate();
         }
@@ -294,7 +294,7 @@ namespace cyleLio.ViewModel
         /// <summary>
         /// 去掉面中线之后按当前步骤重排牙位
         /// </summary>
-        private void kGRVPRo7dX()
+        private void RefreshCurrentStepAndRedraw()
         {
             if (Step != null)
                 RefreshSpecifiedStep(ActiveViewportLayout, Step);
@@ -304,7 +304,7 @@ namespace cyleLio.ViewModel
         /// <summary>
         /// 分析视图下关掉牙齿的三维编辑
         /// </summary>
-        private void fEYjUkYnHO(bool on)
+        private void SetEditor3DControlsOn(bool on)
         {
             var editor = WorkAreaVM.DentureEditorVM;
             if (editor != null && editor.Is3DControlsOn != on)

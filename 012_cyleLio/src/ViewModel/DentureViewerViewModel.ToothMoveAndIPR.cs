@@ -94,7 +94,7 @@ namespace cyleLio.ViewModel
                 this.RefreshSuperimposed(this.ActiveViewportLayout, Plan.Steps[SuperStepIndex],cyleLio.Common.ToothViewMode.Both);
             }
 
-            this.Ms1j2QQ6Sg();
+            this.RedrawAfterAttachmentRefresh();
 
             if (this.IsOcclusOn)
             {

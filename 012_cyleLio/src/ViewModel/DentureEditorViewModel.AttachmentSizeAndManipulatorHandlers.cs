@@ -69,9 +69,9 @@ namespace cyleLio.ViewModel
 			}
 			else
 			{
-				int num = t.Quad;
+				int quad = t.Quad;
 				// Quadrant code such as 1 gives "s1".
-				return $"s{num.ToString()}";
+				return $"s{quad.ToString()}";
 			}
 		}
 
@@ -195,20 +195,20 @@ namespace cyleLio.ViewModel
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void OnTranslationBuccalLingualChanged(object _, TransformationChangedEventArgs __)
 		{
-			double num = 0.0;
+			double delta = 0.0;
 			// The drag delta's sign depends on arch and side so that the same screen drag gives
 			// the same buccal/lingual direction on every quadrant; an unknown location leaves the
 			// delta at zero.
 			if (SelectedTooth.Location == DentalUpperLowerKind.Upper)
 			{
-				num = ((SelectedTooth.Side == DentalLeftRightKind.Left) ? manipulate.Delta : (0.0 - manipulate.Delta));
+				delta = ((SelectedTooth.Side == DentalLeftRightKind.Left) ? manipulate.Delta : (0.0 - manipulate.Delta));
 			}
 			else if (SelectedTooth.Location == DentalUpperLowerKind.Lower)
 			{
-				num = ((SelectedTooth.Side == DentalLeftRightKind.Left) ? (0.0 - manipulate.Delta) : manipulate.Delta);
+				delta = ((SelectedTooth.Side == DentalLeftRightKind.Left) ? (0.0 - manipulate.Delta) : manipulate.Delta);
 			}
 
-			TransTooth(manipulate, __.RelativeTransformation, SelectedTooth.TranslationBuccalLingual, SelectedTooth.TranslationBuccalLingual + num);
+			TransTooth(manipulate, __.RelativeTransformation, SelectedTooth.TranslationBuccalLingual, SelectedTooth.TranslationBuccalLingual + delta);
 			//单位毫米
 			int toothBlockReferenceIndexOfToothArray = GetToothBlockReferenceIndexOfToothArray(manipulate.Target);
 			var lastTreatInfo = Plan.Steps.Last().TreatInfos[toothBlockReferenceIndexOfToothArray];
@@ -222,12 +222,12 @@ namespace cyleLio.ViewModel
 		{
 			// Mesial/distal translation uses the raw delta on every quadrant, unlike the
 			// buccal/lingual and rotation handlers.
-			double num = manipulate.Delta;
-			TransTooth(manipulate, __.RelativeTransformation, SelectedTooth.TranslationMesialDistal, SelectedTooth.TranslationMesialDistal + num);
+			double delta = manipulate.Delta;
+			TransTooth(manipulate, __.RelativeTransformation, SelectedTooth.TranslationMesialDistal, SelectedTooth.TranslationMesialDistal + delta);
 			//单位毫米
 			int index = GetToothBlockReferenceIndexOfToothArray(manipulate.Target);
 			var tooth = Plan.Steps.Last().TreatInfos[index] as ToothTreatInfo;
-			SelectedTooth.TranslationMesialDistal = ((ToothTreatInfo)tooth).TranslationMesialDelta;
+			SelectedTooth.TranslationMesialDistal = tooth.TranslationMesialDelta;
 			TreatInfos[GetToothBlockReferenceIndexOfToothArray(manipulate.Target)].TranslationMesialDelta = ((ToothTreatInfo)Plan.Steps.Last().TreatInfos[GetToothBlockReferenceIndexOfToothArray(manipulate.Target)]).TranslationMesialDelta;
 		}
 
@@ -242,19 +242,19 @@ namespace cyleLio.ViewModel
 		{
 			// Starts as the raw delta, so a location other than upper or lower still records the
 			// drag unsigned.
-			double num = manipulate.Delta;
+			double delta = manipulate.Delta;
 			if (SelectedTooth.Location == DentalUpperLowerKind.Upper)
 			{
-				num = ((SelectedTooth.Side == DentalLeftRightKind.Left) ? manipulate.Delta : (0.0 - manipulate.Delta));
+				delta = ((SelectedTooth.Side == DentalLeftRightKind.Left) ? manipulate.Delta : (0.0 - manipulate.Delta));
 			}
 			else if (SelectedTooth.Location == DentalUpperLowerKind.Lower)
 			{
-				num = ((SelectedTooth.Side == DentalLeftRightKind.Left) ? (0.0 - manipulate.Delta) : manipulate.Delta);
+				delta = ((SelectedTooth.Side == DentalLeftRightKind.Left) ? (0.0 - manipulate.Delta) : manipulate.Delta);
 			}
-			TransTooth(manipulate, __.RelativeTransformation, SelectedTooth.RotationMesialDistal, SelectedTooth.RotationMesialDistal + num);
+			TransTooth(manipulate, __.RelativeTransformation, SelectedTooth.RotationMesialDistal, SelectedTooth.RotationMesialDistal + delta);
 
-			int tothIndex = GetToothBlockReferenceIndexOfToothArray(manipulate.Target);
-			var tooth = Plan.Steps.Last().TreatInfos[tothIndex] as ToothTreatInfo;
+			int toothIndex = GetToothBlockReferenceIndexOfToothArray(manipulate.Target);
+			var tooth = Plan.Steps.Last().TreatInfos[toothIndex] as ToothTreatInfo;
 
 			//单位度
 			SelectedTooth.RotationMesialDistal = ((ToothTreatInfo)Plan.Steps.Last().TreatInfos[GetToothBlockReferenceIndexOfToothArray(manipulate.Target)]).RotationTraverseAngle;
@@ -264,13 +264,13 @@ namespace cyleLio.ViewModel
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void OnAngulationMesialDistalChanged(object _, TransformationChangedEventArgs __)
 		{
-			double num = 0.0;
+			double delta = 0.0;
 			// Angulation always inverts the delta, whatever the quadrant.
-			num = -manipulate.Delta;
-			TransTooth(manipulate, __.RelativeTransformation, SelectedTooth.AngulationMesialDistal, SelectedTooth.AngulationMesialDistal + num);
+			delta = -manipulate.Delta;
+			TransTooth(manipulate, __.RelativeTransformation, SelectedTooth.AngulationMesialDistal, SelectedTooth.AngulationMesialDistal + delta);
 
-			int tothIndex = GetToothBlockReferenceIndexOfToothArray(manipulate.Target);
-			var tooth = Plan.Steps.Last().TreatInfos[tothIndex] as ToothTreatInfo;
+			int toothIndex = GetToothBlockReferenceIndexOfToothArray(manipulate.Target);
+			var tooth = Plan.Steps.Last().TreatInfos[toothIndex] as ToothTreatInfo;
 
 			//单位度
 			SelectedTooth.AngulationMesialDistal = ((ToothTreatInfo)Plan.Steps.Last().TreatInfos[GetToothBlockReferenceIndexOfToothArray(manipulate.Target)]).RotationCrownAxisAngle;
@@ -280,20 +280,20 @@ namespace cyleLio.ViewModel
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void OnOverturnRootTorqueAngleChanged(object _, TransformationChangedEventArgs __)
 		{
-			double num = manipulate.Delta;
+			double delta = manipulate.Delta;
 			// Torque flips sign opposite to rotation: upper-left and lower-right are negated.
 			if (SelectedTooth.Location == DentalUpperLowerKind.Upper)
 			{
-				num = ((SelectedTooth.Side == DentalLeftRightKind.Left) ? (0.0 - manipulate.Delta) : manipulate.Delta);
+				delta = ((SelectedTooth.Side == DentalLeftRightKind.Left) ? (0.0 - manipulate.Delta) : manipulate.Delta);
 			}
 			else if (SelectedTooth.Location == DentalUpperLowerKind.Lower)
 			{
-				num = ((SelectedTooth.Side == DentalLeftRightKind.Left) ? manipulate.Delta : (0.0 - manipulate.Delta));
+				delta = ((SelectedTooth.Side == DentalLeftRightKind.Left) ? manipulate.Delta : (0.0 - manipulate.Delta));
 			}
-			TransTooth(manipulate, __.RelativeTransformation, SelectedTooth.OverturnRootTorqueAngle, SelectedTooth.OverturnRootTorqueAngle + num);
+			TransTooth(manipulate, __.RelativeTransformation, SelectedTooth.OverturnRootTorqueAngle, SelectedTooth.OverturnRootTorqueAngle + delta);
 
-			int tothIndex = GetToothBlockReferenceIndexOfToothArray(manipulate.Target);
-			var tooth = Plan.Steps.Last().TreatInfos[tothIndex] as ToothTreatInfo;
+			int toothIndex = GetToothBlockReferenceIndexOfToothArray(manipulate.Target);
+			var tooth = Plan.Steps.Last().TreatInfos[toothIndex] as ToothTreatInfo;
 
 			//单位度
 			SelectedTooth.OverturnRootTorqueAngle = ((ToothTreatInfo)Plan.Steps.Last().TreatInfos[GetToothBlockReferenceIndexOfToothArray(manipulate.Target)]).OverturnRootTorqueAngle;
@@ -303,21 +303,21 @@ namespace cyleLio.ViewModel
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void OnOverturnRootTorqueAngleReversedChanged(object _, TransformationChangedEventArgs __)
 		{
-			double num = 0.0;
+			double delta = 0.0;
 			// Both branches negate the delta on every side, so this reversed handle always
 			// subtracts; an unknown location leaves it at zero.
 			if (SelectedTooth.Location == DentalUpperLowerKind.Upper)
 			{
-				num = ((SelectedTooth.Side == DentalLeftRightKind.Left) ? (0.0 - manipulate.Delta) : (0.0 - manipulate.Delta));
+				delta = ((SelectedTooth.Side == DentalLeftRightKind.Left) ? (0.0 - manipulate.Delta) : (0.0 - manipulate.Delta));
 			}
 			else if (SelectedTooth.Location == DentalUpperLowerKind.Lower)
 			{
-				num = ((SelectedTooth.Side == DentalLeftRightKind.Left) ? (0.0 - manipulate.Delta) : (0.0 - manipulate.Delta));
+				delta = ((SelectedTooth.Side == DentalLeftRightKind.Left) ? (0.0 - manipulate.Delta) : (0.0 - manipulate.Delta));
 			}
-			TransTooth(manipulate, __.RelativeTransformation, SelectedTooth.OverturnRootTorqueAngle, SelectedTooth.OverturnRootTorqueAngle + num);
+			TransTooth(manipulate, __.RelativeTransformation, SelectedTooth.OverturnRootTorqueAngle, SelectedTooth.OverturnRootTorqueAngle + delta);
 
-			int tothIndex = GetToothBlockReferenceIndexOfToothArray(manipulate.Target);
-			var tooth = Plan.Steps.Last().TreatInfos[tothIndex] as ToothTreatInfo;
+			int toothIndex = GetToothBlockReferenceIndexOfToothArray(manipulate.Target);
+			var tooth = Plan.Steps.Last().TreatInfos[toothIndex] as ToothTreatInfo;
 
 			//单位度
 			SelectedTooth.OverturnRootTorqueAngle = ((ToothTreatInfo)Plan.Steps.Last().TreatInfos[GetToothBlockReferenceIndexOfToothArray(manipulate.Target)]).OverturnRootTorqueAngle;

@@ -50,22 +50,22 @@ namespace cyleLio.ViewModel
                     boltonIndexView = new BoltonIndexView(toothList);
                     boltonIndexView.UpperBoltonIndexList = new List<UpperToothWidthData>();
                     boltonIndexView.LowerBoltonIndexList = new List<LowerToothWidthData>();
-                    int num = 0;
+                    int toothNumber = 0;
                     for (int i = 0; i < toothList.Count; i++)
                     {
                         if (toothList[i] != null)
                         {
-                            num = Convert.ToInt32(toothList[i].Num);
+                            toothNumber = Convert.ToInt32(toothList[i].Num);
                             // Only 3..14 count as upper teeth and 19..30 as lower teeth. Numbers
                             // outside these ranges are left out of the tables.
-                            if (num >= 3 && num <= 14)
+                            if (toothNumber >= 3 && toothNumber <= 14)
                             {
                                 UpperToothWidthData upperData = new UpperToothWidthData();
                                 upperData.ToothUpperNum = ToothHelper.Instance.NumAndFDINumConverter(toothList[i].Num);
                                 upperData.ToothUpperWidth = GetToothWidth(toothList[i]);
                                 boltonIndexView.UpperBoltonIndexList.Add(upperData);
                             }
-                            if (num >= 19 && num <= 30)
+                            if (toothNumber >= 19 && toothNumber <= 30)
                             {
                                 LowerToothWidthData lowerData = new LowerToothWidthData();
                                 lowerData.ToothLowerNum = ToothHelper.Instance.NumAndFDINumConverter(toothList[i].Num);
@@ -221,11 +221,11 @@ namespace cyleLio.ViewModel
                     {
                         // The algorithm's tooth number (FDI) and the block's tooth number are
                         // compared through the same converter.
-                        int num = ToothHelper.Instance.NumAndFDINumConverter(transList[i].ToothNumber);
+                        int toothNumber = ToothHelper.Instance.NumAndFDINumConverter(transList[i].ToothNumber);
 
                         // SingleOrDefault throws if two blocks share a number. That exception goes to
                         // the catch, which undoes the operation.
-                        var blockRef = list.Where(x => ToothHelper.Instance.NumAndFDINumConverter(x.EntityRefed.Num) == num).SingleOrDefault();
+                        var blockRef = list.Where(x => ToothHelper.Instance.NumAndFDINumConverter(x.EntityRefed.Num) == toothNumber).SingleOrDefault();
                         if (blockRef != null)
                         {
                             blockRef.TransformBy(transList[i].TransValue);

@@ -199,37 +199,37 @@ namespace cyleLio.ViewModel
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private int GetManipulatorCountByType(ToothBlockReference tbr)
         {
-            int num = 0;
+            int count = 0;
             foreach (var att in tbr.AttachmentSet)
             {
                 if (att.Type == AttachmentType.OptimizationBulge || att.Type == AttachmentType.StandardBulge)
                 {
-                    num++;
+                    count++;
                 }
                 else if (att.Type == AttachmentType.LinearCutout)
                 {
                     if (att.Name != AttachmentNames.Increase1ooFlatSurAttName)
                     {
-                        num++;
+                        count++;
                     }
                 }
             }
 
-            return num;
+            return count;
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private int GetLinearCutoutManipulatorCountByType(ToothBlockReference tbr)
         {
-            int num = 0;
+            int count = 0;
             foreach (var att in tbr.AttachmentSet)
             {
                 if (att.Type == AttachmentType.LinearCutout)
                 {
-                    num++;
+                    count++;
                 }
             }
 
-            return num;
+            return count;
         }
 
         /// <summary>

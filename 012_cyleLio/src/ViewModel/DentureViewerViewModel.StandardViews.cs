@@ -30,13 +30,13 @@ namespace cyleLio.ViewModel
                 if (viewportLayout.ViewMode != ToothViewMode.Both)
                 {
                     int count = viewportLayout.Entities.Count;
-                    int num;
+                    int entityIndex;
                     // Latches to true as soon as any Tooth entity is selected, and stays true for
                     // the rest of the loop. Origin markers seen after that tooth then follow it.
                     bool selected = false;
-                    for (num = 0; num < count; num++)
+                    for (entityIndex = 0; entityIndex < count; entityIndex++)
                     {
-                        ToothBlockReference toothBlockReference = viewportLayout.Entities[num] as ToothBlockReference;
+                        ToothBlockReference toothBlockReference = viewportLayout.Entities[entityIndex] as ToothBlockReference;
                         if (toothBlockReference != null)
                         {
                             ToothBase entityRefed = toothBlockReference.EntityRefed;
@@ -66,31 +66,31 @@ namespace cyleLio.ViewModel
                         // This cast chain is checked in order, so a derived type must be tested
                         // before its base. The INS_PRV_ORIGIN check uses plain BlockReference and
                         // therefore comes after the more specific block references.
-                        Surface surface = viewportLayout.Entities[num] as Surface;
+                        Surface surface = viewportLayout.Entities[entityIndex] as Surface;
                         if (surface != null)
                         {
                             surface.Visible = true;
                             continue;
                         }
-                        GingivaPart gingivaPart = viewportLayout.Entities[num] as GingivaPart;
+                        GingivaPart gingivaPart = viewportLayout.Entities[entityIndex] as GingivaPart;
                         if (gingivaPart != null)
                         {
                             gingivaPart.Visible = true;
                             continue;
                         }
-                        WidgetsBlockReference widgetsBlockReference = viewportLayout.Entities[num] as WidgetsBlockReference;
+                        WidgetsBlockReference widgetsBlockReference = viewportLayout.Entities[entityIndex] as WidgetsBlockReference;
                         if (widgetsBlockReference != null)
                         {
                             widgetsBlockReference.Visible = true;
                             continue;
                         }
-                        ToothAppendagesBlockReference toothAppendagesBlockReference = viewportLayout.Entities[num] as ToothAppendagesBlockReference;
+                        ToothAppendagesBlockReference toothAppendagesBlockReference = viewportLayout.Entities[entityIndex] as ToothAppendagesBlockReference;
                         if (toothAppendagesBlockReference != null)
                         {
                             toothAppendagesBlockReference.Visible = IsNumberOn;
                             continue;
                         }
-                        BlockReference blockReference = viewportLayout.Entities[num] as BlockReference;
+                        BlockReference blockReference = viewportLayout.Entities[entityIndex] as BlockReference;
                         // Origin markers are shown only when a tooth seen earlier in the entity
                         // list is selected. Markers that come before that tooth in the list stay
                         // hidden.
@@ -99,7 +99,7 @@ namespace cyleLio.ViewModel
                             blockReference.Visible = selected;
                             continue;
                         }
-                        AttachmentBase attachmentBase = viewportLayout.Entities[num] as AttachmentBase;
+                        AttachmentBase attachmentBase = viewportLayout.Entities[entityIndex] as AttachmentBase;
                         if (attachmentBase != null)
                         {
                             attachmentBase.Visible = IsAttachmentOn;

@@ -56,11 +56,11 @@ namespace cyleLio.ViewModel
                         // so lock state carries across the switch.
                         if (this.LockedToothList != null)
                         {
-                            foreach (var num in this.LockedToothList)
+                            foreach (var lockedNum in this.LockedToothList)
                             {
                                 // Only the first matching number counts; the break skips any
                                 // duplicate entries in the locked list.
-                                if (toothbr.Num == num)
+                                if (toothbr.Num == lockedNum)
                                 {
                                     // The locked material goes on whichever surface is displayed:
                                     // the separate surface tooth first, then the beautified

@@ -335,12 +335,12 @@ namespace cyleLio.ViewModel
         /// <param name="NumRight"></param>
         public void UndoIPROperation(string NumLeft, string NumRight, int type, int status)
         {
-            IPRObj obj = new IPRObj();
-            obj.ToothNumLeft = NumLeft;
-            obj.ToothNumRight = NumRight;
+            IPRObj undoRecord = new IPRObj();
+            undoRecord.ToothNumLeft = NumLeft;
+            undoRecord.ToothNumRight = NumRight;
 
-            obj.Type = type;
-            obj.Status = status;
+            undoRecord.Type = type;
+            undoRecord.Status = status;
 
             // Snapshot the pose (position, buccal, distal and extrusion vectors) of every tooth
             // that is not selected, keyed by tooth Id. Adding a duplicate Id throws.
@@ -349,9 +349,9 @@ namespace cyleLio.ViewModel
             {
                 // Axis is created lazily. With no unselected teeth it stays null, and the step is
                 // still pushed.
-                if (obj.Axis == null)
+                if (undoRecord.Axis == null)
                 {
-                    obj.Axis = new Dictionary<string, LocalAxis>();
+                    undoRecord.Axis = new Dictionary<string, LocalAxis>();
                 }
                 ToothBase tb = t.EntityRefed;
                 // Deep clones keep the snapshot unaffected by later tooth moves, so undo can
@@ -360,9 +360,9 @@ namespace cyleLio.ViewModel
                 tb.BuccalVector.DeepClone(),
                 tb.DistalVector.DeepClone(),
                 tb.ExtrusionVector.DeepClone());
-                obj.Axis.Add(tb.Id, axis);
+                undoRecord.Axis.Add(tb.Id, axis);
             }
-            UndoRedoManager.Instance().Push(ToothIPRCancelOperation, obj, string.Empty);
+            UndoRedoManager.Instance().Push(ToothIPRCancelOperation, undoRecord, string.Empty);
         }
         #endregion Mouse Event
 

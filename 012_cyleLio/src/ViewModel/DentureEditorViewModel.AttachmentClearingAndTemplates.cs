@@ -141,7 +141,7 @@ namespace cyleLio.ViewModel
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private string GetAttachementName(string num, string id)
+        private string GetAttachementName(string toothNumber, string id)
         {
             var ret = id;
 
@@ -157,7 +157,7 @@ namespace cyleLio.ViewModel
             {
                 // Tooth numbers 1-8 give quadrant 1, 9-16 give 2, 17-24 give 3 and 25-32 give 4;
                 // for example "12" gives (11 / 8) + 1 = 2, so the result is "[H2".
-                var n = (num.ToInt32() - 1) / 8 + 1;
+                var n = (toothNumber.ToInt32() - 1) / 8 + 1;
                 return "[H" + n;
             }
             return string.Empty;
@@ -175,19 +175,19 @@ namespace cyleLio.ViewModel
             // throws IndexOutOfRangeException. The first part is the tooth number and the second
             // picks the attachment kind.
             var sz = blockdefinitionname.Split(new char[1] { '-' }, StringSplitOptions.RemoveEmptyEntries);
-            var num = sz[0];
+            var toothNumber = sz[0];
             var id = sz[1];
             var local = string.Empty;
 
             OptimizedAttachmentBlockRef attac;
             string path;
             Mesh metal;
-            // Most kinds load the model file "<num>_<id>/<modelname>_<size>.obj" under
+            // Most kinds load the model file "<toothNumber>_<id>/<modelname>_<size>.obj" under
             // ATTA_MODEL_PATH.
             switch (id)
             {
                 case AttachmentLibrary.O_ID:
-                    local = ATTA_MODEL_PATH + "/" + num + "_" + AttachmentLibrary.O_ID + "/" + modelname + "_" +
+                    local = ATTA_MODEL_PATH + "/" + toothNumber + "_" + AttachmentLibrary.O_ID + "/" + modelname + "_" +
                             GetAttType(type) + ".obj";
                     var mesh_O = GetAttachmentMesh(local);
                     attac = new OverbiteAttachmentBlockReference(new Identity(), blockdefinitionname, param);
@@ -197,7 +197,7 @@ namespace cyleLio.ViewModel
 
                 //mesial distal distance  default
                 case AttachmentLibrary.MD_ID:
-                    local = ATTA_MODEL_PATH + "/" + num + "_" + AttachmentLibrary.MD_ID + "/" + modelname + "_" +
+                    local = ATTA_MODEL_PATH + "/" + toothNumber + "_" + AttachmentLibrary.MD_ID + "/" + modelname + "_" +
                             GetAttType(type) + ".obj";
                     var mesh_MD = GetAttachmentMesh(local);
                     attac = new MesialDistalRotationAttachmentBlockReference(new Identity(), blockdefinitionname,
@@ -206,7 +206,7 @@ namespace cyleLio.ViewModel
                     break;
 
                 case AttachmentLibrary.ANGUL_ID:
-                    local = ATTA_MODEL_PATH + "/" + num + "_" + AttachmentLibrary.ANGUL_ID + "/" + modelname + "_" +
+                    local = ATTA_MODEL_PATH + "/" + toothNumber + "_" + AttachmentLibrary.ANGUL_ID + "/" + modelname + "_" +
                             GetAttType(type) + ".obj";
                     var mesh_ANG = GetAttachmentMesh(local);
                     attac = new AngulationRootControlAttachmentBlockReference(new Identity(), blockdefinitionname,
@@ -215,7 +215,7 @@ namespace cyleLio.ViewModel
                     break;
 
                 case AttachmentLibrary.BOK_ID:
-                    local = ATTA_MODEL_PATH + "/" + num + "_" + AttachmentLibrary.BOK_ID + "/" + modelname + "_" +
+                    local = ATTA_MODEL_PATH + "/" + toothNumber + "_" + AttachmentLibrary.BOK_ID + "/" + modelname + "_" +
                             GetAttType(type) + ".obj";
                     var mesh_BOK = GetAttachmentMesh(local);
                     attac = new OverturnRootControlAttachmentBlockReference(new Identity(), blockdefinitionname,
@@ -225,7 +225,7 @@ namespace cyleLio.ViewModel
 
                 // This kind always loads the default (3 mm) size file, whatever size was requested.
                 case AttachmentLibrary.TYPE_A_ID:
-                    path = ATTA_MODEL_PATH + "/" + num + "_" + AttachmentLibrary.TYPE_A_ID + "/"
+                    path = ATTA_MODEL_PATH + "/" + toothNumber + "_" + AttachmentLibrary.TYPE_A_ID + "/"
                            + modelname + "_" + GetAttType(AttachmentSizeType.ThreeMillimeter) +
                            ".obj";
                     metal = GetAttachmentMesh(path);
@@ -238,7 +238,7 @@ namespace cyleLio.ViewModel
                 // TYPE_B is picked by the last character of the block name; a TYPE_B name ending
                 // in neither code falls through to the default error.
                 case AttachmentLibrary.TYPE_B_ID when blockdefinitionname.Last<char>() == Attachment.BASE_PROXIMAL_CODE:
-                    local = ATTA_MODEL_PATH + "/" + num + "_" + AttachmentLibrary.TYPE_B_ID + "/" + modelname +
+                    local = ATTA_MODEL_PATH + "/" + toothNumber + "_" + AttachmentLibrary.TYPE_B_ID + "/" + modelname +
                             "_" +
                             GetAttType(type) + ".obj";
                     var mesh_MA = GetAttachmentMesh(local);
@@ -248,7 +248,7 @@ namespace cyleLio.ViewModel
                     break;
 
                 case AttachmentLibrary.TYPE_B_ID when blockdefinitionname.Last<char>() == Attachment.BASE_DISTAL_CODE:
-                    local = ATTA_MODEL_PATH + "/" + num + "_" + AttachmentLibrary.TYPE_B_ID + "/" + modelname +
+                    local = ATTA_MODEL_PATH + "/" + toothNumber + "_" + AttachmentLibrary.TYPE_B_ID + "/" + modelname +
                             "_" +
                             GetAttType(type) + ".obj";
                     var mesh_MB = GetAttachmentMesh(local);
@@ -261,7 +261,7 @@ namespace cyleLio.ViewModel
                     throw new Exception("未实现该附件!!!");
                 // Like TYPE_A, this kind always loads the default (3 mm) model.
                 case AttachmentLibrary.TYPE_BT_ID:
-                    path = ATTA_MODEL_PATH + "/" + num + "_" + AttachmentLibrary.TYPE_BT_ID + "/" + modelname + "_" +
+                    path = ATTA_MODEL_PATH + "/" + toothNumber + "_" + AttachmentLibrary.TYPE_BT_ID + "/" + modelname + "_" +
                            GetAttType(AttachmentSizeType.ThreeMillimeter) + ".obj";
                     metal = GetAttachmentMesh(path);
                     attac = new ExtrusionAttachmentTypeBBlockReference(new Identity(), blockdefinitionname,

@@ -26,9 +26,9 @@ namespace cyleLio.ViewModel
             var value = ActiveViewportLayout.Entities.OfType<GingivaSurface>().Where(c => c.StepIndex >= max).ToList();
             if (value != null && value.Count > 0)
             {
-                foreach (var item2 in value)
+                foreach (var surface in value)
                 {
-                    item2.RemoveFromViewport(ActiveViewportLayout, null);
+                    surface.RemoveFromViewport(ActiveViewportLayout, null);
                 }
             }
             // GingivaPart entities are removed straight from Entities, while GingivaSurface
@@ -36,9 +36,9 @@ namespace cyleLio.ViewModel
             var source = ActiveViewportLayout.Entities.OfType<GingivaPart>().Where(c => c.StepIndex >= max).ToList();
             if (source != null && source.Count > 0)
             {
-                foreach (var item22 in source)
+                foreach (var part in source)
                 {
-                    ActiveViewportLayout.Entities.Remove(item22);
+                    ActiveViewportLayout.Entities.Remove(part);
                 }
             }
             // After removal, the remaining gingiva is re-shown for the current step so the

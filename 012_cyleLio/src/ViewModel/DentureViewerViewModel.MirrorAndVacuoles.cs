@@ -433,13 +433,13 @@ namespace cyleLio.ViewModel
             StagingVisible = Visibility.Collapsed;
         }
 
-        void Remove(ToothBlockReference obj)
+        void Remove(ToothBlockReference toothRef)
         {
-            if (obj != null)
+            if (toothRef != null)
             {
                 // The handler is detached so a removed tooth no longer raises position updates to
                 // this view model.
-                obj.PositionChanged -= ToothBlockReference_PositionChanged;
+                toothRef.PositionChanged -= ToothBlockReference_PositionChanged;
             }
         }
     }

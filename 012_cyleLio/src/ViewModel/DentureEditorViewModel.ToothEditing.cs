@@ -27,14 +27,14 @@ namespace cyleLio.ViewModel
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return this.Jh4cRojwNy;
+				return this.toothMovementDifficulties;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
-				if (this.Jh4cRojwNy != value)
+				if (this.toothMovementDifficulties != value)
 				{
-					this.Jh4cRojwNy = value;
+					this.toothMovementDifficulties = value;
 					base.OnPropertyChanged("ToothMovementDifficulties");
 				}
 			}
@@ -45,14 +45,14 @@ namespace cyleLio.ViewModel
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return this.vQAcLCTK6q;
+				return this.autoAdjust;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
-				if (this.vQAcLCTK6q != value)
+				if (this.autoAdjust != value)
 				{
-					this.vQAcLCTK6q = value;
+					this.autoAdjust = value;
 					// Turning auto-adjust on or off shows every IPR site.
 					foreach (IPRSiteInfo iprsiteInfo in this.IPRSpaceManager.IPRSiteInfos)
 					{
@@ -73,14 +73,14 @@ namespace cyleLio.ViewModel
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return this.n8Xcxkf3fj;
+				return this.keepCurrent;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
-				if (this.n8Xcxkf3fj != value)
+				if (this.keepCurrent != value)
 				{
-					this.n8Xcxkf3fj = value;
+					this.keepCurrent = value;
 					base.OnPropertyChanged("IsKeepCurrentVisible");
 				}
 			}
@@ -91,14 +91,14 @@ namespace cyleLio.ViewModel
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return this.R6YcAx3WO2;
+				return this.noIPR;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
-				if (this.R6YcAx3WO2 != value)
+				if (this.noIPR != value)
 				{
-					this.R6YcAx3WO2 = value;
+					this.noIPR = value;
 					// Changing this flag hides every IPR site, whichever way it changes.
 					foreach (IPRSiteInfo iprsiteInfo in this.IPRSpaceManager.IPRSiteInfos)
 					{
@@ -246,7 +246,7 @@ namespace cyleLio.ViewModel
 						{
 							// Press time is stored so the mouse-up handler can tell a click from a
 							// drag.
-							this.eoEjaFf3a8 = DateTime.Now;
+							this.leftButtonPressTime = DateTime.Now;
 						}
 					}
 				}
@@ -295,7 +295,7 @@ namespace cyleLio.ViewModel
 								// undone here.
 								if (toothBlockReference == null || toothBlockReference.IsUnmovable || toothBlockReference.IsLocked || toothBlockReference.EntityData != null)
 								{
-									if (this.yAbjoENK8o != null)
+									if (this.hoveredTooth != null)
 									{
 										// Restores the previously hovered tooth before the new
 										// hover target is painted; its colour depends on whether
@@ -306,7 +306,7 @@ namespace cyleLio.ViewModel
 										{
 											if (this.SelectedTooth != null)
 											{
-												if (this.yAbjoENK8o.Id == this.SelectedTooth.Id)
+												if (this.hoveredTooth.Id == this.SelectedTooth.Id)
 												{
 													this.SetToothMaterialName(toothBlockReference2, this.IsOcclusOn ? Helper.ToothDefault_Alpha_Selected : Helper.ToothDefault_Selected);
 												}
@@ -319,7 +319,7 @@ namespace cyleLio.ViewModel
 											{
 												this.SetToothMaterialName(toothBlockReference2, this.IsOcclusOn);
 											}
-											this.yAbjoENK8o = null;
+											this.hoveredTooth = null;
 										}
 									}
 									if (toothBlockReference != null)
@@ -331,10 +331,10 @@ namespace cyleLio.ViewModel
 								{
 									// Looked up before the hover field is overwritten below, so
 									// the old hovered block can still be repainted.
-									ToothBlockReference toothBlockReference3 = (this.yAbjoENK8o == null) ? null : this.toothBlockReferenceList.Where(new Func<ToothBlockReference, bool>(this.IsReferenceOfCurrentToothAlt)).SingleOrDefault();
+									ToothBlockReference toothBlockReference3 = (this.hoveredTooth == null) ? null : this.toothBlockReferenceList.Where(new Func<ToothBlockReference, bool>(this.IsReferenceOfCurrentToothAlt)).SingleOrDefault();
 									if (this.SelectedTooth == null)
 									{
-										if (this.yAbjoENK8o != null && this.yAbjoENK8o.Id != toothBlockReference.EntityRefed.Id)
+										if (this.hoveredTooth != null && this.hoveredTooth.Id != toothBlockReference.EntityRefed.Id)
 										{
 											if (toothBlockReference3 != null)
 											{
@@ -348,14 +348,14 @@ namespace cyleLio.ViewModel
 									}
 									else
 									{
-										if (this.yAbjoENK8o != null && this.SelectedTooth.Id == this.yAbjoENK8o.Id)
+										if (this.hoveredTooth != null && this.SelectedTooth.Id == this.hoveredTooth.Id)
 										{
 											if (toothBlockReference3 != null)
 											{
 												this.SetToothMaterialName(toothBlockReference3, this.IsOcclusOn);
 											}
 										}
-										else if (this.yAbjoENK8o != null && toothBlockReference3 != null)
+										else if (this.hoveredTooth != null && toothBlockReference3 != null)
 										{
 											this.SetToothMaterialName(toothBlockReference3, this.IsOcclusOn ? Helper.ToothDefault_Alpha_ExceptSelected : Helper.ToothDefault_ExceptSelected);
 										}
@@ -367,7 +367,7 @@ namespace cyleLio.ViewModel
 									// Recorded last so the next move event knows which tooth to
 									// restore; it is cleared only when the cursor leaves all
 									// hoverable teeth.
-									this.yAbjoENK8o = toothBlockReference.EntityRefed;
+									this.hoveredTooth = toothBlockReference.EntityRefed;
 								}
 							}
 						}
@@ -400,7 +400,7 @@ namespace cyleLio.ViewModel
 							// A press and release within 500 ms counts as a click; a longer hold
 							// is treated as a view drag and changes no selection. For example,
 							// releasing 300 ms after pressing selects, 800 ms does not.
-							if ((DateTime.Now - this.eoEjaFf3a8).TotalMilliseconds < 500.0)
+							if ((DateTime.Now - this.leftButtonPressTime).TotalMilliseconds < 500.0)
 							{
 								int entityUnderMouseCursor = this.ActiveViewportLayout.GetEntityUnderMouseCursor(RenderContextUtility.ConvertPoint(e.GetPosition(this.ActiveViewportLayout)), true);
 								// Clicking empty space clears the selection and restores every

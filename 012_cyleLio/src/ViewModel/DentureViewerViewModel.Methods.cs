@@ -77,7 +77,7 @@ namespace cyleLio.ViewModel
             if (viewportLayout == null || Plan == null)
                 return;
             WorkAreaVM.MainWindowVM.IsPlanOnloading = true;
-            onXl4qSQn7 = true;
+            applyDefaultView = true;
             ReadPatientStructure(viewportLayout);
         }
 
@@ -93,7 +93,7 @@ namespace cyleLio.ViewModel
         /// </summary>
         private void ShowPatientStructure(object[] result)
         {
-            yFRlyAidcC = result[1] as List<ToothBase>;
+            gingivaBaseTeeth = result[1] as List<ToothBase>;
             BackgroundWorker backgroundWorker = new BackgroundWorker();
             backgroundWorker.DoWork += BackgroundToothListReload;
             backgroundWorker.RunWorkerCompleted += ToothListReload_Completed;
@@ -118,8 +118,8 @@ namespace cyleLio.ViewModel
         private void BeforeToothListReload()
         {
             ActiveViewportLayout.Entities.Clear();
-            Wnldaq6jG2.Clear();
-            SLZdFnNrOE.Clear();
+            upperGingivaByStep.Clear();
+            lowerGingivaByStep.Clear();
         }
 
         /// <summary>
@@ -220,7 +220,7 @@ namespace cyleLio.ViewModel
         {
             if (Plan == null || Plan.Steps == null || Plan.Steps.Count == 0)
                 return;
-            StepIndex = Math.Max(0, Math.Min(NpklXx8xWh, Plan.Steps.Count - 1));
+            StepIndex = Math.Max(0, Math.Min(previousStepIndex, Plan.Steps.Count - 1));
         }
 
         /// <summary>
@@ -286,7 +286,7 @@ namespace cyleLio.ViewModel
         /// <summary>
         /// 附件刷新之后重画，叠加对比与咬合接触各自另行刷新
         /// </summary>
-        private void Ms1j2QQ6Sg()
+        private void RedrawAfterAttachmentRefresh()
         {
             ActiveViewportLayout.Invalidate();
         }
@@ -294,7 +294,7 @@ namespace cyleLio.ViewModel
         /// <summary>
         /// 去掉面中线之后按当前步骤重排牙位
         /// </summary>
-        private void kGRVPRo7dX()
+        private void RefreshCurrentStepAndRedraw()
         {
             if (Step != null)
                 RefreshSpecifiedStep(ActiveViewportLayout, Step);
@@ -304,7 +304,7 @@ namespace cyleLio.ViewModel
         /// <summary>
         /// 分析视图下关掉牙齿的三维编辑
         /// </summary>
-        private void fEYjUkYnHO(bool on)
+        private void SetEditor3DControlsOn(bool on)
         {
             var editor = WorkAreaVM.DentureEditorVM;
             if (editor != null && editor.Is3DControlsOn != on)

@@ -27,16 +27,16 @@ namespace cymeTo.Algorithm3D
             {
                 throw new ArgumentNullException(ExceptionInfoHelper.GetExceptionInfo("ArgumentNullException", "strPoint"));
             }
-            string[] array = strPoint.Split(new Char[] { ',' });
-            if (array.Length != 3)
+            string[] parts = strPoint.Split(new Char[] { ',' });
+            if (parts.Length != 3)
             {
                 throw new ArgumentException(ExceptionInfoHelper.GetExceptionInfo("ArgumentException"));
             }
             return new Point3D
             {
-                X = double.Parse(array[0].Trim()),
-                Y = double.Parse(array[1].Trim()),
-                Z = double.Parse(array[2].Trim())
+                X = double.Parse(parts[0].Trim()),
+                Y = double.Parse(parts[1].Trim()),
+                Z = double.Parse(parts[2].Trim())
             };
         }
 
@@ -49,16 +49,16 @@ namespace cymeTo.Algorithm3D
             {
                 throw new ArgumentNullException(ExceptionInfoHelper.GetExceptionInfo("ArgumentNullException", "strVector"));
             }
-            string[] array = strVector.Split(new Char[] { ',' });
-            if (array.Length != 3)
+            string[] parts = strVector.Split(new Char[] { ',' });
+            if (parts.Length != 3)
             {
                 throw new ArgumentException(ExceptionInfoHelper.GetExceptionInfo("ArgumentNullException"));
             }
             return new Vector3D
             {
-                X = double.Parse(array[0].Trim()),
-                Y = double.Parse(array[1].Trim()),
-                Z = double.Parse(array[2].Trim())
+                X = double.Parse(parts[0].Trim()),
+                Y = double.Parse(parts[1].Trim()),
+                Z = double.Parse(parts[2].Trim())
             };
         }
         #endregion

@@ -176,16 +176,16 @@ namespace cymeTo.Algorithm3D.Functional
                 // vertex with a higher index can see it already selected.
                 for (int i = 0; i < mesh.OriginalMesh.Vertices.Length; i++)
                 {
-                    int num = 0;
+                    int selectedNeighbours = 0;
                     for (int j = 0; j < mesh.P2Points[i].Count; j++)
                     {
                         if (indices.ContainsKey(mesh.P2Points[i][j]))
-                            num++;
+                            selectedNeighbours++;
                     }
 
-                    // A vertex with no neighbours has a count of zero, which equals num, so
+                    // A vertex with no neighbours has a count of zero, which equals selectedNeighbours, so
                     // isolated vertices are always added.
-                    if (num == mesh.P2Points[i].Count)
+                    if (selectedNeighbours == mesh.P2Points[i].Count)
                         if (!indices.ContainsKey(i))
                             indices.Add(i, 0);
                 }
@@ -651,21 +651,21 @@ namespace cymeTo.Algorithm3D.Functional
                     for (int i = 0; i < msh.UnsortedBound.Length; i++)
                     {
                         Point3D pt = new Point3D(0, 0, 0);
-                        int num = 0;
+                        int boundaryNeighbours = 0;
                         for (int j = 0; j < msh.p2Points[msh.UnsortedBound[i]].Count; j++)
                         {
                             if (bound.Contains(msh.p2Points[msh.UnsortedBound[i]][j]))
                             {
-                                num++;
+                                boundaryNeighbours++;
                                 pt += msh.Vertices[msh.p2Points[msh.UnsortedBound[i]][j]];
                             }
                         }
                         // A boundary vertex with fewer than two boundary neighbours stays where it
                         // is.
-                        if (num < 2)
+                        if (boundaryNeighbours < 2)
                             todelete[i] = msh.Vertices[msh.UnsortedBound[i]];
                         else
-                            todelete[i] = (1d - wheight) * msh.Vertices[msh.UnsortedBound[i]] + wheight * pt / num;
+                            todelete[i] = (1d - wheight) * msh.Vertices[msh.UnsortedBound[i]] + wheight * pt / boundaryNeighbours;
                     }
                     for (int i = 0; i < msh.UnsortedBound.Length; i++)
                         msh.Vertices[msh.UnsortedBound[i]] = todelete[i];

@@ -241,17 +241,17 @@ namespace cymeTo.Algorithm3D.Functional
 
             foreach (var pointsInPlane1 in dictionaryOfTooth1AndTooth2.Keys)
             {
-                var list1 = dictionaryOfTooth1AndTooth2[pointsInPlane1][0];
-                var list2 = dictionaryOfTooth1AndTooth2[pointsInPlane1][1];
+                var tooth1CellVertices = dictionaryOfTooth1AndTooth2[pointsInPlane1][0];
+                var tooth2CellVertices = dictionaryOfTooth1AndTooth2[pointsInPlane1][1];
 
-                for (int i = 0; i < list1.Count; i++)
+                for (int i = 0; i < tooth1CellVertices.Count; i++)
                 {
                     double mindistance = double.MaxValue;
                     double mincosdistance = double.NaN;
 
-                    for (int j = 0; j < list2.Count; j++)
+                    for (int j = 0; j < tooth2CellVertices.Count; j++)
                     {
-                        Vector3D vector = new Vector3D(tooth1.Vertices[list1[i]], tooth2.Vertices[list2[j]]);
+                        Vector3D vector = new Vector3D(tooth1.Vertices[tooth1CellVertices[i]], tooth2.Vertices[tooth2CellVertices[j]]);
                         var distance = vector.Length;
                         vector.Normalize();
                         var angle = Vector3D.AngleBetween(vec, vector);
@@ -274,15 +274,15 @@ namespace cymeTo.Algorithm3D.Functional
                         // surface.
                         if (distance * Math.Cos(Vector3D.AngleBetween(vector, vec)) < 0.15)
                         {
-                            if (!surroundVerticesOfTooth1.Contains(list1[i]))
+                            if (!surroundVerticesOfTooth1.Contains(tooth1CellVertices[i]))
                             {
-                                surroundVerticesOfTooth1.Add(list1[i]);
+                                surroundVerticesOfTooth1.Add(tooth1CellVertices[i]);
 
                             }
 
-                            if (!surroundVerticesOfTooth2.Contains(list2[j]))
+                            if (!surroundVerticesOfTooth2.Contains(tooth2CellVertices[j]))
                             {
-                                surroundVerticesOfTooth2.Add(list2[j]);
+                                surroundVerticesOfTooth2.Add(tooth2CellVertices[j]);
                             }
                         }
 

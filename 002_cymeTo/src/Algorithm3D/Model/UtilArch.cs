@@ -1267,13 +1267,13 @@ namespace cymeTo.Algorithm3D.Model
         }
 
         /// <summary>
-        /// flag picks Height3, Height4 or Height6, and any other value reads Height6. A negative
+        /// heightNumber picks Height3, Height4 or Height6, and any other value reads Height6. A negative
         /// stored height means it has not been set yet; it is then taken from the points and
         /// written back to the arch.
         /// </summary>
-        public static double GetHorizontalLength(Arch arch, Point3D pt1, Point3D pt2, out Point3D p1, out Point3D p2, int flag)
+        public static double GetHorizontalLength(Arch arch, Point3D pt1, Point3D pt2, out Point3D p1, out Point3D p2, int heightNumber)
         {
-            double yHeight = flag == 4 ? arch.Height4 : (flag == 3 ? arch.Height3 : arch.Height6);
+            double yHeight = heightNumber == 4 ? arch.Height4 : (heightNumber == 3 ? arch.Height3 : arch.Height6);
             if (arch.Type == ArchType.ArchDraw)
             {
                 Curve curve = ((ArchDraw)arch).curve;
@@ -1296,15 +1296,15 @@ namespace cymeTo.Algorithm3D.Model
                 {
                     p = arch.GlobalToLocal((arch.ClosestPointTo(pt1) + arch.ClosestPointTo(pt2)) / 2);
                     p = new Point3D(p.X, p.Y, 0);
-                    if (flag == 3)
+                    if (heightNumber == 3)
                     {
                         arch.Height3 = p.Y;
                     }
-                    if (flag == 4)
+                    if (heightNumber == 4)
                     {
                         arch.Height4 = p.Y;
                     }
-                    if (flag == 6)
+                    if (heightNumber == 6)
                     {
                         arch.Height6 = p.Y;
                     }
@@ -1357,15 +1357,15 @@ namespace cymeTo.Algorithm3D.Model
                 {
                     Point3D p = arch.GlobalToLocal((arch.ClosestPointTo(pt1) + arch.ClosestPointTo(pt2)) / 2);
                     x = arch.CalcX(p.Y);
-                    if (flag == 3)
+                    if (heightNumber == 3)
                     {
                         arch.Height3 = p.Y;
                     }
-                    if (flag == 4)
+                    if (heightNumber == 4)
                     {
                         arch.Height4 = p.Y;
                     }
-                    if (flag == 6)
+                    if (heightNumber == 6)
                     {
                         arch.Height6 = p.Y;
                     }

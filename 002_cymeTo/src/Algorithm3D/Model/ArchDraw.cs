@@ -356,14 +356,14 @@ namespace cymeTo.Algorithm3D.Model
                 Dictionary<double, List<Point3D>> map = new Dictionary<double, List<Point3D>>();
                 foreach (double key in this.mapXPoints.Keys)
                 {
-                    List<Point3D> list = new List<Point3D>();
+                    List<Point3D> transformed = new List<Point3D>();
                     foreach (Point3D p in this.mapXPoints[key])
                     {
                         Point3D q = (Point3D)p.Clone();
                         q.TransformBy(tran);
-                        list.Add(this.planeXY.PointAt(this.planeXY.Project(q)));
+                        transformed.Add(this.planeXY.PointAt(this.planeXY.Project(q)));
                     }
-                    map.Add(key, list);
+                    map.Add(key, transformed);
                 }
                 this.mapXPoints = map;
             }
@@ -371,14 +371,14 @@ namespace cymeTo.Algorithm3D.Model
                 Dictionary<double, List<Point3D>> map = new Dictionary<double, List<Point3D>>();
                 foreach (double key in this.mapYPoints.Keys)
                 {
-                    List<Point3D> list = new List<Point3D>();
+                    List<Point3D> transformed = new List<Point3D>();
                     foreach (Point3D p in this.mapYPoints[key])
                     {
                         Point3D q = (Point3D)p.Clone();
                         q.TransformBy(tran);
-                        list.Add((this.planeXY.PointAt(this.planeXY.Project(q))));
+                        transformed.Add((this.planeXY.PointAt(this.planeXY.Project(q))));
                     }
-                    map.Add(key, list);
+                    map.Add(key, transformed);
                 }
                 this.mapYPoints = map;
             }
@@ -559,18 +559,18 @@ namespace cymeTo.Algorithm3D.Model
 
             //用于大致计算的点数目
             //计算应该能按断面的间距像素段数目（前提是时间复杂度够用）
-            int num = Math.Max(2, (int)(Math.Abs(plane.Project(p1).X - plane.Project(p2).X) / xstep) + 1);
+            int pointCount = Math.Max(2, (int)(Math.Abs(plane.Project(p1).X - plane.Project(p2).X) / xstep) + 1);
 
             //估算
-            double avg = (t2 - t1) / (num - 1);
+            double avg = (t2 - t1) / (pointCount - 1);
             List<Point3D> points = new List<Point3D>();
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < pointCount; i++)
                 points.Add(curve.PointAt(t1 + i * avg));
 
 
 
             //等距取点
-            points = CommonMethod.CreatePointsByLength(points, num).Keys.ToList();
+            points = CommonMethod.CreatePointsByLength(points, pointCount).Keys.ToList();
 
             //将点投影回曲线上
             for (int i = 0; i < points.Count; i++)

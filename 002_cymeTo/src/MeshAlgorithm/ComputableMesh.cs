@@ -858,20 +858,20 @@ namespace cymeTo.MeshAlgorithm
         {
             // Breadth-first search by rings. A vertex is stamped with its ring number the first
             // time it is reached, and the search stops at the ring containing endIdx.
-            List<int> list = new List<int>();
-            list.Add(startIdx);
+            List<int> ring = new List<int>();
+            ring.Add(startIdx);
 
             Dictionary<int, int> passed = new Dictionary<int, int>();
             step = 0;
-            while (list.Count != 0)
+            while (ring.Count != 0)
             {
                 HashSet<int> next = new HashSet<int>();
-                for (int i = 0; i < list.Count; i++)
+                for (int i = 0; i < ring.Count; i++)
                 {
-                    if (!passed.ContainsKey(list[i]))
+                    if (!passed.ContainsKey(ring[i]))
                     {
-                        passed.Add(list[i], step);
-                        if (list[i] == endIdx)
+                        passed.Add(ring[i], step);
+                        if (ring[i] == endIdx)
                         {
                             // Clearing next ends the outer loop after this ring, leaving step one
                             // past the hop count of endIdx. Example: endIdx adjacent to startIdx
@@ -880,18 +880,18 @@ namespace cymeTo.MeshAlgorithm
                             break;
                         }
 
-                        for (int j = 0; j < mesh.point2Points[list[i]].Count; j++)
+                        for (int j = 0; j < mesh.point2Points[ring[i]].Count; j++)
                         {
-                            if (!passed.ContainsKey(mesh.point2Points[list[i]][j]) && !next.Contains(mesh.point2Points[list[i]][j]))
+                            if (!passed.ContainsKey(mesh.point2Points[ring[i]][j]) && !next.Contains(mesh.point2Points[ring[i]][j]))
                             {
-                                next.Add(mesh.point2Points[list[i]][j]);
+                                next.Add(mesh.point2Points[ring[i]][j]);
                             }
                         }
                     }
                 }
 
                 step = step + 1;
-                list = next.ToList<int>();
+                ring = next.ToList<int>();
             }
 
             return passed;

@@ -334,13 +334,13 @@ namespace cymeTo.Outsource.MeshAlgorithm
                     foreach (MeshEdge me in new MeshEdge[] { new MeshEdge(it.V1, it.V2), new MeshEdge(it.V2, it.V3), new MeshEdge(it.V1, it.V3) })
                     {
                         //通过Hash集合对所有可能的边界进行排重
-                        bool flag = false;
+                        bool wasSeen = false;
                         if (boundSet.Contains(me))
                         {
                             boundSet.Remove(me);
-                            flag = true;
+                            wasSeen = true;
                         }
-                        if (!flag)
+                        if (!wasSeen)
                         {
                             boundSet.Add(me);
                         }
@@ -361,7 +361,7 @@ namespace cymeTo.Outsource.MeshAlgorithm
                     meList.RemoveAt(0);
                     while (meList.Count != 0)
                     {
-                        bool flag = false;
+                        bool chainContinued = false;
                         for (int i = 0; i < meList.Count; i++)
                         {
                             // Contains returns the other end of the edge when nextPoint is one of
@@ -375,13 +375,13 @@ namespace cymeTo.Outsource.MeshAlgorithm
                                 // appears only once.
                                 newBoundary.Add(nextPoint);
                                 nextPoint = j;
-                                flag = true;
+                                chainContinued = true;
                                 break;
                             }
                         }
                         // When no edge continues the chain, the current loop is treated as closed
                         // and a new loop starts from the next remaining edge.
-                        if (!flag && meList.Count != 0)
+                        if (!chainContinued && meList.Count != 0)
                         {
                             newBoundary = new List<int>();
                             this.boundaries.Add(newBoundary);

@@ -214,14 +214,14 @@ namespace cymeTo.MethodAlgorithm
         //非自身操作，查询操作优先
         public List<Point3D> GetUnsortedBoundaryPoints()
         {
-            List<Point3D> list = new List<Point3D>();
+            List<Point3D> boundaryPoints = new List<Point3D>();
             for (int i = 0; i < UnsortedBound.Length; i++)
             {
                 // Each call to UnsortedBound allocates a new array, so this loop copies the list
                 // on every iteration.
-                list.Add(mesh.Vertices[UnsortedBound[i]] as Point3D);
+                boundaryPoints.Add(mesh.Vertices[UnsortedBound[i]] as Point3D);
             }
-            return list;
+            return boundaryPoints;
         }
 
 
@@ -907,7 +907,7 @@ namespace cymeTo.MethodAlgorithm
 
             for (int i = 0, length = vertices.Count; i < length; i++)
             {
-                bool flag = false;
+                bool joinedGroup = false;
                 foreach (var item in vertices.Keys)
                 {
                     foreach (var cItem in connectedSets.Keys)
@@ -926,17 +926,17 @@ namespace cymeTo.MethodAlgorithm
                             }
                             cItem.Add(item, 0);
                             vertices.Remove(item);
-                            flag = true;
+                            joinedGroup = true;
                             break;
                         }
 
                     }
-                    if (flag)
+                    if (joinedGroup)
                     {
                         break;
                     }
                 }
-                if (!flag)
+                if (!joinedGroup)
                 {//connectedSets没有与vertices中元素在同一个孤立点集中	
                     Dictionary<int, int> vSet = new Dictionary<int, int>();
                     Dictionary<int, int> pSet = new Dictionary<int, int>();
@@ -1207,7 +1207,7 @@ namespace cymeTo.MethodAlgorithm
                     if (!bounds.ContainsKey(item) && connectedPoints[item] == i)
                     {
                         Point3D avers = new Point3D(0, 0, 0);
-                        int num = 0;
+                        int cornerCount = 0;
                         // Each incident triangle adds both of its other corners. A neighbour
                         // shared by two triangles is therefore counted twice, which weights the
                         // average toward well-connected neighbours.
@@ -1219,22 +1219,22 @@ namespace cymeTo.MethodAlgorithm
                                 // the order in which layers are processed does not affect the
                                 // result.
                                 avers += cmesh.Vertices[cmesh.p2Tri[item][j].V1];
-                                num++;
+                                cornerCount++;
                             }
                             if (cmesh.p2Tri[item][j].V2 != item)
                             {
                                 avers += cmesh.Vertices[cmesh.p2Tri[item][j].V2];
-                                num++;
+                                cornerCount++;
                             }
                             if (cmesh.p2Tri[item][j].V3 != item)
                             {
                                 avers += cmesh.Vertices[cmesh.p2Tri[item][j].V3];
-                                num++;
+                                cornerCount++;
                             }
                         }
-                        // num is 0 only for a vertex with no triangles, which gives a NaN
+                        // cornerCount is 0 only for a vertex with no triangles, which gives a NaN
                         // position.
-                        avers /= num;
+                        avers /= cornerCount;
                         newpoints[item] = new PointRGB(avers.X, avers.Y, avers.Z, Color.Pink);
                     }
                 }

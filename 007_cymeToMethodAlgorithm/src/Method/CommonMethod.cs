@@ -287,15 +287,15 @@ namespace cymeTo.MethodAlgorithm.Method
             // from each one already chosen.
             for (int i = keys.Count - 1; i >= 0; i--)
             {
-                bool flag = false;
+                bool tooClose = false;
                 foreach (var item in re)
                 {
                     if (item.DistanceTo(cmesh.Vertices[CuspRate[keys[i]]]) < dis)
                     {
-                        flag = true;
+                        tooClose = true;
                     }
                 }
-                if (!flag)
+                if (!tooClose)
                 {
                     re.Add(cmesh.Vertices[CuspRate[keys[i]]]);
                     remove.Add(i);
@@ -485,14 +485,14 @@ namespace cymeTo.MethodAlgorithm.Method
         /// <returns></returns>
         public static List<double> Sub(List<double> arr1, List<double> arr2)
         {
-            List<double> list = new List<double>();
+            List<double> difference = new List<double>();
 
             for (int i = 0; i < arr1.Count; i++)
             {
-                list.Add(arr1[i] - arr2[i]);
+                difference.Add(arr1[i] - arr2[i]);
             }
 
-            return list;
+            return difference;
         }
 
         /// <summary>

@@ -47,11 +47,11 @@ namespace cymeTo.MethodAlgorithm
             this.number = number;
             // A number containing a dot goes through the helper conversion first, and a plain
             // number is parsed directly. Both paths throw if the text is not an integer.
-            int num = number.Contains(".") ? Convert.ToInt32(MethodAlgorithm.Models.Helper.ConvertToothNum(number)) : Convert.ToInt32(number); // 整型牌位号，方便判断上下牙列
-            this.index = num;
+            int toothIndex = number.Contains(".") ? Convert.ToInt32(MethodAlgorithm.Models.Helper.ConvertToothNum(number)) : Convert.ToInt32(number); // 整型牌位号，方便判断上下牙列
+            this.index = toothIndex;
             // Groups by integer tooth number: 1–8 gives 1, 9–16 gives 2, 17–24 gives 3 and 25–32
             // gives 4. For example, tooth 20 falls in group 3.
-            int type = num <= 8 ? 1 : num <= 16 ? 2 : num <= 24 ? 3 : 4; // 右上牙组1|左上牙组2|左下牙组3|右下牙组4
+            int type = toothIndex <= 8 ? 1 : toothIndex <= 16 ? 2 : toothIndex <= 24 ? 3 : 4; // 右上牙组1|左上牙组2|左下牙组3|右下牙组4
 
             //xAxis方向为: 右牙列，舌指向唇；左牙列，唇指向舌(由外至内)
             this.tongueToLip = new Vector3D(xAxis.X, xAxis.Y, xAxis.Z);

@@ -17,7 +17,7 @@ namespace cymeTo.StaticGingiva
     {
         /// <summary>
         /// Target spacing between mesh vertices along a section curve, in model units. It sets both
-        /// num and the count of lower samples in nFitting, so a smaller value gives denser meshes.
+        /// segmentCount and the count of lower samples in nFitting, so a smaller value gives denser meshes.
         /// </summary>
         private const double MESH_VERTEX_INTERVAL = 0.18;
         List<List<Point3D>> plist;//cross section
@@ -29,7 +29,7 @@ namespace cymeTo.StaticGingiva
         public ComputableMesh Up_gum { get { return up_gum; } }
         public ComputableMesh Down_gum { get { return down_gum; } }
         public ComputableMesh Cover { get { return cover; } }
-        int num; // 将这个序列分成num份
+        int segmentCount; // 将这个序列分成segmentCount份
 
         /// <summary>
         /// 生成压膜页上表面封盖，写的比较丑，请尽量不要看
@@ -219,10 +219,10 @@ namespace cymeTo.StaticGingiva
             // plist[1] and plist[3]. For example, 1.0 / 0.18 = 5.55 truncates to 5, so each upper
             // row holds 6 points. The equal row length is what lets triangulation(…, 1) join row i
             // to row i+1 by index.
-            num = (int)((plist[1][0].DistanceTo(plist[3][0])) / MESH_VERTEX_INTERVAL);
+            segmentCount = (int)((plist[1][0].DistanceTo(plist[3][0])) / MESH_VERTEX_INTERVAL);
             List<List<Point3D>> uPs = new List<List<Point3D>>(); // 需要多个归柜
             List<List<Point3D>> downPs = new List<List<Point3D>>();
-            // Each iteration fits one cross-section. It yields an upper row of num + 1 points and
+            // Each iteration fits one cross-section. It yields an upper row of segmentCount + 1 points and
             // a lower row whose first point is the upper row's last point.
             for (int i = 0; i < plist[1].Count(); ++i)
             {
@@ -483,7 +483,7 @@ namespace cymeTo.StaticGingiva
                     all_vertice.Add(p3);
                 }
             }
-            int num = 0;
+            int shorterRowCount = 0;
             // pl1 must be the shorter row for the quad loop's i + 1 indexing into pl2. Swapping
             // rows flips the side order, so pl3 is reversed to keep the outline consistent.
             if (pl1.Count > pl2.Count)
@@ -494,12 +494,12 @@ namespace cymeTo.StaticGingiva
                 pl1 = templ;
                 pl3.Reverse();
             }
-            num = pl1.Count;//开放曲面的edgeline上的点的数量会比封闭区域的edgeline上多
+            shorterRowCount = pl1.Count;//开放曲面的edgeline上的点的数量会比封闭区域的edgeline上多
             if (pl3.Count != 1)
             {
-                // This stops at num - 2, which leaves the last quad for the fan. Example: rows of
+                // This stops at shorterRowCount - 2, which leaves the last quad for the fan. Example: rows of
                 // 5 and 8 points give 3 quads (i = 0..2), and the rest is fanned.
-                for (int i = 0; i < num - 2; ++i)
+                for (int i = 0; i < shorterRowCount - 2; ++i)
                 {
                     IndexTriangle tri1 = new IndexTriangle();
                     IndexTriangle tri2 = new IndexTriangle();
@@ -512,12 +512,12 @@ namespace cymeTo.StaticGingiva
                     tris.Add(tri1);
                     tris.Add(tri2);
                 }
-                // The centroid averages the longer row from num - 2 to its second-last point, all
-                // gum points, and the last point of pl1. Example: with num = 5 and pl2.Count = 8,
+                // The centroid averages the longer row from shorterRowCount - 2 to its second-last point, all
+                // gum points, and the last point of pl1. Example: with shorterRowCount = 5 and pl2.Count = 8,
                 // that is 5 + pl3.Count + 1 points.
                 Point3D midPoint = new Point3D();
                 int ptnum = 0;
-                for (int i = num - 2; i < pl2.Count - 1; ++i)
+                for (int i = shorterRowCount - 2; i < pl2.Count - 1; ++i)
                 {
                     ptnum++;
                     midPoint += pl2[i];
@@ -534,8 +534,8 @@ namespace cymeTo.StaticGingiva
                 all_vertice.Add(newVertice);
                 // If the centroid equals an existing vertex, Dictionary.Add throws here.
                 dic.Add(newVertice, dic.Count);
-                tris.Add(new IndexTriangle(dic[pl1[num - 2]], dic[newVertice], dic[pl2[num - 2]]));
-                tris.Add(new IndexTriangle(dic[pl1[num - 2]], dic[pl1[num - 1]], dic[newVertice]));
+                tris.Add(new IndexTriangle(dic[pl1[shorterRowCount - 2]], dic[newVertice], dic[pl2[shorterRowCount - 2]]));
+                tris.Add(new IndexTriangle(dic[pl1[shorterRowCount - 2]], dic[pl1[shorterRowCount - 1]], dic[newVertice]));
                 for (int i = 0; i < pl3.Count - 1; ++i)
                 {
                     IndexTriangle tri1 = new IndexTriangle();
@@ -544,7 +544,7 @@ namespace cymeTo.StaticGingiva
                     tri1.V3 = dic[newVertice];
                     tris.Add(tri1);
                 }
-                for (int i = pl2.Count - 1; i > num - 2; --i)
+                for (int i = pl2.Count - 1; i > shorterRowCount - 2; --i)
                 {
                     IndexTriangle tri1 = new IndexTriangle();
                     tri1.V1 = dic[pl2[i]];
@@ -556,8 +556,8 @@ namespace cymeTo.StaticGingiva
             else
             {
                 // With a single gum point, the rows meet at one point, so the tail of pl2 is
-                // fanned to pl1[num - 2] with no extra vertex.
-                for (int i = 0; i < num - 2; ++i)
+                // fanned to pl1[shorterRowCount - 2] with no extra vertex.
+                for (int i = 0; i < shorterRowCount - 2; ++i)
                 {
                     IndexTriangle tri1 = new IndexTriangle();
                     IndexTriangle tri2 = new IndexTriangle();
@@ -570,10 +570,10 @@ namespace cymeTo.StaticGingiva
                     tris.Add(tri1);
                     tris.Add(tri2);
                 }
-                for (int i = num - 2; i < pl2.Count - 1; ++i)
+                for (int i = shorterRowCount - 2; i < pl2.Count - 1; ++i)
                 {
                     IndexTriangle tri1 = new IndexTriangle();
-                    tri1.V1 = dic[pl1[num - 2]];
+                    tri1.V1 = dic[pl1[shorterRowCount - 2]];
                     tri1.V2 = dic[pl2[i + 1]];
                     tri1.V3 = dic[pl2[i]];
                     tris.Add(tri1);
@@ -623,9 +623,9 @@ namespace cymeTo.StaticGingiva
             double divU;
             Bspline(Q, p, out U, out P, out divU);//将Q，p代入后求解得U和P
             // Upper sampling is uniform in parameter, not in arc length, over [0, divU]. Point 0
-            // lies at the plist[3] end, and point num lies at the plist[1] point.
-            double u = divU / num;
-            for (int i = 0; i <= num; ++i)
+            // lies at the plist[3] end, and point segmentCount lies at the plist[1] point.
+            double u = divU / segmentCount;
+            for (int i = 0; i <= segmentCount; ++i)
             {
                 double uNum = i * u;
                 //ui为横坐标

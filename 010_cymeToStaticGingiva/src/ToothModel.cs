@@ -305,7 +305,7 @@ namespace cymeTo.StaticGingiva
                     // pair under 1.7 apart is a contact.
                     double finalDistance = isBoundPoint + distance;
 
-                    Dictionary<int, int> dictionary = new Dictionary<int, int>();
+                    Dictionary<int, int> addedRearIndices = new Dictionary<int, int>();
                     List<NormalPoint> frontBound = new List<NormalPoint>();
                     // Contact points on tooth i+1 are keyed by their index in its rim, so the
                     // SortedDictionary keeps them in rim order, whichever point of tooth i found
@@ -336,9 +336,9 @@ namespace cymeTo.StaticGingiva
                                 isWithinDisRange++;
 
                                 indexOfRear = j;
-                                if (!dictionary.ContainsKey(indexOfRear))
+                                if (!addedRearIndices.ContainsKey(indexOfRear))
                                 {
-                                    dictionary.Add(indexOfRear, 0);
+                                    addedRearIndices.Add(indexOfRear, 0);
                                     rearBound.Add(indexOfRear, totalEdgeNormalPoints[i + 1][indexOfRear]);
                                     tempNormalFlag[totalEdgeNormalPoints[i + 1][indexOfRear]] = false;
                                 }
@@ -959,7 +959,7 @@ namespace cymeTo.StaticGingiva
                     #region
                     double finalDistance = isBoundPoint + distance;
 
-                    Dictionary<int, int> dictionary = new Dictionary<int, int>();
+                    Dictionary<int, int> addedRearIndices = new Dictionary<int, int>();
                     List<NormalPoint> frontBound = new List<NormalPoint>();
                     SortedDictionary<int, NormalPoint> rearBound = new SortedDictionary<int, NormalPoint>();
                     List<NormalPoint> sideFaceBound = new List<NormalPoint>();
@@ -985,9 +985,9 @@ namespace cymeTo.StaticGingiva
                                 isWithinDisRange++;
 
                                 indexOfRear = j;
-                                if (!dictionary.ContainsKey(indexOfRear))
+                                if (!addedRearIndices.ContainsKey(indexOfRear))
                                 {
-                                    dictionary.Add(indexOfRear, 0);
+                                    addedRearIndices.Add(indexOfRear, 0);
                                     rearBound.Add(indexOfRear, totalEdgeNormalPoints[i + 1][indexOfRear]);
                                     tempNormalFlag[totalEdgeNormalPoints[i + 1][indexOfRear]] = false;
                                 }

@@ -333,7 +333,7 @@ namespace cymeTo.StaticGingiva
             int[] pindex = new int[nplist.Count];
             for (int i = 0; i < nplist.Count; i++)
             {
-                bool flag = false;
+                bool foundTriangle = false;
                 for (int j = 0; j < its.Count; j++)
                 {
                     Point3D p1 = pts[its[j].V1];
@@ -342,11 +342,11 @@ namespace cymeTo.StaticGingiva
                     if (check_in(nplist[i], p1, p2, p3))
                     {
                         pindex[i] = j;
-                        flag = true;
+                        foundTriangle = true;
                         break;
                     }
                 }
-                if (!flag)
+                if (!foundTriangle)
                 {
                     pindex[i] = -1;
                 }

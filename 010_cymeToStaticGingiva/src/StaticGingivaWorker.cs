@@ -370,10 +370,10 @@ namespace cymeTo.StaticGingiva
         /// </summary>
         private void CombineMeshes()
         {
-            List<Mesh> list = new List<Mesh>();
-            list.AddRange(midMesh);
-            list.Add(UpMesh);
-            gingivaCMesh = new cymeTo.MeshAlgorithm.ComputableMesh(ComputableMesh.MergeMesh(list.ToArray()).Mesh);
+            List<Mesh> gumMeshes = new List<Mesh>();
+            gumMeshes.AddRange(midMesh);
+            gumMeshes.Add(UpMesh);
+            gingivaCMesh = new cymeTo.MeshAlgorithm.ComputableMesh(ComputableMesh.MergeMesh(gumMeshes.ToArray()).Mesh);
             for (int i = 0; i < this.ToothModel.Tooth.Count; i++)
             {
                 if (i == 0 || i == this.ToothModel.Tooth.Count - 1)

@@ -219,7 +219,7 @@ namespace cymeTo.MethodAlgorithm
             {
                 // Each call to UnsortedBound allocates a new array, so this loop copies the list
                 // on every iteration.
-                boundaryPoints.Add(mesh.Vertices[UnsortedBound[i]] as Point3D);
+                boundaryPoints.Add(mesh.Vertices[UnsortedBound[i]]);
             }
             return boundaryPoints;
         }
@@ -683,7 +683,7 @@ namespace cymeTo.MethodAlgorithm
             Point3D c = new Point3D(0, 0, 0);
             foreach (var item in mesh.Vertices)
             {
-                c += (item as Point3D);
+                c += item;
             }
             // With no vertices this divides by zero, and the radius stays at double.MinValue.
             c /= mesh.Vertices.Length;

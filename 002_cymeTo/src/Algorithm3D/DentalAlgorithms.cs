@@ -390,8 +390,7 @@ namespace cymeTo.Algorithm3D
             // The gap along the centre line: the nearest point of tooth2 minus the farthest point
             // of tooth1. A negative value means the projections overlap. Example: max1 = 3 and
             // min2 = 3.4 give 0.4.
-            double result = min2 - max1;
-            return result;
+            return min2 - max1;
         }
         #endregion
 

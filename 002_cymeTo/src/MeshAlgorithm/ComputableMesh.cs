@@ -1438,8 +1438,7 @@ namespace cymeTo.MeshAlgorithm
                 {
                     tris[indices2[it]] = it;
                 }
-                var cm = new ComputableMesh(new devDept.Eyeshot.Entities.Mesh(pts, tris));
-                return cm;
+                return new ComputableMesh(new devDept.Eyeshot.Entities.Mesh(pts, tris));
             }
             catch (Exception ex) { throw ex; }
         }

@@ -75,8 +75,7 @@ namespace cymeTo.Algorithm3D.Model
             Point3D t = arch.ClosestPointTo(p);
             Vector3D v = new Vector3D(p, t);
 
-            Translation t2 = new Translation(v);
-            return t2;
+            return new Translation(v);
         }
 
         public static Transformation ToothFitArch(Arch arch, Vector3D v, Point3D p, bool bForward)

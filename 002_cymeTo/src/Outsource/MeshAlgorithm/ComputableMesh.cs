@@ -1129,8 +1129,7 @@ namespace cymeTo.Outsource.MeshAlgorithm
             //根据得到的列表创建mesh
             Mesh m = new Mesh(vertices, tis);
             //创建ComputableMesh
-            ComputableMesh cm = new ComputableMesh(m);
-            return cm;
+            return new ComputableMesh(m);
         }
         public static ComputableMesh MergeMesh(params Mesh[] meshes)
         {
@@ -1185,8 +1184,7 @@ namespace cymeTo.Outsource.MeshAlgorithm
             //根据得到的列表创建mesh
             Mesh m = new Mesh(vertices, tis);
             //创建ComputableMesh
-            ComputableMesh cm = new ComputableMesh(m);
-            return cm;
+            return new ComputableMesh(m);
         }
         /// <summary>
         /// 合并网格
@@ -1243,8 +1241,7 @@ namespace cymeTo.Outsource.MeshAlgorithm
                 tis[ti[it]] = it;
             }
             //根据得到的列表创建mesh
-            Mesh m = new Mesh(vertices, tis);
-            return m;
+            return new Mesh(vertices, tis);
         }
         /// <summary>
         /// 网格旋转角度

@@ -154,8 +154,7 @@ namespace cymeTo.StaticGingiva
             Vector3D axisX = new Vector3D(this.AxisX.X, this.AxisX.Y, this.AxisX.Z);
             Vector3D axisY = new Vector3D(this.AxisY.X, this.AxisY.Y, this.AxisY.Z);
             Vector3D axisZ = new Vector3D(this.AxisZ.X, this.AxisZ.Y, this.AxisZ.Z);
-            Axis axis = new Axis(new Point3D(this.Origin.X, this.Origin.Y, this.Origin.Z), axisX, axisY, axisZ);
-            return axis;
+            return new Axis(new Point3D(this.Origin.X, this.Origin.Y, this.Origin.Z), axisX, axisY, axisZ);
         }
     }
 }

@@ -180,12 +180,12 @@ namespace cymeTo.StaticGingiva
             //上下颌上段数据关键点
             double zhighline = zdown + zup;
             //分别获取下中上三段的数据
-            List<NormalPoint>[] temp1 = new List<NormalPoint>[]{boundaries[0].FittingPoint1(),boundaries[0].FittingPoint2(zmidline),boundaries[0].FittingPoint3(zhighline)};
-            List<NormalPoint>[] temp2 = new List<NormalPoint>[]{boundaries[1].FittingPoint1(),boundaries[1].FittingPoint2(zmidline),boundaries[1].FittingPoint3(zhighline)};
+            List<NormalPoint>[] lingualLayers = new List<NormalPoint>[]{boundaries[0].FittingPoint1(),boundaries[0].FittingPoint2(zmidline),boundaries[0].FittingPoint3(zhighline)};
+            List<NormalPoint>[] buccalLayers = new List<NormalPoint>[]{boundaries[1].FittingPoint1(),boundaries[1].FittingPoint2(zmidline),boundaries[1].FittingPoint3(zhighline)};
             //用于调整两段数据的边界点排列顺序，保证构造串圆弧属于整个数据细节
             for(int i = 0;i<3;i++)
             {
-                AdjustBoundaryDict(temp1[i], temp2[i]);
+                AdjustBoundaryDict(lingualLayers[i], buccalLayers[i]);
             }   
             
             List<NormalPoint>[] temp = new List<NormalPoint>[3];
@@ -193,12 +193,12 @@ namespace cymeTo.StaticGingiva
             for(int i = 0;i<3;i++)
             {
                 temp[i] = new List<NormalPoint>();
-                temp[i].AddRange(temp1[i]);
+                temp[i].AddRange(lingualLayers[i]);
                 // The layer is closed as lingual, then an arc, then buccal, then an arc back to
                 // the first lingual point. Each list must be non-empty.
-                temp[i].AddRange(SemiCircle(temp1[i][temp1[i].Count - 1], temp2[i][0]));
-                temp[i].AddRange(temp2[i]);
-                temp[i].AddRange(SemiCircle(temp2[i][temp2[i].Count - 1], temp1[i][0]));
+                temp[i].AddRange(SemiCircle(lingualLayers[i][lingualLayers[i].Count - 1], buccalLayers[i][0]));
+                temp[i].AddRange(buccalLayers[i]);
+                temp[i].AddRange(SemiCircle(buccalLayers[i][buccalLayers[i].Count - 1], lingualLayers[i][0]));
 
             }
             //把坐标系转变回初始坐标系
@@ -301,14 +301,14 @@ namespace cymeTo.StaticGingiva
         public List<NormalPoint> OriginalPoints()
         {
             List<NormalPoint> temp = new List<NormalPoint>(boundaries[0].originalPoints);
-            List<NormalPoint> temp1 = new List<NormalPoint>(boundaries[1].originalPoints);
+            List<NormalPoint> buccalPoints = new List<NormalPoint>(boundaries[1].originalPoints);
             // Compares the distance from each end of the lingual list to the last buccal point,
             // and reverses the buccal copy so the joined sequence stays continuous.
-            if(temp[0].DistanceTo(temp1[temp1.Count - 1]) > temp[temp.Count - 1].DistanceTo(temp1[temp1.Count - 1]))
+            if(temp[0].DistanceTo(buccalPoints[buccalPoints.Count - 1]) > temp[temp.Count - 1].DistanceTo(buccalPoints[buccalPoints.Count - 1]))
             {
-                temp1.Reverse();
+                buccalPoints.Reverse();
             }
-            temp.AddRange(temp1);
+            temp.AddRange(buccalPoints);
             return temp;
         }
 

@@ -208,30 +208,30 @@ namespace cyleLio.Manipulation
             }
             // The change in signed distance from the plane through Location normal to Direction is
             // the pointer travel along the axis since the last event.
-            double num = _plane.DistanceTo(pointd) - _plane.DistanceTo(_lastPoint);
+            double delta = _plane.DistanceTo(pointd) - _plane.DistanceTo(_lastPoint);
             // Each event moves at most 0.1 either way, so a fast mouse swing cannot jump the
             // tooth.
-            if (num > 0.1)
+            if (delta > 0.1)
             {
-                num = 0.1;
+                delta = 0.1;
             }
-            if (num < -0.1)
+            if (delta < -0.1)
             {
-                num = -0.1;
+                delta = -0.1;
             }
             // Once the limit is reached, only a step back toward zero is taken; the pointer
             // position is still recorded below, so pulling back starts moving again right away.
             if (_offset < Helper.TranslationMaxValue && _offset > -Helper.TranslationMaxValue)
             {
-                MoveManipulator(num);
+                MoveManipulator(delta);
             }
-            else if (_offset >= Helper.TranslationMaxValue && num < 0.0)
+            else if (_offset >= Helper.TranslationMaxValue && delta < 0.0)
             {
-                MoveManipulator(num);
+                MoveManipulator(delta);
             }
-            else if (_offset <= -Helper.TranslationMaxValue && num > 0.0)
+            else if (_offset <= -Helper.TranslationMaxValue && delta > 0.0)
             {
-                MoveManipulator(num);
+                MoveManipulator(delta);
             }
             _lastPoint = pointd;
         }
@@ -335,31 +335,31 @@ namespace cyleLio.Manipulation
         private double GetIprSpace(double a)
         {
             int value = Convert.ToInt32(Target.EntityRefed.Num);
-            // Tooth numbers 1 to 16 fall on one side of flag and 17 and above on the other;
+            // Tooth numbers 1 to 16 are upper (isUpper) and 17 and above lower;
             // together with the 9 to 24 range, the direction sign picks which neighbouring IPR
             // site index lies in the direction of travel.
-            bool flag = value <= 16;
+            bool isUpper = value <= 16;
             int iprNum;
             if (value >= 9 && value <= 24)
             {
                 if (a > 0.0)
                 {
-                    iprNum = flag ? (value - 1) : value;
+                    iprNum = isUpper ? (value - 1) : value;
                 }
                 else
                 {
-                    iprNum = flag ? value : (value - 1);
+                    iprNum = isUpper ? value : (value - 1);
                 }
             }
             else
             {
                 if (a > 0.0)
                 {
-                    iprNum = flag ? value : (value - 1);
+                    iprNum = isUpper ? value : (value - 1);
                 }
                 else
                 {
-                    iprNum = flag ? (value - 1) : value;
+                    iprNum = isUpper ? (value - 1) : value;
                 }
             }
             // SingleOrDefault throws if two IPR sites share a number.

@@ -38,20 +38,20 @@ namespace cyleLio.Model.Marks
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static DentalCenterLine GenerateDentalCenterLine()
         {
-            // num is the square's side and num2 its width, both 100. num3 is the plate thickness,
+            // The square's side and its width are both 100, and the plate thickness is
             // 0.05.
-            double num = 100.0;
-            double num2 = 100.0;
-            double num3 = 0.05;
-            Mesh mesh = Mesh.CreateBox(num2, num3, num);
+            double side = 100.0;
+            double width = 100.0;
+            double thickness = 0.05;
+            Mesh mesh = Mesh.CreateBox(width, thickness, side);
             // Lower the box by half its height so it spans z from -50 to 50.
-            mesh.TransformBy(new Translation(new Vector3D(0.0, 0.0, 0.0 - num / 2.0)));
+            mesh.TransformBy(new Translation(new Vector3D(0.0, 0.0, 0.0 - side / 2.0)));
             // Turn it a quarter turn about Z so the thin side lies along X. The plate then stands
             // in the YZ plane at x from -0.05 to 0.
             mesh.TransformBy(new Rotation(1.5707963267948966, Vector3D.AxisZ));
             // Shift it so y runs from -50 to 50. The plate now lines up with the ±50 corners of
             // the border lines below.
-            mesh.TransformBy(new Translation(new Vector3D(0.0, 0.0 - num2 / 2.0, 0.0)));
+            mesh.TransformBy(new Translation(new Vector3D(0.0, 0.0 - width / 2.0, 0.0)));
             // Take copies of the box geometry so the temporary mesh shares no arrays with this
             // entity.
             Point3D[] vertices = mesh.Vertices.VerticesClone();
@@ -63,10 +63,10 @@ namespace cyleLio.Model.Marks
             // Alpha 51 of 255 makes the plane about 20% opaque. The border lines use the same
             // colour at full opacity.
             dentalCenterLine.Color = Color.FromArgb(51, Color.FromArgb(255, 0, 191, 212));
-            leftEdge = new Line(new Point3D(0.0, 0.0 - num / 2.0, num / 2.0), new Point3D(0.0, 0.0 - num / 2.0, 0.0 - num / 2.0));
-            topEdge = new Line(new Point3D(0.0, 0.0 - num / 2.0, num / 2.0), new Point3D(0.0, num / 2.0, num / 2.0));
-            rightEdge = new Line(new Point3D(0.0, num / 2.0, num / 2.0), new Point3D(0.0, num / 2.0, 0.0 - num / 2.0));
-            bottomEdge = new Line(new Point3D(0.0, num / 2.0, 0.0 - num / 2.0), new Point3D(0.0, 0.0 - num / 2.0, 0.0 - num / 2.0));
+            leftEdge = new Line(new Point3D(0.0, 0.0 - side / 2.0, side / 2.0), new Point3D(0.0, 0.0 - side / 2.0, 0.0 - side / 2.0));
+            topEdge = new Line(new Point3D(0.0, 0.0 - side / 2.0, side / 2.0), new Point3D(0.0, side / 2.0, side / 2.0));
+            rightEdge = new Line(new Point3D(0.0, side / 2.0, side / 2.0), new Point3D(0.0, side / 2.0, 0.0 - side / 2.0));
+            bottomEdge = new Line(new Point3D(0.0, side / 2.0, 0.0 - side / 2.0), new Point3D(0.0, 0.0 - side / 2.0, 0.0 - side / 2.0));
             leftEdge.Color = Color.FromArgb(255, Color.FromArgb(255, 0, 191, 212));
             leftEdge.ColorMethod = colorMethodType.byEntity;
             leftEdge.LineTypeMethod = colorMethodType.byEntity;

@@ -378,10 +378,10 @@ namespace cyleLio.Model
                 // Index 1–8 and 17–24 count down (8 − offset); 9–16 and 25–32 count up (offset +
                 // 1). For example, Num 11 gives offset 2 in an even block, so the result is 3; Num
                 // 1 gives 8.
-                int index = Num.ToInt32(); int _6index = ((index - 1) / 8 + 1) % 2 == 0 ? (index - 1) % 8 + 1 : 8 - (index - 1) % 8;
-                // Subtraction binds tighter than the shift, so this is 1 << (_6index − 1). Num 11
+                int index = Num.ToInt32(); int toothPosition = ((index - 1) / 8 + 1) % 2 == 0 ? (index - 1) % 8 + 1 : 8 - (index - 1) % 8;
+                // Subtraction binds tighter than the shift, so this is 1 << (toothPosition − 1). Num 11
                 // yields flag 4 and Num 1 yields flag 128.
-                return (ToothType)(1 << _6index - 1);
+                return (ToothType)(1 << toothPosition - 1);
             }
         }
 
@@ -1062,9 +1062,9 @@ namespace cyleLio.Model
             {
                 Mesh en = null;
 
-                foreach (var obj in Viewportlayout.Blocks[this.BlockName].Entities)
+                foreach (var entity in Viewportlayout.Blocks[this.BlockName].Entities)
                 {
-                    if (obj is Mesh m)
+                    if (entity is Mesh m)
                     {
                         // Returns the first mesh whose EntityData text matches the root marker, or
                         // null.
@@ -1092,9 +1092,9 @@ namespace cyleLio.Model
             {
                 Surface en = null;
 
-                foreach (var obj in Viewportlayout.Blocks[this.BlockName].Entities)
+                foreach (var entity in Viewportlayout.Blocks[this.BlockName].Entities)
                 {
-                    if (obj is Surface m)
+                    if (entity is Surface m)
                     {
                         // The first surface found is switched to layer colouring as a side effect
                         // of the lookup.
@@ -1118,10 +1118,10 @@ namespace cyleLio.Model
         private List<Surface> GetTeethSurfaceByType2()
         {
             List<Surface> ens = new List<Surface>();
-            foreach (var obj in Viewportlayout.Blocks[this.BlockName].Entities)
+            foreach (var entity in Viewportlayout.Blocks[this.BlockName].Entities)
             {
 
-                if (obj is Surface m)
+                if (entity is Surface m)
                 {
                     m.ColorMethod = colorMethodType.byLayer;
                     ens.Add(m);
@@ -1140,9 +1140,9 @@ namespace cyleLio.Model
             {
                 Text en = null;
 
-                foreach (var obj in Viewportlayout.Blocks[this.BlockName].Entities)
+                foreach (var entity in Viewportlayout.Blocks[this.BlockName].Entities)
                 {
-                    if (obj is Text m)
+                    if (entity is Text m)
                     {
                         en = m;
                         break;
@@ -1162,9 +1162,9 @@ namespace cyleLio.Model
         public void GetVacuolesMesh()
         {
             ToothBase pt = null;
-            foreach (var obj in Viewportlayout.Blocks[this.BlockName].Entities)
+            foreach (var entity in Viewportlayout.Blocks[this.BlockName].Entities)
             {
-                var m = obj as Mesh;
+                var m = entity as Mesh;
                 if (m == null || m.EntityData != null)
                     continue;
 
@@ -1185,9 +1185,9 @@ namespace cyleLio.Model
         {
             get
             {
-                foreach (var obj in Viewportlayout.Blocks[this.BlockName].Entities)
+                foreach (var entity in Viewportlayout.Blocks[this.BlockName].Entities)
                 {
-                    var m = obj as Mesh;
+                    var m = entity as Mesh;
                     if (m == null || m.EntityData != null)
                         continue;
 
@@ -1260,9 +1260,9 @@ namespace cyleLio.Model
         {
             get
             {
-                foreach (var obj in Viewportlayout.Blocks[this.BlockName].Entities)
+                foreach (var entity in Viewportlayout.Blocks[this.BlockName].Entities)
                 {
-                    var m = obj as Mesh;
+                    var m = entity as Mesh;
                     if (m == null || m.EntityData == null)
                         continue;
 

@@ -118,14 +118,14 @@ namespace cyleLio.Model.Attachments.Optimization
         /// </summary>
         protected static bool ProjectPointToMeshVertex(Point3D point, ComputableMesh cmesh, Point3D center, Vector3D proVec, out Point3D closeVertex)
 		{
-			double num;
-			Point3D[] array;
-			Point3D point2;
+			double minDistance;
+			Point3D[] vertices;
+			Point3D vertex;
             try
             {
                 closeVertex = new Point3D();
                 Dictionary<Triangle, Plane> dictionary = new Dictionary<Triangle, Plane>();
-                Point3D point3;
+                Point3D hitPoint;
                 foreach (IndexTriangle indexTriangle in cmesh.Triangles)
                 {
                     // Only triangles whose first vertex lies on the proVec side of center are
@@ -141,28 +141,28 @@ namespace cyleLio.Model.Attachments.Optimization
                         }
                     }
                 }
-                point3 = new Point3D();
+                hitPoint = new Point3D();
                 // The first hit in dictionary order wins, not the hit nearest to point.
                 foreach (Triangle triangle2 in dictionary.Keys)
                 {
                     // The intersection is with the infinite line, so hits behind point count too.
-                    if (!devDept.Geometry.Utility.LinePlaneIntersection(point, point + proVec, dictionary[triangle2].Equation, out point3))
+                    if (!devDept.Geometry.Utility.LinePlaneIntersection(point, point + proVec, dictionary[triangle2].Equation, out hitPoint))
                     {
                         continue;
                     }
-                    if (!AttachmentBaseBlockRef.IsPointInsideTriangle(triangle2, point3))
+                    if (!AttachmentBaseBlockRef.IsPointInsideTriangle(triangle2, hitPoint))
                     {
                         continue;
                     }
-                    num = double.MaxValue;
-                    array = triangle2.Vertices;
-                    for (int j = 0; j < array.Length; j++)
+                    minDistance = double.MaxValue;
+                    vertices = triangle2.Vertices;
+                    for (int j = 0; j < vertices.Length; j++)
                     {
-                        point2 = array[j];
-                        if (point2.DistanceTo(point3) < num)
+                        vertex = vertices[j];
+                        if (vertex.DistanceTo(hitPoint) < minDistance)
                         {
-                            num = point2.DistanceTo(point3);
-                            closeVertex = point2;
+                            minDistance = vertex.DistanceTo(hitPoint);
+                            closeVertex = vertex;
                         }
                     }
                     return true;

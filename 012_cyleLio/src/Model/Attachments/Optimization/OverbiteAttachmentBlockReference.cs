@@ -71,12 +71,12 @@ namespace cyleLio.Model.Attachments.Optimization
 		{
 			// Sorted by FDINum; the code reads indices 0 to 3, so the list needs at least four
 			// teeth and three for the sum.
-			ToothBlockReference[] array = (from item in toothList
+			ToothBlockReference[] sortedTeeth = (from item in toothList
 				orderby item.FDINum
 				select item).ToArray<ToothBlockReference>();
-			double d = array[0].ExtrusionDelta;
-			d += array[1].ExtrusionDelta;
-			d += array[2].ExtrusionDelta;
+			double d = sortedTeeth[0].ExtrusionDelta;
+			d += sortedTeeth[1].ExtrusionDelta;
+			d += sortedTeeth[2].ExtrusionDelta;
 			// The summed ExtrusionDelta of the first three teeth must be negative with magnitude
 			// at least 0.5; e.g. -0.2 + -0.2 + -0.2 = -0.6 qualifies, while -0.4 does not.
 			if (d >= 0.0 || Math.Abs(d) < 0.5)
@@ -85,7 +85,7 @@ namespace cyleLio.Model.Attachments.Optimization
 			}
 			// For a target whose last dot-separated part is 5, fails when the fourth sorted tooth
 			// already has an overbite attachment; SingleOrDefault throws if it has more than one.
-			if (targetToothFDINum.Split(new char[] { '.' }, StringSplitOptions.RemoveEmptyEntries).Last<string>().ToInt32() == 5 && array[3].AttachmentSet.SingleOrDefault((AttachmentBaseBlockRef item) => item is OverbiteAttachmentBlockReference) != null)
+			if (targetToothFDINum.Split(new char[] { '.' }, StringSplitOptions.RemoveEmptyEntries).Last<string>().ToInt32() == 5 && sortedTeeth[3].AttachmentSet.SingleOrDefault((AttachmentBaseBlockRef item) => item is OverbiteAttachmentBlockReference) != null)
 			{
 				return false;
 			}

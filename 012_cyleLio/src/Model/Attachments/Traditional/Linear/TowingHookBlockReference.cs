@@ -637,7 +637,7 @@ namespace cyleLio.Model.Attachments.Traditional.Linear
                 List<Point3D> returnPointsList = new List<Point3D>();
                 for (int i = 0; i < returnPolyline1.Count; i++)
                 {
-                    bool flag = false;
+                    bool projected = false;
                     foreach (var item in disTriToPlane.Keys)
                     {
                         // Each sample is cast along dirFA onto every kept triangle plane, and the
@@ -650,13 +650,13 @@ namespace cyleLio.Model.Attachments.Traditional.Linear
                             if (IsPointInsideTriangle(item, Or))
                             {
                                 returnPointsList.Add(Or);
-                                flag = true;
+                                projected = true;
                                 break;
                             }
                         }
                     }
 
-                    if (!flag)
+                    if (!projected)
                     {
                         returnPointsList.Add(returnPolyline1[i]);
                     }
@@ -718,17 +718,17 @@ namespace cyleLio.Model.Attachments.Traditional.Linear
                     // so targets sit at 0.75, 1.5 and 2.25 from the start.
                     if (newReturnPointsList.Count == 2)
                     {
-                        int num = 3;
-                        Point3D[] points = new Point3D[num];
-                        Point3D[] cPoints = new Point3D[num];
+                        int pointCount = 3;
+                        Point3D[] points = new Point3D[pointCount];
+                        Point3D[] cPoints = new Point3D[pointCount];
                         Vector3D dir = new Vector3D(newReturnPointsList[0], newReturnPointsList[1]);
-                        double spacing = dir.Length / (num + 1);
+                        double spacing = dir.Length / (pointCount + 1);
                         dir.Normalize();
-                        for (int i = 0; i < num; i++)
+                        for (int i = 0; i < pointCount; i++)
                         {
                             points[i] = newReturnPointsList[0] + dir * (i + 1) * spacing;
                         }
-                        double[] nearstValue = new double[num];
+                        double[] nearstValue = new double[pointCount];
                         for (int i = 0; i < nearstValue.Length; i++)
                         {
                             nearstValue[i] = double.MaxValue;

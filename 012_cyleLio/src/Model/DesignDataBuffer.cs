@@ -125,13 +125,13 @@ namespace cyleLio.Model
                         IODataBuffer.Instance.ToothList[i] = null;
                         continue;
                     }
-                    var num = tbr.Num.ToInt32();
+                    var toothNum = tbr.Num.ToInt32();
                     var vertices = GetOrgVertices(tbr.EntityRefed.Vertices);
                     // Triangles are cloned so the stored faces do not share the array the viewer
                     // mesh uses.
                     var faces = tbr.EntityRefed.Triangles.Clone() as IndexTriangle[];
 
-                    IODataBuffer.Instance.ToothList[i] = IODataBuffer.Instance.CreateSingleTooth(num, vertices, faces, tbr.Position, tbr.ExtrusionVectorAxisZ, tbr.BuccalVectorAxisX, tbr.DistalVectorAxisY);
+                    IODataBuffer.Instance.ToothList[i] = IODataBuffer.Instance.CreateSingleTooth(toothNum, vertices, faces, tbr.Position, tbr.ExtrusionVectorAxisZ, tbr.BuccalVectorAxisX, tbr.DistalVectorAxisY);
                 }
             }
             catch (Exception e)
@@ -186,7 +186,7 @@ namespace cyleLio.Model
         {
             try
             {
-                // Slot num - 1 is only valid when the store holds the full set of 32 teeth; other
+                // Slot toothNum - 1 is only valid when the store holds the full set of 32 teeth; other
                 // lengths are rejected before any indexing.
                 if (IODataBuffer.Instance.ToothList.Length != 32)
                 {
@@ -199,13 +199,13 @@ namespace cyleLio.Model
                     return;
                 }
 
-                var num = tbr.Num.ToInt32();
+                var toothNum = tbr.Num.ToInt32();
 
                 var vertices = GetOrgVertices(tbr.EntityRefed.Vertices);
                 var faces = tbr.EntityRefed.Triangles.Clone() as IndexTriangle[];
                 // Only the vertices are replaced; faces, pose and feature points keep their
                 // earlier values. The slot must already hold a tooth, otherwise this throws.
-                IODataBuffer.Instance.ToothList[num - 1].Vertices = vertices;
+                IODataBuffer.Instance.ToothList[toothNum - 1].Vertices = vertices;
             }
             catch (Exception e)
             {

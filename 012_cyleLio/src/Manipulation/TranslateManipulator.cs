@@ -200,15 +200,15 @@ namespace cyleLio.Manipulation
             {
                 return;
             }
-            Point3D pointd;
-            ViewportLayout.ScreenToPlane(RenderContextUtility.ConvertPoint(e.GetPosition(ViewportLayout)), _dragPlane, out pointd);
-            if (pointd == null)
+            Point3D mousePoint;
+            ViewportLayout.ScreenToPlane(RenderContextUtility.ConvertPoint(e.GetPosition(ViewportLayout)), _dragPlane, out mousePoint);
+            if (mousePoint == null)
             {
                 return;
             }
             // The change in signed distance from the plane through Location normal to Direction is
             // the pointer travel along the axis since the last event.
-            double delta = _plane.DistanceTo(pointd) - _plane.DistanceTo(_lastPoint);
+            double delta = _plane.DistanceTo(mousePoint) - _plane.DistanceTo(_lastPoint);
             // Each event moves at most 0.1 either way, so a fast mouse swing cannot jump the
             // tooth.
             if (delta > 0.1)
@@ -233,7 +233,7 @@ namespace cyleLio.Manipulation
             {
                 MoveManipulator(delta);
             }
-            _lastPoint = pointd;
+            _lastPoint = mousePoint;
         }
 
         /// <summary>

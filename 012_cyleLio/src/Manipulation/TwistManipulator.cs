@@ -166,11 +166,11 @@ namespace cyleLio.Manipulation
             Mesh manipulatorComponent0;
             Mesh manipulatorComponent1;
             Mesh manipulatorComponent2;
-            Mesh out0 = null;
-            Mesh out3 = null;
-            Mesh out6 = null;
-            Mesh out9 = null;
-            Mesh outB = null;
+            Mesh outerShell = null;
+            Mesh outerStartCone = null;
+            Mesh outerEndCone = null;
+            Mesh secondStick = null;
+            Mesh sticks = null;
             localAngle = 0;
 
             // The arc spans 0 to PI/4, which is 45 degrees and matches the full side-angle range.
@@ -202,49 +202,49 @@ namespace cyleLio.Manipulation
             // its parent.
             Circle outSection = new Circle(Plane.ZX, minorRadius * expandParam);
             outSection.Translate(new Vector3D(arcRadius, 0, 0));
-            out0 = outSection.SweepAsMesh<DepthZeroMesh>(arcTorsion, 0.001, sweepMethodType.RotationMinimizingFrames, Mesh.natureType.Smooth);
-            out0.Rotate(localAngle, Vector3D.AxisZ);
+            outerShell = outSection.SweepAsMesh<DepthZeroMesh>(arcTorsion, 0.001, sweepMethodType.RotationMinimizingFrames, Mesh.natureType.Smooth);
+            outerShell.Rotate(localAngle, Vector3D.AxisZ);
 
-            out3 = Mesh.CreateCone<DepthZeroMesh>(minorRadius * expandParam * coneRadiusRatio, 0, minorRadius * expandParam * coneHeightRatio, 40);
-            out3.Rotate(Math.PI * 0.5, Vector3D.AxisY);
-            out3.Rotate(localAngle - Math.PI * 0.5, Vector3D.AxisZ);
-            out3.Translate(new Vector3D(Point3D.Origin, new Point3D(arcRadius, 0, 0)));
+            outerStartCone = Mesh.CreateCone<DepthZeroMesh>(minorRadius * expandParam * coneRadiusRatio, 0, minorRadius * expandParam * coneHeightRatio, 40);
+            outerStartCone.Rotate(Math.PI * 0.5, Vector3D.AxisY);
+            outerStartCone.Rotate(localAngle - Math.PI * 0.5, Vector3D.AxisZ);
+            outerStartCone.Translate(new Vector3D(Point3D.Origin, new Point3D(arcRadius, 0, 0)));
 
-            out6 = Mesh.CreateCone<DepthZeroMesh>(minorRadius * expandParam * coneRadiusRatio, 0, minorRadius * expandParam * coneHeightRatio, 40);
-            out6.Rotate(Math.PI * 0.5, Vector3D.AxisY);
-            out6.Rotate(Math.PI * 0.5, Vector3D.AxisZ);
-            out6.Translate(new Vector3D(Point3D.Origin, new Point3D(arcRadius, 0, 0)));
-            out6.Rotate(Math.PI * 0.25, Vector3D.AxisZ);
+            outerEndCone = Mesh.CreateCone<DepthZeroMesh>(minorRadius * expandParam * coneRadiusRatio, 0, minorRadius * expandParam * coneHeightRatio, 40);
+            outerEndCone.Rotate(Math.PI * 0.5, Vector3D.AxisY);
+            outerEndCone.Rotate(Math.PI * 0.5, Vector3D.AxisZ);
+            outerEndCone.Translate(new Vector3D(Point3D.Origin, new Point3D(arcRadius, 0, 0)));
+            outerEndCone.Rotate(Math.PI * 0.25, Vector3D.AxisZ);
 
-            out0.MergeWith(out3, true, true);
-            out0.MergeWith(out6, true, true);
-            out0.ColorMethod = colorMethodType.byParent;
+            outerShell.MergeWith(outerStartCone, true, true);
+            outerShell.MergeWith(outerEndCone, true, true);
+            outerShell.ColorMethod = colorMethodType.byParent;
 
             // These are two sticks from the centre to the arc ends, 45 degrees apart, drawn in
             // lastColor.
-            outB = new Circle(Plane.YZ, 0.006).SweepAsMesh<DepthZeroMesh>(new Line(Point3D.Origin, new Point3D(arcRadius, 0, 0)), 0.005, sweepMethodType.RotationMinimizingFrames, Mesh.natureType.Smooth);
-            out9=(Mesh)outB.Clone();
-            out9.Rotate(Math.PI * 0.25, Vector3D.AxisZ);
-            outB.MergeWith(out9, true, true);
-            outB.ColorMethod = colorMethodType.byLayer;
-            outB.Color = lastColor;
+            sticks = new Circle(Plane.YZ, 0.006).SweepAsMesh<DepthZeroMesh>(new Line(Point3D.Origin, new Point3D(arcRadius, 0, 0)), 0.005, sweepMethodType.RotationMinimizingFrames, Mesh.natureType.Smooth);
+            secondStick=(Mesh)sticks.Clone();
+            secondStick.Rotate(Math.PI * 0.25, Vector3D.AxisZ);
+            sticks.MergeWith(secondStick, true, true);
+            sticks.ColorMethod = colorMethodType.byLayer;
+            sticks.Color = lastColor;
 
             // A turn of -PI/8 centres the 0..45 degree arc on the X axis, so it spans -22.5 to
             // +22.5 degrees. The same sequence is applied to all three parts so they stay aligned.
             manipulatorComponent0.Rotate(-(Math.PI * 0.25) * 0.5, Vector3D.AxisZ);
             manipulatorComponent0.Rotate(-Math.PI * 0.5, Vector3D.AxisY);
-            out0.Rotate(-(Math.PI * 0.25) * 0.5, Vector3D.AxisZ);
-            out0.Rotate(-Math.PI * 0.5, Vector3D.AxisY);
-            outB.Rotate(-(Math.PI * 0.25) * 0.5, Vector3D.AxisZ);
-            outB.Rotate(-Math.PI * 0.5, Vector3D.AxisY);
+            outerShell.Rotate(-(Math.PI * 0.25) * 0.5, Vector3D.AxisZ);
+            outerShell.Rotate(-Math.PI * 0.5, Vector3D.AxisY);
+            sticks.Rotate(-(Math.PI * 0.25) * 0.5, Vector3D.AxisZ);
+            sticks.Rotate(-Math.PI * 0.5, Vector3D.AxisY);
 
             // This final quarter turn about Z must also be applied to every part, otherwise the
             // shell and sticks drift off the tube.
             manipulatorComponent0.Rotate(Math.PI * 0.5, Vector3D.AxisZ);
-            outB.Rotate(Math.PI * 0.5, Vector3D.AxisZ);
-            out0.Rotate(Math.PI * 0.5, Vector3D.AxisZ);
+            sticks.Rotate(Math.PI * 0.5, Vector3D.AxisZ);
+            outerShell.Rotate(Math.PI * 0.5, Vector3D.AxisZ);
 
-            return BuildManipulatorBlockReference(Name, ViewportLayout.Blocks, new Entity[] { manipulatorComponent0, out0, outB });
+            return BuildManipulatorBlockReference(Name, ViewportLayout.Blocks, new Entity[] { manipulatorComponent0, outerShell, sticks });
         }
 
         #endregion

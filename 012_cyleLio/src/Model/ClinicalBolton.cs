@@ -161,11 +161,9 @@ namespace cyleLio.Model
         /// <returns>返回 <string,string>格式</returns>
         public Dictionary<string, string> ConvertStringToDictionary(string str)
         {
-            // The empty dictionary is replaced by the deserialized result. Json.NET throws on a
-            // null argument and on text that is not a JSON object of string-convertible values.
-            Dictionary<string, string> dic = new Dictionary<string, string>();
-            dic = JsonConvert.DeserializeObject<Dictionary<string,string>>(str);
-            return dic;
+            // Json.NET throws on a null argument and on text that is not a JSON object of
+            // string-convertible values.
+            return JsonConvert.DeserializeObject<Dictionary<string,string>>(str);
         }
     }
 }

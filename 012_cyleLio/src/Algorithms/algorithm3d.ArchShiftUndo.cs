@@ -45,9 +45,9 @@ namespace cyleLio.Algorithms
                         var movement = new Translation(-arch.delta * value * MM_TO_INCH, 0, 0);
                         // Copies the matrix before Invert so the inversion does not affect the
                         // movement built above.
-                        var temp = new Transformation(movement.Matrix);
-                        temp.Invert();
-                        toothblock.TransformationEnhance *= temp;
+                        var inverseMovement = new Transformation(movement.Matrix);
+                        inverseMovement.Invert();
+                        toothblock.TransformationEnhance *= inverseMovement;
                     }
                 }
             }
@@ -83,9 +83,9 @@ namespace cyleLio.Algorithms
                             value = toothIndex - 9;
                         }
                         var movement = new Translation(arch.delta * value * MM_TO_INCH, 0, 0);
-                        var temp = new Transformation(movement.Matrix);
-                        temp.Invert();
-                        toothblock.TransformationEnhance *= temp;
+                        var inverseMovement = new Transformation(movement.Matrix);
+                        inverseMovement.Invert();
+                        toothblock.TransformationEnhance *= inverseMovement;
 
                         if (arch.transDic.Keys.Contains(toothblock.BlockName) && arch.transDic[toothblock.BlockName].Count != 0)
                         {

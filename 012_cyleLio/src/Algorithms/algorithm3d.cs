@@ -141,14 +141,14 @@ namespace cyleLio.Algorithms
 		}
 
 		/// <summary>
-		/// Same shift as UpwardArchShortening, but with no redraw and no undo entry. b must be a
+		/// Same shift as UpwardArchShortening, but with no redraw and no undo entry. viewportLayout must be a
 		/// ViewportLayout, or the cast throws.
 		/// </summary>
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]private static void UpwardArchShortening2(double a, object b, Dictionary<string, List<Transformation>> c)
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]private static void UpwardArchShortening2(double delta, object viewportLayout, Dictionary<string, List<Transformation>> transDic)
 		{
-			for (int i = 0; i < ((devDept.Eyeshot.ViewportLayout)b).Entities.Count; i++)
+			for (int i = 0; i < ((devDept.Eyeshot.ViewportLayout)viewportLayout).Entities.Count; i++)
 			{
-				var toothblock = ((devDept.Eyeshot.ViewportLayout)b).Entities[i] as ToothBlockReference;
+				var toothblock = ((devDept.Eyeshot.ViewportLayout)viewportLayout).Entities[i] as ToothBlockReference;
 				if (toothblock == null)
 					continue;
 				var tooth = toothblock.EntityRefed;
@@ -166,14 +166,14 @@ namespace cyleLio.Algorithms
 						{
 							value = toothIndex - 9;
 						}
-						var movement = new Translation(a * value * MM_TO_INCH, 0, 0);
+						var movement = new Translation(delta * value * MM_TO_INCH, 0, 0);
 						toothblock.TransformationEnhance *= movement;
-						if (!c.Keys.Contains(toothblock.BlockName))
+						if (!transDic.Keys.Contains(toothblock.BlockName))
 						{
-							c[toothblock.BlockName] = new List<Transformation>();
+							transDic[toothblock.BlockName] = new List<Transformation>();
 						}
 
-						c[toothblock.BlockName].Add(movement);
+						transDic[toothblock.BlockName].Add(movement);
 					}
 				}
 			}
@@ -225,11 +225,11 @@ namespace cyleLio.Algorithms
 		/// <summary>
 		/// Lower-arch counterpart of UpwardArchShortening2, with no redraw and no undo entry.
 		/// </summary>
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]private static void DownwardArchLengthening2(double a, object b, Dictionary<string, List<Transformation>> c)
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]private static void DownwardArchLengthening2(double delta, object viewportLayout, Dictionary<string, List<Transformation>> transDic)
 		{
-			for (int i = 0; i < ((devDept.Eyeshot.ViewportLayout)b).Entities.Count; i++)
+			for (int i = 0; i < ((devDept.Eyeshot.ViewportLayout)viewportLayout).Entities.Count; i++)
 			{
-				var toothblock = ((devDept.Eyeshot.ViewportLayout)b).Entities[i] as ToothBlockReference;
+				var toothblock = ((devDept.Eyeshot.ViewportLayout)viewportLayout).Entities[i] as ToothBlockReference;
 				if (toothblock == null)
 					continue;
 				var tooth = toothblock.EntityRefed;
@@ -247,15 +247,15 @@ namespace cyleLio.Algorithms
 						{
 							value = toothIndex - 9 - 17;
 						}
-						var movement = new Translation(-a * value * MM_TO_INCH, 0, 0);
+						var movement = new Translation(-delta * value * MM_TO_INCH, 0, 0);
 						toothblock.TransformationEnhance *= movement;
 
-						if (!c.Keys.Contains(toothblock.BlockName))
+						if (!transDic.Keys.Contains(toothblock.BlockName))
 						{
-							c[toothblock.BlockName] = new List<Transformation>();
+							transDic[toothblock.BlockName] = new List<Transformation>();
 						}
 
-						c[toothblock.BlockName].Add(movement);
+						transDic[toothblock.BlockName].Add(movement);
 					}
 				}
 			}

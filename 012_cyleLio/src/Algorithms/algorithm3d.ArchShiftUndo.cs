@@ -42,7 +42,7 @@ namespace cyleLio.Algorithms
                         {
                             value = toothIndex - 9 - 17;
                         }
-                        var movement = new Translation(-arch.delta * value * MM_TO_INCH, 0, 0);
+                        var movement = new Translation(-arch.delta * value * DeltaToModelScale, 0, 0);
                         // Copies the matrix before Invert so the inversion does not affect the
                         // movement built above.
                         var inverseMovement = new Transformation(movement.Matrix);
@@ -82,7 +82,7 @@ namespace cyleLio.Algorithms
                         {
                             value = toothIndex - 9;
                         }
-                        var movement = new Translation(arch.delta * value * MM_TO_INCH, 0, 0);
+                        var movement = new Translation(arch.delta * value * DeltaToModelScale, 0, 0);
                         var inverseMovement = new Transformation(movement.Matrix);
                         inverseMovement.Invert();
                         toothblock.TransformationEnhance *= inverseMovement;

@@ -118,7 +118,7 @@ namespace cyleLio.Algorithms
 						{
 							value = toothIndex - 9;
 						}
-						var movement = new Translation(arch.delta * value * MM_TO_INCH, 0, 0);
+						var movement = new Translation(arch.delta * value * DeltaToModelScale, 0, 0);
 						// Composes onto the existing enhancement rather than replacing it, so
 						// repeated calls accumulate and undo must apply the inverse.
 						toothblock.TransformationEnhance *= movement;
@@ -166,7 +166,7 @@ namespace cyleLio.Algorithms
 						{
 							value = toothIndex - 9;
 						}
-						var movement = new Translation(delta * value * MM_TO_INCH, 0, 0);
+						var movement = new Translation(delta * value * DeltaToModelScale, 0, 0);
 						toothblock.TransformationEnhance *= movement;
 						if (!transDic.Keys.Contains(toothblock.BlockName))
 						{
@@ -205,7 +205,7 @@ namespace cyleLio.Algorithms
 						}
 						// The negated delta makes the lower arch move the opposite way from the
 						// upper arch for the same sign of delta.
-						var movement = new Translation(-arch.delta * value * MM_TO_INCH, 0, 0);
+						var movement = new Translation(-arch.delta * value * DeltaToModelScale, 0, 0);
 						toothblock.TransformationEnhance *= movement;
 
 						if (!arch.transDic.Keys.Contains(toothblock.BlockName))
@@ -247,7 +247,7 @@ namespace cyleLio.Algorithms
 						{
 							value = toothIndex - 9 - 17;
 						}
-						var movement = new Translation(-delta * value * MM_TO_INCH, 0, 0);
+						var movement = new Translation(-delta * value * DeltaToModelScale, 0, 0);
 						toothblock.TransformationEnhance *= movement;
 
 						if (!transDic.Keys.Contains(toothblock.BlockName))
@@ -265,6 +265,6 @@ namespace cyleLio.Algorithms
 		/// Scale factor from delta units to model units along X, so one unit of delta times a
 		/// factor of 1 gives 0.01.
 		/// </summary>
-		private static float MM_TO_INCH = 0.01f;
+		private static float DeltaToModelScale = 0.01f;
 	}
 }

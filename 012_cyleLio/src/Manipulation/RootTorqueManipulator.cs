@@ -361,62 +361,62 @@ namespace cyleLio.Manipulation
 		}
 
         #region 添加鼠标事件
-        static void AddMouseLeftButtonDownHandler(object a, object b)
+        static void AddMouseLeftButtonDownHandler(object element, object handler)
 		{
-			((UIElement)a).PreviewMouseLeftButtonDown += (MouseButtonEventHandler)b;
+			((UIElement)element).PreviewMouseLeftButtonDown += (MouseButtonEventHandler)handler;
 		}
 
-		static void AddMouseMoveHandler(object a, object b)
+		static void AddMouseMoveHandler(object element, object handler)
 		{
-			((UIElement)a).PreviewMouseMove += (MouseEventHandler)b;
+			((UIElement)element).PreviewMouseMove += (MouseEventHandler)handler;
 		}
 
-		static void AddMouseLeftButtonUpHandler(object a, object b)
+		static void AddMouseLeftButtonUpHandler(object element, object handler)
 		{
-			((UIElement)a).PreviewMouseLeftButtonUp += (MouseButtonEventHandler)b;
+			((UIElement)element).PreviewMouseLeftButtonUp += (MouseButtonEventHandler)handler;
 		}
         #endregion
 
         #region 移除鼠标事件
-        static void RemoveMouseLeftButtonDownHandler(object a, object b)
+        static void RemoveMouseLeftButtonDownHandler(object element, object handler)
 		{
-			((UIElement)a).PreviewMouseLeftButtonDown -= (MouseButtonEventHandler)b;
+			((UIElement)element).PreviewMouseLeftButtonDown -= (MouseButtonEventHandler)handler;
 		}
 
-		static void RemoveMouseMoveHandler(object a, object b)
+		static void RemoveMouseMoveHandler(object element, object handler)
 		{
-			((UIElement)a).PreviewMouseMove -= (MouseEventHandler)b;
+			((UIElement)element).PreviewMouseMove -= (MouseEventHandler)handler;
 		}
 
-		static void RemoveMouseLeftButtonUpHandler(object a, object b)
+		static void RemoveMouseLeftButtonUpHandler(object element, object handler)
 		{
-			((UIElement)a).PreviewMouseLeftButtonUp -= (MouseButtonEventHandler)b;
+			((UIElement)element).PreviewMouseLeftButtonUp -= (MouseButtonEventHandler)handler;
 		}
 		#endregion
 
-		static System.Windows.Point GetMousePosition(object a, object b)
+		static System.Windows.Point GetMousePosition(object eventArgs, object relativeTo)
 		{
-			return ((MouseEventArgs)a).GetPosition((IInputElement)b);
+			return ((MouseEventArgs)eventArgs).GetPosition((IInputElement)relativeTo);
 		}
 
-		static bool CaptureMouse(object a)
+		static bool CaptureMouse(object element)
 		{
-			return ((UIElement)a).CaptureMouse();
+			return ((UIElement)element).CaptureMouse();
 		}
 
-		static void SetHandled(object a, bool b)
+		static void SetHandled(object eventArgs, bool handled)
 		{
-			((RoutedEventArgs)a).Handled = b;
+			((RoutedEventArgs)eventArgs).Handled = handled;
 		}
 
-		static MouseButtonState GetLeftButtonState(object a)
+		static MouseButtonState GetLeftButtonState(object eventArgs)
 		{
-			return ((MouseEventArgs)a).LeftButton;
+			return ((MouseEventArgs)eventArgs).LeftButton;
 		}
 
-		static void ReleaseMouseCapture(object a)
+		static void ReleaseMouseCapture(object element)
 		{
-			((UIElement)a).ReleaseMouseCapture();
+			((UIElement)element).ReleaseMouseCapture();
 		}
 	}
 }

@@ -332,7 +332,7 @@ namespace cyleLio.Manipulation
         /// <summary>
         /// 平移组件获取IPR间隙
         /// </summary>
-        private double GetIprSpace(double a)
+        private double GetIprSpace(double delta)
         {
             int value = Convert.ToInt32(Target.EntityRefed.Num);
             // Tooth numbers 1 to 16 are upper (isUpper) and 17 and above lower;
@@ -342,7 +342,7 @@ namespace cyleLio.Manipulation
             int iprNum;
             if (value >= 9 && value <= 24)
             {
-                if (a > 0.0)
+                if (delta > 0.0)
                 {
                     iprNum = isUpper ? (value - 1) : value;
                 }
@@ -353,7 +353,7 @@ namespace cyleLio.Manipulation
             }
             else
             {
-                if (a > 0.0)
+                if (delta > 0.0)
                 {
                     iprNum = isUpper ? value : (value - 1);
                 }

@@ -387,23 +387,23 @@ namespace cyleLio.Manipulation
         #endregion
 
         /// <summary>
-        /// 对坐标系a绕任意点(也可以任意基准点)，并且直接将指定向量对齐到原始点的位置向量
+        /// 对坐标系axis绕任意点(也可以任意基准点)，并且直接将指定向量对齐到原始点的位置向量
         /// </summary>
-        /// <param name="a">坐标系</param>
-        /// <param name="b">旋转点</param>
-        /// <param name="c">对齐的向量。旋转过后的这个向量对准指定位置向量</param>
+        /// <param name="axis">坐标系</param>
+        /// <param name="rotationPoint">旋转点</param>
+        /// <param name="alignVector">对齐的向量。旋转过后的这个向量对准指定位置向量</param>
         /// <returns></returns>
-        private Axis RotateAxisToVector(Axis a, Point3D b,Vector3D c)
+        private Axis RotateAxisToVector(Axis axis, Point3D rotationPoint,Vector3D alignVector)
         {
 
             try
             {
                
-                Axis newAxis = new Axis(b.Clone() as Point3D, a.AxisX.Clone() as Vector3D, a.AxisY.Clone() as Vector3D, a.AxisZ.Clone() as Vector3D);
+                Axis newAxis = new Axis(rotationPoint.Clone() as Point3D, axis.AxisX.Clone() as Vector3D, axis.AxisY.Clone() as Vector3D, axis.AxisZ.Clone() as Vector3D);
                 Transformation transformation = new Transformation();
-                // Rotates the copied frame about point b so that its Z axis turns onto the reverse
-                // of c.
-                transformation.Rotation(newAxis.AxisZ, c*(-1.0), b);
+                // Rotates the copied frame about rotationPoint so that its Z axis turns onto the reverse
+                // of alignVector.
+                transformation.Rotation(newAxis.AxisZ, alignVector*(-1.0), rotationPoint);
              
                 newAxis.TransformBy(transformation);
 

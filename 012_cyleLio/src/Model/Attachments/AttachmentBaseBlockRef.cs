@@ -348,7 +348,7 @@ namespace cyleLio.Model.Attachments {
                 RelativeTranformation = value * transSelf;
                 // This runs after the relative step has moved the local frame. An identity target
                 // then resets the frame to the world axes and origin.
-                CriticalReactorEngine(value);
+                ResetLocalFrameIfIdentity(value);
                 base.Transformation = value;
             }
         }
@@ -634,10 +634,10 @@ namespace cyleLio.Model.Attachments {
 
         #region 功能代码
 
-        private void CriticalReactorEngine(Transformation a) {
+        private void ResetLocalFrameIfIdentity(Transformation transformation) {
             // The reset applies only for an exact identity. Any other matrix leaves the frame as
             // it was moved by the relative step.
-            if (a.Compare(new Identity())) {
+            if (transformation.Compare(new Identity())) {
                 _localAxisX = Vector3D.AxisX;
                 _localAxisY = Vector3D.AxisY;
                 _localAxisZ = Vector3D.AxisZ;
@@ -681,15 +681,15 @@ namespace cyleLio.Model.Attachments {
         /// <summary>
         /// 将局部坐标系的原点和三个轴随变换矩阵一起变换
         /// </summary>
-        /// <param name="a"></param>
+        /// <param name="transformation"></param>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void DoRelativeTranformation(Transformation a) {
+        private void DoRelativeTranformation(Transformation transformation) {
             // The origin and the three axes are moved in place by the same transform, so they stay
             // consistent with one another.
-            LocalOriginal.TransformBy(a);
-            LocalAxisX.TransformBy(a);
-            LocalAxisY.TransformBy(a);
-            LocalAxisZ.TransformBy(a);
+            LocalOriginal.TransformBy(transformation);
+            LocalAxisX.TransformBy(transformation);
+            LocalAxisY.TransformBy(transformation);
+            LocalAxisZ.TransformBy(transformation);
         }
 
         /// <summary>

@@ -262,7 +262,7 @@ namespace cyleLio.Core.Model
             }
             catch (Exception ex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 throw ex;
             }
         }
@@ -301,7 +301,7 @@ namespace cyleLio.Core.Model
             }
             catch (Exception ex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 throw ex;
             }
         }
@@ -323,7 +323,7 @@ namespace cyleLio.Core.Model
             }
             catch (Exception ex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 throw ex;
             }
         }

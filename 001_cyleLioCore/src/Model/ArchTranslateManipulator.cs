@@ -248,7 +248,7 @@ namespace cyleLio.Core.Model
             }
             catch (Exception ex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 throw ex;
             }
         }
@@ -285,7 +285,7 @@ namespace cyleLio.Core.Model
             }
             catch (Exception ex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 throw ex;
             }
         }
@@ -302,7 +302,7 @@ namespace cyleLio.Core.Model
             }
             catch (Exception ex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 throw ex;
             }
         }

@@ -296,7 +296,7 @@ namespace cyleLio.Core.Model
             {
                 // Breaks into an attached debugger before rethrowing. Rethrowing with "throw err"
                 // resets the stack trace.
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 throw err;
             }
         }

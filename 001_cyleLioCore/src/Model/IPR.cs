@@ -62,7 +62,7 @@ namespace cyleLio.Core.Model
 			}
 			catch (Exception)
 			{
-				System.Diagnostics.Debugger.Break();
+				if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
 			}
 		}
 
@@ -77,7 +77,7 @@ namespace cyleLio.Core.Model
 				if (TargetSiteNumber != null)
 					writer.WriteAttributeString("TargetSiteNumber", TargetSiteNumber);
 				else
-					System.Diagnostics.Debugger.Break();
+					if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
 
 				if (Tooth1Num != null)
 					writer.WriteAttributeString("Tooth1Num", Tooth1Num);
@@ -89,7 +89,7 @@ namespace cyleLio.Core.Model
 			}
 			catch (Exception)
 			{
-				System.Diagnostics.Debugger.Break();
+				if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
 			}
 		}
 

@@ -396,7 +396,7 @@ namespace cyleLio.Core.Model
 
         public void Dispose()
         {
-            Debugger.Break();
+            if (Debugger.IsAttached) Debugger.Break();
         }
 
 
@@ -428,7 +428,7 @@ namespace cyleLio.Core.Model
             }
             catch (Exception e)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 throw e;
             }
         }

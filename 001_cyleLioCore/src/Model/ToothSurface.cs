@@ -62,7 +62,7 @@ namespace cyleLio.Core.Model
             }
             catch (Exception e)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 throw e;
             }
         }
@@ -112,7 +112,7 @@ namespace cyleLio.Core.Model
             }
             catch (Exception e)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 throw e;
             }
         }
@@ -142,7 +142,7 @@ namespace cyleLio.Core.Model
             }
             catch (Exception e)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 throw e;
             }
         }

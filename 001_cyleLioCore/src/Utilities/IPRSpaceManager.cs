@@ -96,7 +96,7 @@ namespace cyleLio.Core.Utilities
                         }
                         catch (Exception e)
                         {
-                            Debugger.Break();
+                            if (Debugger.IsAttached) Debugger.Break();
                         }
                     }
                 }
@@ -222,7 +222,7 @@ namespace cyleLio.Core.Utilities
             }
             catch (Exception e)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 throw e;
             }
         }
@@ -275,14 +275,14 @@ namespace cyleLio.Core.Utilities
             }
             catch (OperationCanceledException e)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 // A timeout reaches callers as a plain Exception, not as
                 // OperationCanceledException.
                 throw new Exception("OperationCanceledException");
             }
             catch (Exception e)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 throw e;
             }
         }

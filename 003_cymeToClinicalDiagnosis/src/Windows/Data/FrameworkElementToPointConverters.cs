@@ -125,7 +125,7 @@ namespace cymeTo.ClinicalDiagnosis.Windows.Data
                 // throws.
                 if (result == null)
                 {
-                    Debugger.Break();
+                    if (Debugger.IsAttached) Debugger.Break();
                 }
 
                 var x = result.X / SystemSetting.CurrentSystemDPI; // 因为结果为Eyehsot的坐标系统，它不受UI的DPI限制，所有需要除以DPI得到UI尺寸

@@ -150,7 +150,7 @@ namespace cymeTo.DynamicGingiva {
                 // This pauses only when a debugger is attached. The exception is then passed on
                 // to the caller.
                 if (System.Diagnostics.Debugger.IsAttached) {
-                    System.Diagnostics.Debugger.Break();
+                    if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 }
                 throw;
             }

@@ -223,7 +223,7 @@ namespace cymeTo.StaticGingiva
             {
                 if (System.Diagnostics.Debugger.IsAttached)
                 {
-                    System.Diagnostics.Debugger.Break();
+                    if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 }
                 throw ex;
             }
@@ -1790,7 +1790,7 @@ namespace cymeTo.StaticGingiva
             }
             catch (Exception ex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 throw ex;
             }
         }

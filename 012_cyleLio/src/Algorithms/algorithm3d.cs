@@ -76,7 +76,7 @@ namespace cyleLio.Algorithms
 				// Pauses only when a debugger is attached. The exception is then logged and
 				// rethrown to the caller.
 				if (System.Diagnostics.Debugger.IsAttached)
-					System.Diagnostics.Debugger.Break();
+					if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
 				Helper.Log(ex.StackTrace, ex.Message);
 				throw ex;
 			}

@@ -132,7 +132,7 @@ namespace cyleLio
 		private void OnDispatcherUnhandledException(object sender, DispatcherUnhandledExceptionEventArgs e)
 		{
 			if (System.Diagnostics.Debugger.IsAttached)
-				System.Diagnostics.Debugger.Break();
+				if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
 			if (e.Exception != null)
 				Helper.ExceptionHandle(e.Exception);
 			// Marking the exception handled keeps the application running instead of closing.
@@ -145,7 +145,7 @@ namespace cyleLio
 		private void OnUnhandledException(object sender, UnhandledExceptionEventArgs e)
 		{
 			if (System.Diagnostics.Debugger.IsAttached)
-				System.Diagnostics.Debugger.Break();
+				if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
 			Exception exception = e.ExceptionObject as Exception;
 			if (exception != null)
 				Helper.ExceptionHandle(exception);

@@ -186,7 +186,7 @@ namespace cyleLio.Model.Attachments.Traditional.Standard
             {
                 //这种犄角旮旯的情况难以模拟，最好的方法就是让用户自己摆放
                 if (System.Diagnostics.Debugger.IsAttached)
-                    System.Diagnostics.Debugger.Break();
+                    if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 throw;
             }
 

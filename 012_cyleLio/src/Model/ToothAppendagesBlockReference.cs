@@ -204,7 +204,7 @@ namespace cyleLio.Model {
                 res.Plane = newPlane;
             } catch (Exception) {
                 if (Debugger.IsAttached)
-                    Debugger.Break();
+                    if (Debugger.IsAttached) Debugger.Break();
             }
             return res;
         }

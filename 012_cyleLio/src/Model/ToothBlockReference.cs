@@ -757,7 +757,7 @@ namespace cyleLio.Model
                 // The debugger break happens before the exception is thrown again, and only when a
                 // debugger is attached.
                 if (Debugger.IsAttached)
-                    Debugger.Break();
+                    if (Debugger.IsAttached) Debugger.Break();
                 throw ex;
             }
         }

@@ -80,7 +80,7 @@ namespace cyleLio.View
             }
             catch (Exception ex)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.ExceptionHandle(ex);
             }
         }
@@ -211,12 +211,12 @@ namespace cyleLio.View
             }
             catch (System.Net.WebException webEx)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.WebExceptionHandle(webEx);
             }
             catch (Exception ex)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.ExceptionHandle(ex);
             }
         }
@@ -266,12 +266,12 @@ namespace cyleLio.View
             }
             catch (System.Net.WebException webEx)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.WebExceptionHandle(webEx);
             }
             catch (Exception ex)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.ExceptionHandle(ex);
             }
         }
@@ -315,7 +315,7 @@ namespace cyleLio.View
             }
             catch (Exception ex)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 // Rethrowing with "throw ex" resets the stack trace to this method.
                 throw ex;
             }
@@ -353,7 +353,7 @@ namespace cyleLio.View
             }
             catch (Exception ex)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 throw ex;
             }
         }
@@ -386,12 +386,12 @@ namespace cyleLio.View
             }
             catch (System.Net.WebException webEx)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 throw webEx;
             }
             catch (Exception ex)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 throw ex;
             }
             finally
@@ -611,7 +611,7 @@ namespace cyleLio.View
             }
             catch (Exception ex)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 // This rethrows to the click handlers, which route network errors and other errors
                 // to separate handlers.
                 throw ex;

@@ -147,7 +147,7 @@ namespace cyleLio.View
             {
                 // The exception is rethrown after breaking so construction still fails for the
                 // caller.
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 throw e;
             }
         }

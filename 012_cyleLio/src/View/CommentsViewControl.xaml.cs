@@ -452,13 +452,13 @@ namespace cyleLio.View
             }
             catch (System.Net.WebException webex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 Helper.Log(webex.StackTrace, webex.Message);
                 throw webex;
             }
             catch (Exception ex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 Helper.Log(ex.StackTrace, ex.Message);
                 throw ex;
             }

@@ -56,7 +56,7 @@ namespace cyleLio.View.DialogViews
                 // Debugger.Break pauses only when a debugger is attached; a handled exception is
                 // routed to exactly one of the two shared handlers.
                 if (System.Diagnostics.Debugger.IsAttached)
-                    System.Diagnostics.Debugger.Break();
+                    if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 if (ex is System.Net.WebException)
                 {
                     Helper.WebExceptionHandle(ex as System.Net.WebException);
@@ -78,7 +78,7 @@ namespace cyleLio.View.DialogViews
             }
             catch (Exception ex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 if (ex is System.Net.WebException)
                 {
                     Helper.WebExceptionHandle(ex as System.Net.WebException);
@@ -100,7 +100,7 @@ namespace cyleLio.View.DialogViews
             }
             catch (Exception ex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 if (ex is System.Net.WebException)
                 {
                     Helper.WebExceptionHandle(ex as System.Net.WebException);

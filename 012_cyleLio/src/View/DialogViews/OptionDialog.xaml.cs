@@ -62,13 +62,13 @@ namespace cyleLio.View.DialogViews
                 // Breaks into an attached debugger before the shared handler reports the error, so
                 // the failing subscriber can be inspected in place.
                 if (System.Diagnostics.Debugger.IsAttached)
-                    System.Diagnostics.Debugger.Break();
+                    if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 Helper.WebExceptionHandle(webExc);
             }
             catch (System.Exception exc)
             {
                 if (System.Diagnostics.Debugger.IsAttached)
-                    System.Diagnostics.Debugger.Break();
+                    if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 Helper.ExceptionHandle(exc);
             }
         }
@@ -82,13 +82,13 @@ namespace cyleLio.View.DialogViews
             catch (System.Net.WebException webExc)
             {
                 if (System.Diagnostics.Debugger.IsAttached)
-                    System.Diagnostics.Debugger.Break();
+                    if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 Helper.WebExceptionHandle(webExc);
             }
             catch (System.Exception exc)
             {
                 if (System.Diagnostics.Debugger.IsAttached)
-                    System.Diagnostics.Debugger.Break();
+                    if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 Helper.ExceptionHandle(exc);
             }
         }
@@ -102,13 +102,13 @@ namespace cyleLio.View.DialogViews
             catch (System.Net.WebException webExc)
             {
                 if (System.Diagnostics.Debugger.IsAttached)
-                    System.Diagnostics.Debugger.Break();
+                    if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 Helper.WebExceptionHandle(webExc);
             }
             catch (System.Exception exc)
             {
                 if (System.Diagnostics.Debugger.IsAttached)
-                    System.Diagnostics.Debugger.Break();
+                    if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 Helper.ExceptionHandle(exc);
             }
         }

@@ -55,13 +55,13 @@ namespace cyleLio.View.DialogViews
             }
             catch (System.Net.WebException webEx)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 cyleLio.Common.Helper.WebExceptionHandle(webEx);
             }
             catch (Exception ex)
             {
                 if (System.Diagnostics.Debugger.IsAttached)
-                    System.Diagnostics.Debugger.Break();
+                    if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 cyleLio.Common.Helper.ExceptionHandle(ex);
             }
         }
@@ -75,12 +75,12 @@ namespace cyleLio.View.DialogViews
             }
             catch (System.Net.WebException webEx)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 cyleLio.Common.Helper.WebExceptionHandle(webEx);
             }
             catch (Exception ex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 cyleLio.Common.Helper.ExceptionHandle(ex);
             }
         }
@@ -93,12 +93,12 @@ namespace cyleLio.View.DialogViews
             }
             catch (System.Net.WebException webEx)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 cyleLio.Common.Helper.WebExceptionHandle(webEx);
             }
             catch (Exception ex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 cyleLio.Common.Helper.ExceptionHandle(ex);
             }
         }

@@ -552,12 +552,12 @@ namespace cyleLio.View
             }
             catch (System.Net.WebException web)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 Common.Helper.WebExceptionHandle(web);
             }
             catch (Exception ex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 Common.Helper.ExceptionHandle(ex);
             }
         }
@@ -758,14 +758,14 @@ namespace cyleLio.View
             catch (System.Net.WebException web)
             {
                 if (System.Diagnostics.Debugger.IsAttached)
-                    System.Diagnostics.Debugger.Break();
+                    if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 Common.Helper.Log(web.StackTrace, web.Message);
                 Common.Helper.WebExceptionHandle(web);
             }
             catch (Exception ex)
             {
                 if (System.Diagnostics.Debugger.IsAttached)
-                    System.Diagnostics.Debugger.Break();
+                    if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 Common.Helper.Log(ex.StackTrace, ex.Message);
                 Common.Helper.ExceptionHandle(ex);
             }

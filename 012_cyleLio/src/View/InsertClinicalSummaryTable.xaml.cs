@@ -119,7 +119,7 @@ namespace cyleLio.View
         public InsertClinicalSummaryTable()
         {
             try { InitializeComponent(); }
-            catch (Exception ex) { System.Diagnostics.Debugger.Break(); throw ex; }
+            catch (Exception ex) { if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break(); throw ex; }
         }
         #endregion
         #region 事件

@@ -69,12 +69,12 @@ namespace cyleLio.View
             catch (WebException webEx)
             {
                 if (Debugger.IsAttached)
-                    Debugger.Break();
+                    if (Debugger.IsAttached) Debugger.Break();
                 Helper.WebExceptionHandle(webEx);
             }
             catch (Exception ex)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.ExceptionHandle(ex);
             }
         }
@@ -86,12 +86,12 @@ namespace cyleLio.View
             }
             catch (WebException webEx)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.WebExceptionHandle(webEx);
             }
             catch (Exception ex)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.ExceptionHandle(ex);
             }
         } 

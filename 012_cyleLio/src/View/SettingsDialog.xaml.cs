@@ -297,13 +297,13 @@ namespace cyleLio.View
             }
             catch (WebException webEx)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Common.Helper.WebExceptionHandle(webEx);
             }
             catch (Exception ex)
             {
                 if (Debugger.IsAttached)
-                    Debugger.Break();
+                    if (Debugger.IsAttached) Debugger.Break();
                 Common.Helper.ExceptionHandle(ex);
             }
         }
@@ -319,12 +319,12 @@ namespace cyleLio.View
             }
             catch (WebException webEx)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Common.Helper.WebExceptionHandle(webEx);
             }
             catch (Exception ex)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Common.Helper.ExceptionHandle(ex);
             }
         }
@@ -339,12 +339,12 @@ namespace cyleLio.View
             }
             catch (WebException webEx)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Common.Helper.WebExceptionHandle(webEx);
             }
             catch (Exception ex)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Common.Helper.ExceptionHandle(ex);
             }
         }
@@ -357,12 +357,12 @@ namespace cyleLio.View
             }
             catch (WebException webEx)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Common.Helper.WebExceptionHandle(webEx);
             }
             catch (Exception ex)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Common.Helper.ExceptionHandle(ex);
             }
         }
@@ -375,12 +375,12 @@ namespace cyleLio.View
             }
             catch (WebException webEx)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Common.Helper.WebExceptionHandle(webEx);
             }
             catch (Exception ex)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Common.Helper.ExceptionHandle(ex);
             }
         }
@@ -396,12 +396,12 @@ namespace cyleLio.View
             }
             catch (WebException webEx)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Common.Helper.WebExceptionHandle(webEx);
             }
             catch (Exception ex)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Common.Helper.ExceptionHandle(ex);
             }
         }
@@ -417,12 +417,12 @@ namespace cyleLio.View
             }
             catch (WebException webEx)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Common.Helper.WebExceptionHandle(webEx);
             }
             catch (Exception ex)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Common.Helper.ExceptionHandle(ex);
             }
         }
@@ -512,12 +512,12 @@ namespace cyleLio.View
             }
             catch (WebException webEx)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Common.Helper.WebExceptionHandle(webEx);
             }
             catch (Exception ex)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Common.Helper.ExceptionHandle(ex);
             }
         }
@@ -539,12 +539,12 @@ namespace cyleLio.View
             }
             catch (WebException webEx)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Common.Helper.WebExceptionHandle(webEx);
             }
             catch (Exception ex)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Common.Helper.ExceptionHandle(ex);
             }
         }
@@ -564,12 +564,12 @@ namespace cyleLio.View
             }
             catch (WebException webEx)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Common.Helper.WebExceptionHandle(webEx);
             }
             catch (Exception ex)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Common.Helper.ExceptionHandle(ex);
             }
         }
@@ -589,12 +589,12 @@ namespace cyleLio.View
             }
             catch (WebException webEx)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Common.Helper.WebExceptionHandle(webEx);
             }
             catch (Exception ex)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Common.Helper.ExceptionHandle(ex);
             }
         }
@@ -614,12 +614,12 @@ namespace cyleLio.View
             }
             catch (WebException webEx)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Common.Helper.WebExceptionHandle(webEx);
             }
             catch (Exception ex)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Common.Helper.ExceptionHandle(ex);
             }
         }
@@ -641,12 +641,12 @@ namespace cyleLio.View
             }
             catch (WebException webEx)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Common.Helper.WebExceptionHandle(webEx);
             }
             catch (Exception ex)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Common.Helper.ExceptionHandle(ex);
             }
         }
@@ -710,12 +710,12 @@ namespace cyleLio.View
             }
             catch (WebException webEx)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Common.Helper.WebExceptionHandle(webEx);
             }
             catch (Exception ex)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Common.Helper.ExceptionHandle(ex);
             }
         }
@@ -730,12 +730,12 @@ namespace cyleLio.View
             }
             catch (WebException webEx)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Common.Helper.WebExceptionHandle(webEx);
             }
             catch (Exception ex)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Common.Helper.ExceptionHandle(ex);
             }
         }

@@ -380,7 +380,7 @@ namespace cyleLio.View
             }
             catch (Exception ex)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.ExceptionHandle(ex);
             }
         }
@@ -435,7 +435,7 @@ namespace cyleLio.View
             }
             catch (Exception ex)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.ExceptionHandle(ex);
             }
             finally
@@ -464,7 +464,7 @@ namespace cyleLio.View
             }
             catch (Exception ex)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.ExceptionHandle(ex);
             }
         }
@@ -483,7 +483,7 @@ namespace cyleLio.View
             }
             catch (Exception e)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 throw e;
             }
         }
@@ -499,7 +499,7 @@ namespace cyleLio.View
             }
             catch (Exception e)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 throw e;
             }
         }
@@ -516,7 +516,7 @@ namespace cyleLio.View
             }
             catch (Exception e)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 throw e;
             }
         }
@@ -531,7 +531,7 @@ namespace cyleLio.View
             }
             catch (Exception e)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 throw e;
             }
         }
@@ -557,7 +557,7 @@ namespace cyleLio.View
             }
             catch (Exception e)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 throw e;
             }
         }
@@ -573,7 +573,7 @@ namespace cyleLio.View
             }
             catch (Exception e)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 throw e;
             }
         }
@@ -591,7 +591,7 @@ namespace cyleLio.View
             }
             catch (Exception e)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 throw e;
             }
         }
@@ -606,7 +606,7 @@ namespace cyleLio.View
             }
             catch (Exception e)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 throw e;
             }
         }
@@ -620,7 +620,7 @@ namespace cyleLio.View
             }
             catch (Exception ex)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 throw ex;
             }
         }
@@ -633,7 +633,7 @@ namespace cyleLio.View
             }
             catch (Exception ex)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 throw ex;
             }
         }
@@ -658,7 +658,7 @@ namespace cyleLio.View
             }
             catch (Exception ex)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 throw ex;
             }
         }
@@ -675,7 +675,7 @@ namespace cyleLio.View
             }
             catch (Exception ex)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 throw ex;
             }
         }
@@ -726,7 +726,7 @@ namespace cyleLio.View
             }
             catch (Exception ex)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.ExceptionHandle(ex);
             }
             finally
@@ -824,7 +824,7 @@ namespace cyleLio.View
             }
             catch (Exception e)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 throw e;
             }
         }
@@ -841,7 +841,7 @@ namespace cyleLio.View
             }
             catch (Exception e)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 throw e;
             }
         }

@@ -142,14 +142,14 @@ namespace cyleLio.View
                     }
                     catch (Exception ex)
                     {
-                        Debugger.Break();
+                        if (Debugger.IsAttached) Debugger.Break();
                         Helper.ExceptionHandle(ex);
                     }
                 };
             }
             catch (Exception ex)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.ExceptionHandle(ex);
             }
         }
@@ -178,7 +178,7 @@ namespace cyleLio.View
             }
             catch (Exception ex)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 throw ex;
             }
         }
@@ -214,7 +214,7 @@ namespace cyleLio.View
             }
             catch (Exception ex)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 throw ex;
             }
         }
@@ -264,7 +264,7 @@ namespace cyleLio.View
             }
             catch (Exception ex)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 throw ex;
             }
         }
@@ -295,7 +295,7 @@ namespace cyleLio.View
             }
             catch (Exception ex)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 throw ex;
             }
         }
@@ -328,7 +328,7 @@ namespace cyleLio.View
             }
             catch (Exception ex)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 throw ex;
             }
         }
@@ -380,7 +380,7 @@ namespace cyleLio.View
             }
             catch (Exception ex)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 throw ex;
             }
         }
@@ -394,7 +394,7 @@ namespace cyleLio.View
             }
             catch (Exception ex)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 throw ex;
             }
         }
@@ -428,7 +428,7 @@ namespace cyleLio.View
             }
             catch (Exception ex)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 throw ex;
             }
         }
@@ -460,7 +460,7 @@ namespace cyleLio.View
             }
             catch (Exception ex)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 throw ex;
             }
         }
@@ -490,7 +490,7 @@ namespace cyleLio.View
             }
             catch (Exception ex)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 throw ex;
             }
         }

@@ -409,7 +409,7 @@ namespace cyleLio.View
             }
             catch (Exception ex)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 cyleLio.Common.Helper.ExceptionHandle(ex);
             }
         }

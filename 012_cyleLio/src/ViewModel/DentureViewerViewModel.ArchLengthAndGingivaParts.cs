@@ -220,7 +220,7 @@ namespace cyleLio.ViewModel
                             }
                             catch (Exception e)
                             {
-                                Debugger.Break();
+                                if (Debugger.IsAttached) Debugger.Break();
                                 throw e;
                             }
 
@@ -290,7 +290,7 @@ namespace cyleLio.ViewModel
                             }
                             catch (Exception e)
                             {
-                                Debugger.Break();
+                                if (Debugger.IsAttached) Debugger.Break();
                                 throw e;
                             }
 
@@ -351,7 +351,7 @@ namespace cyleLio.ViewModel
                         }
                         catch (Exception e)
                         {
-                            Debugger.Break();
+                            if (Debugger.IsAttached) Debugger.Break();
                             throw e;
                         }
                     }
@@ -362,7 +362,7 @@ namespace cyleLio.ViewModel
             }
             catch (Exception ex)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.Log(ex.StackTrace, ex.Message);
                 throw ex;
             }
@@ -448,13 +448,13 @@ namespace cyleLio.ViewModel
                 }
                 catch (Exception e)
                 {
-                    Debugger.Break();
+                    if (Debugger.IsAttached) Debugger.Break();
                     throw e;
                 }
             }
             catch (Exception ex)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 throw ex;
             }
         }

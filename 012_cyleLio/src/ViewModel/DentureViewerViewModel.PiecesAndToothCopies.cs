@@ -304,7 +304,7 @@ namespace cyleLio.ViewModel
                 WriteError();
                 if (Debugger.IsAttached)
                 {
-                    Debugger.Break();
+                    if (Debugger.IsAttached) Debugger.Break();
                 }
                 output = new List<ToothBase>();
                 return new List<ToothBlockReference>();
@@ -490,7 +490,7 @@ namespace cyleLio.ViewModel
             }
             catch (Exception e)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 throw e;
             }
         }

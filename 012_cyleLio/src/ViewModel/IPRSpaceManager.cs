@@ -115,7 +115,7 @@ namespace cyleLio.ViewModel
                         catch (Exception)
                         {
                             // An item that fails to copy is left out of the baseline.
-                            Debugger.Break();
+                            if (Debugger.IsAttached) Debugger.Break();
                         }
                     }
                 }
@@ -211,7 +211,7 @@ namespace cyleLio.ViewModel
             }
             catch (Exception e)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 throw e;
             }
         }

@@ -131,12 +131,12 @@ namespace cyleLio.ViewModel
             {
                 // Debugger.Break only pauses when a debugger is attached. The failure is then
                 // passed to the shared handlers and is not rethrown.
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.WebExceptionHandle(webEx);
             }
             catch (Exception ex)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Helper.ExceptionHandle(ex);
             }
         }
@@ -484,7 +484,7 @@ namespace cyleLio.ViewModel
             }
             catch (Exception ex)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 // Rethrowing sends the error to the caller. LoadData() catches it there and passes
                 // it to the exception handlers.
                 throw ex;

@@ -86,12 +86,12 @@ namespace cyleLio.Core.Model
             double pz;
             viewPort.Project((int)data.Viewport.Height, objectRealPosition.X, objectRealPosition.Y,
                 objectRealPosition.Z, out px, out py, out pz);
-            Point3D[] array = viewPort.UnProject(new Point3D[2]
+            Point3D[] unprojectedPoints = viewPort.UnProject(new Point3D[2]
             {
                 new Point3D(0.0, 0.0, pz),
                 new Point3D(1.0, 0.0, pz)
             }, (int)data.Viewport.Height);
-            return Point3D.Distance(array[0], array[1]);
+            return Point3D.Distance(unprojectedPoints[0], unprojectedPoints[1]);
         }
     }
 }

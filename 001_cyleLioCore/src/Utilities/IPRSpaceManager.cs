@@ -445,15 +445,15 @@ namespace cyleLio.Core.Utilities
             List<double> distList = new List<double>();
             foreach (var item in dic.Keys)
             {
-                List<int> list1 = dic[item][0];
-                List<int> list2 = dic[item][1];
-                for (int i = 0; i < list1.Count; i++)
+                List<int> tooth1Indices = dic[item][0];
+                List<int> tooth2Indices = dic[item][1];
+                for (int i = 0; i < tooth1Indices.Count; i++)
                 {
                     double lastAngle = double.MaxValue;
                     double lastDist = double.NaN;
-                    for (int j = 0; j < list2.Count; j++)
+                    for (int j = 0; j < tooth2Indices.Count; j++)
                     {
-                        Vector3D vecTemp = new Vector3D(tooth1.Vertices[list1[i]], tooth2.Vertices[list2[j]]);
+                        Vector3D vecTemp = new Vector3D(tooth1.Vertices[tooth1Indices[i]], tooth2.Vertices[tooth2Indices[j]]);
                         double dist = vecTemp.Length;
                         vecTemp.Normalize();
                         double angle = Vector3D.AngleBetween(vec, vecTemp);

@@ -75,10 +75,10 @@ namespace cymeTo.ThirdPartyCheck
         /// </summary>
         public static void BoxButtonChanged(DependencyObject d, DependencyPropertyChangedEventArgs args)
         {
-            iFaceDialog obj = d as iFaceDialog;
-            if (obj != null)
+            iFaceDialog dialog = d as iFaceDialog;
+            if (dialog != null)
             {
-                obj.MessageBoxButtonChange();
+                dialog.MessageBoxButtonChange();
             }
         }
 
@@ -99,10 +99,10 @@ namespace cymeTo.ThirdPartyCheck
 
         public static void BoxImageChanged(DependencyObject d, DependencyPropertyChangedEventArgs args)
         {
-            iFaceDialog obj = d as iFaceDialog;
-            if (obj != null)
+            iFaceDialog dialog = d as iFaceDialog;
+            if (dialog != null)
             {
-                obj.MessageBoxImageChange();
+                dialog.MessageBoxImageChange();
             }
         }
 

@@ -730,32 +730,27 @@ namespace cyleLio.Core.Model
         public Translation ToothExtrudeIntrude(ToothBase selectedTooth, Vector3D direction, double shift)
         {
             selectedTooth.IntrusionExtrusion += shift;
-            Translation trans = new Translation(direction * shift);
-            return trans;
+            return new Translation(direction * shift);
         }
         public Translation ToothTranslateBuccalLingual(ToothBase selectedTooth, Vector3D direction, double shift)
         {
             selectedTooth.TranslationBuccalLingual += shift;
-            Translation trans = new Translation(direction * shift);
-            return trans;
+            return new Translation(direction * shift);
         }
         public Translation ToothTranslateMesialDistal(ToothBase selectedTooth, Vector3D direction, double shift)
         {
             selectedTooth.TranslationMesialDistal += shift;
-            Translation trans = new Translation(direction * shift);
-            return trans;
+            return new Translation(direction * shift);
         }
         public Rotation ToothRotateMesialDistal(ToothBase selectedTooth, Vector3D axis, Point3D center, double shift)
         {
             selectedTooth.RotationMesialDistal += shift;
-            Rotation trans = new Rotation(shift, axis, center);
-            return trans;
+            return new Rotation(shift, axis, center);
         }
         public Rotation ToothAngulateMesialDistal(ToothBase selectedTooth, Vector3D axis, Point3D center, double shift)
         {
             selectedTooth.AngulationMesialDistal += shift;
-            Rotation trans = new Rotation(shift, axis, center);
-            return trans;
+            return new Rotation(shift, axis, center);
         }
         /// <summary>
         /// The crown-tip and root-torque variants only build the rotation. They record no running
@@ -763,13 +758,11 @@ namespace cyleLio.Core.Model
         /// </summary>
         public Rotation ToothCrownTipInclinationBuccalLingual(ToothBase selectedTooth, Vector3D axis, Point3D center, double shift)
         {
-            Rotation trans = new Rotation(shift, axis, center);
-            return trans;
+            return new Rotation(shift, axis, center);
         }
         public Rotation ToothRootTorqueInclinationBuccalLingual(ToothBase selectedTooth, Vector3D axis, Point3D center, double shift)
         {
-            Rotation trans = new Rotation(shift, axis, center);
-            return trans;
+            return new Rotation(shift, axis, center);
         }
 
         /// <summary>

@@ -876,8 +876,7 @@ namespace cymeTo.SkullMeasurements
         private Point ConvertToPoint(MeasurePoint p)
         {
             // Copies only X and Y, so the landmark becomes a 2D point for the geometry helpers.
-            Point result = new Point(p.X, p.Y);
-            return result;
+            return new Point(p.X, p.Y);
 
 
         }

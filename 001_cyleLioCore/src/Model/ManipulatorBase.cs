@@ -379,8 +379,7 @@ namespace cyleLio.Core.Model
             var blockOne = new Block();
             blockOne.Entities.AddRange(entities);
             blockDic.Add(blockName, blockOne);
-            var br = new ManipulatorBlockReference(new Identity(), blockName) { ColorMethod = colorMethodType.byObject, Color = renderColor };
-            return br;
+            return new ManipulatorBlockReference(new Identity(), blockName) { ColorMethod = colorMethodType.byObject, Color = renderColor };
         }
         #endregion
 

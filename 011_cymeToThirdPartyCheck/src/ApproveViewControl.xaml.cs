@@ -210,10 +210,10 @@ namespace cymeTo.ThirdPartyCheck
                 // An empty or whitespace comment is replaced by a resource default text, so the
                 // server never receives a blank comment; otherwise surrounding whitespace is
                 // trimmed.
-                string outst = string.IsNullOrWhiteSpace(VM.DoctorComment) ? ResourceStrings.GetStringValue("String_Approve_DoctorComment") : VM.DoctorComment.Trim();
+                string comment = string.IsNullOrWhiteSpace(VM.DoctorComment) ? ResourceStrings.GetStringValue("String_Approve_DoctorComment") : VM.DoctorComment.Trim();
                 // The constant 2 and the empty string are passed as they stand alongside the
                 // patient, user, version and step numbers.
-                Result PutResult = cymeTo.ThirdPartyCheck.Common.DataAccess.SetCommentInfoBy(VM.Patient_id, 2, VM.User_id, outst, "", VM.Ver_num, VM.Step_num);
+                Result PutResult = cymeTo.ThirdPartyCheck.Common.DataAccess.SetCommentInfoBy(VM.Patient_id, 2, VM.User_id, comment, "", VM.Ver_num, VM.Step_num);
                 // Returns true only on code 0; every other outcome shows its own dialog and
                 // returns false.
                 if (PutResult.code == 0)

@@ -404,8 +404,8 @@ namespace cymeTo.ThirdPartyCheck.Common
         public static PatientInfo GetPatientInfoByPatientId(int patient_id)
         {
             WebClient wc = new WebClient();
-            string downds = UTF8Encoding.UTF8.GetString(wc.DownloadData(new Uri(string.Format("{0}patient/getPatientInfo&patient_id={1}&language={2}", URL, patient_id, 1))));
-            Result re = JsonConvert.DeserializeObject<Result>(downds);
+            string responseJson = UTF8Encoding.UTF8.GetString(wc.DownloadData(new Uri(string.Format("{0}patient/getPatientInfo&patient_id={1}&language={2}", URL, patient_id, 1))));
+            Result re = JsonConvert.DeserializeObject<Result>(responseJson);
             if (re == null)
                 return new PatientInfo();
             if (re.code == 0)
@@ -414,7 +414,7 @@ namespace cymeTo.ThirdPartyCheck.Common
             }
             else
             {
-                return JsonConvert.DeserializeObject<PatientInfo>(downds);
+                return JsonConvert.DeserializeObject<PatientInfo>(responseJson);
             }
         }
         #endregion

@@ -1017,7 +1017,7 @@ namespace cyleLio.Core.Model
 				{
 					// Lower-arch teeth live after the first 16 slots of TreatInfos. For example,
 					// lower tooth i = 3 reads slot 19, and its key in the result is also 19.
-					toothIndex += 16;
+					toothIndex += Dent.UpperCount;
 				}
 				if (tooths[i] != null)
 				{

@@ -257,17 +257,17 @@ namespace cyleLio.Core.Model
         /// </summary>
         public Point4D[,] StringCovertToPoint4D(string value)
         {
-            Point4D[,] array = new Point4D[BoundX, BoundY];
+            Point4D[,] grid = new Point4D[BoundX, BoundY];
             var targetArray = value.Split(';');
             foreach (var item in targetArray)
             {
                 var s = item.Split(',');
                 int row = Convert.ToInt32(s[0]);
                 int col = Convert.ToInt32(s[1]);
-                array[row, col] = new Point4D(double.Parse(s[2].Trim(), CultureInfo.InvariantCulture), double.Parse(s[3].Trim(), CultureInfo.InvariantCulture),
+                grid[row, col] = new Point4D(double.Parse(s[2].Trim(), CultureInfo.InvariantCulture), double.Parse(s[3].Trim(), CultureInfo.InvariantCulture),
                     double.Parse(s[4].Trim(), CultureInfo.InvariantCulture), double.Parse(s[5].Trim(), CultureInfo.InvariantCulture));
             }
-            return array;
+            return grid;
         }
 
         /// <summary>

@@ -207,10 +207,10 @@ namespace cyleLio.View
                 RefreshTableData(2);
         }
 
-        public void SelectedDataGridCell(int num, ToothManipulatorType type)
+        public void SelectedDataGridCell(int toothNumber, ToothManipulatorType type)
         {
-            // A negative num only clears the current highlight; it is how callers deselect.
-            if (num < 0)
+            // A negative toothNumber only clears the current highlight; it is how callers deselect.
+            if (toothNumber < 0)
             {
                 if (selectedCell != null)
                 {
@@ -256,32 +256,32 @@ namespace cyleLio.View
 
             // The column mapping mirrors the constructor. Setting UpperIsOn can rebuild the grids
             // through its callback before the cell is looked up.
-            if (num < 9)
+            if (toothNumber < 9)
             {
                 this.UpperIsOn = true;
-                columnIndex = num - 1;
+                columnIndex = toothNumber - 1;
                 dataGrid = dg_left_upper;
             }
-            else if (num < 17)
+            else if (toothNumber < 17)
             {
                 this.UpperIsOn = true;
-                columnIndex = num - 9;
+                columnIndex = toothNumber - 9;
                 dataGrid = dg_right_upper;
             }
-            else if (num < 25)
+            else if (toothNumber < 25)
             {
                 this.UpperIsOn = false;
-                columnIndex = 7 - num + 17;
+                columnIndex = 7 - toothNumber + 17;
                 dataGrid = dg_right_lower;
             }
-            else if (num < 33)
+            else if (toothNumber < 33)
             {
                 this.UpperIsOn = false;
-                columnIndex = 7 - num + 25;
+                columnIndex = 7 - toothNumber + 25;
                 dataGrid = dg_left_lower;
             }
 
-            // The old highlight is cleared before the range check, so a num above 32 still
+            // The old highlight is cleared before the range check, so a toothNumber above 32 still
             // deselects the previous cell.
             if (selectedCell != null)
                 selectedCell.IsSelected = false;
@@ -299,9 +299,9 @@ namespace cyleLio.View
             selectedDataGrid = dataGrid;
         }
 
-        public void SelectedDataGridCells(int num)
+        public void SelectedDataGridCells(int toothNumber)
         {
-            if (num < 0)
+            if (toothNumber < 0)
             {
                 if (this.selectedCells != null && this.selectedCells.Count > 0)
                 {
@@ -315,29 +315,29 @@ namespace cyleLio.View
             }
 
             DataGrid dataGrid = null;
-            int num2 = -1;
-            if (num < 9)
+            int columnIndex = -1;
+            if (toothNumber < 9)
             {
                 this.UpperIsOn = true;
-                num2 = num - 1;
+                columnIndex = toothNumber - 1;
                 dataGrid = this.dg_left_upper;
             }
-            else if (num < 17)
+            else if (toothNumber < 17)
             {
                 this.UpperIsOn = true;
-                num2 = num - 9;
+                columnIndex = toothNumber - 9;
                 dataGrid = this.dg_right_upper;
             }
-            else if (num < 25)
+            else if (toothNumber < 25)
             {
                 this.UpperIsOn = false;
-                num2 = 7 - num + 17;
+                columnIndex = 7 - toothNumber + 17;
                 dataGrid = this.dg_right_lower;
             }
-            else if (num < 33)
+            else if (toothNumber < 33)
             {
                 this.UpperIsOn = false;
-                num2 = 7 - num + 25;
+                columnIndex = 7 - toothNumber + 25;
                 dataGrid = this.dg_left_lower;
             }
 
@@ -357,13 +357,13 @@ namespace cyleLio.View
                 }
             }
 
-            if (num2 == -1)
+            if (columnIndex == -1)
                 return;
 
             List<DataGridCell> list = new List<DataGridCell>();
             for (int i = 0; i < 6; i++)
             {
-                DataGridCell dataGridCell = this.GetCell(dataGrid, i, num2);
+                DataGridCell dataGridCell = this.GetCell(dataGrid, i, columnIndex);
                 // If any of the six rows cannot be realized, the method returns with the earlier
                 // cells still selected and selectedCells is not updated.
                 if (dataGridCell == null)
@@ -429,8 +429,8 @@ namespace cyleLio.View
             // Tooth numbers run from 1 to 32 and map to zero-based indices into Denture.Teeth and
             // TreatInfos, so both lists are assumed to hold one slot per tooth position in number
             // order.
-            int num = Convert.ToInt32(tooth.EntityRefed.Num) - 1;
-            var tooth2 = VM.DentureViewerVM.Plan.Denture.Teeth.ToList()[num];
+            int toothIndex = Convert.ToInt32(tooth.EntityRefed.Num) - 1;
+            var tooth2 = VM.DentureViewerVM.Plan.Denture.Teeth.ToList()[toothIndex];
 
             var Position = tooth.EntityRefed.Position.Clone() as Point3D;
             var BuccalVector = tooth.EntityRefed.BuccalVector.Clone() as Vector3D;
@@ -474,31 +474,31 @@ namespace cyleLio.View
 
             // Components below Helper.MinDoubleValue are snapped to exactly 0 so floating-point
             // noise is not shown as a tiny movement and the table prints "*" for them.
-            step.TreatInfos[num].TranslationBuccalDelta = Math.Abs(translationLocal.X) < Helper.MinDoubleValue ? 0 : translationLocal.X;
-            step.TreatInfos[num].TranslationMesialDelta = Math.Abs(translationLocal.Y) < Helper.MinDoubleValue ? 0 : translationLocal.Y;
-            step.TreatInfos[num].TranslationExtrusionDelta = Math.Abs(translationLocal.Z) < Helper.MinDoubleValue ? 0 : translationLocal.Z;
+            step.TreatInfos[toothIndex].TranslationBuccalDelta = Math.Abs(translationLocal.X) < Helper.MinDoubleValue ? 0 : translationLocal.X;
+            step.TreatInfos[toothIndex].TranslationMesialDelta = Math.Abs(translationLocal.Y) < Helper.MinDoubleValue ? 0 : translationLocal.Y;
+            step.TreatInfos[toothIndex].TranslationExtrusionDelta = Math.Abs(translationLocal.Z) < Helper.MinDoubleValue ? 0 : translationLocal.Z;
 
             var traverseAngle = yAngle * Helper.rad2Deg;
-            step.TreatInfos[num].RotationTraverseAngle = Math.Abs(traverseAngle) < Helper.MinDoubleValue ? 0 : traverseAngle;
+            step.TreatInfos[toothIndex].RotationTraverseAngle = Math.Abs(traverseAngle) < Helper.MinDoubleValue ? 0 : traverseAngle;
             // An angle above 180 in magnitude is replaced by 360 minus its magnitude, which folds
             // it toward the small rotation; for example 350 becomes 10. The sign is dropped here
             // and restored by the direction checks below.
-            if (Math.Abs(step.TreatInfos[num].RotationTraverseAngle) > 180)
-                step.TreatInfos[num].RotationTraverseAngle = 360 - Math.Abs(step.TreatInfos[num].RotationTraverseAngle);
+            if (Math.Abs(step.TreatInfos[toothIndex].RotationTraverseAngle) > 180)
+                step.TreatInfos[toothIndex].RotationTraverseAngle = 360 - Math.Abs(step.TreatInfos[toothIndex].RotationTraverseAngle);
 
             var crownAngle = xAngle * Helper.rad2Deg;
-            step.TreatInfos[num].RotationCrownAxisAngle = Math.Abs(crownAngle) < Helper.MinDoubleValue ? 0 : crownAngle;
-            if (Math.Abs(step.TreatInfos[num].RotationCrownAxisAngle) > 180)
-                step.TreatInfos[num].RotationCrownAxisAngle = 360 - Math.Abs(step.TreatInfos[num].RotationCrownAxisAngle);
+            step.TreatInfos[toothIndex].RotationCrownAxisAngle = Math.Abs(crownAngle) < Helper.MinDoubleValue ? 0 : crownAngle;
+            if (Math.Abs(step.TreatInfos[toothIndex].RotationCrownAxisAngle) > 180)
+                step.TreatInfos[toothIndex].RotationCrownAxisAngle = 360 - Math.Abs(step.TreatInfos[toothIndex].RotationCrownAxisAngle);
 
             var torqueAngle = zAngle * Helper.rad2Deg;
-            step.TreatInfos[num].OverturnRootTorqueAngle = Math.Abs(torqueAngle) < Helper.MinDoubleValue ? 0 : torqueAngle;
+            step.TreatInfos[toothIndex].OverturnRootTorqueAngle = Math.Abs(torqueAngle) < Helper.MinDoubleValue ? 0 : torqueAngle;
             // Torque is first folded at 90, so 120 becomes 60 and -150 becomes 30. Once this fold
             // runs, the magnitude is always below 180 and the second fold cannot fire.
-            if (Math.Abs(step.TreatInfos[num].OverturnRootTorqueAngle) > 90)
-                step.TreatInfos[num].OverturnRootTorqueAngle = 180 - Math.Abs(step.TreatInfos[num].OverturnRootTorqueAngle);
-            if (Math.Abs(step.TreatInfos[num].OverturnRootTorqueAngle) > 180)
-                step.TreatInfos[num].OverturnRootTorqueAngle = 360 - Math.Abs(step.TreatInfos[num].OverturnRootTorqueAngle);
+            if (Math.Abs(step.TreatInfos[toothIndex].OverturnRootTorqueAngle) > 90)
+                step.TreatInfos[toothIndex].OverturnRootTorqueAngle = 180 - Math.Abs(step.TreatInfos[toothIndex].OverturnRootTorqueAngle);
+            if (Math.Abs(step.TreatInfos[toothIndex].OverturnRootTorqueAngle) > 180)
+                step.TreatInfos[toothIndex].OverturnRootTorqueAngle = 360 - Math.Abs(step.TreatInfos[toothIndex].OverturnRootTorqueAngle);
 
             bool moveExtru, moveMeDi, moveBu, rotateTr, rotateCA, rotateRT;
             Helper.SingleToothMoveDirection(Convert.ToInt32(tooth2.Num), rawAxis, selectedAxis, out moveExtru, out moveMeDi, out moveBu);
@@ -507,25 +507,25 @@ namespace cyleLio.View
             // The magnitudes above come from a frame decomposition whose sign does not follow the
             // clinical direction, so each delta is forced to the sign chosen by Helper for this
             // tooth number: positive when the flag is true, negative when it is false.
-            if (moveExtru ? step.TreatInfos[num].TranslationExtrusionDelta < 0 : step.TreatInfos[num].TranslationExtrusionDelta > 0)
-                step.TreatInfos[num].TranslationExtrusionDelta *= -1;
+            if (moveExtru ? step.TreatInfos[toothIndex].TranslationExtrusionDelta < 0 : step.TreatInfos[toothIndex].TranslationExtrusionDelta > 0)
+                step.TreatInfos[toothIndex].TranslationExtrusionDelta *= -1;
 
-            if (moveMeDi ? step.TreatInfos[num].TranslationMesialDelta < 0 : step.TreatInfos[num].TranslationMesialDelta > 0)
-                step.TreatInfos[num].TranslationMesialDelta *= -1;
+            if (moveMeDi ? step.TreatInfos[toothIndex].TranslationMesialDelta < 0 : step.TreatInfos[toothIndex].TranslationMesialDelta > 0)
+                step.TreatInfos[toothIndex].TranslationMesialDelta *= -1;
 
-            if (moveBu ? step.TreatInfos[num].TranslationBuccalDelta < 0 : step.TreatInfos[num].TranslationBuccalDelta > 0)
-                step.TreatInfos[num].TranslationBuccalDelta *= -1;
+            if (moveBu ? step.TreatInfos[toothIndex].TranslationBuccalDelta < 0 : step.TreatInfos[toothIndex].TranslationBuccalDelta > 0)
+                step.TreatInfos[toothIndex].TranslationBuccalDelta *= -1;
 
-            if (rotateTr ? step.TreatInfos[num].RotationTraverseAngle < 0 : step.TreatInfos[num].RotationTraverseAngle > 0)
-                step.TreatInfos[num].RotationTraverseAngle *= -1;
+            if (rotateTr ? step.TreatInfos[toothIndex].RotationTraverseAngle < 0 : step.TreatInfos[toothIndex].RotationTraverseAngle > 0)
+                step.TreatInfos[toothIndex].RotationTraverseAngle *= -1;
 
-            if (rotateCA ? step.TreatInfos[num].RotationCrownAxisAngle < 0 : step.TreatInfos[num].RotationCrownAxisAngle > 0)
-                step.TreatInfos[num].RotationCrownAxisAngle *= -1;
+            if (rotateCA ? step.TreatInfos[toothIndex].RotationCrownAxisAngle < 0 : step.TreatInfos[toothIndex].RotationCrownAxisAngle > 0)
+                step.TreatInfos[toothIndex].RotationCrownAxisAngle *= -1;
 
             // This test is the reverse of the others: a true rotateRT makes the torque negative,
             // and a false one makes it positive.
-            if (rotateRT ? step.TreatInfos[num].OverturnRootTorqueAngle > 0 : step.TreatInfos[num].OverturnRootTorqueAngle < 0)
-                step.TreatInfos[num].OverturnRootTorqueAngle *= -1;
+            if (rotateRT ? step.TreatInfos[toothIndex].OverturnRootTorqueAngle > 0 : step.TreatInfos[toothIndex].OverturnRootTorqueAngle < 0)
+                step.TreatInfos[toothIndex].OverturnRootTorqueAngle *= -1;
         }
 
         private void RefreshTableData(int funout_type)
@@ -538,10 +538,10 @@ namespace cyleLio.View
                 for (int i = 1; i < 3; i++)
                 {
                     List<ToothData> list = new List<ToothData>();
-                    int num2 = this.UpperIsOn ? i : i + 2;
+                    int quadrant = this.UpperIsOn ? i : i + 2;
                     for (int h = 0; h < 6; h++)
                     {
-                        list.Add(this.CreateToothData(h, num2, funout_type));
+                        list.Add(this.CreateToothData(h, quadrant, funout_type));
                     }
 
                     if (this.UpperIsOn)
@@ -595,20 +595,20 @@ namespace cyleLio.View
             }
         }
 
-        private ToothData CreateToothData(int h, int num2, int funout_type)
+        private ToothData CreateToothData(int h, int quadrant, int funout_type)
         {
             try
             {
-                // Quadrant num2 covers tooth numbers (num2-1)*8+1 to num2*8; for num2 = 3 that is
+                // The quadrant covers tooth numbers (quadrant-1)*8+1 to quadrant*8; for quadrant = 3 that is
                 // 17 to 24.
-                int i = (num2 - 1) * 8 + 1;
-                int num1 = num2 * 8;
-                string num_same = string.Empty;
-                string str1 = string.Empty;
-                GetDirectionTexts(h, out num_same, out str1);
+                int i = (quadrant - 1) * 8 + 1;
+                int lastToothNumber = quadrant * 8;
+                string positiveSuffix = string.Empty;
+                string negativeSuffix = string.Empty;
+                GetDirectionTexts(h, out positiveSuffix, out negativeSuffix);
                 ToothData toothData = new ToothData();
                 List<ToothBase> list = VM.DentureViewerVM.Plan.Denture.Teeth.ToList();
-                for (int j = i; j <= num1; j++)
+                for (int j = i; j <= lastToothNumber; j++)
                 {
                     int s = j;
                     // s is the tooth's position within its quadrant, from 1 to 8, and picks the
@@ -616,16 +616,16 @@ namespace cyleLio.View
                     // which matches the reversed lower columns.
                     while (s > 8)
                         s -= 8;
-                    if (num2 > 2)
+                    if (quadrant > 2)
                         s = 9 - s;
 
                     ToothTreatInfo treatInfo = VM.Plan.Steps.Last().TreatInfos[j - 1];
                     double data = 0d;
-                    bool num3 = false;
+                    bool isMissing = false;
                     // A missing tooth at this position gets an empty cell rather than a value.
                     if (list[j - 1] == null)
                     {
-                        num3 = true;
+                        isMissing = true;
                     }
                     else
                     {
@@ -648,33 +648,33 @@ namespace cyleLio.View
                     // appended to the absolute value.
                     data = Math.Round(data, 1);
                     string value = string.Format("{0}", Math.Abs(data));
-                    string text = num3 ? string.Empty : data == 0 ? "*" : data > 0 ? string.Format("{0}{1}", value, num_same) : string.Format("{0}{1}", value, str1);
+                    string cellText = isMissing ? string.Empty : data == 0 ? "*" : data > 0 ? string.Format("{0}{1}", value, positiveSuffix) : string.Format("{0}{1}", value, negativeSuffix);
 
                     switch (s)
                     {
                         case 1:
-                            toothData.txt1 = text;
+                            toothData.txt1 = cellText;
                             break;
                         case 2:
-                            toothData.txt2 = text;
+                            toothData.txt2 = cellText;
                             break;
                         case 3:
-                            toothData.txt3 = text;
+                            toothData.txt3 = cellText;
                             break;
                         case 4:
-                            toothData.txt4 = text;
+                            toothData.txt4 = cellText;
                             break;
                         case 5:
-                            toothData.txt5 = text;
+                            toothData.txt5 = cellText;
                             break;
                         case 6:
-                            toothData.txt6 = text;
+                            toothData.txt6 = cellText;
                             break;
                         case 7:
-                            toothData.txt7 = text;
+                            toothData.txt7 = cellText;
                             break;
                         case 8:
-                            toothData.txt8 = text;
+                            toothData.txt8 = cellText;
                             break;
                     }
                 }

@@ -103,20 +103,20 @@ namespace cyleLio.View
             curvePoints.Add(lastPoint);
             
             // The two central incisors (8 and 9, or 24 and 25).
-            var list1 = list.Where(x => Convert.ToInt32(x.EntityRefed.Num) is 8 or 9 or 24 or 25).ToList();
-            if (list1.Count < 2)
+            var centralTeeth = list.Where(x => Convert.ToInt32(x.EntityRefed.Num) is 8 or 9 or 24 or 25).ToList();
+            if (centralTeeth.Count < 2)
             {
                 // When the two teeth with that number are not both present, the two teeth in the
                 // middle of the list by position are used. For 14 teeth those are indexes 6 and 7.
-                list1 = new List<ToothBlockReference> { list[list.Count / 2 - 1], list[list.Count / 2] };
+                centralTeeth = new List<ToothBlockReference> { list[list.Count / 2 - 1], list[list.Count / 2] };
             }
-            Point3D tempPoint3D = (list1[0].EntityRefed.FacialAxisPoint + list1[1].EntityRefed.FacialAxisPoint) / 2;
+            Point3D tempPoint3D = (centralTeeth[0].EntityRefed.FacialAxisPoint + centralTeeth[1].EntityRefed.FacialAxisPoint) / 2;
 
-            Vector3D a = list1[0].EntityRefed.BuccalVector.Clone() as Vector3D;//8
-            Vector3D b = list1[1].EntityRefed.BuccalVector.Clone() as Vector3D;//9
+            Vector3D a = centralTeeth[0].EntityRefed.BuccalVector.Clone() as Vector3D;//8
+            Vector3D b = centralTeeth[1].EntityRefed.BuccalVector.Clone() as Vector3D;//9
             // Only the first vector is flipped, and only when its tooth is 8 or 24, before the two
             // are averaged.
-            if (Convert.ToInt32(list1[0].EntityRefed.Num) == 8 || Convert.ToInt32(list1[0].EntityRefed.Num) == 24)//第一颗为8或是24
+            if (Convert.ToInt32(centralTeeth[0].EntityRefed.Num) == 8 || Convert.ToInt32(centralTeeth[0].EntityRefed.Num) == 24)//第一颗为8或是24
             {
                 a *= -1;
             }

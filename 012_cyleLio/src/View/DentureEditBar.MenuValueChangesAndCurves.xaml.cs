@@ -37,15 +37,15 @@ namespace cyleLio.View
                 return;
 
             // Picks the entity under the cursor in the active viewport; -1 means nothing was hit.
-            int num = this.DentureEditorVM.ActiveViewportLayout.GetEntityUnderMouseCursor(RenderContextUtility.ConvertPoint(b.GetPosition(this.DentureEditorVM.ActiveViewportLayout)), true);
-            if (num == -1)
+            int entityIndex = this.DentureEditorVM.ActiveViewportLayout.GetEntityUnderMouseCursor(RenderContextUtility.ConvertPoint(b.GetPosition(this.DentureEditorVM.ActiveViewportLayout)), true);
+            if (entityIndex == -1)
                 return;
 
             // The as-cast gives null for any entity that is not an attachment, and the null test
             // below leaves the method in that case.
-            AttachmentBaseBlockRef attachmentBaseBlockRef = this.DentureEditorVM.ActiveViewportLayout.Entities[num] as AttachmentBaseBlockRef;
-            bool flag = attachmentBaseBlockRef is RectangleAttachmentBlockRef;
-            bool flag2 = attachmentBaseBlockRef is EllipseAttachmentBlockRef;
+            AttachmentBaseBlockRef attachmentBaseBlockRef = this.DentureEditorVM.ActiveViewportLayout.Entities[entityIndex] as AttachmentBaseBlockRef;
+            bool isRectangle = attachmentBaseBlockRef is RectangleAttachmentBlockRef;
+            bool isEllipse = attachmentBaseBlockRef is EllipseAttachmentBlockRef;
             if (attachmentBaseBlockRef == null)
                 return;
 
@@ -53,7 +53,7 @@ namespace cyleLio.View
             if (!this.DentureEditorVM.Is3DControlsOn)
                 return;
 
-            if (flag)
+            if (isRectangle)
             {
                 ContextMenu contextMenu = base.FindResource("DentureMoveContextMenu") as ContextMenu;
                 if (contextMenu == null)
@@ -78,7 +78,7 @@ namespace cyleLio.View
                 }
                 return;
             }
-            if (flag2)
+            if (isEllipse)
             {
                 ContextMenu contextMenu2 = base.FindResource("DentureMoveContextMenu") as ContextMenu;
                 if (contextMenu2 == null)
@@ -241,10 +241,10 @@ namespace cyleLio.View
                                                       select d).ToList<ToothBlockReference>();
                     if (this.cutMesh == null)
                     {
-                        List<ToothBlockReference> list2 = (from d in this.DentureEditorVM.GetToothList()
+                        List<ToothBlockReference> lowerTeeth = (from d in this.DentureEditorVM.GetToothList()
                                                            where !d.IsExternal && d.EntityRefed.Location == Core.DentalUpperLowerKind.Lower
                                                            select d).ToList<ToothBlockReference>();
-                        this.cutMesh = this.GetPlaneByToothPoint(list2);
+                        this.cutMesh = this.GetPlaneByToothPoint(lowerTeeth);
                     }
                     if (this.cutMesh == null)
                     {

@@ -44,12 +44,12 @@ namespace cyleLio.View
 					}
 				}
 
-				int num = DentureEditorVM.ActiveViewportLayout.GetEntityUnderMouseCursor(RenderContextUtility.ConvertPoint(b.GetPosition(DentureEditorVM.ActiveViewportLayout)), true);
-				if (num <= -1)
+				int hoveredEntityIndex = DentureEditorVM.ActiveViewportLayout.GetEntityUnderMouseCursor(RenderContextUtility.ConvertPoint(b.GetPosition(DentureEditorVM.ActiveViewportLayout)), true);
+				if (hoveredEntityIndex <= -1)
 				{
 					return;
 				}
-				var toothBlockReference = DentureEditorVM.ActiveViewportLayout.Entities[num] as ToothBlockReference;
+				var toothBlockReference = DentureEditorVM.ActiveViewportLayout.Entities[hoveredEntityIndex] as ToothBlockReference;
 				if (toothBlockReference == null || toothBlockReference.IsUnmovable || toothBlockReference.IsLocked || toothBlockReference.EntityData != null)
 				{
 					return;
@@ -77,16 +77,16 @@ namespace cyleLio.View
 			{
 				return;
 			}
-			int num2 = DentureEditorVM.ActiveViewportLayout.GetEntityUnderMouseCursor(RenderContextUtility.ConvertPoint(b.GetPosition(DentureEditorVM.ActiveViewportLayout)), true);
+			int entityIndex = DentureEditorVM.ActiveViewportLayout.GetEntityUnderMouseCursor(RenderContextUtility.ConvertPoint(b.GetPosition(DentureEditorVM.ActiveViewportLayout)), true);
 			// Unlike the hover branch, which only bails out on -1, any negative hit index stops
 			// the attachment branch here.
-			if (num2 < 0)
+			if (entityIndex < 0)
 			{
 				return;
 			}
 			try
 			{
-				var attachmentBaseBlockRef = DentureEditorVM.ActiveViewportLayout.Entities[num2] as AttachmentBaseBlockRef;
+				var attachmentBaseBlockRef = DentureEditorVM.ActiveViewportLayout.Entities[entityIndex] as AttachmentBaseBlockRef;
 				if (attachmentBaseBlockRef is LinearAttachmentBlockRef)
 				{
 					return;
@@ -104,7 +104,7 @@ namespace cyleLio.View
 				else if (attachmentBaseBlockRef == null && curAttachmentBlockRef != null && curAttachmentBlockRef.CanMoved && !DentureEditorVM.ActiveViewportLayout.IsMouseCaptured)
 				{
 					//如果是牙齿
-					var toothBlockRef = DentureEditorVM.ActiveViewportLayout.Entities[num2] as ToothBlockReference;
+					var toothBlockRef = DentureEditorVM.ActiveViewportLayout.Entities[entityIndex] as ToothBlockReference;
 					if (toothBlockRef == null || toothBlockRef.Num != curAttachmentBlockRef.TargetNum)
 					{
 						return;
@@ -141,9 +141,9 @@ namespace cyleLio.View
 				}
 				if (IsArchAnimation)
 				{
-					int num2 = DentureEditorVM.ActiveViewportLayout.GetEntityUnderMouseCursor(RenderContextUtility.ConvertPoint(b.GetPosition(DentureEditorVM.ActiveViewportLayout)), true);
+					int entityIndex = DentureEditorVM.ActiveViewportLayout.GetEntityUnderMouseCursor(RenderContextUtility.ConvertPoint(b.GetPosition(DentureEditorVM.ActiveViewportLayout)), true);
 					// A hit at index 0 is skipped here, while the other handlers accept 0.
-					if (num2 > 0)
+					if (entityIndex > 0)
 					{
 						// While the left button is held, the active arch control point is left as
 						// it is.
@@ -152,7 +152,7 @@ namespace cyleLio.View
 							return;
 						}
 						//检测是否是牙弓调节盒
-						var manipulator = DentureEditorVM.ActiveViewportLayout.Entities[num2] as ManipulatorBlockReference;
+						var manipulator = DentureEditorVM.ActiveViewportLayout.Entities[entityIndex] as ManipulatorBlockReference;
 						if (manipulator != null && manipulator.EntityData != null)
 						{
 							// Only one arch control point holds its events at a time, so the

@@ -228,8 +228,8 @@ namespace cyleLio.View
 
         private void DentureEditBar_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
-            bool flag = (bool)e.NewValue;
-            if (flag)
+            bool isVisible = (bool)e.NewValue;
+            if (isVisible)
             {
                 if (DentureEditorVM != null)
                 {
@@ -266,7 +266,7 @@ namespace cyleLio.View
             }
             // Runs on every visibility change, even when no view model is set and the viewport
             // handlers above were skipped.
-            UpdateVisibleState(flag);
+            UpdateVisibleState(isVisible);
         }
 
         private static void OnEmptyCallBack(object d, DependencyPropertyChangedEventArgs e)
@@ -285,8 +285,8 @@ namespace cyleLio.View
                 {
                     return;
                 }
-                bool flag = (bool)e.NewValue;
-                if (flag)
+                bool toothModeOn = (bool)e.NewValue;
+                if (toothModeOn)
                 {
 
                     // Switching tooth mode on sets the category; switching it off ends the current
@@ -318,8 +318,8 @@ namespace cyleLio.View
             {
                 if (_this.DentureEditorVM != null)
                 {
-                    bool flag = (bool)e.NewValue;
-                    if (true == flag)
+                    bool attachModeOn = (bool)e.NewValue;
+                    if (true == attachModeOn)
                     {
 
                         _this.DentureEditorVM.EditingCategory = EditingCategory.AttachAndCuts;
@@ -353,10 +353,10 @@ namespace cyleLio.View
                 if (_this.DentureEditorVM != null)
                 {
 
-                    bool flag = (bool)e.NewValue;
+                    bool iprModeOn = (bool)e.NewValue;
                     // Only switching IPR on has an effect; a false value leaves the editing
                     // category unchanged.
-                    if (flag)
+                    if (iprModeOn)
                     {
 
                         _this.DentureEditorVM.EditingCategory = EditingCategory.IPR;
@@ -379,8 +379,8 @@ namespace cyleLio.View
                 if (_this.DentureEditorVM != null)
                 {
 
-                    bool flag = (bool)e.NewValue;
-                    if (flag)
+                    bool archModeOn = (bool)e.NewValue;
+                    if (archModeOn)
                     {
                         _this.DentureEditorVM.EditingCategory = EditingCategory.Arch;
                         // Upper has priority when both arch flags are set. When neither is set,
@@ -532,20 +532,20 @@ namespace cyleLio.View
                 {
 
                     TranslateManipulator translateManipulator = DentureEditorVM.manipulate as TranslateManipulator;
-                    double num = 0;
+                    double stepDistance = 0;
                     // Picks the step direction from the tooth's jaw and side. Upper left and lower
                     // right move by +TranslationMinValue, upper right and lower left by
-                    // -TranslationMinValue. If the location is neither Upper nor Lower, num stays
+                    // -TranslationMinValue. If the location is neither Upper nor Lower, stepDistance stays
                     // 0 and the manipulator is still called with a zero step.
                     if (DentureEditorVM.SelectedTooth.Location == DentalUpperLowerKind.Upper)
                     {
-                        num = (DentureEditorVM.SelectedTooth.Side == DentalLeftRightKind.Left) ? TranslationMinValue : (-TranslationMinValue);
+                        stepDistance = (DentureEditorVM.SelectedTooth.Side == DentalLeftRightKind.Left) ? TranslationMinValue : (-TranslationMinValue);
                     }
                     if (DentureEditorVM.SelectedTooth.Location == DentalUpperLowerKind.Lower)
                     {
-                        num = (DentureEditorVM.SelectedTooth.Side == DentalLeftRightKind.Left) ? (-TranslationMinValue) : TranslationMinValue;
+                        stepDistance = (DentureEditorVM.SelectedTooth.Side == DentalLeftRightKind.Left) ? (-TranslationMinValue) : TranslationMinValue;
                     }
-                    translateManipulator.ManipulatorPositionChange(num);
+                    translateManipulator.ManipulatorPositionChange(stepDistance);
                 }
             }
             catch (WebException webException)

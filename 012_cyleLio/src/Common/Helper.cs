@@ -570,15 +570,15 @@ namespace cyleLio.Common
         /// <param name="RotationTraverse">旋转方向 横向</param>
         /// <param name="RotationCrown">旋转 冠</param>    
         /// <param name="OverturnRootTorque">翻转 根</param>
-        public static void SingleToothRotateDirection(int num, LocalAxis t1, LocalAxis t2, out bool RotationTraverse, out bool RotationCrown, out bool OverturnRootTorque)
+        public static void SingleToothRotateDirection(int toothNumber, LocalAxis t1, LocalAxis t2, out bool RotationTraverse, out bool RotationCrown, out bool OverturnRootTorque)
         {
             int d = 0;
 
             // d groups tooth numbers in blocks of eight: 1-8 give 1, 9-16 give 2, 17-24 give 3, 25
-            // and up give 4. For example, num 12 gives d 2 and num 20 gives d 3. Groups 1 and 3
+            // and up give 4. For example, toothNumber 12 gives d 2 and toothNumber 20 gives d 3. Groups 1 and 3
             // invert the direction flags relative to groups 2 and 4.
-            if (num >= 9)
-                d = (num >= 17) ? ((num >= 25) ? 4 : 3) : 2;
+            if (toothNumber >= 9)
+                d = (toothNumber >= 17) ? ((toothNumber >= 25) ? 4 : 3) : 2;
             else
                 d = 1;
 
@@ -647,12 +647,12 @@ namespace cyleLio.Common
         /// <param name="TranslationExtrusion">移动 挤出</param>
         /// <param name="TranslationDistal">移动 远中</param>
         /// <param name="TranslationBuccal">移动 颊</param>
-        public static void SingleToothMoveDirection(int num, LocalAxis t1, LocalAxis t2, out bool TranslationExtrusion, out bool TranslationDistal, out bool TranslationBuccal)
+        public static void SingleToothMoveDirection(int toothNumber, LocalAxis t1, LocalAxis t2, out bool TranslationExtrusion, out bool TranslationDistal, out bool TranslationBuccal)
         {
             int d = 0;
 
-            if (num >= 9)
-                d = (num >= 17) ? ((num >= 25) ? 4 : 3) : 2;
+            if (toothNumber >= 9)
+                d = (toothNumber >= 17) ? ((toothNumber >= 25) ? 4 : 3) : 2;
             else
                 d = 1;
             // f is the unit direction from t1's origin to t2's origin; each flag below tests which

@@ -232,7 +232,7 @@ namespace cyleLio.View
                  endMarginX = 0,
                  endMarginY = 0;
                 int stageCount = 1;
-                int num = 0;
+                int lineIndex = 0;
                 if (StageSet.Count >= 1)
                 {
                     stageCount = StageSet.Count + 1;
@@ -241,15 +241,15 @@ namespace cyleLio.View
                 {
                     stageCount = 2;
                 }
-                for (num = 0; num < stageCount; num++)
+                for (lineIndex = 0; lineIndex < stageCount; lineIndex++)
                 {
-                    startMarginX = TableContentMarginLeft + TableColumnWidth * num;
+                    startMarginX = TableContentMarginLeft + TableColumnWidth * lineIndex;
                     startMarginY = TableContentMarginTop;
                     endMarginX = startMarginX;
                     endMarginY = startMarginY + ContentHeight;
-                    if (num != 0 && num <= StageSet.Count)
+                    if (lineIndex != 0 && lineIndex <= StageSet.Count)
                     {
-                        _ = this.StageSet[num - 1].KeyStepIndex;
+                        _ = this.StageSet[lineIndex - 1].KeyStepIndex;
                     }
                     drawingContext.DrawLine(new Pen(brush, 1), new Point(startMarginX, startMarginY), new Point(endMarginX, endMarginY));
                 }
@@ -343,10 +343,9 @@ namespace cyleLio.View
         {
             try
             {
-                int num = 0;
+                int lastStepIndex = 0;
                 KeyStageInfo keyStageInfo = null;
                 double dxCol = 0;
-                double num2 = 0;
                 // Step 0 lies before every stage, so the marker sits on the left edge and no area
                 // is shaded.
                 if (stepIndex == 0)
@@ -356,8 +355,8 @@ namespace cyleLio.View
 
                 // Reads the last step of the last stage, so StageSet and its last StepIndexSet
                 // must not be empty.
-                num = StageSet.Last().StepIndexSet.Last();
-                if (stepIndex == num + 1)
+                lastStepIndex = StageSet.Last().StepIndexSet.Last();
+                if (stepIndex == lastStepIndex + 1)
                 {
                     return TableContentMarginLeft + StageSet.Count * TableColumnWidth;
                 }
@@ -375,8 +374,7 @@ namespace cyleLio.View
                     return TableContentMarginLeft + StageSet.Count * TableColumnWidth;
                 }
                 dxCol = TableColumnWidth / keyStageInfo.StepIndexSet.Count;
-                num2 = keyStageInfo.StageIndex * TableColumnWidth + dxCol * (stepIndex - keyStageInfo.StepIndexSet.First() + 1) + TableContentMarginLeft;
-                return num2;
+                return keyStageInfo.StageIndex * TableColumnWidth + dxCol * (stepIndex - keyStageInfo.StepIndexSet.First() + 1) + TableContentMarginLeft;
             }
             catch (Exception ex)
             {

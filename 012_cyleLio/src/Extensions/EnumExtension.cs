@@ -47,20 +47,20 @@ namespace cyleLio.Extensions
         {
             // Starts from the member name so a value without a full-form attribute still shows its
             // name.
-            var str = value.ToString();
-            GetDescription(value.GetEnumLocalization(), ref str);
+            var description = value.ToString();
+            GetDescription(value.GetEnumLocalization(), ref description);
 
-            return str;
+            return description;
         }
 
         public static IList<string> GetDescriptions(this Enum value)
         {
             // Lists every value of the type in declared order; the instance passed in only picks
             // the type.
-            var list = Enum.GetValues(value.GetType());
+            var values = Enum.GetValues(value.GetType());
 
             List<string> descriptions = new List<string>();
-            foreach (Enum e in list)
+            foreach (Enum e in values)
             {
                 descriptions.Add(e.GetDescription());
             }
@@ -70,9 +70,9 @@ namespace cyleLio.Extensions
 
         public static string GetShortFormDescription(this Enum value)
         {
-            string str = value.ToString();
-            GetShortFormDescription(value.GetEnumLocalization(), ref str);
-            return str;
+            string description = value.ToString();
+            GetShortFormDescription(value.GetEnumLocalization(), ref description);
+            return description;
         }
 
         /// <summary>
@@ -96,10 +96,10 @@ namespace cyleLio.Extensions
 
         public static IList<string> GetShortFormDescriptions(this Enum value)
         {
-            var list = Enum.GetValues(value.GetType());
+            var values = Enum.GetValues(value.GetType());
 
             List<string> descriptions = new List<string>();
-            foreach (Enum e in list)
+            foreach (Enum e in values)
             {
                 descriptions.Add(e.GetShortFormDescription());
             }

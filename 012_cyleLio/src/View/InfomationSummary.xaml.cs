@@ -608,8 +608,8 @@ namespace cyleLio.View
                 // inner quotes are escaped twice. For id 42 and language 1 the body is
                 // {"data":"{\"data\":\"id,42$language,1\"}"}. The inner payload joins key,value
                 // pairs with '$'.
-                string str = string.Format("{{\"data\":\"{{\\\"data\\\":\\\"id,{0}$language,{1}\\\"}}\"}}", this.PatientId, Common.DAL.GetLanguageType());
-                var responseBytes = await postClient.UploadDataTaskAsync(new Uri(string.Format("{0}/action", Common.DAL.URL)), Encoding.UTF8.GetBytes(str));
+                string requestBody = string.Format("{{\"data\":\"{{\\\"data\\\":\\\"id,{0}$language,{1}\\\"}}\"}}", this.PatientId, Common.DAL.GetLanguageType());
+                var responseBytes = await postClient.UploadDataTaskAsync(new Uri(string.Format("{0}/action", Common.DAL.URL)), Encoding.UTF8.GetBytes(requestBody));
                 string responseStr = Encoding.UTF8.GetString(responseBytes);
                 res = JsonConvert.DeserializeObject<Result>(responseStr);
 

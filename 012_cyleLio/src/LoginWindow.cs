@@ -46,10 +46,10 @@ namespace cyleLio
             {
                 for (int i = 0; i < s.Length; i++)
                 {
-                    string val = s.Substring(i, 1);
-                    if (!reg.IsMatch(val))//正则判断哪些内容不能输入显示
+                    string character = s.Substring(i, 1);
+                    if (!reg.IsMatch(character))//正则判断哪些内容不能输入显示
                     {
-                        s = s.Replace(val, "");//把不能输入的内容换成""显示在文本框.这样就阻止了用户在文本框输入的内容显示
+                        s = s.Replace(character, "");//把不能输入的内容换成""显示在文本框.这样就阻止了用户在文本框输入的内容显示
                         i--;
                     }
                 }
@@ -412,17 +412,17 @@ namespace cyleLio
                 return;
             }
 
-            List<LoginAccount> temp = new List<LoginAccount>();
+            List<LoginAccount> distinctAccounts = new List<LoginAccount>();
             GlobalManager.SaveAccounts.ForEach(item =>
             {
                 var account = item;
-                if (temp.FirstOrDefault(tempItem => string.Compare(tempItem.log_name, account.log_name, true) == 0) == null)
+                if (distinctAccounts.FirstOrDefault(tempItem => string.Compare(tempItem.log_name, account.log_name, true) == 0) == null)
                 {
-                    temp.Add(account);
+                    distinctAccounts.Add(account);
                 }
                 account.selected = account.log_name == UserName;
             });
-            GlobalManager.SaveAccounts = new List<LoginAccount>(temp);
+            GlobalManager.SaveAccounts = new List<LoginAccount>(distinctAccounts);
             Accounts = GlobalManager.SaveAccounts;
         }
 

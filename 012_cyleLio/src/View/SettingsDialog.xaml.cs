@@ -435,28 +435,28 @@ namespace cyleLio.View
         /// </summary>
         private static void SettingsChanged(Object obj, DependencyPropertyChangedEventArgs e)
         {
-            SettingsDialog tempObj = (SettingsDialog)obj;
+            SettingsDialog dialog = (SettingsDialog)obj;
 
             // A null Settings, or a null section, leaves the current mode fields unchanged.
-            if (tempObj.Settings != null)
+            if (dialog.Settings != null)
             {
-                if ((tempObj.Settings.Display != null))
+                if ((dialog.Settings.Display != null))
                 {
-                    tempObj._rotationMode = tempObj.Settings.Display.Rotation;
-                    tempObj.rbtnRotationFreeForm.IsChecked = tempObj._rotationMode == RotationMode.FreeForm;
-                    tempObj.rbtnRotationSimple.IsChecked = tempObj._rotationMode == RotationMode.Simple;
-                    tempObj.rbtnRotationPrecise.IsChecked = tempObj._rotationMode == RotationMode.Precise;
+                    dialog._rotationMode = dialog.Settings.Display.Rotation;
+                    dialog.rbtnRotationFreeForm.IsChecked = dialog._rotationMode == RotationMode.FreeForm;
+                    dialog.rbtnRotationSimple.IsChecked = dialog._rotationMode == RotationMode.Simple;
+                    dialog.rbtnRotationPrecise.IsChecked = dialog._rotationMode == RotationMode.Precise;
                 }
 
-                if (tempObj.Settings.Movie != null)
+                if (dialog.Settings.Movie != null)
                 {
-                    tempObj._nameDisplayMode = tempObj.Settings.Movie.PatientDisplayMode;
+                    dialog._nameDisplayMode = dialog.Settings.Movie.PatientDisplayMode;
                     // PatientName must already be set when Settings is assigned. Otherwise
                     // ToString on null throws from this callback unhandled. Assign PatientName
                     // first, or both in an order where it is non-null.
-                    tempObj.txtPatientName.Text = tempObj.PatientName.ToString(tempObj.Settings.Movie.PatientDisplayMode);
-                    tempObj.rbtnNameDisplayModeFirstLast.IsChecked = tempObj._nameDisplayMode == NameDisplayMode.FirstLast;
-                    tempObj.rbtnNameDisplayModeLastFirst.IsChecked = tempObj._nameDisplayMode == NameDisplayMode.LastFirst;
+                    dialog.txtPatientName.Text = dialog.PatientName.ToString(dialog.Settings.Movie.PatientDisplayMode);
+                    dialog.rbtnNameDisplayModeFirstLast.IsChecked = dialog._nameDisplayMode == NameDisplayMode.FirstLast;
+                    dialog.rbtnNameDisplayModeLastFirst.IsChecked = dialog._nameDisplayMode == NameDisplayMode.LastFirst;
                 }
             }
         }
@@ -467,15 +467,15 @@ namespace cyleLio.View
         /// </summary>
         private static void PatientNameChanged(Object obj, DependencyPropertyChangedEventArgs e)
         {
-            SettingsDialog tempObj = (SettingsDialog)obj;
+            SettingsDialog dialog = (SettingsDialog)obj;
 
-            if (tempObj.Settings != null)
+            if (dialog.Settings != null)
             {
-                if (tempObj.Settings.Movie != null)
+                if (dialog.Settings.Movie != null)
                 {
                     // The name order comes from the stored settings, not from the radio button
                     // choice that is still pending.
-                    tempObj.txtPatientName.Text = tempObj.PatientName.ToString(tempObj.Settings.Movie.PatientDisplayMode);
+                    dialog.txtPatientName.Text = dialog.PatientName.ToString(dialog.Settings.Movie.PatientDisplayMode);
                 }
             }
         }

@@ -1059,11 +1059,11 @@ namespace cyleLio
             // gets a dark orange copy of its mesh, tagged with a string that CrownColorRemove uses
             // to find it again.
             List<Mesh> meshs = new List<Mesh>();
-            foreach (Entity obj in crowns)
+            foreach (Entity crown in crowns)
             {
-                if (!(obj as ToothBlockReference).BlockName.Contains(Helper.EntityDataSuper))
+                if (!(crown as ToothBlockReference).BlockName.Contains(Helper.EntityDataSuper))
                 {
-                    ToothBase tooth = (obj as ToothBlockReference).EntityRefed;
+                    ToothBase tooth = (crown as ToothBlockReference).EntityRefed;
                     Mesh m = new Mesh(tooth.Vertices.Clone() as Point3D[], tooth.Triangles.Clone() as IndexTriangle[])
                     {
                         ColorMethod = colorMethodType.byLayer, Color = System.Drawing.Color.DarkOrange, EntityData = R_0xa13f18.MLtfBL1f6D(8972)

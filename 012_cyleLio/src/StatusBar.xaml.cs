@@ -319,7 +319,7 @@ namespace cyleLio
 
             ToothBase t;
 
-            double tmp;
+            double step;
             // With no selected tooth the switch just breaks, so nothing moves and nothing is
             // refreshed.
             switch (VM.DentureEditorVM.ToothManipulatingMode)
@@ -330,20 +330,20 @@ namespace cyleLio
                     {
                         break;
                     }
-                    tmp = 0.0;
+                    step = 0.0;
                     // The sign depends on jaw and side, so the same button moves mirrored
                     // quadrants in opposite model directions. Upper left gives +step, upper right
                     // -step, lower left -step, lower right +step. If Location is neither Upper nor
-                    // Lower, tmp stays 0.0 and a zero step is still sent.
+                    // Lower, step stays 0.0 and a zero step is still sent.
                     if(t.Location == DentalUpperLowerKind.Upper)
                     {
                         if (t.Side == DentalLeftRightKind.Left)
                         {
-                            tmp = Helper.TranslationMinValue;
+                            step = Helper.TranslationMinValue;
                         }
                         else
                         {
-                            tmp = -Helper.TranslationMinValue;
+                            step = -Helper.TranslationMinValue;
                         }
                     }
 
@@ -351,14 +351,14 @@ namespace cyleLio
                     {
                         if (t.Side == DentalLeftRightKind.Left)
                         {
-                            tmp = -Helper.TranslationMinValue;
+                            step = -Helper.TranslationMinValue;
                         }
                         else
                         {
-                            tmp = Helper.TranslationMinValue;
+                            step = Helper.TranslationMinValue;
                         }
                     }
-                    SelectedToothPositionChange(tmp);
+                    SelectedToothPositionChange(step);
                     break;
                 default: 
                     break;
@@ -369,7 +369,7 @@ namespace cyleLio
         private void TranslationBuccalLingualAdd_Click(object sender, RoutedEventArgs e)
         {
             ToothBase t;
-            double tmp;
+            double step;
             switch (VM.DentureEditorVM.ToothManipulatingMode)
             {
                 case ToothManipulatorType.TranslationBuccalOrLingual:
@@ -378,7 +378,7 @@ namespace cyleLio
                     {
                         break;
                     }
-                    tmp = 0.0;
+                    step = 0.0;
                     // This is the mirror of the Reduce table, so Add and Reduce undo each other
                     // for the same tooth. Upper left gives -step, upper right +step, lower left
                     // +step, lower right -step.
@@ -386,11 +386,11 @@ namespace cyleLio
                     {
                         if (t.Side == DentalLeftRightKind.Left)
                         {
-                            tmp = -Helper.TranslationMinValue;
+                            step = -Helper.TranslationMinValue;
                         }
                         else
                         {
-                            tmp = Helper.TranslationMinValue;
+                            step = Helper.TranslationMinValue;
                         }
                     }
 
@@ -398,14 +398,14 @@ namespace cyleLio
                     {
                         if (t.Side == DentalLeftRightKind.Left)
                         {
-                            tmp = Helper.TranslationMinValue;
+                            step = Helper.TranslationMinValue;
                         }
                         else
                         {
-                            tmp = -Helper.TranslationMinValue;
+                            step = -Helper.TranslationMinValue;
                         }
                     }
-                    SelectedToothPositionChange(tmp);
+                    SelectedToothPositionChange(step);
                     break;
                 default:
                     break;
@@ -417,7 +417,7 @@ namespace cyleLio
         private void RotationMesialDistalReduce_Click(object sender, RoutedEventArgs e)
         {
             ToothBase t;
-            double tmp;
+            double step;
             switch (VM.DentureEditorVM.ToothManipulatingMode)
             {
                 case ToothManipulatorType.RotationTransverse:
@@ -426,7 +426,7 @@ namespace cyleLio
                     {
                         break;
                     }
-                    tmp = 0.0;
+                    step = 0.0;
                     // This uses the same jaw and side sign table as buccal/lingual Reduce, but
                     // with the rotation step. The value is in degrees and is converted in
                     // SelectedToothRotationTransveseChange.
@@ -434,11 +434,11 @@ namespace cyleLio
                     {
                         if (t.Side == DentalLeftRightKind.Left)
                         {
-                            tmp = Helper.RotateMinAbsValue;
+                            step = Helper.RotateMinAbsValue;
                         }
                         else
                         {
-                            tmp = -Helper.RotateMinAbsValue;
+                            step = -Helper.RotateMinAbsValue;
                         }
                     }
 
@@ -446,14 +446,14 @@ namespace cyleLio
                     {
                         if (t.Side == DentalLeftRightKind.Left)
                         {
-                            tmp = -Helper.RotateMinAbsValue;
+                            step = -Helper.RotateMinAbsValue;
                         }
                         else
                         {
-                            tmp = Helper.RotateMinAbsValue;
+                            step = Helper.RotateMinAbsValue;
                         }
                     }
-                    SelectedToothRotationTransveseChange(tmp);
+                    SelectedToothRotationTransveseChange(step);
                     break;
                 default:
                     break;
@@ -464,7 +464,7 @@ namespace cyleLio
         private void RotationMesialDistalAdd_Click(object sender, RoutedEventArgs e)
         {
             ToothBase t;
-            double tmp;
+            double step;
             switch (VM.DentureEditorVM.ToothManipulatingMode)
             {
                 case ToothManipulatorType.RotationTransverse:
@@ -473,18 +473,18 @@ namespace cyleLio
                     {
                         break;
                     }
-                    tmp = 0.0;
+                    step = 0.0;
                     // This is the mirror of the rotation Reduce table, so one Add after one Reduce
                     // returns the tooth to its angle.
                     if(t.Location == DentalUpperLowerKind.Upper)
                     {
                         if (t.Side == DentalLeftRightKind.Left)
                         { 
-                            tmp = -Helper.RotateMinAbsValue;
+                            step = -Helper.RotateMinAbsValue;
                         }
                         else
                         {
-                            tmp = Helper.RotateMinAbsValue;
+                            step = Helper.RotateMinAbsValue;
                         }
                     }
 
@@ -492,15 +492,15 @@ namespace cyleLio
                     {
                         if (t.Side == DentalLeftRightKind.Left)
                         {
-                            tmp = Helper.RotateMinAbsValue;
+                            step = Helper.RotateMinAbsValue;
                         }
                         else
                         {
-                            tmp = -Helper.RotateMinAbsValue;
+                            step = -Helper.RotateMinAbsValue;
                         }
                     }
 
-                    SelectedToothRotationTransveseChange(tmp);
+                    SelectedToothRotationTransveseChange(step);
                     break;
                 default:
                     break;
@@ -511,7 +511,7 @@ namespace cyleLio
         private void AngulationMesialDistalReduce_Click(object sender, RoutedEventArgs e)
         {
             ToothBase t;
-            double tmp;
+            double step;
             switch (VM.DentureEditorVM.ToothManipulatingMode)
             {
                 case ToothManipulatorType.RotationCrownAngulation:
@@ -522,18 +522,18 @@ namespace cyleLio
                     }
                     // Angulation flips only with the jaw, not with the side. Upper gives +step and
                     // lower gives -step. If the jaw is neither, the step stays 0.0.
-                    tmp = 0.0;
+                    step = 0.0;
                     if(t.Location == DentalUpperLowerKind.Upper)
                     {
-                        tmp = Helper.RotateMinAbsValue;
+                        step = Helper.RotateMinAbsValue;
                     }
 
                     if (t.Location == DentalUpperLowerKind.Lower)
                     {
-                        tmp = -Helper.RotateMinAbsValue;
+                        step = -Helper.RotateMinAbsValue;
                     }
 
-                    SelectedToothNDegreeAngleChange(tmp);
+                    SelectedToothNDegreeAngleChange(step);
                     break;
                 default:
                     break;
@@ -544,7 +544,7 @@ namespace cyleLio
         private void AngulationMesialDistalAdd_Click1(object sender, RoutedEventArgs e)
         {
             ToothBase t;
-            double tmp;
+            double step;
             switch (VM.DentureEditorVM.ToothManipulatingMode)
             {
                 case ToothManipulatorType.RotationCrownAngulation:
@@ -557,18 +557,18 @@ namespace cyleLio
 
                     // This is the mirror of the angulation Reduce: upper gives -step and lower
                     // gives +step.
-                    tmp = 0.0;
+                    step = 0.0;
                     if(t.Location == DentalUpperLowerKind.Upper)
                     {
-                        tmp = -Helper.RotateMinAbsValue;
+                        step = -Helper.RotateMinAbsValue;
                     }
 
                     if (t.Location == DentalUpperLowerKind.Lower)
                     {
-                        tmp = Helper.RotateMinAbsValue;
+                        step = Helper.RotateMinAbsValue;
                     }
 
-                    SelectedToothNDegreeAngleChange(tmp);
+                    SelectedToothNDegreeAngleChange(step);
                     break;
                 default:
                     break;
@@ -578,7 +578,7 @@ namespace cyleLio
         private void InclinationBuccalLingualReduce_Click(object sender, RoutedEventArgs e)
         {
             ToothBase t;
-            double tmp;
+            double step;
             switch (VM.DentureEditorVM.ToothManipulatingMode)
             {
 
@@ -590,16 +590,16 @@ namespace cyleLio
                     }
 
                     // In crown-tip mode the signs match the rotation Reduce table.
-                    tmp = 0.0;
+                    step = 0.0;
                    if(t.Location == DentalUpperLowerKind.Upper)
                     {
                         if (t.Side == DentalLeftRightKind.Left)
                         {
-                            tmp = Helper.RotateMinAbsValue;
+                            step = Helper.RotateMinAbsValue;
                         }
                         else
                         {
-                            tmp = -Helper.RotateMinAbsValue;
+                            step = -Helper.RotateMinAbsValue;
                         }
                     }
 
@@ -607,15 +607,15 @@ namespace cyleLio
                     {
                         if (t.Side == DentalLeftRightKind.Left)
                         {
-                            tmp = -Helper.RotateMinAbsValue;
+                            step = -Helper.RotateMinAbsValue;
                         }
                         else
                         {
-                            tmp = Helper.RotateMinAbsValue;
+                            step = Helper.RotateMinAbsValue;
                         }
                     }
 
-                    SelectedToothTranslationBuccalLingualChange(tmp);
+                    SelectedToothTranslationBuccalLingualChange(step);
                     break;
                 case ToothManipulatorType.RotationRootTorque:
                     t = VM.DentureEditorVM.SelectedTooth;
@@ -626,16 +626,16 @@ namespace cyleLio
 
                     // Root-torque mode uses the opposite sign of crown tip for the same tooth.
                     // Upper left gives -step and lower left gives +step.
-                    tmp = 0.0;
+                    step = 0.0;
                     if(t.Location == DentalUpperLowerKind.Upper)
                     {
                         if (t.Side == DentalLeftRightKind.Left)
                         {
-                            tmp = -Helper.RotateMinAbsValue;
+                            step = -Helper.RotateMinAbsValue;
                         }
                         else
                         {
-                            tmp = Helper.RotateMinAbsValue;
+                            step = Helper.RotateMinAbsValue;
                         }
                     }
 
@@ -643,15 +643,15 @@ namespace cyleLio
                     {
                         if (t.Side == DentalLeftRightKind.Left)
                         {
-                            tmp = Helper.RotateMinAbsValue;
+                            step = Helper.RotateMinAbsValue;
                         }
                         else
                         {
-                            tmp = -Helper.RotateMinAbsValue;
+                            step = -Helper.RotateMinAbsValue;
                         }
                     }
 
-                    SelectedToothTranslationBuccalLingualChange(tmp);
+                    SelectedToothTranslationBuccalLingualChange(step);
                     break;
                 default:
                     break;
@@ -662,7 +662,7 @@ namespace cyleLio
         private void InclinationBuccalLingualAdd_Click(object sender, RoutedEventArgs e)
         {
             ToothBase t;
-            double tmp;
+            double step;
             switch (VM.DentureEditorVM.ToothManipulatingMode)
             {
                 case ToothManipulatorType.RotationCrownTip:
@@ -674,16 +674,16 @@ namespace cyleLio
 
 
                     // Crown-tip Add is the mirror of crown-tip Reduce.
-                    tmp = 0.0;
+                    step = 0.0;
                     if(t.Location == DentalUpperLowerKind.Upper)
                     {
                         if (t.Side == DentalLeftRightKind.Left)
                         {
-                            tmp = -Helper.RotateMinAbsValue;
+                            step = -Helper.RotateMinAbsValue;
                         }
                         else
                         {
-                            tmp = Helper.RotateMinAbsValue;
+                            step = Helper.RotateMinAbsValue;
                         }
                     }
 
@@ -691,15 +691,15 @@ namespace cyleLio
                     {
                         if (t.Side == DentalLeftRightKind.Left)
                         {
-                            tmp = Helper.RotateMinAbsValue;
+                            step = Helper.RotateMinAbsValue;
                         }
                         else
                         {
-                            tmp = -Helper.RotateMinAbsValue;
+                            step = -Helper.RotateMinAbsValue;
                         }
                     }
 
-                    SelectedToothTranslationBuccalLingualChange(tmp);
+                    SelectedToothTranslationBuccalLingualChange(step);
                     break;
                 case ToothManipulatorType.RotationRootTorque:
                     t = VM.DentureEditorVM.SelectedTooth;
@@ -710,17 +710,17 @@ namespace cyleLio
 
                     // Root-torque Add is the mirror of root-torque Reduce and the opposite of
                     // crown-tip Add.
-                    tmp = 0.0;
+                    step = 0.0;
                     
                     if(t.Location == DentalUpperLowerKind.Upper)
                     {
                         if (t.Side == DentalLeftRightKind.Left)
                         {
-                            tmp = Helper.RotateMinAbsValue;
+                            step = Helper.RotateMinAbsValue;
                         }
                         else
                         {
-                            tmp = -Helper.RotateMinAbsValue;
+                            step = -Helper.RotateMinAbsValue;
                         }
                     }
 
@@ -728,15 +728,15 @@ namespace cyleLio
                     {
                         if (t.Side == DentalLeftRightKind.Left)
                         {
-                            tmp = -Helper.RotateMinAbsValue;
+                            step = -Helper.RotateMinAbsValue;
                         }
                         else
                         {
-                            tmp = Helper.RotateMinAbsValue;
+                            step = Helper.RotateMinAbsValue;
                         }
                     }
 
-                    SelectedToothTranslationBuccalLingualChange(tmp);
+                    SelectedToothTranslationBuccalLingualChange(step);
                     break;
                 default:
                     break;
@@ -753,41 +753,41 @@ namespace cyleLio
             (VM.DentureEditorVM.manipulate as TranslateManipulator).ManipulatorPositionChange(offset);
         }
         // 简单地矫治某个牙齿的角度偏中移:绕Y轴旋转，改变旋转偏移角
-        private void SelectedToothRotationTransveseChange(double tmp)
+        private void SelectedToothRotationTransveseChange(double angle)
         {
             var m = (VM.DentureEditorVM.manipulate as RotateManipulator);
             // The step arrives in degrees and the manipulator works in radians. For example, a 1
             // degree step becomes about 0.01745 rad.
-            tmp = tmp * Math.PI / 180;
+            angle = angle * Math.PI / 180;
 
-            m.ManipulatorPositionChange(tmp);
+            m.ManipulatorPositionChange(angle);
         }
         // 简单地矫治某个牙齿的轴倾斜度:绕X轴旋转，改变冠根倾角
-        private void SelectedToothNDegreeAngleChange(double tmp)
+        private void SelectedToothNDegreeAngleChange(double angle)
         {
             var angulateAxis = (VM.DentureEditorVM.manipulate as AngulateManipulator);
             // Converts degrees to radians in the same way. The manipulator must be an
             // AngulateManipulator, or the "as" cast gives null.
-            tmp = tmp * Math.PI / 180;
+            angle = angle * Math.PI / 180;
 
-            angulateAxis.ManipulatorPositionChange(tmp);
+            angulateAxis.ManipulatorPositionChange(angle);
         }
         // 简单地矫治某个牙齿的近远中倾角: 绕Z轴旋转
-        private void SelectedToothTranslationBuccalLingualChange(double tmp)
+        private void SelectedToothTranslationBuccalLingualChange(double angle)
         {
             // Converts degrees to radians once, before the mode dispatch, so both branches get
             // radians.
-            tmp = tmp * Math.PI / 180;
+            angle = angle * Math.PI / 180;
 
             // Only the two rotation modes below move the tooth. Any other mode makes this call a
             // no-op.
             switch(VM.DentureEditorVM.ToothManipulatingMode)
             {
                 case ToothManipulatorType.RotationRootTorque:
-                    (VM.DentureEditorVM.manipulate as RootTorqueManipulator).ManipulatorPositionChange(tmp);
+                    (VM.DentureEditorVM.manipulate as RootTorqueManipulator).ManipulatorPositionChange(angle);
                     break;
                 case ToothManipulatorType.RotationCrownTip:
-                    (VM.DentureEditorVM.manipulate as CrownTipManipulator).ManipulatorPositionChange(tmp);
+                    (VM.DentureEditorVM.manipulate as CrownTipManipulator).ManipulatorPositionChange(angle);
                     break;
             }
         }

@@ -946,15 +946,13 @@ namespace cyleLio.View
                 // For negative values the rounding keeps the sign, so -0.37 becomes -3.7, is
                 // floored to -4, and divides back to 0.4. This yields 0.4 where the positive
                 // branch would give 0.3.
-                var tmp = Math.Floor(Math.Round(k, 2) * -10) / -10;
-                return tmp;
+                return Math.Floor(Math.Round(k, 2) * -10) / -10;
             }
             else
             {
                 // This rounds to two decimals and then truncates to one: 0.37 becomes 3.7, is
                 // floored to 3, giving 0.3.
-                var tmp = Math.Floor(Math.Round(k, 2) * 10) / 10;
-                return tmp;
+                return Math.Floor(Math.Round(k, 2) * 10) / 10;
             }
         }
 

@@ -93,15 +93,15 @@ namespace cyleLio.View
         private static void OnThumbIndexChange(object d, DependencyPropertyChangedEventArgs e)
         {
             var _this = d as StageEditorHeader;
-            var val = (int)e.NewValue;
+            var newVal = (int)e.NewValue;
             int oldVal = (int)e.OldValue;
-            _this.CalculateMarginLeft(val, _this.thumb);
+            _this.CalculateMarginLeft(newVal, _this.thumb);
 
             // The flag is false only inside SetThumbIndexWithOption when the caller asked for no
             // event.
             if (_this.IsSetByCode)
             {
-                _this.OnThumbIndexChanged(oldVal, val);
+                _this.OnThumbIndexChanged(oldVal, newVal);
             }
         }
 
@@ -186,12 +186,11 @@ namespace cyleLio.View
         }
         void DrawThumbTextInfo(DrawingContext dc, int index, Brush brush)
         {
-            Thickness Xx = thumb.Margin;
+            Thickness thumbMargin = thumb.Margin;
             double y = 30;
-            double x = Xx.Left + thumb.Width / 2;
+            double x = thumbMargin.Left + thumb.Width / 2;
 
-            double x1 = x;
-            dc.DrawLine(new Pen(brush, 3), new Point(x, y), new Point(x1, ActualHeight));
+            dc.DrawLine(new Pen(brush, 3), new Point(x, y), new Point(x, ActualHeight));
         }
 
         private void CalculateMarginLeft(int index, Thumb thumb)

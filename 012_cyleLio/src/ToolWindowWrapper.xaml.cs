@@ -187,8 +187,8 @@ namespace cyleLio
         {
             // Copying the delegate to a local first means a handler unsubscribing on another
             // thread between the null check and the call cannot cause a null dereference.
-            var temp = Hidden;
-            if (temp != null) temp(this, new EventArgs());
+            var handler = Hidden;
+            if (handler != null) handler(this, new EventArgs());
         }
     }
 }

@@ -22,29 +22,29 @@ namespace cyleLio.Windows.Data
                 // parameter falls through to the nine-photo set.
                 if (parameter != null && parameter.Equals("left"))
                 {
-                    var obj = (Dictionary<string, object>)value;
+                    var photos = (Dictionary<string, object>)value;
                     // Every key is always present in the result, with null for a missing photo, so
                     // bindings on a key never fail.
                     return new Dictionary<string, object>
                     {
-                        {"front", obj.ContainsKey("front")?obj["front"]:null},
-                        {"left45", obj.ContainsKey("left45")?obj["left45"]:null},
+                        {"front", photos.ContainsKey("front")?photos["front"]:null},
+                        {"left45", photos.ContainsKey("left45")?photos["left45"]:null},
                     };
                 }
                 else
                 {
-                    var obj = (Dictionary<string, object>)value;
+                    var photos = (Dictionary<string, object>)value;
                     return new Dictionary<string, object>
                     {
-                        {"left", obj.ContainsKey("left")?obj["left"]:null},
-                        {"left90", obj.ContainsKey("left90")?obj["left90"]:null},
-                        {"maxL", obj.ContainsKey("maxL") ? obj["maxL"] : null},
-                        {"bracketLateralLeft", obj.ContainsKey("bracketLateralLeft")?obj["bracketLateralLeft"]:null},
-                        {"maxLM", obj.ContainsKey("maxLM")?obj["maxLM"]:null},
-                        {"maxLMU", obj.ContainsKey("maxLMU")?obj["maxLMU"]:null},
-                        {"maxLML", obj.ContainsKey("maxLML")?obj["maxLML"]:null},
-                        {"photoKey8", obj.ContainsKey("photoKey8")?obj["photoKey8"]:null},
-                        {"photoKey9", obj.ContainsKey("photoKey9")?obj["photoKey9"]:null},
+                        {"left", photos.ContainsKey("left")?photos["left"]:null},
+                        {"left90", photos.ContainsKey("left90")?photos["left90"]:null},
+                        {"maxL", photos.ContainsKey("maxL") ? photos["maxL"] : null},
+                        {"bracketLateralLeft", photos.ContainsKey("bracketLateralLeft")?photos["bracketLateralLeft"]:null},
+                        {"maxLM", photos.ContainsKey("maxLM")?photos["maxLM"]:null},
+                        {"maxLMU", photos.ContainsKey("maxLMU")?photos["maxLMU"]:null},
+                        {"maxLML", photos.ContainsKey("maxLML")?photos["maxLML"]:null},
+                        {"photoKey8", photos.ContainsKey("photoKey8")?photos["photoKey8"]:null},
+                        {"photoKey9", photos.ContainsKey("photoKey9")?photos["photoKey9"]:null},
                     };
                 }
             }

@@ -384,11 +384,11 @@ namespace cyleLio.View
             // The tooth's position is the origin for the conjugation, and the axes are the global
             // X, Y, Z.
             var agreeRotationM = agreedoldCoordinationTransformation * relativeTransformation * oldCoordinationTransformation;
-            devDept.Geometry.Transformation m2, m20;
-            cymeTo.Algorithm3D.TransformAlgorithms.Decompose(agreeRotationM, out m2, out m20);
-            step.TreatInfos[toothBaseIndex].Rotation = cymeTo.Algorithm3D.TransformAlgorithms.RotationMatrixToVector(m20 * M);
+            devDept.Geometry.Transformation translationPart, rotationPart;
+            cymeTo.Algorithm3D.TransformAlgorithms.Decompose(agreeRotationM, out translationPart, out rotationPart);
+            step.TreatInfos[toothBaseIndex].Rotation = cymeTo.Algorithm3D.TransformAlgorithms.RotationMatrixToVector(rotationPart * M);
 
-            var OldAgreedTrans = cymeTo.Algorithm3D.TransformAlgorithms.TranslationMatrixToVector(m2);
+            var OldAgreedTrans = cymeTo.Algorithm3D.TransformAlgorithms.TranslationMatrixToVector(translationPart);
             step.TreatInfos[toothBaseIndex].Translation = step.TreatInfos[toothBaseIndex].Translation + OldAgreedTrans;
         }
 

@@ -510,14 +510,14 @@ namespace cyleLio
                 Point currentPosition = e.GetPosition(dg);
 
                 // 得到当前鼠标位置下的UI对象
-                object obj = dg.InputHitTest(currentPosition);
+                object hitElement = dg.InputHitTest(currentPosition);
 
-                if (obj is DependencyObject)
+                if (hitElement is DependencyObject)
                 {
-                    DependencyObject depObj = (DependencyObject)obj;
+                    DependencyObject depObj = (DependencyObject)hitElement;
                     while (depObj != null)
                     {
-                        var ttt = VisualTreeHelper.GetParent(depObj);
+                        var parent = VisualTreeHelper.GetParent(depObj);
                         if (depObj is DataGridRow)
                         {
                             // This uses the selected item rather than the hit row. It relies on
@@ -576,7 +576,7 @@ namespace cyleLio
                             break;
                         }
 
-                        depObj = ttt;
+                        depObj = parent;
                     }
                 }
             }

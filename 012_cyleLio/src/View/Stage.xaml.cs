@@ -766,7 +766,7 @@ namespace cyleLio.View
             // false is returned.
             try
             {
-                var dl = true;
+                var keepEditing = true;
                 if (VM.IsModify || VM.WorkAreaVM.DentureEditorVM.AddAttachmentList.Count != 0 || VM.WorkAreaVM.DentureEditorVM.DelAttachmentList.Count != 0)
                 {
                     VM.WorkAreaVM.MainWindowVM.PlayBarVM.UpdateStepDialog();
@@ -780,7 +780,7 @@ namespace cyleLio.View
                             VM.WorkAreaVM.DentureEditorVM.UpdateEditStep(MaxValue);
                             VM.WorkAreaVM.DentureEditorVM.Is3DControlsOn = false;
                             VM.WorkAreaVM.DentureEditorVM.ClearListForAddOrDel();
-                            dl = false;
+                            keepEditing = false;
                             EditStep = false;
                             // Doctor-key stages are never marked as edited.
                             IsEdit = !IsDoctorKey;
@@ -793,7 +793,7 @@ namespace cyleLio.View
                             VM.WorkAreaVM.DentureEditorVM.Is3DControlsOn = false;
                             VM.WorkAreaVM.DentureEditorVM.ClearListForAddOrDel();
                             VM.WorkAreaVM.DentureViewerVM.RemoveEditGingival();
-                            dl = false;
+                            keepEditing = false;
                             EditStep = false;
                             break;
                         case DialogBoxResult.Cancel:
@@ -808,19 +808,19 @@ namespace cyleLio.View
                         // Any other dialog result ends the call without saving or restoring, and
                         // the caller is told not to continue editing.
                         default:
-                            dl = false;
+                            keepEditing = false;
                             break;
                     }
                 }
                 else
                 {
-                    dl = false;
+                    keepEditing = false;
                     EditStep = false;
                     // Doctor-key stages keep the edit gingiva when nothing changed.
                     if (!IsDoctorKey)
                         VM.WorkAreaVM.DentureViewerVM.RemoveEditGingival();
                 }
-                return dl;
+                return keepEditing;
             }
             catch (Exception e)
             {

@@ -648,7 +648,7 @@ namespace cyleLio.View
                 throw new ArgumentNullException("描述 未将对象引用设置到对象的实例");
             }
             //判断要添加的线条的id是否已经在entities中存在
-            bool b = false;
+            bool alreadyAdded = false;
 
             // A curve whose Id already matches a CurveBase in Entities is not added again, so
             // repeat calls do not duplicate it.
@@ -657,12 +657,12 @@ namespace cyleLio.View
             {
                 if (id == c.Id)
                 {
-                    b = true;
+                    alreadyAdded = true;
                     break;
                 }
             }
             //已经存在就return
-            if (b)
+            if (alreadyAdded)
             {
                 return;
             }

@@ -166,8 +166,7 @@ namespace cyleLio.View
                     x = level <= StageSet.Count ? StageSet[level - 1].KeyStepIndex : 0;
                 }
 
-                int md = x;
-                FormattedText levelText = new FormattedText(md.ToString(), System.Globalization.CultureInfo.CurrentCulture, FlowDirection.LeftToRight, Tf, FontSize, Brushes.Black);
+                FormattedText levelText = new FormattedText(x.ToString(), System.Globalization.CultureInfo.CurrentCulture, FlowDirection.LeftToRight, Tf, FontSize, Brushes.Black);
                 double drawX = TableContentMarginLeft + TableColumnWidth * level;
 
                 dc.DrawText(levelText, new Point(drawX - FontSize / 2, 13));
@@ -225,12 +224,12 @@ namespace cyleLio.View
             }
             // keyInBetween stays null when no stage contains the index, so the index must belong
             // to some stage.
-            var a = TableColumnWidth / keyInBetween.StepIndexSet.Count;
+            var stepWidth = TableColumnWidth / keyInBetween.StepIndexSet.Count;
             // Each step gets an equal share of its stage's column, width / step count. The offset
             // counts from the stage's first step minus one, so that first step sits one share
             // right of the column's left edge. Example: column 120, four steps 5..8, index 6 gives
             // 30 * 2 = 60 past the column start.
-            thumb.Margin = new Thickness(keyInBetween.StageIndex * TableColumnWidth + a * (index - (keyInBetween.StepIndexSet.First() - 1)) + brithdayPostion, 10, 0, 0);
+            thumb.Margin = new Thickness(keyInBetween.StageIndex * TableColumnWidth + stepWidth * (index - (keyInBetween.StepIndexSet.First() - 1)) + brithdayPostion, 10, 0, 0);
             InvalidateVisual();
         }
 
@@ -292,8 +291,7 @@ namespace cyleLio.View
         {
             Thumb thumb = sender as Thumb;
             Thickness margin = thumb.Margin;
-            var hm = e.HorizontalChange;
-            var newMarginLeft = margin.Left + hm;
+            var newMarginLeft = margin.Left + e.HorizontalChange;
             newMarginLeft = DragRangeCollection(thumb.Width, newMarginLeft);
             Thickness newMargin = new Thickness(newMarginLeft, margin.Top, margin.Right, margin.Bottom);
             // Only the index is set, not the margin. The ThumbIndex callback recomputes the

@@ -844,14 +844,14 @@ namespace cyleLio
         {
             try
             {
-                List<PatientListInfo> l = null;
+                List<PatientListInfo> patients = null;
                 var pageInfo = DAL.GetPatientListInfoByPageIndex(user_id, state, this.PageIndex, this.PageSize, SearchText);
                 // With no page info, PageCount drops to 1 but PatientCount keeps its previous
                 // value.
                 if (pageInfo == null)
                 {
                     this.PageCount = 1;
-                    l = new List<PatientListInfo>();
+                    patients = new List<PatientListInfo>();
                 }
                 else
                 {
@@ -861,9 +861,9 @@ namespace cyleLio
                     int pageCount = pageInfo.count / PageSize + (pageInfo.count % PageSize > 0 ? 1 : 0);
                     PageCount = pageCount <= 0 ? 1 : pageCount;
                     PatientCount = pageInfo.count;
-                    l = JsonConvert.DeserializeObject<List<PatientListInfo>>(pageInfo.data.ToString());
+                    patients = JsonConvert.DeserializeObject<List<PatientListInfo>>(pageInfo.data.ToString());
                 }
-                foreach (var item in l)
+                foreach (var item in patients)
                 {
                     // The status is keyed on the first four characters of event_time. A missing
                     // time is treated as Helper.T4. A string shorter than four characters throws
@@ -936,7 +936,7 @@ namespace cyleLio
                 }
 
                 //按病例id倒序排列
-                this.PatientList = l.OrderByDescending(item => item.id).ToList();
+                this.PatientList = patients.OrderByDescending(item => item.id).ToList();
             }
             catch (WebException ex)
             {

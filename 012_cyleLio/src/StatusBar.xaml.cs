@@ -842,12 +842,12 @@ namespace cyleLio
             // The box's Tag acts as a sign or scale multiplier. Convert.ToInt32(null) returns 0,
             // and 0 is turned into 1, so a box without a Tag uses the typed value as is. For
             // example, text "2.5" with Tag -1 gives an offset of -2.5.
-            int v = Convert.ToInt32(tb.Tag);
-            if(v == 0)
+            int multiplier = Convert.ToInt32(tb.Tag);
+            if(multiplier == 0)
             {
-                v = 1;
+                multiplier = 1;
             }
-            offset *= v;
+            offset *= multiplier;
 
             ToothBase t = null;
 

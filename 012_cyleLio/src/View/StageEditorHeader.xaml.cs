@@ -93,15 +93,15 @@ namespace cyleLio.View
         private static void OnThumbIndexChange(object d, DependencyPropertyChangedEventArgs e)
         {
             var _this = d as StageEditorHeader;
-            var val = (int)e.NewValue;
+            var newVal = (int)e.NewValue;
             int oldVal = (int)e.OldValue;
-            _this.CalculateMarginLeft(val, _this.thumb);
+            _this.CalculateMarginLeft(newVal, _this.thumb);
 
             // The flag is false only inside SetThumbIndexWithOption when the caller asked for no
             // event.
             if (_this.IsSetByCode)
             {
-                _this.OnThumbIndexChanged(oldVal, val);
+                _this.OnThumbIndexChanged(oldVal, newVal);
             }
         }
 
@@ -166,8 +166,7 @@ namespace cyleLio.View
                     x = level <= StageSet.Count ? StageSet[level - 1].KeyStepIndex : 0;
                 }
 
-                int md = x;
-                FormattedText levelText = new FormattedText(md.ToString(), System.Globalization.CultureInfo.CurrentCulture, FlowDirection.LeftToRight, Tf, FontSize, Brushes.Black);
+                FormattedText levelText = new FormattedText(x.ToString(), System.Globalization.CultureInfo.CurrentCulture, FlowDirection.LeftToRight, Tf, FontSize, Brushes.Black);
                 double drawX = TableContentMarginLeft + TableColumnWidth * level;
 
                 dc.DrawText(levelText, new Point(drawX - FontSize / 2, 13));
@@ -186,12 +185,11 @@ namespace cyleLio.View
         }
         void DrawThumbTextInfo(DrawingContext dc, int index, Brush brush)
         {
-            Thickness Xx = thumb.Margin;
+            Thickness thumbMargin = thumb.Margin;
             double y = 30;
-            double x = Xx.Left + thumb.Width / 2;
+            double x = thumbMargin.Left + thumb.Width / 2;
 
-            double x1 = x;
-            dc.DrawLine(new Pen(brush, 3), new Point(x, y), new Point(x1, ActualHeight));
+            dc.DrawLine(new Pen(brush, 3), new Point(x, y), new Point(x, ActualHeight));
         }
 
         private void CalculateMarginLeft(int index, Thumb thumb)
@@ -226,12 +224,12 @@ namespace cyleLio.View
             }
             // keyInBetween stays null when no stage contains the index, so the index must belong
             // to some stage.
-            var a = TableColumnWidth / keyInBetween.StepIndexSet.Count;
+            var stepWidth = TableColumnWidth / keyInBetween.StepIndexSet.Count;
             // Each step gets an equal share of its stage's column, width / step count. The offset
             // counts from the stage's first step minus one, so that first step sits one share
             // right of the column's left edge. Example: column 120, four steps 5..8, index 6 gives
             // 30 * 2 = 60 past the column start.
-            thumb.Margin = new Thickness(keyInBetween.StageIndex * TableColumnWidth + a * (index - (keyInBetween.StepIndexSet.First() - 1)) + brithdayPostion, 10, 0, 0);
+            thumb.Margin = new Thickness(keyInBetween.StageIndex * TableColumnWidth + stepWidth * (index - (keyInBetween.StepIndexSet.First() - 1)) + brithdayPostion, 10, 0, 0);
             InvalidateVisual();
         }
 
@@ -293,8 +291,7 @@ namespace cyleLio.View
         {
             Thumb thumb = sender as Thumb;
             Thickness margin = thumb.Margin;
-            var hm = e.HorizontalChange;
-            var newMarginLeft = margin.Left + hm;
+            var newMarginLeft = margin.Left + e.HorizontalChange;
             newMarginLeft = DragRangeCollection(thumb.Width, newMarginLeft);
             Thickness newMargin = new Thickness(newMarginLeft, margin.Top, margin.Right, margin.Bottom);
             // Only the index is set, not the margin. The ThumbIndex callback recomputes the

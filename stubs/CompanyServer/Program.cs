@@ -1,6 +1,6 @@
 // STAND-IN for the company web server, which can't be had. A small HttpListener program that answers, from a folder of
-// local files, the calls the program makes (012 cyleLio.Common.DAL and InfomationSummary, 011 Common/DataAccess,
-// 003 ClinicalDiagnosisViewModel)
+// local files, the calls the program makes (cyleLio: cyleLio.Common.DAL and InfomationSummary; cymeTo.ThirdPartyCheck: Common/DataAccess;
+// cymeTo.ClinicalDiagnosis: ClinicalDiagnosisViewModel)
 // and keeps what is posted (comments, approvals, uploads, steps, clinical data) in that folder. Its licence and activation
 // answers always refuse.
 //
@@ -197,7 +197,7 @@ namespace CompanyServer
                     }
                 case "action" when req.Headers["model"] == "LoadPatientData":
                     return Summary(body);
-                // 003's clinical data (and 012's clinical summary upload) use the bare base address
+                // cymeTo.ClinicalDiagnosis's clinical data (and cyleLio's clinical summary upload) use the bare base address
                 case "":
                     return Clinical(req.HttpMethod == "POST", p, pid);
 
@@ -281,7 +281,7 @@ namespace CompanyServer
             return Reply(404, "unknown call: " + route, null);
         }
 
-        // 003's clinical data: GET reads the patient's records, POST (data=<json array>&patientId=) replaces by step_num.
+        // cymeTo.ClinicalDiagnosis's clinical data: GET reads the patient's records, POST (data=<json array>&patientId=) replaces by step_num.
         static JObject Clinical(bool post, Dictionary<string, string> p, int pid)
         {
             if (!post)

@@ -4,6 +4,7 @@ using System.Xml.Serialization;
 using cymeTo.Core;
 using System.ComponentModel;
 using cymeTo.Core.Helpers;
+using cymeTo.Core.Extensions;
 
 
 namespace cyleLio.Core.Model
@@ -54,10 +55,10 @@ namespace cyleLio.Core.Model
 						Tooth2Num = targetAttr;
 
 					targetAttr = reader["Value"];
-					// Parses with the current culture, matching Value.ToString in WriteXml, so
-					// files move between cultures only if both share a decimal separator.
+					// WriteXml writes Value with the current culture; a value written with a decimal
+					// point is also read right where the separator is a comma.
 					if (targetAttr != null)
-						Value = double.Parse(targetAttr);
+						Value = targetAttr.ToDouble();
 				}
 			}
 			catch (Exception)

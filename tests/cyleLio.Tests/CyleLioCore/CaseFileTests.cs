@@ -132,6 +132,8 @@ namespace cyleLio.Tests.CyleLioCore
             attachment.ReadXml(XElement.Parse("<Attachment Width=\"1.5\" Height=\"0.25\"/>"));
             Assert.Equal(1.5, attachment.Width);
             Assert.Equal(0.25, attachment.Height);
+            var ipr = (IPR)new XmlSerializer(typeof(IPR)).Deserialize(new StringReader("<IPR Value=\"0.2\"/>"));
+            Assert.Equal(0.2, ipr.Value);
         }
 
         [Fact]

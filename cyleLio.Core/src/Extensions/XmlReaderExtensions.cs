@@ -1,6 +1,7 @@
 using System.Drawing;
 using System.Linq;
 using System.Xml;
+using cymeTo.Core.Extensions;
 using devDept.Eyeshot.Entities;
 using devDept.Geometry;
 
@@ -14,8 +15,8 @@ namespace cyleLio.Core.Extensions
 	{
 		/// <summary>
 		/// Every attribute is optional, and a missing one leaves the entity's current value in
-		/// place. Numbers are parsed with the current culture, as the writer formats them, so a
-		/// file reads back the same only under matching culture settings.
+		/// place. The writer formats numbers with the current culture; they are read with a decimal
+		/// point first, then with the current culture, so a file written either way reads back.
 		/// </summary>
 		public static void ReadCommonProperties(this XmlReader reader, Entity entity)
 		{
@@ -27,14 +28,14 @@ namespace cyleLio.Core.Extensions
 			if (color != null) entity.Color = ColorTranslator.FromHtml(color);
 
 			var lineWeight = reader["LineWeight"];
-			if (lineWeight != null) entity.LineWeight = float.Parse(lineWeight);
+			if (lineWeight != null) entity.LineWeight = lineWeight.ToFloat();
 
 			var visible = reader["Visible"];
 			if (visible != null) entity.Visible = bool.Parse(visible);
 
 			var lineTypePattern = reader["LineTypePattern"];
 			if (lineTypePattern != null)
-				entity.LineTypePattern = lineTypePattern.Split('|').Select(lp => float.Parse(lp)).ToArray();
+				entity.LineTypePattern = lineTypePattern.Split('|').Select(lp => lp.ToFloat()).ToArray();
 
 			var lineTypeMethod = reader["LineTypeMethod"];
 			if (lineTypeMethod != null)
@@ -68,13 +69,13 @@ namespace cyleLio.Core.Extensions
 			{
 				double x = 0, y = 0, z = 0;
 				var xAttribute = reader["X"];
-				if (xAttribute != null) x = double.Parse(xAttribute);
+				if (xAttribute != null) x = xAttribute.ToDouble();
 
 				var yAttribute = reader["Y"];
-				if (yAttribute != null) y = double.Parse(yAttribute);
+				if (yAttribute != null) y = yAttribute.ToDouble();
 
 				var zAttribute = reader["Z"];
-				if (zAttribute != null) z = double.Parse(zAttribute);
+				if (zAttribute != null) z = zAttribute.ToDouble();
 
 				// The element carries only attributes, so a single Read moves past it.
 				reader.Read();
@@ -93,13 +94,13 @@ namespace cyleLio.Core.Extensions
 			{
 				double x = 0, y = 0, z = 0;
 				var xAttribute = reader["X"];
-				if (xAttribute != null) x = double.Parse(xAttribute);
+				if (xAttribute != null) x = xAttribute.ToDouble();
 
 				var yAttribute = reader["Y"];
-				if (yAttribute != null) y = double.Parse(yAttribute);
+				if (yAttribute != null) y = yAttribute.ToDouble();
 
 				var zAttribute = reader["Z"];
-				if (zAttribute != null) z = double.Parse(zAttribute);
+				if (zAttribute != null) z = zAttribute.ToDouble();
 
 				reader.Read();
 				return new Vector3D(x, y, z);
@@ -116,10 +117,10 @@ namespace cyleLio.Core.Extensions
 			{
 				float x = 0, y = 0;
 				string xAttribute = reader["X"];
-				if (xAttribute != null) x = float.Parse(xAttribute);
+				if (xAttribute != null) x = xAttribute.ToFloat();
 
 				string yAttribute = reader["Y"];
-				if (yAttribute != null) y = float.Parse(yAttribute);
+				if (yAttribute != null) y = yAttribute.ToFloat();
 
 				reader.Read();
 				return new PointF(x, y);
@@ -174,7 +175,7 @@ namespace cyleLio.Core.Extensions
 				var radiusAttr = reader["Radius"];
 				// Radius must be read before ReadStartElement, because attributes are no longer
 				// reachable once the reader moves into the children.
-				if (radiusAttr != null) radius = float.Parse(radiusAttr);
+				if (radiusAttr != null) radius = radiusAttr.ToFloat();
 
 				if (reader.IsEmptyElement)
 					reader.Read();
@@ -210,7 +211,7 @@ namespace cyleLio.Core.Extensions
 			{
 				double radius = 0;
 				var radiusAttr = reader["Radius"];
-				if (radiusAttr != null) radius = float.Parse(radiusAttr);
+				if (radiusAttr != null) radius = radiusAttr.ToFloat();
 
 				if (reader.IsEmptyElement)
 					reader.Read();
@@ -286,10 +287,10 @@ namespace cyleLio.Core.Extensions
 			{
 				double x = 0, y = 0;
 				var t0Attribute = reader["t0"];
-				if (t0Attribute != null) x = double.Parse(t0Attribute);
+				if (t0Attribute != null) x = t0Attribute.ToDouble();
 
 				var t1Attribute = reader["t1"];
-				if (t1Attribute != null) y = double.Parse(t1Attribute);
+				if (t1Attribute != null) y = t1Attribute.ToDouble();
 
 				dom = new Interval(x, y);
 				reader.Read();

@@ -19,8 +19,8 @@ namespace cyleLio.Core.Extensions
 		{
 			writer.WriteAttributeString("ColorMethod", entity.ColorMethod.ToString());
 			writer.WriteAttributeString("Color", ColorTranslator.ToHtml(entity.Color));
-			// ToString uses the current culture, matching the culture-dependent parsing on the
-			// reading side.
+			// ToString uses the current culture; the reading side accepts it as well as a decimal
+			// point.
 			writer.WriteAttributeString("LineWeight", entity.LineWeight.ToString());
 			writer.WriteAttributeString("Visible", entity.Visible.ToString());
 			if (entity.LineTypePattern != null)

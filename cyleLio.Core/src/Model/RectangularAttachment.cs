@@ -1,5 +1,6 @@
 using System;
 using System.Xml;
+using cymeTo.Core.Extensions;
 using devDept.Geometry;
 using devDept.Eyeshot.Entities;
 
@@ -16,7 +17,7 @@ namespace cyleLio.Core.Model
 
 			var attr = reader["Size"];
 			if (attr != null)
-				Size = double.Parse(attr);
+				Size = attr.ToDouble();
 		}
 
 		protected override void WriteProperties(XmlWriter writer)

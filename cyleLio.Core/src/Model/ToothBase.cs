@@ -743,8 +743,8 @@ namespace cyleLio.Core.Model
         /// <summary>
         /// Only attributes present in the element are applied. An absent attribute leaves the
         /// current value, except IntersectionPoints, which is reset to an empty list. Numbers are
-        /// parsed with the current culture, so a file reads back only under the same number format
-        /// it was written with.
+        /// read with a decimal point first, then with the current culture, so a file written
+        /// under either number format reads back.
         /// </summary>
         protected override void ReadProperties(XElement element)
         {
@@ -759,31 +759,31 @@ namespace cyleLio.Core.Model
 
                 var XIntrusionExtrusion = element.Attribute("IntrusionExtrusion");
                 if (XIntrusionExtrusion != null)
-                    IntrusionExtrusion = double.Parse(XIntrusionExtrusion.Value);
+                    IntrusionExtrusion = XIntrusionExtrusion.Value.ToDouble();
 
                 var XTranslationBuccalLingual = element.Attribute("TranslationBuccalLingual");
                 if (XTranslationBuccalLingual != null)
-                    TranslationBuccalLingual = double.Parse(XTranslationBuccalLingual.Value);
+                    TranslationBuccalLingual = XTranslationBuccalLingual.Value.ToDouble();
 
                 var XTranslationMesialDistal = element.Attribute("TranslationMesialDistal");
                 if (XTranslationMesialDistal != null)
-                    TranslationMesialDistal = double.Parse(XTranslationMesialDistal.Value);
+                    TranslationMesialDistal = XTranslationMesialDistal.Value.ToDouble();
 
                 var XRotationMesialDistal = element.Attribute("RotationMesialDistal");
                 if (XRotationMesialDistal != null)
-                    RotationMesialDistal = double.Parse(XRotationMesialDistal.Value);
+                    RotationMesialDistal = XRotationMesialDistal.Value.ToDouble();
 
                 var XAngulationMesialDistal = element.Attribute("AngulationMesialDistal");
                 if (XAngulationMesialDistal != null)
-                    AngulationMesialDistal = double.Parse(XAngulationMesialDistal.Value);
+                    AngulationMesialDistal = XAngulationMesialDistal.Value.ToDouble();
 
                 var XOverturnRootTorqueAngle = element.Attribute("OverturnRootTorqueAngle");
                 if (XOverturnRootTorqueAngle != null)
-                    OverturnRootTorqueAngle = double.Parse(XOverturnRootTorqueAngle.Value);
+                    OverturnRootTorqueAngle = XOverturnRootTorqueAngle.Value.ToDouble();
 
                 var XOverturnCrownTipAngle = element.Attribute("OverturnCrownTipAngle");
                 if (XOverturnCrownTipAngle != null)
-                    OverturnCrownTipAngle = double.Parse(XOverturnCrownTipAngle.Value);
+                    OverturnCrownTipAngle = XOverturnCrownTipAngle.Value.ToDouble();
 
                 var XLocation = element.Attribute("Location");
                 if (XLocation != null)
@@ -946,31 +946,31 @@ namespace cyleLio.Core.Model
 
             var XIntrusionExtrusion = reader["IntrusionExtrusion"];
             if (XIntrusionExtrusion != null)
-                IntrusionExtrusion = double.Parse(XIntrusionExtrusion);
+                IntrusionExtrusion = XIntrusionExtrusion.ToDouble();
 
             var XTranslationBuccalLingual = reader["TranslationBuccalLingual"];
             if (XTranslationBuccalLingual != null)
-                TranslationBuccalLingual = double.Parse(XTranslationBuccalLingual);
+                TranslationBuccalLingual = XTranslationBuccalLingual.ToDouble();
 
             var XTranslationMesialDistal = reader["TranslationMesialDistal"];
             if (XTranslationMesialDistal != null)
-                TranslationMesialDistal = double.Parse(XTranslationMesialDistal);
+                TranslationMesialDistal = XTranslationMesialDistal.ToDouble();
 
             var XRotationMesialDistal = reader["RotationMesialDistal"];
             if (XRotationMesialDistal != null)
-                RotationMesialDistal = double.Parse(XRotationMesialDistal);
+                RotationMesialDistal = XRotationMesialDistal.ToDouble();
 
             var XAngulationMesialDistal = reader["AngulationMesialDistal"];
             if (XAngulationMesialDistal != null)
-                AngulationMesialDistal = double.Parse(XAngulationMesialDistal);
+                AngulationMesialDistal = XAngulationMesialDistal.ToDouble();
 
             var XOverturnRootTorqueAngle = reader["OverturnRootTorqueAngle"];
             if (XOverturnRootTorqueAngle != null)
-                OverturnRootTorqueAngle = double.Parse(XOverturnRootTorqueAngle);
+                OverturnRootTorqueAngle = XOverturnRootTorqueAngle.ToDouble();
 
             var XOverturnCrownTipAngle = reader["OverturnCrownTipAngle"];
             if (XOverturnCrownTipAngle != null)
-                OverturnCrownTipAngle = double.Parse(XOverturnCrownTipAngle);
+                OverturnCrownTipAngle = XOverturnCrownTipAngle.ToDouble();
 
             var XLocation = reader["Location"];
             if (XLocation != null)

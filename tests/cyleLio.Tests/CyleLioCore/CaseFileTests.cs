@@ -134,6 +134,14 @@ namespace cyleLio.Tests.CyleLioCore
             Assert.Equal(0.25, attachment.Height);
             var ipr = (IPR)new XmlSerializer(typeof(IPR)).Deserialize(new StringReader("<IPR Value=\"0.2\"/>"));
             Assert.Equal(0.2, ipr.Value);
+            Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
+            var plan = SmallPlan();
+            plan.Denture.UpperMandible.Teeth[0].IntrusionExtrusion = 0.5;
+            string planXml = Xml(plan);
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            var loadedPlan = new DentalPlan();
+            loadedPlan.ReadXml(XElement.Parse(planXml));
+            Assert.Equal(0.5, loadedPlan.Denture.UpperMandible.Teeth[0].IntrusionExtrusion);
         }
 
         [Fact]

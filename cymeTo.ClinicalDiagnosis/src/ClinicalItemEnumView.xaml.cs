@@ -126,25 +126,8 @@ namespace cymeTo.ClinicalDiagnosis
         public ClinicalItemEnumView()
         {
             InitializeComponent();
-            // The static event keeps a reference to this view for as long as it stays subscribed.
-            LocalizableResourceCulture.CultureChanged += LocalizableResourceCulture_CultureChanged;
-            // A culture change made while unloaded is caught up on the next load.
-            bool unloaded = false;
-            CultureInfo unloadedCulture = null;
-            Loaded += (s, e) =>
-            {
-                LocalizableResourceCulture.CultureChanged -= LocalizableResourceCulture_CultureChanged;
-                LocalizableResourceCulture.CultureChanged += LocalizableResourceCulture_CultureChanged;
-                if (unloaded && !ReferenceEquals(unloadedCulture, LocalizableResourceCulture.Culture))
-                    LocalizableResourceCulture_CultureChanged(s, e);
-                unloaded = false;
-            };
-            Unloaded += (s, e) =>
-            {
-                LocalizableResourceCulture.CultureChanged -= LocalizableResourceCulture_CultureChanged;
-                unloaded = true;
-                unloadedCulture = LocalizableResourceCulture.Culture;
-            };
+            // The static event keeps a reference to this view only while it is loaded.
+            LocalizableResourceCulture.FollowWhileLoaded(this, LocalizableResourceCulture_CultureChanged);
         }
         /// <summary>
         /// Pushes the user's pick back into SelectedItemIndex; a cleared selection sends -1, which

@@ -41,31 +41,8 @@ namespace cymeTo.ClinicalDiagnosis
 		protected override void OnInitialized(EventArgs e)
 		{
 			base.OnInitialized(e);
-			// The handler is added here and on load, and removed on unload, so the static event
-			// only keeps list boxes that are in the visual tree reachable.
-			LocalizableResourceCulture.CultureChanged += LocalizableResourceCulture_CultureChanged;
-			this.Loaded += ListBoxEx_Loaded;
-			this.Unloaded += ListBoxEx_Unloaded;
-		}
-
-		// A culture change made while unloaded is caught up on the next load.
-		private bool unloaded;
-		private System.Globalization.CultureInfo unloadedCulture;
-
-		private void ListBoxEx_Loaded(object sender, RoutedEventArgs e)
-		{
-			LocalizableResourceCulture.CultureChanged -= LocalizableResourceCulture_CultureChanged;
-			LocalizableResourceCulture.CultureChanged += LocalizableResourceCulture_CultureChanged;
-			if (unloaded && !ReferenceEquals(unloadedCulture, LocalizableResourceCulture.Culture))
-				LocalizableResourceCulture_CultureChanged(sender, e);
-			unloaded = false;
-		}
-
-		private void ListBoxEx_Unloaded(object sender, RoutedEventArgs e)
-		{
-			LocalizableResourceCulture.CultureChanged -= LocalizableResourceCulture_CultureChanged;
-			unloaded = true;
-			unloadedCulture = LocalizableResourceCulture.Culture;
+			// The static event only keeps list boxes that are in the visual tree reachable.
+			LocalizableResourceCulture.FollowWhileLoaded(this, LocalizableResourceCulture_CultureChanged);
 		}
 
 		private void LocalizableResourceCulture_CultureChanged(object sender, EventArgs e)

@@ -182,28 +182,10 @@ namespace cymeTo.SkullMeasurements
 
                 // The handler is attached to a static event while this control is loaded, so the
                 // static event does not keep an unloaded control reachable.
-                EventHandler cultureChanged = (sender, args) =>
+                cymeTo.Resources.LocalizableResourceCulture.FollowWhileLoaded(this, (sender, args) =>
                 {
                     UpdateLocalization();
-                };
-                cymeTo.Resources.LocalizableResourceCulture.CultureChanged += cultureChanged;
-                // A language change made while unloaded is caught up on the next load.
-                bool unloaded = false;
-                System.Globalization.CultureInfo unloadedCulture = null;
-                Loaded += (s, e) =>
-                {
-                    cymeTo.Resources.LocalizableResourceCulture.CultureChanged -= cultureChanged;
-                    cymeTo.Resources.LocalizableResourceCulture.CultureChanged += cultureChanged;
-                    if (unloaded && !ReferenceEquals(unloadedCulture, cymeTo.Resources.LocalizableResourceCulture.Culture))
-                        UpdateLocalization();
-                    unloaded = false;
-                };
-                Unloaded += (s, e) =>
-                {
-                    cymeTo.Resources.LocalizableResourceCulture.CultureChanged -= cultureChanged;
-                    unloaded = true;
-                    unloadedCulture = cymeTo.Resources.LocalizableResourceCulture.Culture;
-                };
+                });
             }
             catch (Exception ex)
             {

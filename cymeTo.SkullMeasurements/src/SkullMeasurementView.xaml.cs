@@ -35,24 +35,7 @@ namespace cymeTo.SkullMeasurements
 
             // Static event, so this view is notified whenever the display language changes while it
             // is loaded; the handler re-reads every result's texts and the point names.
-            cymeTo.Resources.LocalizableResourceCulture.CultureChanged += LocalizableResourceCulture_CultureChanged;
-            // A language change made while unloaded is caught up on the next load.
-            bool unloaded = false;
-            System.Globalization.CultureInfo unloadedCulture = null;
-            Loaded += (s, e) =>
-            {
-                cymeTo.Resources.LocalizableResourceCulture.CultureChanged -= LocalizableResourceCulture_CultureChanged;
-                cymeTo.Resources.LocalizableResourceCulture.CultureChanged += LocalizableResourceCulture_CultureChanged;
-                if (unloaded && !ReferenceEquals(unloadedCulture, cymeTo.Resources.LocalizableResourceCulture.Culture))
-                    LocalizableResourceCulture_CultureChanged(this, EventArgs.Empty);
-                unloaded = false;
-            };
-            Unloaded += (s, e) =>
-            {
-                cymeTo.Resources.LocalizableResourceCulture.CultureChanged -= LocalizableResourceCulture_CultureChanged;
-                unloaded = true;
-                unloadedCulture = cymeTo.Resources.LocalizableResourceCulture.Culture;
-            };
+            cymeTo.Resources.LocalizableResourceCulture.FollowWhileLoaded(this, LocalizableResourceCulture_CultureChanged);
         }
 
         void LocalizableResourceCulture_CultureChanged(object sender, EventArgs e)

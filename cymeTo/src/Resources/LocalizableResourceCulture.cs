@@ -52,5 +52,31 @@ namespace cymeTo.Resources
 		/// Raised when the culture changes.
 		/// </summary>
 		public static event EventHandler CultureChanged;
+
+		/// <summary>
+		/// Calls handler on CultureChanged while element is loaded, so the static event keeps no
+		/// unloaded element reachable; a change made while it was unloaded is caught up on the next
+		/// load.
+		/// </summary>
+		public static void FollowWhileLoaded(FrameworkElement element, EventHandler handler)
+		{
+			CultureChanged += handler;
+			bool unloaded = false;
+			CultureInfo unloadedCulture = null;
+			element.Loaded += (s, e) =>
+			{
+				CultureChanged -= handler;
+				CultureChanged += handler;
+				if (unloaded && !ReferenceEquals(unloadedCulture, Culture))
+					handler(element, EventArgs.Empty);
+				unloaded = false;
+			};
+			element.Unloaded += (s, e) =>
+			{
+				CultureChanged -= handler;
+				unloaded = true;
+				unloadedCulture = Culture;
+			};
+		}
 	}
 }

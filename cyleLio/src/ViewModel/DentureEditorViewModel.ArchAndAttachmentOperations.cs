@@ -197,7 +197,7 @@ namespace cyleLio.ViewModel
             {
                 if (g != rotationTraverseManipulator)
                 {
-                    g.Target.TransformBy(args.RelativeTransformation);
+                    g.TransformBy(args.RelativeTransformation);
                 }
             });
         }

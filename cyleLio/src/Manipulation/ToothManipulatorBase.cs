@@ -97,8 +97,8 @@ namespace cyleLio.Manipulation
             {
                 if (_delta != value)
                 {
-                    OnDeltaChanged(_delta);
                     _delta = value;
+                    OnDeltaChanged(_delta);
                     OnPropertyChanged("Delta");
                 }
             }

@@ -273,9 +273,8 @@ namespace cymeTo.StaticGingiva
                 curve.ClosestPointTo(curve.StartPoint, out startPara);
                 double endPara;
                 curve.ClosestPointTo(curve.EndPoint, out endPara);
-                // Steps by endPara/50, not by the span. The count is about 50 only when startPara
-                // is 0, and endPara of 0 or less yields no samples.
-                for (double dou = startPara; dou < endPara; dou += (endPara / 50))
+                // Steps by a fiftieth of the span, so about 50 samples wherever the domain lies.
+                for (double dou = startPara; dou < endPara; dou += ((endPara - startPara) / 50))
                 {
                     ptsCurve.Add(curve.PointAt(dou));
                 }

@@ -1,5 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
+using System.Threading.Tasks;
+using cymeTo.MeshAlgorithm;
 using cymeTo.StaticGingiva;
 using devDept.Eyeshot.Entities;
 using devDept.Geometry;
@@ -48,6 +51,21 @@ namespace cyleLio.Tests.StaticGingiva
             Assert.Equal(Enumerable.Range(1, 15).Select(k => 2 + k / 16.0), junction.Select(p => p.X));
             Assert.Equal(first.Count + junction.Count + second.Count, jaw.originalPoints.Count);
             Assert.Same(second[0], jaw.originalPoints[first.Count + junction.Count]);
+        }
+
+        // A curve parameterised on [-1, 0] is sampled along its span and laid on the plate X = 0,
+        // instead of stepping by zero for ever.
+        [Fact]
+        public async Task CurveLaidOnAMeshEndsWhenItsDomainEndsAtZero()
+        {
+            var curve = new Curve(2, new double[] { -1, -1, -1, 0, 0, 0 },
+                new[] { new Point4D(2, 0.5, 1, 1), new Point4D(2, 2, 3, 1), new Point4D(2, 3.5, 1, 1) });
+            var plate = new ComputableMesh(Algorithm3D.Meshes.Plate(0, 5, 4));
+            MethodInfo project = typeof(GeometryAlgorithm).GetMethod("ProjectCurveToMesh", BindingFlags.NonPublic | BindingFlags.Static);
+            var run = Task.Run(() => (Mesh)project.Invoke(null, new object[] { curve, new Vector3D(-1, 0, 0), plate, new Point3D(1, 2, 2), 0.01 }));
+            Assert.Same(run, await Task.WhenAny(run, Task.Delay(10000)));
+            Assert.NotEmpty(run.Result.Triangles);
+            Assert.All(run.Result.Vertices, p => Assert.InRange(p.X, -0.11, 0.11));
         }
 
         static NormalPoint Np(double x, double y) => new NormalPoint(new Point3D(x, y, 0), new Vector3D(0, 1, 0));

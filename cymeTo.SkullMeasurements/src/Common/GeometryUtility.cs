@@ -185,8 +185,13 @@ namespace cymeTo.SkullMeasurements.Common
             double y2 = line1EndPoint.Y;
             double x3 = VerticalPoint.X;
             double y3 = VerticalPoint.Y;
-            // Slope of the line; for a vertical line this is infinite.
+            // Slope of the line; for a vertical line this is infinite, so the foot is taken
+            // straight across at the point's height.
             double k = (y2 - y1) / (x2 - x1);
+            if (x2 == x1)
+            {
+                return new Point(x1, y3);
+            }
 
             // Foot of the perpendicular from the point onto the line. Example: line (0,0)-(1,1)
             // with the point (0,2) gives (1,1).

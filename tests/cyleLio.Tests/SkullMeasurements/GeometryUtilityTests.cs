@@ -25,6 +25,9 @@ namespace cyleLio.Tests.SkullMeasurements
             Assert.Equal(1, foot.X, 9);
             Assert.Equal(1, foot.Y, 9);
             Assert.Equal(Math.Sqrt(2), GeometryUtility.GetLengthWithTwoPoints(new Point(0, 2), foot), 9);
+            // N and A one above the other: the foot is straight across, not NaN.
+            foot = GeometryUtility.CalculateIntersectionPointWithPointVerticalLine(new Point(3, 0), new Point(3, 5), new Point(0, 2));
+            Assert.Equal(new Point(3, 2), foot);
         }
 
         // U1-L1, FMA, IMPA …: where the two lines cross, whichever of them is horizontal or vertical.

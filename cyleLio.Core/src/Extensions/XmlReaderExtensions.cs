@@ -15,8 +15,9 @@ namespace cyleLio.Core.Extensions
 	{
 		/// <summary>
 		/// Every attribute is optional, and a missing one leaves the entity's current value in
-		/// place. The writer formats numbers with the current culture; they are read with a decimal
-		/// point first, then with the current culture, so a file written either way reads back.
+		/// place. The writer formats numbers in the invariant culture; they are read with a decimal
+		/// point first, then with the current culture, so files written before in the current
+		/// culture still read back.
 		/// </summary>
 		public static void ReadCommonProperties(this XmlReader reader, Entity entity)
 		{

@@ -1,4 +1,6 @@
 using System.Drawing;
+using System.Globalization;
+using System.Linq;
 using System.Xml;
 using devDept.Eyeshot.Entities;
 using devDept.Geometry;
@@ -19,13 +21,14 @@ namespace cyleLio.Core.Extensions
 		{
 			writer.WriteAttributeString("ColorMethod", entity.ColorMethod.ToString());
 			writer.WriteAttributeString("Color", ColorTranslator.ToHtml(entity.Color));
-			// ToString uses the current culture; the reading side accepts it as well as a decimal
-			// point.
-			writer.WriteAttributeString("LineWeight", entity.LineWeight.ToString());
+			// Numbers are written in the invariant culture, so the file reads back on a machine
+			// with any decimal separator; the reading side still accepts files written before in
+			// the current culture.
+			writer.WriteAttributeString("LineWeight", entity.LineWeight.ToString(CultureInfo.InvariantCulture));
 			writer.WriteAttributeString("Visible", entity.Visible.ToString());
 			if (entity.LineTypePattern != null)
 			{
-				writer.WriteAttributeString("LineTypePattern", string.Join<float>("|", entity.LineTypePattern));
+				writer.WriteAttributeString("LineTypePattern", string.Join("|", entity.LineTypePattern.Select(p => p.ToString(CultureInfo.InvariantCulture))));
 			}
 			writer.WriteAttributeString("LineTypeMethod", entity.LineTypeMethod.ToString());
 		}
@@ -33,26 +36,26 @@ namespace cyleLio.Core.Extensions
 		public static void WritePoint3D(this XmlWriter writer, Point3D point)
 		{
 			writer.WriteStartElement("Point3D");
-			writer.WriteAttributeString("X", point.X.ToString());
-			writer.WriteAttributeString("Y", point.Y.ToString());
-			writer.WriteAttributeString("Z", point.Z.ToString());
+			writer.WriteAttributeString("X", point.X.ToString(CultureInfo.InvariantCulture));
+			writer.WriteAttributeString("Y", point.Y.ToString(CultureInfo.InvariantCulture));
+			writer.WriteAttributeString("Z", point.Z.ToString(CultureInfo.InvariantCulture));
 			writer.WriteEndElement();
 		}
 
 		public static void WriteVector3D(this XmlWriter writer, Vector3D vector)
 		{
 			writer.WriteStartElement("Vector3D");
-			writer.WriteAttributeString("X", vector.X.ToString());
-			writer.WriteAttributeString("Y", vector.Y.ToString());
-			writer.WriteAttributeString("Z", vector.Z.ToString());
+			writer.WriteAttributeString("X", vector.X.ToString(CultureInfo.InvariantCulture));
+			writer.WriteAttributeString("Y", vector.Y.ToString(CultureInfo.InvariantCulture));
+			writer.WriteAttributeString("Z", vector.Z.ToString(CultureInfo.InvariantCulture));
 			writer.WriteEndElement();
 		}
 
 		public static void WritePointF(this XmlWriter writer, PointF point)
 		{
 			writer.WriteStartElement("PointF");
-			writer.WriteAttributeString("X", point.X.ToString());
-			writer.WriteAttributeString("Y", point.Y.ToString());
+			writer.WriteAttributeString("X", point.X.ToString(CultureInfo.InvariantCulture));
+			writer.WriteAttributeString("Y", point.Y.ToString(CultureInfo.InvariantCulture));
 			writer.WriteEndElement();
 		}
 
@@ -78,7 +81,7 @@ namespace cyleLio.Core.Extensions
 			writer.WriteCommonProperties(circle);
 
 			// Radius is an attribute and must be written before the Center child element.
-			writer.WriteAttributeString("Radius", circle.Radius.ToString());
+			writer.WriteAttributeString("Radius", circle.Radius.ToString(CultureInfo.InvariantCulture));
 
 			writer.WriteStartElement("Center");
 			writer.WritePoint3D(circle.Center);
@@ -94,7 +97,7 @@ namespace cyleLio.Core.Extensions
 			writer.WriteStartElement("Arc");
 			writer.WriteCommonProperties(arc);
 
-			writer.WriteAttributeString("Radius", arc.Radius.ToString());
+			writer.WriteAttributeString("Radius", arc.Radius.ToString(CultureInfo.InvariantCulture));
 
 			writer.WriteStartElement("Center");
 			writer.WritePoint3D(arc.Center);
@@ -131,8 +134,8 @@ namespace cyleLio.Core.Extensions
 		public static void WriteInterval(this XmlWriter writer, Interval i)
 		{
 			writer.WriteStartElement("Interval");
-			writer.WriteAttributeString("t0", i.t0.ToString());
-			writer.WriteAttributeString("t1", i.t1.ToString());
+			writer.WriteAttributeString("t0", i.t0.ToString(CultureInfo.InvariantCulture));
+			writer.WriteAttributeString("t1", i.t1.ToString(CultureInfo.InvariantCulture));
 			writer.WriteEndElement();
 		}
 

@@ -6,10 +6,12 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using System.Xml;
 using System.Xml.Linq;
 using System.Xml.Serialization;
 using devDept.Geometry;
 using cyleLio.Core;
+using cyleLio.Core.Extensions;
 using cyleLio.Core.Model;
 using Xunit;
 
@@ -142,6 +144,27 @@ namespace cyleLio.Tests.CyleLioCore
             var loadedPlan = new DentalPlan();
             loadedPlan.ReadXml(XElement.Parse(planXml));
             Assert.Equal(0.5, loadedPlan.Denture.UpperMandible.Teeth[0].IntrusionExtrusion);
+        }
+
+        [Fact]
+        public void Geometry_SavedUnderADecimalComma_ReadsUnderADecimalPoint()
+        {
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            var text = new StringWriter();
+            using (var writer = XmlWriter.Create(text))
+                writer.WriteLine(new devDept.Eyeshot.Entities.Line(new Point3D(0.5, 1.25, -2), new Point3D(1, 2, 3)));
+            var tooth = CubeTooth("01", 0);
+            tooth.LineWeight = 1.5f;
+            tooth.LineTypePattern = new[] { 0.5f, -0.25f };
+            string toothXml = Xml(tooth);
+
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
+            var line = XmlReader.Create(new StringReader(text.ToString())).ReadLine();
+            var loadedTooth = (Tooth)new XmlSerializer(typeof(Tooth)).Deserialize(new StringReader(toothXml));
+
+            Assert.Equal(new Point3D(0.5, 1.25, -2), line.StartPoint);
+            Assert.Equal(1.5f, loadedTooth.LineWeight);
+            Assert.Equal(new[] { 0.5f, -0.25f }, loadedTooth.LineTypePattern);
         }
 
         [Fact]

@@ -168,6 +168,19 @@ namespace cyleLio.Tests.CyleLioCore
         }
 
         [Fact]
+        public void Dent_WithWalaPoints_LoadsBackWithItsWidgets()
+        {
+            var dent = SmallDenture();
+            dent.WalaList = new List<Point3D> { new Point3D(1, 2, 3), new Point3D(4, 5, 6) };
+            dent.WidgetInfos.Add(new WidgetInfo("Ruler", "w1"));
+
+            var loaded = (Dent)new XmlSerializer(typeof(Dent)).Deserialize(new StringReader(Xml(dent)));
+
+            Assert.Equal(new[] { new Point3D(1, 2, 3), new Point3D(4, 5, 6) }, loaded.WalaList);
+            Assert.Equal("w1", Assert.Single(loaded.WidgetInfos).Id);
+        }
+
+        [Fact]
         public void Plan_ReadFromXElement_TakesAttributesRecordAndDenture()
         {
             string xml = Xml(SmallPlan());

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using devDept.Geometry;
 using devDept.Eyeshot.Entities;
@@ -274,8 +275,8 @@ namespace cyleLio.Core.Model
         }
 
         /// <summary>
-        /// Flattens the transformation matrix row by row into comma-separated values. For example,
-        /// a 4x4 identity gives 16 numbers starting "1,0,0,0,0,1,…".
+        /// Flattens the transformation matrix row by row into comma-separated values in the invariant
+        /// culture. For example, a 4x4 identity gives 16 numbers starting "1,0,0,0,0,1,…".
         /// </summary>
         public static string TransformationToString(Transformation transformation)
         {
@@ -291,7 +292,7 @@ namespace cyleLio.Core.Model
                     list.Add(item);
                 }
             }
-            return string.Join(",", list);
+            return string.Join(",", list.Select(v => v.ToString(CultureInfo.InvariantCulture)));
         }
 
         /// <summary>

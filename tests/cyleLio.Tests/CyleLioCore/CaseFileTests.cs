@@ -168,6 +168,14 @@ namespace cyleLio.Tests.CyleLioCore
         }
 
         [Fact]
+        public void StepTransformation_UnderADecimalComma_KeepsSixteenValues()
+        {
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+
+            Assert.Equal("1,0,0,0.5,0,1,0,0,0,0,1,0,0,0,0,1", DentalTreatmentStep.TransformationToString(new Translation(0.5, 0, 0)));
+        }
+
+        [Fact]
         public void Dent_WithWalaPoints_LoadsBackWithItsWidgets()
         {
             var dent = SmallDenture();

@@ -926,22 +926,23 @@ namespace cyleLio.Core.Model
 
             if (transList.Count == 0)
             {
-                // Matches the first run of digits that starts with 1 to 9. For a line like
-                // "牙位1.6调整" it yields "1", the part before the dot.
-                Regex reg = new Regex(@"[1-9]\d*");
-               Match mt=null;
+                // Each line's tooth number is read by GetToothNum, so a line like "牙位1.6调整"
+                // yields 03, and it is compared with num as a number.
                string addStr = string.Empty;
 
                 for (int i = 0; i < ToothGeneratedComment.Count; i++)
                 {
-                    addStr = ToothGeneratedComment[i];
-                     mt = reg.Match(addStr);
-                    if (num.Equals(mt.Groups[0].Value))
+                    int toothNumInt = -1;
+                    if (int.TryParse(GetToothNum(ToothGeneratedComment[i]), out toothNumInt) && toothNumInt == numInt)
                     {
+                        addStr = ToothGeneratedComment[i];
                         break;
                     }
                 }
                 int index = ToothGeneratedComment.IndexOf(addStr);
+                // No line for this tooth, so nothing to remove.
+                if (index < 0)
+                { return; }
                 //只是移动下颌牙
                 if (numInt > 16)
                 {
@@ -952,7 +953,7 @@ namespace cyleLio.Core.Model
                     }
                     if (index == bottom)
                     {
-                        if (ToothGeneratedComment.Count <= 2 || Convert.ToInt32(new Regex(@"[1-9]\d*").Match(ToothGeneratedComment[index = index - 1]).Groups[0].Value) <= 16)
+                        if (ToothGeneratedComment.Count <= 2 || Convert.ToInt32(GetToothNum(ToothGeneratedComment[index = index - 1])) <= 16)
                         {
                             ToothGeneratedComment.Remove(_lowerChanged);
                         }
@@ -967,7 +968,7 @@ namespace cyleLio.Core.Model
                     // lower tooth.
                     if (index == 0)
                     {
-                        if (ToothGeneratedComment.Count <= 2 || Convert.ToInt32(new Regex(@"[1-9]\d*").Match(ToothGeneratedComment[index = index + 1]).Groups[0].Value) > 16)
+                        if (ToothGeneratedComment.Count <= 2 || Convert.ToInt32(GetToothNum(ToothGeneratedComment[index = index + 1])) > 16)
                         {
                             ToothGeneratedComment.Remove(_upperChanged);
                         }

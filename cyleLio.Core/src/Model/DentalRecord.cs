@@ -924,7 +924,7 @@ namespace cyleLio.Core.Model
             if (transList != null && transList.Count > 0)
             { return; }
 
-            if (transList.Count == 0)
+            if (transList == null || transList.Count == 0)
             {
                 // Each line's tooth number is read by GetToothNum, so a line like "牙位1.6调整"
                 // yields 03, and it is compared with num as a number.

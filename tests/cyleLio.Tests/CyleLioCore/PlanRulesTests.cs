@@ -74,6 +74,10 @@ namespace cyleLio.Tests.CyleLioCore
             record.RefereshSpecifiedToothComment("24", new List<Transformation>());
             record.RefereshSpecifiedToothComment("23", new List<Transformation>());
             Assert.Empty(record.ToothGeneratedComment);
+
+            record.GenerateToothComments("1.1");
+            record.RefereshSpecifiedToothComment("08", (List<Transformation>)null);
+            Assert.Empty(record.ToothGeneratedComment);
         }
 
         [Fact]

@@ -44,8 +44,8 @@ namespace cyleLio.Core.Model
 		{ }
 
 		/// <summary>
-		/// Returns null when there are no sub-ids; each entry is the matching attachment's Id, or
-		/// null when no attachment has it.
+		/// Returns null when there are no sub-ids; each entry is the target tooth of the matching
+		/// single attachment, or null when no single attachment has that id.
 		/// </summary>
 		public string[] GetTargetToothIds(IEnumerable<AttachmentBase> attachments)
 		{
@@ -56,8 +56,8 @@ namespace cyleLio.Core.Model
 				throw new ArgumentNullException("attachments");
 
 			// SingleOrDefault throws when two attachments share an id.
-			return SubAttachmentIds.Select(i => attachments.SingleOrDefault(a => a.Id == i))
-			                       .Select(i => i != null ? i.Id : null)
+			return SubAttachmentIds.Select(i => attachments.SingleOrDefault(a => a.Id == i) as SingleAttachment)
+			                       .Select(i => i != null ? i.TargetToothNum : null)
 			                       .ToArray();
 		}
 	}

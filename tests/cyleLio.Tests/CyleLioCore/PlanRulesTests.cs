@@ -81,6 +81,19 @@ namespace cyleLio.Tests.CyleLioCore
         }
 
         [Fact]
+        public void MultiAttachment_GivesTheTargetTeethOfItsSubAttachments()
+        {
+            var multi = new MultiAttachment { SubAttachmentIds = new[] { "s1", "s2", "none" } };
+            var attachments = new AttachmentBase[]
+            {
+                new RectangularAttachment { Id = "s1", TargetToothNum = "03" },
+                new RectangularAttachment { Id = "s2", TargetToothNum = "04" },
+            };
+
+            Assert.Equal(new[] { "03", "04", null }, multi.GetTargetToothIds(attachments));
+        }
+
+        [Fact]
         public void Plan_Revert_DropsTheChosenChangesSinceTheStepsWereGiven_InTheSameSteps()
         {
             var plan = new DentalPlan { Record = EnglishRecord() };

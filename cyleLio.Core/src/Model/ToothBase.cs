@@ -559,13 +559,13 @@ namespace cyleLio.Core.Model
         {
             get
             {
-                if (facialNormalVector == null && Vertices.Length > 0 && Triangles.Length > 0)
+                if (facialAxisVector == null && Vertices.Length > 0 && Triangles.Length > 0)
                 {
                     if (FacialAxisPoint == null)
                         return null;
-                    facialNormalVector = ComputableMesh.PointNormal(FacialAxisPoint, new ComputableMesh(new Mesh(Vertices, Triangles)));
+                    facialAxisVector = ComputableMesh.PointNormal(FacialAxisPoint, new ComputableMesh(new Mesh(Vertices, Triangles)));
                 }
-                return facialNormalVector;
+                return facialAxisVector;
             }
             set
             {

@@ -36,6 +36,19 @@ namespace cyleLio.Tests.CyleLioCore
         }
 
         [Fact]
+        public void Tooth_TransformBy_TurnsEachFacialVectorOnce()
+        {
+            var tooth = CubeTooth("03", 0);
+            tooth.FacialAxisVector = new Vector3D(1, 0, 0);
+            tooth.FacialNormalVector = new Vector3D(0, 1, 0);
+
+            tooth.TransformBy(new Rotation(Math.PI / 2, Vector3D.AxisZ));
+
+            Assert.True(tooth.FacialAxisVector.DistanceTo(new Vector3D(0, 1, 0)) < 1e-9);
+            Assert.True(tooth.FacialNormalVector.DistanceTo(new Vector3D(-1, 0, 0)) < 1e-9);
+        }
+
+        [Fact]
         public void ToothManager_MovesAlongTheArchByTheGapRules()
         {
             var arch = new Curve(1, new[] { new Point3D(0, 0, 0), new Point3D(10, 0, 0) });

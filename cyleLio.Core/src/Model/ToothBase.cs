@@ -1274,18 +1274,17 @@ namespace cyleLio.Core.Model
         #region override functions
         /// <summary>
         /// Moves every stored point, vector, plane and point list along with the mesh, then raises
-        /// one combined change notification. Centroid and Position are read through their getters,
-        /// so a missing value is computed from the already-moved mesh and is then moved a second
-        /// time.
+        /// one combined change notification. Centroid, Position and FacialAxisVector are moved only
+        /// when already worked out; a missing one is worked out later from the moved mesh.
         /// </summary>
         public override void TransformBy(Transformation transform)
         {
             base.TransformBy(transform);
 
-            if (Centroid != null)
-                Centroid.TransformBy(transform);
-            if (Position != null)
-                Position.TransformBy(transform);
+            if (centroid != null)
+                centroid.TransformBy(transform);
+            if (position != null)
+                position.TransformBy(transform);
             if (ExtrusionVector != null)
                 ExtrusionVector.TransformBy(transform);
             if (BuccalVector != null)
@@ -1318,8 +1317,8 @@ namespace cyleLio.Core.Model
                 FacialGingivaPoint.TransformBy(transform);
             if (MpccPlane != null)
                 MpccPlane.TransformBy(transform);
-            if (FacialAxisVector != null)
-                FacialAxisVector.TransformBy(transform);
+            if (facialAxisVector != null)
+                facialAxisVector.TransformBy(transform);
             if (FpccPlane != null)
                 FpccPlane.TransformBy(transform);
             if (FacialNormalVector != null)

@@ -49,6 +49,18 @@ namespace cyleLio.Tests.CyleLioCore
         }
 
         [Fact]
+        public void Tooth_TransformBy_MovesACentreNotYetWorkedOutOnlyOnce()
+        {
+            var box = Algorithm3D.Meshes.Box(0, 0, 0, 1, 1, 1);
+            var tooth = new Tooth { Num = "03", Vertices = box.Vertices, Triangles = box.Triangles };
+
+            tooth.TransformBy(new Translation(1, 0, 0));
+
+            Assert.True(tooth.Centroid.DistanceTo(new Point3D(1.5, 0.5, 0.5)) < 1e-9);
+            Assert.True(tooth.Position.DistanceTo(new Point3D(1.5, 0.5, 0.5)) < 1e-9);
+        }
+
+        [Fact]
         public void ToothManager_MovesAlongTheArchByTheGapRules()
         {
             var arch = new Curve(1, new[] { new Point3D(0, 0, 0), new Point3D(10, 0, 0) });

@@ -354,11 +354,11 @@ namespace cyleLio.Core.Model
             if (ToothAdded != null)
             {
                 ToothAdded(this, new ToothAddedEventArgs(tooth));
-
-                // The Modified handler is attached only when ToothAdded has subscribers at the
-                // time of adding; teeth added before anyone subscribes never raise ToothModified.
-                if(tooth != null) tooth.Modified += tooth_Modified;
             }
+
+            // The Modified handler is attached whether or not ToothAdded has subscribers, so
+            // every tooth in the arch raises ToothModified.
+            if(tooth != null) tooth.Modified += tooth_Modified;
         }
 
         public event ToothRemovedEventHandler ToothRemoved;
@@ -367,9 +367,9 @@ namespace cyleLio.Core.Model
             if (ToothRemoved != null)
             {
                 ToothRemoved(this, new ToothRemovedEventArgs(tooth));
-                // Likewise detached only when ToothRemoved has subscribers.
-                if(tooth != null) tooth.Modified -= tooth_Modified;
             }
+            // Likewise detached whether or not ToothRemoved has subscribers.
+            if(tooth != null) tooth.Modified -= tooth_Modified;
         }
 
         void tooth_Modified(object sender, DentalObjectModifiedEventArgs args)

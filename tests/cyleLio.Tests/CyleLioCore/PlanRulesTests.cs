@@ -94,6 +94,25 @@ namespace cyleLio.Tests.CyleLioCore
         }
 
         [Fact]
+        public void Arch_RaisesToothModifiedForItsTeethOnly_WhoeverListensToAddsAndRemoves()
+        {
+            var arch = new Arch();
+            var kept = CubeTooth("01", 0);
+            var removed = CubeTooth("02", 2);
+            arch.Teeth.Add(kept);
+            arch.ToothAdded += (s, e) => { };
+            arch.Teeth.Add(removed);
+            arch.Teeth.Remove(removed);
+            var modified = new List<ToothBase>();
+            arch.ToothModified += (s, e) => modified.Add(e.Tooth);
+
+            kept.OnModified();
+            removed.OnModified();
+
+            Assert.Equal(new ToothBase[] { kept }, modified);
+        }
+
+        [Fact]
         public void Plan_Revert_DropsTheChosenChangesSinceTheStepsWereGiven_InTheSameSteps()
         {
             var plan = new DentalPlan { Record = EnglishRecord() };

@@ -159,7 +159,7 @@ namespace cyleLio.Core.Model
         public JawPlane(Plane plane, Point2D v1, Point2D v2, Point2D v3, Point2D v4)
             : base(plane, v1, v2, v3, v4)
         {
-            this.ColorMethod = colorMethodType.byLayer;
+            this.ColorMethod = colorMethodType.byEntity;
             // Alpha 51 of 255 gives about 20% opacity over the cyan base colour.
             this.Color = Color.FromArgb(51, Color.FromArgb(255, 0, 191, 212));
             this.Selectable = true;

@@ -947,7 +947,7 @@ namespace cyleLio.Core.Model
                 if (numInt > 16)
                 {
                     int bottom = ToothGeneratedComment.Count - 1;
-                    while (ToothGeneratedComment[bottom].Equals(_upperChanged) || ToothGeneratedComment[bottom].Equals(_lowerChanged))
+                    while (ToothGeneratedComment[bottom].Equals(_upperChanged) || ToothGeneratedComment[bottom].Equals(_lowerChanged) || ToothGeneratedComment[bottom].Equals(_bothChanged))
                     {
                         bottom = bottom - 1;
                     }
@@ -955,7 +955,10 @@ namespace cyleLio.Core.Model
                     {
                         if (ToothGeneratedComment.Count <= 2 || Convert.ToInt32(GetToothNum(ToothGeneratedComment[index = index - 1])) <= 16)
                         {
-                            ToothGeneratedComment.Remove(_lowerChanged);
+                            if (ToothGeneratedComment.Last().Equals(_bothChanged))
+                                ToothGeneratedComment[ToothGeneratedComment.Count - 1] = _upperChanged;
+                            else
+                                ToothGeneratedComment.Remove(_lowerChanged);
                         }
                     }
 
@@ -963,14 +966,17 @@ namespace cyleLio.Core.Model
                 }
                 else 
                 {
-                    // An upper tooth whose line is first takes the upper summary line with it.
-                    // This happens when nothing else remains, or when the next line belongs to a
-                    // lower tooth.
+                    // An upper tooth whose line is first takes the upper summary line with it, or
+                    // narrows the both-jaws line to the lower one. This happens when nothing else
+                    // remains, or when the next line belongs to a lower tooth.
                     if (index == 0)
                     {
                         if (ToothGeneratedComment.Count <= 2 || Convert.ToInt32(GetToothNum(ToothGeneratedComment[index = index + 1])) > 16)
                         {
-                            ToothGeneratedComment.Remove(_upperChanged);
+                            if (ToothGeneratedComment.Last().Equals(_bothChanged))
+                                ToothGeneratedComment[ToothGeneratedComment.Count - 1] = _lowerChanged;
+                            else
+                                ToothGeneratedComment.Remove(_upperChanged);
                         }
                     }
                 }

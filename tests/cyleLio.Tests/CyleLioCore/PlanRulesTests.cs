@@ -78,6 +78,14 @@ namespace cyleLio.Tests.CyleLioCore
             record.GenerateToothComments("1.1");
             record.RefereshSpecifiedToothComment("08", (List<Transformation>)null);
             Assert.Empty(record.ToothGeneratedComment);
+
+            record.GenerateToothComments("1.1");
+            record.GenerateToothComments("3.1");
+            record.RefereshSpecifiedToothComment("08", new List<Transformation>());
+            Assert.Equal(new[] { "Tooth 3.1 moved", "Lower teeth edited" }, record.ToothGeneratedComment);
+            record.GenerateToothComments("1.1");
+            record.RefereshSpecifiedToothComment("24", new List<Transformation>());
+            Assert.Equal(new[] { "Tooth 1.1 moved", "Upper teeth edited" }, record.ToothGeneratedComment);
         }
 
         [Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using System.Xml;
 using System.Xml.Linq;
@@ -101,8 +102,8 @@ namespace cyleLio.Core.Model
                     atribute = element.Attribute("Offet");
                     if (atribute != null)
                     {
-                        // Numbers are written with the current culture, as elsewhere in the case file,
-                        // and read in the invariant culture first, then in the current one.
+                        // Numbers are written in the invariant culture and read in it first, then in the
+                        // current one, so files written before in the current culture still read.
                         this.Offet = atribute.Value.ToDouble();
                     }
 
@@ -178,11 +179,11 @@ namespace cyleLio.Core.Model
                 writer.WriteAttributeString("CutoutCenter", Point3DExtensions.ToString(this.CutoutCenter));
             }
             // The attribute name "Offet" must match the reader exactly.
-            writer.WriteAttributeString("Offet",this.Offet.ToString());
-            writer.WriteAttributeString("Width", this.Width.ToString());
-            writer.WriteAttributeString("Height", this.Height.ToString());
+            writer.WriteAttributeString("Offet",this.Offet.ToString(CultureInfo.InvariantCulture));
+            writer.WriteAttributeString("Width", this.Width.ToString(CultureInfo.InvariantCulture));
+            writer.WriteAttributeString("Height", this.Height.ToString(CultureInfo.InvariantCulture));
             writer.WriteAttributeString("IsLabial", this.IsLabial.ToString());
-            writer.WriteAttributeString("Proportion", this.Proportion.ToString());
+            writer.WriteAttributeString("Proportion", this.Proportion.ToString(CultureInfo.InvariantCulture));
 
             if (this.Start != null)
             {

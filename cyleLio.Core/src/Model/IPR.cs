@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Xml;
 using System.Xml.Serialization;
 using cymeTo.Core;
@@ -55,8 +56,8 @@ namespace cyleLio.Core.Model
 						Tooth2Num = targetAttr;
 
 					targetAttr = reader["Value"];
-					// WriteXml writes Value with the current culture; a value written with a decimal
-					// point is also read right where the separator is a comma.
+					// WriteXml writes Value in the invariant culture; a value written before with the
+					// current culture still reads on a machine of that culture.
 					if (targetAttr != null)
 						Value = targetAttr.ToDouble();
 				}
@@ -86,7 +87,7 @@ namespace cyleLio.Core.Model
 					writer.WriteAttributeString("Tooth2Num", Tooth2Num);
 
 				// Value is always written, even when it is zero.
-				writer.WriteAttributeString("Value", Value.ToString());
+				writer.WriteAttributeString("Value", Value.ToString(CultureInfo.InvariantCulture));
 			}
 			catch (Exception)
 			{

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Xml;
 using cymeTo.Core.Extensions;
 using devDept.Geometry;
@@ -25,7 +26,7 @@ namespace cyleLio.Core.Model
 			base.WriteProperties(writer);
 			// A zero size is not written and loads back as zero.
 			if (Size != 0)
-				writer.WriteAttributeString("Size", Size.ToString());
+				writer.WriteAttributeString("Size", Size.ToString(CultureInfo.InvariantCulture));
 
 		}
 

@@ -1,5 +1,6 @@
 using cymeTo.Core.Extensions;
 using System;
+using System.Globalization;
 using System.Xml;
 using System.Xml.Linq;
 using System.Xml.Schema;
@@ -162,11 +163,9 @@ namespace cyleLio.Core.Model
         {
             writer.WriteAttributeString("ToothNum", ToothNum);
             writer.WriteAttributeString("ToothNextNum", ToothNextNum);
-            // ToString uses the current culture, so a file written under a comma decimal separator
-            // may not read back under another culture.
-            writer.WriteAttributeString("CutValue", CutValue.ToString());
-            writer.WriteAttributeString("Distance", Distance.ToString());
-            writer.WriteAttributeString("DistanceNext", DistanceNext.ToString());
+                        writer.WriteAttributeString("CutValue", CutValue.ToString(CultureInfo.InvariantCulture));
+            writer.WriteAttributeString("Distance", Distance.ToString(CultureInfo.InvariantCulture));
+            writer.WriteAttributeString("DistanceNext", DistanceNext.ToString(CultureInfo.InvariantCulture));
             writer.WriteAttributeString("Vec", Vector3DExtensions.ToString(Vec));
         }
 

@@ -1078,19 +1078,19 @@ namespace cyleLio.Core.Model
             if (Num != null)
                 writer.WriteAttributeString("Num", Num);
             if (IntrusionExtrusion != 0.0)
-                writer.WriteAttributeString("IntrusionExtrusion", IntrusionExtrusion.ToString());
+                writer.WriteAttributeString("IntrusionExtrusion", IntrusionExtrusion.ToString(CultureInfo.InvariantCulture));
             if (TranslationBuccalLingual != 0.0)
-                writer.WriteAttributeString("TranslationBuccalLingual", TranslationBuccalLingual.ToString());
+                writer.WriteAttributeString("TranslationBuccalLingual", TranslationBuccalLingual.ToString(CultureInfo.InvariantCulture));
             if (TranslationMesialDistal != 0.0)
-                writer.WriteAttributeString("TranslationMesialDistal", TranslationMesialDistal.ToString());
+                writer.WriteAttributeString("TranslationMesialDistal", TranslationMesialDistal.ToString(CultureInfo.InvariantCulture));
             if (RotationMesialDistal != 0.0)
-                writer.WriteAttributeString("RotationMesialDistal", RotationMesialDistal.ToString());
+                writer.WriteAttributeString("RotationMesialDistal", RotationMesialDistal.ToString(CultureInfo.InvariantCulture));
             if (AngulationMesialDistal != 0.0)
-                writer.WriteAttributeString("AngulationMesialDistal", AngulationMesialDistal.ToString());
+                writer.WriteAttributeString("AngulationMesialDistal", AngulationMesialDistal.ToString(CultureInfo.InvariantCulture));
             if (OverturnRootTorqueAngle != 0.0)
-                writer.WriteAttributeString("OverturnRootTorqueAngle", OverturnRootTorqueAngle.ToString());
+                writer.WriteAttributeString("OverturnRootTorqueAngle", OverturnRootTorqueAngle.ToString(CultureInfo.InvariantCulture));
             if (OverturnCrownTipAngle != 0.0)
-                writer.WriteAttributeString("OverturnCrownTipAngle", OverturnCrownTipAngle.ToString());
+                writer.WriteAttributeString("OverturnCrownTipAngle", OverturnCrownTipAngle.ToString(CultureInfo.InvariantCulture));
             if (Side != DentalLeftRightKind.None)
                 writer.WriteAttributeString("Side", Side.ToString());
             if (Position != null)

@@ -348,7 +348,7 @@ namespace cyleLio.Core.Model
             if (this.IsIntermediate)
                 writer.WriteAttributeString("IsIntermediate", this.IsIntermediate.ToString());
             if (this.Width > 0)
-                writer.WriteAttributeString("Width", this.Width.ToString());
+                writer.WriteAttributeString("Width", this.Width.ToString(CultureInfo.InvariantCulture));
             if (this.IsOver)
                 writer.WriteAttributeString("IsOver", this.IsOver.ToString());
             if (this.RealTrans != null)
@@ -358,37 +358,37 @@ namespace cyleLio.Core.Model
             // A delta that is exactly 0.0 is not written, so reading into an instance that already
             // holds a value keeps the old value.
             if (this.TranslationMesialDelta != default(double))
-                writer.WriteAttributeString("TranslationMesialDelta", this.TranslationMesialDelta.ToString());
+                writer.WriteAttributeString("TranslationMesialDelta", this.TranslationMesialDelta.ToString(CultureInfo.InvariantCulture));
             if (this.TranslationExtrusionDelta != default(double))
-                writer.WriteAttributeString("TranslationExtrusionDelta", this.TranslationExtrusionDelta.ToString());
+                writer.WriteAttributeString("TranslationExtrusionDelta", this.TranslationExtrusionDelta.ToString(CultureInfo.InvariantCulture));
             if (this.TranslationBuccalDelta != default(double))
-                writer.WriteAttributeString("TranslationBuccalDelta", this.TranslationBuccalDelta.ToString());
+                writer.WriteAttributeString("TranslationBuccalDelta", this.TranslationBuccalDelta.ToString(CultureInfo.InvariantCulture));
             if (this.RotationTraverseAngle != default(double))
-                writer.WriteAttributeString("RotationTraverseAngle", this.RotationTraverseAngle.ToString());
+                writer.WriteAttributeString("RotationTraverseAngle", this.RotationTraverseAngle.ToString(CultureInfo.InvariantCulture));
             if (this.RotationCrownAxisAngle != default(double))
-                writer.WriteAttributeString("RotationCrownAxisAngle", this.RotationCrownAxisAngle.ToString());
+                writer.WriteAttributeString("RotationCrownAxisAngle", this.RotationCrownAxisAngle.ToString(CultureInfo.InvariantCulture));
             if (this.OverturnCrownTipAngle != default(double))
-                writer.WriteAttributeString("OverturnCrownTipAngle", this.OverturnCrownTipAngle.ToString());
+                writer.WriteAttributeString("OverturnCrownTipAngle", this.OverturnCrownTipAngle.ToString(CultureInfo.InvariantCulture));
             if (this.OverturnRootTorqueAngle != default(double))
-                writer.WriteAttributeString("OverturnRootTorqueAngle", this.OverturnRootTorqueAngle.ToString());
+                writer.WriteAttributeString("OverturnRootTorqueAngle", this.OverturnRootTorqueAngle.ToString(CultureInfo.InvariantCulture));
             if (this.TranslationMesialDeltaDesigned != default(double))
-                writer.WriteAttributeString("TranslationMesialDeltaDesigned", this.TranslationMesialDeltaDesigned.ToString());
+                writer.WriteAttributeString("TranslationMesialDeltaDesigned", this.TranslationMesialDeltaDesigned.ToString(CultureInfo.InvariantCulture));
             if (this.TranslationExtrusionDeltaDesigned != default(double))
-                writer.WriteAttributeString("TranslationExtrusionDeltaDesigned", this.TranslationExtrusionDeltaDesigned.ToString());
+                writer.WriteAttributeString("TranslationExtrusionDeltaDesigned", this.TranslationExtrusionDeltaDesigned.ToString(CultureInfo.InvariantCulture));
             if (this.TranslationBuccalDeltaDesigned != default(double))
-                writer.WriteAttributeString("TranslationBuccalDeltaDesigned", this.TranslationBuccalDeltaDesigned.ToString());
+                writer.WriteAttributeString("TranslationBuccalDeltaDesigned", this.TranslationBuccalDeltaDesigned.ToString(CultureInfo.InvariantCulture));
             if (this.RotationTraverseAnleDesigned != default(double))
-                writer.WriteAttributeString("RotationTraverseAnleDesigned", this.RotationTraverseAnleDesigned.ToString());
+                writer.WriteAttributeString("RotationTraverseAnleDesigned", this.RotationTraverseAnleDesigned.ToString(CultureInfo.InvariantCulture));
             if (this.RotationCrownAxisAngleDesigned != default(double))
-                writer.WriteAttributeString("RotationCrownAxisAngleDesigned", this.RotationCrownAxisAngleDesigned.ToString());
+                writer.WriteAttributeString("RotationCrownAxisAngleDesigned", this.RotationCrownAxisAngleDesigned.ToString(CultureInfo.InvariantCulture));
             if (this.OverturnCrownTipAngleDesigned != default(double))
-                writer.WriteAttributeString("OverturnCrownTipAngleDesigned", this.OverturnCrownTipAngleDesigned.ToString());
+                writer.WriteAttributeString("OverturnCrownTipAngleDesigned", this.OverturnCrownTipAngleDesigned.ToString(CultureInfo.InvariantCulture));
             if (this.OverturnRootTorqueAngleDesigned != default(double))
-                writer.WriteAttributeString("OverturnRootTorqueAngleDesigned", this.OverturnRootTorqueAngleDesigned.ToString());
+                writer.WriteAttributeString("OverturnRootTorqueAngleDesigned", this.OverturnRootTorqueAngleDesigned.ToString(CultureInfo.InvariantCulture));
             // ScaleValue, ScaleCount, IsPonticClosed and ScaleTrans are saved and loaded, but
             // Clone does not copy them.
             if (this.ScaleValue > default(double))
-                writer.WriteAttributeString("ScaleValue", this.ScaleValue.ToString());
+                writer.WriteAttributeString("ScaleValue", this.ScaleValue.ToString(CultureInfo.InvariantCulture));
             if (this.ScaleCount > 0)
                 writer.WriteAttributeString("ScaleCount", this.ScaleCount.ToString());
             if (this.IsPonticClosed)

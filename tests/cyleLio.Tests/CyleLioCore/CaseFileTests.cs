@@ -147,9 +147,13 @@ namespace cyleLio.Tests.CyleLioCore
         }
 
         [Fact]
-        public void Geometry_SavedUnderADecimalComma_ReadsUnderADecimalPoint()
+        public void CaseFile_SavedUnderADecimalComma_ReadsUnderADecimalPoint()
         {
             Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            var plan = SmallPlan();
+            plan.Denture.UpperMandible.Teeth[0].IntrusionExtrusion = 0.5;
+            ((DentalTreatmentStep)plan.Steps[2]).Attachments[0].Proportion = 0.75;
+            string planXml = Xml(plan);
             var text = new StringWriter();
             using (var writer = XmlWriter.Create(text))
                 writer.WriteLine(new devDept.Eyeshot.Entities.Line(new Point3D(0.5, 1.25, -2), new Point3D(1, 2, 3)));
@@ -161,10 +165,15 @@ namespace cyleLio.Tests.CyleLioCore
             Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
             var line = XmlReader.Create(new StringReader(text.ToString())).ReadLine();
             var loadedTooth = (Tooth)new XmlSerializer(typeof(Tooth)).Deserialize(new StringReader(toothXml));
+            var loadedPlan = (DentalPlan)new XmlSerializer(typeof(DentalPlan)).Deserialize(new StringReader(planXml));
 
             Assert.Equal(new Point3D(0.5, 1.25, -2), line.StartPoint);
             Assert.Equal(1.5f, loadedTooth.LineWeight);
             Assert.Equal(new[] { 0.5f, -0.25f }, loadedTooth.LineTypePattern);
+            Assert.Equal(0.5, loadedPlan.Denture.UpperMandible.Teeth[0].IntrusionExtrusion);
+            Assert.Equal(7.25, loadedPlan.Steps[2].TreatInfos[0].Width);
+            Assert.Equal(0.75, ((DentalTreatmentStep)loadedPlan.Steps[2]).Attachments[0].Proportion);
+            Assert.Equal(0.3, loadedPlan.Steps[2].AddedIPRs[0].Value);
         }
 
         [Fact]

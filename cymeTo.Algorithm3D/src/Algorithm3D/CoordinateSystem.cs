@@ -284,8 +284,8 @@ namespace cymeTo.Algorithm3D
         /// <param name="trans">变换</param>
         public void TransformBy(Transformation trans)
         {
-            // Each axis is cast to Point3D and transformed in place. A translation therefore also
-            // shifts the axis direction vectors, not just the origin.
+            // Each axis is cast to Point3D and transformed in place. TransformBy is virtual, so the
+            // axes still take Vector3D's, which turns them and leaves out the translation.
             this.Origin.TransformBy(trans);
             ((Point3D)this.AxisX).TransformBy(trans);
             ((Point3D)this.AxisY).TransformBy(trans);

@@ -147,12 +147,13 @@ namespace cymeTo.Algorithm3D
             // GetPosition returns the world origin, so the translation below moves nothing.
             Point3D position = teeth.GetPosition();
             Vector3D x, y, z;
-            // The X axis is aligned first and the Y axis second, but angleY is measured from the
-            // axes before the first rotation is applied. Each tooth is moved in place, and null
+            // The X axis is aligned first and the Y axis second, so angleY is measured from the
+            // Y axis as the first rotation leaves it. Each tooth is moved in place, and null
             // slots are skipped.
             teeth.GetAxis(out x, out y, out z);
             double angleX = Vector3D.AngleBetween(Vector3D.AxisX, x);
             Vector3D vectorX = Vector3D.Cross(Vector3D.AxisX, x);
+            y.TransformBy(new Rotation(-angleX, vectorX));
             double angleY = Vector3D.AngleBetween(Vector3D.AxisY, y);
             Vector3D vectorY = Vector3D.Cross(Vector3D.AxisY, y);
             foreach (var tooth in teeth)

@@ -102,6 +102,17 @@ namespace cyleLio.Tests.Algorithm3D
             AssertPoint(Vector3D.AxisY, ay);
             AssertPoint(Vector3D.AxisZ, az);
             AssertPoint(new Point3D(1, -14.7, -23), teeth.GetPosition(0));
+
+            // Turned off every world axis, the arch is turned back the same way.
+            foreach (var tooth in teeth)
+            {
+                tooth?.Rotate(0.7, new Vector3D(1, 2, 3));
+            }
+            teeth.Normalize();
+            teeth.GetAxis(out ax, out ay, out az);
+            AssertPoint(Vector3D.AxisX, ax);
+            AssertPoint(Vector3D.AxisY, ay);
+            AssertPoint(Vector3D.AxisZ, az);
         }
 
         internal static void AssertPoint(Point3D expected, Point3D actual, double tolerance = 1e-6)

@@ -525,6 +525,9 @@ namespace cymeTo.DynamicGingiva.CloseTeeth
         /// </summary>
         private Plane CreateBottomPlane(IList<ToothBase> teeth, double gingivaDepth)
         {
+            // Null teeth are gaps, skipped as the constructors skip them, so boundInfors lines up
+            // with the teeth left here.
+            teeth = teeth.Where(item => item != null).ToList();
             List<Point3D> boundPts = new List<Point3D>();
             Point3D ct = new Point3D();
             for (int i = 0; i < boundInfors.Count; i++)

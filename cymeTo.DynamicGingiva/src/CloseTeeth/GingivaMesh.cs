@@ -283,9 +283,9 @@ namespace cymeTo.DynamicGingiva.CloseTeeth
                     List<ComputableMesh> scaleMeshes = ScaleMeshes(createGingivaParam.PunchThickness * (-1.0), out scaleBounds);
                     for (int i = 0; i < teeth.Count; i++)
                     {
-                        // The shrunken geometry is written onto the ToothBase objects taken from
-                        // the teeth list, and those same objects are handed to the inner build.
-                        ToothBase toothTemp = teeth[i];
+                        // The shrunken geometry is written onto copies of the teeth, so the
+                        // caller's teeth keep their own, and the copies go to the inner build.
+                        ToothBase toothTemp = (ToothBase)teeth[i].Clone();
                         toothTemp.Vertices = scaleMeshes[i].Vertices;
                         toothTemp.Triangles = scaleMeshes[i].Triangles;
                         toothTemp.BoundPoints = scaleBounds[i];

@@ -41,6 +41,23 @@ namespace cyleLio.Tests.DynamicGingiva
             });
         }
 
+        // Hollowing builds its inner wall from shrunken copies of the teeth, not from the caller's own teeth.
+        [Fact]
+        public void Hollowed_LeavesTheCallersTeethAsTheyWere()
+        {
+            var teeth = Arch.Teeth();
+            var vertices = teeth.Select(t => t.Vertices).ToList();
+            var param = new CreateGingivaParam { IsPunch = true, PunchThickness = 0.5 };
+
+            new GingivaMesh(teeth, null, param, null, 0d);
+
+            for (int i = 0; i < teeth.Count; i++)
+            {
+                Assert.Same(vertices[i], teeth[i].Vertices);
+                Assert.Null(teeth[i].BoundPoints);
+            }
+        }
+
         [Fact]
         public void TransformBy_MovesTheCloneOnly()
         {

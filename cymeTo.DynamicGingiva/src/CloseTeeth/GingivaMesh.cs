@@ -281,6 +281,9 @@ namespace cymeTo.DynamicGingiva.CloseTeeth
                     // The thickness is negated, so ScaleMeshes pulls the tooth outline inward by
                     // PunchThickness.
                     List<ComputableMesh> scaleMeshes = ScaleMeshes(createGingivaParam.PunchThickness * (-1.0), out scaleBounds);
+                    // Null teeth are gaps that GingivaInfor skipped, so scaleMeshes lines up with
+                    // the teeth left.
+                    teeth = teeth.Where(item => item != null).ToList();
                     for (int i = 0; i < teeth.Count; i++)
                     {
                         // The shrunken geometry is written onto copies of the teeth, so the

@@ -43,7 +43,7 @@ namespace cyleLio.Tests.DynamicGingiva
 
         // Hollowing builds its inner wall from shrunken copies of the teeth, not from the caller's own teeth.
         [Fact]
-        public void Hollowed_LeavesTheCallersTeethAsTheyWere()
+        public void Hollowed_LeavesTheCallersTeethAndSkipsAGap()
         {
             var teeth = Arch.Teeth();
             var vertices = teeth.Select(t => t.Vertices).ToList();
@@ -56,6 +56,10 @@ namespace cyleLio.Tests.DynamicGingiva
                 Assert.Same(vertices[i], teeth[i].Vertices);
                 Assert.Null(teeth[i].BoundPoints);
             }
+
+            // A null tooth is a gap, skipped as GingivaInfor skips it.
+            teeth.Insert(2, null);
+            Assert.NotNull(new GingivaMesh(teeth, null, param, null, 0d).Mesh);
         }
 
         [Fact]

@@ -45,26 +45,14 @@ namespace cyleLio.Tests.DynamicGingiva
 
             foreach (var tooth in teeth.Skip(3))
                 Assert.All(tooth.Vertices.Take(Arch.Rim), p => Assert.InRange(p.DistanceTo(infor.BottomPlane), 2.0 - 1e-6, 10));
-        }
 
-        // A null tooth is a gap: the base plane is the one the other teeth give.
-        [Fact]
-        public void NullToothInTheList_IsSkippedForTheBottomPlaneToo()
-        {
-            var teeth = Arch.Teeth();
-            foreach (int i in new[] { 3, 4 })
-            {
-                teeth[i].Num = (5 + i).ToString("00");
-                teeth[i].CutEdgeCenterPoint = teeth[i].Vertices.Last();
-            }
-            var plane = new GingivaInfor(teeth, 2.0, 0.4, 0, 3.0, 3.0, false, 0, null, 0).BottomPlane;
-
+            // A null tooth is a gap: the base plane is the one the other teeth give.
             teeth.Insert(1, null);
-            var infor = new GingivaInfor(teeth, 2.0, 0.4, 0, 3.0, 3.0, false, 0, null, 0);
+            var withGap = new GingivaInfor(teeth, 2.0, 0.4, 0, 3.0, 3.0, false, 0, null, 0);
 
-            Assert.Equal(5, infor.BoundInfors.Count);
-            Assert.InRange(infor.BottomPlane.Origin.DistanceTo(plane.Origin), 0, 1e-9);
-            Assert.InRange(Vector3D.AngleBetween(infor.BottomPlane.AxisZ, plane.AxisZ), 0, 1e-9);
+            Assert.Equal(5, withGap.BoundInfors.Count);
+            Assert.InRange(withGap.BottomPlane.Origin.DistanceTo(infor.BottomPlane.Origin), 0, 1e-9);
+            Assert.InRange(Vector3D.AngleBetween(withGap.BottomPlane.AxisZ, infor.BottomPlane.AxisZ), 0, 1e-9);
         }
 
         [Fact]

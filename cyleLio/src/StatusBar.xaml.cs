@@ -850,6 +850,7 @@ namespace cyleLio
             offset *= multiplier;
 
             ToothBase t = null;
+            double step;
 
             // The typed number is an absolute target for whichever mode is active, not for the box
             // it was typed in. Every box feeds the same switch.
@@ -884,7 +885,15 @@ namespace cyleLio
                         break;
                     }
 
-                    SelectedToothPositionChange(offset - t.TranslationBuccalLingual);
+                    // The change handler turns a manipulator step into a value change with the
+                    // jaw and side sign, so the step carries the same sign here, as in the edit
+                    // bar's typed box: upper right and lower left are negated.
+                    step = offset - t.TranslationBuccalLingual;
+                    if((t.Location == DentalUpperLowerKind.Upper && t.Side == DentalLeftRightKind.Right) || (t.Location == DentalUpperLowerKind.Lower && t.Side == DentalLeftRightKind.Left))
+                    {
+                        step = -step;
+                    }
+                    SelectedToothPositionChange(step);
                     break;
                 case ToothManipulatorType.TranslationMesialOrDistal:
                     t = VM.DentureEditorVM.SelectedTooth;
@@ -910,9 +919,15 @@ namespace cyleLio
                         break;
                     }
 
-                    // The delta goes to a helper that multiplies by PI/180, so it is treated as
-                    // degrees at that point.
-                    SelectedToothRotationTransveseChange(offset - t.RotationMesialDistal);
+                    // The stored angle and the typed target are both degrees. The delta goes to a
+                    // helper that multiplies by PI/180, and takes the same jaw and side sign as
+                    // buccal/lingual.
+                    step = offset - t.RotationMesialDistal;
+                    if((t.Location == DentalUpperLowerKind.Upper && t.Side == DentalLeftRightKind.Right) || (t.Location == DentalUpperLowerKind.Lower && t.Side == DentalLeftRightKind.Left))
+                    {
+                        step = -step;
+                    }
+                    SelectedToothRotationTransveseChange(step);
                     break;
                 case ToothManipulatorType.RotationCrownAngulation :
                     t = VM.DentureEditorVM.SelectedTooth;
@@ -926,8 +941,9 @@ namespace cyleLio
                     }
 
                     // As in the rotation case, the helper converts this delta from degrees to
-                    // radians before the manipulator sees it.
-                    SelectedToothNDegreeAngleChange(offset - t.AngulationMesialDistal);
+                    // radians before the manipulator sees it. The change handler negates every
+                    // angulation step, so the delta is negated here.
+                    SelectedToothNDegreeAngleChange(t.AngulationMesialDistal - offset);
                     break;
                 // Both rotation modes share one branch. The helper below picks the manipulator by
                 // the current mode.
@@ -946,7 +962,14 @@ namespace cyleLio
                         break;
                     }
 
-                    SelectedToothTranslationBuccalLingualChange(offset - current);
+                    // Torque steps are negated for upper left and lower right, as its change
+                    // handler does.
+                    step = offset - current;
+                    if(m == ToothManipulatorType.RotationRootTorque && ((t.Location == DentalUpperLowerKind.Upper && t.Side == DentalLeftRightKind.Left) || (t.Location == DentalUpperLowerKind.Lower && t.Side == DentalLeftRightKind.Right)))
+                    {
+                        step = -step;
+                    }
+                    SelectedToothTranslationBuccalLingualChange(step);
                     break;
             }
         }

@@ -499,11 +499,18 @@ namespace cyleLio.ViewModel
                         item.IPR = new IPR();
                     item.IPR.Value = Math.Round(value, 2);
                     // A site whose number matches the last site in the list starts its group but
-                    // is not added; the final group is never flushed by this loop.
+                    // is not added; the final group is flushed after this loop.
                     if (item.Number != IPRSiteInfo.IPRSiteList[IPRSiteInfo.IPRSiteList.Count - 1].Number)
                         tempList.Add(item);
                 }
             });
+            // No group follows the last one, so its maximum is written here.
+            foreach (IPRSiteInfo temp in tempList)
+            {
+                if (temp.IPR == null)
+                    temp.IPR = new IPR();
+                temp.IPR.Value = Math.Round(tempIPR.IPR.Value, 2);
+            }
             //遍历取值赋值
             IPRSiteInfo.IPRSiteList.ForEach(item => {
                 // Values in MaxDic, keyed "Number.UpperLowerType", replace the computed IPR and

@@ -488,10 +488,12 @@ namespace cyleLio.ViewModel
                     }
                     
                     //赋值成功 并且重置临时值，防止牙弓处理
+                    // The new group's maximum starts at this site's value, as the first group's
+                    // does, so its flush writes the group's maximum and never 0 over this site.
                     tempIPR = new IPRSiteInfo() {
                         Number = item.Number,
                         UpperLowerType = item.UpperLowerType,
-                        IPR = new IPR()
+                        IPR = new IPR() { Value = value }
                     };
                     //重置数据
                     tempList = new List<IPRSiteInfo>();

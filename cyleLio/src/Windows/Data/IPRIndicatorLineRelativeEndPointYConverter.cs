@@ -25,15 +25,16 @@ namespace cyleLio.Windows.Data
                     IPRSiteInfo info = values[0] as IPRSiteInfo;
                     ViewportLayout viewPortLayout = values[1] as ViewportLayout;
 
-                    // Start 15 units along negative Y, tilt 45 degrees about X (sign flips for
-                    // upper teeth), then fan out by 10 degrees per unit of index about Z.
+                    // Start 15 units along negative Y, tilt 45 degrees about X, then fan out by 10
+                    // degrees per unit of index about Z; both turns flip sign for upper teeth, as
+                    // in the X converter, so X and Y give the same end point.
                     Vector3D offsetVector = new Vector3D(0, -15, 0);
                     offsetVector.TransformBy(new Rotation((info.IsUpper ? -1 : 1) * Math.PI * 45 / 180, Vector3D.AxisX));
 
                     // Average of the two distal indices; with indices 2 and 4 this
                     // gives 3.
                     double index = (info.GetDistalIndex(info.ToothOne) + info.GetDistalIndex(info.ToothTwo)) / 2.0;
-                    offsetVector.TransformBy(new Rotation((Math.PI * index) * 10 / 180, Vector3D.AxisZ));
+                    offsetVector.TransformBy(new Rotation((info.IsUpper ? -1 : 1) * (Math.PI * index) * 10 / 180, Vector3D.AxisZ));
 
                     // Screen Y grows downward, so this is positive when the offset point lands
                     // above the site on screen.

@@ -84,13 +84,13 @@ namespace cymeTo.Algorithm3D
         }
 
         /// <summary>
-        /// Reads only when the current element is named CoordinateSystem. Each attribute is
-        /// optional, and a missing one leaves the member as it was. Any other element is left
-        /// unread.
+        /// Reads the current element whatever its name (the class name at the root, the property
+        /// name inside another object). Each attribute is optional, and a missing one leaves the
+        /// member as it was.
         /// </summary>
         public void ReadXml(XmlReader reader)
         {
-            if (reader.MoveToContent() == XmlNodeType.Element && reader.LocalName == "CoordinateSystem")
+            if (reader.MoveToContent() == XmlNodeType.Element)
             {
                 var strOrigin = reader["Origin"];
                 if (strOrigin != null)

@@ -66,6 +66,18 @@ namespace cyleLio.Tests.Algorithm3D
             xml = Xml(new CoordinateSystem());
             Assert.DoesNotContain("Origin", xml);
             Assert.True(new CoordinateSystem().Equals((CoordinateSystem)ser.Deserialize(new StringReader(xml))));
+
+            // As a property the frame is written under the property's name, and what follows it must still be read.
+            xml = Xml(new FrameHolder { Frame = cs, Tooth = 7 });
+            var held = (FrameHolder)new XmlSerializer(typeof(FrameHolder)).Deserialize(new StringReader(xml));
+            Assert.True(cs.Equals(held.Frame));
+            Assert.Equal(7, held.Tooth);
+        }
+
+        public class FrameHolder
+        {
+            public CoordinateSystem Frame { get; set; }
+            public int Tooth { get; set; }
         }
 
         internal static void AssertMatrix(Transformation expected, Transformation actual)

@@ -442,12 +442,17 @@ namespace cymeTo.Algorithm3D
             // Holds one gap per neighbouring pair, so length - 1 entries. A length of 0 makes the
             // array size negative and throws.
             double[] amounts = new double[length - 1];
+            // The clones go into a copy of the array, so the caller's array keeps its meshes.
+            if (teeth != null)
+            {
+                teeth = (Mesh[])teeth.Clone();
+            }
             for (int i = 0; i < length; ++i)
             {
                 if (teeth != null && teeth[i] != null)
                 {
-                    // Replaces the caller's array entries with transformed clones, so the array
-                    // passed in is changed. A null transform keeps an untransformed clone.
+                    // Replaces the copy's entries with transformed clones. A null transform keeps
+                    // an untransformed clone.
                     teeth[i] = (Mesh)teeth[i].Clone();
                     if (ts[i] != null)
                     {

@@ -72,6 +72,9 @@ namespace cyleLio.Tests.Algorithm3D
             var amounts = teeth.CalculateSpaceAmounts(new Transformation[] { new Identity(), new Identity(), null }, 3);
             Assert.Equal(1, amounts[0], 9);
             Assert.True(double.IsNaN(amounts[1]));
+            // The batch too moves copies: the caller's array keeps its teeth where they were.
+            Assert.Equal(3, teeth.CalculateSpaceAmounts(new Transformation[] { new Identity(), new Translation(2, 0, 0), null }, 3)[0], 9);
+            AssertPoint(new Point3D(4, 1, 1), teeth[1].Vertices.GetCentroid());
         }
 
         // Normalize turns the teeth's common frame (occlusal normal, right-to-left) onto the world axes.

@@ -864,7 +864,7 @@ namespace cyleLio.Core.Model
             Steps.CollectionChanged += Steps_CollectionChanged;
         }
 
-        public DentalPlan(string id)
+        public DentalPlan(string id) : this()
         {
             this.Id = id;
         }

@@ -177,6 +177,25 @@ namespace cyleLio.Tests.CyleLioCore
             Assert.ThrowsAny<Exception>(() => plan.GetStepIPRs(new DentalTreatmentStep()));
         }
 
+        private class EditedStep : DentalTreatmentStep
+        {
+            public void Edit() => OnDentModified();
+        }
+
+        [Fact]
+        public void Plan_MadeWithAnId_ReportsAStepsDentEdit()
+        {
+            var plan = new DentalPlan("p1");
+            var step = new EditedStep();
+            plan.Steps.Add(step);
+            int changes = 0;
+            plan.Changed += (sender, e) => changes++;
+
+            step.Edit();
+
+            Assert.Equal(1, changes);
+        }
+
         [Fact]
         public void ToothNumbers_ConvertToFdiAndBack()
         {

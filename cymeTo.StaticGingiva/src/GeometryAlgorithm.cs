@@ -155,7 +155,7 @@ namespace cymeTo.StaticGingiva
         /// <param name="cmesh">带查询点的匹配算法的网格</param>
         /// <param name="center">网格的中心点</param>
         /// <param name="proVec">投影向量</param>
-        /// <returns>投影的交点</returns>
+        /// <returns>投影的交点，无交点时为null</returns>
         public static Point3D ProjectPointToMeshInter(Point3D point, ComputableMesh cmesh, Point3D center, Vector3D proVec)
         {
             try
@@ -178,8 +178,7 @@ namespace cymeTo.StaticGingiva
 
                 Point3D proPt = new Point3D();
 
-                // If no triangle is hit, proPt holds the last failed plane intersection, or the
-                // default point when the set is empty. The caller cannot tell a miss from a hit.
+                // If no triangle is hit, the result is null.
                 foreach (var triPair in triPlnPair)
                 {
                     // LinePlaneIntersection treats the pair as a full line, so hits in front of
@@ -187,11 +186,11 @@ namespace cymeTo.StaticGingiva
                     if (Utility.LinePlaneIntersection(point, point + proVec, triPair.Value.Equation,
                         out proPt) && IsPointInsideTriangle(triPair.Key, proPt))
                     {
-                        break;
+                        return proPt;
                     }
                 }
 
-                return proPt;
+                return null;
             }
             catch (Exception e)
             {

@@ -68,6 +68,15 @@ namespace cyleLio.Tests.StaticGingiva
             Assert.All(run.Result.Vertices, p => Assert.InRange(p.X, -0.11, 0.11));
         }
 
+        // A point whose line runs past the plate gets no point, not the foot on a missed triangle's plane.
+        [Fact]
+        public void PointProjectedPastAMeshGetsNoPoint()
+        {
+            var plate = new ComputableMesh(Algorithm3D.Meshes.Plate(0, 5, 4));
+            Assert.Equal(new Point3D(0, 1, 3), GeometryAlgorithm.ProjectPointToMeshInter(new Point3D(2, 1, 3), plate, new Point3D(1, 2, 2), new Vector3D(-1, 0, 0)));
+            Assert.Null(GeometryAlgorithm.ProjectPointToMeshInter(new Point3D(2, 6, 2), plate, new Point3D(1, 2, 2), new Vector3D(-1, 0, 0)));
+        }
+
         static NormalPoint Np(double x, double y) => new NormalPoint(new Point3D(x, y, 0), new Vector3D(0, 1, 0));
 
         [Fact]

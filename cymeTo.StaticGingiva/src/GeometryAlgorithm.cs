@@ -269,9 +269,9 @@ namespace cymeTo.StaticGingiva
             {
                 List<Point3D> ptsCurve = new List<Point3D>();
                 double startPara;
-                curve.ClosestPointTo(curve.StartPoint, out startPara);
+                startPara = curve.Domain.t0;
                 double endPara;
-                curve.ClosestPointTo(curve.EndPoint, out endPara);
+                endPara = curve.Domain.t1;
                 // Steps by a fiftieth of the span, so about 50 samples wherever the domain lies.
                 for (double dou = startPara; dou < endPara; dou += ((endPara - startPara) / 50))
                 {

@@ -68,6 +68,20 @@ namespace cyleLio.Tests.StaticGingiva
             Assert.All(run.Result.Vertices, p => Assert.InRange(p.X, -0.11, 0.11));
         }
 
+        // A closed curve, whose end point is its start point, is laid on the plate X = 0 all the way round.
+        [Fact]
+        public void ClosedCurveLaidOnAMeshGoesAllTheWayRound()
+        {
+            var loop = new Curve(2, new[] { new Point3D(2, 2, 0.5), new Point3D(2, 3.5, 0.5), new Point3D(2, 3.5, 3.5),
+                new Point3D(2, 0.5, 3.5), new Point3D(2, 0.5, 0.5), new Point3D(2, 2, 0.5) });
+            var plate = new ComputableMesh(Algorithm3D.Meshes.Plate(0, 5, 4));
+            MethodInfo project = typeof(GeometryAlgorithm).GetMethod("ProjectCurveToMesh", BindingFlags.NonPublic | BindingFlags.Static);
+            var tube = (Mesh)project.Invoke(null, new object[] { loop, new Vector3D(-1, 0, 0), plate, new Point3D(1, 2, 2), 0.01 });
+            Assert.All(tube.Vertices, p => Assert.InRange(p.X, -0.11, 0.11));
+            Assert.Contains(tube.Vertices, p => p.Y > 2.5 && p.Z > 2.5);
+            Assert.Contains(tube.Vertices, p => p.Y < 1.5 && p.Z > 2.5);
+        }
+
         // A point whose line runs past the plate gets no point, not the foot on a missed triangle's plane.
         [Fact]
         public void PointProjectedPastAMeshGetsNoPoint()

@@ -1657,11 +1657,11 @@ namespace cymeTo.DynamicGingival.GenerateGingiva
             {
                 breakPoints[i + (changeIndex > 0 ? (changeIndex - 1) : changeIndex)] = newBreakPoints[i] + si;
             }
-            // Shifts later break points by the net change in slice count. For example, 40 new
-            // slices replacing 36 old ones adds 4.
-            for (int i = changeIndex + 1; i < breakPoints.Count; i++)
+            // Shifts the end of the rebuilt run and every later break point by the net change in
+            // slice count. For example, 40 new slices replacing 36 old ones adds 4.
+            for (int i = (changeIndex > 0 ? (changeIndex - 1) : changeIndex) + newBreakPoints.Count - 1; i < breakPoints.Count; i++)
             {
-                breakPoints[i] = breakPoints[i] + newGingivaArcPoints.Count - (ei - si + 1);
+                breakPoints[i] = breakPoints[i] + newGingivaArcPoints.Count - numOfSlieces;
             }
 
             // Gap numbers for the rebuilt pieces, in build order, so newMesh[i] is gap

@@ -52,5 +52,21 @@ namespace cyleLio.Tests.DynamicGingival
             // The first rebuilt piece starts on the last slice of the untouched piece 0.
             Assert.True(rebuilt[0].Vertices.Count(v => parts[0].Vertices.Contains(v)) >= 20);
         }
+
+        [Fact]
+        public void UpdateGingiva_AfterAnUpdateThatAddedSlices_StartsOnTheLastSliceOfTheRebuiltPiece()
+        {
+            var worker = new GingivaWorkerGingivaParts(true);
+            var parts = worker.GenerateGingiva(true, Arch.Crowns(), Arch.Axes());
+            var teeth = Arch.Crowns();
+            // The first tooth moves on along the arch, so its gap gets more slices.
+            var move = new Rotation(-0.1, Vector3D.AxisZ);
+            teeth[0].TransformBy(move);
+
+            worker.UpdateGingiva(teeth, Arch.Axes(), 0, move, parts.ToArray(), out List<GingivaPart> first);
+            worker.UpdateGingiva(teeth, Arch.Axes(), 2, move, parts.ToArray(), out List<GingivaPart> second);
+
+            Assert.True(second[0].Vertices.Count(v => first[0].Vertices.Contains(v)) >= 20);
+        }
     }
 }

@@ -1148,9 +1148,9 @@ namespace cymeTo.DynamicGingival.GenerateGingiva
             {
                 numOfSlieces = (gingivaArcPoints.Count - si);
             }
-            // Only the slices are removed here. The state list keeps its old length, and the
-            // states of the rebuilt slices are not written back into it.
+            // The states go with their slices, so the state list stays parallel to the slice list.
             gingivaArcPoints.RemoveRange(si, numOfSlieces);
+            gingivaArcPointsState.RemoveRange(si, numOfSlieces);
             /*-------end remove---------*/
 
             /*------start update-------*/
@@ -1651,6 +1651,7 @@ namespace cymeTo.DynamicGingival.GenerateGingiva
 
             // 3.插入
             gingivaArcPoints.InsertRange(si, newGingivaArcPoints);
+            gingivaArcPointsState.InsertRange(si, newGingivaArcPointsState);
             // Rewrites the break points for the rebuilt gaps, starting at gap max(changeIndex - 1,
             // 0), as new offsets plus si.
             for (int i = 0; i < newBreakPoints.Count - 1; i++)

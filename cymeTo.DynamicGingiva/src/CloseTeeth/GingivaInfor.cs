@@ -41,9 +41,8 @@ namespace cymeTo.DynamicGingiva.CloseTeeth
             for (int i = 0; i < teeth.Count; i++)
             {
                 // A tooth whose number is in SpecialTeeth gets UpdataB forced on and SpecialHeight
-                // before its record is built; Num must parse as an integer here or int.Parse
-                // throws.
-                if (teeth[i] != null && SpecialTeeth != null && SpecialTeeth.Contains(int.Parse(teeth[i].Num)))
+                // before its record is built; a pontic, numbered "P", is never one of them.
+                if (teeth[i] != null && SpecialTeeth != null && !teeth[i].Num.Equals("P") && SpecialTeeth.Contains(int.Parse(teeth[i].Num)))
                 {
                     UpdataB = true;
                     height = SpecialHeight;
@@ -62,7 +61,7 @@ namespace cymeTo.DynamicGingiva.CloseTeeth
                 boundInfors.Add(new BoundInfor(teeth[i], updataBound, UpdataB, height));
                 // Afterwards height goes back to the saved value and UpdataB is set to false for
                 // the following teeth.
-                if (SpecialTeeth != null && SpecialTeeth.Contains(int.Parse(teeth[i].Num)))
+                if (SpecialTeeth != null && !teeth[i].Num.Equals("P") && SpecialTeeth.Contains(int.Parse(teeth[i].Num)))
                 {
                     UpdataB = false;
                     height = temp_height;

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using devDept.Geometry;
 using cymeTo.DynamicGingiva.CloseTeeth;
@@ -53,6 +54,17 @@ namespace cyleLio.Tests.DynamicGingiva
             Assert.Equal(5, withGap.BoundInfors.Count);
             Assert.InRange(withGap.BottomPlane.Origin.DistanceTo(infor.BottomPlane.Origin), 0, 1e-9);
             Assert.InRange(Vector3D.AngleBetween(withGap.BottomPlane.AxisZ, infor.BottomPlane.AxisZ), 0, 1e-9);
+        }
+
+        [Fact]
+        public void SpecialTeethWithAPonticInTheArch_BuildsEveryToothRecord()
+        {
+            var teeth = Arch.Teeth();
+            teeth[2].Num = "P";
+
+            var infor = new GingivaInfor(teeth, 2.0, 0.4, 0, 3.0, 3.0, false, 0, new List<int> { 4 }, 0.5);
+
+            Assert.Equal(5, infor.BoundInfors.Count);
         }
 
         [Fact]

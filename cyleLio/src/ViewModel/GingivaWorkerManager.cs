@@ -203,7 +203,8 @@ namespace cyleLio.ViewModel
             GetData(toothBrList, out mesh, out axis);
             List<GingivaPart> newParts;
             worker.UpdateGingiva(mesh, axis, changeIndex, relativeTransformation, oldParts, out newParts);
-            foreach (var part in oldParts)
+            // Only the rebuilt gaps' pieces are replaced; the others stay shown.
+            foreach (var part in oldParts.Where(p => newParts.Any(n => n.Num == p.Num)))
                 ViewportLayout.Entities.Remove(part);
             DynamicGingivaShow(newParts, isUpper, ViewportLayout);
         }

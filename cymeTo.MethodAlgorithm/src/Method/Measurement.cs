@@ -1301,9 +1301,10 @@ namespace cymeTo.MethodAlgorithm.Method
             Point2D e = new Point2D((A.X + B.X) / 2, arc.CalcY((A.X + B.X) / 2));
             double dis = e.DistanceTo(c);
             Vector2D v1 = new Vector2D(c, e);
-            Vector2D v2 = new Vector2D(arc.o, c);
-            // Positive when e lies on the far side of c as seen from arc.o, meaning the FA point
-            // sits inside the curve, and negative otherwise.
+            Vector2D v2 = new Vector2D(new Point2D(0, 0), c);
+            // Positive when e lies on the far side of c as seen from the arc's origin (0, 0 in its
+            // own frame, like c and e), meaning the FA point sits inside the curve, and negative
+            // otherwise.
             if (Vector2D.AngleBetween(v1, v2) < Math.PI / 2)
             {
                 return dis;

@@ -80,6 +80,21 @@ namespace cyleLio.Tests.MethodAlgorithm
             Assert.Equal(DeepOverjet.LevelOneOverjet, IODataBuffer.Instance.DeepOverJet);
         }
 
+        // Arc frame 100 mm behind the world origin: the middle FA point 2 mm inside the curve gives +2.
+        [Fact]
+        public void CuspQuantity_IsPositiveInsideTheArcWhereverTheArcSits()
+        {
+            Teeth.FreshBuffer();
+            var arc = new Arc(new Point3D(0, 100, 0), new Vector3D(1, 0, 0), new Vector3D(0, -1, 0), new Vector3D(0, 0, -1)) { width = Teeth.W, depth = Teeth.D, e = 1 };
+            foreach (var (s, x, y) in new[] { (6, -2.0, 29.9), (7, 0.0, 28.0), (8, 2.0, 29.9) })
+                Teeth.Points(s, arc.LocalToGlobal(new Point3D(x, y, 0)), FeaturePoints.FacialAxisPoint, arc.LocalToGlobal(new Point3D(x, y, 0)));
+            var buffer = IODataBuffer.Instance;
+            buffer.ArcList = new List<Arc> { arc, null };
+            buffer.InputToothIndexs = new List<int> { 6, 8, 7 };
+            Measurement.Instance.GetCuspQuantity();
+            Assert.Equal(2, buffer.DoubleList[0], 9);
+        }
+
         // Two 2 mm boxes 1 mm apart: the gap between them and between their contact points.
         [Fact]
         public void DiastemaAndCongestion_MeasureTheGapBetweenNeighbours()

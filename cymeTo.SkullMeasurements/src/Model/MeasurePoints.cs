@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Windows.Media;
 using System.Xml;
 using System.Xml.Linq;
@@ -45,9 +46,9 @@ namespace cymeTo.SkullMeasurements.Model
                     var yAttribute = node.Attribute("Y");
                     // A missing X or Y attribute yields 0 instead of failing, so a point with only
                     // X="12.5" is read back as (12.5, 0). A present but non-numeric value still
-                    // throws from double.Parse.
-                    double x = (xAttribute == null) ? default(double) : double.Parse(xAttribute.Value);
-                    double y = (yAttribute == null) ? default(double) : double.Parse(yAttribute.Value);
+                    // throws from ParseCoordinate.
+                    double x = (xAttribute == null) ? default(double) : ParseCoordinate(xAttribute.Value);
+                    double y = (yAttribute == null) ? default(double) : ParseCoordinate(yAttribute.Value);
                     // Colour follows the region of the point: red for the first three points,
                     // green for the upper points and the orbital point, blue for the lower points
                     // and chin. These colours must match those used in the XmlReader overload
@@ -64,8 +65,8 @@ namespace cymeTo.SkullMeasurements.Model
                 {
                     var xAttribute = node.Attribute("X");
                     var yAttribute = node.Attribute("Y");
-                    double x = (xAttribute == null) ? default(double) : double.Parse(xAttribute.Value);
-                    double y = (yAttribute == null) ? default(double) : double.Parse(yAttribute.Value);
+                    double x = (xAttribute == null) ? default(double) : ParseCoordinate(xAttribute.Value);
+                    double y = (yAttribute == null) ? default(double) : ParseCoordinate(yAttribute.Value);
                     NasalPoint = new StandardMPoint(x, y)
                     {
                         Name = Rs.Instance.GetString("Measure_NasalPoint").ConvertString(),
@@ -78,8 +79,8 @@ namespace cymeTo.SkullMeasurements.Model
                 {
                     var xAttribute = node.Attribute("X");
                     var yAttribute = node.Attribute("Y");
-                    double x = (xAttribute == null) ? default(double) : double.Parse(xAttribute.Value);
-                    double y = (yAttribute == null) ? default(double) : double.Parse(yAttribute.Value);
+                    double x = (xAttribute == null) ? default(double) : ParseCoordinate(xAttribute.Value);
+                    double y = (yAttribute == null) ? default(double) : ParseCoordinate(yAttribute.Value);
                     EarPoint = new StandardMPoint(x, y)
                     {
                         Name = Rs.Instance.GetString("Measure_EarPoint").ConvertString(),
@@ -92,8 +93,8 @@ namespace cymeTo.SkullMeasurements.Model
                 {
                     var xAttribute = node.Attribute("X");
                     var yAttribute = node.Attribute("Y");
-                    double x = (xAttribute == null) ? default(double) : double.Parse(xAttribute.Value);
-                    double y = (yAttribute == null) ? default(double) : double.Parse(yAttribute.Value);
+                    double x = (xAttribute == null) ? default(double) : ParseCoordinate(xAttribute.Value);
+                    double y = (yAttribute == null) ? default(double) : ParseCoordinate(yAttribute.Value);
                     UpperSlotPoint = new StandardMPoint(x, y)
                     {
                         Name = Rs.Instance.GetString("Measure_UpperSlotPoint").ConvertString(),
@@ -106,8 +107,8 @@ namespace cymeTo.SkullMeasurements.Model
                 {
                     var xAttribute = node.Attribute("X");
                     var yAttribute = node.Attribute("Y");
-                    double x = (xAttribute == null) ? default(double) : double.Parse(xAttribute.Value);
-                    double y = (yAttribute == null) ? default(double) : double.Parse(yAttribute.Value);
+                    double x = (xAttribute == null) ? default(double) : ParseCoordinate(xAttribute.Value);
+                    double y = (yAttribute == null) ? default(double) : ParseCoordinate(yAttribute.Value);
                     UpperIncisorPoint = new StandardMPoint(x, y)
                     {
                         Name = Rs.Instance.GetString("Measure_UpperIncisorPoint").ConvertString(),
@@ -120,8 +121,8 @@ namespace cymeTo.SkullMeasurements.Model
                 {
                     var xAttribute = node.Attribute("X");
                     var yAttribute = node.Attribute("Y");
-                    double x = (xAttribute == null) ? default(double) : double.Parse(xAttribute.Value);
-                    double y = (yAttribute == null) ? default(double) : double.Parse(yAttribute.Value);
+                    double x = (xAttribute == null) ? default(double) : ParseCoordinate(xAttribute.Value);
+                    double y = (yAttribute == null) ? default(double) : ParseCoordinate(yAttribute.Value);
                     UpperRootPoint = new StandardMPoint(x, y)
                     {
                         Name = Rs.Instance.GetString("Measure_UpperRootPoint").ConvertString(),
@@ -134,8 +135,8 @@ namespace cymeTo.SkullMeasurements.Model
                 {
                     var xAttribute = node.Attribute("X");
                     var yAttribute = node.Attribute("Y");
-                    double x = (xAttribute == null) ? default(double) : double.Parse(xAttribute.Value);
-                    double y = (yAttribute == null) ? default(double) : double.Parse(yAttribute.Value);
+                    double x = (xAttribute == null) ? default(double) : ParseCoordinate(xAttribute.Value);
+                    double y = (yAttribute == null) ? default(double) : ParseCoordinate(yAttribute.Value);
                     UpperCuspPoint = new StandardMPoint(x, y)
                     {
                         Name = Rs.Instance.GetString("Measure_UpperCuspPoint").ConvertString(),
@@ -148,8 +149,8 @@ namespace cymeTo.SkullMeasurements.Model
                 {
                     var xAttribute = node.Attribute("X");
                     var yAttribute = node.Attribute("Y");
-                    double x = (xAttribute == null) ? default(double) : double.Parse(xAttribute.Value);
-                    double y = (yAttribute == null) ? default(double) : double.Parse(yAttribute.Value);
+                    double x = (xAttribute == null) ? default(double) : ParseCoordinate(xAttribute.Value);
+                    double y = (yAttribute == null) ? default(double) : ParseCoordinate(yAttribute.Value);
                     OrbitalPoint = new StandardMPoint(x, y)
                     {
                         Name = Rs.Instance.GetString("Measure_OrbitalPoint").ConvertString(),
@@ -162,8 +163,8 @@ namespace cymeTo.SkullMeasurements.Model
                 {
                     var xAttribute = node.Attribute("X");
                     var yAttribute = node.Attribute("Y");
-                    double x = (xAttribute == null) ? default(double) : double.Parse(xAttribute.Value);
-                    double y = (yAttribute == null) ? default(double) : double.Parse(yAttribute.Value);
+                    double x = (xAttribute == null) ? default(double) : ParseCoordinate(xAttribute.Value);
+                    double y = (yAttribute == null) ? default(double) : ParseCoordinate(yAttribute.Value);
                     LowerSlotPoint = new StandardMPoint(x, y)
                     {
                         Name = Rs.Instance.GetString("Measure_LowerSlotPoint").ConvertString(),
@@ -176,8 +177,8 @@ namespace cymeTo.SkullMeasurements.Model
                 {
                     var xAttribute = node.Attribute("X");
                     var yAttribute = node.Attribute("Y");
-                    double x = (xAttribute == null) ? default(double) : double.Parse(xAttribute.Value);
-                    double y = (yAttribute == null) ? default(double) : double.Parse(yAttribute.Value);
+                    double x = (xAttribute == null) ? default(double) : ParseCoordinate(xAttribute.Value);
+                    double y = (yAttribute == null) ? default(double) : ParseCoordinate(yAttribute.Value);
                     LowerIncisorPoint = new StandardMPoint(x, y)
                     {
                         Name = Rs.Instance.GetString("Measure_LowerIncisorPoint").ConvertString(),
@@ -190,8 +191,8 @@ namespace cymeTo.SkullMeasurements.Model
                 {
                     var xAttribute = node.Attribute("X");
                     var yAttribute = node.Attribute("Y");
-                    double x = (xAttribute == null) ? default(double) : double.Parse(xAttribute.Value);
-                    double y = (yAttribute == null) ? default(double) : double.Parse(yAttribute.Value);
+                    double x = (xAttribute == null) ? default(double) : ParseCoordinate(xAttribute.Value);
+                    double y = (yAttribute == null) ? default(double) : ParseCoordinate(yAttribute.Value);
                     LowerRootPoint = new StandardMPoint(x, y)
                     {
                         Name = Rs.Instance.GetString("Measure_LowerRootPoint").ConvertString(),
@@ -204,8 +205,8 @@ namespace cymeTo.SkullMeasurements.Model
                 {
                     var xAttribute = node.Attribute("X");
                     var yAttribute = node.Attribute("Y");
-                    double x = (xAttribute == null) ? default(double) : double.Parse(xAttribute.Value);
-                    double y = (yAttribute == null) ? default(double) : double.Parse(yAttribute.Value);
+                    double x = (xAttribute == null) ? default(double) : ParseCoordinate(xAttribute.Value);
+                    double y = (yAttribute == null) ? default(double) : ParseCoordinate(yAttribute.Value);
                     ChinPoint = new StandardMPoint(x, y)
                     {
                         Name = Rs.Instance.GetString("Measure_ChinPoint").ConvertString(),
@@ -218,8 +219,8 @@ namespace cymeTo.SkullMeasurements.Model
                 {
                     var xAttribute = node.Attribute("X");
                     var yAttribute = node.Attribute("Y");
-                    double x = (xAttribute == null) ? default(double) : double.Parse(xAttribute.Value);
-                    double y = (yAttribute == null) ? default(double) : double.Parse(yAttribute.Value);
+                    double x = (xAttribute == null) ? default(double) : ParseCoordinate(xAttribute.Value);
+                    double y = (yAttribute == null) ? default(double) : ParseCoordinate(yAttribute.Value);
                     LowerAnglePoint = new StandardMPoint(x, y)
                     {
                         Name = Rs.Instance.GetString("Measure_LowerAnglePoint").ConvertString(),
@@ -249,10 +250,10 @@ namespace cymeTo.SkullMeasurements.Model
                 if (reader.MoveToContent() == XmlNodeType.Element && reader.LocalName == "SaddlePoint")
                 {
                     // Both X and Y must be present here; a missing attribute hands null to
-                    // double.Parse, which throws, unlike the XElement overload, which falls back
-                    // to zero.
-                    double x = double.Parse(reader["X"]);
-                    double y = double.Parse(reader["Y"]);
+                    // ParseCoordinate, which throws, unlike the XElement overload, which falls
+                    // back to zero.
+                    double x = ParseCoordinate(reader["X"]);
+                    double y = ParseCoordinate(reader["Y"]);
                     // This overload assigns the resource string as the name without the
                     // ConvertString step used elsewhere in this class; a later culture change
                     // renames the points through UpdatePointNamesWithMultiLanguage.
@@ -269,8 +270,8 @@ namespace cymeTo.SkullMeasurements.Model
                 }
                 if (reader.MoveToContent() == XmlNodeType.Element && reader.LocalName == "NasalPoint")
                 {
-                    double x = double.Parse(reader["X"]);
-                    double y = double.Parse(reader["Y"]);
+                    double x = ParseCoordinate(reader["X"]);
+                    double y = ParseCoordinate(reader["Y"]);
                     NasalPoint = new StandardMPoint(x, y)
                     {
                         Name = Rs.Instance.GetString("Measure_NasalPoint"),
@@ -281,8 +282,8 @@ namespace cymeTo.SkullMeasurements.Model
                 }
                 if (reader.MoveToContent() == XmlNodeType.Element && reader.LocalName == "EarPoint")
                 {
-                    double x = double.Parse(reader["X"]);
-                    double y = double.Parse(reader["Y"]);
+                    double x = ParseCoordinate(reader["X"]);
+                    double y = ParseCoordinate(reader["Y"]);
                     EarPoint = new StandardMPoint(x, y)
                     {
                         Name = Rs.Instance.GetString("Measure_EarPoint"),
@@ -293,8 +294,8 @@ namespace cymeTo.SkullMeasurements.Model
                 }
                 if (reader.MoveToContent() == XmlNodeType.Element && reader.LocalName == "UpperSlotPoint")
                 {
-                    double x = double.Parse(reader["X"]);
-                    double y = double.Parse(reader["Y"]);
+                    double x = ParseCoordinate(reader["X"]);
+                    double y = ParseCoordinate(reader["Y"]);
                     UpperSlotPoint = new StandardMPoint(x, y)
                     {
                         Name = Rs.Instance.GetString("Measure_UpperSlotPoint"),
@@ -305,8 +306,8 @@ namespace cymeTo.SkullMeasurements.Model
                 }
                 if (reader.MoveToContent() == XmlNodeType.Element && reader.LocalName == "UpperIncisorPoint")
                 {
-                    double x = double.Parse(reader["X"]);
-                    double y = double.Parse(reader["Y"]);
+                    double x = ParseCoordinate(reader["X"]);
+                    double y = ParseCoordinate(reader["Y"]);
                     UpperIncisorPoint = new StandardMPoint(x, y)
                     {
                         Name = Rs.Instance.GetString("Measure_UpperIncisorPoint"),
@@ -317,8 +318,8 @@ namespace cymeTo.SkullMeasurements.Model
                 }
                 if (reader.MoveToContent() == XmlNodeType.Element && reader.LocalName == "UpperRootPoint")
                 {
-                    double x = double.Parse(reader["X"]);
-                    double y = double.Parse(reader["Y"]);
+                    double x = ParseCoordinate(reader["X"]);
+                    double y = ParseCoordinate(reader["Y"]);
                     UpperRootPoint = new StandardMPoint(x, y)
                     {
                         Name = Rs.Instance.GetString("Measure_UpperRootPoint"),
@@ -329,8 +330,8 @@ namespace cymeTo.SkullMeasurements.Model
                 }
                 if (reader.MoveToContent() == XmlNodeType.Element && reader.LocalName == "UpperCuspPoint")
                 {
-                    double x = double.Parse(reader["X"]);
-                    double y = double.Parse(reader["Y"]);
+                    double x = ParseCoordinate(reader["X"]);
+                    double y = ParseCoordinate(reader["Y"]);
                     UpperCuspPoint = new StandardMPoint(x, y)
                     {
                         Name = Rs.Instance.GetString("Measure_UpperCuspPoint"),
@@ -341,8 +342,8 @@ namespace cymeTo.SkullMeasurements.Model
                 }
                 if (reader.MoveToContent() == XmlNodeType.Element && reader.LocalName == "OrbitalPoint")
                 {
-                    double x = double.Parse(reader["X"]);
-                    double y = double.Parse(reader["Y"]);
+                    double x = ParseCoordinate(reader["X"]);
+                    double y = ParseCoordinate(reader["Y"]);
                     OrbitalPoint = new StandardMPoint(x, y)
                     {
                         Name = Rs.Instance.GetString("Measure_OrbitalPoint"),
@@ -353,8 +354,8 @@ namespace cymeTo.SkullMeasurements.Model
                 }
                 if (reader.MoveToContent() == XmlNodeType.Element && reader.LocalName == "LowerSlotPoint")
                 {
-                    double x = double.Parse(reader["X"]);
-                    double y = double.Parse(reader["Y"]);
+                    double x = ParseCoordinate(reader["X"]);
+                    double y = ParseCoordinate(reader["Y"]);
                     LowerSlotPoint = new StandardMPoint(x, y)
                     {
                         Name = Rs.Instance.GetString("Measure_LowerSlotPoint"),
@@ -365,8 +366,8 @@ namespace cymeTo.SkullMeasurements.Model
                 }
                 if (reader.MoveToContent() == XmlNodeType.Element && reader.LocalName == "LowerIncisorPoint")
                 {
-                    double x = double.Parse(reader["X"]);
-                    double y = double.Parse(reader["Y"]);
+                    double x = ParseCoordinate(reader["X"]);
+                    double y = ParseCoordinate(reader["Y"]);
                     LowerIncisorPoint = new StandardMPoint(x, y)
                     {
                         Name = Rs.Instance.GetString("Measure_LowerIncisorPoint"),
@@ -377,8 +378,8 @@ namespace cymeTo.SkullMeasurements.Model
                 }
                 if (reader.MoveToContent() == XmlNodeType.Element && reader.LocalName == "LowerRootPoint")
                 {
-                    double x = double.Parse(reader["X"]);
-                    double y = double.Parse(reader["Y"]);
+                    double x = ParseCoordinate(reader["X"]);
+                    double y = ParseCoordinate(reader["Y"]);
                     LowerRootPoint = new StandardMPoint(x, y)
                     {
                         Name = Rs.Instance.GetString("Measure_LowerRootPoint"),
@@ -389,8 +390,8 @@ namespace cymeTo.SkullMeasurements.Model
                 }
                 if (reader.MoveToContent() == XmlNodeType.Element && reader.LocalName == "ChinPoint")
                 {
-                    double x = double.Parse(reader["X"]);
-                    double y = double.Parse(reader["Y"]);
+                    double x = ParseCoordinate(reader["X"]);
+                    double y = ParseCoordinate(reader["Y"]);
                     ChinPoint = new StandardMPoint(x, y)
                     {
                         Name = Rs.Instance.GetString("Measure_ChinPoint"),
@@ -401,8 +402,8 @@ namespace cymeTo.SkullMeasurements.Model
                 }
                 if (reader.MoveToContent() == XmlNodeType.Element && reader.LocalName == "LowerAnglePoint")
                 {
-                    double x = double.Parse(reader["X"]);
-                    double y = double.Parse(reader["Y"]);
+                    double x = ParseCoordinate(reader["X"]);
+                    double y = ParseCoordinate(reader["Y"]);
                     LowerAnglePoint = new StandardMPoint(x, y)
                     {
                         Name = Rs.Instance.GetString("Measure_LowerAnglePoint"),
@@ -427,95 +428,94 @@ namespace cymeTo.SkullMeasurements.Model
             if (SaddlePoint != null)
             {
                 writer.WriteStartElement("SaddlePoint");
-                // Coordinates are written with the current culture's number format, and both
-                // ReadXml overloads parse with the current culture, so a file reads back as
-                // written only under a culture with the same decimal separator.
-                writer.WriteAttributeString("X", SaddlePoint.X.ToString());
-                writer.WriteAttributeString("Y", SaddlePoint.Y.ToString());
+                // Coordinates are written in the invariant culture, so a file reads back the same
+                // under any culture; see ParseCoordinate for files written before.
+                writer.WriteAttributeString("X", SaddlePoint.X.ToString(CultureInfo.InvariantCulture));
+                writer.WriteAttributeString("Y", SaddlePoint.Y.ToString(CultureInfo.InvariantCulture));
                 writer.WriteEndElement();
             }
             if (NasalPoint != null)
             {
                 writer.WriteStartElement("NasalPoint");
-                writer.WriteAttributeString("X", NasalPoint.X.ToString());
-                writer.WriteAttributeString("Y", NasalPoint.Y.ToString());
+                writer.WriteAttributeString("X", NasalPoint.X.ToString(CultureInfo.InvariantCulture));
+                writer.WriteAttributeString("Y", NasalPoint.Y.ToString(CultureInfo.InvariantCulture));
                 writer.WriteEndElement();
             }
             if (EarPoint != null)
             {
                 writer.WriteStartElement("EarPoint");
-                writer.WriteAttributeString("X", EarPoint.X.ToString());
-                writer.WriteAttributeString("Y", EarPoint.Y.ToString());
+                writer.WriteAttributeString("X", EarPoint.X.ToString(CultureInfo.InvariantCulture));
+                writer.WriteAttributeString("Y", EarPoint.Y.ToString(CultureInfo.InvariantCulture));
                 writer.WriteEndElement();
             }
             if (UpperSlotPoint != null)
             {
                 writer.WriteStartElement("UpperSlotPoint");
-                writer.WriteAttributeString("X", UpperSlotPoint.X.ToString());
-                writer.WriteAttributeString("Y", UpperSlotPoint.Y.ToString());
+                writer.WriteAttributeString("X", UpperSlotPoint.X.ToString(CultureInfo.InvariantCulture));
+                writer.WriteAttributeString("Y", UpperSlotPoint.Y.ToString(CultureInfo.InvariantCulture));
                 writer.WriteEndElement();
             }
             if (UpperIncisorPoint != null)
             {
                 writer.WriteStartElement("UpperIncisorPoint");
-                writer.WriteAttributeString("X", UpperIncisorPoint.X.ToString());
-                writer.WriteAttributeString("Y", UpperIncisorPoint.Y.ToString());
+                writer.WriteAttributeString("X", UpperIncisorPoint.X.ToString(CultureInfo.InvariantCulture));
+                writer.WriteAttributeString("Y", UpperIncisorPoint.Y.ToString(CultureInfo.InvariantCulture));
                 writer.WriteEndElement();
             }
             if (UpperRootPoint != null)
             {
                 writer.WriteStartElement("UpperRootPoint");
-                writer.WriteAttributeString("X", UpperRootPoint.X.ToString());
-                writer.WriteAttributeString("Y", UpperRootPoint.Y.ToString());
+                writer.WriteAttributeString("X", UpperRootPoint.X.ToString(CultureInfo.InvariantCulture));
+                writer.WriteAttributeString("Y", UpperRootPoint.Y.ToString(CultureInfo.InvariantCulture));
                 writer.WriteEndElement();
             }
             if (UpperCuspPoint != null)
             {
                 writer.WriteStartElement("UpperCuspPoint");
-                writer.WriteAttributeString("X", UpperCuspPoint.X.ToString());
-                writer.WriteAttributeString("Y", UpperCuspPoint.Y.ToString());
+                writer.WriteAttributeString("X", UpperCuspPoint.X.ToString(CultureInfo.InvariantCulture));
+                writer.WriteAttributeString("Y", UpperCuspPoint.Y.ToString(CultureInfo.InvariantCulture));
                 writer.WriteEndElement();
             }
             if (OrbitalPoint != null)
             {
                 writer.WriteStartElement("OrbitalPoint");
-                writer.WriteAttributeString("X", OrbitalPoint.X.ToString());
-                writer.WriteAttributeString("Y", OrbitalPoint.Y.ToString());
+                writer.WriteAttributeString("X", OrbitalPoint.X.ToString(CultureInfo.InvariantCulture));
+                writer.WriteAttributeString("Y", OrbitalPoint.Y.ToString(CultureInfo.InvariantCulture));
                 writer.WriteEndElement();
             }
             if (LowerSlotPoint != null)
             {
                 writer.WriteStartElement("LowerSlotPoint");
-                writer.WriteAttributeString("X", LowerSlotPoint.X.ToString());
-                writer.WriteAttributeString("Y", LowerSlotPoint.Y.ToString());
+                writer.WriteAttributeString("X", LowerSlotPoint.X.ToString(CultureInfo.InvariantCulture));
+                writer.WriteAttributeString("Y", LowerSlotPoint.Y.ToString(CultureInfo.InvariantCulture));
                 writer.WriteEndElement();
             }
             if (LowerIncisorPoint != null)
             {
                 writer.WriteStartElement("LowerIncisorPoint");
-                writer.WriteAttributeString("X", LowerIncisorPoint.X.ToString());
-                writer.WriteAttributeString("Y", LowerIncisorPoint.Y.ToString());
+                writer.WriteAttributeString("X", LowerIncisorPoint.X.ToString(CultureInfo.InvariantCulture));
+                writer.WriteAttributeString("Y", LowerIncisorPoint.Y.ToString(CultureInfo.InvariantCulture));
                 writer.WriteEndElement();
             }
             if (LowerRootPoint != null)
             {
                 writer.WriteStartElement("LowerRootPoint");
-                writer.WriteAttributeString("X", LowerRootPoint.X.ToString());
-                writer.WriteAttributeString("Y", LowerRootPoint.Y.ToString());
+                writer.WriteAttributeString("X", LowerRootPoint.X.ToString(CultureInfo.InvariantCulture));
+                writer.WriteAttributeString("Y", LowerRootPoint.Y.ToString(CultureInfo.InvariantCulture));
                 writer.WriteEndElement();
             }
             if (ChinPoint != null)
             {
                 writer.WriteStartElement("ChinPoint");
-                writer.WriteAttributeString("X", ChinPoint.X.ToString());
-                writer.WriteAttributeString("Y", ChinPoint.Y.ToString());
+                writer.WriteAttributeString("X", ChinPoint.X.ToString(CultureInfo.InvariantCulture));
+                writer.WriteAttributeString("Y", ChinPoint.Y.ToString(CultureInfo.InvariantCulture));
                 writer.WriteEndElement();
             }
             if (LowerAnglePoint != null)
             {
                 writer.WriteStartElement("LowerAnglePoint");
-                writer.WriteAttributeString("X", LowerAnglePoint.X.ToString());
-                writer.WriteAttributeString("Y", LowerAnglePoint.Y.ToString());
+                writer.WriteAttributeString("X", LowerAnglePoint.X.ToString(CultureInfo.InvariantCulture));
+                writer.WriteAttributeString("Y", LowerAnglePoint.Y.ToString(CultureInfo.InvariantCulture));
                 writer.WriteEndElement();
             }
         }
@@ -565,6 +565,21 @@ namespace cymeTo.SkullMeasurements.Model
         }
 
         #region Method
+
+        /// <summary>
+        /// Reads a coordinate as WriteXml writes it, in the invariant culture. Files written
+        /// before used the writer's culture; a value the invariant culture cannot read without
+        /// group separators, such as "12,5", is read in the current culture as it was then.
+        /// </summary>
+        private static double ParseCoordinate(string value)
+        {
+            double result;
+            if (double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out result))
+            {
+                return result;
+            }
+            return double.Parse(value);
+        }
 
         /// <summary>
         /// 是否所有测点都不为空

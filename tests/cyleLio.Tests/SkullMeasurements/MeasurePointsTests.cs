@@ -1,4 +1,6 @@
+using System.Globalization;
 using System.IO;
+using System.Threading;
 using System.Xml;
 using cyleLio.Tests.CyleLioCore;
 using cymeTo.SkullMeasurements.Model;
@@ -60,6 +62,15 @@ namespace cyleLio.Tests.SkullMeasurements
                 Assert.StartsWith("<SaddlePoint X=\"10\" Y=\"20\" /><NasalPoint X=\"60\" Y=\"15.5\" />", xml);
                 Assert.DoesNotContain("UpperCuspPoint", xml);
                 Assert.EndsWith("<LowerAnglePoint X=\"1\" Y=\"1\" />", xml);
+
+                // Written the same on a machine whose decimal separator is a comma, so it reads back anywhere.
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+                text = new StringWriter();
+                using (var writer = XmlWriter.Create(text, new XmlWriterSettings { ConformanceLevel = ConformanceLevel.Fragment }))
+                {
+                    new MeasurePoints().WriteXml(writer);
+                }
+                Assert.Equal(xml, text.ToString());
             }
             finally
             {

@@ -2709,7 +2709,7 @@ namespace cymeTo.MethodAlgorithm.Method
             }
             if (ml == -1)
             {
-                for (int i = Math.Abs(r - l) / 2 - 1; i > l; i--)
+                for (int i = (l + r + 1) / 2 - 1; i > l; i--)
                 {
                     if (teeth[i] != null)
                     {
@@ -2717,7 +2717,7 @@ namespace cymeTo.MethodAlgorithm.Method
                         break;
                     }
                 }
-                for (int i = Math.Abs(r - l) / 2; i < r; i++)
+                for (int i = (l + r + 1) / 2; i < r; i++)
                 {
                     if (teeth[i] != null)
                     {

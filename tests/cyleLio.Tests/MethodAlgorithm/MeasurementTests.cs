@@ -35,6 +35,13 @@ namespace cyleLio.Tests.MethodAlgorithm
             // Incisors sit at x = -W/30, so their depth is D(1 - 1/225); the arc's y axis points to them.
             Assert.Equal(Teeth.D * 224 / 225, arcs[0].depth, 9);
             Assert.Equal(0, arcs[0].o.DistanceTo(new Point3D(0, 0, 0)), 9);
+
+            // Upper 1.6 and 2.6 paired, 1.5, 1.1 and 2.2 unpaired: the depth comes from the teeth either side of the middle (1.1, 2.2).
+            var teeth = Teeth.FullArch();
+            foreach (int s in new[] { 0, 1, 4, 5, 6, 8, 10, 11, 12, 14, 15 }) teeth[s] = null;
+            Measurement.GetArc();
+            double y2 = Teeth.ArchPoint(2).Y;
+            Assert.Equal((y2 - Teeth.ArchPoint(7).Y + y2 - Teeth.ArchPoint(9).Y) / 2, IODataBuffer.Instance.ArcList[0].depth, 9);
         }
 
         // Upper incisal edge 4 mm in front of and 4 mm below the lower incisal edge:

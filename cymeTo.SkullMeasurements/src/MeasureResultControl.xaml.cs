@@ -533,12 +533,12 @@ namespace cymeTo.SkullMeasurements
             ConvertToPoint(MeasurePoints.LowerRootPoint)) / Math.PI * 180;
 
             int status = 1;
-            // These bounds and the "22.8±5.7" average are the same values the U1-NA angle uses.
-            if (result < 17.1)
+            // Range 30.3 ± 5.8 gives 24.5 to 36.1.
+            if (result < 24.5)
             {
                 status = 0;
             }
-            else if (result > 28.5)
+            else if (result > 36.1)
             {
                 status = 2;
             }
@@ -548,7 +548,7 @@ namespace cymeTo.SkullMeasurements
                 Title = title,
                 Value = result,
                 ItemType = MeasureItemTypes.L1_NB_dg,
-                Average = "22.8±5.7",
+                Average = "30.3±5.8",
                 MeasurePoints = new List<MeasurePoint>() { MeasurePoints.NasalPoint, MeasurePoints.LowerSlotPoint, MeasurePoints.LowerRootPoint, MeasurePoints.LowerIncisorPoint }
             };
             return L1_NB_R;

@@ -268,10 +268,8 @@ namespace cymeTo.StaticGingiva
             try
             {
                 List<Point3D> ptsCurve = new List<Point3D>();
-                double startPara;
-                startPara = curve.Domain.t0;
-                double endPara;
-                endPara = curve.Domain.t1;
+                double startPara = curve.Domain.t0;
+                double endPara = curve.Domain.t1;
                 // Steps by a fiftieth of the span, so about 50 samples wherever the domain lies.
                 for (double dou = startPara; dou < endPara; dou += ((endPara - startPara) / 50))
                 {

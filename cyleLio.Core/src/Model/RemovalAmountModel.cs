@@ -163,7 +163,7 @@ namespace cyleLio.Core.Model
         {
             writer.WriteAttributeString("ToothNum", ToothNum);
             writer.WriteAttributeString("ToothNextNum", ToothNextNum);
-                        writer.WriteAttributeString("CutValue", CutValue.ToString(CultureInfo.InvariantCulture));
+            writer.WriteAttributeString("CutValue", CutValue.ToString(CultureInfo.InvariantCulture));
             writer.WriteAttributeString("Distance", Distance.ToString(CultureInfo.InvariantCulture));
             writer.WriteAttributeString("DistanceNext", DistanceNext.ToString(CultureInfo.InvariantCulture));
             writer.WriteAttributeString("Vec", Vector3DExtensions.ToString(Vec));

@@ -779,6 +779,11 @@ namespace cyleLio
                         worker.RunWorkerCompleted += (s, e) =>
                         {
                             this.MaskVisible = Visibility.Collapsed;
+                            if (e.Error != null)
+                            {
+                                Helper.ExceptionHandle(e.Error);
+                                return;
+                            }
                             Process.Start(fileName);
 
                             Process p = Process.GetCurrentProcess();

@@ -204,6 +204,7 @@ namespace cyleLio
             {
                 Storyboard checkBtnVisibility = this.FindResource("CheckBtnVisibility") as Storyboard;
                 Storyboard appear = this.FindResource("Appear") as Storyboard;
+                appear.Completed -= new EventHandler(LoginStoryboard_Completed);
                 appear.Completed += new EventHandler(LoginStoryboard_Completed);
                 checkBtnVisibility.Begin();
                 appear.Begin();

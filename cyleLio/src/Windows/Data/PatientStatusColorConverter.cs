@@ -6,7 +6,8 @@ namespace cyleLio.Windows.Data
 {
     /// <summary>
     /// Returns a colour string for a status: the blue value when the first date is later than the
-    /// second, and grey otherwise, including when the two dates are equal.
+    /// second, and grey otherwise, including when the two dates are equal. When either value is not
+    /// a date the target is left unchanged.
     /// </summary>
     public class PatientStatusColorConverter : IMultiValueConverter
     {
@@ -17,10 +18,13 @@ namespace cyleLio.Windows.Data
                 return Binding.DoNothing;
             }
 
-            // Both values go through ToString and the current-culture DateTime.Parse. A null value
-            // or an unparsable text throws.
-            DateTime earlyData = DateTime.Parse(values[0].ToString());
-            DateTime lastestDate = DateTime.Parse(values[1].ToString());
+            // Both values go through ToString and the current-culture DateTime.TryParse. A null
+            // value, an unset binding or an unparsable text leaves the target unchanged.
+            DateTime earlyData, lastestDate;
+            if (!DateTime.TryParse(values[0]?.ToString(), out earlyData) || !DateTime.TryParse(values[1]?.ToString(), out lastestDate))
+            {
+                return Binding.DoNothing;
+            }
 
             string result = "";
             if(earlyData > lastestDate)

@@ -834,10 +834,14 @@ namespace cyleLio
                 return;
             }
 
-            // Double.Parse uses the current culture, so the text must parse in that culture's
-            // number format by the time Return is pressed. The regex filter only checks each typed
-            // chunk, not the whole text.
-            double offset = Double.Parse(tb.Text);
+            // The text is read in the current culture's number format. The regex filter only checks
+            // each typed chunk, not the whole text, so text that is not a number (a lone sign,
+            // several dots) is ignored like an empty box.
+            double offset;
+            if(!Double.TryParse(tb.Text, out offset))
+            {
+                return;
+            }
 
             // The box's Tag acts as a sign or scale multiplier. Convert.ToInt32(null) returns 0,
             // and 0 is turned into 1, so a box without a Tag uses the typed value as is. For

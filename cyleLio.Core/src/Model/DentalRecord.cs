@@ -336,8 +336,8 @@ namespace cyleLio.Core.Model
         int adviceUser;
         int userId;
         Dictionary<string, object> photos;
-        private static int UpperChanged;
-        private static int LowerChanged;
+        private int UpperChanged;
+        private int LowerChanged;
 
 
 
@@ -1365,6 +1365,8 @@ namespace cyleLio.Core.Model
             if (movements)
             {
                 ToothArcGeneratedComment = string.Empty;
+                UpperChanged = 0;
+                LowerChanged = 0;
             }
             RecombineCollectionString();
         }

@@ -89,6 +89,22 @@ namespace cyleLio.Tests.CyleLioCore
         }
 
         [Fact]
+        public void Record_ArchChangesOfOneRecord_DoNotCarryIntoANewOrClearedRecord()
+        {
+            var first = EnglishRecord();
+            first.GenerateToothArcComments(1, 0.2);
+            first.GenerateToothArcComments(1, 0.2);
+
+            var second = EnglishRecord();
+            second.GenerateToothArcComments(1, -0.2);
+            Assert.Equal("Upper contraction", second.ToothArcGeneratedComment);
+
+            first.Clear();
+            first.GenerateToothArcComments(1, -0.2);
+            Assert.Equal("Upper contraction", first.ToothArcGeneratedComment);
+        }
+
+        [Fact]
         public void MultiAttachment_GivesTheTargetTeethOfItsSubAttachments()
         {
             var multi = new MultiAttachment { SubAttachmentIds = new[] { "s1", "s2", "none" } };

@@ -115,10 +115,8 @@ namespace cyleLio.Core.Model
 			if (JointPoints != null)
 				result.JointPoints = JointPoints.Select(p => p == null ? null : (Point3D)p.Clone()).ToArray();
 
-			// The plane is shared by reference with the clone, so transforming one also moves the
-			// other.
 			if (BasePlane != null)
-				result.BasePlane = BasePlane;
+				result.BasePlane = (Plane)BasePlane.Clone();
 
 			return result;
 		}

@@ -61,6 +61,18 @@ namespace cyleLio.Tests.CyleLioCore
         }
 
         [Fact]
+        public void Gingiva_Clone_MovesOnlyItsOwnBasePlane()
+        {
+            var gingiva = new Gingiva { BasePlane = new Plane(new Point3D(0, 0, 1), Vector3D.AxisZ) };
+            var copy = (Gingiva)gingiva.Clone();
+
+            copy.TransformBy(new Translation(1, 0, 0));
+
+            Assert.Equal(new Point3D(0, 0, 1), gingiva.BasePlane.Origin);
+            Assert.Equal(new Point3D(1, 0, 1), copy.BasePlane.Origin);
+        }
+
+        [Fact]
         public void ToothManager_MovesAlongTheArchByTheGapRules()
         {
             var arch = new Curve(1, new[] { new Point3D(0, 0, 0), new Point3D(10, 0, 0) });

@@ -902,16 +902,12 @@ namespace cyleLio.Core.Model
         }
         public void IPRRemove(IPR ipr)
         {
-            // Matching is by Id, but Remove uses reference equality, so an equal-Id copy that is a
-            // different object stays in the list. The modified event is raised only on the else
-            // branch.
-            if (ipr != null && AddedIPRs.SingleOrDefault(a => a.Id.Equals(ipr.Id)) != null)
+            // Matching is by Id, so the listed IPR is removed even when an equal-Id copy is passed.
+            IPR removedIpr = ipr == null ? null : AddedIPRs.SingleOrDefault(a => a.Id.Equals(ipr.Id));
+            if (removedIpr != null)
             {
-                AddedIPRs.Remove(ipr);
-            }
-            else
-            {
-                OnIPRModified(ipr);
+                AddedIPRs.Remove(removedIpr);
+                OnIPRModified(removedIpr);
             }
         }
         /// <summary>

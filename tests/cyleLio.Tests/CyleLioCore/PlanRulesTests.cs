@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.IO;
 using System.Linq;
+using System.Xml.Serialization;
 using devDept.Geometry;
 using cyleLio.Core;
 using cyleLio.Core.Model;
@@ -191,6 +193,23 @@ namespace cyleLio.Tests.CyleLioCore
             Assert.Equal(new[] { b, c }, plan.GetStepIPRs(2));
             Assert.ThrowsAny<Exception>(() => plan.GetStepIPRs(3));
             Assert.ThrowsAny<Exception>(() => plan.GetStepIPRs(new DentalTreatmentStep()));
+        }
+
+        [Fact]
+        public void Step_IPRRemove_TakesOffTheIPRWithThatId_AndReportsOnlyTheRemoval()
+        {
+            var step = new DentalTreatmentStep();
+            var ipr = new IPR("01", "02", 0.2);
+            step.AddedIPRs.Add(ipr);
+            var reported = new List<IPR>();
+            step.IPRModified += (sender, e) => reported.Add(e.IPR);
+            var sameId = (IPR)new XmlSerializer(typeof(IPR)).Deserialize(new StringReader(Xml(ipr)));
+
+            step.IPRRemove(sameId);
+            step.IPRRemove(sameId);
+
+            Assert.Empty(step.AddedIPRs);
+            Assert.Equal(new[] { ipr }, reported);
         }
 
         private class EditedStep : DentalTreatmentStep

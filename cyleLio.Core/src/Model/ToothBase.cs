@@ -1178,7 +1178,7 @@ namespace cyleLio.Core.Model
             }
             catch (Exception)
             {
-
+                throw;
             }
         }
         public ToothBase()

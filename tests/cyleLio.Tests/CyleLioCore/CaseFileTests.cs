@@ -114,6 +114,15 @@ namespace cyleLio.Tests.CyleLioCore
         }
 
         [Fact]
+        public void Tooth_WhoseSurfaceCannotBeWritten_FailsTheSave()
+        {
+            var tooth = CubeTooth("01", 0);
+            tooth.ToothSurList = new List<ToothSurface> { new ToothSurface { BoundX = 1, BoundY = 1, Points = new Point4D[1, 1] } };
+
+            Assert.ThrowsAny<Exception>(() => Xml(tooth));
+        }
+
+        [Fact]
         public void CaseFile_UnderADecimalComma_KeepsItsNumbers()
         {
             Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");

@@ -1225,7 +1225,7 @@ namespace cymeTo.DynamicGingival.GenerateGingiva
                 dn = 1 * (interpolationPoints.Count - 1);
                 // Copies the previous rebuilt gap's last slice to the head of this gap, as in
                 // GenerateGingiva. The test is Count > 1, so a single carried-in joining slice
-                // does not trigger it.
+                // does not trigger it: that slice already heads this gap.
                 if (newGingivaArcPoints.Count > 1)
                 {
                     newGingivaArcPoints.Add(newGingivaArcPoints[newGingivaArcPoints.Count - 1]);
@@ -1234,8 +1234,9 @@ namespace cymeTo.DynamicGingival.GenerateGingiva
                 {
                     newGingivaArcPointsState.Add(newGingivaArcPointsState[newGingivaArcPointsState.Count - 1]);
                 }
+                // Any slice already at the head of this gap is not rebuilt, so k starts at 1.
                 int k = 0;
-                if (newGingivaArcPoints.Count > 1)
+                if (newGingivaArcPoints.Count > 0)
                 {
                     k = 1;
                 }

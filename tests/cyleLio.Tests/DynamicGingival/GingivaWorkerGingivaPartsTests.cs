@@ -68,5 +68,19 @@ namespace cyleLio.Tests.DynamicGingival
 
             Assert.True(second[0].Vertices.Count(v => first[0].Vertices.Contains(v)) >= 20);
         }
+
+        [Fact]
+        public void UpdateGingiva_WithTheToothUnmoved_SweepsTheSameSlicesAfterTheCarriedInOne()
+        {
+            var worker = new GingivaWorkerGingivaParts(true);
+            var parts = worker.GenerateGingiva(true, Arch.Crowns(), Arch.Axes());
+            var still = new Translation(0, 0, 0);
+
+            worker.UpdateGingiva(Arch.Crowns(), Arch.Axes(), 2, still, parts.ToArray(), out List<GingivaPart> rebuilt);
+
+            // Gap 1 starts on the slice carried in from gap 0, so gap 2 is rebuilt as it was first built.
+            Assert.All(rebuilt[1].Vertices, v => Assert.Contains(parts[2].Vertices, p => p.DistanceTo(v) < 1e-6));
+        }
+
     }
 }

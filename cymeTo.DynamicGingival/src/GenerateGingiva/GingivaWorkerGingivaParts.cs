@@ -1627,9 +1627,10 @@ namespace cymeTo.DynamicGingival.GenerateGingiva
                     f.Add(new SmoothTriangle(dicFinal[newGingivaArcPoints[i][0]], dicFinal[newGingivaArcPoints[i + 1][0]], dicFinal[newGingivaArcPoints[i + 1][newGingivaArcPoints[i + 1].Count - 1]]));
                     f.Add(new SmoothTriangle(dicFinal[newGingivaArcPoints[i][0]], dicFinal[newGingivaArcPoints[i + 1][newGingivaArcPoints[i + 1].Count - 1]], dicFinal[newGingivaArcPoints[i][newGingivaArcPoints[i].Count - 1]]));
                 }
-                // newBreakPoints[0] is 0, so piece 0 caps slice 0 of the rebuilt run. That slice
-                // is the carried-in joining slice when changeIndex ≥ 2.
-                if (k == 0)
+                // As in GenerateGingiva, only the arch's ends are capped: slice 0 of the rebuilt
+                // run when the window includes the first gap, and its last slice when it includes
+                // the last gap. Elsewhere those slices join untouched pieces.
+                if (k == 0 && changeIndex <= 1)
                 {
                     for (int i = 0; i < pointNumPerSlice / 2 - 1; i++)
                     {
@@ -1637,7 +1638,7 @@ namespace cymeTo.DynamicGingival.GenerateGingiva
                         f.Add(new SmoothTriangle(dicFinal[newGingivaArcPoints[k][i]], dicFinal[newGingivaArcPoints[k][pointNumPerSlice - 2 - i]], dicFinal[newGingivaArcPoints[k][i + 1]]));
                     }
                 }
-                if (k == newBreakPoints.Count - 2)
+                if (k == newBreakPoints.Count - 2 && changeIndex >= list.Count - 3)
                 {
                     for (int i = 0; i < pointNumPerSlice / 2 - 1; i++)
                     {

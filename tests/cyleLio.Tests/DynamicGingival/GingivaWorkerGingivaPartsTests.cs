@@ -69,6 +69,24 @@ namespace cyleLio.Tests.DynamicGingival
             Assert.True(second[0].Vertices.Count(v => first[0].Vertices.Contains(v)) >= 20);
         }
 
+        [Theory]
+        [InlineData(1)]
+        [InlineData(2)]
+        public void UpdateGingiva_CapsOnlyTheEndsOfTheArch(int changeIndex)
+        {
+            var worker = new GingivaWorkerGingivaParts(true);
+            var parts = worker.GenerateGingiva(true, Arch.Crowns(), Arch.Axes());
+            var teeth = Arch.Crowns();
+            var move = new Translation(0, 1, 0.5);
+            teeth[changeIndex].TransformBy(move);
+
+            worker.UpdateGingiva(teeth, Arch.Axes(), changeIndex, move, parts.ToArray(), out List<GingivaPart> rebuilt);
+
+            // A strip between two slices has 29 * 2 + 2 = 60 triangles; an end cap adds 28 more.
+            Assert.Equal(changeIndex <= 1 ? 28 : 0, rebuilt[0].Triangles.Length % 60);
+            Assert.Equal(changeIndex >= Arch.Count - 3 ? 28 : 0, rebuilt[rebuilt.Count - 1].Triangles.Length % 60);
+        }
+
         [Fact]
         public void UpdateGingiva_WithTheToothUnmoved_SweepsTheSameSlicesAfterTheCarriedInOne()
         {
@@ -81,6 +99,5 @@ namespace cyleLio.Tests.DynamicGingival
             // Gap 1 starts on the slice carried in from gap 0, so gap 2 is rebuilt as it was first built.
             Assert.All(rebuilt[1].Vertices, v => Assert.Contains(parts[2].Vertices, p => p.DistanceTo(v) < 1e-6));
         }
-
     }
 }

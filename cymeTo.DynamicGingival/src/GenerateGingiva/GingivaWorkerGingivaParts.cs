@@ -1675,8 +1675,13 @@ namespace cymeTo.DynamicGingival.GenerateGingiva
             {
                 changedIndex.Add(changeIndex - 1);
             }
-            changedIndex.Add(changeIndex);
+            // Gaps run from 0 to list.Count - 2, so moving the last tooth rebuilds only gap
+            // changeIndex - 1 and moving the one before it no gap changeIndex + 1.
             if (changeIndex < list.Count - 1)
+            {
+                changedIndex.Add(changeIndex);
+            }
+            if (changeIndex < list.Count - 2)
             {
                 changedIndex.Add(changeIndex + 1);
             }

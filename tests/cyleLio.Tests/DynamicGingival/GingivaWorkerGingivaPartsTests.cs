@@ -99,5 +99,22 @@ namespace cyleLio.Tests.DynamicGingival
             // Gap 1 starts on the slice carried in from gap 0, so gap 2 is rebuilt as it was first built.
             Assert.All(rebuilt[1].Vertices, v => Assert.Contains(parts[2].Vertices, p => p.DistanceTo(v) < 1e-6));
         }
+
+        [Theory]
+        [InlineData(3, new[] { 2, 3 })]
+        [InlineData(4, new[] { 3 })]
+        public void UpdateGingiva_NamesOnlyExistingGapsNearTheEnd(int changeIndex, int[] gaps)
+        {
+            var worker = new GingivaWorkerGingivaParts(true);
+            var parts = worker.GenerateGingiva(true, Arch.Crowns(), Arch.Axes());
+            var teeth = Arch.Crowns();
+            var move = new Translation(0, 1, 0.5);
+            teeth[changeIndex].TransformBy(move);
+
+            List<int> changed = worker.UpdateGingiva(teeth, Arch.Axes(), changeIndex, move, parts.ToArray(), out List<GingivaPart> rebuilt);
+
+            Assert.Equal(gaps, changed);
+            Assert.Equal(changed, rebuilt.Select(p => p.Num));
+        }
     }
 }

@@ -606,14 +606,14 @@ namespace cymeTo.SkullMeasurements
             Point p4 = ConvertToPoint(MeasurePoints.SaddlePoint);
 
             // Intersection of the upper incisor axis with line N to S; the angle opens toward the
-            // upper root and toward N.
+            // upper root and toward S.
             Point result1 = GeometryUtility.CalculateIntersectionPointWithTwoLine(p1, p2, p3, p4);
             #endregion
 
             double result = GeometryUtility.GetIncludeAngle(
             ConvertToPoint(MeasurePoints.UpperRootPoint),
             result1,
-            ConvertToPoint(MeasurePoints.NasalPoint)) / Math.PI * 180;
+            ConvertToPoint(MeasurePoints.SaddlePoint)) / Math.PI * 180;
 
             int status = 1;
             // Range 105.7 ± 6.3 gives 99.4 to 112.

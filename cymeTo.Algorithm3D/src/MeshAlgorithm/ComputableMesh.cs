@@ -1185,8 +1185,16 @@ namespace cymeTo.MeshAlgorithm
 
                 for (int i = 0; i < dealingToothTriangle.Count; i++)
                 {
-                    // ColorNode writes into the vertex objects, which are expected to be PointRGB
-                    // instances.
+                    // ColorNode writes into the vertex objects, which must be PointRGB instances;
+                    // the constructor makes plain ones, so those are swapped first, as MapTexture
+                    // does.
+                    foreach (int v in new int[] { dealingToothTriangle[i].V1, dealingToothTriangle[i].V2, dealingToothTriangle[i].V3 })
+                    {
+                        if (!(cmesh.Vertices[v] is PointRGB))
+                        {
+                            cmesh.Vertices[v] = new PointRGB(cmesh.Vertices[v].X, cmesh.Vertices[v].Y, cmesh.Vertices[v].Z, color);
+                        }
+                    }
                     ColorNode(cmesh.Vertices[dealingToothTriangle[i].V1], color);
                     ColorNode(cmesh.Vertices[dealingToothTriangle[i].V2], color);
                     ColorNode(cmesh.Vertices[dealingToothTriangle[i].V3], color);

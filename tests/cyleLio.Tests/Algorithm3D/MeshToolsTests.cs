@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
@@ -32,6 +34,19 @@ namespace cyleLio.Tests.Algorithm3D
             for (int i = 0; i < loop.Length; i++)
                 Assert.Equal(1, cm.Vertices[loop[i]].DistanceTo(cm.Vertices[loop[(i + 1) % loop.Length]]), 9);
             Assert.Empty(new ComputableMesh(Meshes.Box(0, 0, 0, 1, 1, 1)).CalculateMeshBound);
+        }
+
+        // Filling round the middle vertex of a 5 x 5 grid: the plain vertices of the patch take the colour.
+        [Fact]
+        public void RepairContentTriangles_ColoursThePatchOfAPlainMesh()
+        {
+            var cm = new ComputableMesh(Meshes.Plate(0, 5, 4));
+            var patch = cm.Triangles.Where(t => new[] { t.V1, t.V2, t.V3 }.All(v => v % 5 >= 1 && v % 5 <= 3 && v / 5 >= 1 && v / 5 <= 3)).ToList();
+            Assert.Equal(8, patch.Count);
+            Assert.True(ComputableMesh.RepairContentTriangles(cm, patch, out List<int> rim, 12, Color.Red));
+            Assert.Equal(8, rim.Count);
+            Assert.Equal(8, patch.Count);
+            Assert.All(patch.SelectMany(t => new[] { t.V1, t.V2, t.V3 }), v => Assert.Equal(Color.Red.ToArgb(), ((PointRGB)cm.Vertices[v]).Color.ToArgb()));
         }
 
         [Fact]

@@ -576,8 +576,8 @@ namespace cymeTo.SkullMeasurements
 
             Point intersectionPoint;
             DrawingTwoLineWidthFourPoints(upperIncisorPoint, upperRootPoint, sellaPoint, nasalPoint, out intersectionPoint, out line1, out line2);
-            // line2.X2 is the sella side of the sella-to-nasal line. line1.X2 is
-            // the upper-incisor-root side. These choices set which of the four angles at the
+            // line2.X2 is the sella side of the sella-to-nasal line and line1.X2 the
+            // upper-incisor-root side. These choices set which of the four angles at the
             // intersection is drawn and labelled.
             arcPath = DrawingArc(new Point(line2.X2, line2.Y2), intersectionPoint, new Point(line1.X2, line1.Y2), radius);
             border = DrawingTextOnArc(new Point(line2.X2, line2.Y2), intersectionPoint, new Point(line1.X2, line1.Y2), radius);
